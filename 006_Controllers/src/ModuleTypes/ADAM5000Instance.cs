@@ -1,0 +1,38 @@
+using System;
+using Controllers.ModuleTypes;
+using FB.DesignTime.EditInterfaces;
+using FB.Persist;
+using FB.TreeStruct;
+using Controllers.Configuration;
+using FB;
+using SelbeLia.Hlp;
+using FB.ExpressionCalc;
+using SelbeLia.Common;
+using SelbeLia.Common.PropPage;
+using FB.ExpressionCalc.TaskConfigProviders;
+
+namespace Controllers.ModuleTypes
+{
+    [Serializable]
+    public class ADAM5000Instance : FixedInstance 
+    {
+        public ADAM5000Instance(string typeID) : base(typeID)
+        {
+            // These modules are numbered from 0, so the default starts there too.
+            _number = 0;
+        }
+
+        public override ItemConfig CreateItemConfig(TaskConfig task)
+        {
+            return new MFCModuleConfig(task, this);
+        }
+
+        public override int MinNumber
+        {
+            get
+            {
+                return 0;
+            }
+        }
+    }
+}

@@ -1,0 +1,30 @@
+namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
+{
+    using AlvaVio.Library.Localization;
+    using System.ComponentModel.DataAnnotations;
+    using AlvaVio.Framework.Core.Properties;
+
+    /// <summary>
+    /// Логгические операции
+    /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    public enum CombineLogic
+    {
+        /// <summary>
+        /// Display names here are resource keys; the trailing comments give the logical operation
+        /// each value stands for.
+        /// </summary>
+        [Display(Name = "OR", ResourceType = typeof(Resources))]
+        Or,                     // OR
+        /// <summary>
+        /// Unlike other enums here, the converter is the non-generic
+        /// LocalizedResourcesEnumConverter.
+        /// </summary>
+        [Display(Name = "AND", ResourceType = typeof(Resources))]
+        And,                    // AND
+        [Display(Name = "ANDNOT", ResourceType = typeof(Resources))]
+        AndNot,                 // AND NOT
+        [Display(Name = "ORNOT", ResourceType = typeof(Resources))]
+        OrNot                   // OR NOT
+    }
+}

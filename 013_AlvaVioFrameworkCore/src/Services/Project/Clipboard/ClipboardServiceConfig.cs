@@ -1,0 +1,15 @@
+using AlvaVio.Framework.Core.Services.Base;
+using AlvaVio.Framework.Core.Services.Project.Clipboard.Persistance;
+using AlvaVio.Library.Data.Core;
+using AlvaVio.Library.Persistence;
+
+namespace AlvaVio.Framework.Core.Services.Project.Clipboard
+{
+    /// <summary>
+    /// Holds no settings of its own; persistence goes through PersistClipboardServiceConfig.
+    /// </summary>
+    [SerializationType(SerializationType.Privileged, typeof(PersistClipboardServiceConfig))]
+    public class ClipboardServiceConfig : ServiceBaseConfig
+    {
+    }
+}

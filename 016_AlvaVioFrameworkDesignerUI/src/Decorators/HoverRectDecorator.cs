@@ -1,0 +1,21 @@
+namespace AlvaVio.Framework.Designer.UI.Decorators
+{
+    using System.Windows;
+    using System.Windows.Controls;
+
+    /// <summary>
+    /// Графический атрибут для выделения элемента
+    /// </summary>
+    public class HoverRectDecorator : Control
+    {
+        /// <summary>
+        /// Инициализация статического класса <see cref="T:AlvaVio.Framework.Designer.UI.Decorators.HoverRectDecorator"/>
+        /// </summary>
+        static HoverRectDecorator()
+        {
+            // Makes WPF apply the theme style keyed by this type and not the Control default.
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(HoverRectDecorator),
+                new FrameworkPropertyMetadata(typeof(HoverRectDecorator)));
+        }
+    }
+}

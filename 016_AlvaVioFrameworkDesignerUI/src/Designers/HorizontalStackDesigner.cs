@@ -1,0 +1,23 @@
+namespace AlvaVio.Framework.Designer.UI.Designers
+{
+    using AlvaVio.Framework.UI.Controls.AsyncControls;
+    using System.Windows;
+    using System.Windows.Controls;
+
+    /// <summary>
+    /// Элемент ItemsControl для отображения или отрисовки <see cref="T:AlvaVio.Framework.UI.HorizontalStackWrapper"/> 
+    /// </summary>
+    public class HorizontalStackDesigner : AsyncItemsControl
+    {
+        /// <summary>
+        /// Инициализация статического класса <see cref="T:AlvaVio.Framework.Designer.UI.Designers.HorizontalStackDesigner"/>
+        /// </summary>
+        static HorizontalStackDesigner()
+        {
+            // Makes WPF take the default style keyed by this type. Otherwise the inherited
+            // AsyncItemsControl style applies.
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(HorizontalStackDesigner),
+                new FrameworkPropertyMetadata(typeof(HorizontalStackDesigner)));
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+using AlvaVio.Framework.SelbeLia.Properties;
+using AlvaVio.Library.Localization;
+
+namespace AlvaVio.Framework.SelbeLia.Types
+{
+    /// <summary>
+    /// Тип канала
+    /// </summary>
+    [TypeConverter(typeof(LocalizedResourcesEnumConverter<ChannelType>))]
+    public enum ChannelType
+    {
+        /// <summary>
+        /// Значение
+        /// </summary>
+        [Display(ResourceType = typeof(Resources), Name = "ChannelType_Value_Значение")]
+        Value = 0,
+
+        /// <summary>
+        /// Ссылка
+        /// </summary>
+        [Display(ResourceType = typeof(Resources), Name = "ChannelType_Reference_Ссылка")]
+        Reference = 1
+    }
+}

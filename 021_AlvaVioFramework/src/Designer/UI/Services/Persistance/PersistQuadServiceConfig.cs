@@ -1,0 +1,14 @@
+using AlvaVio.Framework.Core.Services.Base.Persistance;
+using AlvaVio.Library.Persistence;
+using System.Xml.Serialization;
+
+namespace AlvaVio.Framework.Designer.UI.Services.Persistance
+{
+  /// <summary>
+  /// Adds no settings; only gives the base config the QuadService XML root.
+  /// </summary>
+  [XmlRoot("QuadService")]
+  public class PersistQuadServiceConfig : PersistServiceBaseConfig
+  {
+  }
+}

@@ -1,0 +1,14 @@
+using System.Xml.Serialization;
+using AlvaVio.Framework.Core.Services.Base.Persistance;
+using AlvaVio.Framework.UI.Services.Find;
+
+namespace AlvaVio.Framework.UI.Services.Persistance
+{
+    /// <summary>
+    /// XML settings for the find service; it adds no fields beyond the base configuration.
+    /// </summary>
+    [XmlRoot("FindService")]
+    public class PersistFindServiceConfig : PersistServiceBaseConfig
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using System.Xml.Serialization;
+using AlvaVio.Framework.Core.Services.Base.Persistance;
+using AlvaVio.Framework.UI.Services.Help;
+
+namespace AlvaVio.Framework.UI.Services.Persistance
+{
+    /// <summary>
+    /// XML settings for the help service; it adds no fields beyond the base configuration.
+    /// </summary>
+    [XmlRoot("HelpService")]
+    public class PersistHelpServiceConfig : PersistServiceBaseConfig
+    {
+    }
+}

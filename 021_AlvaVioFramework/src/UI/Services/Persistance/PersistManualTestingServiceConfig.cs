@@ -1,0 +1,15 @@
+using System.Xml.Serialization;
+using AlvaVio.Framework.Core.Services.Base.Persistance;
+using AlvaVio.Framework.UI.Services.Dialog;
+
+namespace AlvaVio.Framework.UI.Services.Persistance
+{
+    /// <summary>
+    /// XML settings for the manual testing service; it adds no fields beyond the base
+    /// configuration.
+    /// </summary>
+    [XmlRoot("ManualTestingService")]
+    public class PersistManualTestingServiceConfig : PersistServiceBaseConfig
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace AlvaVio.Library.CustomControls
+{
+    /// <summary>
+    /// Members keep implicit values from zero.
+    /// </summary>
+    public enum BrushTypes
+    {
+        Солидная,
+        ЛинейныйГрадиент,
+        РадиальныйГрадиент
+    }
+}

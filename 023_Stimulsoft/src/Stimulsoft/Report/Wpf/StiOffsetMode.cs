@@ -1,0 +1,12 @@
+namespace Stimulsoft.Report.Wpf
+{
+    /// <summary>
+    /// Offset modes.
+    /// </summary>
+    public enum StiOffsetMode
+    {
+        Box,
+        Shift,
+        Bottom
+    }
+}

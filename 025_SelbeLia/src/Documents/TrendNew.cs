@@ -1,0 +1,28 @@
+namespace SelbeLia.Documents
+{
+    using System;
+    using SelbeLia.Hlp;
+    using SelbeLiaLib;
+
+    internal class TrendNew : IAttributeHlp
+    {       
+        /// <summary>
+        /// Prepended to the name, and again to the file name, which is built from the already
+        /// prefixed Name: name "A" gives Name "Тренды~A" and DocFile "Тренды~Тренды~A.mtc".
+        /// </summary>
+        private const string _prefix = "Тренды~";
+
+        public TrendNew(string name) : base(new AttributeClass())
+        {
+            Attribute.Name = _prefix + name;
+            Attribute.dtType = EDocType.DT_DATA_SET;
+            Attribute.EditorName = TrendRightParam;
+            Attribute.DocType = 0;
+            Attribute.DocClass = "{923A0984-DC92-11D4-BF15-F4EADDA13766}";
+            Attribute.DocFile = _prefix + Attribute.Name + ".mtc";
+            ((IMnemoInfo)Attribute.MnemoInfo).AllowResize = true;
+        }
+
+        public TrendNew(IAttribute attribute) : base(attribute) { }
+    }
+}

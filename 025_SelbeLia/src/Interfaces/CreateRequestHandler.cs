@@ -1,0 +1,7 @@
+namespace SelbeLia.Interfaces
+{
+    /// <summary>
+    /// Builds the text of a request when it is needed.
+    /// </summary>
+    public delegate string CreateRequestHandler();
+}

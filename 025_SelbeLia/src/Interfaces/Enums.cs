@@ -1,0 +1,100 @@
+using System;
+using System.ComponentModel;
+using AlvaVio.Library;
+
+
+#region Disable StyleChecker for this file
+// ReSharper disable InconsistentNaming
+#endregion
+
+
+namespace SelbeLia.Interfaces
+{
+    /// <summary>
+    /// Zero-based event kinds, where each value n corresponds to bit 1 &lt;&lt; n in
+    /// SelbeLiaEventTypeMask.
+    /// </summary>
+    [TypeConverter(typeof(LocalizedEnumConverter))]
+    public enum SelbeLiaEventType
+    {
+        [MyDisplayNameAttribute("Плохие признаки переменной или нарушение границ")]
+        PoutEvent = 0,
+        [MyDisplayNameAttribute("Сообщения от ФБ")]
+        FBEvent = 1,
+        [MyDisplayNameAttribute("Сообщения от событий (которые вставляются в объект)")]
+        ObjectEvent = 2,
+        [MyDisplayNameAttribute("Системные сообщения, сообщения от контроллеров, OPC серверов, компьютеров")]
+        SystemEvent = 3,
+        [MyDisplayNameAttribute("Cообщения паспорта")]
+        PassportEvent = 4,
+    }
+
+    /// <summary>
+    /// Mask counterpart of SelbeLiaEventType, so for example ObjectEvent = 2 maps to bit 4; keep
+    /// the two enums in step.
+    /// </summary>
+    [TypeConverter(typeof(LocalizedEnumConverter))]
+    [Flags]
+    public enum SelbeLiaEventTypeMask : uint
+    {
+        [MyDisplayNameAttribute("Плохие признаки переменной или нарушение границ")]
+        PoutEvent = 1,
+        [MyDisplayNameAttribute("Сообщения от ФБ")]
+        FBEvent = 2,
+        [MyDisplayNameAttribute("Сообщения от событий (которые вставляются в объект)")]
+        ObjectEvent = 4,
+        [MyDisplayNameAttribute("Системные сообщения, сообщения от контроллеров, OPC серверов, компьютеров")]
+        SystemEvent = 8,
+        [MyDisplayNameAttribute("Cообщения паспорта")]
+        PassportEvent = 16,
+    }
+
+    public enum NativePinTypes
+    {
+        /// <summary>
+        /// Values mirror native pin type codes, so they must not be renumbered.
+        /// </summary>
+        PT_PIN = 0,
+        PT_POUT = 1,
+        PT_PINGROUP = 2,
+        PT_POUTGROUP = 3,
+        PT_GROUP = 4,
+        PT_EVENT = 5,
+        PT_PARSER = 6,
+        PT_NOTHING = 7,
+    }
+
+    [Flags]
+    public enum ReceiveValueFlags : uint
+    {
+        /// <summary>
+        /// Single bits that may be combined; the composite values below are unions of these bits.
+        /// </summary>
+        rvfNotSource = 1,
+        rvfNotCheckEnable = 2,
+        rvfNotPush = 4,
+        rvfOverwriteNull = 8,
+        rvfNotArchiving = 16,
+        rvfOnlyArchiving = 32,
+        rvfNotNotify = 64,
+        rvfValueChanged = 128,
+        rvfNotFireEvents = 256,
+        rvfNotCallPinReceive = 512,
+        rfIgnoreChangedOnlyOnValueChange = 1024,
+        /// <summary>
+        /// Equals 3, the union of rvfNotSource and rvfNotCheckEnable.
+        /// </summary>
+        rvfDirectReceive = rvfNotSource | rvfNotCheckEnable,
+        /// <summary>
+        /// Equals 1 | 2 | 8 | 16 | 256 = 283.
+        /// </summary>
+        rvfSyncFromMaster = rvfNotSource | rvfNotCheckEnable | rvfOverwriteNull | rvfNotArchiving | rvfNotFireEvents,
+    }
+
+    [Flags]
+    public enum ThreadsStateFlags : uint
+    {
+        NoExecutingTasks = 1,
+        NoRunningThreads = 2,
+    }
+}

@@ -1,0 +1,10 @@
+namespace SelbeLia.Logging
+{
+    public interface ILogger
+    {
+        /// <summary>
+        /// Writes a single text message to the log.
+        /// </summary>
+        void Message(string message);
+    }
+}

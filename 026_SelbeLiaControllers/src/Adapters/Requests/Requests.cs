@@ -1,0 +1,13 @@
+namespace SelbeLia.Controllers.Adapters.Requests
+{
+    /// <summary>
+    /// Empty marker base class for requests.
+    /// </summary>
+    public class BaseRequest
+    {
+    }
+
+    public class TypedValueRequest: BaseRequest
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using AlvaVio.Framework.Core.Services.Project.VersionConverter;
+using AlvaVio.Library.Persistence;
+using SelbeLia.Controllers.Services.Project.VersionConverter.Persistance;
+
+namespace SelbeLia.Controllers.Services.Project.VersionConverter
+{
+    /// <summary>
+    /// SelbeLiaProjectVersionConverterServiceConfig
+    /// </summary>
+    [SerializationType(SerializationType.Custom, typeof(SelbeLiaPersistProjectVersionConverterServiceConfig))]
+    public class SelbeLiaProjectVersionConverterServiceConfig : ProjectVersionConverterServiceConfig
+    {
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using SelbeLia.Controllers.RT.Drivers;
+using SelbeLia.Controllers.Services.ConfigurationService;
+
+namespace SelbeLia.Controllers.RT.Commands
+{
+	public class GetArchiveItemsCommand : SubscribeControlCommand
+	{
+		private readonly List<ItemSubscribtionEntry> _entries;
+		public GetArchiveItemsCommand(ControllerSession session, global::Controllers.RT.ControllerDriver driver, IEnumerable<ItemSubscribtionEntry> entries) : base(session, driver, CommandNumbers.SubscribeControlFunc.GetArchiveItems)
+		{
+            _entries = new List<ItemSubscribtionEntry>();
+            var maxLen = driver.Manager.Ability.MaxContextSize;
+            int pos = _request.Count;
+            // Placeholder for the item count, patched after the loop.
+            AddBytesToCommand((short)0);
+            short count = 0;
+			foreach (var entry in entries)
+            {
+                // The task byte is added before the size check, so a rejected item still leaves
+                // its task byte in the request.
+                AddBytesToCommand((byte)entry.ItemDef.TaskIndex);
+                var defBytes = _session.SubscribeControlDriver.ComplexDataExchangeProtocol.GetItemDefCommandBytes(entry.ItemDef, entry.Hash);
+                if (_request.Count + defBytes.Length + 4 > maxLen)
+                {
+                    break;
+                }
+				AddBytesToCommand(defBytes);
+				_entries.Add(entry);
+				count++;
+			}
+			_request[pos] = (byte)count;
+			_request[pos + 1] = (byte)(count / 256);
+			AddCrcToMessage();
+			// Each item answers with a status byte and a 4-byte id; 5 covers the header and CRC.
+			_replyMessageLength = 5 + 5 * count;// не нулевые байты в ответе контроллера(статус + ид)
+		}
+
+		public List<ItemSubscribtionEntry> Entries => _entries;
+
+		protected override bool ProcessResult()
+		{
+			for (var i = 0; i < _entries.Count; i++)
+			{
+				var status = ReplyMessage[3 + i * 5]; // Status
+				// Only successful items get a new id; the others keep the id they had.
+				if (status == 0)
+				{
+					_entries[i].ItemSubscribtionId = BitConverter.ToInt32(ReplyMessage, 3 + i * 5 + 1);
+				}
+			}
+			return true;
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using AlvaVio.Framework.Core.Services;
+using AlvaVio.Framework.Core.Services.Item;
+using AlvaVio.Library.Persistence;
+using SelbeLia.Controllers.UI.Services.Protocols.Persistance;
+
+namespace SelbeLia.Controllers.UI.Services.Protocols.OpcDaProtocolUI
+{
+    /// <summary>
+    ///     Серивис OPCDAProtocolUI.
+    /// </summary>
+    [SerializationType(SerializationType.ImplicitIo, typeof(PersistOpcDaProtocolUIServiceConfig))]
+    public class OpcDAProtocolUIServiceConfig : ItemServiceConfig
+    {
+    }
+}

@@ -1,0 +1,15 @@
+namespace SelbeLia.Scheme.Helper
+{
+    /// <summary>
+    /// Тип задачи.
+    /// </summary>
+    public enum ItemTaskType
+    {
+        /// <summary>
+        /// Kind of task that an item runs in.
+        /// </summary>
+        ControllerTask,
+        ScreenTask,
+        ScreenProtocolTask
+    }
+}

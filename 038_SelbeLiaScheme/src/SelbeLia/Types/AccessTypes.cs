@@ -1,0 +1,15 @@
+namespace SelbeLia.Types
+{
+    /// <summary>
+    /// Направление доступа переменной.
+    /// </summary>
+    public enum AccessTypes
+    {
+        /// <summary>
+        /// Explicit values keep the stored numbers stable if members are reordered.
+        /// </summary>
+        Input  = 0,
+        Output = 1,
+        InOut  = 2,
+    }
+}

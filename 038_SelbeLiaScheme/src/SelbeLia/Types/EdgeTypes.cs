@@ -1,0 +1,19 @@
+using System.ComponentModel.DataAnnotations;
+using AlvaVio.Framework.Core.DataModel.Types;
+using AlvaVio.Library.Localization;
+
+namespace SelbeLia.Types
+{
+    /// <summary>
+    /// Тип фронта для P и Trig модификаторов.
+    /// </summary>
+    public enum EdgeTypes
+    {
+        /// <summary>
+        /// NONE is 0, the default value when no edge is set.
+        /// </summary>
+        NONE,
+        R_EDGE,
+        F_EDGE
+    }
+}

@@ -1,0 +1,18 @@
+using AlvaVio.Framework.Core.DataModel;
+using AlvaVio.Framework.Core.Services.Base;
+using AlvaVio.Framework.Core.Services.Base.Diagnostic;
+using AlvaVio.Framework.Core.Services.Configurations;
+using AlvaVio.Framework.UI.Services.Visual.Document.Persistance;
+using AlvaVio.Library.Persistence;
+using SelbeLia.Scheme.Services.Persistance;
+
+namespace SelbeLia.Scheme.Services
+{
+    /// <summary>
+    /// Конфигурация сервиса проверки схем.
+    /// </summary>
+    [SerializationTypeAttribute(SerializationType.Persist, typeof(PersistSchemeCheckingServiceConfig))]
+    public class SchemeCheckingServiceConfig : ServiceBaseConfig
+    {
+    }
+}

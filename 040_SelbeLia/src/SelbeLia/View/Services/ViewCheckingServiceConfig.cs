@@ -1,0 +1,15 @@
+using AlvaVio.Framework.Core.Services.Base;
+using AlvaVio.Library.Persistence;
+using SelbeLia.View.Services.Persistance;
+
+namespace SelbeLia.View.Services
+{
+    /// <summary>
+    /// Конфигурация сервиса ViewCheckingService
+    /// </summary>
+    [SerializationType(SerializationType.Xaml, typeof(PersistViewCheckingServiceConfig))]
+    public class ViewCheckingServiceConfig : ServiceBaseConfig
+    {
+
+    }
+}

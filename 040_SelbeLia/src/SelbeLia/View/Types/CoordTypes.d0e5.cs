@@ -1,0 +1,26 @@
+using AlvaVio.Library.Localization;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+
+
+namespace SelbeLia.View.Types
+{
+    /// <summary>
+    /// Members have implicit values Pixel = 0 and Relative = 1, so reordering them changes what
+    /// stored numeric values mean.
+    /// </summary>
+    [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    public enum CoordTypes
+    {
+        /// <summary>
+        /// Абсолютные единицы.
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Resources), Name = "CoordTypes_Pixel_Абсолютные")]
+        Pixel,
+        /// <summary>
+        /// Относительные единицы.
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Resources), Name = "CoordTypes_Relative_Относительные")]
+        Relative,
+    }
+}

@@ -1,0 +1,18 @@
+using AlvaVio.Framework.UI;
+using System.Windows;
+using System.Windows.Controls;
+using XamlTune;
+
+namespace SelbeLia.View.UI.Toolbars
+{
+	public class PreviewToolbar : Control
+	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PreviewToolbar" /> class.
+		/// </summary>
+		static PreviewToolbar ()
+		{
+			FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(PreviewToolbar), new FrameworkPropertyMetadata(typeof(PreviewToolbar)));
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace BelvaLia.Interpreters.Core.Elements.Charts
+{
+    /// <summary>
+    /// Adds no members; all state and behaviour come from ShapeElement.
+    /// </summary>
+    public class TrendElement : ShapeElement
+    {
+        public TrendElement()
+        {
+        }
+    }
+}

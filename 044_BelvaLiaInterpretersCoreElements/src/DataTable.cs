@@ -1,0 +1,1 @@
+namespace BelvaLia.Interpreters.Core.Elements{public class DataTable:ShapeElement{public DataTable(){}}}

@@ -1,0 +1,14 @@
+namespace BelvaLia.Interpreters.Core.Elements
+{
+    /// <summary>
+    /// A shape that hosts other content, identified by its target.
+    /// </summary>
+    public class FrameElement : ShapeElement
+    {
+        public string Target { get; set; }
+        public FrameElement() : base()
+        {
+
+        }
+    }
+}

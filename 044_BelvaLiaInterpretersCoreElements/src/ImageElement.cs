@@ -1,0 +1,12 @@
+namespace BelvaLia.Interpreters.Core.Elements
+{
+    /// <summary>
+    /// A shape element that shows an image.
+    /// </summary>
+    public class ImageElement : ShapeElement
+    {
+        public ImageElement() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace BelvaLia.Interpreters.Core.Elements
+{
+    /// <summary>
+    /// A checkable button that toggles its state.
+    /// </summary>
+    public class ToggleButtonElement : CheckableShapeElement
+    {
+        public ToggleButtonElement() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SoltaRio.Shared.CommonSettings.Endpoints
+{
+    /// <summary>
+    /// Name is the lookup key within a settings section.
+    /// </summary>
+    public interface IUserSetting
+    {
+        string Name { get; }
+    }
+}

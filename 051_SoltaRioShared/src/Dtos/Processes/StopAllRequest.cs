@@ -1,0 +1,15 @@
+using SoltaRio.Shared.Interfaces;
+using System.Runtime.Serialization;
+
+namespace SoltaRio.Shared.Dtos.Processes
+{
+    /// <summary>
+    /// Asks the service to stop all managed processes; only the token is sent.
+    /// </summary>
+    [DataContract]
+    public class StopAllRequest : IWcfRequest
+    {
+        [DataMember]
+        public string Token { get; set; }
+    }
+}

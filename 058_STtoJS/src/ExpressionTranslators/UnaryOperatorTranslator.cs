@@ -1,0 +1,36 @@
+using TranslatorST.Expression;
+using TranslatorST.Scanner.Lexeme;
+
+
+namespace STtoJS.ExpressionTranslators
+{
+    public class UnaryOperatorTranslator : IExpressionTranslator
+    {
+        private readonly UnaryOperator UnaryOperator;
+        public UnaryOperatorTranslator(UnaryOperator unaryOperator)
+        {
+            UnaryOperator = unaryOperator;
+        }
+
+        public string Translate()
+        {
+          
+            if (UnaryOperator.Op == FixedLexeme.Not)
+            {
+                
+                // A constant that converts to a boolean is negated inline, and every other NOT
+                // operand goes through the unary function call.
+                if (UnaryOperator.Expression is Value)
+                {
+                    Value value = (Value) UnaryOperator.Expression;
+                    if (value.AsBool() != null)
+                        return "not " + value.AsBool().ExpressionTranslator.Translate();
+                }
+                return UnaryOperator.UnaryFuncInvocation.ExpressionTranslator.Translate();
+            }
+          
+            // Any operator other than NOT is treated as negation.
+            return "-" + UnaryOperator.Expression.ExpressionTranslator.Translate();
+        }
+    }
+}

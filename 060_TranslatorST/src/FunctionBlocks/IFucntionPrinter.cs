@@ -1,0 +1,10 @@
+namespace TranslatorST.FunctionBlocks
+{
+    /// <summary>
+    /// Emits the declaration of one function.
+    /// </summary>
+    public interface IFucntionPrinter
+    {
+        string DeclareFunction();
+    }
+}

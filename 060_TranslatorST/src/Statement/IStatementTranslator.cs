@@ -1,0 +1,10 @@
+namespace TranslatorST.Statement
+{
+    /// <summary>
+    /// Returns the target-language text for one statement.
+    /// </summary>
+    public interface IStatementTranslator
+    {
+        string Translate();
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+
+namespace TranslatorST.Var
+{ 
+    /// <summary>
+    /// The variable sections that a declaration can appear in.
+    /// </summary>
+    [Serializable]
+    public enum AccessEnum
+    {
+        Global, 
+        Input,
+        Output,
+        InputOutput, 
+        Local,
+        Temp, 
+        External                 
+    }
+
+    [Serializable]
+    public enum RetainEnum
+    {
+        /// <summary>
+        /// NONE is separate from NON_RETAIN.
+        /// </summary>
+        RETAIN,
+        NON_RETAIN,
+        CONSTANT, 
+        NONE
+    }
+}
