@@ -1,9 +1,6 @@
 using org.bn;
 using org.bn.attributes;
-using org.bn.attributes.constraints;
 using org.bn.coders;
-using org.bn.types;
-using org.bn.coders.ber;
 
 namespace MMS_ASN1_Model {
     public partial class ConfirmedServiceRequest : IASN1PreparedElement

@@ -1,6 +1,5 @@
 using org.bn;
 using org.bn.attributes;
-using org.bn.attributes.constraints;
 using org.bn.coders;
 
 namespace MMS_ASN1_Model

@@ -1,9 +1,7 @@
 namespace MMS_ASN1_Model
 {
 	using org.bn.attributes;
-	using org.bn.attributes.constraints;
 	using org.bn.coders;
-	using org.bn.coders.per;
 	using org.bn;
 
 

@@ -1,7 +1,6 @@
 using org.bn;
 using org.bn.coders;
 using org.bn.attributes;
-using org.bn.attributes.constraints;
 
 namespace MMS_ASN1_Model
 {

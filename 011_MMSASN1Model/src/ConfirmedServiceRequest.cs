@@ -1,4 +1,3 @@
-using org.bn.types;
 using org.bn.attributes;
 using org.bn.coders;
 using org.bn;

@@ -1,9 +1,6 @@
 using org.bn;
 using org.bn.attributes;
-using org.bn.attributes.constraints;
 using org.bn.coders;
-using org.bn.types;
-using AsnRuntime;
 
 namespace MMS_ASN1_Model
 {

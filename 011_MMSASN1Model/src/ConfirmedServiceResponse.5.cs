@@ -1,11 +1,6 @@
 using org.bn.attributes;
-using org.bn.types;
-using org.bn.attributes.constraints;
 using org.bn;
 using org.bn.coders;
-using org.bn.coders.provider;
-using org.bn.ctx;
-using org.bn.coders.der;
 namespace MMS_ASN1_Model
 {
 	public partial class ConfirmedServiceResponse : IASN1PreparedElement

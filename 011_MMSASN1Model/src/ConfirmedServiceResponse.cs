@@ -1,7 +1,5 @@
 using org.bn.attributes;
 using org.bn;
-using org.bn.types;
-using org.bn.attributes.constraints;
 namespace MMS_ASN1_Model{
 	public partial class ConfirmedServiceResponse : org.bn.coders.IASN1PreparedElement
 	{
