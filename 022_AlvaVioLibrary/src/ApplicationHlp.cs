@@ -420,6 +420,24 @@ namespace AlvaVio.Library
             get { return PathUtils.GetAssemblyDirectory(typeof (ApplicationHlp)); }
         }
         
+        public static Version AssemblyCurrentVersion
+        {
+            get { return Assembly.GetExecutingAssembly().GetName().Version; }
+        }
+
+        /// <summary>
+        /// Каталог протокола программы: каталог открытого лога, иначе sys_log рабочего каталога.
+        /// </summary>
+        public static string LogFolder
+        {
+            get
+            {
+                if (s_logFile != null)
+                    return Path.GetDirectoryName(s_logFile);
+                return Path.Combine(WorkingFolder, "sys_log");
+            }
+        }
+
         public static string AssemblyVersion
         {
             get

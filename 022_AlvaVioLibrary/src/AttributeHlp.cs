@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using AlvaVio.Library.Attributes;
-using SelbeLia.Resources;
 
 #endregion
 
@@ -17,12 +16,12 @@ namespace AlvaVio.Library
     /// <summary>
     /// Вспомогательные классы для работы с атрибутами свойств.
     /// </summary>
-    public class AttributeHlp
+    public static class AttributeHlp
     {
         /// <summary>
         /// Returns the first matching attribute, inherited ones included, or null.
         /// </summary>
-        public static object FindSingleAttribute(MemberInfo propertyInfo,
+        public static object FindSingleAttribute(this MemberInfo propertyInfo,
             Type attributeType)
         {
             var atts = propertyInfo.GetCustomAttributes(attributeType, true);

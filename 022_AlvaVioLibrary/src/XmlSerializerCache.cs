@@ -392,6 +392,17 @@ namespace AlvaVio.Library
         }
 
         /// <summary>
+        /// Saves an object to a new memory stream, positioned at its start for reading.
+        /// </summary>
+        public static MemoryStream SaveToStream(object obj)
+        {
+            var stream = new MemoryStream();
+            Save(obj, stream);
+            stream.Position = 0;
+            return stream;
+        }
+
+        /// <summary>
         /// Saves an object to a file that is isolated to this user and 
         /// this application / assembly. Overwrites file if it exists.
         /// </summary>

@@ -107,6 +107,11 @@ namespace SolreVel
 
                     //регистрируем TrayWcfServiceRequestHandlers как внутренний сервис
                     (SingletonBase<TrayBus, ITrayBus>.Instance as TrayBus).RegisterInstance(_wcfServiceHandlers);
+
+                    //открываем конечную точку, на которую служба шлет коды завершения процессов
+                    _clientNotificationWcfService = new TrayWcfNotificationService();
+                    _clientNotificationWcfHost = new TrayWcfNotificationHost(_clientNotificationWcfService, _suffix);
+                    _clientNotificationWcfHost.Open();
                 }
 
                 // Runs whether or not the service is enabled.

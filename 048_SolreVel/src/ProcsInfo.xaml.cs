@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Input;
 using SolreVel.Bus;
 using SolreVel.Common;
-using SolreVel.Enums;
 using SolreVel.Notifications;
 using SolreVel.Services.Logging;
 using SolreVel.Services.TitleRetrieving;

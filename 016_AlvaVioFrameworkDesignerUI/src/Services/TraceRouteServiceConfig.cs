@@ -8,7 +8,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
 	/// Saved and loaded through PersistConnectionServiceConfig, which copies every field below back
 	/// in RestoreObject.
 	/// </summary>
-	[SerializationType(SerializationType.Custom, typeof(PersistConnectionServiceConfig))]
+	[SerializationType(SerializationType.Xml, typeof(PersistConnectionServiceConfig))]
 	public class TraceRouteServiceConfig : ItemServiceConfig
 	{
 		public TraceRouteServiceConfig()

@@ -1059,7 +1059,7 @@ namespace AlvaVio.Library.CustomControls
                                 {
                                     if (Settings.VisibleColumns.Contains(col.SortPropertyName) ||
                                         Settings.VisibleColumns.Contains(col.DisplayName) ||
-                                        Settings.VisibleColumns.Contains(col.Settings.ViewDisplayName))
+                                        Settings.VisibleColumns.Contains(col.Settings.InitialDisplayName))
                                     {
                                         col.Settings.IsResizable = true;
                                         col.Width = col.Settings.Width;
@@ -1127,7 +1127,7 @@ namespace AlvaVio.Library.CustomControls
                             {
                                 if (Settings.VisibleColumns.Contains(col.SortPropertyName) ||
                                     Settings.VisibleColumns.Contains(col.DisplayName) ||
-                                    Settings.VisibleColumns.Contains(col.Settings.ViewDisplayName))
+                                    Settings.VisibleColumns.Contains(col.Settings.InitialDisplayName))
                                 {
                                     // IsChecked is set before the Checked handler is attached, so
                                     // restoring the saved state does not run it_Checked and add
@@ -1236,9 +1236,9 @@ namespace AlvaVio.Library.CustomControls
                         Settings.VisibleColumns.Remove(col.DisplayName);
                     }
 
-                    while (Settings.VisibleColumns.Contains(col.Settings.ViewDisplayName))
+                    while (Settings.VisibleColumns.Contains(col.Settings.InitialDisplayName))
                     {
-                        Settings.VisibleColumns.Remove(col.Settings.ViewDisplayName);
+                        Settings.VisibleColumns.Remove(col.Settings.InitialDisplayName);
                     }
                 }
             }

@@ -65,6 +65,19 @@ namespace AlvaVio.Library.Gui
         }
 
         /// <summary>
+        /// Показывает окно и ждет, обрабатывая сообщения, пока оно не закроется.
+        /// </summary>
+        public void DoModalLoop()
+        {
+            ShowWindow();
+            while (!IsDisposed && Visible)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
+        /// <summary>
         /// Скрывает окно вывода.
         /// </summary>
         public void CloseWindow()

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows;
-using AlvaVio.Library.CustomControls.TableEditorEx.Views;
 using AlvaVio.Library.Property.Inheritance;
 
 namespace AlvaVio.Library.Settings

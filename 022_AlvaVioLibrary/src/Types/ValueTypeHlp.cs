@@ -2,13 +2,13 @@ using System;
 
 namespace AlvaVio.Library.Types
 {
-    public class ValueTypeHlp
+    public static class ValueTypeHlp
     {
         /// <summary>
         /// Order matters. Boolean, Single and Double are primitive, so they must be tested before
         /// the IsPrimitive fallback. Char and IntPtr also fall into Integer.
         /// </summary>
-        public static ValueTypeGroup GetGroup(Type type)
+        public static ValueTypeGroup GetGroup(this Type type)
         {
             if (type == null)
                 return ValueTypeGroup.Empty;

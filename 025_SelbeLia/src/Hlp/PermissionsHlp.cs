@@ -261,7 +261,7 @@ namespace SelbeLia.Hlp
 		}
 	}
 
-	[SerializationType(SerializationType.Managed)]
+	[SerializationType(SerializationType.Xml)]
 	public class PersistPermissions
 	{
 		public PersistPermissions()
@@ -295,7 +295,7 @@ namespace SelbeLia.Hlp
 		[XmlArray]
 		public System.Collections.Generic.List<PersistPermission> PermissionsList;
 
-		[SerializationType(SerializationType.Managed)]
+		[SerializationType(SerializationType.Xml)]
 		public class PersistPermission
 		{
 			public PersistPermission()

@@ -453,7 +453,7 @@ namespace SelbeLia.Hlp
 		}
 	}
 
-	[SerializationType(SerializationType.Managed)]
+	[SerializationType(SerializationType.Xml)]
 	[PropertyAttribute("PropID", 25)]
 	public class PersistPosts : ItemSettingsBase<PersistPosts>
 	{
@@ -475,7 +475,7 @@ namespace SelbeLia.Hlp
 		[XmlArray]
 		public List<PersistPost> PostsList;
 
-		[SerializationType(SerializationType.Managed)]
+		[SerializationType(SerializationType.Xml)]
 		public class PersistPost
 		{
 			public PersistPost()

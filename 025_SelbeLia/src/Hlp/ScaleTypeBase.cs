@@ -20,10 +20,10 @@ namespace SelbeLia.Hlp
         {
             switch (ValueTypeHlp.GetGroup(type))
             {
-                case ValueTypeGroup.Int:
-                case ValueTypeGroup.Real:
+                case ValueTypeGroup.Integer:
+                case ValueTypeGroup.Float:
                     return EScaleType.SecalTypeAnalog;
-                case ValueTypeGroup.Bool:
+                case ValueTypeGroup.Boolean:
                     return EScaleType.SecalTypeDiscrete;
             }
             return EScaleType.SecalTypeOther;

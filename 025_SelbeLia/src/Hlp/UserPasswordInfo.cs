@@ -6,7 +6,7 @@ namespace SelbeLia.Hlp
 	/// <summary>
 	/// Stores the length of a password and whether it is complex, not the password itself.
 	/// </summary>
-	[SerializationType(SerializationType.Managed)]
+	[SerializationType(SerializationType.Xml)]
 	public class UserPasswordInfo
 	{
 		public UserPasswordInfo()

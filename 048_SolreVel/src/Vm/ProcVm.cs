@@ -31,7 +31,7 @@ namespace SolreVel.Vm
         IResponseHandler<ProjectDeleteFolderResponse>, IResponseHandler<ProjectExportFolderResponse>,
         IResponseHandler<ProjectImportFolderResponse>
     {
-        private readonly IDialogService _dialogService = new DialogService();
+        private IDialogService _dialogService;
         private OpenHmiCommand _OpenHmiCommand;
         private string _importToken = string.Empty;
         private string _exportToken = string.Empty;
@@ -175,6 +175,8 @@ namespace SolreVel.Vm
                 // CanShowProjInfo already blocks a null JsonString. This check also covers direct
                 // calls.
                 if (this.JsonString == null) return;
+                // Created on first use, so a row is made without loading the WPF dialog types.
+                _dialogService = _dialogService ?? new DialogService();
                 var view = new JsonView(this.JsonString, "Информация о проекте");
 
                 _dialogService.ShowDialog<bool>(view, (flag, x1) =>

@@ -13,7 +13,6 @@ using SoltaRio.Shared.Dtos.Processes;
 
 using SolreVel.Common;
 using SolreVel.Bus;
-using SoltaRio.Shared.Data.ClientProcs;
 
 
     /// <summary>

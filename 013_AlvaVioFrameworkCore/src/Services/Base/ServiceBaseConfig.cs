@@ -12,7 +12,7 @@ namespace AlvaVio.Framework.Core.Services.Base
     /// <summary>
     /// Базовый класс для описания конфигурации для сервиса типового объекта
     /// </summary>
-    [SerializationType(SerializationType.Custom, typeof(PersistServiceBaseConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistServiceBaseConfig))]
     public class ServiceBaseConfig
     {
         /// <summary>

@@ -11,7 +11,7 @@ namespace AlvaVio.Framework.Core.Services.Project {
     /// <summary>
     /// Stored as a dictionary through PersistProjectManagementServiceConfig.
     /// </summary>
-    [SerializationType(SerializationType.Dictionary, typeof(PersistProjectManagementServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistProjectManagementServiceConfig))]
     public class ProjectManagementServiceConfig : ServiceBaseConfig {
         public ItemType RootItemType;
         public StoreType DefaultStore;

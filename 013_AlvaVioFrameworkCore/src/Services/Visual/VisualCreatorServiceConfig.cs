@@ -9,7 +9,7 @@ using AlvaVio.Library.Persistence;
 
 namespace AlvaVio.Framework.Core.Services.Visual
 {
-    [SerializationType(SerializationType.Persistance, typeof(PersistVisualCreatorServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistVisualCreatorServiceConfig))]
     public class VisualCreatorServiceConfig : ServiceBaseConfig
     {
         //Настройки

@@ -40,7 +40,7 @@ namespace AlvaVio.Framework.Core.Services.Visual
     /// <summary>
     /// Persisted through PersistVisualServiceConfig.
     /// </summary>
-    [SerializationType(SerializationType.Persistance, typeof(PersistVisualServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistVisualServiceConfig))]
     public class VisualServiceConfig : ServiceBaseConfig
     {
     }

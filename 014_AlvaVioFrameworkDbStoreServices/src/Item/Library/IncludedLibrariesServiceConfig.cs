@@ -8,7 +8,7 @@ namespace AlvaVio.Framework.DbStore.Services.Item.Library
     /// Holds no settings of its own; the attribute ties it to its persistence type for
     /// serialization.
     /// </summary>
-    [SerializationType(SerializationType.Persistence, typeof(PersistIncludedLibrariesServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistIncludedLibrariesServiceConfig))]
     public class IncludedLibrariesServiceConfig : ItemServiceConfig
     {
     }

@@ -7,7 +7,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore {
   /// Persisted through PersistFirebirdStoreServiceConfig and adds no settings of its own to
   /// ServiceBaseConfig.
   /// </summary>
-  [SerializationType(SerializationType.Persist, typeof(PersistFirebirdStoreServiceConfig))]
+  [SerializationType(SerializationType.Xml, typeof(PersistFirebirdStoreServiceConfig))]
   public class FirebirdStoreServiceConfig : ServiceBaseConfig {
   }
 }

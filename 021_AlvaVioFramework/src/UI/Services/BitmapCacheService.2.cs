@@ -38,7 +38,7 @@ namespace AlvaVio.Framework.UI.Services
         }
     }
 
-    [SerializationType(SerializationType.XmlContentString, typeof(PersistBitmapCacheServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistBitmapCacheServiceConfig))]
     public class BitmapCacheServiceConfig : ServiceBaseConfig
     {
     }

@@ -324,7 +324,7 @@ namespace AlvaVio.Framework.UI.Services
         #endregion
     }
 
-    [SerializationType(SerializationType.XmlContentString, typeof(PersistFindServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistFindServiceConfig))]
     public class FindServiceConfig : ItemServiceConfig
     {
     }

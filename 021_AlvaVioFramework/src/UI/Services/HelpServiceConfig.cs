@@ -2,7 +2,7 @@ using AlvaVio.Library.Persistence;
 
 namespace AlvaVio.Framework.UI.Services
 {
-    [SerializationType(SerializationType.Binary, typeof(Persistance.PersistHelpServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(Persistance.PersistHelpServiceConfig))]
     public class HelpServiceConfig : Core.Services.Item.ItemServiceConfig
     {
     }

@@ -41,7 +41,7 @@ namespace AlvaVio.Framework.UI.Services
         }
     }
 
-    [SerializationType(SerializationType.Binary, typeof(PersistLinksRecoveryDialogServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistLinksRecoveryDialogServiceConfig))]
     public class LinksRecoveryDialogServiceConfig : AlvaVio.Framework.Core.Services.Base.ServiceBaseConfig
     {
         public AlvaVio.Framework.Core.DataModel.Types.LinkType[] LinkTypes;

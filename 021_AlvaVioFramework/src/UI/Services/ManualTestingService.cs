@@ -55,7 +55,7 @@ namespace AlvaVio.Framework.UI.Services
     }
 
 
-    [SerializationType(SerializationType.Binary, typeof(Persistance.PersistManualTestingServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(Persistance.PersistManualTestingServiceConfig))]
     public class ManualTestingServiceConfig : Core.Services.Base.ServiceBaseConfig
     {
     }

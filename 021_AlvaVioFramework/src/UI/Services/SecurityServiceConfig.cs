@@ -2,7 +2,7 @@ using AlvaVio.Library.Persistence;
 
 namespace AlvaVio.Framework.UI.Services
 {
-    [SerializationType(SerializationType.Binary, typeof(Persistance.PersistSecurityServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(Persistance.PersistSecurityServiceConfig))]
     public class SecurityServiceConfig : Core.Services.Item.ItemServiceConfig
     {
     }

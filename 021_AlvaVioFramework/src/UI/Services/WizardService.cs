@@ -21,7 +21,7 @@ namespace AlvaVio.Framework.UI.Services
     /// <summary>
     /// Each entry in Wizards becomes one submenu command of the OpenWizard command.
     /// </summary>
-    [SerializationType(SerializationType.XmlContentString, typeof(PersistWizardServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistWizardServiceConfig))]
     public class WizardServiceConfig : ItemServiceConfig
     {
         public List<WizardConfig> Wizards

@@ -1,5 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
+using FORMATETC = System.Runtime.InteropServices.ComTypes.FORMATETC;
+using STGMEDIUM = System.Runtime.InteropServices.ComTypes.STGMEDIUM;
 
 namespace AlvaVio.Library.Interop.WinAPI
 {

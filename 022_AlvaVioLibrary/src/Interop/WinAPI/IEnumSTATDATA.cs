@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using STATDATA = System.Runtime.InteropServices.ComTypes.STATDATA;
 
 
 namespace AlvaVio.Library.Interop.WinAPI

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using FORMATETC = System.Runtime.InteropServices.ComTypes.FORMATETC;
 
 namespace AlvaVio.Library.Interop.WinAPI
 {

@@ -158,6 +158,14 @@ namespace AlvaVio.Library.Property.Inheritance
 		protected readonly Dictionary<PropertyDescriptor, InheritPropertyDescriptor> InheritDict = new Dictionary<PropertyDescriptor, InheritPropertyDescriptor>();
 		readonly Dictionary<PropertyDescriptor, HandlerClass> HandlerValues = new Dictionary<PropertyDescriptor, HandlerClass>();
 
+		/// <summary>
+		/// Видимость свойства, заданная для владельца; Undefined - не задана, решает флаг visible.
+		/// </summary>
+		protected virtual PropertyVisibility IsPropertyVisible(object owner, string typeName, string propertyName)
+		{
+			return PropertyVisibility.Undefined;
+		}
+
 		protected void SetPropertyVisibility(object Owner, List<PropertyDescriptor> itemProperties, Type t, PropertyDescriptor pd, bool visible)
 		{
 			BrowsableAttribute browsable = pd.Attributes[BrowsableType] as BrowsableAttribute;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
 using System.Windows;
-using AlvaVio.Resources;
 
 namespace AlvaVio.Library.Property.Inheritance
 {

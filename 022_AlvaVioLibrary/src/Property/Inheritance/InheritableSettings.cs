@@ -1,7 +1,5 @@
 using System.ComponentModel;
 using System.Windows;
-using AlvaVio.Library.Property.VisualTreeHelpers;
-using AlvaVio.Library.Property.History;
 
 namespace AlvaVio.Library.Property.Inheritance
 {

@@ -17,7 +17,7 @@ namespace SelbeLia.Hlp.Settings
     /// <remarks>
     ///   Данный класс должен находиться в том же ассемблее, что и <see cref = "ImportProjectSettings" />.
     /// </remarks>
-    [SerializationType(SerializationType.Properties), Property("PropID", 0x11)]
+    [SerializationType(SerializationType.Xml), Property("PropID", 0x11)]
     public class PersistImportProjectSettings : ItemInheritableSettingsBase<PersistImportProjectSettings>
     {
         /// <summary>

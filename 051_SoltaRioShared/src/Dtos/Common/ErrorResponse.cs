@@ -7,7 +7,7 @@ namespace SoltaRio.Shared.Dtos.Common
     /// Sent in place of a normal response when a request fails.
     /// </summary>
     [DataContract]
-    public class ErrorResponse : IWcfResponse
+    public class ErrorResponse : IWcfResponse, INotification
     {
         [DataMember]
         public string Token { get; set; }

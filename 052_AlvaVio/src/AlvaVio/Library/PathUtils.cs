@@ -68,6 +68,20 @@ namespace AlvaVio.Library
                     Directory.CreateDirectory(Path.GetDirectoryName(fileName));
         }
 
+        /// <summary>
+        /// Каталог запущенной программы (входной сборки; без нее - базовый каталог домена).
+        /// </summary>
+        public static string ExecutableDirectory
+        {
+            get
+            {
+                var entry = System.Reflection.Assembly.GetEntryAssembly();
+                if (entry != null && !string.IsNullOrEmpty(entry.Location))
+                    return Path.GetDirectoryName(entry.Location);
+                return AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
+            }
+        }
+
         public static string GetAssemblyDirectory(Type type)
         {
             return Path.GetDirectoryName(type.Assembly.Location);

@@ -191,7 +191,7 @@ namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
 					// one, otherwise from the service type itself.
 					Type persistType2 = serviceDefinition != null && serviceDefinition.SettingsType != null ? serviceDefinition.SettingsType : kendoGridService;
 					var serializationTypeAttribute = (SerializationTypeAttribute)Attribute.GetCustomAttribute(persistType2, typeof(SerializationTypeAttribute));
-					if (serializationTypeAttribute != null && serializationTypeAttribute.Type == SerializationType.CustomClass)
+					if (serializationTypeAttribute != null && serializationTypeAttribute.Type == SerializationType.Xml)
 					{
 						var serviceConfig = SaveItemCustomService(serviceItem, serializationTypeAttribute.PersistClassType ?? persistType2);
 						persistType.OtherElements.Add(SaveServiceConfigToXml(serviceConfig, serviceItem.RefName));

@@ -26,7 +26,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Commands
     /// <summary>
     /// Параметры сервиса ItemCommandsPresenter.
     /// </summary>
-    [SerializationType(SerializationType.XML, typeof(PersistItemCommandsPresenterServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistItemCommandsPresenterServiceConfig))]
     public class ItemCommandsPresenterServiceConfig : ServiceBaseConfig
     {
         public MergedCommand[] MergedCommands { get; set; }

@@ -23,7 +23,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance
 	/// PersistInheritorItemServiceConfig, and StaticInit then wires the links and inheritor
 	/// registrations it needs.
 	/// </summary>
-	[SerializationType(SerializationType.Persist, typeof(PersistInheritorItemServiceConfig))]
+	[SerializationType(SerializationType.Xml, typeof(PersistInheritorItemServiceConfig))]
 	public class InheritorItemServiceConfig : ItemServiceConfig
 	{
 		/// <summary>

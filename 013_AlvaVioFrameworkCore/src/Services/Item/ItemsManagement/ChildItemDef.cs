@@ -383,7 +383,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
         /// Коллекция определений свойств для создания дочернего объекта
         /// </summary>
         [Persistent(
-             XmlItemName = "Property", XmlName = "Properties",
+             XmlItemName = "Property", Name = "Properties",
              SerializeDefaultValue = DefaultValuePersistence.Hide, DefaultValue = new object[0])]
         [ResourceHelper(Name = "ItemsDisplayName", ResourceTag = "ChildItemDef")]
         [ResourceHelper(Name = "ItemsDescription", ResourceTag = "ChildItemDef")]

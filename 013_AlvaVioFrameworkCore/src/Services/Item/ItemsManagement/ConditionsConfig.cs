@@ -17,7 +17,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
     /// Предоставляет конфигурацию сервиса условий для типа элемента
     /// </summary>
     [ResourceHelper(typeof(LocalizeConst))]
-    [SerializationType(SerializationType.Surrogate, typeof(PersistConditionsConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistConditionsConfig))]
     public class ConditionsConfig : ItemServiceConfig
     {
         /// <summary>

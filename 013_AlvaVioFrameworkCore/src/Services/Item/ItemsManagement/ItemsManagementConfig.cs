@@ -14,7 +14,7 @@ using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers;
 
 namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
 {
-    [SerializationType(SerializationType.Inplace, typeof(PersistItemsManagementConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistItemsManagementConfig))]
     public class ItemsManagementConfig : ItemServiceConfig
     {
         public bool CanAddGroupItem = true;

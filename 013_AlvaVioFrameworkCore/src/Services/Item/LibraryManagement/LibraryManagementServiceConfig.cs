@@ -8,7 +8,7 @@ namespace AlvaVio.Framework.Core.Services.Item.LibraryManagement
     /// <summary>
     /// Параметры сервиса LibraryManagementService.
     /// </summary>
-    [SerializationType(SerializationType.XML, typeof(Persistance.PersistLibraryManagementServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(Persistance.PersistLibraryManagementServiceConfig))]
     public class LibraryManagementServiceConfig : ItemServiceConfig
     {
         /// <summary>

@@ -7,7 +7,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Theme
     /// <summary>
     /// Конфигурация сервиса тем.
     /// </summary>
-    [SerializationTypeAttribute(SerializationType.Private, typeof(PersistThemeServiceConfig))]
+    [SerializationTypeAttribute(SerializationType.Xml, typeof(PersistThemeServiceConfig))]
     public class ThemeServiceConfig : ItemServiceConfig
     {
         /// <summary>

@@ -8,7 +8,7 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard
     /// <summary>
     /// Holds no settings of its own; persistence goes through PersistClipboardServiceConfig.
     /// </summary>
-    [SerializationType(SerializationType.Privileged, typeof(PersistClipboardServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistClipboardServiceConfig))]
     public class ClipboardServiceConfig : ServiceBaseConfig
     {
     }

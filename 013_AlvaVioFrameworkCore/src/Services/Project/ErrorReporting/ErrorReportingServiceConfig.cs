@@ -8,7 +8,7 @@ namespace AlvaVio.Framework.Core.Services.Project.ErrorReporting
     /// Serialized as XML through PersistErrorReportingServiceConfig; it has no settings beyond the
     /// base config.
     /// </summary>
-    [SerializationType(SerializationType.Xmlable, typeof(PersistErrorReportingServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistErrorReportingServiceConfig))]
     public class ErrorReportingServiceConfig : ServiceBaseConfig
     {
     }

@@ -9,7 +9,7 @@ namespace SelbeLia.Scheme.Services {
   /// Persisted through PersistLibraryReferenceServiceConfig, so a field added here is only saved if
   /// that type handles it.
   /// </summary>
-  [SerializationType(SerializationType.Persist, typeof(PersistLibraryReferenceServiceConfig))]
+  [SerializationType(SerializationType.Xml, typeof(PersistLibraryReferenceServiceConfig))]
   public class LibraryReferenceServiceConfig : ItemServiceConfig {
     public ProjectType        LibraryProjectType;
     public string             NestedLibrariesRefName       = "LibraryRoot";

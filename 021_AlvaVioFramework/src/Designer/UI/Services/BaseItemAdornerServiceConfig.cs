@@ -22,7 +22,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
   /// Persisted through PersistBaseItemAdornerServiceConfig, which fills Decorators and RedirectPath
   /// on restore.
   /// </summary>
-  [SerializationType(SerializationType.Content, typeof(PersistBaseItemAdornerServiceConfig))]
+  [SerializationType(SerializationType.Xml, typeof(PersistBaseItemAdornerServiceConfig))]
   public class BaseItemAdornerServiceConfig : ItemServiceConfig
   {
     public PersistBaseDecorator[] Decorators;

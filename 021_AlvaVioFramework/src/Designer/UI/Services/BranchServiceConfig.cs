@@ -8,7 +8,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
     /// Runtime config for the branch service; saving and loading go through
     /// PersistBranchServiceConfig as named in the attribute.
     /// </summary>
-    [SerializationType(SerializationType.Renew, typeof(PersistBranchServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistBranchServiceConfig))]
     public class BranchServiceConfig : ItemServiceConfig
     {
     }

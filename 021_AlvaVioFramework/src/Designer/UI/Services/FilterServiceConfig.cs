@@ -7,7 +7,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
     /// <summary>
     /// Persisted through PersistFilterServiceConfig as named in the attribute.
     /// </summary>
-    [SerializationType(SerializationType.Renew, typeof(PersistFilterServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistFilterServiceConfig))]
     public class FilterServiceConfig : ItemServiceConfig
     {
     }

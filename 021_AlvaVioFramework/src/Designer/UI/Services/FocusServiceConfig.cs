@@ -7,7 +7,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
     /// <summary>
     /// Persisted through PersistFocusServiceConfig as named in the attribute.
     /// </summary>
-    [SerializationType(SerializationType.Renew, typeof(PersistFocusServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistFocusServiceConfig))]
     public class FocusServiceConfig : ItemServiceConfig
     {
     }

@@ -6,7 +6,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
     /// <summary>
     /// Persisted through PersistItemHoverAdornerServiceConfig as named in the attribute.
     /// </summary>
-    [SerializationType(SerializationType.Renew, typeof(PersistItemHoverAdornerServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistItemHoverAdornerServiceConfig))]
     public class ItemHoverAdornerServiceConfig : BaseItemAdornerServiceConfig
     {
     }

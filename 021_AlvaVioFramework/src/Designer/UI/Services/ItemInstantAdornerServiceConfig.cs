@@ -7,7 +7,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
     /// Saved and restored through PersistItemInstantAdornerServiceConfig, which is named in the
     /// attribute.
     /// </summary>
-    [SerializationType(SerializationType.Renew, typeof(PersistItemInstantAdornerServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistItemInstantAdornerServiceConfig))]
     public class ItemInstantAdornerServiceConfig : BaseItemAdornerServiceConfig
     {
     }

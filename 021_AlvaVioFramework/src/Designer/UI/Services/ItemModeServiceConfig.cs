@@ -12,7 +12,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
     /// Saved and restored through PersistItemModeServiceConfig; that type must be able to carry
     /// RTServices.
     /// </summary>
-    [SerializationType(SerializationType.Renew, typeof(PersistItemModeServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistItemModeServiceConfig))]
     public class ItemModeServiceConfig : ItemServiceConfig
     {
         /// <summary>

@@ -6,7 +6,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
     /// <summary>
     /// Persisted through PersistItemSelectAdornerServiceConfig as named in the attribute.
     /// </summary>
-    [SerializationType(SerializationType.Renew, typeof(PersistItemSelectAdornerServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistItemSelectAdornerServiceConfig))]
     public class ItemSelectAdornerServiceConfig : BaseItemAdornerServiceConfig
     {
     }

@@ -13,7 +13,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
     /// <summary>
 	///     Конфигурация сервиса.
 	/// </summary> 
-    [SerializationType(SerializationType.Custom, (typeof(PersistItemSelectionServiceConfig)))]
+    [SerializationType(SerializationType.Xml, (typeof(PersistItemSelectionServiceConfig)))]
 	public class ItemSelectionServiceConfig : ServiceBaseConfig
 	{
 

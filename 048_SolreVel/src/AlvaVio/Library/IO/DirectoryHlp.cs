@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace AlvaVio.Library.IO
 {
-    public class DirectoryHlp
+    public partial class DirectoryHlp
     {
         public static void Copy(string source, string dest, string excludeFiles)
         {

@@ -1,0 +1,55 @@
+using System;
+using System.Globalization;
+using System.Resources;
+using System.Threading;
+
+namespace AlvaVio.Library.LanguageService
+{
+    /// <summary>
+    /// Язык интерфейса и локализованные строки по ключу (например "ST.SemanticError.UnknownVar").
+    /// Нейтральный язык ресурсов - русский.
+    /// </summary>
+    public static class LanguageService
+    {
+        private static readonly ResourceManager Strings = new ResourceManager(typeof(LanguageService));
+
+        private static CultureInfo _currentLanguage;
+
+        public static readonly CultureInfo NeutralCulture = new CultureInfo("ru");
+
+        public static event EventHandler LanguageChanged;
+
+        /// <summary>
+        /// Текущий язык; до первой установки - язык интерфейса потока.
+        /// </summary>
+        public static CultureInfo CurrentLanguage
+        {
+            get { return _currentLanguage ?? Thread.CurrentThread.CurrentUICulture; }
+            set
+            {
+                _currentLanguage = value;
+                Thread.CurrentThread.CurrentUICulture = value;
+                CultureInfo.DefaultThreadCurrentUICulture = value;
+                LanguageChanged?.Invoke(null, EventArgs.Empty);
+            }
+        }
+
+        public static bool IsDefaultCulture
+        {
+            get { return CurrentLanguage.TwoLetterISOLanguageName == NeutralCulture.TwoLetterISOLanguageName; }
+        }
+
+        public static bool IsEnglishCulture
+        {
+            get { return CurrentLanguage.TwoLetterISOLanguageName == "en"; }
+        }
+
+        /// <summary>
+        /// Строка по ключу на текущем языке; неизвестный ключ возвращается как есть.
+        /// </summary>
+        public static string GetString(string key)
+        {
+            return Strings.GetString(key, CurrentLanguage) ?? key;
+        }
+    }
+}

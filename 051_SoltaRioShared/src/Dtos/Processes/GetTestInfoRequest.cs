@@ -1,0 +1,12 @@
+using SoltaRio.Shared.Interfaces;
+using System.Runtime.Serialization;
+
+namespace SoltaRio.Shared.Dtos.Processes
+{
+    [DataContract]
+    public class GetTestInfoRequest : IWcfRequest
+    {
+        [DataMember]
+        public string Token { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace SoltaRio.Shared.Interfaces
+{
+  /// <summary>
+  /// Marks the types the service sends back for a request.
+  /// </summary>
+  public interface IWcfResponse {
+  }
+}
