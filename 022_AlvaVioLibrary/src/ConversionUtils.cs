@@ -10,7 +10,7 @@ namespace AlvaVio.Library
         /// <summary>
         /// Приведение значения (в том числе из БД) к типу T: null и DBNull дают default(T).
         /// </summary>
-        public static T Convert<T>(object value)
+        public static T Convert<T>(this object value)
         {
             return (T) Convert(value, typeof(T));
         }

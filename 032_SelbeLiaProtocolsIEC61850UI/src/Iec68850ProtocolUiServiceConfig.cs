@@ -7,7 +7,7 @@ namespace SelbeLia.Protocols.IEC61850.UI
     /// <summary>
     /// Stored through XML serialization as PersistIec68850ProtocolUiServiceConfig.
     /// </summary>
-    [SerializationType(SerializationType.XmlSerialization, typeof(PersistIec68850ProtocolUiServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistIec68850ProtocolUiServiceConfig))]
     public class Iec68850ProtocolUiServiceConfig : ItemServiceConfig
     {
     }

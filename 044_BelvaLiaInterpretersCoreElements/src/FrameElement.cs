@@ -6,6 +6,7 @@ namespace BelvaLia.Interpreters.Core.Elements
     public class FrameElement : ShapeElement
     {
         public string Target { get; set; }
+        public string DataSource { get; set; }
         public FrameElement() : base()
         {
 

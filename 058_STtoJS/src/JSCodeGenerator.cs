@@ -6,6 +6,7 @@ using TranslatorST.FunctionBlocks;
 using TranslatorST.Metadata;
 using TranslatorST.Parser;
 using TranslatorST.Var;
+using AlvaVio.Library.LanguageService;
 
 namespace STtoJS
 {
@@ -127,12 +128,12 @@ namespace STtoJS
 				{
 					// FunctionalInput and InOut fall into both branches, so those parameters are
 					// written to both maps.
-					if (varMetadata.Access == AccessEnum.Output || varMetadata.Access == AccessEnum.FunctionalInput || varMetadata.Access == AccessEnum.InOut)
+					if (varMetadata.Access == AccessEnum.Output || varMetadata.Access == AccessEnum.FunctionalInput || varMetadata.Access == AccessEnum.InputOutput)
 					{
 						AllCode.AppendLine(string.Format("self.outputParams['{0}'] =  {{}};", fbPrefix + "." + varMetadata.Name));
 					}
 
-					if (varMetadata.Access == AccessEnum.Input || varMetadata.Access == AccessEnum.FunctionalInput || varMetadata.Access == AccessEnum.InOut)
+					if (varMetadata.Access == AccessEnum.Input || varMetadata.Access == AccessEnum.FunctionalInput || varMetadata.Access == AccessEnum.InputOutput)
 					{
 						AllCode.AppendLine(string.Format("self.inputParams['{0}'] =  {{}};", fbPrefix + "." + varMetadata.Name));
 					}

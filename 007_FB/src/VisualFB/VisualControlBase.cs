@@ -186,7 +186,7 @@ namespace FB.VisualFB
                     SetStyle(ControlStyles.UserPaint | ControlStyles.Opaque | ControlStyles.AllPaintingInWmPaint, true);
                     if (IsHandleCreated)
                     {
-                        AlvaVio.Library.Interop.Win32.User32.SetWindowExStyle(Handle, AlvaVio.Library.Interop.Win32.User32.WindowExStyles.Transparent, true);
+                        AlvaVio.Library.Interop.Win32.User32.SetWindowExStyle(Handle, AlvaVio.Library.Interop.Win32.User32.WindowExStyles.WS_EX_TRANSPARENT, true);
                     }
                 }
                 else if (base.BackColor == Color.Transparent)
@@ -194,7 +194,7 @@ namespace FB.VisualFB
                     SetStyle(ControlStyles.Opaque, false);
                     if (IsHandleCreated)
                     {
-                        AlvaVio.Library.Interop.Win32.User32.SetWindowExStyle(Handle, AlvaVio.Library.Interop.Win32.User32.WindowExStyles.Transparent, false);
+                        AlvaVio.Library.Interop.Win32.User32.SetWindowExStyle(Handle, AlvaVio.Library.Interop.Win32.User32.WindowExStyles.WS_EX_TRANSPARENT, false);
                     }
                 }
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using AlvaVio.Framework.UI.Services.Browse;
 using TranslatorST;
 using TranslatorST.Parser;
 using STtoLua;
@@ -51,7 +50,7 @@ END_PROGRAM";
 
                 // Translation and generation are only required to complete without throwing; the
                 // generated output is not checked.
-                CodeGenerator.CodeGenerator generator = LuaSettings.GetTranslationSettings.CreateCodeGenerator();
+                TranslatorST.CodeGenerator.CodeGenerator generator = LuaSettings.GetTranslationSettings.CreateCodeGenerator();
                 generator.Translate(parser.GetInternalForm());
                 generator.Generate();
             }
@@ -88,7 +87,7 @@ END_PROGRAM";
 
                 Assert.AreEqual(0, parser.ParserErrors.Count);
 
-                CodeGenerator.CodeGenerator generator = LuaSettings.GetTranslationSettings.CreateCodeGenerator();
+                TranslatorST.CodeGenerator.CodeGenerator generator = LuaSettings.GetTranslationSettings.CreateCodeGenerator();
                 generator.Translate(parser.GetInternalForm());
                 generator.Generate();
             }

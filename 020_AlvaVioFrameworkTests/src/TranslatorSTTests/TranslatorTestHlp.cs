@@ -1,5 +1,4 @@
 using System.Linq;
-using AlvaVio.Framework.UI.Services.Browse;
 
 namespace AlvaVio.Framework.Tests.TranslatorSTTests
 {

@@ -11,7 +11,11 @@ namespace AlvaVio.Library.LanguageService
     /// </summary>
     public static class LanguageService
     {
-        private static readonly ResourceManager Strings = new ResourceManager(typeof(LanguageService));
+        /// <summary>
+        /// Строки из LanguageService.resx (имя ресурса по умолчанию: корневое пространство имен и путь к файлу).
+        /// </summary>
+        private static readonly ResourceManager Strings =
+            new ResourceManager("AlvaVio.Library.src.LanguageService.LanguageService", typeof(LanguageService).Assembly);
 
         private static CultureInfo _currentLanguage;
 

@@ -62,7 +62,7 @@ namespace AlvaVio.Library.Property
         /// Checks par itself before its parents, so an element of type T is returned as is. Returns
         /// default(T) once the visual root is passed.
         /// </summary>
-        public static T FindAncestor<T>(object par)
+        public static T FindAncestor<T>(this object par)
 
         {
             var element = par as DependencyObject;

@@ -4,7 +4,7 @@ using SelbeLia.Controllers.RT.Services.Persistance;
 
 namespace SelbeLia.Controllers.RT.Services
 {
-    [SerializationType(SerializationType.Binary, typeof(PersistItemDebugServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistItemDebugServiceConfig))]
     public class ItemDebugServiceConfig : ItemServiceConfig
     {
         /// <summary>

@@ -57,7 +57,7 @@ namespace SelbeLia.Report.Services
         }
     }
 
-    [SerializationType(SerializationType.PersistObject, typeof (PersistReportServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof (PersistReportServiceConfig))]
     public class ReportServiceConfig : ServiceBaseConfig
     {
     }

@@ -261,7 +261,7 @@ namespace SelbeLia.Scheme.Services
         }
     }
 
-    [SerializationType(SerializationType.Persist, typeof(AlvaVio.Framework.UI.Services.Visual.Document.Persistance.PersistCompileDataTypeServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(AlvaVio.Framework.UI.Services.Visual.Document.Persistance.PersistCompileDataTypeServiceConfig))]
     public class CompileDataTypeServiceConfig : ItemServiceConfig
     {
     }

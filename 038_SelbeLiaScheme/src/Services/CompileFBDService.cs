@@ -26,7 +26,7 @@ using SelbeLia.Scheme.Services.CompileService.DeclarationServices;
 
 namespace SelbeLia.Scheme.Services
 {
-    [AlvaVio.Library.Persistence.SerializationType(SerializationType.UserSpecific, typeof(PersistCompileFBDServiceConfig))]
+    [AlvaVio.Library.Persistence.SerializationType(SerializationType.Xml, typeof(PersistCompileFBDServiceConfig))]
     public class CompileFBDServiceConfig : ItemServiceConfig
     {
         public CompileFBDServiceConfig()

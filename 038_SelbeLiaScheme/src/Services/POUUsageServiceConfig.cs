@@ -16,7 +16,7 @@ namespace SelbeLia.Scheme.Services
     /// Класс конфигурации сервиса сбора информации об использовании функций,
     /// функциональных блоков и типов в проекте.
     /// </summary>
-    [SerializationTypeAttribute(SerializationType.Persist, typeof(PersistPOUUsageServiceConfig))]
+    [SerializationTypeAttribute(SerializationType.Xml, typeof(PersistPOUUsageServiceConfig))]
     public class POUUsageServiceConfig : BasePOUServiceConfig
     {
         /// <summary>

@@ -14,7 +14,7 @@ namespace SelbeLia.Scheme.Services
     /// <summary>
     /// Класс конфигурации <see cref="PowerLineService" />.
     /// </summary>
-    [SerializationTypeAttribute(SerializationType.Persist, typeof(PersistPowerLineServiceConfig))]
+    [SerializationTypeAttribute(SerializationType.Xml, typeof(PersistPowerLineServiceConfig))]
     public class PowerLineServiceConfig : ItemServiceConfig
     {
     }

@@ -15,7 +15,7 @@ namespace SelbeLia.Scheme.Services
     /// <summary>
     /// Класс конфигурации <see cref="RefService" />.
     /// </summary>
-    [SerializationTypeAttribute(SerializationType.Persist, typeof(PersistRefServiceConfig))]
+    [SerializationTypeAttribute(SerializationType.Xml, typeof(PersistRefServiceConfig))]
     public class RefServiceConfig : ItemServiceConfig
     {
         /// <summary>

@@ -14,7 +14,7 @@ namespace SelbeLia.Scheme.Services
     /// <summary>
     /// Класс конфигурации <see cref="SFCService" />.
     /// </summary>
-    [SerializationTypeAttribute(SerializationType.Persist, typeof(PersistSFCServiceConfig))]
+    [SerializationTypeAttribute(SerializationType.Xml, typeof(PersistSFCServiceConfig))]
     public class SFCServiceConfig : ItemServiceConfig
     {
         /// <summary>

@@ -11,7 +11,7 @@ namespace SelbeLia.Scheme.Services
     /// <summary>
     /// Конфигурация сервиса проверки схем.
     /// </summary>
-    [SerializationTypeAttribute(SerializationType.Persist, typeof(PersistSchemeCheckingServiceConfig))]
+    [SerializationTypeAttribute(SerializationType.Xml, typeof(PersistSchemeCheckingServiceConfig))]
     public class SchemeCheckingServiceConfig : ServiceBaseConfig
     {
     }

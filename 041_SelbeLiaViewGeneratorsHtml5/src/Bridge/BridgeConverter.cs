@@ -10,7 +10,6 @@ using TranslatorST.Metadata;
 using SelbeLia.View.Model.DataModel;
 using BelvaLia.Interpreters.Core.Elements;
 using BelvaLia.Interpreters.Core.Elements.Appearances;
-using STtoJS.CodeGeneration;
 using Color = System.Drawing.Color;
 using Document = BelvaLia.Interpreters.Core.Elements.Document;
 
@@ -211,11 +210,9 @@ namespace SelbeLia.View.Generators.Html5.Bridge
 
                 // Solid #FFFFFF
                 string[] items = value.Split(new[] { " ", "Solid" }, StringSplitOptions.RemoveEmptyEntries);
-                // Otherwise WPF's ColorConverter parses the last token, which also accepts named
+                // Otherwise ColorTranslator parses the last token, which also accepts named
                 // colours.
-                var wpfColor = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(items[items.Length - 1]); // Берем последний
-
-                return Color.FromArgb(wpfColor.A, wpfColor.R, wpfColor.G, wpfColor.B);
+                return ColorTranslator.FromHtml(items[items.Length - 1]); // Берем последний
             }
             catch (Exception ex)
             {

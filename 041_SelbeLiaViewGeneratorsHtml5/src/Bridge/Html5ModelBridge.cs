@@ -71,7 +71,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge
       wnd.IsDefault = true;
       // The flag is also written into ChangedProperties so the output carries it as an explicit
       // BOOL change.
-      wnd.ChangedProperties.Add(nameof(WindowProperty.IsDefault), true, 3L, "BOOL");
+      wnd.ChangedProperties.Add(nameof(WindowElement.IsDefault), true, 3L, "BOOL");
      }
      // For example, a screen named "Pump" in project "Plant" gets the title "Pump | Plant".
      wnd.Title = $"{element.ShortName} | {root.ProjectName}";
@@ -126,7 +126,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge
 
       try
       {
-       ConnectionsProcessor.Process(holder, tpl.Item1, tpl.Item2, el.ServerVariables, ctx, ConnectionSourceType.Unknown);
+       ConnectionsProcessor.Process(holder, tpl.Item1, tpl.Item2, el.ServerVariables, ctx, ConnectionSourceType.Scheme);
       }
       catch (ConnectionNotSupportedException ex)
       {

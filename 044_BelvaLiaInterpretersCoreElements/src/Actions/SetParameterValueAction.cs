@@ -48,6 +48,10 @@ namespace BelvaLia.Interpreters.Core.Elements
         Divide,
         Max,
         Min,
-        Mod
+        Mod,
+        /// <summary>
+        /// Получить значение источника (операция связи)
+        /// </summary>
+        Get
     }
 }

@@ -1,7 +1,7 @@
 namespace BelvaLia.Interpreters.Core.Elements.Appearances
 {
     /// <summary>
-    /// The values 0–3 are edges, 4–7 are corners, and 8 is Linear.
+    /// The values 0–3 are edges, 4–7 are corners, 8 is Linear and 9 gives the start and end points as coordinates.
     /// </summary>
     public enum LinearGradientBrushDirection
     {
@@ -16,5 +16,7 @@ namespace BelvaLia.Interpreters.Core.Elements.Appearances
         BottomRight =   7,
 
         Linear = 8,
+
+        Coordinates = 9,
     }
 }

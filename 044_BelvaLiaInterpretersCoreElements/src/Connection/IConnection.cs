@@ -11,6 +11,7 @@ namespace BelvaLia.Interpreters.Core.Elements.Connection
         Operation Operation { get; set; }
         ConnectionEndpoint Source { get; set; }
         ConnectionEndpoint Target { get; set; }
+        int ConnectionId { get; }
 
         IList<CustomHashConvertationUsage> Convertations { get; set; }
         bool OneTime { get; set; }

@@ -57,7 +57,7 @@ namespace BelvaLia.Interpreters.Serializers.Json.Base
             // or target.
             switch (endpoint.Type)
             {
-                case ConnectionType.TrendSource:
+                case ConnectionType.Trendline:
                     return SerializeTrendEndpoint(endpoint, connection);
                 case ConnectionType.Condition:
                     return SerializeConditionEndpoint(endpoint, connection);
@@ -69,13 +69,13 @@ namespace BelvaLia.Interpreters.Serializers.Json.Base
                     return SerializeStaticEndpoint(endpoint, connection);
                 case ConnectionType.Svg:
                     return SerializeSvgEndpoint(endpoint, connection);
-                case ConnectionType.Scheme:
+                case ConnectionType.Client:
                     return SerializeSchemeEndpoint(endpoint, connection);
                 case ConnectionType.Server:
                     return SerializeServerEndpoint(endpoint, connection);
                 case ConnectionType.ProtocolTask:
                     return SerializeProtocolTaskEndpoint(endpoint, connection);
-                case ConnectionType.TaskBlockParameter:
+                case ConnectionType.FunctionBlock:
                     return SerializeFunctionBlockEndpoint(endpoint, connection);
             }
             return null;

@@ -7,7 +7,6 @@ using BelvaLia.Interpreters.Core.Elements.Base;
 using BelvaLia.Interpreters.Core.Elements.Connection;
 using BelvaLia.Interpreters.Core.Elements.ServiceParameters;
 using BelvaLia.Interpreters.Core.Elements.Themes;
-using BelvaLia.Interpreters.Core.Extentions;
 using BelvaLia.Interpreters.Serializers.Json.Helpers;
 using BelvaLia.Interpreters.Serializers.Json.Serializers;
 
@@ -88,7 +87,7 @@ namespace BelvaLia.Interpreters.Serializers.Json.Base
             {
                 return new
                     {
-                        functionBlock = element.Connections.FirstOrDefault(con => con.Source.Type == ConnectionType.TaskBlockParameter || con.Target.Type == ConnectionType.TaskBlockParameter) != null,
+                        functionBlock = element.Connections.FirstOrDefault(con => con.Source.Type == ConnectionType.FunctionBlock || con.Target.Type == ConnectionType.FunctionBlock) != null,
                     };
             }
 

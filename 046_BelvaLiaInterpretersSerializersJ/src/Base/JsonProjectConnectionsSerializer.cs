@@ -26,7 +26,7 @@ namespace BelvaLia.Interpreters.Serializers.Json.Base
             };
             // ToDictionary throws ArgumentException on a repeated Index, and then nothing is
             // written.
-            jsonSerializer.Serialize(jsonWriter, connections.ToDictionary(x => x.Index, x => ConnectionSerializer.SerializeConnection(x)));
+            jsonSerializer.Serialize(jsonWriter, connections.ToDictionary(x => x.ConnectionId, x => ConnectionSerializer.SerializeConnection(x)));
         }
 
         private static void SetupJsonWriter(JsonTextWriter writer)

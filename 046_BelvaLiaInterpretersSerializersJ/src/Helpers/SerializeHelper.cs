@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Right = BelvaLia.Interpreters.Core.Elements.Rights.Right;
+using Permission = SelbeLia.View.Model.DataModel.Permission;
 
 namespace BelvaLia.Interpreters.Serializers.Json.Helpers
 {
@@ -115,17 +116,17 @@ namespace BelvaLia.Interpreters.Serializers.Json.Helpers
         }
 
         /// <summary>
-        /// A variable goes to both lists unless its mode is ServerWrite, which keeps it off the
-        /// client list, or ClientRead, which keeps it off the server list.
+        /// A variable goes to both lists unless its mode is Write, which keeps it off the
+        /// client list, or Read, which keeps it off the server list.
         /// </summary>
         public static object SerializeServerVariables(IList<ServerVariableElement> serverVariables)
         {
             return new
             {
                 //client - access to variable on client (reading)
-                client = serverVariables.Where(x => x.Mode != ServerVariableAccessMode.ServerWrite).Select(x => SerializeVariable(x)),
+                client = serverVariables.Where(x => x.Mode != ServerVariableAccessMode.Write).Select(x => SerializeVariable(x)),
                 //server - access to variable on server (writing)
-                server = serverVariables.Where(x => x.Mode != ServerVariableAccessMode.ClientRead).Select(x => SerializeVariable(x))
+                server = serverVariables.Where(x => x.Mode != ServerVariableAccessMode.Read).Select(x => SerializeVariable(x))
             };
         }
 

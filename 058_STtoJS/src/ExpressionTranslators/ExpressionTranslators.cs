@@ -1,7 +1,7 @@
 using TranslatorST;
 using TranslatorST.Expression;
 using TranslatorST.FunctionBlocks;
-using TranslatorST.FunctionBlocks.ExtendableStandartFunction;
+using static TranslatorST.FunctionBlocks.ExtendableStandartFunction;
 using TranslatorST.Scanner.Lexeme;
 using TranslatorST.Variables;
 using TranslatorST.Var;

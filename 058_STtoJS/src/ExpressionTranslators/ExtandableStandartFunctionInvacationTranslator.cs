@@ -8,8 +8,8 @@ using TranslatorST;
 using TranslatorST.Auxiliary;
 using TranslatorST.DataTypes;
 using TranslatorST.Expression;
-using TranslatorST.FunctionBlocks.ExtendableStandartFunction;
-using TranslatorST.Settings;
+using static TranslatorST.FunctionBlocks.ExtendableStandartFunction;
+using static TranslatorST.Settings;
 using TranslatorST.Variables;
 
 namespace STtoJS.ExpressionTranslators
@@ -241,7 +241,7 @@ namespace STtoJS.ExpressionTranslators
                 var funParam = FormalUserFunctionInvocation.Function.Params[i];
                 switch (funParam.Access)
                 {
-                    case TranslatorST.Var.AccessEnum.In:
+                    case TranslatorST.Var.AccessEnum.Input:
                         var invParam =
                             FormalUserFunctionInvocation.Parameters.Find(par => par.VarName == funParam.Name);
                         invPar.Append(invParam == null
@@ -263,7 +263,7 @@ namespace STtoJS.ExpressionTranslators
                             }
                         }
                         break;
-                    case TranslatorST.Var.AccessEnum.InOut:
+                    case TranslatorST.Var.AccessEnum.InputOutput:
                         var invParam1 =
                             FormalUserFunctionInvocation.Parameters.Find(par => par.VarName == funParam.Name);
                         invPar.Append(invParam1 == null
@@ -273,7 +273,7 @@ namespace STtoJS.ExpressionTranslators
                         // the declared out-parameter order.
                         outParameters.Add(invParam1);
                         break;
-                    case TranslatorST.Var.AccessEnum.Out:
+                    case TranslatorST.Var.AccessEnum.Output:
                         var invParam2 =
                             FormalUserFunctionInvocation.Parameters.Find(par => par.VarName == funParam.Name);
                         // Out parameters always receive their initial value; the caller's argument
@@ -402,7 +402,7 @@ namespace STtoJS.ExpressionTranslators
                      // с именованным параметром найти не удастся! Это косяк!
                 switch (funParam.Access)
                 {
-                    case TranslatorST.Var.AccessEnum.In:
+                    case TranslatorST.Var.AccessEnum.Input:
                         invPar.Append(((IExpression)funParam).CheckOp().TypePrinter.CastExpression(par));
                         if (i == returnAdjustIndex)
                         {
@@ -410,8 +410,8 @@ namespace STtoJS.ExpressionTranslators
                             paramForReturnTypeAdjustment = par;
                         }
                         break;
-                    case TranslatorST.Var.AccessEnum.InOut:
-                    case TranslatorST.Var.AccessEnum.Out:
+                    case TranslatorST.Var.AccessEnum.InputOutput:
+                    case TranslatorST.Var.AccessEnum.Output:
                         invPar.Append(par.ExpressionTranslator.Translate());
                         // The cast assumes in-out and out arguments are variables, and a duplicate
                         // parameter name would throw on Add.

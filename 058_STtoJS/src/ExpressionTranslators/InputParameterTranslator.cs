@@ -5,6 +5,7 @@ using TranslatorST.Errors;
 using TranslatorST.FunctionBlocks;
 using TranslatorST.Var;
 using TranslatorST.Variables;
+using AlvaVio.Library.LanguageService;
 
 namespace STtoJS.ExpressionTranslators
 {

@@ -2,9 +2,9 @@ using System.Linq;
 using System.Text;
 using TranslatorST.Auxiliary;
 using TranslatorST.Expression;
-using TranslatorST.FunctionBlocks.MUX;
+using static TranslatorST.FunctionBlocks.MUX;
 using TranslatorST.Scanner.Lexeme;
-using TranslatorST.Settings;
+using static TranslatorST.Settings;
 using TranslatorST.Var;
 using STtoJS.StatementTranslators;
 

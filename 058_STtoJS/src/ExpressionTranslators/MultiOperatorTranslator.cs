@@ -3,7 +3,7 @@ using STtoJS.ExpressionTranslators;
 using TranslatorST.DataTypes;
 using TranslatorST.Expression;
 using TranslatorST.Scanner.Lexeme;
-using TranslatorST.Settings;
+using static TranslatorST.Settings;
 
 namespace STtoJS.ExpressionTranslators
 {

@@ -1,6 +1,7 @@
 using TranslatorST.Errors;
 using TranslatorST.FunctionBlocks;
 using STtoJS.StatementTranslators;
+using AlvaVio.Library.LanguageService;
 
 
 namespace STtoJS.ExpressionTranslators

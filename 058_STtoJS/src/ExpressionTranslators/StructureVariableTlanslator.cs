@@ -2,6 +2,7 @@ using TranslatorST.Expression;
 using TranslatorST.Var;
 using TranslatorST.Variables;
 using STtoJS.StatementTranslators;
+using AlvaVio.Library.LanguageService;
 
 
 namespace STtoJS.ExpressionTranslators

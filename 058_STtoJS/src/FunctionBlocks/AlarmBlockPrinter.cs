@@ -1,6 +1,5 @@
-using STtoJS.CodeGenerator;
 using TranslatorST.FunctionBlocks;
-using TranslatorST.TranslationTables;
+using AlvaVio.Library.LanguageService;
 
 namespace STtoJS.FunctionBlocks
 {

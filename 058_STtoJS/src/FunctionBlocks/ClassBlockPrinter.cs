@@ -1,6 +1,5 @@
 using TranslatorST.FunctionBlocks;
-using TranslatorST.TranslationTables;
-using STtoJS.CodeGenerator;
+using AlvaVio.Library.LanguageService;
 
 namespace STtoJS.FunctionBlocks
 {

@@ -14,6 +14,7 @@ using TranslatorST.Metadata;
 using TranslatorST.Auxiliary;
 using TranslatorST.Errors;
 using STtoJS.StatementTranslators;
+using AlvaVio.Library.LanguageService;
 
 namespace STtoJS.FunctionBlocks
 {
@@ -169,7 +170,7 @@ namespace STtoJS.FunctionBlocks
                     varMetadata.Type = var.Type.TypePrinter.TranslatedType();
                 }
 
-                varMetadata.Retain = var.Retain == RetainEnum.Retain;
+                varMetadata.Retain = var.Retain == RetainEnum.RETAIN;
 
                 if (!string.IsNullOrEmpty(var.Metadata))
                 {

@@ -8,6 +8,7 @@ using TranslatorST.FunctionBlocks;
 using TranslatorST.Var;
 using TranslatorST.Statement;
 using TranslatorST.Auxiliary;
+using AlvaVio.Library.LanguageService;
 
 namespace STtoJS.FunctionBlocks
 {

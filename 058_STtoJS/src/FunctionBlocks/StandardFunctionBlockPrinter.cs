@@ -1,5 +1,6 @@
 using TranslatorST;
 using TranslatorST.FunctionBlocks;
+using AlvaVio.Library.LanguageService;
 
 namespace STtoJS.FunctionBlocks
 {

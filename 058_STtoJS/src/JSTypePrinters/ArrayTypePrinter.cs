@@ -6,7 +6,7 @@ using STtoJS.ExpressionTranslators;
 using TranslatorST.DataTypes;
 using TranslatorST.DataTypes.TypePrinters;
 using TranslatorST.Expression;
-using TranslatorST.FunctionBlocks.StandartFunction;
+using static TranslatorST.FunctionBlocks.StandartFunction;
 
 namespace STtoJS.JSTypePrinters
 {

@@ -8,7 +8,7 @@ using STtoJS.ExpressionTranslators;
 using TranslatorST;
 using TranslatorST.Expression;
 using TranslatorST.FunctionBlocks;
-using TranslatorST.FunctionBlocks.StandartFunction;
+using static TranslatorST.FunctionBlocks.StandartFunction;
 
 namespace STtoJS.JSTypePrinters
 {

@@ -2,9 +2,9 @@ using System;
 using System.Linq;
 using TranslatorST.DataTypes;
 using TranslatorST.DataTypes.TypePrinters;
-using STtoJS.CodeGenerator;
 using  TranslatorST.Expression;
 using System.Text;
+using AlvaVio.Library.LanguageService;
 
 namespace STtoJS.JSTypePrinters
 {

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using STtoJS.CodeGenerator;
 using TranslatorST.CodeGenerator;
 using TranslatorST.DataTypes.TypePrinters;
 using TranslatorST.DataTypes;
 using  TranslatorST.Expression;
+using AlvaVio.Library.LanguageService;
 
 namespace STtoJS.JSTypePrinters
 {

@@ -1,4 +1,3 @@
-using STtoJS.CodeGenerator;
 using TranslatorST.DataTypes;
 using TranslatorST.DataTypes.TypePrinters;
 using TranslatorST.Expression;

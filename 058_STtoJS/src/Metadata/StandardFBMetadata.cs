@@ -30,28 +30,28 @@ namespace STtoJS.Metadata
                         new VarMetadata
                         {
                             // All four entries carry the same HashCode value.
-                            Access = AccessEnum.ofInput,
+                            Access = AccessEnum.Input,
                             HashCode = 1081700970,
                             Name = "EnO",
                             Type = "BOOL"
                         },
                         new VarMetadata
                         {
-                            Access = AccessEnum.ofOutput,
+                            Access = AccessEnum.Output,
                             HashCode = 1081700970,
                             Name = "Q1",
                             Type = "BOOL"
                         },
                         new VarMetadata
                         {
-                            Access = AccessEnum.ofInput,
+                            Access = AccessEnum.Input,
                             HashCode = 1081700970,
                             Name = "S",
                             Type = "BOOL"
                         },
                         new VarMetadata
                         {
-                            Access = AccessEnum.ofInput,
+                            Access = AccessEnum.Input,
                             HashCode = 1081700970,
                             Name = "R1",
                             Type = "BOOL"

@@ -1,6 +1,6 @@
 namespace STtoJS.StatementTranslators
 {
-    using TranslatorST.Settings;
+    using static TranslatorST.Settings;
     using TranslatorST.Statement;
 
     /// <summary>

@@ -4,7 +4,7 @@ namespace STtoJS.StatementTranslators
     using System.Linq;
 
     using TranslatorST.Auxiliary;
-    using TranslatorST.Settings;
+    using static TranslatorST.Settings;
     using TranslatorST.Statement;
 
     /// <summary>

@@ -5,7 +5,7 @@ namespace STtoJS.StatementTranslators
     using TranslatorST.Auxiliary;
     using TranslatorST.Expression;
     using TranslatorST.FunctionBlocks;
-    using TranslatorST.Settings;
+    using static TranslatorST.Settings;
     using TranslatorST.Statement;
     using TranslatorST.Var;
     using TranslatorST.Variables;
@@ -62,11 +62,11 @@ namespace STtoJS.StatementTranslators
                     var parameterVar = new VarOfFunctionBlock(FormalFBInvokation.FunctionBlockVar, param.VarName);
                     switch (param.Parameter.Access)
                     {
-                        case AccessEnum.ofInput:
+                        case AccessEnum.Input:
                             FileStructure.Append(AssigmentTranslator.SimpleAssign(parameterVar, param.ParameterTranslator.AsFuncArgument()));
                             break;
 
-                        case AccessEnum.ofInOut:
+                        case AccessEnum.InputOutput:
                             // In-out parameters are passed in their reference form rather than as
                             // plain values.
                             FileStructure.Append(AssigmentTranslator.SimpleAssign(parameterVar, param.ParameterTranslator.AsRefArgument()));
@@ -147,7 +147,7 @@ namespace STtoJS.StatementTranslators
                     var parameterVar = new VarOfFunctionBlock(FormalFBInvokation.FunctionBlockVar, param.VarName);
                     switch (param.Parameter.Access)
                     {
-                        case AccessEnum.ofOutput:
+                        case AccessEnum.Output:
                             // Output parameters are cast to OutputParameter here; the parameter is
                             // bound to the block's variable before its output expression is built.
                             var castedParameter = (OutputParameter)param;
@@ -156,7 +156,7 @@ namespace STtoJS.StatementTranslators
                             FileStructure.Append(castedParameter.ParameterTranslator.AsOutputExpression());
                             break;
 
-                        case AccessEnum.ofInOut:
+                        case AccessEnum.InputOutput:
                             var outParam = (InputParameter)param;
                             
                             // In-out values are copied back from the block into the caller's

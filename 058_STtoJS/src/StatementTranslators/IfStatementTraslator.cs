@@ -2,7 +2,7 @@ namespace STtoJS.StatementTranslators
 {
     using TranslatorST.Auxiliary;
     using TranslatorST.Expression;
-    using TranslatorST.Settings;
+    using static TranslatorST.Settings;
     using TranslatorST.Statement;
 
     /// <summary>

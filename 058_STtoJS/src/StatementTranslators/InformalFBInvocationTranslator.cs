@@ -4,7 +4,7 @@ namespace STtoJS.StatementTranslators
 
     using TranslatorST.Auxiliary;
     using TranslatorST.Expression;
-    using TranslatorST.Settings;
+    using static TranslatorST.Settings;
     using TranslatorST.Statement;
     using TranslatorST.Var;
     using TranslatorST.Variables;
@@ -44,11 +44,11 @@ namespace STtoJS.StatementTranslators
 
                 switch (param.Access)
                 {
-                    case AccessEnum.ofInput:
+                    case AccessEnum.Input:
                         ((Statement)Assigment.CreateSingleAssigment(new VarOfFunctionBlock(InformalFBInvocation.FunctionBlockVar, param.Name), input)).StatementTranslator.Translate();
                         break;
 
-                    case AccessEnum.ofInOut:
+                    case AccessEnum.InputOutput:
                         FileStructure.Append(
                             AssigmentTranslator.SimpleAssign(
                                 new VarOfFunctionBlock(this.InformalFBInvocation.FunctionBlockVar, param.Name),
@@ -80,7 +80,7 @@ namespace STtoJS.StatementTranslators
                 {
                     // The positional argument for an output must be a variable, or the cast
                     // throws.
-                    case AccessEnum.ofOutput:
+                    case AccessEnum.Output:
                         ((Statement)
                             Assigment.CreateSingleAssigment(
                                 (IVariable)input,
@@ -88,7 +88,7 @@ namespace STtoJS.StatementTranslators
                                 ).StatementTranslator.Translate();
                         break;
 
-                    case AccessEnum.ofInOut:
+                    case AccessEnum.InputOutput:
                         FileStructure.Append(
                             AssigmentTranslator.SimpleAssign(
                                 (IVariable)input,

@@ -1,7 +1,7 @@
 namespace STtoJS.StatementTranslators
 {
     using TranslatorST.Auxiliary;
-    using TranslatorST.Settings;
+    using static TranslatorST.Settings;
     using TranslatorST.Statement;
 
     /// <summary>

@@ -6,7 +6,7 @@ namespace STtoJS.StatementTranslators
     using STtoJS.FunctionBlocks;
 
     using TranslatorST.Auxiliary;
-    using TranslatorST.Settings;
+    using static TranslatorST.Settings;
     using TranslatorST.Statement;
     using TranslatorST.Var;
 
@@ -50,16 +50,16 @@ namespace STtoJS.StatementTranslators
             {
                 switch (param.Access)
                 {
-                    case AccessEnum.ofOutput:
-                    case AccessEnum.ofInOut:
+                    case AccessEnum.Output:
+                    case AccessEnum.InputOutput:
                         fileStructure.Append(", " + param.VarTranslator.Translate());
                         break;
 
-                    case AccessEnum.ofGlobal:
-                    case AccessEnum.ofInput:
+                    case AccessEnum.Global:
+                    case AccessEnum.Input:
                     case AccessEnum.ofProgAccess:
-                    case AccessEnum.ofTemp:
-                    case AccessEnum.ofConstant:
+                    case AccessEnum.Temp:
+                    case AccessEnum.Const:
                         break;
 
                     default:

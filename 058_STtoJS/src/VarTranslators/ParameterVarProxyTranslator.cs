@@ -2,6 +2,7 @@ using TranslatorST.Expression;
 using TranslatorST.FunctionBlocks;
 using TranslatorST.Statement;
 using TranslatorST.Var;
+using AlvaVio.Library.LanguageService;
 
 namespace STtoJS.VarTranslators
 {
@@ -22,7 +23,7 @@ namespace STtoJS.VarTranslators
         {
             // Depends on StatementManager.CurrentManager being set while this statement is
             // translated.
-            return STtoJS.StatementTranslators.StatementManager.CurrentManager.CurTempVar + _parameterVarProxy.Name.TransliteChars() ;
+            return STtoJS.StatementTranslators.StatementManager.CurrentManager.CurTempVar + Transliter.TransliteChars(_parameterVarProxy.Name) ;
         }
 
         public string Assign(IExpression expression)

@@ -2,6 +2,7 @@ using TranslatorST.DataTypes;
 using TranslatorST.Expression;
 using TranslatorST.FunctionBlocks;
 using TranslatorST.Var;
+using AlvaVio.Library.LanguageService;
 
 namespace STtoJS.VarTranslators
 {
@@ -42,9 +43,9 @@ namespace STtoJS.VarTranslators
             // For a retained variable, a RETAIN.Vars entry is written before the assignment
             // itself. Hash uses string.GetHashCode, which .NET Framework does not guarantee to
             // stay the same across runtimes or builds.
-            if (Var.Access == AccessEnum.Retain)
+            if (Var.Access == AccessEnum.Global)
             {
-                accHelper += string.Format("RETAIN.Vars.{0} = {{ Name = '{0}', Type = {1}, Hash = {2}, Retain = true }}; ",  Var.Name.Translite(), Var.Type.TypePrinter.TranslatedType(), Var.Name.GetHashCode());
+                accHelper += string.Format("RETAIN.Vars.{0} = {{ Name = '{0}', Type = {1}, Hash = {2}, Retain = true }}; ",  Transliter.Translite(Var.Name), Var.Type.TypePrinter.TranslatedType(), Var.Name.GetHashCode());
             }
             
             accHelper += STtoJS.StatementTranslators.AssigmentTranslator.SimpleAssign(Var, expression);
@@ -102,7 +103,7 @@ namespace STtoJS.VarTranslators
 
         public string Name()
         {
-            return Var.Name.Translite();
+            return Transliter.Translite(Var.Name);
         }
 
         Value IValueSaver.Value

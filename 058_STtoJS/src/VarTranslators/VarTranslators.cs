@@ -154,10 +154,10 @@ namespace STtoJS.VarTranslators
                 string dinamicVisibilityStr = null;
                 switch (_var.Access)
                 {
-                    case AccessEnum.Internal:
+                    case AccessEnum.Local:
                         dinamicVisibilityStr = VisibilityStr;
                         break;
-                    case AccessEnum.Retain:
+                    case AccessEnum.Global:
                     case AccessEnum.External:
                         dinamicVisibilityStr = "self.GLOBAL.";
                         break;

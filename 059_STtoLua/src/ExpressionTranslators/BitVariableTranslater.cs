@@ -1,6 +1,6 @@
 using TranslatorST.Expression;
 using TranslatorST.Variables;
-using STtoLua.VarTranslators.VarTranslators;
+using static STtoLua.VarTranslators.VarTranslators;
 
 namespace STtoLua.ExpressionTranslators
 {

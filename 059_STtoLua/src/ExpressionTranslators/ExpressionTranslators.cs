@@ -1,7 +1,7 @@
 using TranslatorST.Expression;
 using TranslatorST.FunctionBlocks;
-using TranslatorST.FunctionBlocks.ExtendableStandartFunction;
-using TranslatorST.FunctionBlocks.MUX;
+using static TranslatorST.FunctionBlocks.ExtendableStandartFunction;
+using static TranslatorST.FunctionBlocks.MUX;
 using TranslatorST.Variables;
 
 namespace STtoLua.ExpressionTranslators

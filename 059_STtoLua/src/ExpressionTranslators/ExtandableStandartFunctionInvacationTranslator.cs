@@ -4,8 +4,9 @@ using TranslatorST.DataTypes;
 using TranslatorST.Errors;
 using TranslatorST.Expression;
 using TranslatorST.FunctionBlocks;
-using TranslatorST.FunctionBlocks.ExtendableStandartFunction;
-using TranslatorST.Settings;
+using static TranslatorST.FunctionBlocks.ExtendableStandartFunction;
+using TranslatorST;
+using static TranslatorST.Settings;
 using STtoLua.StatementTranslators;
 using System.Text;
 

@@ -8,7 +8,7 @@ using TranslatorST.Auxiliary;
 using TranslatorST.DataTypes;
 using TranslatorST.Expression;
 using TranslatorST.FunctionBlocks;
-using TranslatorST.Settings;
+using static TranslatorST.Settings;
 using TranslatorST.Var;
 
 namespace STtoLua.ExpressionTranslators
@@ -49,7 +49,7 @@ namespace STtoLua.ExpressionTranslators
                 IParameter invocationParaeter;
                 switch (funParam.Access)
                 {
-                    case AccessEnum.VariableName:
+                    case AccessEnum.Input:
                         invocationParaeter = FormalUserFunctionInvocation.Parameters
                             .Find(par => par.VarName == funParam.Name);
                         // A parameter not named in the call falls back to its declared initial
@@ -74,7 +74,7 @@ namespace STtoLua.ExpressionTranslators
                             }
                         }
                         break;
-                    case AccessEnum.VariableOut:
+                    case AccessEnum.Output:
                         invocationParaeter = FormalUserFunctionInvocation.Parameters
                             .Find(par => par.VarName == funParam.Name);
                         invocationParams.Append(invocationParaeter == null
@@ -84,7 +84,7 @@ namespace STtoLua.ExpressionTranslators
                         // values stay aligned; such slots are received into TRASH.
                         outVariables.Add(invocationParaeter);
                         break;
-                    case AccessEnum.VariableInOut:
+                    case AccessEnum.InputOutput:
                         invocationParaeter = FormalUserFunctionInvocation.Parameters
                             .Find(par => par.VarName == funParam.Name);
                         invocationParams.Append(funParam.Init.ExpressionTranslator.Translate());

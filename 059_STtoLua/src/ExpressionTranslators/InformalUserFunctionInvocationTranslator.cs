@@ -7,7 +7,7 @@ using STtoLua.VarTranslators;
 using TranslatorST.Auxiliary;
 using TranslatorST.Expression;
 using TranslatorST.FunctionBlocks;
-using TranslatorST.Settings;
+using static TranslatorST.Settings;
 using TranslatorST.Var;
 using TranslatorST.Variables;
 
@@ -54,7 +54,7 @@ namespace STtoLua.ExpressionTranslators
 
                 switch (funParam.Access)
                 {
-                    case AccessEnum.VariableName:
+                    case AccessEnum.Input:
                         invocationParams.Append(
                             ((IExpression)funParam)
                                 .CheckOp().TypePrinter.CastExpression(invocationParaeter));
@@ -64,8 +64,8 @@ namespace STtoLua.ExpressionTranslators
                             expressionOnError = invocationParaeter;
                         }
                         break;
-                    case AccessEnum.VariableOut:
-                    case AccessEnum.VariableInOut:
+                    case AccessEnum.Output:
+                    case AccessEnum.InputOutput:
                         invocationParams.Append(invocationParaeter.ExpressionTranslator.Translate());
                         // Output arguments must be variables or the cast fails; a parameter name
                         // repeated would make Dictionary.Add throw.

@@ -4,7 +4,7 @@ using STtoLua.ExpressionTranslators;
 using TranslatorST.Auxiliary;
 using TranslatorST.Expression;
 using TranslatorST.FunctionBlocks;
-using TranslatorST.Settings;
+using static TranslatorST.Settings;
 using MUXInvocation = TranslatorST.FunctionBlocks.MUX.MUXInvocation;
 
 namespace STtoLua.ExpressionTranslators

@@ -3,7 +3,7 @@ using TranslatorST;
 using TranslatorST.DataTypes;
 using TranslatorST.Expression;
 using TranslatorST.Scanner.Lexeme;
-using TranslatorST.Settings;
+using static TranslatorST.Settings;
 
 namespace STtoLua.ExpressionTranslators
 {

@@ -244,9 +244,9 @@ namespace STtoLua.FunctionBlocks
             {
                 mb.AppendFormat("Type = {0}, ", var.Type.TypePrinter.TranslatedType());
             }
-            // Retain is printed as true when the variable has no retain setting (RetainEnum.none)
+            // Retain is printed as true when the variable has no retain setting (RetainEnum.NONE)
             // and as false otherwise.
-            mb.AppendFormat("Retain = {0}, ", (var.Retain == RetainEnum.none).ToString().ToLower());
+            mb.AppendFormat("Retain = {0}, ", (var.Retain == RetainEnum.NONE).ToString().ToLower());
             
             string metadata = var.Metadata;
             if(!string.IsNullOrEmpty(metadata))
@@ -355,7 +355,7 @@ namespace STtoLua.FunctionBlocks
             // External variables always take their declared init. Others take the value passed in
             // init, wrapped in the block constructor, when it is non-nil, and otherwise the
             // constant default cast to the variable type.
-            string val = var.Access == AccessEnum.external ?
+            string val = var.Access == AccessEnum.External ?
                     var.Init.ExpressionTranslator.Translate() :
                         "init." + name + " ~= nil and " + NewFB(functionBlock) + "(init." + name + ") or " + var.Init.ConstCast(var.Type).ExpressionTranslator.Translate();
 

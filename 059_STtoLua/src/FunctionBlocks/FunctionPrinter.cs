@@ -3,11 +3,12 @@ using System.Linq;
 using TranslatorST.Auxiliary;
 using TranslatorST.Errors;
 using TranslatorST.FunctionBlocks;
-using TranslatorST.Settings;
+using TranslatorST;
+using static TranslatorST.Settings;
 using TranslatorST.Statement;
 using TranslatorST.Var;
 using STtoLua.StatementTranslators;
-using STtoLua.VarTranslators.VarTranslators;
+using static STtoLua.VarTranslators.VarTranslators;
 
 namespace STtoLua.FunctionBlocks
 {

@@ -8,7 +8,7 @@ using TranslatorST.DataTypes;
 using TranslatorST.DataTypes.TypePrinters;
 using TranslatorST.Expression;
 using TranslatorST.FunctionBlocks;
-using TranslatorST.FunctionBlocks.StandartFunction;
+using static TranslatorST.FunctionBlocks.StandartFunction;
 
 namespace STtoLua.LuaTypePrinters
 {

@@ -1,5 +1,5 @@
 using TranslatorST.Auxiliary;
-using TranslatorST.Settings;
+using static TranslatorST.Settings;
 using TranslatorST.SFC;
 using TranslatorST.Statement;
 

@@ -1,6 +1,6 @@
 using System.Linq;
 using TranslatorST.Auxiliary;
-using TranslatorST.Settings;
+using static TranslatorST.Settings;
 using TranslatorST.Statement;
 
 namespace STtoLua.StatementTranslators

@@ -2,7 +2,7 @@ using System.Linq;
 using TranslatorST.Auxiliary;
 using TranslatorST.Expression;
 using TranslatorST.FunctionBlocks;
-using TranslatorST.Settings;
+using static TranslatorST.Settings;
 using TranslatorST.Statement;
 using TranslatorST.Var;
 using TranslatorST.Variables;
@@ -56,11 +56,11 @@ namespace STtoLua.StatementTranslators
 
 					switch (parameter.Parameter.Access)
 					{
-						case AccessEnum.In:
+						case AccessEnum.Input:
 							this.FileStructure.Append(AssigmentTranslator.SimpleAssign(funcParameter,
 								parameter.ParameterTranslator.AsFuncArgument()) + "; ");
 							break;
-						case AccessEnum.InOut:
+						case AccessEnum.InputOutput:
 							this.FileStructure.Append(AssigmentTranslator.SimpleAssign(funcParameter,
 								parameter.ParameterTranslator.AsRefArgument()) + "; ");
 							break;
@@ -135,13 +135,13 @@ namespace STtoLua.StatementTranslators
 					var funcVar = new VarOfFunctionBlock(this.FormalFBInvokation.FunctionBlockVar, paramter.VarName);
 					switch (paramter.Parameter.Access)
 					{
-						case AccessEnum.Out:
+						case AccessEnum.Output:
 							var output = (OutputParameter)paramter;
 							//После присвоения замещаем имя фнкции, на ее выходную переменную 
 							output.Parameter.SetVarTranslator(funcVar.VarTranslator);
 							this.FileStructure.Append(output.ParameterTranslator.AsOutputExpression() + "; ");
 							break;
-						case AccessEnum.InOut:
+						case AccessEnum.InputOutput:
 
 							// InOut values are not copied back for AlarmBlock instances.
 							if (!((this.FormalFBInvokation.FunctionBlockVar.FunctionBlock) is AlarmBlock))

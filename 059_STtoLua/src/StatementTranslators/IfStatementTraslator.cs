@@ -1,5 +1,5 @@
 using TranslatorST.Auxiliary;
-using TranslatorST.Settings;
+using static TranslatorST.Settings;
 using TranslatorST.Statement;
 
 namespace STtoLua.StatementTranslators

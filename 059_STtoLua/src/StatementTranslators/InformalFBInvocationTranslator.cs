@@ -3,7 +3,7 @@ using System.Linq;
 using TranslatorST.Auxiliary;
 using TranslatorST.Expression;
 using TranslatorST.FunctionBlocks;
-using TranslatorST.Settings;
+using static TranslatorST.Settings;
 using TranslatorST.Statement;
 using TranslatorST.Var;
 using TranslatorST.Variables;
@@ -51,10 +51,10 @@ namespace STtoLua.StatementTranslators
 				{
 					// In parameters go through a full assignment statement, while InOut writes a
 					// plain assignment of the translated expression.
-					case AccessEnum.In:
+					case AccessEnum.Input:
 						Assigment.CreateSingleAssigment(new VarOfFunctionBlock(this.InformalFBInvocation.FunctionBlockVar, funcParameter.Name), variable).StatementTranslator.Translate();
 						break;
-					case AccessEnum.InOut:
+					case AccessEnum.InputOutput:
 						this.FileStructure.Append(AssigmentTranslator.SimpleAssign(
 							new VarOfFunctionBlock(this.InformalFBInvocation.FunctionBlockVar, funcParameter.Name), variable.ExpressionTranslator.Translate()) + " ");
 						break;
@@ -73,14 +73,14 @@ namespace STtoLua.StatementTranslators
 				var variable = this.InformalFBInvocation.Parameters[i];
 				switch (funcParameter.Access)
 				{
-					case AccessEnum.Out:
+					case AccessEnum.Output:
 						// The argument in an Out or InOut position must be a variable; the cast
 						// throws otherwise.
 						Assigment.CreateSingleAssigment((IVariable)variable,
 							new VarOfFunctionBlock(
 								this.InformalFBInvocation.FunctionBlockVar, funcParameter.Name)).StatementTranslator.Translate();
 						break;
-					case AccessEnum.InOut:
+					case AccessEnum.InputOutput:
 						this.FileStructure.Append(AssigmentTranslator.SimpleAssign((IVariable)variable,
 							new VarOfFunctionBlock(this.InformalFBInvocation.FunctionBlockVar, funcParameter.Name).VarTranslator.Translate()) + " ");
 						break;

@@ -1,7 +1,7 @@
 using System;
 using STtoLua.FunctionBlocks;
 using TranslatorST.Expression;
-using TranslatorST.Settings;
+using static TranslatorST.Settings;
 using TranslatorST.Statement;
 using TranslatorST.Var;
 
@@ -41,8 +41,8 @@ namespace STtoLua.StatementTranslators
 			{
 				switch (parameter.Access)
 				{
-					case AccessEnum.InOut:
-					case AccessEnum.Out:
+					case AccessEnum.InputOutput:
+					case AccessEnum.Output:
 						fileStructure.Append(", " + parameter.VarTranslator.Translate());
 						break;
 

@@ -1,5 +1,5 @@
 using TranslatorST.Expression;
-using TranslatorST.Settings;
+using static TranslatorST.Settings;
 using TranslatorST.Statement;
 using TranslatorST.Var;
 

@@ -24,7 +24,7 @@ namespace STtoLua.VarTranslators {
             // instance keeps its own prefix.
             VarTranslators.VarTranslatorWrapper.OnVisibility();
             // An output with no access class is written without the owning instance in front.
-            var varTranslate = VarOfFunctionBlock.OutputVar.Access != AccessEnum.None
+            var varTranslate = VarOfFunctionBlock.OutputVar.Access != AccessEnum.Global
                                    ? VarOfFunctionBlock.Var.VarTranslator.Translate() + "."
                                    : "";
             return (varTranslate) + outputVarTranslate;
@@ -39,7 +39,7 @@ namespace STtoLua.VarTranslators {
             if (!VarTranslators.AddPrefixToFBVar(VarOfFunctionBlock.FunctionBlock))
                 outputVarTranslate = outputVarTranslate.Remove(0, 1);
             VarTranslators.VarTranslatorWrapper.OnVisibility();
-            var varTranslate = VarOfFunctionBlock.OutputVar.Access != AccessEnum.None
+            var varTranslate = VarOfFunctionBlock.OutputVar.Access != AccessEnum.Global
                                    ? VarOfFunctionBlock.Var.VarTranslator.Translate() + "."
                                    : "";
             return (varTranslate) + outputVarTranslate;

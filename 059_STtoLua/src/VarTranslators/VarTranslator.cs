@@ -46,7 +46,7 @@ namespace STtoLua.VarTranslators
             // Only variables with no access class and no retain flag get a RETAIN.Vars entry
             // before the assignment. The hash comes from the .NET string hash, so it is not
             // guaranteed to be the same on another runtime.
-            if (Var.Access == AccessEnum.None && Var.Retain == RetainEnum.None)
+            if (Var.Access == AccessEnum.Global && Var.Retain == RetainEnum.NONE)
                 retainCode += string.Format("RETAIN.Vars.{0} = {{ Name = '{0}', Type = {1}, Hash = {2}, Retain = true }} ",
                     Transliter.Translite(Var.Name),
                     Var.Type.TypePrinter.TranslatedType(),
@@ -72,7 +72,7 @@ namespace STtoLua.VarTranslators
 
             // Variables with an access class take init.name when it is non-nil, and otherwise the
             // default.
-            var varInit = Var.Access != AccessEnum.None ? "init." + name + " ~= nil and init." + name + " or " : string.Empty;
+            var varInit = Var.Access != AccessEnum.Global ? "init." + name + " ~= nil and init." + name + " or " : string.Empty;
             // For BOOL this adds "init.name == nil and", so that "x ~= nil and x or" does not lose
             // an explicit false.
             if (type == ElementaryType.BOOL && !string.IsNullOrEmpty(varInit))

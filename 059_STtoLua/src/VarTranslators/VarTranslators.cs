@@ -140,7 +140,7 @@ namespace STtoLua.VarTranslators {
             private string Translate(string s) {
                 string var;
                 switch (_var.Access) {
-                    case AccessEnum.None:
+                    case AccessEnum.Global:
                     case AccessEnum.Const:
                         // Global and constant variables are always qualified with GLOBAL.,
                         // whatever the visibility setting.

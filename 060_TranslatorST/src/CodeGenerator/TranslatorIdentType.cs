@@ -12,6 +12,11 @@ namespace TranslatorST.CodeGenerator
         VarInOut = 4,
         VarTemp = 5,
         VarExternal = 6,
-        VarGlobal = 7
+        VarGlobal = 7,
+        Type = 8,
+        Project = 9,
+        ApplicationInstance = 10,
+        POUParameterNode = 11,
+        POUParameter = 12
     }
 }

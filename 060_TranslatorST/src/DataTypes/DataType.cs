@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using TranslatorST.DataTypes.Specification;
 using TranslatorST.DataTypes.TypePrinters;
 using TranslatorST.Expression;
-using TranslatorST.ExpressionsBuilder;
 
 namespace TranslatorST.DataTypes
 {
@@ -56,6 +55,10 @@ namespace TranslatorST.DataTypes
         /// Parent. With no default given, the parent's default object is wrapped in a new Value
         /// owned by this type.
         /// </summary>
+        protected DataType(string name, DataType parent) : this(name, parent, null)
+        {
+        }
+
         protected DataType(string name, DataType parent, Value defaultValue)
         {
             Name = name;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using AlvaVio.Library.Data;
 using AlvaVio.Library.Types;
 using Newtonsoft.Json;
 using TranslatorST.Auxiliary;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using AlvaVio.Library.Data;
 using AlvaVio.Library.Types;
 using TranslatorST.Auxiliary;
 using TranslatorST.DataTypes.TypePrinters;
@@ -73,7 +72,7 @@ namespace TranslatorST.DataTypes
             {
                 var obj = value.Obj;
                 var typeGroup = ValueTypeHlp.GetGroup(obj.GetType());
-                if (typeGroup == ValueTypeGroup.Integral)
+                if (typeGroup == ValueTypeGroup.Integer)
                 {
                     int num = Convert.ToInt32(obj);
 

@@ -18,6 +18,11 @@ namespace TranslatorST.DataTypes
             Length = length;
         }
 
+        public StringType(string name, ElementaryType strOrWstr)
+            : this(name, strOrWstr, 0)
+        {
+        }
+
         public StringType(string name, StringType parent)
             : base(name, parent)
         {

@@ -10,7 +10,7 @@ using TranslatorST.Parser;
 namespace TranslatorST.DataTypes
 {
     [Serializable]
-    public class TypeBuilder : ITypeBuilder
+    public class TypeBuilder : ITypeBuilder, IType
     {
         private IType _type;
         private bool _gettingDataType;

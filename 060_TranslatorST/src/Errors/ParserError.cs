@@ -24,5 +24,9 @@ namespace TranslatorST.Errors
         public SyntaxErrorMessage(string msg) : base( msg )
         {
         }
+
+        public SyntaxErrorMessage(string resourceName, params string[] args) : base(string.Format(GetLocalizedError(resourceName), args))
+        {
+        }
     }
 }

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AlvaVio.Library.LanguageService;
 using TranslatorST.Auxiliary;
-using TranslatorST.Parser.LLStar.Tables.ParsingStack;
-using TranslatorST.Parser.LLStar.Tables.TranslationCoroutine;
 using TranslatorST.Scanner.Lexeme;
 
 namespace TranslatorST.Errors

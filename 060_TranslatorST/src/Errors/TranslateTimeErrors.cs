@@ -92,6 +92,16 @@ namespace TranslatorST.Errors
             
         }
 
+        public SemanticErrorMessage(string resourceName, params string[] args)
+            : this(null, null, resourceName, args)
+        {
+        }
+
+        public SemanticErrorMessage(string def, string resourceName, string[] args)
+            : this(def, null, resourceName, args)
+        {
+        }
+
         /// <summary>
         /// Same as the constructor above, but also stores tag in Tag.
         /// </summary>
@@ -132,6 +142,10 @@ namespace TranslatorST.Errors
 
     internal class IllegalInvocation : SemanticErrorMessage
     {
+        public IllegalInvocation(string name) : this(name, null, false)
+        {
+        }
+
         /// <summary>
         /// isFB null means the kind of the called unit is unknown, so the neutral message is used.
         /// </summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using TranslatorST.DataTypes;
 using TranslatorST.Errors;
 using TranslatorST.FunctionBlocks;
-using TranslatorST.FunctionBlocks.StandartFunction;
+using static TranslatorST.FunctionBlocks.StandartFunction;
 using TranslatorST.Scanner;
 using TranslatorST.Scanner.Lexeme;
 

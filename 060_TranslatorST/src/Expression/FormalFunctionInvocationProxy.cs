@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TranslatorST.FunctionBlocks;
-using TranslatorST.FunctionBlocks.StandartFunction;
+using static TranslatorST.FunctionBlocks.StandartFunction;
 
 namespace TranslatorST.Expression
 {

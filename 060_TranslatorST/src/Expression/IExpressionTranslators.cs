@@ -1,6 +1,6 @@
 using TranslatorST.FunctionBlocks;
-using TranslatorST.FunctionBlocks.ExtendableStandartFunction;
-using TranslatorST.FunctionBlocks.MUX;
+using static TranslatorST.FunctionBlocks.ExtendableStandartFunction;
+using static TranslatorST.FunctionBlocks.MUX;
 using TranslatorST.Variables;
 
 namespace TranslatorST.Expression

@@ -1,10 +1,9 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using TranslatorST.Compiling;
 using TranslatorST.DataTypes;
 using TranslatorST.Errors;
 using TranslatorST.Expression;
-using TranslatorST.Parser.BaseParser;
+using static TranslatorST.Parser.BaseParser;
 using TranslatorST.Statement;
 
 namespace TranslatorST.FunctionBlocks

@@ -7,7 +7,7 @@ using TranslatorST.DataTypes;
 using TranslatorST.Errors;
 using TranslatorST.Expression;
 using TranslatorST.NameSpace;
-using TranslatorST.Parser.BaseParser;
+using static TranslatorST.Parser.BaseParser;
 using TranslatorST.Statement;
 using TranslatorST.Var;
 using AlvaVio.Library.LanguageService;

@@ -1,6 +1,6 @@
 using System;
 using TranslatorST.Errors;
-using TranslatorST.Parser.BaseParser;
+using static TranslatorST.Parser.BaseParser;
 
 namespace TranslatorST.FunctionBlocks
 {

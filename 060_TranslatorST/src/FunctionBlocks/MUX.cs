@@ -5,6 +5,7 @@ using TranslatorST.DataTypes;
 using TranslatorST.Errors;
 using TranslatorST.Expression;
 using TranslatorST.Var;
+using static TranslatorST.FunctionBlocks.StandartFunction;
 
 namespace TranslatorST.FunctionBlocks
 {

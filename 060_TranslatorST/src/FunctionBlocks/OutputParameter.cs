@@ -6,7 +6,6 @@ using TranslatorST.Errors;
 using TranslatorST.Expression;
 using TranslatorST.NameSpace;
 using TranslatorST.Parser;
-using TranslatorST.Saver;
 using TranslatorST.Scanner.Lexeme;
 using TranslatorST.Var;
 using TranslatorST.Variables;

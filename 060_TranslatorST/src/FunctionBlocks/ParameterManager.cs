@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TranslatorST.Auxiliary;
-using TranslatorST.Parser.BaseParser;
+using static TranslatorST.Parser.BaseParser;
 using TranslatorST.Var;
 
 namespace TranslatorST.FunctionBlocks

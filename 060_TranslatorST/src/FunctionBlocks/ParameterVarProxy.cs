@@ -1,7 +1,6 @@
 using System;
 using TranslatorST.DataTypes;
 using TranslatorST.Expression;
-using TranslatorST.Saver;
 using TranslatorST.Var;
 using TranslatorST.Variables;
 

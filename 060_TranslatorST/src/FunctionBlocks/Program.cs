@@ -4,7 +4,7 @@ using TranslatorST.Statement;
 using TranslatorST.Var;
 using TranslatorST.Variables;
 using TranslatorST.DataTypes.Specification;
-using TranslatorST.Parser.BaseParser;
+using static TranslatorST.Parser.BaseParser;
 using TranslatorST.Scanner.Lexeme;
 
 namespace TranslatorST.FunctionBlocks

@@ -1,5 +1,5 @@
 using TranslatorST.DataTypes.Specification;
-using TranslatorST.Parser.BaseParser;
+using static TranslatorST.Parser.BaseParser;
 using TranslatorST.Statement;
 using TranslatorST.Var;
 

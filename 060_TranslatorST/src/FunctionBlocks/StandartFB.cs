@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using AlvaVio.Library.Interfaces;
 using TranslatorST.Auxiliary;
 using TranslatorST.DataTypes;
 using TranslatorST.DataTypes.Specification;

@@ -5,17 +5,12 @@ using TranslatorST.Errors;
 using System.Xml;
 using TranslatorST.Auxiliary;
 using TranslatorST.DataTypes;
-using TranslatorST.DataTypes.DataTypesConstruction;
 using TranslatorST.DataTypes.Specification;
 using TranslatorST.Expression;
-using TranslatorST.LD;
-using TranslatorST.Lexer;
-using TranslatorST.Operator;
 using TranslatorST.Statement;
 using TranslatorST.Var;
 using TranslatorST.Variables;
-using TranslatorST.SemanticSupport;
-using TranslatorST.Settings;
+using static TranslatorST.Settings;
 
 namespace TranslatorST.FunctionBlocks
 {

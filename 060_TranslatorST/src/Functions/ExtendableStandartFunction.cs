@@ -7,11 +7,10 @@ using TranslatorST.Errors;
 using TranslatorST.Expression;
 using TranslatorST.Variables;
 using TranslatorST.Parser;
-using TranslatorST.Parser.BaseParser;
+using static TranslatorST.Parser.BaseParser;
 using TranslatorST.Var;
-using TranslatorST.Functions;
 
-namespace TranslatorST.Functions
+namespace TranslatorST.FunctionBlocks
 {
     /// <summary>
     /// Standard function that takes any number of arguments of one parameter type, such as a

@@ -7,11 +7,11 @@ using TranslatorST.Errors;
 using TranslatorST.Expression;
 using TranslatorST.NameSpace;
 using TranslatorST.Parser;
-using TranslatorST.Parser.BaseParser;
+using static TranslatorST.Parser.BaseParser;
 using TranslatorST.Statement;
 using TranslatorST.Var;
 
-namespace TranslatorST.Functions
+namespace TranslatorST.FunctionBlocks
 {
     /// <summary>
     /// User-declared function; registers itself in the current namespace when constructed.

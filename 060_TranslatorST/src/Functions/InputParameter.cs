@@ -4,12 +4,12 @@ using System.Linq;
 using TranslatorST.Errors;
 using TranslatorST.Expression;
 using TranslatorST.FunctionBlocks;
-using TranslatorST.Parser.BaseParser;
+using static TranslatorST.Parser.BaseParser;
 using TranslatorST.Scanner.Lexeme;
 using TranslatorST.Var;
 using TranslatorST.Variables;
 
-namespace TranslatorST.Functions
+namespace TranslatorST.FunctionBlocks
 {
     /// <summary>
     /// Named argument in a formal call, binding an expression to an input or in-out parameter.

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using STL = TranslatorST.Load;
-using STD = TranslatorST.Decompiler;
 using System.Xml.Serialization;
 
 namespace TranslatorST.Metadata

@@ -4,13 +4,12 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using AlvaVio.Library.LanguageService;
 using TranslatorST.Auxiliary;
-using TranslatorST.Compiling;
 using TranslatorST.DataTypes;
 using TranslatorST.Errors;
-using TranslatorST.Errors.ST;
+using static TranslatorST.Errors.ST;
 using TranslatorST.FunctionBlocks;
 using TranslatorST.Parser;
-using TranslatorST.Parser.BaseParser;
+using static TranslatorST.Parser.BaseParser;
 using TranslatorST.Var;
 
 namespace TranslatorST.NameSpace

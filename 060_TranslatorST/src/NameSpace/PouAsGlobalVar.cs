@@ -26,7 +26,7 @@ namespace TranslatorST.NameSpace
             if (_var == null)
                 throw new SemanticErrorMessage(null, null, "ST.SemanticError.UnknownGlobalVar", new[] { PouName.ToString() });
             // Only variables with public access count as global entry points.
-            if (PouName.RestNames.Length > 0 || _var.Access != TranslatorST.Var.Access.Public)
+            if (PouName.RestNames.Length > 0 || _var.Access != TranslatorST.Var.AccessEnum.Global)
                 throw new SemanticErrorMessage(null, null, "ST.SemanticError.GlobalVarExpected", new[] { PouName.Names.Aggregate((res, next) => res + "." + next) });
             return _var;
         }

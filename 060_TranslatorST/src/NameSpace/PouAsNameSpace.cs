@@ -1,6 +1,6 @@
 using TranslatorST.Auxiliary;
 using TranslatorST.Errors;
-using TranslatorST.Parser.BaseParser;
+using static TranslatorST.Parser.BaseParser;
  
 namespace TranslatorST.NameSpace
 {

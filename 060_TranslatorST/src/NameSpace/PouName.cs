@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TranslatorST.Parser.BaseParser;
+using static TranslatorST.Parser.BaseParser;
  
 namespace TranslatorST.NameSpace
 {

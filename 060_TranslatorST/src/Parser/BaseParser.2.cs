@@ -8,12 +8,10 @@ using TranslatorST.Scanner.Lexeme;
 using TranslatorST.NameSpace;
 using TranslatorST.Expression;
 using TranslatorST.DataTypes;
-using TranslatorST.DataTypes.SubrangeType;
+using static TranslatorST.DataTypes.SubrangeType;
 using TranslatorST.DataTypes.Specification;
-using TranslatorST.ObjectModel;
-using TranslatorST.ObjectModel.Body;
-using TranslatorST.ObjectModel.Body.Implementation;
 using Specification = TranslatorST.DataTypes.Specification;
+using Declaration = TranslatorST.Auxiliary.IDeclarationDecorator;
 
 namespace TranslatorST.Parser
 {
@@ -72,14 +70,7 @@ namespace TranslatorST.Parser
 						}
 						else
 						{
-							PouDeclaration pouDeclaration = declaration_or_pouDeclaration as PouDeclaration;
-							// POU declarations found inside a TYPE block go straight into the
-							// context's object list and are not part of the returned
-							// DeclarationList.
-							if (pouDeclaration != null)
-								this.Context.ObjectsList.AddObject(pouDeclaration);
-							else
-								declarations.AddRange((List<Declaration>)declaration_or_pouDeclaration);
+							declarations.AddRange((List<Declaration>)declaration_or_pouDeclaration);
 						}
 					}
 					return declarations;
@@ -90,6 +81,14 @@ namespace TranslatorST.Parser
 				return new Auxiliary.DeclarationList(declarations);
 			else
 				return null;
+		}
+
+		/// <summary>Разбор списка объявлений типов, каждое завершается ';'.</summary>
+		protected internal List<object> Semicoloned_type_declaration()
+		{
+			return this.NotEmptyList<object>(() => this.Sequence(
+				this.CreateRule(() => this.WrapDeclaration<Auxiliary.TypeDeclarationDecorator>(this.Type_declaration)),
+				this.CreateRule(FixedLexeme.Semi))?[0]);
 		}
 
 		protected internal IDeclaration Type_declaration()
@@ -105,17 +104,7 @@ namespace TranslatorST.Parser
 				this.CreateRule(FixedLexeme.Colon, TranslatorST.Errors.ST.Common.Declaration.Type, FixedLexeme.Colon.GetFixedWordInComas(), LanguageService.GetString("ST.Common.AfterTypeName")),
 				this.CreateRule(() =>
 				{
-					// The vendor template form is tried only when extensions are not ignored, and
-					// it is tried before the standard spec-init.
-					if (!this.Context.IgnorVendorSpecificExtension)
-						if (IsTemplateSpecInit())
-						{
-							specInit = this.UnresolvedVendorSpecificExtensionSpecInit();
-							if (specInit == null)
-								return null;
-							return name;
-						}
-					specInit = this.Common_spec_init();
+					specInit = this.All_type_spec_init();
 					if (specInit == null)
 						return null;
 
@@ -210,32 +199,12 @@ namespace TranslatorST.Parser
 
 		protected internal Subrange Subrange()
 		{
-			long? begin = null;
-			long? end = null;
+			Constant begin = null;
+			Constant end = null;
 			Object aggregatedResult = this.Sequence(
-				this.CreateRule(() =>
-				{
-					Value val = Signed_integer();
-					if (val == null)
-						return null;
-
-					// Signed_integer only accepts types derived from ANY_INT, and IsSimpleConstant
-					// stores integer literals as long, which this cast relies on.
-					begin = (long)val.Obj;
-
-					return begin;
-				}),
+				this.CreateRule(() => begin = this.Constant(ElementaryType.ANY_INT, Signed_integer)),
 				this.CreateRule(FixedLexeme.DoubleDot),
-				this.CreateRule(() =>
-				{
-					Value val = Signed_integer();
-					if (val == null)
-						return null;
-
-					end = (long)val.Obj;
-
-					return end;
-				}, TranslatorST.Errors.ST.Common.Subrange, LanguageService.GetString("ST.For.SignedInteger"), "'" + FixedLexeme.DoubleDot + "'")
+				this.CreateRule(() => end = this.Constant(ElementaryType.ANY_INT, Signed_integer), TranslatorST.Errors.ST.Common.Subrange, LanguageService.GetString("ST.For.SignedInteger"), "'" + FixedLexeme.DoubleDot + "'")
 				);
 			if (aggregatedResult != null)
 			{
@@ -278,6 +247,11 @@ namespace TranslatorST.Parser
 			}
 			else
 				return null;
+		}
+
+		protected internal IType Formal_enumerated_type_name()
+		{
+			return this.Enumerated_type_name();
 		}
 
 		protected internal Value Formal_enumerated_value()
@@ -479,15 +453,7 @@ namespace TranslatorST.Parser
 				this.CreateRule(FixedLexeme.Struct),
 				this.CreateRule(() =>
 				{
-					TranslatorST.Context.BeginVarscope();
 					structureElementDeclarations = this.Semicoloned_structure_element_declaration();
-					if (structureElementDeclarations == null)
-						return null;
-					// When EndVarsFirst reports true, the parsed element declarations are thrown
-					// away and an empty list is stored instead; BeginVarscope must be called
-					// before the elements are parsed so that this pairing holds.
-					if(TranslatorST.Context.EndVarsFirst())
-						structureElementDeclarations = new List<TranslatorST.DataTypes.Specification.StructureElementDeclaration>();
 					return structureElementDeclarations;
 				}, LanguageService.GetString("ST.Common.Declaration.StructureDeclaration"), LanguageService.GetString("ST.For.StructureElementDeclaration")),
 				this.CreateRule(FixedLexeme.EndStruct));
@@ -495,6 +461,14 @@ namespace TranslatorST.Parser
 				return new Specification.StructureDeclaration(structureElementDeclarations);
 			else
 				return null;
+		}
+
+		/// <summary>Разбор списка элементов структуры, каждый завершается ';'.</summary>
+		protected internal List<Specification.StructureElementDeclaration> Semicoloned_structure_element_declaration()
+		{
+			return this.NotEmptyList(() => (Specification.StructureElementDeclaration)this.Sequence(
+				this.CreateRule(this.Structure_element_declaration),
+				this.CreateRule(FixedLexeme.Semi))?[0]);
 		}
 
 		protected internal Specification.StructureElementDeclaration Structure_element_declaration()
@@ -521,7 +495,7 @@ namespace TranslatorST.Parser
 				this.CreateRule(() =>
 				{
 					structureElementInits = this.NotEmptyDelimeterList<Specification.StructureElementInit>(LanguageService.GetString("ST.For.StructureElementDeclaration"), this.Structure_element_initialization,
-						FixedLexeme.Comma);
+						false, FixedLexeme.CloseParenthesis, FixedLexeme.Comma);
 					return structureElementInits;
 				}),
 				this.CreateRule(FixedLexeme.CloseParenthesis));
@@ -560,31 +534,23 @@ namespace TranslatorST.Parser
 
 		protected internal IType String_specification()
 		{
-			PouName stringType = null;
-			ParExpr lenght = null;
+			ElementaryType stringType = null;
+			Constant lenght = null;
 			object[] aggregatedResult = (object[])this.Sequence(
 				this.CreateRule(() =>
 				{
-					stringType = this.PouName();
-					if (stringType == null)
-						return null;
-
-					// Only names listed in LanguageValidator.StringTypes start a string
-					// specification; any other type name fails here, which lets the other
-					// alternatives try it.
-					if (!LanguageValidator.StringTypes.Contains(stringType.Name))
-						return null;
-
+					// Only STRING and WSTRING start a string specification; any other type name
+					// fails here, which lets the other alternatives try it.
+					stringType = this.IsElementalType(FixedLexeme.String, FixedLexeme.Wstring);
 					return stringType;
 				}),
 				this.CreateRule(() => this.MayBe(() =>
 				this.Sequence(
-						this.CreateRule(FixedLexeme.OpenSquareBrackets, LanguageService.GetString("ST.Common.Declaration.StringSpecification"), FixedLexeme.OpenSquareBrackets.GetFixedWordInComas(), FixedLexeme.OfString.GetFixedWordInComas()),
+						this.CreateRule(FixedLexeme.OpenSquareBrackets),
 						this.CreateRule(() =>
 						{
-							// The length is kept only when the expression parses as a ParExpr; any
-							// other expression type fails the rule.
-							lenght = this.Expression() as ParExpr;
+							// The length is an integer constant or the name of one.
+							lenght = this.Constant(ElementaryType.ANY_INT, this.Unsigned_integer);
 							if (lenght == null)
 								return null;
 

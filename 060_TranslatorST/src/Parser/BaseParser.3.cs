@@ -145,10 +145,7 @@ namespace TranslatorST.Parser
 
 		protected internal Statement Statement_list(params FixedLexeme[] endLexemes)
 		{
-			List<Statement> list = this.NotEmptyDelimeterList<Statement>(TranslatorST.Errors.ST.For.Statement, new Func<Statement>(this.Statement), null, endLexemes, new FixedLexeme[]
-			{
-				FixedLexeme.Semi
-			});
+			List<Statement> list = this.NotEmptyDelimeterList<Statement>(TranslatorST.Errors.ST.For.Statement, new Func<Statement>(this.Statement), false, endLexemes, FixedLexeme.Semi);
 			if (list == null)
 			{
 				return null;
@@ -763,7 +760,7 @@ namespace TranslatorST.Parser
 		protected internal Statement Case_element()
 		{
 			Region curLexRegion = null;
-			List<IExpression> caseList = null;
+			List<object> caseList = null;
 			Statement statement = null;
 			object[] array = this.Sequence(new BaseParser.Rule[]
 			{
@@ -795,6 +792,23 @@ namespace TranslatorST.Parser
 				};
 			}
 			return null;
+		}
+
+		/// <summary>Разбор case_list. Синтаксис: case_list_element {, case_list_element}, где элемент - subrange | constant | enumerated_value</summary>
+		protected internal List<object> Case_list()
+		{
+			return this.NotEmptyDelimeterList<object>(() => this.Or<object>(this.Subrange, this.Constant, this.Enumerated_value), FixedLexeme.Comma);
+		}
+
+		/// <summary>Разбор by_iteration_clause. Синтаксис: BY expression</summary>
+		protected internal IExpression By_iteration_clause()
+		{
+			object[] array = this.Sequence(new BaseParser.Rule[]
+			{
+				this.CreateRule(FixedLexeme.By),
+				this.CreateRule(new Func<object>(this.Expression), LanguageService.GetString("ST.Common.Statement.For"), TranslatorST.Errors.ST.For.Expression, FixedLexeme.By.GetFixedWordInComas())
+			});
+			return (IExpression)array?[0];
 		}
 
 		protected internal Statement Iterator_statement()
@@ -887,7 +901,7 @@ namespace TranslatorST.Parser
 			});
 			if (array != null)
 			{
-				return new ForStatement(assigment, toExp, byExp, body);
+				return new ForStatement((Assigment)assigment, toExp, byExp, body);
 			}
 			return null;
 		}

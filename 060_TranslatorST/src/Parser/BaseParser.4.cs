@@ -2,18 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TranslatorST.Auxiliary;
-using TranslatorST.Compile;
 using TranslatorST.DataTypes;
 using TranslatorST.DataTypes.Specification;
 using TranslatorST.Errors;
 using TranslatorST.Expression;
 using TranslatorST.NameSpace;
-using TranslatorST.PLCOpenXML;
 using TranslatorST.Scanner.Lexeme;
 using TranslatorST.SFC;
 using TranslatorST.Statement;
 using TranslatorST.Var;
-using TranslatorST.Var.Program;
 using LanguageService = AlvaVio.Library.LanguageService;
 using STErrors = TranslatorST.Errors.ST;
 using StringSplitOptions = System.StringSplitOptions;
@@ -249,7 +246,7 @@ namespace TranslatorST.Parser
                 // Steps back so the semicolon is left unconsumed and the enclosing statement list
                 // still sees it as its delimiter.
                 ItemAtBuf--;
-                return Statement.EmptyStatement.Empty;
+                return TranslatorST.Statement.EmptyStatement.Empty;
             }
 
             return null;
@@ -280,8 +277,8 @@ namespace TranslatorST.Parser
             // The block is the keyword, at most one qualifier from declareSpec, the declarations,
             // then END_VAR. retain stays null when no qualifier is given.
             var res = Sequence(CreateRule(declareType),
-                CreateRule(() => Or(declareSpec) == null ? SaveNull.Null : (object) (retain = (RetainEnum) CurLex.Lexeme)),
-                CreateRule(() => (vars = NotEmptyList(varDeclaration)) != null && vars.Count != 0 ? null as object : SaveNull.Null),
+                CreateRule(() => Or(declareSpec.Select(spec => (FixedLexeme) FixedLexeme.IsFixedLex(spec.ToString())).ToArray()) == null ? SaveNull.Null : (object) (retain = (RetainEnum) Enum.Parse(typeof(RetainEnum), ((FixedLexeme) CurLex.Lexeme).FixedWord))),
+                CreateRule(() => (vars = NotEmptyList(() => (List<IVar>) Sequence(CreateRule(varDeclaration), CreateRule(FixedLexeme.Semi))?[0])) != null && vars.Count != 0 ? vars as object : SaveNull.Null),
                 CreateRule(FixedLexeme.EndVar)
             );
 
@@ -313,8 +310,8 @@ namespace TranslatorST.Parser
 
             // The block's qualifier and access are applied after deduplication, so they override
             // whatever the individual declarations set.
-            varList.ForEach(v => v.VarSpec.Retain = retain);
-            varList.ForEach(v => v.Access = accessEnum);
+            varList.ForEach(v => v.SetRetain(retain ?? RetainEnum.NONE));
+            varList.ForEach(v => v.SetAccess(accessEnum));
             return varList;
         }
         #endregion
@@ -411,13 +408,13 @@ namespace TranslatorST.Parser
         protected internal List<IVar> Located_var_decl()
         {
             string name = null;
-            VarSpecRetainLocationInit specInit = null;
+            ISpecInit specInit = null;
             DirectVariable location = null;
             var res = Sequence(
-                CreateRule(() => IsName() == null ? SaveNull.Null : (name = CurLex.Lexeme.GetLexemeValue()) as object),
-                CreateRule(() => (specInit = Var_spec_init()) == null ? SaveNull.Null : null as object),
+                CreateRule(() => MayBe(() => name = IsName())),
+                CreateRule(() => location = Location()),
                 CreateRule(FixedLexeme.Colon),
-                CreateRule(() => (location = Location()) == null ? SaveNull.Null : null as object)
+                CreateRule(() => specInit = Common_spec_init())
             );
             return res == null ? null : new List<IVar>
                 {Var.Var.CreateLocatedVar(name, specInit, location, ParserState)};
@@ -451,11 +448,11 @@ namespace TranslatorST.Parser
         protected internal List<IVar> Incompl_located_var_decl()
         {
             DirectVariable incomplLocation = null;
-            VarSpecRetainLocationInit specInit = null;
+            ISpecInit specInit = null;
             var res = Sequence(
                 CreateRule(() => (incomplLocation = Incompl_location()) == null ? SaveNull.Null : null as object),
                 CreateRule(FixedLexeme.Colon),
-                CreateRule(() => (specInit = Var_spec_init()) == null ? SaveNull.Null : null as object)
+                CreateRule(() => (specInit = Common_spec_init()) == null ? SaveNull.Null : null as object)
             );
             return res == null
                 ? null
@@ -533,15 +530,15 @@ namespace TranslatorST.Parser
             List<string> names = null;
             ISpecInit localSpecInit = null;
             var res = Sequence(
-                CreateRule(() => (names = Var1_list()) == null ? SaveNull.Null : names as object),
+                CreateRule(() => (names = Var1_list()) == null ? null : names as object),
                 CreateRule(FixedLexeme.Colon),
-                CreateRule(() => (localSpecInit = specInit()) == null ? SaveNull.Null : null as object)
+                CreateRule(() => (localSpecInit = specInit()) == null ? null : localSpecInit as object)
             );
 
             return res == null
                 ? null
                 : WrapVarDeclaration(
-                    names.ConvertAll(n => (IVar) Var.Var.CreateVar(n, (ISpecInit) localSpecInit.Clone(), ParserState))
+                    names.ConvertAll(n => (IVar) Var.Var.CreateVar(n, localSpecInit, ParserState))
                 );
         }
         #endregion
@@ -675,7 +672,7 @@ namespace TranslatorST.Parser
                             res.Add(t);
                         }
 
-                        var tt = Or(() =>
+                        Func<FixedLexeme> ending = () =>
                         {
                             // A null hasFinishedDelimeter disables the ending check, so the list
                             // then ends only through the recovery exception below.
@@ -688,11 +685,15 @@ namespace TranslatorST.Parser
                                 ItemAtBuf--;
 
                             return endingLexeme;
-                        });
+                        };
+                        var tt = Or(ending);
                         if (tt != null)
                             return res;
 
                         var delim = Or(delimeter);
+                        // A ';' ends its item, so the ending lexeme may follow it directly.
+                        if (delim != null && delimeter == FixedLexeme.Semi && Or(ending) != null)
+                            return res;
                         // With ';' as the delimiter a missing separator is tolerated, and the next
                         // item is attempted anyway.
                         if (delim != null || delimeter == FixedLexeme.Semi)
@@ -727,7 +728,7 @@ namespace TranslatorST.Parser
                         else
                             throw new WaitingForEndDelimeterLexemeError(message.Message + endingLexemes.Aggregate(string.Empty,
                                                                             (all, ls) =>
-                                                                                $"{all}, {ls.GetLexemeValue()}"))
+                                                                                $"{all}, {ls}"))
                             {
                                 BufferSegment = message.BufferSegment,
                                 Lexeme = message.Lexeme
@@ -743,7 +744,7 @@ namespace TranslatorST.Parser
         }
 
         protected internal List<T> NotEmptyDelimeterList<T>(Func<T> func,
-            FixedLexeme[] delimeters)
+            params FixedLexeme[] delimeters)
             where T : class
         {
             T t;

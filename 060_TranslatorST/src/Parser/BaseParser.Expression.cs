@@ -3,11 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using AlvaVio.Library.LanguageService;
-using TranslatorST.Element;
-using TranslatorST.Errors.ST;
-using TranslatorST.Errors.ST.Common;
+using static TranslatorST.Errors.ST;
+using static TranslatorST.Errors.ST.Common;
 using TranslatorST.Expression;
-using TranslatorST.Extensions;
 using TranslatorST.FunctionBlocks;
 using TranslatorST.NameSpace;
 using TranslatorST.Scanner.Lexeme;
@@ -31,10 +29,10 @@ namespace TranslatorST.Parser
             var flag = false;
 
             var b = Sequence(
-                () => MayBe(
+                CreateRule(() => MayBe(
                     () => NotEmptyList(
                         () => Sequence(
-                            () =>
+                            CreateRule(() =>
                                 {
                                     // The parser backtracks, so func may run several times; the
                                     // flag keeps repeated calls from pushing more than one entry.
@@ -50,13 +48,13 @@ namespace TranslatorST.Parser
                                     }
 
                                     return exp;
-                                },
-                            () =>
-                                Or(compareOperators)
+                                }),
+                            CreateRule(() =>
+                                Or(compareOperators))
                         )
                     )
-                ),
-                func
+                )),
+                CreateRule(func)
             );
 
             // Must run before any return below, or a failed or partial parse would leave a stale
@@ -160,8 +158,8 @@ namespace TranslatorST.Parser
 
         protected internal bool Unary_expression(IList list)
         {
-            // The prefixed form is tried first; MayBe makes the sign optional, so a plain operand
-            // is also wrapped in a UnaryOperator with a null Op.
+            // The prefixed form is tried first and needs a sign; a plain operand is left to
+            // Primary_expression.
             var unaryExpression = Or<IExpression>(
                 () =>
                     {
@@ -169,8 +167,8 @@ namespace TranslatorST.Parser
                         FixedLexeme op = null;
 
                         if (Sequence(
-                                () => MayBe(() => op = Or(FixedLexeme.Plus, FixedLexeme.Not, FixedLexeme.Minus)),
-                                () => exp = Primary_expression()
+                                CreateRule(() => op = Or(FixedLexeme.Plus, FixedLexeme.Not, FixedLexeme.Minus)),
+                                CreateRule(() => exp = Primary_expression())
                             ) == null)
                             return null;
                         return new UnaryOperator()
@@ -204,9 +202,9 @@ namespace TranslatorST.Parser
                         IExpression exp = null;
 
                         var obj = Sequence(
-                            () => FixedLexeme.OpenParenthesis,
-                            () => exp = Function_var_decls1(),
-                            () => FixedLexeme.CloseParenthesis
+                            CreateRule(FixedLexeme.OpenParenthesis),
+                            CreateRule(() => exp = Expression()),
+                            CreateRule(FixedLexeme.CloseParenthesis)
                         );
 
                         if (obj != null)
@@ -222,22 +220,18 @@ namespace TranslatorST.Parser
                 Constant, Formal_enumerated_value, Function_invokation, Variable);
 
         /// <summary>
-        /// Call with a named-parameter list. The index reported by Param_list is not used here.
+        /// Call with a named-parameter list.
         /// </summary>
         protected internal IExpression Formal_function_invokation()
         {
-            string functionName = null;
+            PouName functionName = null;
             List<IParameter> parameters = null;
 
             if (Sequence(
-                    () => PouName(
-                        out functionName,
-                        AlvaVio.Library.LanguageService.LanguageService.GetString("ST.ForInvokationFucntionBlockName"),
-                        false),
-                    () => FixedLexeme.OpenParenthesis,
-                    () => Param_list(out parameters,
-                        out int index),
-                    () => FixedLexeme.CloseParenthesis
+                    CreateRule(() => functionName = Function_name()),
+                    CreateRule(FixedLexeme.OpenParenthesis),
+                    CreateRule(() => parameters = NotEmptyDelimeterList<IParameter>(Param_assigment, FixedLexeme.Comma)),
+                    CreateRule(FixedLexeme.CloseParenthesis)
                 ) != null)
             {
                 var pou = new PouAsFunction(functionName);
@@ -254,18 +248,15 @@ namespace TranslatorST.Parser
         /// </summary>
         protected internal IExpression Informal_function_invokation()
         {
-            string functionName = null;
+            PouName functionName = null;
 
-            List<IParameter> parameters = null;
+            List<IExpression> parameters = null;
 
             if (Sequence(
-                    () => PouName(
-                        out functionName,
-                        AlvaVio.Library.LanguageService.LanguageService.GetString("ST.ForInvokationFucntionBlockName"),
-                        false),
-                    () => FixedLexeme.OpenParenthesis,
-                    () => InformalParam_list(out parameters),
-                    () => FixedLexeme.CloseParenthesis
+                    CreateRule(() => functionName = Function_name()),
+                    CreateRule(FixedLexeme.OpenParenthesis),
+                    CreateRule(() => parameters = NotEmptyDelimeterList<IExpression>(Expression, FixedLexeme.Comma)),
+                    CreateRule(FixedLexeme.CloseParenthesis)
                 ) != null)
             {
                 var pou = new PouAsFunction(functionName);
@@ -285,15 +276,12 @@ namespace TranslatorST.Parser
 
         protected internal IExpression Empty_function_invokation()
         {
-            string functionName = null;
+            PouName functionName = null;
 
             if (Sequence(
-                    () => PouName(
-                        out functionName,
-                        AlvaVio.Library.LanguageService.LanguageService.GetString("ST.ForInvokationFucntionBlockName"),
-                        false),
-                    () => FixedLexeme.OpenParenthesis,
-                    () => FixedLexeme.CloseParenthesis
+                    CreateRule(() => functionName = Function_name()),
+                    CreateRule(FixedLexeme.OpenParenthesis),
+                    CreateRule(FixedLexeme.CloseParenthesis)
                 ) != null)
             {
                 var pou = new PouAsFunction(functionName);
@@ -339,26 +327,26 @@ namespace TranslatorST.Parser
         {
             List<IVar> vars = null;
             IType returnedType = null;
-            PouName name = null;
+            string name = null;
             Statement.Statement functionBody = null;
 
             var result = Sequence(
-                () => FixedLexeme.Function,
-                () => PouName(out name, Declaration.Function,
+                CreateRule(FixedLexeme.Function),
+                CreateRule(() => name = IsName(), Common.Declaration.Function,
                     AlvaVio.Library.LanguageService.LanguageService.GetString("ST.For.FunctionName"),
                     TranslatorST.Scanner.Lexeme.FixedLexeme.Function.GetFixedWordInComas()),
-                () => FixedLexeme.Colon.Check(Declaration.Function, FixedLexeme.Colon.GetFixedWordInComas(),
+                CreateRule(FixedLexeme.Colon, Common.Declaration.Function, FixedLexeme.Colon.GetFixedWordInComas(),
                     LanguageService.GetString("ST.After.FunctionName")),
-                () => Generic_type_name(out returnedType, Declaration.Function,
+                CreateRule(() => returnedType = Non_generic_type_name(), Common.Declaration.Function,
                     AlvaVio.Library.LanguageService.LanguageService.GetString("ST.For.ReturnedType"),
                     FixedLexeme.Colon.GetFixedWordInComas()),
-                () => MayBe(() => vars = Function_var_decl()),
-                () =>
-                    Function_body(out functionBody,
-                    Declaration.Function,
+                CreateRule(() => MayBe(() => vars = Function_var_decl())),
+                CreateRule(() =>
+                    functionBody = Function_body(),
+                    Common.Declaration.Function,
                     LanguageService.GetString("ST.For.FunctionBody"),
                     null),
-                () => FixedLexeme.EndFunction.Check(Declaration.Function, FixedLexeme.EndFunction.GetFixedWordInComas(),
+                CreateRule(FixedLexeme.EndFunction, Common.Declaration.Function, FixedLexeme.EndFunction.GetFixedWordInComas(),
                     LanguageService.GetString("ST.After.FunctionBody"))
             );
 

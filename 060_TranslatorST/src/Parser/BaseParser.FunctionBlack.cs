@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using AlvaVio.Library.LanguageService;
 using TranslatorST.Auxiliary;
-using TranslatorST.Element;
-using TranslatorST.Errors.ST.Common;
+using static TranslatorST.Errors.ST;
 using TranslatorST.FunctionBlocks;
+using TranslatorST.NameSpace;
 using TranslatorST.Scanner.Lexeme;
 using TranslatorST.Var;
 
@@ -25,33 +25,30 @@ namespace TranslatorST.Parser
         protected internal FunctionBlock Function_block_declaration()
         {
             string external = null;
-            PouName name = null;
+            string name = null;
             List<IVar> vars = null;
             Statement.Statement fucntionBlockBody = null;
 
             var sequence = Sequence(
-                () => FixedLexeme.FunctionBlock,
-                () => PouName(out name, Declaration.FunctionBlock,
+                CreateRule(FixedLexeme.FunctionBlock),
+                CreateRule(() => name = IsName(), Common.Declaration.FunctionBlock,
                     AlvaVio.Library.LanguageService.LanguageService.GetString("ST.For.FucntionBlockName"),
                     TranslatorST.Scanner.Lexeme.FixedLexeme.FunctionBlock.GetFixedWordInComas()),
-                () => MayBe(
+                CreateRule(() => MayBe(
                     () => NotEmptyList(
-                        () => Or(
-                            Config_declaration,
-                            Resource_declaration,
+                        () => Or<object>(
                             Function_declaration,
                             Function_block_declaration,
-                            Program_declaration,
-                            Data_type_declaration,
-                            Tcsc_declaration
+                            () => Program_declaration(),
+                            Data_type_declaration
                         )
                     )
-                ),
-                () => MayBe(() => vars = Fb_var_decl()),
-                () => Function_block_body(out fucntionBlockBody, Declaration.FunctionBlock,
+                )),
+                CreateRule(() => MayBe(() => vars = Fb_var_decl())),
+                CreateRule(() => fucntionBlockBody = Function_block_body(FixedLexeme.EndFunctionBlock), Common.Declaration.FunctionBlock,
                     LanguageService.GetString("ST.For.FunctionBlockBody"),
                     null),
-                () => FixedLexeme.EndFunctionBlock.Check(Declaration.FunctionBlock,
+                CreateRule(FixedLexeme.EndFunctionBlock, Common.Declaration.FunctionBlock,
                     FixedLexeme.EndFunctionBlock.GetFixedWordInComas(),
                     LanguageService.GetString("ST.After.FunctionBlockBody"))
             );
@@ -111,20 +108,20 @@ namespace TranslatorST.Parser
         /// </summary>
         protected internal AlarmBlock Alarm_block_declaration()
         {
-            PouName name = null;
+            string name = null;
             List<IVar> vars = null;
             Statement.Statement fucntionBlockBody = null;
 
             var sequence = Sequence(
-                () => FixedLexeme.AlarmBlock,
-                () => PouName(out name, Declaration.AlarmBlock,
+                CreateRule(FixedLexeme.AlarmBlock),
+                CreateRule(() => name = IsName(), Common.Declaration.AlarmBlock,
                     AlvaVio.Library.LanguageService.LanguageService.GetString("ST.For.FucntionBlockName"),
                     TranslatorST.Scanner.Lexeme.FixedLexeme.AlarmBlock.GetFixedWordInComas()),
-                () => MayBe(() => vars = Fb_var_decl()),
-                () => Function_block_body(out fucntionBlockBody, Declaration.FunctionBlock,
+                CreateRule(() => MayBe(() => vars = Fb_var_decl())),
+                CreateRule(() => fucntionBlockBody = Function_block_body(FixedLexeme.EndAlarmBlock), Common.Declaration.FunctionBlock,
                     LanguageService.GetString("ST.For.AlarmBlockBody"),
                     null),
-                () => FixedLexeme.EndAlarmBlock.Check(Declaration.AlarmBlock,
+                CreateRule(FixedLexeme.EndAlarmBlock, Common.Declaration.AlarmBlock,
                     FixedLexeme.EndAlarmBlock.GetFixedWordInComas(),
                     LanguageService.GetString("ST.After.AlarmBlockBody"))
             );
@@ -178,20 +175,20 @@ namespace TranslatorST.Parser
         /// </summary>
         protected internal ScaleBlock Scale_block_declaration()
         {
-            PouName name = null;
+            string name = null;
             List<IVar> vars = null;
             Statement.Statement fucntionBlockBody = null;
 
             var sequence = Sequence(
-                () => FixedLexeme.ScaleBlock,
-                () => PouName(out name, Declaration.AlarmBlock,
+                CreateRule(FixedLexeme.ScaleBlock),
+                CreateRule(() => name = IsName(), Common.Declaration.AlarmBlock,
                     AlvaVio.Library.LanguageService.LanguageService.GetString("ST.For.FucntionBlockName"),
                     TranslatorST.Scanner.Lexeme.FixedLexeme.ScaleBlock.GetFixedWordInComas()),
-                () => MayBe(() => vars = Fb_var_decl()),
-                () => Function_block_body(out fucntionBlockBody, Declaration.FunctionBlock,
+                CreateRule(() => MayBe(() => vars = Fb_var_decl())),
+                CreateRule(() => fucntionBlockBody = Function_block_body(FixedLexeme.EndScaleBlock), Common.Declaration.FunctionBlock,
                     LanguageService.GetString("ST.For.AlarmBlockBody"),
                     null),
-                () => FixedLexeme.EndScaleBlock.Check(Declaration.AlarmBlock,
+                CreateRule(FixedLexeme.EndScaleBlock, Common.Declaration.AlarmBlock,
                     FixedLexeme.EndScaleBlock.GetFixedWordInComas(),
                     LanguageService.GetString("ST.After.AlarmBlockBody"))
             );
@@ -243,22 +240,22 @@ namespace TranslatorST.Parser
         /// </summary>
         protected internal ClassBlock Class_block_declaration()
         {
-            PouName name = null;
+            string name = null;
             List<IVar> vars = null;
             List<IDeclarationDecorator> programs = null;
             Statement.Statement fucntionBlockBody = null;
 
             var sequence = Sequence(
-                () => FixedLexeme.ClassBlock,
-                () => PouName(out name, Declaration.AlarmBlock,
+                CreateRule(FixedLexeme.ClassBlock),
+                CreateRule(() => name = IsName(), Common.Declaration.AlarmBlock,
                     AlvaVio.Library.LanguageService.LanguageService.GetString("ST.For.FucntionBlockName"),
                     TranslatorST.Scanner.Lexeme.FixedLexeme.ClassBlock.GetFixedWordInComas()),
-                () => MayBe(() => programs = Program_decl()),
-                () => MayBe(() => vars = Fb_var_decl()),
-                () => Function_block_body(out fucntionBlockBody, Declaration.FunctionBlock,
+                CreateRule(() => MayBe(() => programs = Program_decl())),
+                CreateRule(() => MayBe(() => vars = Fb_var_decl())),
+                CreateRule(() => fucntionBlockBody = Function_block_body(FixedLexeme.EndClassBlock), Common.Declaration.FunctionBlock,
                     LanguageService.GetString("ST.For.AlarmBlockBody"),
                     null),
-                () => FixedLexeme.EndClassBlock.Check(Declaration.AlarmBlock,
+                CreateRule(FixedLexeme.EndClassBlock, Common.Declaration.AlarmBlock,
                     FixedLexeme.EndClassBlock.GetFixedWordInComas(),
                     LanguageService.GetString("ST.After.AlarmBlockBody"))
             );

@@ -5,7 +5,6 @@ namespace TranslatorST.Parser
     using DataTypes.Specification;
     using Errors;
     using Expression;
-    using Function;
     using FunctionBlocks;
     using AlvaVio.Library.LanguageService;
     using NameSpace;
@@ -86,17 +85,17 @@ namespace TranslatorST.Parser
 
         #region Sequential_function_chart
         /// <summary>Разбор sequential_function_chart. Синтаксис: sfc_network {sfc_network}</summary>
-        private Statement.Statement Sequential_function_chart()
+        private Statement Sequential_function_chart()
         {
             // The result is null when no network is present, the single network itself when there
             // is one, and a StatementList only for two or more.
-            var sfcStatements = NotEmptyList<Statement.Statement>(Sfc_network);
+            var sfcStatements = NotEmptyList<Statement>(Sfc_network);
 
             return sfcStatements == null 
                 ? null
                 : sfcStatements.Count == 1
                     ? sfcStatements[0]
-                    : new Statement.StatementList(sfcStatements);
+                    : new StatementList(sfcStatements);
         }
 
 
@@ -157,7 +156,7 @@ namespace TranslatorST.Parser
             List<ActionAssociation> actionAssociations = null;
             if (Sequence(
                     CreateRule(stepKind),
-                    CreateRule(() => name = IsIdentifier(), stepKind.GetFixedWordInComas(),LanguageService.GetString("ST.For.Step"), stepKind.GetFixedWordInComas()),
+                    CreateRule(() => name = IsName(), stepKind.GetFixedWordInComas(),LanguageService.GetString("ST.For.Step"), stepKind.GetFixedWordInComas()),
                     CreateRule(FixedLexeme.Colon, stepKind.GetFixedWordInComas(), FixedLexeme.Colon.GetFixedWordInComas(), null),
                     CreateRule(() => actionAssociations = Arg_list(Action_association, FixedLexeme.Semi)),
                     CreateRule(FixedLexeme.EndStep, stepKind.GetFixedWordInComas(), FixedLexeme.EndStep.GetFixedWordInComas(), null)
@@ -183,9 +182,11 @@ namespace TranslatorST.Parser
             ActionQualifier actionQualifier = null;
             var forIndicatorName = LanguageService.GetString("ST.For.SFC.IndicatarName");
             if (Sequence(
-                    CreateRule(() => actionName = IsIdentifier()),
+                    CreateRule(() => actionName = IsName()),
                     CreateRule(FixedLexeme.OpenParenthesis),
-                    CreateRule(() => indicatorNames = Arg_list(() => IsIdentifier(), FixedLexeme.Comma)),
+                    CreateRule(() => MayBe(() => actionQualifier = Action_qualifier())),
+                    CreateRule(() => MayBe(() => Or(FixedLexeme.Comma))),
+                    CreateRule(() => indicatorNames = Arg_list(() => IsName(), FixedLexeme.Comma)),
                     CreateRule(FixedLexeme.CloseParenthesis)
                 ) != null)
             {
@@ -194,7 +195,7 @@ namespace TranslatorST.Parser
                 return new ActionAssociation
                 {
                     ActionName = actionName,
-                    ActionQualifier = actionQualifier,
+                    ActionQualifier = actionQualifier ?? new ActionQualifier(),
                     IndicatorNames = indicatorNames ?? new List<string>(),
                     ParserState = ParserState
                 };
@@ -213,9 +214,9 @@ namespace TranslatorST.Parser
         private ActionQualifier Timed_qualifier()
         {
             ActionQualifierEnum qualifierEnum = ActionQualifierEnum.N;
-            Int64? actionTime = null;
+            Value actionTime = null;
             if (Sequence(
-                    CreateRule(() => qualifierEnum = (ActionQualifierEnum)Enum.Parse(typeof(TimedActionQualifierEnum), IsIdentifier(), true)),
+                    CreateRule(() => Enum.TryParse(IsName(), true, out TimedQualifierEnum timed) ? (object)(qualifierEnum = (ActionQualifierEnum)Enum.Parse(typeof(ActionQualifierEnum), timed.ToString())) : null),
                     CreateRule(FixedLexeme.Comma),
                     CreateRule(() => actionTime = Time_literal_v(), LanguageService.GetString("ST.SFC.ActionQualifier"), LanguageService.GetString("ST.For.SFC.ActionTime"), string.Format(LanguageService.GetString("ST.After.SFC.TimedQuilfier"), "'" + qualifierEnum + "'"))
                 ) != null)
@@ -253,20 +254,20 @@ namespace TranslatorST.Parser
         {
             string transitionName = null;
             List<string> fromSteps = null, toSteps = null;
-            Statement.Statement conditionStatement = null;
+            Statement conditionStatement = null;
             IExpression transitionCondition = null;
             string transitionDeclaration = LanguageService.GetString("ST.Common.Declarations.Transition");
             if (Sequence(
                     CreateRule(FixedLexeme.Transition),
-                    CreateRule(() => transitionName = IsIdentifier()),
-                    CreateRule(() => toSteps = Arg_list(() => IsIdentifier(), FixedLexeme.Comma)),
+                    CreateRule(() => transitionName = IsName()),
+                    CreateRule(() => toSteps = Arg_list(() => IsName(), FixedLexeme.Comma)),
                     CreateRule(FixedLexeme.From),
                     CreateRule(() => fromSteps = Steps(), transitionDeclaration, LanguageService.GetString("ST.For.SFC.ToSteps"), FixedLexeme.From.GetFixedWordInComas()),
                     CreateRule(FixedLexeme.To, transitionDeclaration, FixedLexeme.To.GetFixedWordInComas(), null),
                     CreateRule(() => toSteps = Steps(), transitionDeclaration, LanguageService.GetString("ST.For.SFC.ToSteps"), FixedLexeme.To.GetFixedWordInComas()),
                     CreateRule(() => Priority_statement_options()),
                     CreateRule(FixedLexeme.AssignmentOperator),
-                    CreateRule(() => conditionStatement = E(), LanguageService.GetString("ST.Common.SFC.TransactionCondition"), ST.For.Expression, FixedLexeme.AssignmentOperator.GetFixedWordInComas()),
+                    CreateRule(() => transitionCondition = Expression(), LanguageService.GetString("ST.Common.SFC.TransactionCondition"), ST.For.Expression, FixedLexeme.AssignmentOperator.GetFixedWordInComas()),
                     CreateRule(FixedLexeme.Semi, LanguageService.GetString("ST.Common.SFC.TransactionCondition"), FixedLexeme.Semi.GetFixedWordInComas(), null),
                     CreateRule(FixedLexeme.EndTransition, transitionDeclaration, FixedLexeme.EndTransition.GetFixedWordInComas(), null)
                 ) != null)
@@ -286,6 +287,33 @@ namespace TranslatorST.Parser
         }
 
 
+        /// <summary>Разбор списка элементов через разделитель (список может быть пустым, разделитель после последнего элемента допускается).</summary>
+        private List<T> Arg_list<T>(Func<T> func, FixedLexeme delimeter) where T : class
+        {
+            var list = NotEmptyDelimeterList(func, new[] { delimeter });
+            if (list != null)
+                Or(delimeter);
+            return list ?? new List<T>();
+        }
+
+        /// <summary>Разбор time_literal в значение типа TIME.</summary>
+        private Value Time_literal_v()
+        {
+            var value = Constant();
+            return value != null && value.Type.IsDerivedFrom(ElementaryType.TIME) ? value : null;
+        }
+
+        /// <summary>Разбор приоритета перехода. Синтаксис: [( PRIORITY := целое )]</summary>
+        private object Priority_statement_options()
+        {
+            return MayBe(() => Sequence(
+                CreateRule(FixedLexeme.OpenParenthesis),
+                CreateRule(() => string.Equals(IsName(), "PRIORITY", StringComparison.OrdinalIgnoreCase) ? SaveNull.Null : null),
+                CreateRule(FixedLexeme.AssignmentOperator),
+                CreateRule(Unsigned_integer),
+                CreateRule(FixedLexeme.CloseParenthesis)));
+        }
+
         /// <summary>Разбор steps. Синтаксис: step | (step , {step , } )</summary>
         private List<string> Steps()
         {
@@ -304,7 +332,7 @@ namespace TranslatorST.Parser
                     // missing, the whole alternative yields null.
                     return Sequence(
                             CreateRule(FixedLexeme.OpenParenthesis),
-                            CreateRule(() => steps = Arg_list(() => IsIdentifier(), FixedLexeme.Comma)),
+                            CreateRule(() => steps = Arg_list(() => IsName(), FixedLexeme.Comma)),
                             CreateRule(FixedLexeme.CloseParenthesis,LanguageService.GetString("ST.Common.SFC.Steps"),FixedLexeme.CloseParenthesis.GetFixedWordInComas(), null)
                         ) == null
                             ? null
@@ -317,14 +345,14 @@ namespace TranslatorST.Parser
         {
             var declarationName = LanguageService.GetString("ST.Common.Declarations.Action");
             string actionName = null;
-            Statement.Statement statement = null;
+            Statement statement = null;
             // An action needs a name, a colon, a body and END_ACTION. The object is built only
             // when every part is present.
             if (Sequence(
                     CreateRule(FixedLexeme.Action),
-                    CreateRule(() => actionName = IsIdentifier(), declarationName, LanguageService.GetString("ST.For.ActionName"), FixedLexeme.Action.GetFixedWordInComas()),
+                    CreateRule(() => actionName = IsName(), declarationName, LanguageService.GetString("ST.For.ActionName"), FixedLexeme.Action.GetFixedWordInComas()),
                     CreateRule(FixedLexeme.Colon, declarationName, FixedLexeme.Colon.GetFixedWordInComas(),LanguageService.GetString("ST.AfterActionName")),
-                    CreateRule(() => statement = Body(), declarationName, ST.For.Statement, FixedLexeme.Colon.GetFixedWordInComas()),
+                    CreateRule(() => statement = Function_block_body(FixedLexeme.EndAction), declarationName, ST.For.Statement, FixedLexeme.Colon.GetFixedWordInComas()),
                     CreateRule(FixedLexeme.EndAction, declarationName, FixedLexeme.EndAction.GetFixedWordInComas(), null)
                 ) != null)
             {
@@ -359,7 +387,7 @@ namespace TranslatorST.Parser
         /// Rules built with what/for/after carry a syntax error message composed from those three
         /// parts. The overloads without them leave ErrorMessage null.
         /// </summary>
-        protected Rule CreateRule(Func<object> func, string what, string @for, string after)
+        protected Rule CreateRule(Func<object> func, string what, string @for, string after = null)
         {
             return new SyntaxRule()
             {
@@ -377,7 +405,7 @@ namespace TranslatorST.Parser
             };
         }
 
-        protected Rule CreateRule(FixedLexeme fixedLexeme, string what, string @for, string after)
+        protected Rule CreateRule(FixedLexeme fixedLexeme, string what, string @for, string after = null)
         {
             // Keyword rules read their lexeme through GetLex, so matching one advances the shared
             // buffer.
@@ -459,7 +487,7 @@ namespace TranslatorST.Parser
                             // forever.
                             if (Or(FixedLexeme.EOFLex) != null)
                                 break;
-                            IdleGetLex();
+                            IdleGetLex(null);
                         }
                     }
                     catch (WaitingForEndDelimeterLexemeError)
@@ -633,12 +661,12 @@ namespace TranslatorST.Parser
         /// <summary>Разбор подключения пространства имен. Синтаксис: USING идентификатор ;</summary>
         private IDeclarationDecorator NameSpaceDeclaration()
         {
-            string pouName = null;
+            PouName pouName = null;
             // A USING declaration yields a PouAsNameSpace carrying just the imported name. A
             // missing semicolon makes the whole declaration fail.
             if (Sequence(
                     CreateRule(FixedLexeme.USING),
-                    CreateRule(() => pouName = IsIdentifier(), LanguageService.GetString("ST.Common.Declarations.Using"), LanguageService.GetString("ST.Common.NameSpace"), FixedLexeme.USING.GetFixedWordInComas()),
+                    CreateRule(() => pouName = PouName(), LanguageService.GetString("ST.Common.Declarations.Using"), LanguageService.GetString("ST.Common.NameSpace"), FixedLexeme.USING.GetFixedWordInComas()),
                     CreateRule(FixedLexeme.Semi, LanguageService.GetString("ST.Common.Declarations.Using"), FixedLexeme.Semi.GetFixedWordInComas(), LanguageService.GetString("ST.Common.NameSpace"))
                 ) == null)
             {

@@ -2,7 +2,7 @@ using System;
 using TranslatorST.Scanner.Lexeme;
 using TranslatorST.Auxiliary;
 
-namespace TranslatorST.Scanner
+namespace TranslatorST.Scanner.Lexeme
 {
 	public class CompositeLex
 	{

@@ -28,6 +28,13 @@ namespace TranslatorST.Statement
 
     public OutputParameter ENO { get; private set; }
 
+    public override void CheckDeclare()
+    {
+      Exception e = FormalInvokation.Check(FunctionBlockVar.FunctionBlock.ParameterManager, Parameters, FunctionBlockVar.Name);
+      if (e != null)
+        throw e;
+    }
+
     public override IStatementTranslator StatementTranslator
     {
       get { return Settings.GetTranslationSettings.StatementTranslators.GetFormalFBInvocationTranslator(this); }

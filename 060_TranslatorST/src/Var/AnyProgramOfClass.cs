@@ -1,4 +1,3 @@
-using AlvaVio.Library.Interpreter;
 using System;
 using System.Linq;
 using TranslatorST.FunctionBlocks;

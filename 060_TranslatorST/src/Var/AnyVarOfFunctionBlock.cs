@@ -1,8 +1,5 @@
-using AlvaVio.Library.Interfaces;
-using AlvaVio.Library.Interpreter;
 using System;
 
-using TranslatorST.Base;
 using TranslatorST.Errors;
 
 namespace TranslatorST.Var

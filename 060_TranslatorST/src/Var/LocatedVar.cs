@@ -38,7 +38,7 @@ namespace TranslatorST.Var
         /// </summary>
         public override void SetAccess(AccessEnum access)
         {
-            if (access != AccessEnum.Local && access != AccessEnum.Unspecified)
+            if (access != AccessEnum.Local && access != AccessEnum.Global)
                 throw new NotSupportedException();
 
             Access = access;

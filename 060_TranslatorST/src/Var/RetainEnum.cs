@@ -14,7 +14,19 @@ namespace TranslatorST.Var
         InputOutput, 
         Local,
         Temp, 
-        External                 
+        External,
+        /// <summary>
+        /// Константа (трансляторы Lua и JS).
+        /// </summary>
+        Const,
+        /// <summary>
+        /// Функциональный вход (транслятор JS).
+        /// </summary>
+        FunctionalInput,
+        /// <summary>
+        /// Доступ программы (VAR_ACCESS).
+        /// </summary>
+        ofProgAccess
     }
 
     [Serializable]

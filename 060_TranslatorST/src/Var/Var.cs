@@ -37,7 +37,7 @@ namespace TranslatorST.Var
         public virtual void SetAccess(AccessEnum access)
         {
             Access = access;
-	        if (Access == AccessEnum.Unspecified) {
+	        if (Access == AccessEnum.Global) {
 				ParserState.CurrentNamespace.GlobalVars.Add(Name, this);
 				BaseParser.ParserStateClass.GlobalNamespace?.GlobalVars.Add(Name, this);
 			}
@@ -88,6 +88,11 @@ namespace TranslatorST.Var
             return new LocatedVar(name, specInit, location) {ParserState = parserState};
         }
 
+        internal static EdgeVar CreateEdgeVar(string name, FixedLexeme edgeLexeme, BaseParser.ParserStateClass parserState)
+        {
+            return new EdgeVar(name, (EdgeVar.EdgeEnum) Enum.Parse(typeof(EdgeVar.EdgeEnum), edgeLexeme.FixedWord), parserState);
+        }
+
         internal Var(string name, ISpecInit specInit)
         {
             Access = AccessEnum.Local;
@@ -119,7 +124,7 @@ namespace TranslatorST.Var
         {
             switch (Access)
             {
-                case AccessEnum.Unspecified:
+                case AccessEnum.Global:
                 {
 	                return;
                 }
@@ -169,7 +174,7 @@ namespace TranslatorST.Var
         /// Only local and global variables can be declared as a property; other accesses throw.
         /// </summary>
         public string Declare() {
-            if (Access == AccessEnum.Unspecified || Access == AccessEnum.Local) {
+            if (Access == AccessEnum.Global || Access == AccessEnum.Local) {
                 return VarTranslator.DeclareProperty();
             }
             throw new NotSupportedException();

@@ -16,7 +16,7 @@ namespace TranslatorST.Var
     /// checking the declaration are reported against that region.
     /// </summary>
     [Serializable]
-    public class VarDeclarationDecorator : IVar, IDeclarationDecorator
+    public class VarDeclarationDecorator : IVar, IDeclarationDecorator, IVarTranslator
     {
         /// <summary>
         /// Not serialized, so after deserialization it is null and CheckDeclare would fail if it

@@ -49,6 +49,11 @@ public class SortableGridViewColumnSettings : INotifyPropertyChanged
 
     public string SortPropertyName { get; set; }
 
+    /// <summary>
+    /// Row filter text for this column (substring or pattern, see TableControl.Filt).
+    /// </summary>
+    public string Filter { get; set; }
+
     public bool CanSort { get; set; } = true;
 
     public bool IsSorted { get; set; }

@@ -162,11 +162,11 @@ namespace SelbeLia.Archive.Data.Providers
                 {
                     while (rdr.Read())
                     {
-                        int id = MSSQL.ConvertDBValue<int>(rdr[0]);
+                        int id = DBConverter.ConvertDBValue<int>(rdr[0]);
                         if (id > 0)
                         {
-                            int count = MSSQL.ConvertDBValue<int>(rdr[3]);
-                            string name = MSSQL.ConvertDBValue<string>(rdr[4]);
+                            int count = DBConverter.ConvertDBValue<int>(rdr[3]);
+                            string name = DBConverter.ConvertDBValue<string>(rdr[4]);
 
                             IArchiveItemHandle archiveItem = null;
                             ITreePinHlp pinHlp;
@@ -213,10 +213,10 @@ namespace SelbeLia.Archive.Data.Providers
                                 // The times just read come from the database, so the pin does not
                                 // need to refresh its last time again.
                                 pin.RefreshLastTime = false;
-                                pin.Statistic.ValuesCount = MSSQL.ConvertDBValue<int>(rdr[3]);
+                                pin.Statistic.ValuesCount = DBConverter.ConvertDBValue<int>(rdr[3]);
 
-                                int varType = MSSQL.ConvertDBValue<int>(rdr[5]);
-                                int intervalId = MSSQL.ConvertDBValue<int>(rdr[6]);
+                                int varType = DBConverter.ConvertDBValue<int>(rdr[5]);
+                                int intervalId = DBConverter.ConvertDBValue<int>(rdr[6]);
                                 VarEnum varEnum = COM.GetVarTypeFromTypeWithNull(archiveItem.ValueType);
                                 // The pin is marked Inited only when the stored name, variant type
                                 // and interval all match the current settings. Otherwise
@@ -312,8 +312,8 @@ namespace SelbeLia.Archive.Data.Providers
             cmd.Parameters.Add("@ProjectID", SqlDbType.Int).Value = _projectID;
             cmd.Parameters.Add("@ItemID", SqlDbType.Int).Value = archiveItem.ItemID;
             cmd.Parameters.Add("@AddedCount", SqlDbType.Int).Value = addedCount;
-            cmd.Parameters.Add("@FirstTime", SqlDbType.DateTime).Value = MSSQL.ConvertNullableToDBType<DateTime>(firstTime);
-            cmd.Parameters.Add("@LastTime", SqlDbType.DateTime).Value = MSSQL.ConvertNullableToDBType<DateTime>(lastTime);
+            cmd.Parameters.Add("@FirstTime", SqlDbType.DateTime).Value = DBConverter.ConvertNullableToDBType<DateTime>(firstTime);
+            cmd.Parameters.Add("@LastTime", SqlDbType.DateTime).Value = DBConverter.ConvertNullableToDBType<DateTime>(lastTime);
             cmd.ExecuteNonQuery();
         }
 
@@ -378,7 +378,7 @@ namespace SelbeLia.Archive.Data.Providers
                     forDoubleValue = ConversionUtils.Convert(pv.Value, typeof(double));
                     if (forDoubleValue is double)
                     {
-                        forDoubleValue = MSSQL.ConvertDouble((double)forDoubleValue);
+                        forDoubleValue = DBConverter.ConvertDouble((double)forDoubleValue);
                     }
                 }
 
@@ -418,8 +418,8 @@ namespace SelbeLia.Archive.Data.Providers
             cmd.Parameters.Add("@ProjectID", SqlDbType.Int).Value = _projectID;
             cmd.Parameters.Add("@Layer", SqlDbType.Int).Value = layer;
             cmd.Parameters.Add("@ItemID", SqlDbType.Int).Value = archiveItem.ItemID;
-            cmd.Parameters.Add("@StartTime", SqlDbType.DateTime).Value = MSSQL.CorrectTime(interval.Start);
-            cmd.Parameters.Add("@EndTime", SqlDbType.DateTime).Value = MSSQL.CorrectTime(interval.End);
+            cmd.Parameters.Add("@StartTime", SqlDbType.DateTime).Value = DBConverter.CorrectTime(interval.Start);
+            cmd.Parameters.Add("@EndTime", SqlDbType.DateTime).Value = DBConverter.CorrectTime(interval.End);
             cmd.Parameters.Add("@MaxValues", SqlDbType.Int).Value = maxValues;
 
             List<PinValue> result = new List<PinValue>();
@@ -431,8 +431,8 @@ namespace SelbeLia.Archive.Data.Providers
                     {
                         DateTime? time = DBConverter.ConvertDBTime(rdr[0]);
 
-                        object value = MSSQL.ConvertDBValue<double>(rdr[1]);
-                        string strValue = MSSQL.ConvertDBValue<string>(rdr[2]);
+                        object value = DBConverter.ConvertDBValue<double>(rdr[1]);
+                        string strValue = DBConverter.ConvertDBValue<string>(rdr[2]);
 
                         uint opcQuality = (uint)ConversionUtils.Convert<int>(rdr[3]);
                         uint msQuality = (uint)ConversionUtils.Convert<int>(rdr[4]);
@@ -511,7 +511,7 @@ namespace SelbeLia.Archive.Data.Providers
             cmd.Parameters.AddWithValue("@ItemID", item.ItemID);
             // DateTime.MaxValue is sent as null and so stands for "no lower bound".
             // CleanupAllParamData uses the same null to remove everything.
-            cmd.Parameters.AddWithValue("@MinTime", minTime == DateTime.MaxValue ? (object)DBNull.Value : MSSQL.CorrectTime(minTime));
+            cmd.Parameters.AddWithValue("@MinTime", minTime == DateTime.MaxValue ? (object)DBNull.Value : DBConverter.CorrectTime(minTime));
             SqlParameter res = cmd.Parameters.Add("@Result", SqlDbType.Int);
             res.Direction = ParameterDirection.ReturnValue;
 
@@ -657,7 +657,7 @@ namespace SelbeLia.Archive.Data.Providers
         {
             foreach (PinValue value in values)
             {
-                value.Time = MSSQL.CorrectTime(value.Time);
+                value.Time = DBConverter.CorrectTime(value.Time);
             }
         }
 
@@ -676,7 +676,7 @@ namespace SelbeLia.Archive.Data.Providers
             {
                 if (rdr.Read())
                 {
-                    _statistics.AllValuesCount = MSSQL.ConvertDBValue<long>(rdr["rows"]);
+                    _statistics.AllValuesCount = DBConverter.ConvertDBValue<long>(rdr["rows"]);
 
                     // Space is summed from the data and index size columns, both read as kilobyte
                     // text. For example, "800 KB" data plus "224 KB" index gives 1024 KB.

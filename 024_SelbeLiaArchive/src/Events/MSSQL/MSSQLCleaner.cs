@@ -120,7 +120,7 @@ namespace SelbeLia.Archive.Events.MSSQL
             command.Parameters.Add("@ProjectID", SqlDbType.Int).Value = _provider.ProjectID;
             // The changes table takes its cutoff as SQL DATETIME after CorrectTime, while the data
             // table takes FILETIME ticks. Keep the two formats apart.
-            command.Parameters.Add("@MinTime", SqlDbType.DateTime).Value = MSSQLConverter.CorrectTime(DateTime.UtcNow - depth);
+            command.Parameters.Add("@MinTime", SqlDbType.DateTime).Value = DBConverter.CorrectTime(DateTime.UtcNow - depth);
             var par = command.Parameters.Add("@Result", SqlDbType.Int);
             par.Direction = ParameterDirection.ReturnValue;
             return new Pair<SqlCommand, SqlParameter>(command, par);

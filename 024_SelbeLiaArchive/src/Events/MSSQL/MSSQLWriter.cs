@@ -94,7 +94,7 @@ namespace SelbeLia.Archive.Events.MSSQL
       command.Parameters.Add("@Comment", SqlDbType.VarChar, 2000).Value = DBConverter.ConvertNullableToDBType(ack.Comment);
       command.Parameters.Add("@ActorID", SqlDbType.Int).Value = ack.ActorID;
       // Times go through the SQL Server converter so that they fit the DateTime column type.
-      command.Parameters.Add("@AckTime", SqlDbType.DateTime).Value = MSSQLConverter.CorrectTime(ack.AckTime);
+      command.Parameters.Add("@AckTime", SqlDbType.DateTime).Value = DBConverter.CorrectTime(ack.AckTime);
 
       return command;
     }
@@ -128,9 +128,9 @@ namespace SelbeLia.Archive.Events.MSSQL
       command.Parameters.Add("@Condition", SqlDbType.Int).Value = data.Condition;
       command.Parameters.Add("@Subcondition", SqlDbType.SmallInt).Value = data.Subcondition;
       command.Parameters.Add("@NewState", SqlDbType.SmallInt).Value = data.NewState;
-      command.Parameters.Add("@ActiveTime", SqlDbType.DateTime).Value = MSSQLConverter.CorrectTime(data.ActiveTime);
-      command.Parameters.Add("@InactiveTime", SqlDbType.DateTime).Value = MSSQLConverter.CorrectTime(data.InactiveTime);
-      command.Parameters.Add("@AckTime", SqlDbType.DateTime).Value = MSSQLConverter.CorrectTime(data.AckTime);
+      command.Parameters.Add("@ActiveTime", SqlDbType.DateTime).Value = DBConverter.CorrectTime(data.ActiveTime);
+      command.Parameters.Add("@InactiveTime", SqlDbType.DateTime).Value = DBConverter.CorrectTime(data.InactiveTime);
+      command.Parameters.Add("@AckTime", SqlDbType.DateTime).Value = DBConverter.CorrectTime(data.AckTime);
       command.Parameters.Add("@ActorID", SqlDbType.Int).Value = data.ActorID;
       command.Parameters.Add("@ActorCompID", SqlDbType.Int).Value = data.ActorCompID;
       command.Parameters.Add("@EventType", SqlDbType.Int).Value = data.EventType;

@@ -10,7 +10,7 @@ using TranslatorST.Metadata;
 
 namespace SelbeLia.Controllers.Services.ConfigurationService
 {
-    [SerializationType(SerializationType.Native, typeof(PersistControllerConfigurationServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistControllerConfigurationServiceConfig))]
     public class ControllerConfigurationServiceConfig : ItemServiceConfig
     {
         /// <summary>

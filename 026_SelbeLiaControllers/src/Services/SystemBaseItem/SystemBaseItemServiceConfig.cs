@@ -9,7 +9,7 @@ namespace SelbeLia.Controllers.Services.SystemBaseItem
     /// Saved as XML through PersistSystemBaseItemServiceConfig, whose root element is
     /// SystemBaseItemService; adds no settings beyond ItemServiceConfig.
     /// </summary>
-    [SerializationTypeAttribute(SerializationType.XML, typeof(PersistSystemBaseItemServiceConfig))]
+    [SerializationTypeAttribute(SerializationType.Xml, typeof(PersistSystemBaseItemServiceConfig))]
     public class SystemBaseItemServiceConfig : ItemServiceConfig
     {
         public SystemBaseItemServiceConfig()

@@ -8,7 +8,7 @@ namespace SelbeLia.Controllers.RT.Services.ProjectManager
     /// Has no fields of its own. It exists so the config is stored in binary form through the given
     /// persistence type.
     /// </summary>
-    [SerializationType(SerializationType.Binary, typeof(PersistProjectManagerServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistProjectManagerServiceConfig))]
     public class ProjectManagerServiceConfig : ItemServiceConfig
     {
     }

@@ -6,7 +6,7 @@ namespace SelbeLia.Scheme.Services.CompileService
   /// <summary>
   /// Saving and loading go through the manual persist class below.
   /// </summary>
-  [SerializationType(SerializationType.Manual, typeof(PersistCompileSystemItemServiceConfig))]
+  [SerializationType(SerializationType.Xml, typeof(PersistCompileSystemItemServiceConfig))]
   public class CompileSystemItemServiceConfig : ItemServiceConfig
   {
 

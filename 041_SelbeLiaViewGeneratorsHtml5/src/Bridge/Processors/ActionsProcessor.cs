@@ -9,6 +9,12 @@ using BelvaLia.Interpreters.Core.Elements.Events;
 using System;
 using System.Collections.Generic;
 using Action = SelbeLia.View.Model.DataModel.Action;
+using CallEventAction = SelbeLia.View.Model.DataModel.CallEventAction;
+using CallMethodAction = SelbeLia.View.Model.DataModel.CallMethodAction;
+using OpenPrintDialogAction = SelbeLia.View.Model.DataModel.OpenPrintDialogAction;
+using OpenUrlAction = SelbeLia.View.Model.DataModel.OpenUrlAction;
+using OpenWindowAction = SelbeLia.View.Model.DataModel.OpenWindowAction;
+using OpenDialogAction = SelbeLia.View.Model.DataModel.OpenDialogAction;
 
 namespace SelbeLia.View.Generators.Html5.Bridge.Processors
 {

@@ -3,21 +3,17 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using TranslatorST.Metadata;
-using SelbeLia.View.Generators.Html5.Bridge.Models;
 using SelbeLia.View.Model.DataModel;
 using BelvaLia.Interpreters.Core;
 using BelvaLia.Interpreters.Core.Elements;
 using BelvaLia.Interpreters.Core.Elements.Actions;
 using BelvaLia.Interpreters.Core.Elements.Base;
 using BelvaLia.Interpreters.Core.Elements.Connection;
-using BelvaLia.Interpreters.Core.Elements.Controls;
-using BelvaLia.Interpreters.Core.Elements.Controls.Keyboard;
 using BelvaLia.Interpreters.Core.Elements.Themes;
 using BelvaLia.Interpreters.Core.Elements.Events;
 using BelvaLia.Interpreters.Core.Elements.Journal;
-using BelvaLia.Interpreters.Core.Exceptions;
-using BelvaLia.Interpreters.Core.Misc;
 using Action = SelbeLia.View.Model.DataModel.Action;
+using Operation = BelvaLia.Interpreters.Core.Elements.Operation;
 
 // ReSharper disable PossibleMultipleEnumeration
 
@@ -83,10 +79,10 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
             // Access modes are OR-ed, not assigned. A variable used as both a target and a source
             // across connections ends up with read and write.
             if (result.Target.DataSource is ServerVariableElement)
-                ((ServerVariableElement)result.Target.DataSource).Mode |= ServerVariableAccessMode.ModeWrite;
+                ((ServerVariableElement)result.Target.DataSource).Mode |= ServerVariableAccessMode.Write;
 
             if (result.Source.DataSource is ServerVariableElement)
-                ((ServerVariableElement)result.Source.DataSource).Mode |= ServerVariableAccessMode.ModeRead;
+                ((ServerVariableElement)result.Source.DataSource).Mode |= ServerVariableAccessMode.Read;
         }
 
         /// <summary>
@@ -118,7 +114,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
                 case ConnectionSourceType.ScreenTask:
                     ProcessFBEndPoint(sourceElement, parameter.ID, result.Source);
                     break;
-                case ConnectionSourceType.ProtocolTask:
+                case ConnectionSourceType.DataSource:
                     ProcessProtocolTaskEndPoint(sourceElement, parameter.ID, serverVariables, new List<Parameter>(), result.Source, ctx);
                     break;
             }
@@ -176,7 +172,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
             // When a protocol-task value feeds a client variable, the server variable moves from
             // the source element's container to the target context's container. This casts both to
             // IServerVariablesContainer and throws if either is not one.
-            if (result.Source.Type == ConnectionType.ProtocolTask && result.Target.Type == ConnectionType.ClientVariable)
+            if (result.Source.Type == ConnectionType.ProtocolTask && result.Target.Type == ConnectionType.Client)
             {
                 var variable = result.Source.DataSource as ServerVariableElement;
                 ((IServerVariablesContainer)sourceElement).ServerVariables.Remove(variable);
@@ -220,14 +216,14 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
         {
             endPoint.DataSource = sourceElement;
             endPoint.PropertyPath = paramId.Path;
-            endPoint.Type = ConnectionType.PanelVariable;
+            endPoint.Type = ConnectionType.FunctionBlock;
         }
 
         private static void ProcessSVGEndPoint(IRenderable sourceElement, Model.DataModel.Connection connection, ConnectionEndpoint endPoint)
         {
             endPoint.DataSource = sourceElement;
             endPoint.PropertyPath = connection.Target.Path;
-            endPoint.Type = ConnectionType.ScreenProperty;
+            endPoint.Type = ConnectionType.Svg;
             endPoint.Context = Html5BridgeHelper.GetElementContext(sourceElement);
         }
 
@@ -246,7 +242,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
             endPoint.DataSource = GetServerVariable(serverVarId, serVars, ctx);
             ((ServerVariableElement)endPoint.DataSource).DataSourceId = "MPLCDataSource";
             endPoint.PropertyPath = serverVarId.Path;
-            endPoint.Type = ConnectionType.MasterPLC;
+            endPoint.Type = ConnectionType.Server;
         }
 
         /// <summary>
@@ -322,7 +318,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
                 return ConnectionType.Action;
             if (element is ICondition)
                 return ConnectionType.Condition;
-            return ConnectionType.ClientVariable;
+            return ConnectionType.Client;
         }
 
         /// <summary>
@@ -361,7 +357,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
                 var prevParam = i < chainsCount ? parametersChain[i + 1] : null;
                 // "PanelDataSource" parents are never treated as arrays, even if their type says
                 // so.
-                if (prevParam != null && prevParam.Role != "PanelDataSource" && GetPropertyDescriptionByStType(prevParam.ID.STType, ctx).Type == PropertyType.PROPERTY_TYPE_ARRAY)
+                if (prevParam != null && prevParam.Role != "PanelDataSource" && GetPropertyDescriptionByStType(prevParam.ID.STType, ctx).Type == PropertyType.Array)
                 {
                     result.Add(prevParam.Role + string.Format("[{0}]", Array.IndexOf(prevParam.ChildValues, parametersChain[i])));
                     i++;

@@ -7,6 +7,7 @@ using BelvaLia.Interpreters.Core.Elements.Base;
 using BelvaLia.Interpreters.Core.Elements.Connection;
 using System.Collections.Generic;
 using System.Linq;
+using DataModel = SelbeLia.View.Model.DataModel;
 
 namespace SelbeLia.View.Generators.Html5.Bridge.Processors
 {
@@ -146,7 +147,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
                 // Exactly one link is expected and it must be Backward; Single throws otherwise.
                 // The link is reversed so the value flows from the variable into the point.
                 var connection = param.Connections.Where((x) => x.Direction == "Backward").Single();
-                res = ConnectionsProcessor.CreateConnection(elem, param, connection, serverVariables, ctx, ConnectionSourceType.ConvertationValue);
+                res = ConnectionsProcessor.CreateConnection(elem, param, connection, serverVariables, ctx, ConnectionSourceType.Scheme);
                 res.ChangeDirection();
             }
             // More than one link leaves the result null.
@@ -156,11 +157,11 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
         private static IConnection ProcessStaticEndpoint(Model.DataModel.Parameter param, string STType, ProcessingContext ctx)
         {
             var staticConnection = ctx.ConnectionFactory.CreateSchemeConnection();
-            staticConnection.Operation = BelvaLia.Interpreters.Core.Operation.NONE;
+            staticConnection.Operation = BelvaLia.Interpreters.Core.Elements.Operation.None;
             staticConnection.Source = new ConnectionEndpoint()
             {
                 DataSource = new StaticValue(BridgeConverter.ConverParameterValueBySTType(STType, param.Value, ctx)),
-                Type = ConnectionType.Element
+                Type = ConnectionType.Static
             };
             return staticConnection;
         }

@@ -6,24 +6,14 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Media;
 using TranslatorST.Metadata;
-using SelbeLia.View.Generators.Html5.Bridge.Models;
 using SelbeLia.View.Model.DataModel;
 using BelvaLia.Interpreters.Core;
 using BelvaLia.Interpreters.Core.Elements;
 using BelvaLia.Interpreters.Core.Elements.Base;
 using BelvaLia.Interpreters.Core.Elements.Charts;
-using BelvaLia.Interpreters.Core.Elements.Controls;
 using BelvaLia.Interpreters.Core.Elements.Events;
 using BelvaLia.Interpreters.Core.Elements.Journal;
-using BelvaLia.Interpreters.Core.Elements.Widgets;
-using BelvaLia.Interpreters.Core.Abstract;
-using BelvaLia.Interpreters.Core.HtmlDrawing.SVG;
-using BelvaLia.Interpreters.Core.Extensions;
 using BelvaLia.Interpreters.Core.Elements.Actions;
-using BelvaLia.Interpreters.Core.Elements.Converters;
-using BelvaLia.Interpreters.Core.Elements.Converters.Math;
-using BelvaLia.Interpreters.Core.Exceptions;
-using BelvaLia.Interpreters.Core.Misc;
 using Action = SelbeLia.View.Model.DataModel.Action;
 using Operation=BelvaLia.Interpreters.Core.Operation;
 using Event = SelbeLia.View.Model.DataModel.Event;
@@ -95,7 +85,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
                     break;
                 case "PasswordBox":
                     var pbel = new TextBoxElement();
-                    pbel.InputType = TextBoxElementTypes.TypePassword;
+                    pbel.InputType = TextBoxElementTypes.Password;
                     resultElement = pbel;
                     break;
                 case "ToggleButton":

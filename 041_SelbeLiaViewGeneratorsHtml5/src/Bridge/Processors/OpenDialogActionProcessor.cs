@@ -74,24 +74,24 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
                 // Width and Height are checked for null again because connection processing must
                 // be skipped for a size that was never set.
                 if (openDialogAction.Width != null)
-                    ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.Width, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.FromValue);
+                    ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.Width, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.Scheme);
 
                 if (openDialogAction.Height != null)
-                    ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.Height, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.FromValue);
+                    ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.Height, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.Scheme);
 
-                ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.HeaderBackground, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.FromValue);
-                ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.HeaderText, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.FromValue);
-                ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.CanMinimize, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.FromValue);
-                ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.CanClose, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.FromValue);
-                ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.CanResize, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.FromValue);
-                ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.SizeToContent, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.FromValue);
+                ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.HeaderBackground, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.Scheme);
+                ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.HeaderText, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.Scheme);
+                ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.CanMinimize, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.Scheme);
+                ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.CanClose, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.Scheme);
+                ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.CanResize, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.Scheme);
+                ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.SizeToContent, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.Scheme);
                 // OpenDialogPoint is passed without a null check, unlike Width and Height.
-                ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.OpenDialogPoint, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.FromValue);
+                ActionProcessorUtilities.ProcessParameterConnections(openDialogAction.OpenDialogPoint, reaction, serverVariables, ctx, "Backward", ConnectionSourceType.Scheme);
 
                 // Input parameters and results are attached with the action as both owner and
                 // parent, so their connections bind to this action.
-                ActionProcessorUtilities.ProcessParameter(openDialogAction.Parameters, serverVariables, reaction, reaction, ParameterType.Parameter, ConnectionSourceType.FromValue, ctx);
-                ActionProcessorUtilities.ProcessParameter(openDialogAction.Results, serverVariables, reaction, reaction, ParameterType.Result, ConnectionSourceType.FromValue, ctx);
+                ActionProcessorUtilities.ProcessParameter(openDialogAction.Parameters, serverVariables, reaction, reaction, ParameterType.Input, ConnectionSourceType.Scheme, ctx);
+                ActionProcessorUtilities.ProcessParameter(openDialogAction.Results, serverVariables, reaction, reaction, ParameterType.Output, ConnectionSourceType.Scheme, ctx);
 
                 return reaction;
             }

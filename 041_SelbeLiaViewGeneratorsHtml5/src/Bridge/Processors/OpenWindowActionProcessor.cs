@@ -4,6 +4,7 @@ using BelvaLia.Interpreters.Core.Elements.Actions;
 using BelvaLia.Interpreters.Core.Elements.Base;
 using System.Collections.Generic;
 using ServerVariableElement = BelvaLia.Interpreters.Core.Elements.ServerVariableElement;
+using DataModel = SelbeLia.View.Model.DataModel;
 
 namespace SelbeLia.View.Generators.Html5.Bridge.Processors
 {

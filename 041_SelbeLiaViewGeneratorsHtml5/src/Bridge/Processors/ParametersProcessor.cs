@@ -5,17 +5,11 @@ using BelvaLia.Interpreters.Core.Elements;
 using BelvaLia.Interpreters.Core.Elements.Actions;
 using BelvaLia.Interpreters.Core.Elements.Base;
 using BelvaLia.Interpreters.Core.Elements.Events;
-using BelvaLia.Interpreters.Core.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using BelvaLia.Interpreters.Core.Elements.Data;
 using SelbeLia.View.Generators.Html5;
-using BelvaLia.Interpreters.Core.Elements.Layouts;
-using BelvaLia.Bridge;
-using Interpreters.Core.Elements.Strings;
-using BelvaLia.Interpreters.Core.Expressions;
 
 namespace SelbeLia.View.Generators.Html5.Bridge.Processors
 {
@@ -292,7 +286,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
                             return null;
                         }
                         var bVal = BridgeConverter.ConvertBoolean(param.Value);
-                        ((TextBoxElement)target).InputType = bVal ? TextBoxElementTypes.Multiline : TextBoxElementTypes.SingleLine;
+                        ((TextBoxElement)target).InputType = bVal ? TextBoxElementTypes.Multiline : TextBoxElementTypes.Default;
                         return bVal;
                     }
                     else

@@ -4,6 +4,7 @@ using BelvaLia.Interpreters.Core.Elements;
 using BelvaLia.Interpreters.Core.Elements.Base;
 using BelvaLia.Interpreters.Core.Elements.Protocol;
 using System.Collections.Generic;
+using DataModel = SelbeLia.View.Model.DataModel;
 
 namespace SelbeLia.View.Generators.Html5.Bridge.Processors
 {
@@ -47,7 +48,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
                             {
                                 try
                                 {
-                                    ConnectionsProcessor.Process(holder, connectionObject.Item1, connectionObject.Item2, ctx.RootNode.ServerVariables, ctx, ConnectionSourceType.ProtocolValue);
+                                    ConnectionsProcessor.Process(holder, connectionObject.Item1, connectionObject.Item2, ctx.RootNode.ServerVariables, ctx, ConnectionSourceType.DataSource);
                                 }
                                 catch (ConnectionNotSupportedException e)
                                 {

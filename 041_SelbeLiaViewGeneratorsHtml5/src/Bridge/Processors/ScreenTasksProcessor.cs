@@ -1,7 +1,6 @@
 using BelvaLia.Interpreters.Core;
 using BelvaLia.Interpreters.Core.Elements;
 using BelvaLia.Interpreters.Core.Elements.Tasks;
-using BelvaLia.Interpreters.Core.ExprTree.Nodes;
 using System.Linq;
 
 namespace SelbeLia.View.Generators.Html5.Bridge.Processors
@@ -87,7 +86,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
                             vm_connection.Target = connection.Target;
                             // UpdateType is set on every link made from task metadata.
                             vm_connection.UpdateType = true;
-                            ConnectionsProcessor.Process(ctx.RootNode, vm_parameter, vm_connection, ctx.RootNode.ServerVariables, ctx, ConnectionSourceType.ParametersValue);
+                            ConnectionsProcessor.Process(ctx.RootNode, vm_parameter, vm_connection, ctx.RootNode.ServerVariables, ctx, ConnectionSourceType.ScreenTask);
                         }
                     }
                 }
@@ -115,7 +114,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
                     Type = property.Type,
                     Retain = property.Retain,
                     CustomMetadata = property.CustomMetadata,
-                    Access = property.Access,
+                    Access = (AccessEnum)property.Access,
                     Value = property.Value
                 };
 

@@ -8,7 +8,6 @@ using BelvaLia.Interpreters.Core;
 using BelvaLia.Interpreters.Core.Elements;
 using BelvaLia.Interpreters.Core.Elements.Actions;
 using BelvaLia.Interpreters.Core.Elements.Base;
-using BelvaLia.Interpreters.Core.Elements.Base.Command;
 using BelvaLia.Interpreters.Core.Elements.Events;
 using BelvaLia.Interpreters.Core.Elements.Themes;
 using Condition = SelbeLia.View.Model.DataModel.Themes.Condition;
@@ -16,6 +15,7 @@ using ConditionState = BelvaLia.Interpreters.Core.Elements.Actions.ConditionStat
 using IElement = BelvaLia.Interpreters.Core.Elements.IElement;
 using Parameter = SelbeLia.View.Model.DataModel.Parameter;
 using Trigger = SelbeLia.View.Model.DataModel.Themes.Trigger;
+using Element = SelbeLia.View.Model.DataModel.Element;
 
 namespace SelbeLia.View.Generators.Html5.Bridge.Processors
 {
@@ -93,7 +93,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
 							Trigger = baseTrigger,
 							Id = condition.ID.ItemID.ToString(),
 							Comparer = condition.Comparer,
-							ConditionType = ConditionType.Raw,
+							ConditionType = ConditionType.User,
 							Parent = resultElement,
 							CompareWith = ProcessOperand(condition.Value, ctx),
 							Operand = ProcessOperand(condition.Operand, ctx)
@@ -112,9 +112,9 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
 						// adds no handlers.
 						if (!string.IsNullOrEmpty(oppositeEventRole)) 
 						{
-							resultCondition.ConditionType = ConditionType.Event;
-							AddChangeConditionAction(trigger, resultElement, resultCondition, eventRole, ConditionState.Enter);
-							AddChangeConditionAction(trigger, resultElement, resultCondition, oppositeEventRole, ConditionState.Leave);
+							resultCondition.ConditionType = ConditionType.Predefined;
+							AddChangeConditionAction(trigger, resultElement, resultCondition, eventRole, ConditionState.Set);
+							AddChangeConditionAction(trigger, resultElement, resultCondition, oppositeEventRole, ConditionState.UnSet);
 						}
 
 						ProcessParameterConnection( serverVariables, condition.Operand, resultCondition, ctx);
@@ -162,7 +162,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
 				var connection = param.Connections.Where(x => x.Direction == "Backward").FirstOrDefault();
 
 				if (connection != null)
-					ConnectionsProcessor.Process(resultCondition, param, connection, serverVariables, ctx, ConnectionSourceType.Normal);
+					ConnectionsProcessor.Process(resultCondition, param, connection, serverVariables, ctx, ConnectionSourceType.Scheme);
 			}
 		}
 

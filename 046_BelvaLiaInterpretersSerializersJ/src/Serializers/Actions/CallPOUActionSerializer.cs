@@ -19,8 +19,8 @@ namespace BelvaLia.Interpreters.Serializers.Json.Serializers.Actions
                 a.TypeHash,
                 a.Path,
                 a.FBType,
-                ValueParameters = from x in a.Parameters where x.Type == ParameterType.Value select x.Name,
-                VariableParameters = from x in a.Parameters where x.Type == ParameterType.Variable select x.Name
+                ValueParameters = from x in a.Parameters where x.Type == ParameterType.Input select x.Name,
+                VariableParameters = from x in a.Parameters where x.Type == ParameterType.Output select x.Name
             };
         }
 

@@ -20,8 +20,8 @@ namespace BelvaLia.Interpreters.Serializers.Json.Serializers.Actions
                 a.WindowId,
                 a.ObjectId,
                 a.ServerTaskId,
-                ValueParameters = from x in a.Parameters where x.Type == ParameterType.Value select new { Name = x.Role, x.ContiniuosUpdate },
-                VariableParameters = from x in a.Parameters where x.Type == ParameterType.Variable select new { Name = x.Role, x.ContiniuosUpdate }
+                ValueParameters = from x in a.Parameters where x.Type == ParameterType.Input select new { Name = x.Role, x.ContiniuosUpdate },
+                VariableParameters = from x in a.Parameters where x.Type == ParameterType.Output select new { Name = x.Role, x.ContiniuosUpdate }
             };
         }
 

@@ -34,7 +34,7 @@ namespace BelvaLia.Interpreters.Serializers.Json.Serializers.Actions
             var typedAction = (OpenWindowAction)action;
 
             // Duplicate roles throw ArgumentException, and keys compare case-sensitively.
-            var parameters = typedAction.Parameters.ToDictionary(x => x.Role, x => x.ComplexValue, StringComparer.InvariantCulture);
+            var parameters = typedAction.Parameters.ToDictionary(x => x.Role, x => (object)x.ComplexValue, StringComparer.InvariantCulture);
             // Add throws if a parameter already has the role "OpenNew".
             parameters.Add("OpenNew", typedAction.OpenNew);
             return parameters;

@@ -4,7 +4,7 @@ using System.Text;
 
 namespace AlvaVio.Library
 {
-    public class StringUtils
+    public static class StringUtils
     {
         /// <summary>
         ///     Возвращает строку с нуль-терминатором на конце.
@@ -107,7 +107,7 @@ namespace AlvaVio.Library
         }
 
 
-    public static bool IsASCII(string s)
+    public static bool IsASCII(this string s)
     {
         if (s == null) return true;
         return (Encoding.UTF8.GetByteCount(s) == s.Length);

@@ -7,7 +7,7 @@ namespace TranslatorST.Scanner.Lexeme
 	/// called on it.
 	/// </summary>
 	[Serializable]
-	class PragmaLexeme : ILexeme, TranslatorST.Declaration.IDeclaration
+	class PragmaLexeme : ILexeme, TranslatorST.IDeclaration
 	{
 		readonly string text;
 		public PragmaLexeme(string text)

@@ -7,7 +7,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
     /// <summary>
     /// SelbeLiaProjectVersionConverterServiceConfig
     /// </summary>
-    [SerializationType(SerializationType.Custom, typeof(SelbeLiaPersistProjectVersionConverterServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(SelbeLiaPersistProjectVersionConverterServiceConfig))]
     public class SelbeLiaProjectVersionConverterServiceConfig : ProjectVersionConverterServiceConfig
     {
     }

@@ -7,7 +7,7 @@ namespace SelbeLia.Controllers.UI.Services.Protocols.OPCUAProtocolUI
     /// <summary>
     ///     Серивис OPCUAProtocolUI.
     /// </summary>
-    [SerializationType(SerializationType.ImplicitIo, typeof(Persistance.PersistOPCUAProtacolUIServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(Persistance.PersistOPCUAProtacolUIServiceConfig))]
     public class OPCUAProtocolUIServiceConfig : ItemServiceConfig
     {
     }

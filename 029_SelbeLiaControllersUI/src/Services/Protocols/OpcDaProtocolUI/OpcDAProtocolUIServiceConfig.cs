@@ -8,7 +8,7 @@ namespace SelbeLia.Controllers.UI.Services.Protocols.OpcDaProtocolUI
     /// <summary>
     ///     Серивис OPCDAProtocolUI.
     /// </summary>
-    [SerializationType(SerializationType.ImplicitIo, typeof(PersistOpcDaProtocolUIServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistOpcDaProtocolUIServiceConfig))]
     public class OpcDAProtocolUIServiceConfig : ItemServiceConfig
     {
     }

@@ -7,7 +7,7 @@ namespace SelbeLia.View.Services
     /// <summary>
     /// Конфигурация сервиса ViewCheckingService
     /// </summary>
-    [SerializationType(SerializationType.Xaml, typeof(PersistViewCheckingServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistViewCheckingServiceConfig))]
     public class ViewCheckingServiceConfig : ServiceBaseConfig
     {
 

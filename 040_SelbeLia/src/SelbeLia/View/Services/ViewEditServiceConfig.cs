@@ -8,7 +8,7 @@ namespace SelbeLia.View.Services
     /// <summary>
     /// Конфигурация сервиса ViewEditService
     /// </summary>
-    [SerializationType(SerializationType.Xaml, typeof(PersistViewEditServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistViewEditServiceConfig))]
     public class ViewEditServiceConfig : ItemServiceConfig
     {
         /// <summary>

@@ -4,7 +4,6 @@ using SelbeLia.View.Model.DataModel;
 using BelvaLia.Interpreters.Core;
 using BelvaLia.Interpreters.Core.Elements;
 using BelvaLia.Interpreters.Core.Elements.Base;
-using BelvaLia.Interpreters.Core.Elements.Base.Command;
 using ComplexParameter = BelvaLia.Interpreters.Core.Elements.ComplexParameter;
 using IElement = BelvaLia.Interpreters.Core.Elements.IElement;
 using IParametersHolder = BelvaLia.Interpreters.Core.Elements.IParametersHolder;
@@ -17,7 +16,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors.Actions
 	/// </summary>
 	class ActionProcessorUtilities
 	{
-		public static void ProcessParameter(Parameter[] parameters, IList<ServerVariableElement> serverVariables, IParametersHolder parameterHolder, IConnectionHolder element, ParameterType type, ConnectionSourceType sourceType, ProcessingContext ctx)
+		public static void ProcessParameter(Parameter[] parameters, IList<ServerVariableElement> serverVariables, IParametersHolder parameterHolder, IConnectionHolder element, ParameterType type, ConnectionSourceType sourceType = ConnectionSourceType.Scheme, ProcessingContext ctx = null)
 		{
 			if (parameters != null)
 				foreach (var parameter in parameters)
@@ -41,8 +40,8 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors.Actions
 				}
 		}
 
-		public static void ProcessParameterConnections(Parameter param, IConnectionHolder element, IList<ServerVariableElement> serverVariables, ProcessingContext ctx, string direction,
-		ConnectionSourceType sourceType)
+		public static void ProcessParameterConnections(Parameter param, IConnectionHolder element, IList<ServerVariableElement> serverVariables, ProcessingContext ctx, string direction = "Backward",
+		ConnectionSourceType sourceType = ConnectionSourceType.Scheme)
 		{
 			// The parameter is registered before any connection check, and a duplicate ID throws.
 			// A null param fails here.

@@ -7,13 +7,8 @@ using BelvaLia.Interpreters.Core;
 using BelvaLia.Interpreters.Core.Elements;
 using BelvaLia.Interpreters.Core.Elements.Actions;
 using BelvaLia.Interpreters.Core.Elements.Base;
-using BelvaLia.Interpreters.Core.Elements.Base.AST;
-using BelvaLia.Interpreters.Core.Elements.Base.Command;
-using BelvaLia.Interpreters.Core.Elements.Viewer;
-using BelvaLia.Interpreters.Html.PresentationModel;
 
 using AlertAction = BelvaLia.Interpreters.Core.Elements.Actions.AlertAction;
-using Animation = SelbeLia.View.Model.DataModel.Animation;
 using IAction = BelvaLia.Interpreters.Core.Elements.Actions.IAction;
 using Query = System.Action;
 
@@ -44,7 +39,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors.Actions
 				var connection = parameter.Connections.Where(x => x.Direction == "Backward").FirstOrDefault();
 
 				if (connection != null)
-					ConnectionsProcessor.Process(result, parameter, connection, serverVariables, ctx, ConnectionSourceType.Normal);
+					ConnectionsProcessor.Process(result, parameter, connection, serverVariables, ctx, ConnectionSourceType.Scheme);
 			}
 
 			return result;

@@ -4,13 +4,7 @@ using SelbeLia.View.Model.DataModel;
 using BelvaLia.Interpreters.Core;
 using BelvaLia.Interpreters.Core.Elements;
 using BelvaLia.Interpreters.Core.Elements.Actions;
-using BelvaLia.Interpreters.Core.Elements.Base.AST;
-using BelvaLia.Interpreters.Core.Elements.Base.Command;
-using BelvaLia.Interpreters.Core.Elements.Calendar;
-using BelvaLia.Interpreters.Core.Elements.Charts.HighCharts;
 using BelvaLia.Interpreters.Core.Elements.Themes;
-using BelvaLia.Interpreters.Core.Elements.Viewer;
-using BelvaLia.Interpreters.Html.PresentationModel;
 
 using SelbeLia.View.Generators.Html5.Properties;
 

@@ -6,16 +6,11 @@ using BelvaLia.Interpreters.Core;
 using BelvaLia.Interpreters.Core.Elements;
 using BelvaLia.Interpreters.Core.Elements.Actions;
 using BelvaLia.Interpreters.Core.Elements.Base;
-using BelvaLia.Interpreters.Core.Elements.Base.AST;
-using BelvaLia.Interpreters.Core.Elements.Base.Command;
-using BelvaLia.Interpreters.Core.Elements.Viewer;
 
 using CallMethodAction = BelvaLia.Interpreters.Core.Elements.Actions.CallMethodAction;
 using ComplexParameter = BelvaLia.Interpreters.Core.Elements.ComplexParameter;
 using IAction = BelvaLia.Interpreters.Core.Elements.Actions.IAction;
 using Query = System.Action;
-using Panel = BelvaLia.Interpreters.Core.Elements.Viewer.Panel;
-using BelvaLia.Interpreters.Html.PresentationModel;
 
 namespace SelbeLia.View.Generators.Html5.Bridge.Processors.Actions
 {
@@ -55,7 +50,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors.Actions
 						var connection = parameter.Connections.Where(x => x.Direction == "Backward").FirstOrDefault();
 
 						if (connection != null)
-							ConnectionsProcessor.Process(result, parameter, connection, serverVariables, ctx, ConnectionSourceType.Normal);
+							ConnectionsProcessor.Process(result, parameter, connection, serverVariables, ctx, ConnectionSourceType.Scheme);
 						
 					}
 

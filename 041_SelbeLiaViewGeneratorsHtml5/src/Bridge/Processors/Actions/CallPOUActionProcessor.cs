@@ -5,13 +5,7 @@ using SelbeLia.View.Model.DataModel;
 using BelvaLia.Interpreters.Core;
 using BelvaLia.Interpreters.Core.Elements;
 using BelvaLia.Interpreters.Core.Elements.Actions;
-using BelvaLia.Interpreters.Core.Elements.Base.AST;
-using BelvaLia.Interpreters.Core.Elements.Base.Command;
-using BelvaLia.Interpreters.Core.Elements.Viewer;
-using BelvaLia.Interpreters.Html.PresentationModel;
-using Panel = BelvaLia.Interpreters.Core.Elements.Viewer.Panel;
 
-using Animation = SelbeLia.View.Model.DataModel.Animation;
 using IAction = BelvaLia.Interpreters.Core.Elements.Actions.IAction;
 using Query = System.Action;
 
@@ -43,8 +37,8 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors.Actions
 
 				// The same object serves as both the parameter holder and the connection holder.
 				// Inputs bind Backward and results bind Forward.
-				ActionProcessorUtilities.ProcessParameter(((CallProgramAction)action).Parameters, serverVariables, callProgramResult, callProgramResult, ParameterType.Input, ConnectionSourceType.Normal, ctx);
-				ActionProcessorUtilities.ProcessParameter(((CallProgramAction)action).Results, serverVariables, callProgramResult, callProgramResult, ParameterType.Out, ConnectionSourceType.Normal, ctx);
+				ActionProcessorUtilities.ProcessParameter(((CallProgramAction)action).Parameters, serverVariables, callProgramResult, callProgramResult, ParameterType.Input, ConnectionSourceType.Scheme, ctx);
+				ActionProcessorUtilities.ProcessParameter(((CallProgramAction)action).Results, serverVariables, callProgramResult, callProgramResult, ParameterType.Output, ConnectionSourceType.Scheme, ctx);
 
 				return callProgramResult;
 			}

@@ -4,15 +4,10 @@ using SelbeLia.View.Model.DataModel;
 using BelvaLia.Interpreters.Core;
 using BelvaLia.Interpreters.Core.Elements;
 using BelvaLia.Interpreters.Core.Elements.Actions;
-using BelvaLia.Interpreters.Core.Elements.Base.AST;
-using BelvaLia.Interpreters.Core.Elements.Base.Command;
-using BelvaLia.Interpreters.Core.Elements.Viewer;
 
 using CloseDialogAction = BelvaLia.Interpreters.Core.Elements.Actions.CloseDialogAction;
 using IAction = BelvaLia.Interpreters.Core.Elements.Actions.IAction;
 using Query = System.Action;
-using Panel = BelvaLia.Interpreters.Core.Elements.Viewer.Panel;
-using BelvaLia.Interpreters.Html.PresentationModel;
 
 namespace SelbeLia.View.Generators.Html5.Bridge.Processors.Actions
 {

@@ -5,12 +5,7 @@ using SelbeLia.View.Model.DataModel;
 using BelvaLia.Interpreters.Core;
 using BelvaLia.Interpreters.Core.Elements;
 using BelvaLia.Interpreters.Core.Elements.Actions;
-using BelvaLia.Interpreters.Core.Elements.Base.AST;
-using BelvaLia.Interpreters.Core.Elements.Base.Command;
-using BelvaLia.Interpreters.Core.Elements.Viewer;
-using BelvaLia.Interpreters.Html.PresentationModel;
 
-using Animation = SelbeLia.View.Model.DataModel.Animation;
 using EnterFullScreenAction = SelbeLia.View.Model.DataModel.EnterFullScreenAction;
 using FullScreenAction = BelvaLia.Interpreters.Core.Elements.Actions.FullScreenAction;
 using IAction = BelvaLia.Interpreters.Core.Elements.Actions.IAction;

@@ -3,6 +3,7 @@ using System.Linq;
 using SelbeLia.View.Model.DataModel;
 using System.Collections.Generic;
 using BelvaLia.Interpreters.Core.Elements;
+using Element = SelbeLia.View.Model.DataModel.Element;
 
 namespace SelbeLia.View.Generators.Html5.Bridge.Processors.Actions
 {

@@ -1,4 +1,3 @@
-using SelbeLia.View.Model.Visitors;
 using System;
 using System.Collections.Generic;
 using BelvaLia.Interpreters.Core.Elements.Actions;
@@ -11,6 +10,7 @@ using BelvaLia.Interpreters.Core;
 using SelbeLia.View.Generators.Html5.Properties;
 using Connection = SelbeLia.View.Model.DataModel.Connection;
 using BelvaLia.Interpreters.Core.Elements;
+using Operation = BelvaLia.Interpreters.Core.Elements.Operation;
 
 namespace SelbeLia.View.Generators.Html5.Bridge.Processors.Actions
 {

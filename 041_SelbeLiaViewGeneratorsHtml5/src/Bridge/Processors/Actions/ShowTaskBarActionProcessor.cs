@@ -5,21 +5,13 @@ using SelbeLia.View.Model.DataModel;
 using BelvaLia.Interpreters.Core;
 using BelvaLia.Interpreters.Core.Elements;
 using BelvaLia.Interpreters.Core.Elements.Actions;
-using BelvaLia.Interpreters.Core.Elements.Base.AST;
-using BelvaLia.Interpreters.Core.Elements.Base.Command;
-using BelvaLia.Interpreters.Core.Elements.Charts.HighCharts;
 using BelvaLia.Interpreters.Core.Elements.Themes;
-using BelvaLia.Interpreters.Core.Elements.Viewer;
-using BelvaLia.Interpreters.Html.PresentationModel;
 
 using Action = System.Action;
-using Animation = SelbeLia.View.Model.DataModel.Animation;
 using AlertAction = BelvaLia.Interpreters.Core.Elements.Actions.AlertAction;
 using IAction = BelvaLia.Interpreters.Core.Elements.Actions.IAction;
 using IElement = BelvaLia.Interpreters.Core.Elements.IElement;
-using MasterSourceCommand = BelvaLia.Interpreters.Core.Elements.Base.Command.MasterSourceCommand;
 using Query = System.Action;
-using Panel = BelvaLia.Interpreters.Core.Elements.Viewer.Panel;
 using ShowTaskBarAction = BelvaLia.Interpreters.Core.Elements.Actions.ShowTaskBarAction;
 
 namespace SelbeLia.View.Generators.Html5.Bridge.Processors.Actions

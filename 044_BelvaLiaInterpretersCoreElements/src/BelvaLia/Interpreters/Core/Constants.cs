@@ -57,4 +57,12 @@ namespace BelvaLia.Interpreters.Core
         ProtocolTask
     }
 
+    /// <summary>
+    /// Имена типов действий на клиенте.
+    /// </summary>
+    public static class Constants
+    {
+        public const string ACTION_SHOW_TASKBAR = "ShowTaskBar";
+    }
+
 }

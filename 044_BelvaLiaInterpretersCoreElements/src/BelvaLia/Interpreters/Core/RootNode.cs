@@ -10,6 +10,8 @@ using BelvaLia.Interpreters.Core.Elements.Connection;
 using BelvaLia.Interpreters.Core.Elements.Protocol;
 using BelvaLia.Interpreters.Core.Elements.Rights;
 using BelvaLia.Interpreters.Core.Elements.Tasks;
+using Permission = SelbeLia.View.Model.DataModel.Permission;
+using Operator = BelvaLia.Interpreters.Core.Elements.Rights.Operator;
 
 namespace BelvaLia.Interpreters.Core
 {

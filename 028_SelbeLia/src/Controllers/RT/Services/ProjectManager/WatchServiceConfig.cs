@@ -8,7 +8,7 @@ namespace SelbeLia.Controllers.RT.Services.ProjectManager
     /// <summary>
     /// Конфигурация для сервиса отладки
     /// </summary>
-    [SerializationType(SerializationType.CODE_XML, typeof(SelbeLia.Controllers.RT.Services.ProjectManager.Persistance.PersistWatchServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(SelbeLia.Controllers.RT.Services.ProjectManager.Persistance.PersistWatchServiceConfig))]
     public class WatchServiceConfig : ItemServiceConfig
     {
     }

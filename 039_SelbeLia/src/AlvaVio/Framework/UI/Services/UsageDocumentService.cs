@@ -327,7 +327,7 @@ namespace AlvaVio.Framework.UI.Services
     /// <summary>
     /// Конфигурация сервиса документов использования сущностей.
     /// </summary>
-    [SerializationType(SerializationType.Persistence, typeof(PersistUsageDocumentServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistUsageDocumentServiceConfig))]
     public class UsageDocumentServiceConfig : ItemServiceConfig
     {
         /// <summary>

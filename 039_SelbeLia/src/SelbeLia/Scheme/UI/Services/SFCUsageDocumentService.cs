@@ -229,7 +229,7 @@ namespace SelbeLia.Scheme.UI.Services
         }
     }
 
-    [SerializationType(SerializationType.XmlElement, typeof(PersistSFCUsageDocumentServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistSFCUsageDocumentServiceConfig))]
     public class SFCUsageDocumentServiceConfig : UsageDocumentServiceConfig { }
     
     [XmlRoot("SFCUsageDocumentService")]

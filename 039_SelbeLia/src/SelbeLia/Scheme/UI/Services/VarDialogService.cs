@@ -411,7 +411,7 @@ namespace SelbeLia.Scheme.UI.Services
     /// <summary>
     /// Конфигурация сериализации <see cref="VarDialogService"/> 
     /// </summary>
-    [SerializationType(SerializationType.Persisting, typeof(PersistVarDialogServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistVarDialogServiceConfig))]
     public class VarDialogServiceConfig : ItemServiceConfig
     {
     }    
@@ -456,7 +456,7 @@ namespace SelbeLia.Scheme.UI.Services
     /// <summary>
     /// Конфигурация сервиса <see cref="VarEditService"/>
     /// </summary>
-    [SerializationType(SerializationType.Persisting, typeof (PersistVarEditServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof (PersistVarEditServiceConfig))]
     public class VarEditServiceConfig : VisualElementEditServiceConfig
     {
         /// <summary>

@@ -14,7 +14,7 @@ namespace SelbeLia.View.UI.Services
     /// Links the runtime config to its persisted form, so saving and loading go through
     /// PersistViewUsageServiceConfig.
     /// </summary>
-    [SerializationType(SerializationType.CodeInitializator, typeof(PersistViewUsageServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistViewUsageServiceConfig))]
     public class ViewUsageServiceConfig : ItemServiceConfig
     {
 

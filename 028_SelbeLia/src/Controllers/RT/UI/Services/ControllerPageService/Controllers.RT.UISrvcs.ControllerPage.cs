@@ -59,7 +59,7 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService
     /// <summary>
     /// Persisted through PersistControllerPageServiceConfig rather than default serialization.
     /// </summary>
-    [SerializationType(SerializationType.Custom, typeof(PersistControllerPageServiceConfig))]
+    [SerializationType(SerializationType.Xml, typeof(PersistControllerPageServiceConfig))]
     public class ControllerPageServiceConfig : ItemServiceConfig
     {
         public ControllerPageServiceConfig()

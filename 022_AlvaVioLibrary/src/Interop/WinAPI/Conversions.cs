@@ -1,0 +1,37 @@
+using System;
+using System.Drawing;
+
+namespace AlvaVio.Library.Interop.WinAPI
+{
+    public static class Conversions
+    {
+        /// <summary>
+        /// Время UTC в FILETIME; время раньше 1601 года (например DateTime.MinValue) дает 0.
+        /// </summary>
+        public static FILETIME DateTimeUtcToFILETIME(this DateTime time)
+        {
+            if (time.Year < 1601)
+                return new FILETIME(0);
+            return new FILETIME(DateTime.SpecifyKind(time, DateTimeKind.Utc).ToFileTimeUtc());
+        }
+
+        public static DateTime FILETIMEToDateTimeUtc(this FILETIME time)
+        {
+            return DateTime.FromFileTimeUtc(time.ToInt64());
+        }
+
+        /// <summary>
+        /// Время из FILETIME; нулевое значение означает "не задано" и дает null.
+        /// </summary>
+        public static DateTime? GetNullableDateTimeFrom(FILETIME time)
+        {
+            var value = time.ToInt64();
+            return value == 0 ? (DateTime?) null : DateTime.FromFileTimeUtc(value);
+        }
+
+        public static COMRECT RectangleToCOMRECT(Rectangle rectangle)
+        {
+            return new COMRECT { left = rectangle.Left, top = rectangle.Top, right = rectangle.Right, bottom = rectangle.Bottom };
+        }
+    }
+}

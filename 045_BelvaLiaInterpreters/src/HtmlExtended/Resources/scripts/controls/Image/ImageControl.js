@@ -1,0 +1,4 @@
+// Image control of a project type; JsonInterpreter puts the type module in place of the controlType placeholder.
+define([{{ controlType }}], function (controlType) {
+    return { control: 'Image', type: controlType };
+});

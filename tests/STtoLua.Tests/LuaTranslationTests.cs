@@ -1,0 +1,95 @@
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using TranslatorST;
+using TranslatorST.Parser;
+
+namespace STtoLua.Tests
+{
+    [TestClass]
+    public class LuaTranslationTests
+    {
+        private const string Program = @"
+TYPE
+  Point : STRUCT
+    X : REAL;
+  END_STRUCT;
+END_TYPE
+VAR_GLOBAL
+  Счетчик : INT := 0;
+END_VAR
+FUNCTION Square : REAL
+VAR_INPUT
+  V : REAL;
+END_VAR
+Square := V * V;
+END_FUNCTION
+FUNCTION_BLOCK Accum
+VAR_INPUT
+  Inc : INT := 1;
+END_VAR
+VAR_OUTPUT
+  Total : INT;
+END_VAR
+Total := Total + Inc;
+END_FUNCTION_BLOCK
+PROGRAM Main
+VAR_INPUT
+  Mode : INT := 2;
+END_VAR
+VAR_OUTPUT
+  Result : REAL;
+  Done : BOOL;
+END_VAR
+VAR
+  I : INT;
+  P : Point;
+  Acc : Accum;
+  Cnt : CTU;
+END_VAR
+IF Mode > 0 THEN
+  Result := MAX(INT_TO_REAL(Mode), 10.0);
+END_IF;
+CASE Mode OF
+  1: I := 10;
+END_CASE;
+FOR I := 1 TO 10 DO
+  Счетчик := Счетчик + I;
+END_FOR;
+WHILE Счетчик > 100 DO
+  Счетчик := Счетчик - 10;
+END_WHILE;
+P.X := Square(Result);
+Acc(Inc := Mode);
+Cnt(CU := TRUE, PV := 5);
+Done := Cnt.Q;
+END_PROGRAM";
+
+        [TestMethod]
+        public void Program_TranslatesToLua()
+        {
+            string lua;
+            lock (BaseParser.ParserSyncObject)
+            {
+                Settings.GetTranslationSettings = LuaSettings.GetTranslationSettings;
+                var parser = new BaseParser(Program);
+                parser.Parse();
+                parser.CheckDeclare();
+                Assert.AreEqual(0, parser.ParserErrors.Count);
+                lua = (string)parser.ParserState.Translate(LuaSettings.GetTranslationSettings.CreateCodeGenerator());
+            }
+
+            StringAssert.Contains(lua, "TYPES.Names._Point = StuctMetadata(");
+            StringAssert.Contains(lua, "GLOBAL._Schetchik = 0;");
+            StringAssert.Contains(lua, "function _Square(_V)");
+            StringAssert.Contains(lua, "function _Accum:__call()");
+            StringAssert.Contains(lua, "pcall(StandardFunctions.INT_TO_REAL, self._Mode)");
+            StringAssert.Contains(lua, "pcall( StandardFunctions.MAX,");
+            StringAssert.Contains(lua, "self._I = StandardFunctions.TO_INT(10)");
+            StringAssert.Contains(lua, "for __LoopVarName1Iterator = self._I,");
+            StringAssert.Contains(lua, "while true do");
+            // Standard block members are named as in the runtime library, without the '_' prefix.
+            StringAssert.Contains(lua, "self._Cnt.CU = true;");
+            StringAssert.Contains(lua, "self._Done = self._Cnt.Q");
+            StringAssert.Contains(lua, "self._Acc._Inc = self._Mode;");
+        }
+    }
+}

@@ -1,0 +1,110 @@
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using TranslatorST.Errors;
+using TranslatorST.Parser;
+
+namespace TranslatorST.Tests
+{
+    [TestClass]
+    public class ParseAndCheckTests
+    {
+        private static List<ParserError> ParseAndCheck(string text)
+        {
+            lock (BaseParser.ParserSyncObject)
+            {
+                var parser = new BaseParser(text);
+                parser.Parse();
+                parser.CheckDeclare();
+                return parser.ParserErrors;
+            }
+        }
+
+        [TestMethod]
+        public void ProgramWithTypesFunctionsAndBlocks_HasNoErrors()
+        {
+            // VAR_GLOBAL right before FUNCTION: the declaration after a VAR_GLOBAL block must not be lost.
+            var errors = ParseAndCheck(@"
+TYPE
+  Point : STRUCT
+    X : REAL;
+    Y : REAL := 1.5;
+  END_STRUCT;
+END_TYPE
+VAR_GLOBAL
+  Counter : INT := 0;
+END_VAR
+FUNCTION Square : REAL
+VAR_INPUT
+  V : REAL;
+END_VAR
+Square := V * V;
+END_FUNCTION
+FUNCTION_BLOCK Accum
+VAR_INPUT
+  Inc : INT := 1;
+END_VAR
+VAR_OUTPUT
+  Total : INT;
+END_VAR
+Total := Total + Inc;
+END_FUNCTION_BLOCK
+PROGRAM Main
+VAR_INPUT
+  Mode : INT := 2;
+END_VAR
+VAR_OUTPUT
+  Result : REAL;
+END_VAR
+VAR
+  I : INT;
+  P : Point;
+  Acc : Accum;
+  Cnt : CTU;
+END_VAR
+IF Mode > 0 THEN
+  Result := MAX(INT_TO_REAL(Mode), 10.0);
+ELSE
+  Result := -1.0;
+END_IF;
+CASE Mode OF
+  1: I := 10;
+  2, 3: I := 20;
+END_CASE;
+FOR I := 1 TO 10 BY 2 DO
+  Counter := Counter + I;
+END_FOR;
+WHILE Counter > 100 DO
+  Counter := Counter - 10;
+END_WHILE;
+P.X := Square(Result);
+Acc(Inc := Mode);
+Cnt(CU := TRUE, PV := 5);
+END_PROGRAM");
+
+            Assert.AreEqual(0, errors.Count, string.Join("\n", errors.Select(e => e.ErrorMessage)));
+        }
+
+        [TestMethod]
+        public void EmptyStatementBeforeEnd_IsAccepted()
+        {
+            Assert.AreEqual(0, ParseAndCheck("PROGRAM P ; END_PROGRAM").Count);
+        }
+
+        [TestMethod]
+        public void UndeclaredVariableAndTypeMismatch_GiveTheirMessages()
+        {
+            var errors = ParseAndCheck(@"PROGRAM P
+VAR
+  X : INT;
+END_VAR
+Y := 1;
+X := TRUE;
+END_PROGRAM");
+
+            CollectionAssert.AreEqual(
+                new[] { "Неизвестная переменная Y", "Несовместимые типы в присваивании: INT := BOOL" },
+                errors.Select(e => e.ErrorMessage).ToArray());
+        }
+    }
+}
