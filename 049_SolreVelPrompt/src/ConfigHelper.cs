@@ -9,10 +9,9 @@ using System.Xml;
 using SoltaRio.Shared;
 using SoltaRio.Shared.CommonSettings;
 using SoltaRio.Shared.CommonSettings.Common;
-using SoltaRio.Shared.CommonSettings.Common.Monitor;
+using Endpoints = SoltaRio.Shared.CommonSettings.Endpoints;
 using SoltaRio.Shared.Ensuring;
 using SoltaRio.Shared.WithWixSetupLibrary;
-using SoltaRio.Shared.WithWixSetupLibrary.Bugs;
 
 namespace SolreVel.Prompt
 {
@@ -28,9 +27,9 @@ namespace SolreVel.Prompt
 
                 var execPath = LocationHelper.GetExecutablesPath(true) + @"\";
 
-                var suffix = StringCipher.Decrypt(File.ReadAllText(execPath + "Suffix.cryptxt"), "123");
-                var version = StringCipher.Decrypt(File.ReadAllText(execPath + "Version.cryptxt"), "123");
-                var appDataPath = StringCipher.Decrypt(File.ReadAllText(execPath + "AppDataPath.cryptxt"), "123");
+                var suffix = StringCipher.Decrypt(File.ReadAllText(execPath + "Suffix.cryptxt"), CryptoConsts.Key);
+                var version = StringCipher.Decrypt(File.ReadAllText(execPath + "Version.cryptxt"), CryptoConsts.Key);
+                var appDataPath = StringCipher.Decrypt(File.ReadAllText(execPath + "AppDataPath.cryptxt"), CryptoConsts.Key);
 
                 serviceName = "SoltaRio_" + suffix;
 
@@ -113,7 +112,7 @@ namespace SolreVel.Prompt
             {
                 var execPath = LocationHelper.GetExecutablesPath(true) + @"\";
 
-                var suffix = StringCipher.Decrypt(File.ReadAllText(execPath + "Suffix.cryptxt"), "123");
+                var suffix = StringCipher.Decrypt(File.ReadAllText(execPath + "Suffix.cryptxt"), CryptoConsts.Key);
                 serviceName = "SoltaRio_" + suffix;
 
                 return true;
@@ -131,9 +130,9 @@ namespace SolreVel.Prompt
             {
                 var execPath = LocationHelper.GetExecutablesPath(true) + @"\";
 
-                var suffix = StringCipher.Decrypt(File.ReadAllText(execPath + "Suffix.cryptxt"), "123");
-                var version = StringCipher.Decrypt(File.ReadAllText(execPath + "Version.cryptxt"), "123");
-                var appDataPath = StringCipher.Decrypt(File.ReadAllText(execPath + "AppDataPath.cryptxt"), "123");
+                var suffix = StringCipher.Decrypt(File.ReadAllText(execPath + "Suffix.cryptxt"), CryptoConsts.Key);
+                var version = StringCipher.Decrypt(File.ReadAllText(execPath + "Version.cryptxt"), CryptoConsts.Key);
+                var appDataPath = StringCipher.Decrypt(File.ReadAllText(execPath + "AppDataPath.cryptxt"), CryptoConsts.Key);
 
                 var serviceName = "SoltaRio_" + suffix;
 

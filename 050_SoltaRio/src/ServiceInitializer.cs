@@ -17,7 +17,6 @@ using System.IO;
 using System.Linq;
 using SoltaRio.Shared.WithWixSetupLibrary;
 using SoltaRio.Shared.CommonSettings.Endpoints;
-using SoltaRio.Shared.CommonSettings.Specific.Enumerations;
 using SoltaRio.Shared.Ensuring;
 using SoltaRio.Tools;
 
