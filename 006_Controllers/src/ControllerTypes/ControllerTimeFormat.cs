@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 using AlvaVio.Library;
 using AlvaVio.Library.Designers;
 using AlvaVio.Library.Json;
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 using AlvaVio.Library.Security;
 using Controllers.Maintance.Security;
 using SelbeLia.Common;

@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using FB.TreeStruct;
 using AlvaVio.Library;
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 using AlvaVio.Library.Persistence;
 using SelbeLia.Common;
 using SelbeLia.Common.PropPage;
@@ -48,7 +48,7 @@ namespace Controllers.Ports
             [MyDisplayName("2500000")] v2500000 = 14
         }
 
-        [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+        [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
         public enum ParityEnum
         {
             [Display(ResourceType = typeof(Properties.Resources), Name = "ParityEnum_No_Нет")] No = 0,

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Windows.Forms;
 using AlvaVio.Library;
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 using AlvaVio.Library.MVVM.Commands;
 using AlvaVio.UI;
 using AlvaVio.UI.MessageBoxExtModel;

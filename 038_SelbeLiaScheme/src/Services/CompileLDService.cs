@@ -8,7 +8,7 @@ using AlvaVio.Framework.Core.Library.Values;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.System;
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Helper;
 using SelbeLia.Scheme.Properties;

@@ -1,4 +1,4 @@
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 
 using SelbeLia.Scheme.Properties;
 
@@ -11,7 +11,7 @@ namespace SelbeLia.Scheme.Types
     /// GLOB-1399
     /// Тип катушки LD-диаграммы
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum CoilType
     {
         /// <summary>

@@ -1,4 +1,4 @@
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 
 using SelbeLia.Scheme.Properties;
 
@@ -10,7 +10,7 @@ namespace SelbeLia.Scheme.Types
     /// <summary>
     /// Тип контакта LD-диаграммы
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum ContactType
     {
         /// <summary>

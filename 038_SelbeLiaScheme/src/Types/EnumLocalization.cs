@@ -1,4 +1,4 @@
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 using SelbeLia.Scheme.Properties;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
@@ -8,7 +8,7 @@ namespace SelbeLia.Scheme.Types
     /// <summary>
     /// Определяет место выполнения диаграммы.
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter<ExecutePlaces>))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter<ExecutePlaces>))]
     public enum ExecutePlaces
     {
         /// <summary>
@@ -28,7 +28,7 @@ namespace SelbeLia.Scheme.Types
     /// <summary>
     /// Тип выполнения диаграммы.
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter<FBExecuteTypes>))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter<FBExecuteTypes>))]
     public enum FBExecuteTypes
     {
         /// <summary>

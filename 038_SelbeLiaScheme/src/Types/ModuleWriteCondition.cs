@@ -1,5 +1,5 @@
 using SelbeLia.Scheme.Properties;
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 
@@ -8,7 +8,7 @@ namespace SelbeLia.Scheme.Types
     /// <summary>
     /// Условие записи параметров модуля.
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum ModuleWriteCondition
     {
         /// <summary>
@@ -34,7 +34,7 @@ namespace SelbeLia.Scheme.Types
     /// <summary>
     /// Условия записи параметров модуля.
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum ProtocolWriteCondition
     {
         /// <summary>

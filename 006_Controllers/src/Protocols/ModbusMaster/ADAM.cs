@@ -1,11 +1,11 @@
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using AlvaVio.Library;
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 
 namespace Controllers.Protocols.ModbusMaster
 {
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum ModbusParamType
     {
         [Display(ResourceType = typeof(Controllers.Properties.Resources), Name = "ModbusParamType_РегистрХранения")]
@@ -18,7 +18,7 @@ namespace Controllers.Protocols.ModbusMaster
         ДискретныйВход = 3,
     }
 
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum ModbusValueType : byte
     {
         /// <summary> 2 байтовый целый </summary>
@@ -66,7 +66,7 @@ namespace Controllers.Protocols.ModbusMaster
         _7_8_5_6_2_3_0_1 = 7
     }
 
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum ModbusWriteCondition
     {
         /// <summary> Запись по времени </summary>

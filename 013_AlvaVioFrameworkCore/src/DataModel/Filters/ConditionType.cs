@@ -1,7 +1,7 @@
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -9,7 +9,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
     /// </summary>
     public delegate void FixNameHandler(ref string name);
 
-    [System.ComponentModel.TypeConverterAttribute(typeof(Library.Localization.LocalizedResourcesEnumConverter<AlvaVio.Framework.Core.DataModel.Instances.LinkDirection>))]
+    [System.ComponentModel.TypeConverterAttribute(typeof(SelbeLia.Resources.Localization.SelbeLiaLocalizedResourcesEnumConverter<AlvaVio.Framework.Core.DataModel.Instances.LinkDirection>))]
     public enum LinkDirection
     {
         /// <summary>

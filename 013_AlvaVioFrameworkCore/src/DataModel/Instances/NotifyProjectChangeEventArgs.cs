@@ -1,6 +1,6 @@
 namespace AlvaVio.Framework.Core.DataModel.Instances
 {
-    using AlvaVio.Library.Localization;
+    using SelbeLia.Resources.Localization;
     using System.ComponentModel;
     using System.ComponentModel.DataAnnotations;
     using AlvaVio.Framework.Core.DataModel;
@@ -11,7 +11,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
     /// <summary>
     /// Действие, о котором сообщает событие изменения проекта.
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter<NotifyProjectChangeAction>))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter<NotifyProjectChangeAction>))]
     public enum NotifyProjectChangeAction
     {
         /// <summary>

@@ -1,6 +1,6 @@
 namespace AlvaVio.Framework.Core.DataModel.Messages
 {
-    using AlvaVio.Library.Localization;
+    using SelbeLia.Resources.Localization;
     using System.ComponentModel;
     using System.ComponentModel.DataAnnotations;
     using AlvaVio.Framework.Core.Properties;
@@ -8,7 +8,7 @@ namespace AlvaVio.Framework.Core.DataModel.Messages
     /// <summary>
     /// Типы ресурсов системы.
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter<ShareTypes>))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter<ShareTypes>))]
     public enum ShareTypes
     {
         /// <summary>

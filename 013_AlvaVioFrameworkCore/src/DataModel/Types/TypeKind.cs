@@ -1,6 +1,6 @@
 namespace AlvaVio.Framework.Core.DataModel.Types
 {
-    using AlvaVio.Library.Localization;
+    using SelbeLia.Resources.Localization;
     using System.ComponentModel;
     using System.ComponentModel.DataAnnotations;
     using AlvaVio.Framework.Core.Properties;
@@ -8,7 +8,7 @@ namespace AlvaVio.Framework.Core.DataModel.Types
     /// <summary>
     /// Типы элементов XML-документа, по которому стоится модель.
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter<TypeKind>))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter<TypeKind>))]
     public enum TypeKind
     {
         /// <summary>

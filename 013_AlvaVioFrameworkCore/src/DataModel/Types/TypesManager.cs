@@ -10,7 +10,7 @@ using System.Resources;
 using System.Linq;
 using System.Xml.Serialization;
 using AlvaVio.Library.LanguageService;
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 using AlvaVio.Library.IO;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.Services.System;

@@ -1,6 +1,6 @@
 namespace SelbeLia.Types
 {
-    using AlvaVio.Library.Localization;
+    using SelbeLia.Resources.Localization;
     using System.ComponentModel;
     using System.ComponentModel.DataAnnotations;
     using AlvaVio.Framework.Core.Properties;
@@ -9,7 +9,7 @@ namespace SelbeLia.Types
     /// Типы доступа для чтение, запись или чтение и запись значения текстового свойства
     /// строкового типа, содержащего имя переменной проекта по которой организуется доступ.
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum RWAccessTypes
     {
         /// <summary>

@@ -1,14 +1,14 @@
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using AlvaVio.Framework.SelbeLia.Properties;
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 
 namespace AlvaVio.Framework.SelbeLia.Types
 {
     /// <summary>
     /// Тип канала
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter<ChannelType>))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter<ChannelType>))]
     public enum ChannelType
     {
         /// <summary>

@@ -1,14 +1,14 @@
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using AlvaVio.Framework.SelbeLia.Properties;
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 
 namespace AlvaVio.Framework.SelbeLia.Types
 {
     /// <summary>
     /// Платформа, на которую транслируется проект
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum PlatformTypes
     {
         /// <summary>

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Security.Cryptography;
 using System.ComponentModel.DataAnnotations;
 using global::Controllers.Properties;
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 
 
 namespace SelbeLia.Controllers.Adapters.ChannelsMaps
@@ -11,7 +11,7 @@ namespace SelbeLia.Controllers.Adapters.ChannelsMaps
 	/// <summary>
 	/// Тип данных Modbus
 	/// </summary>
-	[TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+	[TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
 	public enum ValueTypeWithDefault: Byte
 	{
 		/// <summary>

@@ -1,6 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 
 namespace SelbeLia.Types
 {

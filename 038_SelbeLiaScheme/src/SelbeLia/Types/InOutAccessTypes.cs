@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 using SelbeLia.Scheme.Properties;
 
 namespace SelbeLia.Types
@@ -9,7 +9,7 @@ namespace SelbeLia.Types
     /// <summary>
     /// Тип доступа объекта для передачи как параметра.
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum InOutAccessTypes
     {
         /// <summary>

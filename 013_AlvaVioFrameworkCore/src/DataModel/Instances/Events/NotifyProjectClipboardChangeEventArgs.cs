@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using AlvaVio.Framework.Core.Services.Project.Clipboard;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 
 namespace AlvaVio.Framework.Core.DataModel.Instances.Events
 {
@@ -31,7 +31,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances.Events
     public override string ToString()
     {
       // Gives the localized action name, the element list and the count for display or logging.
-      return string.Format("{0} : {1} {2}", LocalizedResourcesEnumConverter.GetDisplayValue(Action), ActionManager.GetElementsString(Items), Count);
+      return string.Format("{0} : {1} {2}", SelbeLiaLocalizedResourcesEnumConverter.GetDisplayValue(Action), ActionManager.GetElementsString(Items), Count);
     }
   }
 }

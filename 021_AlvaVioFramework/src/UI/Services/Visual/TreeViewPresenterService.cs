@@ -24,7 +24,7 @@ using AlvaVio.Framework.UI.Plugin;
 using AlvaVio.Framework.UI.Services.Item;
 using AlvaVio.Framework.UI.Settings;
 using AlvaVio.Library.CustomControls.BaseTree;
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 using AlvaVio.Library.WpfIcons;
 using System;
 using System.Collections;

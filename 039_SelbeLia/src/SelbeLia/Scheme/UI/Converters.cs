@@ -14,7 +14,7 @@ using AlvaVio.Framework.Core.Extensions;
 using AlvaVio.Framework.Core.Marshalling;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Library;
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Services;
 using SelbeLia.Types;
@@ -427,7 +427,7 @@ namespace SelbeLia.Scheme.UI
                 if (value == null)
                     return Binding.DoNothing;
 
-                string str = LocalizedResourcesEnumConverter.GetDisplayValue(typeof(AccessTypes), value);
+                string str = SelbeLiaLocalizedResourcesEnumConverter.GetDisplayValue(typeof(AccessTypes), value);
                 return str;
             }
             catch (Exception exception)

@@ -1,4 +1,4 @@
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 using System.ComponentModel.DataAnnotations;
 
 

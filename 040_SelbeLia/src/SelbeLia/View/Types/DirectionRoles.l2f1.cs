@@ -1,4 +1,4 @@
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 
@@ -8,7 +8,7 @@ namespace SelbeLia.View.Types
     /// The converter looks up each member's display name by its resource key; a new member needs
     /// both the attribute and the resource entry.
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum DirectionRoles
     {
         /// <summary>

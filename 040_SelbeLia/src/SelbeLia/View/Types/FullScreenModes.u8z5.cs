@@ -1,4 +1,4 @@
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 
@@ -8,7 +8,7 @@ namespace SelbeLia.View.Types
     /// Implicit values are Scheme = 0 and Browser = 1; inserting a member before Browser shifts its
     /// stored value.
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum FullScreenModes
     {
         /// <summary>

@@ -1,4 +1,4 @@
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 
@@ -9,7 +9,7 @@ namespace SelbeLia.View.Types
     /// resources, so the keys must exist in that resource set. The implicit values run from No = 0
     /// to Max = 4, and reordering members changes stored settings.
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum ProportionTypes
     {
         /// <summary>

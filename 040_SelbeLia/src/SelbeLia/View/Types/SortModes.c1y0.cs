@@ -1,4 +1,4 @@
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 
@@ -8,7 +8,7 @@ namespace SelbeLia.View.Types
     /// The member No uses the key "SortModes_None_Нет", so the key text does not match the member
     /// name; search resources by key, not by member name. No is the default value 0.
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum SortModes
     {
         /// <summary>

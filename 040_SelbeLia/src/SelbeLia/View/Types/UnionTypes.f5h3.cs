@@ -1,13 +1,13 @@
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
-using AlvaVio.Library.Localization;
+using SelbeLia.Resources.Localization;
 
 namespace SelbeLia.View.Types
 {
     /// <summary>
     /// Or is the default value 0, so an unset combination means logical OR.
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum UnionTypes
     {
         /// <summary>

@@ -1,13 +1,13 @@
 namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
 {
-    using AlvaVio.Library.Localization;
+    using SelbeLia.Resources.Localization;
     using System.ComponentModel.DataAnnotations;
     using AlvaVio.Framework.Core.Properties;
 
     /// <summary>
     /// Логгические операции
     /// </summary>
-    [System.ComponentModel.TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    [System.ComponentModel.TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum CombineLogic
     {
         /// <summary>
@@ -18,7 +18,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
         Or,                     // OR
         /// <summary>
         /// Unlike other enums here, the converter is the non-generic
-        /// LocalizedResourcesEnumConverter.
+        /// SelbeLiaLocalizedResourcesEnumConverter.
         /// </summary>
         [Display(Name = "AND", ResourceType = typeof(Resources))]
         And,                    // AND

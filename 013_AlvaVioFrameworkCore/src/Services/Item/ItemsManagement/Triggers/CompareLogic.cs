@@ -1,6 +1,6 @@
 namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
 {
-    using AlvaVio.Library.Localization;
+    using SelbeLia.Resources.Localization;
     using System.ComponentModel;
     using System.ComponentModel.DataAnnotations;
     using AlvaVio.Framework.Core.Properties;
@@ -8,7 +8,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
     /// <summary>
     /// Логгические операции сравнения
     /// </summary>
-    [TypeConverter(typeof(LocalizedResourcesEnumConverter))]
+    [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum CompareLogic
     {
         /// <summary>

@@ -77,7 +77,7 @@ namespace SelbeLia.View.UI.Dialogs
     /// <summary>
     /// The converter shows each value by its localized Display name from the resources.
     /// </summary>
-    [System.ComponentModel.TypeConverter(typeof(AlvaVio.Library.Localization.LocalizedResourcesEnumConverter))]
+    [System.ComponentModel.TypeConverter(typeof(SelbeLia.Resources.Localization.SelbeLiaLocalizedResourcesEnumConverter))]
     public enum ConverterType
     {
         [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(Properties.Resources), Name = "ConverterType_Table_Нет")]
