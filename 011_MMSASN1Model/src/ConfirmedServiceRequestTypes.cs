@@ -1,6 +1,6 @@
 namespace MMS_ASN1_Model
 {
-	// The request types of the ConfirmedServiceRequest alternatives, as their select methods take them.
+	// Stand-ins (empty) for the generated MMS request types the first commit lacks: the types of the ConfirmedServiceRequest alternatives, as their select methods take them.
 	public class AcknowledgeEventNotification_Request { }
 	public class AlterEventConditionMonitoring_Request { }
 	public class AlterEventEnrollment_Request { }

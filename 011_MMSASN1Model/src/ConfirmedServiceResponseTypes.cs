@@ -1,6 +1,6 @@
 namespace MMS_ASN1_Model
 {
-	// The response types of the ConfirmedServiceResponse alternatives, as their select methods take them.
+	// Stand-ins (empty) for the generated MMS response types the first commit lacks: the types of the ConfirmedServiceResponse alternatives, as their select methods take them.
 	public class AcknowledgeEventNotification_Response { }
 	public class AlterEventEnrollment_Response { }
 	public class CreateJournal_Response { }

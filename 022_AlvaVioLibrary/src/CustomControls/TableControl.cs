@@ -1223,7 +1223,7 @@ namespace AlvaVio.Library.CustomControls
 
                     // VisibleColumns can hold the same name more than once, since it_Checked adds
                     // without checking, so every occurrence is removed. A column may be listed
-                    // under its SortPropertyName, DisplayName or ViewDisplayName.
+                    // under its SortPropertyName, DisplayName or InitialDisplayName.
                     while (Settings.VisibleColumns.Contains(col.SortPropertyName))
                     {
                         Settings.VisibleColumns.Remove(col.SortPropertyName);

@@ -10,7 +10,7 @@ using System.Linq;
 namespace BelvaLia.Interpreters.Serializers.Json.Base
 {
     /// <summary>
-    /// Writes connections as one object keyed by each connection's Index.
+    /// Writes connections as one object keyed by each connection's ConnectionId.
     /// </summary>
     public class JsonProjectConnectionsSerializer
     {
@@ -24,7 +24,7 @@ namespace BelvaLia.Interpreters.Serializers.Json.Base
                 Formatting = Formatting.Indented,
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore
             };
-            // ToDictionary throws ArgumentException on a repeated Index, and then nothing is
+            // ToDictionary throws ArgumentException on a repeated ConnectionId, and then nothing is
             // written.
             jsonSerializer.Serialize(jsonWriter, connections.ToDictionary(x => x.ConnectionId, x => ConnectionSerializer.SerializeConnection(x)));
         }

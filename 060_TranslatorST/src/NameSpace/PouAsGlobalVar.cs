@@ -25,7 +25,7 @@ namespace TranslatorST.NameSpace
             _var = PouName.POU as IVar;
             if (_var == null)
                 throw new SemanticErrorMessage(null, null, "ST.SemanticError.UnknownGlobalVar", new[] { PouName.ToString() });
-            // Only variables with public access count as global entry points.
+            // Only variables with global access count as global entry points.
             if (PouName.RestNames.Length > 0 || _var.Access != TranslatorST.Var.AccessEnum.Global)
                 throw new SemanticErrorMessage(null, null, "ST.SemanticError.GlobalVarExpected", new[] { PouName.Names.Aggregate((res, next) => res + "." + next) });
             return _var;

@@ -249,11 +249,6 @@ namespace TranslatorST.Parser
 				return null;
 		}
 
-		protected internal IType Formal_enumerated_type_name()
-		{
-			return this.Enumerated_type_name();
-		}
-
 		protected internal Value Formal_enumerated_value()
 		{
 			IType enumeratedType = null;
@@ -261,7 +256,7 @@ namespace TranslatorST.Parser
 			Object aggregatedResult = this.Sequence(
 				this.CreateRule(() =>
 				{
-					enumeratedType = Formal_enumerated_type_name();
+					enumeratedType = this.Enumerated_type_name();
 					if (enumeratedType == null)
 						return null;
 

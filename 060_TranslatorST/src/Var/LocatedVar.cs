@@ -34,7 +34,7 @@ namespace TranslatorST.Var
         }
 
         /// <summary>
-        /// Only Local and Unspecified are allowed for located variables; anything else throws.
+        /// Only Local and Global are allowed for located variables; anything else throws.
         /// </summary>
         public override void SetAccess(AccessEnum access)
         {

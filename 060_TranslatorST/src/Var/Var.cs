@@ -31,7 +31,7 @@ namespace TranslatorST.Var
 
 		public AccessEnum Access { get; protected internal set; }
         /// <summary>
-        /// Unspecified access means global: the name is added to the current namespace and, if
+        /// Global access: the name is added to the current namespace and, if
         /// present, to the global namespace; Add throws on a duplicate name.
         /// </summary>
         public virtual void SetAccess(AccessEnum access)

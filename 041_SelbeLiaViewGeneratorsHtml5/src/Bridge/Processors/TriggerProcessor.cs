@@ -58,7 +58,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
 				Parent = resultElement,
 			};
 
-			// Conditions are attached before actions, so each condition's Enter/Leave action is
+			// Conditions are attached before actions, so each condition's Set/UnSet action is
 			// already inserted at the front of its event before any setter runs.
 			AttachConditions( trigger, trigger.Conditions, resultElement, baseTrigger.Conditions, serverVariables, baseTrigger, ctx);
 			AttachActions(resultElement, trigger, baseTrigger, root, bridge, ctx);
@@ -108,7 +108,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
 						var oppositeEventRole = eventRole != null ? GetOppositeEventRole(eventRole) : null;
 
 						// Only paired roles (Focus, MouseDown, KeyDown, MouseEnter) become event
-						// conditions. Any other role, such as Click, or a null role stays Raw and
+						// conditions. Any other role, such as Click, or a null role stays User and
 						// adds no handlers.
 						if (!string.IsNullOrEmpty(oppositeEventRole)) 
 						{

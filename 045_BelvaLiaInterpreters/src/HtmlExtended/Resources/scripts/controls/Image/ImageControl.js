@@ -1,4 +1,4 @@
-// Image control of a project type; JsonInterpreter puts the type module in place of the controlType placeholder.
+// Stand-in for the web client's Image control module (the first commit has none): JsonInterpreter puts the type module in place of the controlType placeholder.
 define([{{ controlType }}], function (controlType) {
     return { control: 'Image', type: controlType };
 });

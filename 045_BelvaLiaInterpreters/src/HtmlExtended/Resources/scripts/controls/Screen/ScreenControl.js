@@ -1,4 +1,4 @@
-// Screen control of a project type; JsonInterpreter puts the type module in place of the controlType placeholder.
+// Stand-in for the web client's Screen control module (the first commit has none): JsonInterpreter puts the type module in place of the controlType placeholder.
 define([{{ controlType }}], function (controlType) {
     return { control: 'Screen', type: controlType };
 });

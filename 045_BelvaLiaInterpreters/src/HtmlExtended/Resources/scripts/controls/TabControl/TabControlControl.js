@@ -1,4 +1,4 @@
-// TabControl control of a project type; JsonInterpreter puts the type module in place of the controlType placeholder.
+// Stand-in for the web client's TabControl control module (the first commit has none): JsonInterpreter puts the type module in place of the controlType placeholder.
 define([{{ controlType }}], function (controlType) {
     return { control: 'TabControl', type: controlType };
 });
