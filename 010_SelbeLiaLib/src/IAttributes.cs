@@ -10,6 +10,19 @@ namespace SelbeLiaLib {
 	[ComImport, Guid("EDD17863-D962-11D2-95CE-000000000000"), TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
 	public interface IAttributes
 	{
+		int Count
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+		}
+
+		object _NewEnum
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.IUnknown)]
+			get;
+		}
+
 		/// <summary>
 		/// Returns a bare IUnknown; the caller has to query it for an enumerator interface before
 		/// use.

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using AlvaVio.Library.Interop.StdComponentCategoriesMgr;
  
 namespace SelbeLiaLib {
 	/// <summary>

@@ -17,5 +17,14 @@ namespace SelbeLiaLib
         void GetSubType([In] int lType, [In] int lSubType, [MarshalAs(UnmanagedType.BStr)] out string pbstrName, [MarshalAs(UnmanagedType.BStr)] out string pbstrTypeID, out int pnTypeID);
         [DispId(5), MethodImpl(MethodImplOptions.InternalCall)]
         void GetType([In] int lType, out int pbHasSubTypes, [MarshalAs(UnmanagedType.BStr)] out string pbstrName);
+
+        int TypesCount
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        int get_SubTypesCount([In] int lType);
     }
 }

@@ -3,6 +3,8 @@ namespace SelbeLiaLib
     using System;
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
+    using System.Runtime.InteropServices.ComTypes;
+    using static AlvaVio.Library.Interop.COM;
 
     /// <summary>
     /// Standard OLE container interface. It redeclares ParseDisplayName from its base because COM

@@ -3,6 +3,7 @@ namespace SelbeLiaLib
     using System;
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
+    using System.Runtime.InteropServices.ComTypes;
 
     /// <summary>
     /// Standard OLE IParseDisplayName interface.

@@ -9,6 +9,39 @@ namespace SelbeLiaLib {
     [TypeLibTypeAttribute(TypeLibTypeFlags.FDispatchable | TypeLibTypeFlags.FDual)]
     [ComImportAttribute()]
     public interface IPinGroup {
+
+        /// <summary>
+        /// Имя группы
+        /// </summary>
+        [DispId(1)]
+        string NamePinGrp
+        {
+            // The getter and setter share DispId 1 as property get and put, in that vtable order.
+            [DispId(1)]
+            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+
+            // The new group name is passed in as a BSTR. [In] keeps it one-way.
+            [DispId(1)]
+            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [param: In()]
+            [param: MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
+        
+        /// <summary>
+        /// Число элементов в группе
+        /// </summary>
+        [DispId(2)]
+        int CountPinGrp
+        {
+            // This is read-only. It is the number of items the group holds.
+            [DispId(2)]
+            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+        }
+
         
         /// <summary>
         /// Returns an IUnknown enumerator that must be queried for its enumeration interface before
@@ -32,5 +65,30 @@ namespace SelbeLiaLib {
         [return: MarshalAs(UnmanagedType.IDispatch)]
         [DispId(5)]
         object ItemPinGrp([In] [MarshalAs(UnmanagedType.BStr)] string bstrName);
+
+        /// <summary>
+        /// Возвращает тип элемента включения
+        /// </summary>
+        [DispId(6)]
+        int ItemTypePinGrp
+        {
+            // This is read-only and carries no argument, so it gives one type for the whole group,
+            // not one per item.
+            [DispId(6)]
+            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        /// <summary>
+        /// This is read-only and returned as IDispatch, so late-bound callers can use it directly.
+        /// </summary>
+        [DispId(7)]
+        object Host
+        {
+            [DispId(7)]
+            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.IDispatch)]
+            get;
+        }
     }
 }

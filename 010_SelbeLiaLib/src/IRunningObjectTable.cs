@@ -4,6 +4,7 @@ namespace SelbeLiaLib
     using System.Diagnostics.CodeAnalysis;
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
+    using System.Runtime.InteropServices.ComTypes;
     using System.Runtime.InteropServices.CustomMarshalers;
 
     /// <summary>

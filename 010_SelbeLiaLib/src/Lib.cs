@@ -80,6 +80,26 @@ namespace SelbeLiaLib
 		[DispId(7)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void put_AssignValueEx([MarshalAs(UnmanagedType.Struct)] object newVal, DateTime dtTime, uint dwValidity);
+
+		public virtual extern object NextAssignValue
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.Struct)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: In, MarshalAs(UnmanagedType.Struct)]
+			set;
+		}
+
+		public virtual extern string PinName
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: In, MarshalAs(UnmanagedType.BStr)]
+			set;
+		}
 	}
 
 	[ComImport]

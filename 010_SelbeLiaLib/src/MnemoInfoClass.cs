@@ -33,5 +33,212 @@ namespace SelbeLiaLib
       [MethodImpl(MethodImplOptions.InternalCall), DispId(34)]
       [return: MarshalAs(UnmanagedType.Interface)]
       public virtual extern MnemoInfo Clone();
+
+    public virtual extern int dtType
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+    }
+
+    public virtual extern int CallType
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In]
+      set;
+    }
+
+    public virtual extern int CurrentCallType
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+    }
+
+    public virtual extern int Width
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In]
+      set;
+    }
+
+    public virtual extern int Height
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In]
+      set;
+    }
+
+    public virtual extern int PositionLeft
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In]
+      set;
+    }
+
+    public virtual extern int PositionTop
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In]
+      set;
+    }
+
+    public virtual extern uint WindowOptions
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In]
+      set;
+    }
+
+    public virtual extern bool AllowClose
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In]
+      set;
+    }
+
+    public virtual extern bool AllowResize
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In]
+      set;
+    }
+
+    public virtual extern bool ShowBorder
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In]
+      set;
+    }
+
+    public virtual extern bool AllowMove
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In]
+      set;
+    }
+
+    public virtual extern object DocData
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [return: MarshalAs(UnmanagedType.Struct)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In, MarshalAs(UnmanagedType.Struct)]
+      set;
+    }
+
+    public virtual extern EPositionType PositionType
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In]
+      set;
+    }
+
+    public virtual extern bool CloseAllWindows
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In]
+      set;
+    }
+
+    public virtual extern int ObjectStateId
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In]
+      set;
+    }
+
+    public virtual extern string FrameID
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [return: MarshalAs(UnmanagedType.BStr)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In, MarshalAs(UnmanagedType.BStr)]
+      set;
+    }
+
+    public virtual extern string ScreenID
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [return: MarshalAs(UnmanagedType.BStr)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In, MarshalAs(UnmanagedType.BStr)]
+      set;
+    }
+
+    public virtual extern bool IsLoadAtStartup
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In]
+      set;
+    }
+
+    public virtual extern string DefaultFolderForSave
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [return: MarshalAs(UnmanagedType.BStr)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In, MarshalAs(UnmanagedType.BStr)]
+      set;
+    }
+
+    public virtual extern string DefaultFileForSave
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [return: MarshalAs(UnmanagedType.BStr)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In, MarshalAs(UnmanagedType.BStr)]
+      set;
+    }
+
+    public virtual extern bool IsNotShowInMenu
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In]
+      set;
+    }
+
+    public virtual extern string SettingsXml
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [return: MarshalAs(UnmanagedType.BStr)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In, MarshalAs(UnmanagedType.BStr)]
+      set;
+    }
   }
 }

@@ -16,6 +16,9 @@ namespace SelbeLiaLib
   ]
   public class ObjPaletteClass : IObjPalette, ObjPalette, _IObjPaletteEvents_Event
   {
+      public virtual extern event _IObjPaletteEvents_SelectObjectEventHandler SelectObject;
+      public virtual extern event _IObjPaletteEvents_UnselectObjectEventHandler UnselectObject;
+      public virtual extern event _IObjPaletteEvents_DisplayHelpEventHandler DisplayHelp;
       [MethodImpl(MethodImplOptions.InternalCall), DispId(4)]
       public virtual extern void InsertionMade();
       [MethodImpl(MethodImplOptions.InternalCall), DispId(6)]

@@ -411,5 +411,125 @@ namespace SelbeLiaLib
     /// </summary>
     [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
     public virtual extern void GetInheratedPropertyEx([MarshalAs(UnmanagedType.I4), In] int nCategory, [MarshalAs(UnmanagedType.I4), In] int nProp, [MarshalAs(UnmanagedType.Struct), Out] out object pvarValue, [MarshalAs(UnmanagedType.I4), In] int bOnlyInherated, [MarshalAs(UnmanagedType.Interface), Out] out INumProperties ppHost);
+
+    public virtual extern object RTBlock
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [return: MarshalAs(UnmanagedType.IDispatch)]
+      get;
+    }
+
+    public virtual extern int RTBlockIndex
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+    }
+
+    public virtual extern string LongName
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [return: MarshalAs(UnmanagedType.BStr)]
+      get;
+    }
+
+    public virtual extern int ValueType
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+    }
+
+    public virtual extern short hostType
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+    }
+
+    public virtual extern PinTypes Type
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+    }
+
+    public virtual extern object Host
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [return: MarshalAs(UnmanagedType.IDispatch)]
+      get;
+    }
+
+    public virtual extern object Same
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [return: MarshalAs(UnmanagedType.IDispatch)]
+      get;
+    }
+
+    public virtual extern string Name
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [return: MarshalAs(UnmanagedType.BStr)]
+      get;
+    }
+
+    public virtual extern object Value
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [return: MarshalAs(UnmanagedType.Struct)]
+      get;
+    }
+
+    public virtual extern DateTime TimeStamp
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+    }
+
+    public virtual extern uint Validity
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+    }
+
+    public virtual extern string InvalidityReason
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [return: MarshalAs(UnmanagedType.BStr)]
+      get;
+    }
+
+    public virtual extern int Id
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+    }
+
+    public virtual extern string OrderedKey
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [return: MarshalAs(UnmanagedType.BStr)]
+      get;
+    }
+
+    public virtual extern uint StateFlags
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [param: In]
+      set;
+    }
+
+    public virtual extern int IsConnected
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      get;
+    }
+
+    public virtual extern object Connection
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [return: MarshalAs(UnmanagedType.IDispatch)]
+      get;
+    }
   }
 }

@@ -13,6 +13,28 @@ namespace SelbeLiaLib
   [TypeLibType(TypeLibTypeFlags.FCanCreate)]
   public class PinGroupClass : IPinGroup, PinGroup
   {
+    [DispId(1)]
+    public virtual extern string NamePinGrp
+    {
+      [DispId(1)]
+      [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+      [return: MarshalAs(UnmanagedType.BStr)]
+      get;
+      [DispId(1)]
+      [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+      [param: In]
+      [param: MarshalAs(UnmanagedType.BStr)]
+      set;
+    }
+
+    [DispId(2)]
+    public virtual extern int CountPinGrp
+    {
+      [DispId(2)]
+      [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+      get;
+    }
+
     /// <summary>
     /// Returns a raw IUnknown enumerator that must be cast to a native enumerator interface before
     /// it can be walked.
@@ -34,5 +56,22 @@ namespace SelbeLiaLib
     [return: MarshalAs(UnmanagedType.IDispatch)]
     [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
     public virtual extern object ItemPinGrp([MarshalAs(UnmanagedType.BStr), In] string bstrName);
+
+    [DispId(6)]
+    public virtual extern int ItemTypePinGrp
+    {
+      [DispId(6)]
+      [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+      get;
+    }
+
+    [DispId(7)]
+    public virtual extern object Host
+    {
+      [DispId(7)]
+      [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+      [return: MarshalAs(UnmanagedType.IDispatch)]
+      get;
+    }
   }
 }

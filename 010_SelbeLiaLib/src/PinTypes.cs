@@ -14,5 +14,6 @@ namespace SelbeLiaLib
     PT_EVENT = 5,
     PT_PARSER = 6,
     PT_NOTHING = 7,
+    ptCommon = 8,
   }
 }

@@ -1,3 +1,4 @@
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 namespace SelbeLiaLib {
@@ -33,6 +34,32 @@ namespace SelbeLiaLib {
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
 		[System.Runtime.InteropServices.DispIdAttribute(14)]
 		public virtual extern void Print([In] int bPrintSetup);
+
+		public virtual extern object Attribute
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.IDispatch)]
+			get;
+		}
+
+		public virtual extern int Window
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+		}
+
+		public virtual extern bool OpenedAsWindow
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+		}
+
+		public virtual extern object Server
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.IDispatch)]
+			get;
+		}
 	}
 
 	[System.Runtime.InteropServices.GuidAttribute("DC72FE39-D585-11D2-95C4-000000000000")]
@@ -58,6 +85,13 @@ namespace SelbeLiaLib {
 		[System.Runtime.InteropServices.DispIdAttribute(4)]
 		[return: MarshalAs(UnmanagedType.IDispatch)]
 		public virtual extern object Item([In, MarshalAs(UnmanagedType.BStr)] string bstrProjName, [In, MarshalAs(UnmanagedType.BStr)] string bstrDocName);
+
+		public virtual extern object _NewEnum
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.IUnknown)]
+			get;
+		}
 	}
 
 	[System.Runtime.InteropServices.GuidAttribute("A024A91A-3556-4E1A-8ACC-56F5B7EE905A")]
@@ -73,6 +107,20 @@ namespace SelbeLiaLib {
 		[System.Runtime.InteropServices.DispIdAttribute(5)]
 		[return: MarshalAs(UnmanagedType.Interface)]
 		public virtual extern IStream GetImageStream([In] bool bActive);
+
+		public virtual extern string Name
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+		}
+
+		public virtual extern string clsid
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+		}
 	}
 
 	[System.Runtime.InteropServices.GuidAttribute("EDD17864-D962-11D2-95CE-000000000000")]
@@ -80,6 +128,19 @@ namespace SelbeLiaLib {
 	[System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FCanCreate)]
 	[System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
 	public class AttributesClass : IAttributes, Attributes {
+		public virtual extern int Count
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+		}
+
+		public virtual extern object _NewEnum
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.IUnknown)]
+			get;
+		}
+
 
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
 		[System.Runtime.InteropServices.DispIdAttribute(3)]
@@ -148,6 +209,15 @@ namespace SelbeLiaLib {
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
 		[System.Runtime.InteropServices.DispIdAttribute(5)]
 		public virtual extern void GetType([In] int lType, out int pbHasSubTypes, [MarshalAs(UnmanagedType.BStr)] out string pbstrName);
+
+		public virtual extern int TypesCount
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+		}
+
+		[MethodImpl(MethodImplOptions.InternalCall)]
+		public virtual extern int get_SubTypesCount([In] int lType);
 	}
 
 	public enum EItemWrapperNotifyAddChild {
@@ -195,6 +265,54 @@ namespace SelbeLiaLib {
 		iwnDelLink = 10,
 
 		iwnLoadedFromBuffer = 11,
+
+		ConfigurationChanged = 12,
+
+		Deleted = 13,
+
+		Deleting = 14,
+
+		ExportFinished = 15,
+
+		LibraryInsertFinished = 16,
+
+		NameChanged = 17,
+
+		WI_NOTIFY_ADMIN_STOP = 18,
+
+		WI_NOTIFY_ITEM_ADDED = 19,
+
+		WI_NOTIFY_ITEM_MOVED = 20,
+
+		WI_NOTIFY_ITEM_REMOVED = 21,
+
+		WI_NOTIFY_PREPARE = 22,
+
+		WI_NOTIFY_PREVIEW = 23,
+
+		WI_NOTIFY_RUN_STOP = 24,
+
+		enClearItems = 25,
+
+		enInheritedProps = 26,
+
+		enUnlock = 27,
+
+		ewnAddItem = 28,
+
+		ewnAfterSaveItem = 29,
+
+		ewnBeforeSaveItem = 30,
+
+		ewnNewProject = 31,
+
+		itEditUpdated = 32,
+
+		itMemberChanged = 33,
+
+		itUpdated = 34,
+
+		wnDeleted = 35,
 	}
 
 	public enum EFBControllerFlags {
@@ -287,6 +405,12 @@ namespace SelbeLiaLib {
 		/// indexed by EKKSType.
 		/// </summary>
 		kksTypesCount = 4,
+
+		KKSTypeDefault = 5,
+
+		ktPart = 6,
+
+		ktPartExceptPostfix = 7,
 	}
 
 	public enum EKKSUsing {
@@ -347,6 +471,10 @@ namespace SelbeLiaLib {
 		iptVisual = 1,
 
 		iptEvent = 2,
+
+		PointValue = 3,
+
+		ipitExternal = 4,
 	}
 
 	public enum EItemNameFormat {
@@ -387,6 +515,8 @@ namespace SelbeLiaLib {
 		ctUsedInAction = 7,
 
 		ctUsedInShedule = 8,
+
+		ctParam = 9,
 	}
 
 	/// <summary>
@@ -444,6 +574,8 @@ namespace SelbeLiaLib {
 		pmMasterLogic = 4,
 
 		pmMasterReport = 5,
+
+		ProgramMode_Unregistered = 6,
 	}
 
 	public enum ERightFlags {
@@ -538,6 +670,12 @@ namespace SelbeLiaLib {
 		umPrepareDebug = 7,
 
 		umRollbackDebug = 8,
+
+		UM_SYSTEM_TREE_CONTROL = 9,
+
+		eumHide = 10,
+
+		eumRunFull = 11,
 	}
 
 	public enum EPropertyEditorOptions {
@@ -582,6 +720,10 @@ namespace SelbeLiaLib {
 		dtLogic = 5,
 
 		dtUnknown = 6,
+
+		DocTypeTable = 7,
+
+		TrendExt = 8,
 	}
 
 	public enum EPositionType {
@@ -667,6 +809,42 @@ namespace SelbeLiaLib {
 		ptInstanceObject = 11,
 
 		ptTemplateObject = 12,
+
+		PT_OBJECT = 13,
+
+		Server = 14,
+
+		eptArchiveHolder = 15,
+
+		eptComputer = 16,
+
+		eptHostComputer = 17,
+
+		eptParentObject = 18,
+
+		eptRTActive = 19,
+
+		eptRTStated = 20,
+
+		eptStateStorageDir = 21,
+
+		eptStorageHolder = 22,
+
+		eptTarget = 23,
+
+		eptTreeItem = 24,
+
+		eptVFBHost = 25,
+
+		ptContainer = 26,
+
+		ptLogicalParent = 27,
+
+		ptObject = 28,
+
+		ptOwnerObject = 29,
+
+		ptServerContext = 30,
 	}
 
 	public enum EPermissionOption {
@@ -716,6 +894,8 @@ namespace SelbeLiaLib {
 		pdmRemovePriorityFromParametor = 16,
 
 		pdmRequiredOnce = 32,
+
+		epdmSendVarChange = 64,
 	}
 
 	public enum EReceiveValueFlags {
@@ -826,6 +1006,30 @@ namespace SelbeLiaLib {
 		/// for 68 may return either name. Adding a feature means raising pfLast too.
 		/// </summary>
 		pfLast = 68,
+		BDExternal = 69,
+		DatabaseArchive = 70,
+		EmbededDatabase = 71,
+		InnerDataBase = 72,
+		MixedArchive = 73,
+		NetClientLocal = 74,
+		OPC = 75,
+		ProgramProtection = 76,
+		ProgramVisual = 77,
+		RTLimitedVersion = 78,
+		SQLArchive = 79,
+		VersionPro = 80,
+		VersionTimerDemo = 81,
+		pfArcClientSql = 82,
+		pfArcITech = 83,
+		pfArcOleDbCli = 84,
+		pfArcPostgre = 85,
+		pfDp2 = 86,
+		pfElectro = 87,
+		pfHvac = 88,
+		pfMlSvr = 89,
+		pfMlUnl = 90,
+		pfMtl2 = 91,
+		pfSecurity = 92,
 	}
 
 	/// <summary>
@@ -903,6 +1107,12 @@ namespace SelbeLiaLib {
 		csfConnectedToMaster = 2,
 
 		csfUseUaNetConnection = 4,
+
+		NOT_AVAILABLE = 8,
+
+		NOT_CONNECTED = 16,
+
+		OFF = 32,
 	}
 
 	/// <summary>
@@ -915,6 +1125,10 @@ namespace SelbeLiaLib {
 		chtSynchronizeTime = 1,
 
 		chtReadArchives = 2,
+
+		ect_ArchiveConfig = 3,
+
+		ect_Values = 4,
 	}
 
 	public enum EMSLinkType {
@@ -936,6 +1150,16 @@ namespace SelbeLiaLib {
 		mslt1CConnections = 7,
 
 		msltMaxComputer = 8,
+
+		ltLibInstNetNodes = 9,
+
+		ltLogic = 10,
+
+		ltProps = 11,
+
+		ltPropsAsObject = 12,
+
+		ltUserData = 13,
 	}
 
 	public enum EFaultCheckType {
@@ -954,6 +1178,8 @@ namespace SelbeLiaLib {
 		dawmByTime = 1,
 
 		dawmByDeadband = 2,
+
+		arcKeepCurVal = 3,
 	}
 
 	public enum EScaleType {
@@ -1023,6 +1249,10 @@ namespace SelbeLiaLib {
 		/// equal to the highest parameter.
 		/// </summary>
 		fpLast = 17,
+
+		EFP_ProtectionType = 18,
+
+		eFPIsServer = 19,
 	}
 
 	public enum ERuntimeProperty {
@@ -1037,6 +1267,8 @@ namespace SelbeLiaLib {
 		smcRefreshConnections = 2,
 
 		smcWaitOPCUASubscription = 4,
+
+		ScanGroupNow = 5,
 	}
 
 	public enum ERTItemState {
@@ -1087,6 +1319,7 @@ namespace SelbeLiaLib {
 	}
 
 	public enum EAlarmReceiverFlags {
+		Undefined = 0,
 
 		arfCheckTimeOrder = 1,
 
@@ -1289,6 +1522,96 @@ namespace SelbeLiaLib {
 		otConnector1C = 27,
 
 		otRequest1C = 28,
+
+		Module = 29,
+
+		ModuleRT = 30,
+
+		OT_APP = 31,
+
+		OT_BPARSER = 32,
+
+		OT_DRIVER = 33,
+
+		OT_FOLDAPPL = 34,
+
+		OT_FOLDERC = 35,
+
+		OT_FOLDERE = 36,
+
+		OT_INTERFACE = 37,
+
+		OT_JOURNAL = 38,
+
+		OT_LIBRARY = 39,
+
+		OT_MainPID = 40,
+
+		OT_OBJECT = 41,
+
+		OT_OPC_GROUP = 42,
+
+		OT_PIDBlock = 43,
+
+		OT_PLCDESC = 44,
+
+		OT_PROGRAM = 45,
+
+		OT_PROJECTCOMPS = 46,
+
+		OT_PinBin = 47,
+
+		OT_PinBout = 48,
+
+		OT_Pip = 49,
+
+		OT_SWITCH_POINT = 50,
+
+		OT_TABLE = 51,
+
+		OT_TREND = 52,
+
+		OT_USRFB = 53,
+
+		OT_WINDOW = 54,
+
+		eTemplate = 55,
+
+		eumPatParser = 56,
+
+		otAttribute = 57,
+
+		otBlock = 58,
+
+		otBlockOutput = 59,
+
+		otControllerIO = 60,
+
+		otFlowSheet = 61,
+
+		otGenericBlock = 62,
+
+		otLink = 63,
+
+		otObject = 64,
+
+		otPFilter = 65,
+
+		otPInner = 66,
+
+		otPoligonFB = 67,
+
+		otReceptorIO = 68,
+
+		otReport = 69,
+
+		otScript = 70,
+
+		otVarCmdX = 71,
+
+		otVariableX = 72,
+
+		otWorkArea = 73,
 	}
 
 	public enum EObjectStateIdConstants {
@@ -1329,6 +1652,12 @@ namespace SelbeLiaLib {
 		titPARSER = 10,
 
 		titDELETED = 11,
+
+		TIT_FOLDAPPL = 12,
+
+		titBlock = 13,
+
+		titSpace = 14,
 	}
 
 	public enum ETreeOperationCode {

@@ -54,6 +54,21 @@ namespace SelbeLiaLib
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
         void ShowPassportWnd([In, ComAliasName("stdole.OLE_HANDLE")] int hWndMnemo);
 
+        [DispId(1019)]
+        object ItemWrapper
+        {
+            [DispId(1019)]
+            [return: MarshalAs(UnmanagedType.IUnknown)]
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            get;
+
+            [param: MarshalAs(UnmanagedType.IUnknown)]
+            [param: In]
+            [DispId(1019)]
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            set;
+        }
+
         [DispId(1020)]
         [return: MarshalAs(UnmanagedType.BStr)]
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
@@ -76,6 +91,83 @@ namespace SelbeLiaLib
         [DispId(1025)]
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
         void Reserved6();
+
+        [DispId(1)]
+        string ShortName
+        {
+            [DispId(1)]
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [DispId(1)]
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [param: In, MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
+
+        object Tree
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.IDispatch)]
+            get;
+        }
+
+        [DispId(8)]
+        object Object
+        {
+            [DispId(8)]
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.IDispatch)]
+            get;
+        }
+
+        object Attributes
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.IDispatch)]
+            get;
+        }
+
+        int CycleID
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        int IndexInCycle
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        object Archive
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.IUnknown)]
+            get;
+        }
+
+        object DataArchive
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.IUnknown)]
+            get;
+        }
+
+        int RTItemState
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            get;
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [param: In]
+            set;
+        }
+
+        int NetworkObjectIndex
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            get;
+        }
 
         [DispId(11)]
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
@@ -308,6 +400,25 @@ namespace SelbeLiaLib
         bool SetObjectContentPassword(
             [In, MarshalAs(UnmanagedType.BStr)] string bstrCurrentPassword,
             [In, MarshalAs(UnmanagedType.BStr)] string bstrNewPassword);
+
+        [MethodImplAttribute(MethodImplOptions.InternalCall)]
+        int get_ExternalLinksCount([In] EMSLinkType sType);
+
+        string OrderedKey
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+        }
+
+        uint StateFlags
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            get;
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [param: In]
+            set;
+        }
     }
     #endregion
 

@@ -1,6 +1,10 @@
 namespace SelbeLiaLib
 {
+	using System;
+	using System.Runtime.CompilerServices;
 	using System.Runtime.InteropServices;
+	using System.Runtime.InteropServices.ComTypes;
+	using static AlvaVio.Library.Interop.COM;
 
 	/// <summary>
 	/// Wrapper class for COM component RTPout (A6590624-D3E5-11D3-AA8C-00504E05B4C7)
@@ -12,6 +16,8 @@ namespace SelbeLiaLib
 	[System.Runtime.InteropServices.TypeLibType((short) 2)]
 	public class RTPoutClass: IPin, RTPout, _IPinDataEvents_Event, IPoutConnect, IPoutControl, IPinInternal, IPinDataTransfer
 	{
+		public virtual extern event _IPinDataEvents_PinDataChangedEventHandler PinDataChanged;
+
 		/// <summary>
 		/// Every extern member below has no managed body. The runtime forwards each call through
 		/// the matching COM interface, and a failure HRESULT surfaces as a COMException rather than
@@ -139,6 +145,159 @@ namespace SelbeLiaLib
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
 		public virtual extern void TransferRequest([System.Runtime.InteropServices.In] int lWave);
+
+		public virtual extern string Name
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+		}
+
+		public virtual extern object Host
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.IDispatch)]
+			get;
+		}
+
+		public virtual extern object Value
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.Struct)]
+			get;
+		}
+
+		public virtual extern DateTime TimeStamp
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+		}
+
+		public virtual extern uint Validity
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+		}
+
+		public virtual extern string InvalidityReason
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+		}
+
+		public virtual extern int ValueType
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+		}
+
+		public virtual extern int Id
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+		}
+
+		public virtual extern short ConnectionCount
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+		}
+
+		[MethodImpl(MethodImplOptions.InternalCall)]
+		[return: MarshalAs(UnmanagedType.IDispatch)]
+		public virtual extern object get_Connection([In] short iConIdx);
+
+		public virtual extern object MaxError
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.Struct)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: In, MarshalAs(UnmanagedType.Struct)]
+			set;
+		}
+
+		public virtual extern object MinWarning
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.Struct)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: In, MarshalAs(UnmanagedType.Struct)]
+			set;
+		}
+
+		public virtual extern object MaxWarning
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.Struct)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: In, MarshalAs(UnmanagedType.Struct)]
+			set;
+		}
+
+		public virtual extern object MinError
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.Struct)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: In, MarshalAs(UnmanagedType.Struct)]
+			set;
+		}
+
+		public virtual extern object MaxSpeed
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.Struct)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: In, MarshalAs(UnmanagedType.Struct)]
+			set;
+		}
+
+		public virtual extern object Deadband
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.Struct)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: In, MarshalAs(UnmanagedType.Struct)]
+			set;
+		}
+
+		public virtual extern int IntervalIndex
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: In]
+			set;
+		}
+
+		public virtual extern uint AlarmID
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+		}
+
+		public virtual extern int ObjectStateId
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: In]
+			set;
+		}
+
+		public virtual extern int NotifyEvents
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: In]
+			set;
+		}
 	}
 
 	/// <summary>
@@ -275,6 +434,29 @@ namespace SelbeLiaLib
 		public virtual extern bool IsItemVisible(
 						[System.Runtime.InteropServices.In, System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.IUnknown)] object pUnkItem, 
 						[System.Runtime.InteropServices.In] bool bUseItemSettings);
+
+		public virtual extern ITreeObject Root
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+
+		public virtual extern ITreeObject CurrentItem
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: In, MarshalAs(UnmanagedType.Interface)]
+			set;
+		}
+
+		public virtual extern bool IsSystem
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+		}
 	}
 
 	/// <summary>
@@ -366,6 +548,13 @@ namespace SelbeLiaLib
 	[System.Runtime.InteropServices.TypeLibType((short) 2)]
 	public class ProxyManagerClass: IMSProxyManager, ProxyManager, _IGroupDataTransferEvents_Event, IGroupDataTransfer
 	{
+		public virtual extern event _IGroupDataTransferEvents_OnConnectEventHandler OnConnect;
+		public virtual extern event _IGroupDataTransferEvents_OnDisconnectEventHandler OnDisconnect;
+		public virtual extern event _IGroupDataTransferEvents_OnSendErrorEventHandler OnSendError;
+		public virtual extern event _IGroupDataTransferEvents_OnGeneralErrorEventHandler OnGeneralError;
+		public virtual extern event _IGroupDataTransferEvents_OnSendSuccessEventHandler OnSendSuccess;
+		public virtual extern event _IGroupDataTransferEvents_OnDataReceivedEventHandler OnDataReceived;
+
 		/// <summary>
 		/// The DispId values here are part of the dispatch contract and must match the type
 		/// library.
@@ -476,6 +665,43 @@ namespace SelbeLiaLib
 						[System.Runtime.InteropServices.In] ref _FILETIME pftTimeStamps, 
 						[System.Runtime.InteropServices.In] ref uint pdwQualities, 
 						[System.Runtime.InteropServices.In] int Flags);
+
+		public virtual extern string Name
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: In, MarshalAs(UnmanagedType.BStr)]
+			set;
+		}
+
+		public virtual extern int DirectReceive
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: In]
+			set;
+		}
+
+		public virtual extern int PingTimeout
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: In]
+			set;
+		}
+
+		public virtual extern int Mode
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: In]
+			set;
+		}
 	}
 
 	/// <summary>
@@ -488,6 +714,9 @@ namespace SelbeLiaLib
 		/// </summary>
 		tmDIRECT = 0,
 		tmSCANS = 1,
+		TInvokeOnly = 2,
+		tmByRequestTransferData = 3,
+		tmSynch = 4,
 	}
 
 	/// <summary>

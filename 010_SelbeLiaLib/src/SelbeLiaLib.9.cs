@@ -1,5 +1,7 @@
 namespace SelbeLiaLib
 {
+    using System.Runtime.CompilerServices;
+    using System.Runtime.InteropServices;
 
     /// <summary>
     /// The COM coclass is bound by its GUID. Its extern members have no managed body and run in the
@@ -858,5 +860,25 @@ namespace SelbeLiaLib
         [global::System.Runtime.InteropServices.DispIdAttribute(7)]
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         public virtual extern void put_AssignValueEx([global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.Struct)] object newVal, System.DateTime dtTime, uint dwValidity);
+
+        public virtual extern object NextAssignValue
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.Struct)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [param: In, MarshalAs(UnmanagedType.Struct)]
+            set;
+        }
+
+        public virtual extern string PinName
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [param: In, MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
     }
 }

@@ -61,6 +61,71 @@ public class TreeItemClass : ITreeItem, TreeItem, ITreeObject, IFunkBlock, IProp
     [DispId(1025)]
     public virtual extern void Reserved6();
 
+    [DispId(1)]
+    public virtual extern string ShortName
+    {
+        [DispId(1)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        get;
+        [DispId(1)]
+        [param: In, MarshalAs(UnmanagedType.BStr)]
+        set;
+    }
+
+    public virtual extern object Tree
+    {
+        [return: MarshalAs(UnmanagedType.IDispatch)]
+        get;
+    }
+
+    [DispId(8)]
+    public virtual extern object Object
+    {
+        [DispId(8)]
+        [return: MarshalAs(UnmanagedType.IDispatch)]
+        get;
+    }
+
+    public virtual extern object Attributes
+    {
+        [return: MarshalAs(UnmanagedType.IDispatch)]
+        get;
+    }
+
+    public virtual extern int CycleID
+    {
+        get;
+    }
+
+    public virtual extern int IndexInCycle
+    {
+        get;
+    }
+
+    public virtual extern object Archive
+    {
+        [return: MarshalAs(UnmanagedType.IUnknown)]
+        get;
+    }
+
+    public virtual extern object DataArchive
+    {
+        [return: MarshalAs(UnmanagedType.IUnknown)]
+        get;
+    }
+
+    public virtual extern int RTItemState
+    {
+        get;
+        [param: In]
+        set;
+    }
+
+    public virtual extern int NetworkObjectIndex
+    {
+        get;
+    }
+
     [DispId(11)]
     public virtual extern void ReleaseObject();
 
@@ -207,6 +272,8 @@ public class TreeItemClass : ITreeItem, TreeItem, ITreeObject, IFunkBlock, IProp
     [DispId(76)]
     public virtual extern bool SetObjectContentPassword([In][MarshalAs(UnmanagedType.BStr)] string bstrCurrentPassword, [In][MarshalAs(UnmanagedType.BStr)] string bstrNewPassword);
 
+    public virtual extern int get_ExternalLinksCount([In] EMSLinkType sType);
+
     /// <summary>
     /// ITreeObject members are implemented explicitly, so they are reachable only through an
     /// ITreeObject reference. Several of them repeat the public DispId methods above, and both
@@ -300,6 +367,15 @@ public class TreeItemClass : ITreeItem, TreeItem, ITreeObject, IFunkBlock, IProp
     /// The only settable property on ITreeObject. The wrapper is passed and returned as a raw
     /// IUnknown, with no type check on the managed side.
     /// </summary>
+    extern object ITreeItem.ItemWrapper
+    {
+        [return: MarshalAs(UnmanagedType.IUnknown)]
+        get;
+        [param: In]
+        [param: MarshalAs(UnmanagedType.IUnknown)]
+        set;
+    }
+
     extern object ITreeObject.ItemWrapper
     {
         [return: MarshalAs(UnmanagedType.IUnknown)]
@@ -319,6 +395,19 @@ public class TreeItemClass : ITreeItem, TreeItem, ITreeObject, IFunkBlock, IProp
     extern void ITreeObject.Reserved5();
 
     extern void ITreeObject.Reserved6();
+
+    extern string IFunkBlock.Name
+    {
+        [return: MarshalAs(UnmanagedType.BStr)]
+        get;
+        [param: In, MarshalAs(UnmanagedType.BStr)]
+        set;
+    }
+
+    extern int IFunkBlock.Count
+    {
+        get;
+    }
 
     /// <summary>
     /// Method for the COM enumerator. Callers get an IUnknown that they must query for an
@@ -385,4 +474,17 @@ public class TreeItemClass : ITreeItem, TreeItem, ITreeObject, IFunkBlock, IProp
     /// reference, so release it when you are done.
     /// </summary>
     public virtual extern void GetInheratedPropertyEx([In] int nCategory, [In] int nProp, [MarshalAs(UnmanagedType.Struct)] out object pvarValue, [In] int bOnlyInherated, [MarshalAs(UnmanagedType.Interface)] out INumProperties ppHost);
+
+    public virtual extern string OrderedKey
+    {
+            [return: MarshalAs(UnmanagedType.BStr)]
+        get;
+    }
+
+    public virtual extern uint StateFlags
+    {
+            get;
+            [param: In]
+        set;
+    }
 }

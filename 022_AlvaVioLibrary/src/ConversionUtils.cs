@@ -19,7 +19,7 @@ namespace AlvaVio.Library
         /// Приведение к type в инвариантной культуре; null и DBNull дают значение по умолчанию типа,
         /// перечисления получаются из своих чисел или имен, Nullable - из значения базового типа.
         /// </summary>
-        public static object Convert(object value, Type type)
+        public static object Convert(this object value, Type type)
         {
             if (value == null || value is DBNull)
                 return type.IsValueType ? Activator.CreateInstance(type) : null;

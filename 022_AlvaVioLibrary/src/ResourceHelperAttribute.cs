@@ -18,7 +18,7 @@ namespace AlvaVio.Library
             ResourceType = resourceType;
         }
 
-        public Type ResourceType { get; private set; }
+        public Type ResourceType { get; set; }
 
         public string Name { get; set; }
 

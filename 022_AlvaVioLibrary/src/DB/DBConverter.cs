@@ -22,7 +22,7 @@ namespace AlvaVio.Library.DB
         /// <summary>
         /// Время из поля (хранится в UTC); DBNull и null дают null.
         /// </summary>
-        public static DateTime? ConvertDBTime(object value)
+        public static DateTime? ConvertDBTime(this object value)
         {
             if (value == null || value is DBNull)
                 return null;
@@ -30,13 +30,10 @@ namespace AlvaVio.Library.DB
         }
 
         /// <summary>
-        /// Время для параметра: незаданное (DateTime.MinValue) - DBNull, остальное - в пределах
-        /// SqlMinTime..SqlMaxTime.
+        /// Время в пределах SqlMinTime..SqlMaxTime.
         /// </summary>
-        public static object CorrectTime(this DateTime time)
+        public static DateTime CorrectTime(this DateTime time)
         {
-            if (time == DateTime.MinValue)
-                return DBNull.Value;
             if (time < SqlMinTime)
                 return SqlMinTime;
             if (time > SqlMaxTime)
@@ -49,12 +46,12 @@ namespace AlvaVio.Library.DB
             return time.HasValue ? CorrectTime(time.Value) : DBNull.Value;
         }
 
-        public static object ConvertNullableToDBType(object value)
+        public static object ConvertNullableToDBType(this object value)
         {
             return value ?? DBNull.Value;
         }
 
-        public static object ConvertNullableToDBType<T>(T? value) where T : struct
+        public static object ConvertNullableToDBType<T>(this T? value) where T : struct
         {
             return value.HasValue ? (object) value.Value : DBNull.Value;
         }
@@ -62,7 +59,7 @@ namespace AlvaVio.Library.DB
         /// <summary>
         /// Бесконечность и NaN в БД не записываются: вместо них DBNull.
         /// </summary>
-        public static object ConvertDouble(double value)
+        public static object ConvertDouble(this double value)
         {
             if (double.IsNaN(value) || double.IsInfinity(value))
                 return DBNull.Value;

@@ -14,7 +14,7 @@ namespace AlvaVio.Library.Interop
         [ComImport]
         [Guid("00000100-0000-0000-C000-000000000046")]
         [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-        private interface IEnumUnknown
+        public interface IEnumUnknown
         {
             [PreserveSig]
             int Next(uint celt, [MarshalAs(UnmanagedType.IUnknown)] out object rgelt, out uint pceltFetched);

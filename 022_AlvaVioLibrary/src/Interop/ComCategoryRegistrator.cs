@@ -22,9 +22,29 @@ namespace AlvaVio.Library.Interop
     /// Регистрирует COM-класс в компонентных категориях его атрибутов CatID
     /// (ключи CLSID\{clsid}\Implemented Categories\{catid}).
     /// </summary>
-    public static class ComCategoryRegistrator
+    public class ComCategoryRegistrator
     {
         private const string ImplementedCategories = "Implemented Categories";
+
+        private readonly Type _type;
+
+        /// <summary>
+        /// Регистратор категорий для класса type.
+        /// </summary>
+        public ComCategoryRegistrator(Type type)
+        {
+            _type = type;
+        }
+
+        /// <summary>
+        /// Регистрирует класс в категории catId (строка GUID).
+        /// </summary>
+        public void RegisterCategory(string catId)
+        {
+            using (var classKey = OpenClassKey(_type, false))
+            using (var categoriesKey = classKey.CreateSubKey(ImplementedCategories))
+                categoriesKey.CreateSubKey(new Guid(catId).ToString("B")).Close();
+        }
 
         public static void RegisterFunction(Type t)
         {

@@ -13,5 +13,31 @@ namespace AlvaVio.Library.Linq
             foreach (var item in items)
                 action(item);
         }
+
+        /// <summary>
+        /// Position of item in the sequence, or -1.
+        /// </summary>
+        public static int IndexOf<T>(this IEnumerable<T> items, T item)
+        {
+            var index = 0;
+            var comparer = EqualityComparer<T>.Default;
+            foreach (var current in items)
+            {
+                if (comparer.Equals(current, item))
+                    return index;
+                index++;
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// The sequence followed by one more item.
+        /// </summary>
+        public static IEnumerable<T> ConcatOne<T>(this IEnumerable<T> items, T item)
+        {
+            foreach (var current in items)
+                yield return current;
+            yield return item;
+        }
     }
 }

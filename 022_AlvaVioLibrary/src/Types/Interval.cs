@@ -18,6 +18,14 @@ namespace AlvaVio.Library.Types
             End = end;
         }
 
+        /// <summary>
+        /// Интервал из одной точки времени.
+        /// </summary>
+        public Interval(DateTime time)
+            : this(time, time)
+        {
+        }
+
         public DateTime Start { get; set; }
 
         public DateTime End { get; set; }

@@ -10,8 +10,8 @@ namespace AlvaVio.Library.Types
         /// <summary>
         /// value must not be null, because its runtime type becomes the property type.
         /// </summary>
-        public ReadOnlyPropertyDescriptor(object value, string name, string category)
-            : base(null, name, value.GetType(), new Attribute[] { new CategoryAttribute(category) })
+        public ReadOnlyPropertyDescriptor(object value, string name, string category, string displayName = null)
+            : base(null, name, value.GetType(), new Attribute[] { new CategoryAttribute(category) }, displayName)
         {
             _value = value;
         }

@@ -113,3 +113,19 @@ namespace Opc.Cpx
         public static Opc.Da.Server Server { get; set; }
     }
 }
+
+namespace Opc.Da
+{
+    /// <summary>A value's quality as its 16-bit code.</summary>
+    public struct Quality
+    {
+        private readonly short m_code;
+
+        public Quality(short code)
+        {
+            m_code = code;
+        }
+
+        public short GetCode() => m_code;
+    }
+}

@@ -83,3 +83,32 @@ namespace Opc.Hda
             Connected<IServer>().CreateBrowser(filters, out results);
     }
 }
+
+namespace Opc.Hda
+{
+    /// <summary>An item as given to a processed read: the identifier and the aggregate to compute.</summary>
+    public class Item : ItemIdentifier
+    {
+        public Item(ItemIdentifier item) : base(item) { }
+
+        public int AggregateID { get; set; }
+    }
+
+    public class ItemValue
+    {
+        public object Value { get; set; }
+        public DateTime Timestamp { get; set; }
+        public Opc.Da.Quality Quality { get; set; }
+    }
+
+    /// <summary>The values read for, or written to, one item.</summary>
+    public class ItemValueCollection : List<ItemValue>
+    {
+        public ItemValueCollection(ItemIdentifier item)
+        {
+            Item = item;
+        }
+
+        public ItemIdentifier Item { get; }
+    }
+}

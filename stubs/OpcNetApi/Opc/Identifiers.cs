@@ -5,6 +5,11 @@ namespace Opc
 {
     public class ItemIdentifier
     {
+        public ItemIdentifier(string itemName)
+        {
+            ItemName = itemName;
+        }
+
         public ItemIdentifier(string itemPath, string itemName)
         {
             ItemPath = itemPath;

@@ -15,6 +15,14 @@ namespace AlvaVio.Library.Interop.WinAPI
             return new FILETIME(DateTime.SpecifyKind(time, DateTimeKind.Utc).ToFileTimeUtc());
         }
 
+        /// <summary>
+        /// Время UTC или null ("не задано", FILETIME 0) в FILETIME.
+        /// </summary>
+        public static FILETIME DateTimeUtcToFILETIME(this DateTime? time)
+        {
+            return time == null ? new FILETIME(0) : time.Value.DateTimeUtcToFILETIME();
+        }
+
         public static DateTime FILETIMEToDateTimeUtc(this FILETIME time)
         {
             return DateTime.FromFileTimeUtc(time.ToInt64());

@@ -32,7 +32,7 @@ namespace AlvaVio.Library
         /// <param name="excludeObj">Исключаемый объект, для игнорирования при проверке уникальности имени</param>
         /// <param name="allowSameName">если true то для уникального имени пробуем вернуть исходное имя if (!existsNames.Contains(name)) return name</param>
         /// <returns></returns>
-        public static string CreateUniqueName(string name, ILookup<string, object> existsNames, string suffixDelim = "", object excludeObj = null, bool allowSameName = false)
+        public static string CreateUniqueName(this string name, ILookup<string, object> existsNames, string suffixDelim = "", object excludeObj = null, bool allowSameName = false)
         { 
             if (allowSameName)
                 if (!existsNames.Contains(name))
