@@ -65,7 +65,7 @@ namespace AlvaVio.Framework.Designer
             {
                 // Element types are keyed by bare type name; other kinds get the kind as a prefix,
                 // e.g. "Kind.Name".
-                var itemTypeName = (TypeKind.Element == itemType.TypeKind ? "" : itemType.TypeKind + ".") + itemType.TypeName;
+                var itemTypeName = (TypeKind.Item == itemType.TypeKind ? "" : itemType.TypeKind + ".") + itemType.TypeName;
                 string icon;
                 if (FoundedImages.TryGetValue(itemTypeName, out icon))
                     return icon;
@@ -136,7 +136,7 @@ namespace AlvaVio.Framework.Designer
         {
             try
             {
-                var str = kind == TypeKind.Element ? "" : kind + ".";
+                var str = kind == TypeKind.Item ? "" : kind + ".";
                 return Path.Combine(Path.Combine(baseDir, IconsSubDir), str + itemTypeName + ".png");
             }
             catch (Exception)

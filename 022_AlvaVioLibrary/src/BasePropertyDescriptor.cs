@@ -28,7 +28,7 @@ namespace AlvaVio.Library
         {
         }
 
-        public BasePropertyDescriptor(Type componentType, string name, Type propertyType, Attribute[] attributes) : this(
+        public BasePropertyDescriptor(Type componentType, string name, Type propertyType, params Attribute[] attributes) : this(
             componentType,
             name,
             propertyType,

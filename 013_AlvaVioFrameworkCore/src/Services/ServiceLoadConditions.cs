@@ -1,6 +1,6 @@
 namespace AlvaVio.Framework.Core.Services
 {
-    using System;
+    using global::System;
 
     /// <summary>
     /// Условия загрузки сервиса.

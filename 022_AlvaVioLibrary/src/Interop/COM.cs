@@ -101,7 +101,7 @@ namespace AlvaVio.Library.Interop
         /// <summary>
         /// Все элементы перечислителя IEnumVARIANT.
         /// </summary>
-        public static object[] EnumVar2Array(object enumerator)
+        public static object[] EnumVar2Array(this object enumerator)
         {
             var result = new List<object>();
             var enumVariant = (IEnumVariant) enumerator;

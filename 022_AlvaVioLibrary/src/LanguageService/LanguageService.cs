@@ -38,6 +38,24 @@ namespace AlvaVio.Library.LanguageService
             }
         }
 
+        /// <summary>
+        /// Folder of the localization files, set at the program's start.
+        /// </summary>
+        public static string LocalizationFolder { get; private set; }
+
+        /// <summary>
+        /// Start of the service: where the localization files are, the language (null keeps the
+        /// thread's interface language) and a handler of language changes (may be null).
+        /// </summary>
+        public static void InitLanguageService(string localizationFolder, CultureInfo language, EventHandler languageChanged)
+        {
+            LocalizationFolder = localizationFolder;
+            if (languageChanged != null)
+                LanguageChanged += languageChanged;
+            if (language != null)
+                CurrentLanguage = language;
+        }
+
         public static bool IsDefaultCulture
         {
             get { return CurrentLanguage.TwoLetterISOLanguageName == NeutralCulture.TwoLetterISOLanguageName; }

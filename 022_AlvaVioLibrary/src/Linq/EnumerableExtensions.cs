@@ -39,5 +39,24 @@ namespace AlvaVio.Library.Linq
                 yield return current;
             yield return item;
         }
+
+        /// <summary>
+        /// A copy of the list taken under its lock, to be enumerated while others change it.
+        /// </summary>
+        public static T[] LockToArray<T>(this List<T> items)
+        {
+            lock (items)
+                return items.ToArray();
+        }
+
+        /// <summary>
+        /// Each item with its position: Key is the index, Value the item.
+        /// </summary>
+        public static IEnumerable<KeyValuePair<int, T>> WithIndex<T>(this IEnumerable<T> items)
+        {
+            int index = 0;
+            foreach (var item in items)
+                yield return new KeyValuePair<int, T>(index++, item);
+        }
     }
 }

@@ -52,7 +52,7 @@ namespace AlvaVio.Library.Network
         /// <summary>
         /// Адреса из строки, разделенные запятой, точкой с запятой или пробелом.
         /// </summary>
-        public static IEnumerable<string> ParseAddresses(string addresses)
+        public static IEnumerable<string> ParseAddresses(this string addresses)
         {
             if (string.IsNullOrEmpty(addresses))
                 return new string[0];

@@ -3,17 +3,10 @@ using System.Linq;
 using System.Xml.Serialization;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Persistance.Document;
-using AlvaVio.Framework.Core.Persistance.Document.FilterDocument;
-using AlvaVio.Framework.Core.Pluggable;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers;
 using AlvaVio.Framework.Core.Services.Project.ProjectCache;
-using AlvaVio.Framework.Core.Services.Project.ProjectManagement.Persistance;
 using AlvaVio.Library;
-using AlvaVio.Library.Interfaces;
 using AlvaVio.Library.Persistence;
-using AlvaVio.Library.Persistence.ObjectModel;
-using AlvaVio.Library.Resource;
 using AlvaVio.Library.Settings;
 using System.Collections.Concurrent;
 

@@ -108,6 +108,8 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
     [Flags]
     public enum NotifyItemEventFlags
     {
+        None = 0,
+
         DontChangeInheritors = 1,
         NotNotifyBeforeDelete = 2,
     }

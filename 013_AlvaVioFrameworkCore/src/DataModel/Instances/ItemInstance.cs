@@ -1019,7 +1019,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
 			return FollowLink(TypesManager.Instance.GetLinkType(linkType), forward ? LinkDirection.Forward : LinkDirection.Backward).FirstOrDefault();
 		}
 
-		public List<ItemInstance> FollowLink(LinkType linkType, LinkDirection direction, Action<ItemReaderRequest> postAction = null)
+		public List<ItemInstance> FollowLink(LinkType linkType, LinkDirection direction = LinkDirection.Forward, Action<ItemReaderRequest> postAction = null)
 		{
 			if (linkType == null)
 				throw new ArgumentException("Не допустимо задавать linkType == null");
@@ -2056,7 +2056,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
 				InvokeItemChanged(new NotifyLoadItemChangedEventEventArgs(this, reason) { ContextItem = contextItem });
 		}
 
-		public void OnPropertyChanged(PropertyType propType, object oldValue, object newValue, bool isRecordedAction, ItemInstance recordedActionContext = null, ItemInstance originalItem = null, ISet<ItemInstance> recordedActionContextItems = null)
+		public void OnPropertyChanged(PropertyType propType, object oldValue, object newValue, bool isRecordedAction = false, ItemInstance recordedActionContext = null, ItemInstance originalItem = null, ISet<ItemInstance> recordedActionContextItems = null)
 		{
 			if (oldValue != null && oldValue.Equals(newValue))
 				return;
@@ -2180,7 +2180,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
 			}
 		}
 
-		public bool OnCheckLinkAdd(LinkType linkType, LinkDirection direction, ItemInstance otherItem, bool isRecordedAction, ItemInstance recordedActionContext = null, ISet<ItemInstance> recordedActionContextItems = null)
+		public bool OnCheckLinkAdd(LinkType linkType, LinkDirection direction, ItemInstance otherItem, bool isRecordedAction = false, ItemInstance recordedActionContext = null, ISet<ItemInstance> recordedActionContextItems = null)
 		{
 			var args = new NotifyItemLinkChangedEventEventArgs(this, NotifyItemLinkChangedAction.CheckAddLink,
 			                                                   linkType, direction, otherItem)

@@ -3,26 +3,18 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Services.Project.Entities;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Library.Linq;
 using AlvaVio.Framework.Core.Services.Store;
-using AlvaVio.Framework.Core.Services.Project.UndoRedo.UserActions;
-using AlvaVio.Library.FromCodeProject;
 using System.Threading.Tasks;
 using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Library.LanguageService;
-using AlvaVio.Framework.Core.Services.FileAssociations;
-using AlvaVio.Framework.Core.Services.UserActions;
 using AlvaVio.Framework.Core.Services.Project;
-using AlvaVio.Framework.Core.Helpers.WeakEvents;
 
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
-using AlvaVio.Framework.Core.Services.Project.UndoRedo.UndoActions;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
 
 using AlvaVio.Framework.Core.Services.Project.ProjectCache;
-using AlvaVio.Library.FromCodeProject.ClassImplementationCheckMonitor;
 using AlvaVio.Framework.Core.Properties;
 using AlvaVio.Framework.Core.Services.Project.LongOperations;
 using AlvaVio.Library;
@@ -334,7 +326,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances {
     /// <summary>
     /// Удаление компонента из кеша
     /// </summary>
-    public void RemoveItem(ItemInstance item, bool fireProjectEvent) {
+    public void RemoveItem(ItemInstance item, bool fireProjectEvent = true) {
 
       // Removing an item that the notification currently being handled records an action for is
       // refused, so a handler cannot remove items inside the scope of its own notification.
@@ -368,7 +360,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances {
     /// <summary>
     /// Добавление компонента в кеш
     /// </summary>
-    public void AddItem(ItemInstance item, bool fireProjectEvent) {
+    public void AddItem(ItemInstance item, bool fireProjectEvent = true) {
 
       // The first item ever added becomes the root; callers must add the root before any other
       // item.
@@ -413,8 +405,8 @@ namespace AlvaVio.Framework.Core.DataModel.Instances {
     /// <summary>
     /// Добавление связи
     /// </summary>
-    public void AddLink(LinkType linkType, ItemInstance source, ItemInstance target, bool isRecordedAction,
-      bool fireProjectEvent, 
+    public void AddLink(LinkType linkType, ItemInstance source, ItemInstance target, bool isRecordedAction = false,
+      bool fireProjectEvent = true, 
       ItemInstance recordedActionContext = null, ISet<ItemInstance> recordedActionContextItems = null, ItemInstance changedSource = null, ItemInstance changedTarget = null,
       bool ignoreContextPanelNotification = false) 
     {
@@ -465,7 +457,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances {
       }
       // The same argument objects are reused for the after-notification, with only the action
       // switched.
-      sourceArgs.Action = targetArgs.Action = NotifyItemLinkChangedAction.AddedLink;
+      sourceArgs.Action = targetArgs.Action = NotifyItemLinkChangedAction.AddLink;
 
       if (source.Inited) {
         source.OnLinkAdded(sourceArgs);
@@ -501,7 +493,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances {
     /// <summary>
     /// Удаление связи
     /// </summary>
-    public void DeleteLink(LinkType linkType, ItemInstance source, ItemInstance target, bool isRecordedAction) {
+    public void DeleteLink(LinkType linkType, ItemInstance source, ItemInstance target, bool isRecordedAction = false) {
       // This overload fires the project event only for actions that are not being recorded.
       DeleteLink(linkType, source, target, isRecordedAction, !isRecordedAction,
         null, null, null, null, NotifyItemEventFlags.None);
@@ -668,7 +660,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances {
     /// <param name="id"></param>
     /// <param name="mode"></param>
     /// <returns></returns>
-    public ItemInstance ItemById(long id, RequestMode mode) {
+    public ItemInstance ItemById(long id, RequestMode mode = RequestMode.WaitRequest) {
       return ItemById(id, mode, true);
     }
 
@@ -746,7 +738,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances {
       }
       // Мы живем в первом уровне кеша
 
-      if (mode != RequestMode.Lazy) {
+      if (mode != RequestMode.NoRequest) {
         RequestItems(new[] { item }, null, mode == RequestMode.WaitRequest, null);
       }
       // A waited request that still left the item uninitialized counts as not found, and the
@@ -891,7 +883,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances {
     /// <summary>
     /// Заполнение кеша проекта
     /// </summary>
-    public bool RequestItems(ItemInstance[] items, ItemReaderRequestFollowLinks[] followLinks, bool waitComplete,
+    public bool RequestItems(ItemInstance[] items, ItemReaderRequestFollowLinks[] followLinks, bool waitComplete = true,
       ILongOperation longOperation = null) {
       return RequestItems(items, followLinks, waitComplete, false, null, longOperation);
     }
@@ -1089,7 +1081,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances {
     /// </summary>
     /// <param name="waitComplete"></param>
     /// <param name="longOperation"></param>
-    public void RequestAllItems(bool waitComplete, ILongOperation longOperation = null) {
+    public void RequestAllItems(bool waitComplete = true, ILongOperation longOperation = null) {
       // Requests the root together with all its children.
       RequestItems(new[] { RootItem }, ItemReaderRequestFollowLinks.AllChilds, waitComplete, longOperation);
     }

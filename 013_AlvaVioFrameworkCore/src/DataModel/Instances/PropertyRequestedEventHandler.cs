@@ -28,7 +28,11 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
         /// <summary>
         /// Является ли свойство локализуемым.
         /// </summary>
-        Localizable
+        Localizable,
+        /// <summary>
+        /// Значение, хранимое в самом экземпляре (без значения по умолчанию).
+        /// </summary>
+        OwnInstance
     }
 
 

@@ -1,7 +1,5 @@
-using AlvaVio.Framework.Core.DataModel.Editors;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Base;
-using AlvaVio.Framework.Core.Services.Dynamic;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.Core.DataModel.Instances.Events;
 

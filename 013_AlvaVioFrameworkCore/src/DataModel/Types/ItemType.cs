@@ -1,10 +1,4 @@
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Loader;
-using AlvaVio.Framework.Core.DataModel.Services.Item;
-using AlvaVio.Framework.Core.DataModel.Services.Item.Introduce;
-using AlvaVio.Framework.Core.DataModel.Types.Configuration;
-using AlvaVio.Framework.Core.DataModel.Values;
-using AlvaVio.Framework.Core.Services.Item.DocumentsOperations;
 using AlvaVio.Framework.Core.Services.Item.LinksManagement;
 using System;
 using System.ComponentModel;

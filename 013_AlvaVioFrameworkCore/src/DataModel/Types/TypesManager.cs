@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using AlvaVio.Framework.Core.DataModel.Types;
-using System.Linq.Dynamic;
+using AlvaVio.Library.Linq.ExpressionParser;
 using AlvaVio.Framework.Core.Properties;
 using System.IO;
 using AlvaVio.Framework.Core.DataModel.Types.Persist;
@@ -263,7 +263,7 @@ namespace AlvaVio.Framework.Core.DataModel.Types
         {
             TypeBase type;
             if (!_typeByName[(int)kind].TryGetValue(typeName, out type))
-                throw new ArgumentException(string.Format(Resources.TypesManager_GetType_Не_найден_тип___0______1_, kind.GetDisplayValue(), typeName));
+                throw new ArgumentException(string.Format(Resources.TypesManager_GetType_Не_найден_тип___0______1_, SelbeLiaLocalizedResourcesEnumConverter.GetDisplayValue(kind), typeName));
             return type;
         }
 
@@ -542,7 +542,7 @@ namespace AlvaVio.Framework.Core.DataModel.Types
                 {
                     var type = Type.GetType(reference.Type, false);
                     if (type != null)
-                        ExpressionParser.RegisterAdditionalType(type, reference.Alias);
+                        ExpressionParserBase.RegisterAdditionalType(type, reference.Alias);
                 }
             }
             catch (Exception e)

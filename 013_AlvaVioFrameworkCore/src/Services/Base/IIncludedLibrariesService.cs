@@ -1,6 +1,6 @@
 namespace AlvaVio.Framework.Core.Services.Base
 {
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
     using AlvaVio.Framework.Core.DataModel.Instances;
     using AlvaVio.Framework.Core.DataModel.Types;
     using AlvaVio.Framework.Core.Services.Project.LongOperations;

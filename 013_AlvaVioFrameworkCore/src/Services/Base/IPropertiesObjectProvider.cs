@@ -1,6 +1,6 @@
 namespace AlvaVio.Framework.Core.Services.Base
 {
-    using System.ComponentModel;
+    using global::System.ComponentModel;
 
     /// <summary>
     /// Supplies the object whose properties are edited and finds a property descriptor on it by

@@ -2,7 +2,6 @@ using System;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.DataModel.Types.Resources;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers;
 using AlvaVio.Library.Persistence;

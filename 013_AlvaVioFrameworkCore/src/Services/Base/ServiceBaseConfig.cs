@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.DataModel.Types.Persist;
-using AlvaVio.Framework.Core.Exceptions;
 using AlvaVio.Framework.Core.Services.Base.Persistance;
 using AlvaVio.Framework.Core.Services.Item.Commands;
 using AlvaVio.Library.Persistence;

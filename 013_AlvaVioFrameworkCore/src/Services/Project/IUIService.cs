@@ -1,9 +1,9 @@
 namespace AlvaVio.Framework.Core.Services.Project
 {
-    using System;
-    using System.Collections.Generic;
-    using System.Windows;
-    using System.Windows.Threading;
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.Windows;
+    using global::System.Windows.Threading;
     using AlvaVio.Framework.Core.DataModel.Instances;
     using AlvaVio.Framework.Core.DataModel.Messages;
     using AlvaVio.Framework.Core.Services.Project.LongOperations;

@@ -5,21 +5,16 @@ using System.Globalization;
 using System.Linq;
 using System.Runtime.Serialization.Json;
 using AlvaVio.Framework.Core.Common;
-using AlvaVio.Framework.Core.DataModel.DataModelServiceOutput;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Instances.Events;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Helpers;
 using AlvaVio.Framework.Core.Properties;
 using AlvaVio.Framework.Core.Services.Base;
-using AlvaVio.Framework.Core.Services.Project.History;
-using AlvaVio.Framework.Core.Services.Project.History.Revisions;
 using AlvaVio.Framework.Core.Services.Project.LongOperations;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Library;
-using AlvaVio.Library.Interface;
 
 namespace AlvaVio.Framework.Core.Services.Project
 {
@@ -239,7 +234,7 @@ namespace AlvaVio.Framework.Core.Services.Project
                                         // A forward link target is loaded on demand first. It is
                                         // dropped from the link collection only if it still fails
                                         // to initialise.
-                                        ProjectInstance.RequestItems(new[] { itemInstance }, follow: true);
+                                        ProjectInstance.RequestItems(new[] { itemInstance }, null, true);
                                         if (!itemInstance.Inited)
                                         {
                                             string text = string.Format(Resources.ProjectManagementService_CheckProject_Удаление_элемента_загруженной_связи__0____1____2_, item.FullNameWithIdType, allLinks.Key.TypeName, itemInstance.Id);

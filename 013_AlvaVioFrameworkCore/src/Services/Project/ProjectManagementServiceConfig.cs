@@ -1,6 +1,6 @@
 namespace AlvaVio.Framework.Core.Services.Project {
-    using System;
-    using System.Collections.Generic;
+    using global::System;
+    using global::System.Collections.Generic;
 
     using AlvaVio.Framework.Core.DataModel.Instances;
     using AlvaVio.Framework.Core.DataModel.Types;

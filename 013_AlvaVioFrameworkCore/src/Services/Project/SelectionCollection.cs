@@ -1,8 +1,8 @@
 namespace AlvaVio.Framework.Core.Services.Project {
-    using System.ComponentModel;
-    using System.Collections.Specialized;
-    using System.Collections.ObjectModel;
-    using System.Linq;
+    using global::System.ComponentModel;
+    using global::System.Collections.Specialized;
+    using global::System.Collections.ObjectModel;
+    using global::System.Linq;
 
 
     using AlvaVio.Framework.Core.DataModel.Instances;

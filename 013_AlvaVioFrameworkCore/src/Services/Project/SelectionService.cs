@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Input;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.Helpers.WeakEvents;
 using AlvaVio.Framework.Core.Properties;
 using AlvaVio.Framework.Core.Services.Base.PropertiesPresenter;
 using AlvaVio.Framework.Core.Services.System;

@@ -1,6 +1,6 @@
 namespace AlvaVio.Framework.Core.Services.Project
 {
-    using System;
+    using global::System;
 
     /// <summary>
     /// Состояние выделения объекта.

@@ -3,15 +3,12 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using AlvaVio.Framework.Core.Commands;
-using AlvaVio.Framework.Core.DataModel.Command;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
 using AlvaVio.Library;
 using AlvaVio.Library.Persistence;
-using AlvaVio.Library.Resource;
 
 namespace AlvaVio.Framework.Core.Services.Visual
 {

@@ -1,7 +1,7 @@
 namespace AlvaVio.Framework.Core.Services.Visual
 {
     using DataModel.Instances;
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
 
 
     /// <summary>
@@ -20,7 +20,7 @@ namespace AlvaVio.Framework.Core.Services.Visual
         /// </summary>
         /// <param name="instance">Объект для редактирования</param>
         /// <returns></returns>
-        System.IDisposable GetEditor(VisualInstance instance);
+        global::System.IDisposable GetEditor(VisualInstance instance);
 
         DataModel.Types.VisualType GetVisualType();
 

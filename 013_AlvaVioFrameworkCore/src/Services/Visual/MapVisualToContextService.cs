@@ -11,15 +11,12 @@ using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Properties;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Library.Persistence;
-using AlvaVio.Library.Persistence.ObjectModel;
 using AlvaVio.Library;
-using AlvaVio.Library.Resource;
 using System.Windows.Media;
 using System.ComponentModel;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
 using AlvaVio.Library.Settings;
 using AlvaVio.Library.Collections;
-using AlvaVio.Library.Interfaces;
 
 namespace AlvaVio.Framework.Core.Services.Visual
 {
@@ -102,7 +99,7 @@ namespace AlvaVio.Framework.Core.Services.Visual
                 int retval = 0;
                 while (itemType != null && itemType != config.ItemType)
                 {
-                    itemType = itemType.BaseType;
+                    itemType = (ItemType)itemType.BaseType;
                     retval++;
                 }
                 if (itemType != null)

@@ -1,7 +1,6 @@
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Library.Persistence;
-using AlvaVio.Library.Persistence.ObjectModel;
 using AlvaVio.Framework.Core.Services.Visual.MapVisualToContext.Persistance;
 namespace AlvaVio.Framework.Core.Services.Visual
 {

@@ -1,12 +1,10 @@
 using System.Xml.Serialization;
-using AlvaVio.Framework.Core.DataModel.Events;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Library.Collections;
 using AlvaVio.Framework.Core.Services.Visual.VisualCreator.Persistance;
 using AlvaVio.Library.Persistence;
-using AlvaVio.Library.Persistence.ObjectModel;
 using AlvaVio.Framework.Core.Properties;
 
 namespace AlvaVio.Framework.Core.Services.Visual

@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Library;
-using AlvaVio.Framework.Core.Helpers;
-using AlvaVio.Framework.Core.Helpers.WeakEvents;
 
 namespace AlvaVio.Framework.Core.Services.Visual;
 

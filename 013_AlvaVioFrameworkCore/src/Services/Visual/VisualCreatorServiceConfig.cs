@@ -4,7 +4,6 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Visual.VisualCreator.Persistance;
-using AlvaVio.Framework.Core.Utils;
 using AlvaVio.Library.Persistence;
 
 namespace AlvaVio.Framework.Core.Services.Visual

@@ -6,18 +6,12 @@ using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 
 using AlvaVio.Library;
-using AlvaVio.Library.Interfaces;
-using AlvaVio.Library.WpfHelpers;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Store;
-using AlvaVio.Library.Sys;
-using AlvaVio.Framework.Core.Services.Configuration;
-using AlvaVio.Framework.Core.Controls;
-using AlvaVio.Framework.Core.DataModel.Fabric;
 
 namespace AlvaVio.Framework.Core.Services.Visual
 {

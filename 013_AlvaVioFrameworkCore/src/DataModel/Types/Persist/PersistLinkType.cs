@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using System.Linq.Expressions;
 using System.Xml.Serialization;
 using AlvaVio.Library;
@@ -135,7 +135,7 @@ namespace AlvaVio.Framework.Core.DataModel.Types.Persist
                     var parameters = new List<ParameterExpression>();
                     parameters.Add(Expression.Parameter(typeof(AlvaVio.Framework.Core.Services.Project.Clipboard.ItemSnapshot), "Snapshot"));
                     parameters.Add(Expression.Parameter(typeof(AlvaVio.Framework.Core.DataModel.Instances.ItemInstance), "ExternalParent"));
-                    var pasteConditionExpr = DynamicExpression.ParseLambda(parameters.ToArray(), typeof(bool), PasteCondition);
+                    var pasteConditionExpr = DynamicExpressionParser.ParseLambda(parameters.ToArray(), typeof(bool), PasteCondition);
 
                     type.PasteCondition = pasteConditionExpr.Compile();
                 }

@@ -100,7 +100,7 @@ namespace AlvaVio.Framework.Core.DataModel.Types.Persist
             }
             // Unknown storage is derived from the value type, e.g. an int becomes Numeric and
             // string becomes String.
-            if (this.StoreValueType == StoreValueType.Unknown)
+            if (this.StoreValueType == StoreValueType.Auto)
                 type.StoreValueType = StoreValueTypeHlp.FromType(type.ValueType);
             else
                 type.StoreValueType = this.StoreValueType;

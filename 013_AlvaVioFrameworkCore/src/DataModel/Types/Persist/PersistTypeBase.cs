@@ -9,8 +9,6 @@ using AlvaVio.Library.Persistence;
 using System.Xml;
 using System.Reflection;
 using AlvaVio.Framework.Core.Services;
-using AlvaVio.Framework.Core.Minimal;
-using AlvaVio.Framework.Core.Types;
 using AlvaVio.Framework.Core.Services.Base;
 
 #endregion

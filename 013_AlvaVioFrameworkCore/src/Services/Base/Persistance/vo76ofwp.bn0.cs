@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Item;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Persistance;
-using AlvaVio.Framework.Core.DataModel.Config;
 using AlvaVio.Library.Resources;
 using AlvaVio.Library;
 using System.Windows.Controls;
@@ -214,7 +213,7 @@ namespace AlvaVio.Framework.Core.Services.Base.Persistance
 				propDef.InheritParentType = TypesManager.Instance.GetItemType(InheritParentType);
 
 			if (Conditions != null)
-				propDef.Conditions = Conditions.CreateObject();
+				propDef.Conditions = (Item.ItemsManagement.Triggers.MultiCondition)Conditions.CreateObject();
 
 			// Display name and category are copied as is, without localization.
 			propDef.DisplayName = DisplayName;

@@ -4,13 +4,14 @@ using System.Linq;
 using System.Linq.Expressions;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Library;
+using AlvaVio.Library.Linq.ExpressionParser;
 
 namespace AlvaVio.Framework.Core.Services.Base.XPathParser
 {
 	/// <summary>
 	/// Разбирает путь элементов, которые являются условием.   
 	/// </summary>
-	internal class XPathConditionParser : System.Linq.Dynamic.ExpressionParser
+	internal class XPathConditionParser : ExpressionParserBase
 	{
 		/// <summary>
 		/// Holds the implicit item parameter followed by any parameters passed in through
@@ -20,7 +21,7 @@ namespace AlvaVio.Framework.Core.Services.Base.XPathParser
 
 		public XPathConditionParser(string expression, Dictionary<string, object> externals)
 			: base(new ParameterExpression[] 
-                { System.Linq.Expressions.Expression.Parameter(typeof(ItemInstance), "") },
+                { global::System.Linq.Expressions.Expression.Parameter(typeof(ItemInstance), "") },
 				expression, externals==null ? new object[0] : new object[] { externals })
         {
 			// The base parser creates the implicit "it" parameter of type ItemInstance, so it must
@@ -28,7 +29,7 @@ namespace AlvaVio.Framework.Core.Services.Base.XPathParser
 			_allParams.Add(it);
 
 			if(externals != null)
-				_allParams.AddRange(externals.Values.OfType<System.Linq.Expressions.ParameterExpression>());
+				_allParams.AddRange(externals.Values.OfType<global::System.Linq.Expressions.ParameterExpression>());
         }
 
 		public List<ItemXPath.Node> Parse ()
@@ -129,7 +130,7 @@ namespace AlvaVio.Framework.Core.Services.Base.XPathParser
                     var cond = ParseExpression();
 					// Compiled with all parameters, so callers must pass the item first and then
 					// the external values in dictionary order.
-					node.Condition = System.Linq.Expressions.Expression.Lambda(cond,_allParams).Compile();
+					node.Condition = global::System.Linq.Expressions.Expression.Lambda(cond,_allParams).Compile();
 					// For "a[x > 1]" the stored text is "x > 1".
 					node.ConditionText = text.Substring(start,token.pos-start);
 					ValidateToken(TokenId.CloseBracket);

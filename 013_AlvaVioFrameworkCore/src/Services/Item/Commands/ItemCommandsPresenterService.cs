@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using AlvaVio.Framework.Core.DataModel;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.Logging;
 using AlvaVio.Framework.Core.Services.Base;
 using System.Linq;
 using AlvaVio.Library.Gui;

@@ -1,6 +1,6 @@
 namespace AlvaVio.Framework.Core.Services.Item.DragDrop
 {
-    using System;
+    using global::System;
     using AlvaVio.Framework.Core.DataModel.Instances;
 
     /// <summary>

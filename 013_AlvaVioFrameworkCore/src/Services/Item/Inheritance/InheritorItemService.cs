@@ -191,7 +191,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance {
 			
 			foreach (ItemInstance ancestorChild in ancestorParent.OrderedChilds) {
 					
-				ItemInstance inheritorChild = ancestorParent.FindSameChildByRefName(inheritorParent, ancestorChild, createLoadRequests: false, onlyFirst: false);
+				ItemInstance inheritorChild = ancestorParent.FindSameChildByRefName(inheritorParent, ancestorChild, onlyLoaded: true);
 				// A missing ancestor child is copied only when adding links, when its def allows
 				// it, and when the inherit rules accept it or its sub-type is "Resource".
 				if (addLink && 
@@ -233,7 +233,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance {
 				foreach (var inheritorChild in inheritorParent.Childs) {
 					if (!inheritorChildsHit.Contains(inheritorChild)) {
 						var ancestorOwnChild = inheritorParent.FindSameChildByRefName(
-								ancestorParent, inheritorChild, createLoadRequests: false, onlyFirst: false);
+								ancestorParent, inheritorChild, onlyLoaded: true);
 						if ((ancestorOwnChild == null)) {
 							hasChange = true;
 							break;
@@ -251,7 +251,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance {
 			if (((e.LinkType == this.LinkToAncestor) 
 						&& e.Direction == LinkDirection.Backward)) {
 					
-				if (((e.Action == NotifyItemLinkChangedAction.AddLinking) 
+				if (((e.Action == NotifyItemLinkChangedAction.AddingLink) 
 							&& !e.IsRecordedAction)) {
 						
 					// Cancelling the link before it is made keeps the ancestor chain free of
@@ -417,7 +417,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance {
 			
 			// OwnInstance asks only for a value stored on the matching ancestor child, with no
 			// default lookup.
-			if ((e.PropertyDefAttribute == PropertyValueSearcheMode.OwnInstance)) {
+			if ((e.PropertyDefAttribute == PropertyDefAttribute.OwnInstance)) {
 				var ownProperty = hostAncestorChild.FindProperty(property);
 				if ((ownProperty != null)) {
 					e.SetValue(ownProperty.Value, valueWeightOwn, hostAncestorChild, null, ServiceName);
@@ -445,7 +445,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance {
 		/// </summary>
 		private ItemInstance FindAncestorChild(ItemInstance inheritor, ItemInstance ancestor, ItemInstance inheritorChild) {
 			ItemInstance hostAncestorChild = inheritor.FindSameChildByRefName(
-				ancestor, inheritorChild, createLoadRequests: false, onlyFirst: false);
+				ancestor, inheritorChild, onlyLoaded: true);
 			
 			if ((hostAncestorChild == null)) {
 				var transitiveAncestorTypes = Config.TransitiveAncestorTypes;
@@ -454,7 +454,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance {
 					var transitiveAncestor = transitiveAncestorType.TransitiveAncestorPath?.FindOne(ancestor);
 					if (transitiveAncestor != null) {
 						hostAncestorChild = inheritor.FindSameChildByRefName(
-							transitiveAncestor, inheritorChild, createLoadRequests: false, onlyFirst: false);
+							transitiveAncestor, inheritorChild, onlyLoaded: true);
 					}
 				}
 			}
@@ -486,7 +486,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance {
 				return null;
 			}
 			
-			ItemInstance hostAncestorChild = inheritorItem.FindSameChildByRefName(ancestor, item, createLoadRequests: false, onlyFirst: false);
+			ItemInstance hostAncestorChild = inheritorItem.FindSameChildByRefName(ancestor, item, onlyLoaded: true);
 			
 			if (hostAncestorChild == null) {
 				return null;
@@ -494,7 +494,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance {
 			
 			// The service looked up here may be this same instance, which makes the call recurse
 			// on the same arguments.
-			var inheritor = _itemInstance.FindService<InheritorItemService>(autoCreate: false);
+			var inheritor = _itemInstance.FindService<InheritorItemService>(true);
 			if (inheritor != null) {
 				var inheritedValue = inheritor.FindInheritedPropertyValue(item, propertyType);
 				if (inheritedValue != null) {
@@ -514,8 +514,8 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance {
 				ItemInstance ancestorHost, ItemInstance inheritorHost, ItemInstance inheritorParent, ItemInstance ancestorChild, Dictionary<ItemInstance, ItemInstance> mapSourceToTarget) {
 			
 				
-			IEnumerable<ItemInstance> items = new ItemInstance[] {ancestorChild};
-			ItemReaderRequest request = ItemReaderRequestFollowLinks.AllChildsWithReferences;
+			ItemInstance[] items = new ItemInstance[] {ancestorChild};
+			ItemReaderRequestFollowLinks[] request = ItemReaderRequestFollowLinks.AllChildsWithReferences;
 			bool clone = true;
 			bool clean = true;
 			Action<ItemReaderRequest> onRequestItemProperty = null;
@@ -584,7 +584,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance {
 
 			// The copy keeps the ancestor child's RefName, which is how inherited children are
 			// matched later on.
-			inheritorChild.SetProperty(CommonProperties.RefName, ancestorChild.RefName, autoChange: false, calculatedProperty: false, setToDefaultIfEquals: false);
+			inheritorChild.SetProperty(CommonProperties.RefName, ancestorChild.RefName);
 			
 			if (inheritChilds) {
 				foreach (ItemInstance childChild in ancestorChild.OrderedChilds) {
@@ -607,7 +607,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance {
 			// Only the root insert is unrecorded; nested inserts and their links are recorded
 			// actions.
 			bool recordedAction = !root;
-			ancestorHost.ProjectInstance.AddLink(CommonLinks.Own, inheritorParent, inheritorChild, recordedAction, autoChange: true);
+			ancestorHost.ProjectInstance.AddLink(CommonLinks.Own, inheritorParent, inheritorChild, recordedAction, fireProjectEvent: true);
 			
 			inheritorParent.ManagementService.CheckSiblingIndexes();
 
@@ -625,7 +625,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance {
 					// through the map, then by RefName; if neither is found the link is skipped.
 					// Partners outside the host are linked as they are.
 					if (ancestorHost.IsChild(anotherParent) && !mapSourceToTarget.TryGetValue(anotherParent, out anotherChild)) {
-						anotherChild = ancestorHost.FindSameChildByRefName(inheritorHost, anotherParent, createLoadRequests: false, onlyFirst: false);
+						anotherChild = ancestorHost.FindSameChildByRefName(inheritorHost, anotherParent, onlyLoaded: true);
 						if (anotherChild == null)
 							continue;
 					}
@@ -635,7 +635,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance {
 					
 					// Links the link type refuses for the new pair are left out without an error.
 					if (linkInstance.LinkType.CanConnect(sourceInstance, targetInstance)) {
-						ancestorHost.ProjectInstance.AddLink(linkInstance.LinkType, sourceInstance, targetInstance, isRecordedAction, autoChange: true);
+						ancestorHost.ProjectInstance.AddLink(linkInstance.LinkType, sourceInstance, targetInstance, isRecordedAction, fireProjectEvent: true);
 					}
 				}
 			}
@@ -661,7 +661,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance {
 			var inheritorChilds = inheritorParent.OrderedChilds.ToArray();
 			foreach (ItemInstance inheritorChild in inheritorChilds) {
 				var ancestorChild = inheritorParent.FindSameChildByRefName(
-					ancestorParent, inheritorChild, createLoadRequests: false, onlyFirst: false);
+					ancestorParent, inheritorChild, onlyLoaded: true);
 				if ((ancestorChild != null)) {
 					foreach (PropertyInstance childProperty in inheritorChild.GetProperties().ToArray()) {
 						if ((childProperty.PropertyType != CommonProperties.RefName 
@@ -684,7 +684,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance {
 			// nothing is restored.
 			if ((hostItem != ItemInstance)) {
 				ancestor = ItemInstance.FindSameChildByRefName(
-					ancestor, hostItem, createLoadRequests: false, onlyFirst: false);
+					ancestor, hostItem, onlyLoaded: true);
 				if ((ancestor == null)) {
 					return false;
 				}
@@ -711,7 +711,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance {
 			var inheritorChilds = inheritorParent.OrderedChilds.ToArray();
 			foreach (var inheritorChild in inheritorChilds) {
 				var ancestorChild = inheritorParent.FindSameChildByRefName(
-					ancestorParent, inheritorChild, createLoadRequests: false, onlyFirst: false);
+					ancestorParent, inheritorChild, onlyLoaded: true);
 				// Local children with no ancestor counterpart are deleted unless their parent
 				// controls them.
 				if (ancestorChild == null && !inheritorChild.ManagementService.ControlledByParent) {

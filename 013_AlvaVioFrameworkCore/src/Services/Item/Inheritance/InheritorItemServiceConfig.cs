@@ -1,19 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AlvaVio.Framework.Core.DataModel.Clone;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Operations;
-using AlvaVio.Framework.Core.DataModel.Repositories;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.DataModel.Types.Persist;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Item.Inheritance.Persistance;
 using AlvaVio.Framework.Core.Services.Item.LinksManagement;
-using AlvaVio.Framework.Core.Services.Repository;
-using AlvaVio.Framework.Core.Services.Repository.Events;
 using AlvaVio.Library.Persistence;
-using AlvaVio.Library.Pipelines;
 using AlvaVio.Framework.Core.Common;
 
 namespace AlvaVio.Framework.Core.Services.Item.Inheritance

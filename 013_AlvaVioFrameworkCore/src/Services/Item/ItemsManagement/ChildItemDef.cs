@@ -7,13 +7,10 @@ using System.Xml.Serialization;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Resources;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Item.Commands;
-using AlvaVio.Framework.Core.Services.Item.Conditions;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Persistance;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers;
-using AlvaVio.Framework.Core.Services.Item.Management;
 using AlvaVio.Framework.Core.Services.Item.ValueProvider;
 using AlvaVio.Library;
 using AlvaVio.Library.Collections;
@@ -1069,7 +1066,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
         /// <param name="item">Создаваемый объект</param>
         /// <param name="source"></param>
         /// <param name="onlyForChilds">true - только на уровне дочерних, но  если задано свойство true и TargetPath == null - учитывается</param>
-        public void SetProperties(ItemInstance item, ItemInstance source, bool onlyForChilds)
+        public void SetProperties(ItemInstance item, ItemInstance source = null, bool onlyForChilds = false)
         {
             // Does nothing when there are no property definitions.
             if (Properties != null)

@@ -4,10 +4,9 @@ using System.Resources;
 using AlvaVio.Framework.Core.DataModel.Conditions;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Resources;
-using AlvaVio.Framework.Core.Services.Item.Conditions;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Persistance;
 using AlvaVio.Framework.Core.Services.Item.ValueProvider;
+using AlvaVio.Library;
 using AlvaVio.Library.Persistence;
 
 namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement

@@ -4,7 +4,6 @@ using System.Linq;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Library.LanguageService;
 using AlvaVio.Library.Persistence;
-using AlvaVio.Framework.Core.DataModel.Cache;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.DataModel.Types.Persist;
 using AlvaVio.Framework.Core.Services.Base;

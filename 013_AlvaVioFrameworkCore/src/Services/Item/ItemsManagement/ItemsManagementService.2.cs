@@ -15,10 +15,8 @@ using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Project.LongOperations;
 using AlvaVio.Framework.Core.Services.Project.ProjectDialog;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
-using AlvaVio.Framework.Core.Services.Station;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.Core.Services.System;
-using AlvaVio.Framework.Core.Utility;
 using AlvaVio.Framework.Core.Services.Item.LinksManagement;
 using AlvaVio.Framework.Core.Services.Item.Inheritance;
 
@@ -69,7 +67,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
 
 			// Children are rebuilt only for direct edits outside deletion, with notifications on,
 			// and only for properties the config lists, Any, or a null property type.
-			if( e.Action == NotifyItemChangedAction.PropertyChanged
+			if( e.Action == NotifyItemPropertyChangedAction.SetProperty
 				&& !e.IsRecordedAction && this.Config.ChildItems != null && this.LockNotifications == false
 				&& this.ItemInstance.DeletingItem == false )
 			{
@@ -88,7 +86,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
 
 		private void ItemInstanceOnChildItemPropertyChanged( object sender, NotifyItemPropertyChangedEventEventArgs e )
 		{
-			if( e.Action == NotifyItemChangedAction.PropertyChanged
+			if( e.Action == NotifyItemPropertyChangedAction.SetProperty
 				&& !e.IsRecordedAction && this.Config.ChildItems != null
 				&& this.LockNotifications == false && this.ItemInstance.DeletingItem == false
 				&& this.NeedUpdateChilds() )
@@ -448,7 +446,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
 		/// <param name="recordedActionContext">Вспомогательный параметр. Объект используется при обработке удаления элемента в методах OnBeforeDelete и OnDelete, для отличия удаления внутри которого произошло удаление элементов.</param>
 		/// <param name="flags">Набор флагов для настройки режима удаления элемента</param>
 		public void Delete( bool isRecordedAction, ItemInstance recordedActionContext, bool showWindowWithDependentElement = false,
-			NotifyItemEventFlags flags = NotifyItemEventFlags.Empty )
+			NotifyItemEventFlags flags = NotifyItemEventFlags.None )
 		{
 			if( this.ItemInstance.DeletingItem )
 			{
@@ -600,7 +598,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
 				{
 					// A link is deleted only while it is still reachable in its own direction,
 					// since an earlier deletion in the same pass may have removed it already.
-					if( item.FollowLink( link.LinkType, link.Source == item ? LinkDirection.Normal : LinkDirection.Reverse ).Contains( link.GetOtherItem( item ) ) )
+					if( item.FollowLink( link.LinkType, link.Source == item ? LinkDirection.Forward : LinkDirection.Backward ).Contains( link.GetOtherItem( item ) ) )
 						this.ProjectInstance.DeleteLink( link.LinkType, link.Source, link.Target, isRecordedAction, true, recordedActionContext );
 				}
 

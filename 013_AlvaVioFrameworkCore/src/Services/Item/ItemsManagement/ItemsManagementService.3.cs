@@ -3,28 +3,19 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 
-using AlvaVio.Library.Diagnostics;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Store;
 
 using AlvaVio.Framework.Core.DataModel;
-using AlvaVio.Framework.Core.DataModel.Values;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.Interfaces.ProjectTypes;
-using AlvaVio.Framework.Core.Services.Item.Content;
 using AlvaVio.Framework.Core.Services.Item.LinksManagement;
-using AlvaVio.Framework.Core.DataModel.Links;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Common;
-using AlvaVio.Framework.Core.Services.Datasources;
-using AlvaVio.Framework.Core.Interfaces.State;
 using AlvaVio.Framework.Core.Services.Item.Inheritance;
-using AlvaVio.Framework.Core.Services.Item.LinksManagement.LinkProcessors;
 using System.ComponentModel;
 using System.Collections;
 using System.Windows;
-using AlvaVio.Framework.Core.Interfaces.Dispatcher;
 
 namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
 {
@@ -215,7 +206,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                     ItemPositionData pos = ItemPosition;
                     if (pos.ItemDef != null && pos.ItemDef.ChildItems != null)
                     {
-                        if (pos.ItemDef.ChildItems.Exists(child => child.DefRule != ChildItemDef.DefRuleRule.None))
+                        if (pos.ItemDef.ChildItems.Exists(child => child.DefRule != ChildItemDef.DefRuleType.None))
                         {
                             _hasDefRule = true;
                         }
@@ -224,7 +215,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                     {
                         if (Config.ChildItems != null && Config.ChildItems.ChildItems != null)
                         {
-                            if (Config.ChildItems.ChildItems.Exists(child => child.DefRule != ChildItemDef.DefRuleRule.None))
+                            if (Config.ChildItems.ChildItems.Exists(child => child.DefRule != ChildItemDef.DefRuleType.None))
                             {
                                 _hasDefRule = true;
                             }

@@ -1,3 +1,4 @@
+using WcfDataTransfer = AlvaVio.Framework.Core.Services.Project.Clipboard.WcfDataTransfer;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -5,26 +6,17 @@ using System.Linq;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.DataModel.Types.Views;
 using AlvaVio.Framework.Core.Properties;
 using AlvaVio.Framework.Core.Services.Base;
-using AlvaVio.Framework.Core.Services.Domains.InstanceBuilder.Rules;
-using AlvaVio.Framework.Core.Services.Domains.InstanceBuilder.Rules.Filters;
-using AlvaVio.Framework.Core.Services.Item.InheritanceSupport;
-using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Filters;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers;
 using AlvaVio.Framework.Core.Services.Item.LinksManagement;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Project.Clipboard;
-using AlvaVio.Framework.Core.Services.Project.DependentData;
 using AlvaVio.Framework.Core.Services.Project.LongOperations;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
-using AlvaVio.Framework.Core.Services.Search;
-using AlvaVio.Framework.Core.Utils;
 using AlvaVio.Framework.Core.Services.Item.Inheritance;
 using AlvaVio.Library.Collections;
-using AlvaVio.Library.Security;
 
 namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
 {
@@ -58,7 +50,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
             // Data held by another running project takes priority. Only when the exchange is
             // uninitialized, empty or reports local data are the local clipboard snapshots used.
             WcfDataTransfer.WcfResult loadResult = clipboard.Wcf.TryGetDataFromOtherProject(out wcfSnapshot);
-            if (loadResult == WcfDataTransfer.WcfResult.WcfManagerNotInitialized || loadResult == WcfDataTransfer.WcfResult.NoData || // для этих случаев
+            if (loadResult == WcfDataTransfer.WcfResult.WcfManagerNotInitialized || loadResult == WcfDataTransfer.WcfResult.Failure || // для этих случаев
                 loadResult == WcfDataTransfer.WcfResult.LocalData)
             {
                 itemSnapshots = clipboard.GetSourceItems(1);
@@ -201,7 +193,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
 
                         // Each item is moved next to this one in turn. The bool flag puts it
                         // before this item here and after it in the case below.
-                        return commandParameter.ExecCommand<ItemInstance, bool>(param =>
+                        return Command.ExecCommand<ItemInstance, bool>(commandParameter, param =>
                                                                          {
                                                                              param.ManagementService.MoveTo(ItemInstance.Parent, ItemInstance, true);
                                                                              return true;
@@ -216,7 +208,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                         if (forMove == null)
                             return null;
 
-                        return commandParameter.ExecCommand<ItemInstance, bool>(param =>
+                        return Command.ExecCommand<ItemInstance, bool>(commandParameter, param =>
                                                                          {
                                                                              param.ManagementService.MoveTo(ItemInstance.Parent, ItemInstance, false);
                                                                              return true;
@@ -241,7 +233,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                         if (forInsert == null)
                             return null;
 
-                        return commandParameter.ExecCommand<ItemInstance, bool>(param =>
+                        return Command.ExecCommand<ItemInstance, bool>(commandParameter, param =>
                         {
                             // The inherited copy is first made under this item's parent and then
                             // moved before this item, because the insert itself does not take a
@@ -259,7 +251,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                         if (forInsert == null)
                             return null;
 
-                        return commandParameter.ExecCommand<ItemInstance, bool>(param =>
+                        return Command.ExecCommand<ItemInstance, bool>(commandParameter, param =>
                         {
                             var newItem = ItemInstance.Parent.ManagementService.InsertInheritedCopy(param);
                             newItem.ManagementService.MoveTo(newItem.Parent, ItemInstance, false);
@@ -292,7 +284,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                             InsertByCondition(cmd.Source, cmd.Inverse, cmd.Condition, list);
                             return list;
                         }
-                        return commandParameter.ExecCommand<ItemInstance, ItemInstance>(param =>
+                        return Command.ExecCommand<ItemInstance, ItemInstance>(commandParameter, param =>
                                                                                  {
                                                                                      // трансляция
                                                                                      return InsertByCondition(param);
@@ -386,7 +378,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                         // type and display format explicitly.
                         if (commandParameter is ItemInstance || commandParameter is IEnumerable<ItemInstance>)
                         {
-                            return commandParameter.ExecCommand<ItemInstance, ItemInstance>(param =>
+                            return Command.ExecCommand<ItemInstance, ItemInstance>(commandParameter, param =>
                                 {
                                     var parentInstance = GetOrCreateParent(param);
                                     var result = parentInstance.ManagementService.InsertInheritedCopy(param);
@@ -394,7 +386,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                                 }, ItemInstance.ActionManager, Resources.ItemsManagementService_ExecuteCommand_Вставка_экземпляра);
                         }
 
-                        return commandParameter.ExecCommand<InsertCommand, ItemInstance>(param =>
+                        return Command.ExecCommand<InsertCommand, ItemInstance>(commandParameter, param =>
                                                  {
                                                      var parentInstance = GetOrCreateParent(param.ItemDef);
                                                      // A display name format from the command overrides
@@ -407,7 +399,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
 
                 case "MoveItem":
                     return
-                    commandParameter.ExecCommand<ItemInstance, ItemInstance>(param =>
+                    Command.ExecCommand<ItemInstance, ItemInstance>(commandParameter, param =>
                                                                                  {
                                                                                      var forCopy = GetOrCreateParent(param);
                                                                                      // The moved item is appended at the end of the

@@ -1,3 +1,4 @@
+using WcfDataTransfer = AlvaVio.Framework.Core.Services.Project.Clipboard.WcfDataTransfer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,12 +45,12 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
             List<ItemSnapshot> snapshots;
             if (result == WcfDataTransfer.WcfResult.WcfManagerNotInitialized
                 || result == WcfDataTransfer.WcfResult.LocalData
-                || result == WcfDataTransfer.WcfResult.Failed)
+                || result == WcfDataTransfer.WcfResult.Failure)
             {
-                if (clipboardService.GetSourceItems(ClipboardOperations.Copy) == null || clipboardService.GetSourceItems(ClipboardOperations.Copy).Count == 0)
+                if (clipboardService.GetSourceItems(ClipboardService.UserClipboardId) == null || clipboardService.GetSourceItems(ClipboardService.UserClipboardId).Count == 0)
                     return false;
 
-                snapshots = clipboardService.GetSourceItems(ClipboardOperations.Copy);
+                snapshots = clipboardService.GetSourceItems(ClipboardService.UserClipboardId);
             }
             else
             {
@@ -125,13 +126,13 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                         return false;
 
                     ClipboardService clipboardService = ItemInstance.ProjectInstance.GetService<ClipboardService>();
-                    if (clipboardService == null || clipboardService.GetSourceItems(ClipboardOperations.Copy).Count == 0)
+                    if (clipboardService == null || clipboardService.GetSourceItems(ClipboardService.UserClipboardId).Count == 0)
                         return false;
 
                     // Every copied item has to be in the project cache and be insertable as an
                     // inherited copy here. An item missing from the cache comes back null and
                     // blocks the command.
-                    foreach (var itemSnapshot in clipboardService.GetSourceItems(ClipboardOperations.Copy))
+                    foreach (var itemSnapshot in clipboardService.GetSourceItems(ClipboardService.UserClipboardId))
                     {
                         var item = ItemInstance.ProjectInstance.TryGetItemByIdFromCache(itemSnapshot.ItemId);
                         if (!CanInsertInheratedCopy(item, true))

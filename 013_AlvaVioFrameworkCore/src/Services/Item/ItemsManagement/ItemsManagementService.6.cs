@@ -7,7 +7,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Links;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Properties;
 using AlvaVio.Framework.Core.Services.Base;
@@ -15,8 +14,6 @@ using AlvaVio.Framework.Core.Services.Item.Inheritance;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers;
 using AlvaVio.Framework.Core.Services.Item.PropertiesSet;
-using AlvaVio.Framework.Core.Services.Project.CopyManagement;
-using AlvaVio.Framework.Core.Services.Project.Persistence;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
 using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Library.Attributes;
@@ -282,12 +279,6 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
 			public string DisplayNameFormat;
 		}
 
-		public class ItemPositionData
-		{
-			public ItemInstance ControllingParent;
-			public ChildItemDef ItemDef;
-		}
-
 		#endregion
 
 		#region GenerateSetChildLinksCommand
@@ -384,8 +375,8 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
 								var local = localItem.FindChildByRefName(setLinkDef.LocalPath);
 								if (local != null)
 								{
-									if (setLinkDef.LinkType.CanConnect(setLinkDef.LinkDirection == ChildItemDef.SetLinkDirection.Inner ? local : outer,
-										setLinkDef.LinkDirection == ChildItemDef.SetLinkDirection.Inner ? outer : local))
+									if (setLinkDef.LinkType.CanConnect(setLinkDef.LinkDirection == LinkDirection.Forward ? local : outer,
+										setLinkDef.LinkDirection == LinkDirection.Forward ? outer : local))
 									{
 										var cCommand = (Command)FindCommand("ItemsManagement.SetLink").Clone();
 										cCommand.DisplayName = string.Format(cCommand.DisplayName,

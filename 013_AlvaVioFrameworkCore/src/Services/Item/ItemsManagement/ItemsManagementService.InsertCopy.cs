@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using AlvaVio.DataModel.Types;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel;
 using AlvaVio.Framework.Core.DataModel.Instances;
@@ -8,24 +7,14 @@ using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Properties;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Item.DragDrop;
-using AlvaVio.Framework.Core.Services.Item.Graphics;
-using AlvaVio.Framework.Core.Services.Item.Graphics.GraphicsManagement;
 using AlvaVio.Framework.Core.Services.Item.Inheritance;
-using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Positioning;
-using AlvaVio.Framework.Core.Services.Item.ItemsManagement.PropertiesView;
 using AlvaVio.Framework.Core.Services.Item.PropertiesSet;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Project.Clipboard;
 using System.Collections.Generic;
-using AlvaVio.Framework.Core.Services.Item.ItemsManagement.InsertCopy;
-using AlvaVio.Framework.Core.Services.Item.ItemsManagement.PluginProcessors;
-using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Services.Search;
-using AlvaVio.Framework.Core.Services.Item.Scripts;
-using AlvaVio.Framework.Core.Services.Item.Tags;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
 using AlvaVio.Library;
-using AlvaVio.Library.Security;
 
 // ReSharper disable RedundantUsingDirective
 using System.Collections;
@@ -36,17 +25,8 @@ using System.ComponentModel;
 
 
 
-using ICSharpCode.SharpZipLib.Core;
 
-using AlvaVio.Framework.Core.DataModel.CodeGen;
-using AlvaVio.Framework.Core.DataModel.Design;
-using AlvaVio.Framework.Core.Services.Base.Serializers;
-using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Helpers;
-using AlvaVio.Framework.Core.Services.Item.PropertiesSet.Bindings;
-using AlvaVio.Framework.Core.Services.Project.Package;
-using AlvaVio.Framework.Core.Services.Protection.Expiration;
 using AlvaVio.Library.Extensions;
-using AlvaVio.Library.Globalization;
 using SoltaRio.Shared;
 // ReSharper restore RedundantUsingDirective
 
@@ -114,7 +94,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
 
                     // Only the top copy gets the Inserted reason; its descendants are notified
                     // with Update.
-                    newItem.NavigateChilds(item => item.OnLoaded(item == newItem ? NotifyLoadItemReason.Inserted : NotifyLoadItemReason.Update), true);
+                    newItem.NavigateChilds(item => item.OnLoaded(item == newItem ? NotifyLoadItemReason.CopyRoot : NotifyLoadItemReason.Update), true);
                 }
 
                 transaction.Commit(string.Format(
@@ -173,7 +153,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                 {
                     initAction(ItemInstance, newItem);
                 }
-                newItem.NavigateChilds(item => item.OnLoaded(item == newItem ? NotifyLoadItemReason.Inserted : NotifyLoadItemReason.Update), true);
+                newItem.NavigateChilds(item => item.OnLoaded(item == newItem ? NotifyLoadItemReason.CopyRoot : NotifyLoadItemReason.Update), true);
 
                 transaction.Commit(Resources.ItemsManagementService_InsertChild_Добавить_ + newItem.FullName);
                 return newItem;
@@ -311,7 +291,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                 }
                 if (!property.PropertyType.NonSerialized && !property.PropertyType.DenyCopy)
                 {
-                    result.SetProperty(property.TypeBase, property.Value, false, false, false);
+                    result.SetProperty(property.PropertyType, property.Value, false, false, false);
                 }
             }
             foreach (var child in source.OrderedChilds)

@@ -554,7 +554,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                 }
             }
             // Attribute requests end here. Everything below answers plain value requests.
-            if (e.PropertyDefAttribute != PropertyDefAttribute.None)
+            if (e.PropertyDefAttribute != PropertyDefAttribute.Value)
                 return;
 
             ItemInstance inst = ItemInstance;

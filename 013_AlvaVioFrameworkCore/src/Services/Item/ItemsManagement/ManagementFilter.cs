@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Resources;
 using AlvaVio.Framework.Core.DataModel.Conditions;
-using AlvaVio.Framework.Core.Resources;
 using AlvaVio.Framework.Core.Services.Item.ValueProvider;
 using AlvaVio.Library;
 using AlvaVio.Library.Persistence;

@@ -18,7 +18,7 @@ using ItemType = AlvaVio.Framework.Core.DataModel.Types.ItemType;
 namespace AlvaVio.Framework.Core.Services.Item.LibraryManagement
 {
     [ServiceDefinition(typeof(LibraryManagementServiceConfig), LoadOrder = 50)]
-    [System.ComponentModel.DisplayName("Управление библиотекой")]
+    [global::System.ComponentModel.DisplayName("Управление библиотекой")]
     public class LibraryManagementService : ItemService, IDisposable
     {
         /// <summary>
@@ -252,7 +252,7 @@ namespace AlvaVio.Framework.Core.Services.Item.LibraryManagement
 
                     longOperation.Tick("Вставка элементов из буфера обмена");
                     // results[i] is assumed to match items[i]; the loops below rely on that order.
-                    ItemInstance[] results = clipboardService.PasteFromClipboard(aTargetParents, 2, actionType: ClipboardActionType.Paste, onlyRestore: true, defaultValues: null);
+                    ItemInstance[] results = clipboardService.PasteFromClipboard(aTargetParents, 2, 1, actionType: ClipboardActionType.Paste);
 
                     //заменяем связи заменяемых, прочищаем
                     longOperation.Tick("Проход по связям");
@@ -355,7 +355,7 @@ namespace AlvaVio.Framework.Core.Services.Item.LibraryManagement
 
                                             // The link is not added again if the rewired pair
                                             // already has it, so no duplicate link is made.
-                                            if (!source.FollowLink(link: link.LinkType, direction: LinkDirection.Forward).Contains(target))
+                                            if (!source.FollowLink(linkType: link.LinkType, direction: LinkDirection.Forward).Contains(target))
                                                 ProjectInstance.AddLink(link.LinkType, source, target, false, true, newRelation, null, null, null, false);
                                         }
                                     }

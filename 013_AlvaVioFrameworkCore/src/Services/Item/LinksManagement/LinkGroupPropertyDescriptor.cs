@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using AlvaVio.Framework.Core.Services.Item.Properties;
 
 namespace AlvaVio.Framework.Core.Services.Item.LinksManagement
 {
@@ -10,10 +9,10 @@ namespace AlvaVio.Framework.Core.Services.Item.LinksManagement
 	/// Shows every item on one link type and direction as a read-only expandable list of full names
 	/// under the links category.
 	/// </summary>
-	public class LinkGroupPropertyDescriptor : Library.BasePropertyDescriptor
+	public class LinkGroupPropertyDescriptor : global::AlvaVio.Library.BasePropertyDescriptor
 	{
 		public LinkGroupPropertyDescriptor(DataModel.Types.LinkType linkType, DataModel.Instances.LinkDirection direction, List<DataModel.Instances.ItemInstance> otherItems)
-			: base(typeof(LinksPropertiesObject), linkType.TypeName + direction, typeof(Library.Property.ExpandableCollection<string>), new Attribute[] { new CategoryAttribute(Core.Properties.Resources.LinkGroupPropertyDescriptor_LinkGroupPropertyDescriptor_Отношения), new TypeConverterAttribute(typeof(Library.Property.ExpandableCollectionConverter)) }, linkType.GetDisplayName(direction))
+			: base(typeof(LinksPropertiesObject), linkType.TypeName + direction, typeof(global::AlvaVio.Library.Property.ExpandableCollection<string>), new Attribute[] { new CategoryAttribute(Core.Properties.Resources.LinkGroupPropertyDescriptor_LinkGroupPropertyDescriptor_Отношения), new TypeConverterAttribute(typeof(global::AlvaVio.Library.Property.ExpandableCollectionConverter)) }, linkType.GetDisplayName(direction))
 		{
 			_otherItems = otherItems;
 		}
@@ -22,7 +21,7 @@ namespace AlvaVio.Framework.Core.Services.Item.LinksManagement
 		{
 			// Builds a new collection on every read, so the grid always shows the current contents
 			// of the shared list.
-			return new Library.Property.ExpandableCollection<string>(_otherItems.Select(item => item.FullName));
+			return new global::AlvaVio.Library.Property.ExpandableCollection<string>(_otherItems.Select(item => item.FullName));
 		}
 
 		/// <summary>
@@ -56,7 +55,7 @@ namespace AlvaVio.Framework.Core.Services.Item.LinksManagement
 	/// Expands any IList into one read-only child per element, named "[0]", "[1]" and so on; a list
 	/// of 3 gives three children.
 	/// </summary>
-	public class ReadOnlyArrayConverter<T> : System.ComponentModel.CollectionConverter
+	public class ReadOnlyArrayConverter<T> : global::System.ComponentModel.CollectionConverter
 	{
 		private class ArrayPropertyDescriptor : SimplePropertyDescriptor
 		{
@@ -68,9 +67,9 @@ namespace AlvaVio.Framework.Core.Services.Item.LinksManagement
 
 			public override object GetValue(object instance)
 			{
-				if (instance is System.Collections.IList)
+				if (instance is global::System.Collections.IList)
 				{
-					System.Collections.IList list = (System.Collections.IList)instance;
+					global::System.Collections.IList list = (global::System.Collections.IList)instance;
 					// An index past the end of the list reads as null instead of throwing.
 					if (list.Count > index)
 						return list[index];
@@ -80,9 +79,9 @@ namespace AlvaVio.Framework.Core.Services.Item.LinksManagement
 
 			public override void SetValue(object instance, object value)
 			{
-				if (instance is System.Collections.IList)
+				if (instance is global::System.Collections.IList)
 				{
-					System.Collections.IList list = (System.Collections.IList)instance;
+					global::System.Collections.IList list = (global::System.Collections.IList)instance;
 					if (list.Count > index)
 						list[index] = value;
 					// The change event fires even when the index is out of range and nothing was
@@ -99,31 +98,31 @@ namespace AlvaVio.Framework.Core.Services.Item.LinksManagement
 			int index;
 		}
 
-		public override object ConvertTo(System.ComponentModel.ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
+		public override object ConvertTo(global::System.ComponentModel.ITypeDescriptorContext context, global::System.Globalization.CultureInfo culture, object value, Type destinationType)
 		{
 			// The collapsed row shows an empty string instead of the type name.
-			if (destinationType == typeof(string) && value is System.Collections.IList)
+			if (destinationType == typeof(string) && value is global::System.Collections.IList)
 				return "";
 			else
 				return base.ConvertTo(context, culture, value, destinationType);
 		}
 
-		public override System.ComponentModel.PropertyDescriptorCollection GetProperties(System.ComponentModel.ITypeDescriptorContext context, object value, Attribute[] attributes)
+		public override global::System.ComponentModel.PropertyDescriptorCollection GetProperties(global::System.ComponentModel.ITypeDescriptorContext context, object value, Attribute[] attributes)
 		{
-			System.ComponentModel.PropertyDescriptor[] props = null;
+			global::System.ComponentModel.PropertyDescriptor[] props = null;
 			// A value that is not an IList gets an empty descriptor collection.
-			if (value is System.Collections.IList)
+			if (value is global::System.Collections.IList)
 			{
-				int count = ((System.Collections.IList)value).Count;
-				props = new System.ComponentModel.PropertyDescriptor[count];
+				int count = ((global::System.Collections.IList)value).Count;
+				props = new global::System.ComponentModel.PropertyDescriptor[count];
 				Type arrayType = value.GetType();
 				for (int i = 0; i < count; i++)
 					props[i] = new ArrayPropertyDescriptor(arrayType, typeof(T), i);
 			}
-			return new System.ComponentModel.PropertyDescriptorCollection(props);
+			return new global::System.ComponentModel.PropertyDescriptorCollection(props);
 		}
 
-		public override bool GetPropertiesSupported(System.ComponentModel.ITypeDescriptorContext context)
+		public override bool GetPropertiesSupported(global::System.ComponentModel.ITypeDescriptorContext context)
 		{
 			return true;
 		}

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Services.Item.Properties;
 using AlvaVio.Framework.Core.Common;
 
 namespace AlvaVio.Framework.Core.Services.Item.LinksManagement
@@ -9,7 +8,7 @@ namespace AlvaVio.Framework.Core.Services.Item.LinksManagement
 	/// <summary>
 	/// Shows a single linked item as a read-only string property.
 	/// </summary>
-	public class LinkPropertyDescriptor : Library.BasePropertyDescriptor
+	public class LinkPropertyDescriptor : global::AlvaVio.Library.BasePropertyDescriptor
 	{
 
 		public LinkPropertyDescriptor(LinkType linkType, DataModel.Instances.LinkDirection direction, DataModel.Instances.ItemInstance otherItem)

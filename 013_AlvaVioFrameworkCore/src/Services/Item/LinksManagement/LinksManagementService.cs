@@ -14,10 +14,8 @@ using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
 using AlvaVio.Framework.Core.Properties;
-using AlvaVio.Framework.Core.Plugins.SystemManagement.RefManagement;
 using System.Collections;
 using AlvaVio.Library.Gui;
-using AlvaVio.Framework.Core.Services.Plugins;
 
 namespace AlvaVio.Framework.Core.Services.Item.LinksManagement {
     [DisplayName("Отношения")]
@@ -176,7 +174,7 @@ namespace AlvaVio.Framework.Core.Services.Item.LinksManagement {
         /// </summary>
         private void ItemInstance_PropertyRequested(ItemInstance sender, PropertyRequestedEventArgs e)
         {
-            if (e.PropertyDefAttribute != PropertyDefAttribute.Default)
+            if (e.PropertyDefAttribute != PropertyDefAttribute.Value)
                 return;
 
             if (e.PropertyType == CommonProperties.ExtendedDisplayName &&

@@ -141,7 +141,7 @@ namespace AlvaVio.Framework.Core.Services.Item.LinksManagement
 
         readonly LinksManagementService _service;
 
-        public override System.ComponentModel.PropertyDescriptorCollection GetProperties(Attribute[] attributes)
+        public override global::System.ComponentModel.PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {
             var retval = new PropertyDescriptorCollection(null);
             // Walks Forward, then Backward, by stepping the enum. This relies on Forward being

@@ -1,6 +1,5 @@
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Base.Persistance;
-using AlvaVio.Framework.Core.DataModel.Utils;
 using System.Xml.Serialization;
 
 namespace AlvaVio.Framework.Core.Services.Item.Persistance

@@ -1,5 +1,4 @@
 using AlvaVio.Framework.Core.Services.Base.Persistance;
-using AlvaVio.Framework.Core.Services.Item.Presentation;
 using AlvaVio.Framework.Core.Services.Item.Commands;
 using AlvaVio.Library.Persistence;
 using System.Xml.Serialization;

@@ -11,7 +11,6 @@ using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
 using AlvaVio.Framework.Core.Services.Item.LinksManagement;
 using AlvaVio.Framework.Core.Services.Item.PropertiesSet.Interfaces;
-using AlvaVio.Framework.Core.Services.Item.ProvideValueTypeControl;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Project.LongOperations;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;

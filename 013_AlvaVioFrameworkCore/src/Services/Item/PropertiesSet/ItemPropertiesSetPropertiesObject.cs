@@ -14,7 +14,6 @@ using AlvaVio.Framework.Core.Services.Base.PropertiesPresenter;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
 using AlvaVio.Library;
-using AlvaVio.Library.Billing;
 using AlvaVio.Library.LanguageService;
 using AlvaVio.Library.Linq;
 using AlvaVio.Library.Property;

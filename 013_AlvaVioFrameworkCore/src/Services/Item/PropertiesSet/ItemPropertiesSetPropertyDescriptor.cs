@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.ServiceConfig;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;

@@ -5,7 +5,6 @@ using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Base;
-using AlvaVio.Framework.Core.Services.Item.Base;
 using AlvaVio.Framework.Core.Services.Item.Persistance;
 using AlvaVio.Library;
 using AlvaVio.Library.Extensions;
@@ -44,6 +43,11 @@ namespace AlvaVio.Framework.Core.Services.Item.PropertiesSet
 		{
 			get { return new ItemPropertiesSetPropertiesObject(this); }
 		}
+
+		public global::System.ComponentModel.PropertyDescriptor FindProperty(string name)
+		{
+			return new ItemPropertiesSetPropertiesObject(this).GetProperties().Find(name, false);
+		}
 		
 		#endregion
 		#region Overrides of ItemService
@@ -64,7 +68,7 @@ namespace AlvaVio.Framework.Core.Services.Item.PropertiesSet
         /// </summary>
         private void ItemInstance_PropertyRequested(ItemInstance sender, PropertyRequestedEventArgs e)
         {
-            if (e.PropertyDefAttribute != PropertyDefAttribute.None)
+            if (e.PropertyDefAttribute != PropertyDefAttribute.Value)
             {
                 return;
             }

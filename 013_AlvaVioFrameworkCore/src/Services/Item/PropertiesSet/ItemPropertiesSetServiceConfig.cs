@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AlvaVio.Framework.Core.Services.Base;
-using AlvaVio.Framework.Core.Services.Item.Base;
 using AlvaVio.Framework.Core.Services.Item.Persistance;
 using AlvaVio.Framework.Core.Services.Item.PropertiesSet.Persistance;
 using AlvaVio.Framework.Core.DataModel.Instances;

@@ -12,23 +12,13 @@ using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Properties;
 using AlvaVio.Framework.Core.Services.Item;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
-using AlvaVio.Framework.Core.Services.Item.Loader.Copy;
-using AlvaVio.Framework.Core.Services.Item.Loader.Manifest;
-using AlvaVio.Framework.Core.Services.Item.Loader.Model;
-using AlvaVio.Framework.Core.Services.Item.Loader.Pack;
-using AlvaVio.Framework.Core.Services.Item.Loader.ZipArchive;
-using AlvaVio.Framework.Core.Services.Item.Loader.ZipArchive.Avail;
-using AlvaVio.Framework.Core.Services.Item.Projections;
-using AlvaVio.Framework.Core.Services.Item.Projections.Converters;
 using AlvaVio.Framework.Core.Services.Project.Clipboard.WcfDataTransfer;
-using AlvaVio.Framework.Core.Services.Project.Exceptions;
 using AlvaVio.Framework.Core.Services.Project.LinksRecovery;
 using AlvaVio.Framework.Core.Services.Project.LongOperations;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Library;
-using AlvaVio.Jobber.Common;
 using System.Threading.Tasks;
 
 namespace AlvaVio.Framework.Core.Services.Project.Clipboard
@@ -448,7 +438,7 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard
 
             // Cancelling the dialog only flags needRollback; the caller owns the transaction and
             // must roll it back.
-            if (linksRecoveryDialogWrapper != null && linksRecoveryDialogWrapper.ShowDialog() == Jobber.Common.Model.LinkRecovery.Result.DialogCanceled)
+            if (linksRecoveryDialogWrapper != null && linksRecoveryDialogWrapper.ShowDialog() == LinksRecoveryDialogResult.NeedRollback)
             {
                 needRollback = true;
             }
@@ -485,14 +475,14 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard
             var itemsSnapsot = actionType == ClipboardActionType.Duplicate && sources != null? (ItemInstance[])sources.Clone() : null;
 
             ItemsSnapshot itemSnapsot;
-            // For LocalData, WcfManagerNotInitialized and Success the locally stored snapshot is
+            // For LocalData, WcfManagerNotInitialized and AnotherSuccess the locally stored snapshot is
             // used; any other result keeps the snapshot received from the other project.
             WcfResult result = Wcf.TryGetDataFromOtherProject(out itemSnapsot);
             switch(result)
             {
                 case WcfResult.LocalData:
                 case WcfResult.WcfManagerNotInitialized:
-                case WcfResult.Success:
+                case WcfResult.AnotherSuccess:
                     itemSnapsot = clipboardSnapshot.ItemsSnapsot;
                     break;
             }
@@ -554,7 +544,7 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard
 
                             newItem.NavigateChilds(item =>
                             {
-                                item.OnLoaded((item == newItem) ? NotifyLoadItemReason.NewItem : NotifyLoadItemReason.NewChild);
+                                item.OnLoaded((item == newItem) ? NotifyLoadItemReason.CopyRoot : NotifyLoadItemReason.CopyChild);
                             }, true);
 
                             parentLongOperation.Tick(1);
@@ -580,7 +570,7 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard
         {
             bool allowLinksRecoveryDialog = linksRecoveryDialogWrapper != null;
 
-            ItemInstance newItem = ProjectInstance.ManagementService.CreateItem(itemSnapshot.ItemType, noTransaction: false);
+            ItemInstance newItem = ProjectInstance.ManagementService.CreateItem(itemSnapshot.ItemType, fireEvent: true);
 
             if(connections != null)
             {
@@ -605,7 +595,7 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard
                             value = Convert.ChangeType(Convert.ToInt64(value) + index, propertySnapshot.PropertyType.ValueType);
                         }
                     }
-                    newItem.SetProperty(propertySnapshot.PropertyType, value, isModified: false);
+                    newItem.SetProperty(propertySnapshot.PropertyType, value);
                 }
             }
 
@@ -653,7 +643,7 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard
 
                 // Only child Own links are recorded as actions; root links pass isRecordedAction
                 // false and are covered by the enclosing transaction.
-                ProjectInstance.AddLink(CommonLinks.Own, parent, newItem, isRecordedAction: !isRoot, noTransaction: true, ignoreContextPanelNotification:ignoreContextPanelNotification);
+                ProjectInstance.AddLink(CommonLinks.Own, parent, newItem, isRecordedAction: !isRoot, fireProjectEvent: false, ignoreContextPanelNotification:ignoreContextPanelNotification);
 
                 foreach (var linkSnapshot in itemSnapshot.Links)
                 {
@@ -679,7 +669,7 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard
         {
             ItemInstance otherItem;
 
-            if (link.InnerType == LinkInnerType.Internal)
+            if (link.InnerType == InnerLinkType.Inner)
             {
                 if (!mapSourceIdToTarget.TryGetValue(link.GetOtherId(itemSnapshot.ItemId), out otherItem))
                 {
@@ -692,7 +682,7 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard
 
                 if (itemsSnapsot.ExternalItemResolver != null)
                 {
-                    otherItem = itemsSnapsot.ExternalItemResolver(otherItemId, link.LinkType, link.SourceId == itemSnapshot.ItemId ? LinkDirection.Forward : LinkDirection.Reverse);
+                    otherItem = itemsSnapsot.ExternalItemResolver(otherItemId, link.LinkType, link.SourceId == itemSnapshot.ItemId ? LinkDirection.Forward : LinkDirection.Backward);
                 }
                 else
                 {
@@ -725,7 +715,7 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard
             }
             else
             {
-                if (link.InnerType == LinkInnerType.Internal)
+                if (link.InnerType == InnerLinkType.Inner)
                 {
                     if(!mapSourceIdToTarget.TryGetValue(targetId, out targetItem))
                     {
@@ -736,7 +726,7 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard
                 {
                     if (itemsSnapsot.ExternalItemResolver != null)
                     {
-                        targetItem = itemsSnapsot.ExternalItemResolver(targetId, link.LinkType, link.SourceId == itemSnapshot.ItemId ? LinkDirection.Forward : LinkDirection.Reverse);
+                        targetItem = itemsSnapsot.ExternalItemResolver(targetId, link.LinkType, link.SourceId == itemSnapshot.ItemId ? LinkDirection.Forward : LinkDirection.Backward);
                     }
                     else
                     {
@@ -786,7 +776,7 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard
             // paste.
             if (linkSnapshot.LinkType.CanConnect(thisItem, thatItem))
             {
-                ProjectInstance.AddLink(linkSnapshot.LinkType, thisItem, thatItem, isRecordedAction, noTransaction: true);
+                ProjectInstance.AddLink(linkSnapshot.LinkType, thisItem, thatItem, isRecordedAction, fireProjectEvent: false);
             }
         }
 

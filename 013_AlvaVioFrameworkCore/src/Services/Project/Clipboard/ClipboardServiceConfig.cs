@@ -1,6 +1,5 @@
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Project.Clipboard.Persistance;
-using AlvaVio.Library.Data.Core;
 using AlvaVio.Library.Persistence;
 
 namespace AlvaVio.Framework.Core.Services.Project.Clipboard

@@ -3,10 +3,8 @@ using System.Linq;
 using System.Linq.Expressions;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Services.Affecting;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Item.LinksManagement;
-using AlvaVio.Framework.Utils;
 
 namespace AlvaVio.Framework.Core.Services.Project.Clipboard
 {
@@ -102,7 +100,7 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard
             // direction.
             if (!UseLinksRecovery)
                 UseLinksRecovery = externalItem.GetService<LinksManagementService>().
-                                       FindLinkDefs(copiedItem.ItemType, linkDirection == LinkDirection.Out ? LinkDirection.In : LinkDirection.Out)
+                                       FindLinkDefs(copiedItem.ItemType, linkDirection == LinkDirection.Forward ? LinkDirection.Backward : LinkDirection.Forward)
                                        .FirstOrDefault(def => def.Type == LinkType)?.UseLinksRecovery == true;
         }
 

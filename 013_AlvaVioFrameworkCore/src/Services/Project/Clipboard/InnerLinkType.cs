@@ -1,6 +1,6 @@
 namespace AlvaVio.Framework.Core.Services.Project.Clipboard
 {
-    using System.Runtime.Serialization;
+    using global::System.Runtime.Serialization;
 
     /// <summary>
     /// Sent across processes by WCF, so each member needs EnumMember and renaming one breaks
@@ -50,5 +50,11 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard
         /// </summary>
         [EnumMember]
         OuterToInner,
+
+        /// <summary>
+        /// Связь без восстановления
+        /// </summary>
+        [EnumMember]
+        None,
     }
 }

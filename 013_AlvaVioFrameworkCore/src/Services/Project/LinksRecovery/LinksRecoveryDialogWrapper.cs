@@ -52,7 +52,7 @@ namespace AlvaVio.Framework.Core.Services.Project.LinksRecovery
                 return false;
 
             // Plain associations are left out unless they are stored as items.
-            if (linkSnapshot.InnerType == LinkSnapshotType.Association && !linkSnapshot.HasLinkAsInstance)
+            if (linkSnapshot.InnerType == InnerLinkType.RootToRoot && !linkSnapshot.HasLinkAsInstance)
                 return false;
 
             if (_service.RecoveryLinkTypes == null)

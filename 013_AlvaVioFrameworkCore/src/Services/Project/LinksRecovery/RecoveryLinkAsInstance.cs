@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using AlvaVio.Framework.Core.DataModel;
-using AlvaVio.Framework.Core.DataModel.Exceptions;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Item.PropertiesSet.Interfaces;

@@ -1,7 +1,7 @@
 namespace AlvaVio.Framework.Core.Services.Project.ProjectCache
 {
-    using System.Collections.Generic;
-    using System;
+    using global::System.Collections.Generic;
+    using global::System;
     using AlvaVio.Framework.Core.DataModel;
     using AlvaVio.Framework.Core.DataModel.Instances;
     using AlvaVio.Framework.Core.DataModel.Types;
@@ -9,7 +9,6 @@ namespace AlvaVio.Framework.Core.Services.Project.ProjectCache
     using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
     using AlvaVio.Library;
     using AlvaVio.Library.Collections;
-    using Logics;
     using AlvaVio.Library.Resources;
 
     /// <summary>

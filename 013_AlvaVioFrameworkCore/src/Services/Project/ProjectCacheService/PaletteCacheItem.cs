@@ -7,6 +7,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Xml.Serialization;
 using AlvaVio.Framework.Core.Annotations;
+using JetBrains.Annotations;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Item.Library;

@@ -1,6 +1,6 @@
 namespace AlvaVio.Framework.Core.Services.Project.ProjectDialog
 {
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
     using AlvaVio.Library;
 
     /// <summary>

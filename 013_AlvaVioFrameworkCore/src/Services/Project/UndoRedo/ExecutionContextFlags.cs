@@ -1,6 +1,6 @@
 namespace AlvaVio.Framework.Core.Services.Project.UndoRedo
 {
-    using System;
+    using global::System;
 
     [Flags]
     public enum ExecutionContextFlags
@@ -8,6 +8,8 @@ namespace AlvaVio.Framework.Core.Services.Project.UndoRedo
         /// <summary>
         /// Turns off the cascade deletion of link items while this context runs.
         /// </summary>
+        None = 0,
+
         DisableCascadeLinkItemDeleting = 0x01,
     }
 }

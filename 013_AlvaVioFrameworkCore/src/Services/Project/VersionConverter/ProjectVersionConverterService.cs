@@ -4,8 +4,6 @@ using System.Windows;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Instances.Events;
-using AlvaVio.Framework.Core.DataModel.ProjectServiceOutput;
-using AlvaVio.Framework.Core.Helpers;
 using AlvaVio.Framework.Core.Properties;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Library;
@@ -69,7 +67,7 @@ namespace AlvaVio.Framework.Core.Services.Project.VersionConverter
                 if (ui != null)
                 {
                     var message = string.Format(Resources.ProjectVersionConverterService_DoUpdateIfNeed_, required, currect);
-                    var answer = ui.ShowDialog(message, new string[] { Resources.ProjectVersionConverterService_DoUpdateIfNeed_Да, Resources.ProjectVersionConverterService_DoUpdateIfNeed_Нет }, textAlignment: TextAlignment.Center);
+                    var answer = ui.ShowDialog(message, new string[] { Resources.ProjectVersionConverterService_DoUpdateIfNeed_Да, Resources.ProjectVersionConverterService_DoUpdateIfNeed_Нет }, textAlign: TextAlignment.Center);
                     if (answer != Resources.ProjectVersionConverterService_DoUpdateIfNeed_Да)
                         throw new UserActionException("Отказ открытия проекта");
                     _openWarningWasShown = true;

@@ -25,14 +25,14 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance.Persistance
 		[DisplayName("Типы элементов шаблонов")]
 		[RefProperty(TypeKind.Item)]
 		[XmlElement("AncestorType")]
-		public System.Collections.Generic.List<string> AncestorTypes { get; set; }
+		public global::System.Collections.Generic.List<string> AncestorTypes { get; set; }
 
 		/// <summary>
 		/// Типы шаблонов, для которых обрабатывается наследование
 		/// </summary>
 		[DisplayName("Типы элементов шаблонов")]
 		[XmlElement("TransitiveAncestorType")]
-		public System.Collections.Generic.List<PersistTransitiveAncestorType> TransitiveAncestorTypes { get; set; }
+		public global::System.Collections.Generic.List<PersistTransitiveAncestorType> TransitiveAncestorTypes { get; set; }
 
 		/// <summary>
 		/// Наследуется ли подэлеемнтный состав родительского шаблона

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using AlvaVio.Library;
-using AlvaVio.Library.Core.ComponentModel.Expressions;
-using AlvaVio.Library.Core.ComponentModel.Instantiation;
 using Types = AlvaVio.Framework.Core.DataModel.Types;
 
 namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Persistance

@@ -1,6 +1,4 @@
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Managers.CommonDataModels;
-using AlvaVio.Framework.Core.Managers.CommonDataModels.CommonTypes;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers;
 using System.Xml.Serialization;
 using AlvaVio.Library;

@@ -2,7 +2,6 @@ using AlvaVio.Framework.Core.DataModel.Conditions;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Base.Persistance;
-using AlvaVio.Framework.Core.Services.Item.Config;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Persistance;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers;
 using AlvaVio.Framework.Core.Services.Item.LinksManagement;

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AlvaVio.Framework.Core.Managers;
 using AlvaVio.Framework.Core.DataModel.Conditions;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Managers.CommonDataModels;
-using AlvaVio.Framework.Core.Managers.CommonDataModels.CommonTypes;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers;
 using AlvaVio.Library;
 using AlvaVio.Framework.Core.Services.Item.Persistance;
@@ -65,7 +62,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Persistance
         /// <summary>
         /// Признак прямой или обратной связи
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public bool Forward;
 
         public override ConditionBase CreateObject()
@@ -116,49 +113,49 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Persistance
         /// <summary>
         /// Наименование
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public string Name { get; set; }
 
         /// <summary>
         /// Описание
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public string Description { get; set; }
 
         /// <summary>
         /// Признак включенности
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public bool IsEnabled { get; set; }
 
         /// <summary>
         /// Признак доступа только на чтение
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public bool IsReadonly { get; set; }
 
         /// <summary>
         /// Признак системности
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public bool IsSystem { get; set; }
 
         /// <summary>
         /// Признак пустого фильтра
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public bool IsNullFilter { get; set; }
 
         /// <summary>
         /// Признак детального представления относительно строки в таблице
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public bool IsDetailViewFilter { get; set; }
 
         /// <summary>
         /// Для каких типов проектов применим фильтр
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public string UseForProjects { get; set; }
 
         /// <summary>
@@ -169,7 +166,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Persistance
         /// <summary>
         /// Признак, выполнения условия только по узлу или по надлежащим ему дочерним элементам
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public bool NotCheckParents { get; set; }
 
         /// <summary>

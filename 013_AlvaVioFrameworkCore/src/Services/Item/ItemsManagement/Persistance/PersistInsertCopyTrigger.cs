@@ -2,7 +2,6 @@ using System;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers;
 using AlvaVio.Framework.Core.Services.Base.Persistance;
 using AlvaVio.Framework.Core.Services.Item.LinksManagement.Persistance;
-using AlvaVio.Framework.Core.Managers.CommonDataModels;
 using System.Xml.Serialization;
 using AlvaVio.Library;
 using AlvaVio.Framework.Core.DataModel.Instances;

@@ -1,6 +1,5 @@
 using System.Linq;
 using AlvaVio.Framework.Core.Services.Base;
-using AlvaVio.Framework.Core.Managers.CommonDataModels.CommonTypes;
 using AlvaVio.Framework.Core.DataModel.Types;
 
 namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Persistance
@@ -13,25 +12,25 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Persistance
         /// <summary>
         /// Список возможных выборов
         /// </summary>
-        [System.Xml.Serialization.XmlElement("ListSource")]
+        [global::System.Xml.Serialization.XmlElement("ListSource")]
         public string[] ListSources;
 
         /// <summary>
         /// Опция, разрешающая вставку без типа, если выборка результаты выборки пусты
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public bool AllowUntypedIfEmpty;
 
         /// <summary>
         /// Опция, разрешающая добавлять префикс имени типа к наименованию вставляемого элемента
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public bool AddTypePrefix;
 
         /// <summary>
         /// Формат вывода наименования вставляемого объекта
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public string DisplayNameFormat;
 
         /// <summary>

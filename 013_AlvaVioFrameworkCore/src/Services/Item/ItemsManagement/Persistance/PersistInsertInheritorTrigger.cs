@@ -1,8 +1,6 @@
 using System;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Managers.CommonDataModels;
-using AlvaVio.Framework.Core.Managers.CommonDataModels.CommonTypes;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Base.Persistance;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers;

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using AlvaVio.Library.Core.ComponentModel.Instantiation;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Base;
 using Types = AlvaVio.Framework.Core.DataModel.Types;

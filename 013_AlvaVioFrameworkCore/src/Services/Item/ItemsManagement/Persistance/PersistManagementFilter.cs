@@ -1,4 +1,3 @@
-using AlvaVio.Framework.Core.Managers.CommonDataModels.CommonTypes;
 using AlvaVio.Framework.Core.DataModel.Types;
 
 namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Persistance
@@ -11,13 +10,13 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Persistance
         /// <summary>
         /// Наименование свойства доступа только на чтение
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public string DefaultReadOnly;
 
         /// <summary>
         /// Фиксированность набора дочерних элементов
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public string FixedChildsList;
 
         /// <summary>

@@ -3,7 +3,6 @@ using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Base.Persistance;
 using AlvaVio.Framework.Core.Services.Item.LinksManagement.Persistance;
-using AlvaVio.Framework.Core.Managers.CommonDataModels;
 using System.Xml.Serialization;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;

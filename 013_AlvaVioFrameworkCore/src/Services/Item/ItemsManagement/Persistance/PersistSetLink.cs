@@ -1,4 +1,3 @@
-using AlvaVio.Framework.Core.Managers.CommonDataModels.CommonTypes;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.DataModel.Instances;
@@ -13,37 +12,37 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Persistance
         /// <summary>
         /// Способ определения условия прикрепления
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public ChildItemDef.SetLinkConditionType ConditionType;
 
         /// <summary>
         /// Путь для поиска локального объекта
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public string LocalPath = ".";
 
         /// <summary>
         /// Путь для поиска внешнего объекта
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public string OuterPath = ".";
 
         /// <summary>
         /// Наименование типа прикрепляемой связи
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public string LinkType;
 
         /// <summary>
         /// Направление связи
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public LinkDirection LinkDirection;
 
         /// <summary>
         /// Путь для выборки внешних объектов
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [global::System.Xml.Serialization.XmlAttribute]
         public string Filter;
 
         /// <summary>

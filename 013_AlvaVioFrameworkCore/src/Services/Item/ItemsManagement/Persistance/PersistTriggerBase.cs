@@ -65,7 +65,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Persistance
             {
                 // A new list is created only when property elements exist; otherwise the trigger's
                 // Properties are left untouched.
-                trigger.Properties = new System.Collections.Generic.List<PropertyDef>();
+                trigger.Properties = new global::System.Collections.Generic.List<PropertyDef>();
                 trigger.Properties.AddRange(this.PropertyDefs.Select(item => item.Load(contextPath)));
             }
 
@@ -73,7 +73,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Persistance
             {
                 // Link definitions are loaded without any context, unlike the property definitions
                 // above.
-                trigger.Links = new System.Collections.Generic.List<LinkDef>();
+                trigger.Links = new global::System.Collections.Generic.List<LinkDef>();
                 trigger.Links.AddRange(this.LinkDefs.Select(item => item.Load()));
             }
         }

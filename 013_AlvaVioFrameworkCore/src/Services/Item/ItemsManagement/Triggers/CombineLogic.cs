@@ -1,13 +1,13 @@
 namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
 {
     using SelbeLia.Resources.Localization;
-    using System.ComponentModel.DataAnnotations;
+    using global::System.ComponentModel.DataAnnotations;
     using AlvaVio.Framework.Core.Properties;
 
     /// <summary>
     /// Логгические операции
     /// </summary>
-    [System.ComponentModel.TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
+    [global::System.ComponentModel.TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
     public enum CombineLogic
     {
         /// <summary>

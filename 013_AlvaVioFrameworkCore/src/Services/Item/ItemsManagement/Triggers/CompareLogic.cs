@@ -1,8 +1,8 @@
 namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
 {
     using SelbeLia.Resources.Localization;
-    using System.ComponentModel;
-    using System.ComponentModel.DataAnnotations;
+    using global::System.ComponentModel;
+    using global::System.ComponentModel.DataAnnotations;
     using AlvaVio.Framework.Core.Properties;
 
     /// <summary>

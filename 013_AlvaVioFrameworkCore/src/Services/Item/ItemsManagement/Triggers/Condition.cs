@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using System.Linq.Expressions;
 using AlvaVio.Library;
-using AlvaVio.Library.Core.ComponentModel.Expressions;
-using AlvaVio.Library.Core.Media;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types.Persist;
 using AlvaVio.Framework.Core.Properties;
@@ -228,12 +226,12 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
 				if (_checkDirection == CheckDirection.Both)
 				{
 					var parameters = new List<ParameterExpression>();
-					parameters.Add(System.Linq.Expressions.Expression.Parameter(typeof(ItemInstance), "ContextItem"));
-					parameters.Add(System.Linq.Expressions.Expression.Parameter(typeof(ItemInstance), "OtherItem"));
-					expr = DynamicExpression.ParseLambda(parameters.ToArray(), typeof(bool), Value.ToString());
+					parameters.Add(global::System.Linq.Expressions.Expression.Parameter(typeof(ItemInstance), "ContextItem"));
+					parameters.Add(global::System.Linq.Expressions.Expression.Parameter(typeof(ItemInstance), "OtherItem"));
+					expr = DynamicExpressionParser.ParseLambda(parameters.ToArray(), typeof(bool), Value.ToString());
 				}
 				else
-					expr = DynamicExpression.ParseLambda<ItemInstance, bool>(Value.ToString());
+					expr = DynamicExpressionParser.ParseLambda<ItemInstance, bool>(null, false, Value.ToString());
 				this._compiledExpr = expr.Compile();
 			}
 			catch (Exception ex)
@@ -246,12 +244,12 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
 				if (_checkDirection == CheckDirection.Both)
 				{
 					var parameters = new List<ParameterExpression>();
-					parameters.Add(System.Linq.Expressions.Expression.Parameter(typeof(ItemInstance), "ContextItem"));
-					parameters.Add(System.Linq.Expressions.Expression.Parameter(typeof(ItemInstance), "OtherItem"));
-					expr = DynamicExpression.ParseLambda(parameters.ToArray(), typeof(bool), "false");
+					parameters.Add(global::System.Linq.Expressions.Expression.Parameter(typeof(ItemInstance), "ContextItem"));
+					parameters.Add(global::System.Linq.Expressions.Expression.Parameter(typeof(ItemInstance), "OtherItem"));
+					expr = DynamicExpressionParser.ParseLambda(parameters.ToArray(), typeof(bool), "false");
 				}
 				else
-					expr = DynamicExpression.ParseLambda<ItemInstance, bool>("false");
+					expr = DynamicExpressionParser.ParseLambda<ItemInstance, bool>(null, false, "false");
 				this._compiledExpr = expr.Compile();
 			}
 		}

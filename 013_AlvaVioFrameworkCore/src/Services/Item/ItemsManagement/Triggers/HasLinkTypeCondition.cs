@@ -4,7 +4,6 @@ using AlvaVio.Library;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.DataModel.ModelElements;
 
 namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
 {

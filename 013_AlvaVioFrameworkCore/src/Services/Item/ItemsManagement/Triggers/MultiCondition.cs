@@ -83,7 +83,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
         /// Removed children are detached and disposed, and added children are attached, so that
         /// only current members raise ContextChanged and TypeChanged here.
         /// </summary>
-        private void _conditions_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        private void _conditions_CollectionChanged(object sender, global::System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             if (e.OldItems != null)
             {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Base.Persistance;
-using AlvaVio.Framework.Core.Services.Item.Base;
 using AlvaVio.Framework.Core.Services.Item.Persistance;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.DataModel.Types.Persist;

@@ -190,7 +190,7 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard.WcfDataTransfer
                 HostId = hostId
             };
 
-            System.Windows.Clipboard.SetData(ObjectDataFormat, dto);
+            global::System.Windows.Clipboard.SetData(ObjectDataFormat, dto);
         }
 
         /// <summary>
@@ -201,13 +201,13 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard.WcfDataTransfer
         {
             try
             {
-                if (!System.Windows.Clipboard.ContainsData(ObjectDataFormat))
+                if (!global::System.Windows.Clipboard.ContainsData(ObjectDataFormat))
                 {
                     message = null;
                     return false;
                 }
                 
-                var dto = System.Windows.Clipboard.GetData(ObjectDataFormat) as ClipboardMessageDto;
+                var dto = global::System.Windows.Clipboard.GetData(ObjectDataFormat) as ClipboardMessageDto;
                 
                 // Revalidates both identifiers, so a malformed DTO ends up in the catch and yields
                 // false.

@@ -46,6 +46,14 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard.WcfDataTransfer
 
         public WcfResult TryGetDataFromOtherProject(out ItemsSnapshot itemsSnapshot)
         {
+            // Without a WCF manager the answer is WcfManagerNotInitialized whatever the clipboard holds,
+            // so the system clipboard is not read.
+            if (WcfManager == null)
+            {
+                itemsSnapshot = null;
+                return WcfResult.WcfManagerNotInitialized;
+            }
+
             var clipboardMessage = ClipboardMessage.FromClipboardOrNull();
 
             var wcfResult = TryGetDataFromOtherProject(clipboardMessage, out itemsSnapshot);

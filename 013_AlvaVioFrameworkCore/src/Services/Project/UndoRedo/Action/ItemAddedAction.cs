@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Services.Project.Services;
 using AlvaVio.Framework.Core.Services.System;
 
 namespace AlvaVio.Framework.Core.Services.Project.UndoRedo.Action

@@ -1,6 +1,6 @@
 namespace AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions
 {
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
 
     /// <summary>
     /// Составное действие, объединяющее список действий.

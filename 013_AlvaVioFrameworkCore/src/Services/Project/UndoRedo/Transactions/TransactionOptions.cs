@@ -1,6 +1,6 @@
 namespace AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions
 {
-    using System;
+    using global::System;
 
     /// <summary>
     /// Перечисление определяет опции транзакции.
@@ -11,6 +11,8 @@ namespace AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions
         /// <summary>
         /// Принудительно заменить наименование транзакции.
         /// </summary>
+        None = 0,
+
         OverrideName = 0x00000001,
 
         /// <summary>

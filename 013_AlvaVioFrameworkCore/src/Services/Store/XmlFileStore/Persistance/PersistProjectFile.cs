@@ -1,13 +1,12 @@
 namespace AlvaVio.Framework.Core.Services.Store.XmlFileStore.Persistance {
-    using System;
+    using global::System;
     using AlvaVio.Framework.Core.DataModel.Instances;
     using AlvaVio.Framework.Core.DataModel.Types;
     using AlvaVio.Library;
     using AlvaVio.Library.Persistence;
-    using AlvaVio.Library.Security;
-    using System.Linq;
-    using System.Xml;
-    using System.Xml.Serialization;
+    using global::System.Linq;
+    using global::System.Xml;
+    using global::System.Xml.Serialization;
 
     /// <summary>
     /// XML shape of a saved project: its items and links, the root item's id, and the type

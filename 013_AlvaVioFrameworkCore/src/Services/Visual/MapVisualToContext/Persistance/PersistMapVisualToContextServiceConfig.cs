@@ -2,11 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using AlvaVio.Framework.Core.DataModel;
-using AlvaVio.Framework.Core.DataModel.Schema;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Base.Persistance;
-using AlvaVio.Framework.Core.Utils;
 
 namespace AlvaVio.Framework.Core.Services.Visual.MapVisualToContext.Persistance
 {

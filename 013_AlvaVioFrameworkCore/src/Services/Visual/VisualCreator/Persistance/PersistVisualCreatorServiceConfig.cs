@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using AlvaVio.Framework.Core.DataModel;
 using AlvaVio.Framework.Core.Services.Base.Persistance;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Environment;
 using AlvaVio.Framework.Core.Services.Visual;
 
 namespace AlvaVio.Framework.Core.Services.Visual.VisualCreator.Persistance

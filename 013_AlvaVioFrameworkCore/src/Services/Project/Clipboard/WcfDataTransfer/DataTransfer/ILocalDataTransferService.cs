@@ -1,6 +1,6 @@
 namespace AlvaVio.Framework.Core.Services.Project.Clipboard.WcfDataTransfer.DataTransfer
 {
-    using System.Xml.Serialization;
+    using global::System.Xml.Serialization;
     using AlvaVio.Framework.Core.DataModel.Instances;
     using Dto;
 

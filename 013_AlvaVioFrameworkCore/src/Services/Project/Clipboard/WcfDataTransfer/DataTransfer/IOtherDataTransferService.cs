@@ -1,6 +1,6 @@
 namespace AlvaVio.Framework.Core.Services.Project.Clipboard.WcfDataTransfer.DataTransfer
 {
-    using System.ServiceModel;
+    using global::System.ServiceModel;
     using Dto;
 
     /// <summary>

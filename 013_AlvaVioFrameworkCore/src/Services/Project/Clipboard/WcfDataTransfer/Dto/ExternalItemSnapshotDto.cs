@@ -1,6 +1,5 @@
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.OperatingModel;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Library.Extensions;
 using System;

@@ -1,5 +1,4 @@
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.OperatingModel;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Library.Extensions;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.OperatingModel;
 using AlvaVio.Library.Extensions;
 using System.Runtime.Serialization;
 

@@ -1,4 +1,3 @@
-using AlvaVio.Framework.Core.DataModel.Persistance;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Store.XmlFileStore.Persistance;
 using AlvaVio.Library.Extensions;

@@ -1,5 +1,4 @@
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.OperatingModel;
 using AlvaVio.Framework.Core.Services.Project.Clipboard.WcfDataTransfer.Dto;
 using AlvaVio.Library.Extensions;
 using System.IO;

@@ -1,0 +1,47 @@
+using System;
+using System.Linq;
+using AlvaVio.Framework.Core.Services.Item;
+
+namespace AlvaVio.Framework.Core.Services.Base.PropertiesPresenter
+{
+    /// <summary>
+    /// Представление свойств элемента (для окна свойств): свойства всех сервисов элемента,
+    /// которые их предоставляют (IPropertiesObjectProvider)
+    /// </summary>
+    [ServiceDefinition(typeof(ItemServiceConfig))]
+    public class PropertiesPresenterService : ItemService
+    {
+        private PropertiesPresenterObject _presenterObject;
+
+        /// <summary>
+        /// Свойства изменили состав или доступность
+        /// </summary>
+        public event EventHandler PropertiesRefreshed;
+
+        public PropertiesPresenterObject PropertiesPresenterObject
+        {
+            get { return _presenterObject ?? (_presenterObject = new PropertiesPresenterObject(this)); }
+        }
+
+        /// <summary>
+        /// Поставщики свойств элемента
+        /// </summary>
+        public IPropertiesObjectProvider[] Providers
+        {
+            get { return ItemInstance.Services.OfType<IPropertiesObjectProvider>().ToArray(); }
+        }
+
+        /// <summary>
+        /// Объект свойств для окна свойств
+        /// </summary>
+        public object GetPropertiesObject()
+        {
+            return PropertiesPresenterObject;
+        }
+
+        public void RefreshProperties()
+        {
+            PropertiesRefreshed?.Invoke(this, EventArgs.Empty);
+        }
+    }
+}

@@ -1,0 +1,128 @@
+using System;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Xml.Serialization;
+using AlvaVio.Framework.Core.DataModel.Instances;
+using AlvaVio.Framework.Core.DataModel.Types;
+
+namespace AlvaVio.Framework.Core.Services.Store
+{
+    /// <summary>
+    /// Сведения о проекте в хранилище, которые хранилище читает без открытия проекта
+    /// </summary>
+    public class PersistProjectInfo
+    {
+        [XmlAttribute]
+        public string TypeName;
+
+        [XmlAttribute]
+        public string ProjectConfiguration;
+
+        [XmlAttribute]
+        public DateTime ProjectChange;
+    }
+
+    /// <summary>
+    /// Проект в хранилище: имя, расположение, тип хранилища и тип проекта
+    /// </summary>
+    public class ProjectInfo
+    {
+        private StoreInstance _storeInstance;
+        private PersistProjectInfo _info;
+
+        public ProjectInfo(string projectName, string projectLocation)
+        {
+            ProjectName = projectName;
+            ProjectLocation = projectLocation;
+        }
+
+        public ProjectInfo(string projectName, string projectLocation, StoreType storeType)
+            : this(projectName, projectLocation)
+        {
+            StoreType = storeType;
+        }
+
+        public ProjectInfo(string projectName, string projectLocation, ProjectType projectType)
+            : this(projectName, projectLocation)
+        {
+            _info = new PersistProjectInfo { TypeName = projectType != null ? projectType.TypeName : null };
+        }
+
+        public string ProjectName { get; set; }
+
+        /// <summary>
+        /// Каталог, в котором лежит проект
+        /// </summary>
+        public string ProjectLocation { get; set; }
+
+        public string FullPath
+        {
+            get { return Path.Combine(ProjectLocation ?? string.Empty, ProjectName ?? string.Empty); }
+        }
+
+        public StoreType StoreType { get; set; }
+
+        public string StoreTypeName
+        {
+            get { return StoreType != null ? StoreType.TypeName : null; }
+        }
+
+        /// <summary>
+        /// Экземпляр хранилища, настроенный на проект (создается при первом обращении)
+        /// </summary>
+        public StoreInstance StoreInstance
+        {
+            get
+            {
+                if (_storeInstance == null && StoreType != null)
+                {
+                    _storeInstance = (StoreInstance)StoreType.CreateInstance();
+                    _storeInstance.StoreService.SetLocationByProjectName(ProjectLocation, ProjectName);
+                }
+                return _storeInstance;
+            }
+        }
+
+        private PersistProjectInfo Info
+        {
+            get { return _info ?? (_info = StoreInstance != null ? StoreInstance.StoreService.CreateProjectInfo() : new PersistProjectInfo()); }
+        }
+
+        public string TypeName
+        {
+            get { return Info.TypeName; }
+        }
+
+        public ProjectType ProjectType
+        {
+            get { return TypeName != null ? (ProjectType)TypesManager.Instance.TryGetType(TypeKind.Project, TypeName) : null; }
+        }
+
+        public string ProjectTypeDisplayName
+        {
+            get { return ProjectType != null ? ProjectType.DisplayName : TypeName; }
+        }
+
+        public string ProjectConfiguration
+        {
+            get { return Info.ProjectConfiguration; }
+        }
+
+        public DateTime ProjectChange
+        {
+            get { return Info.ProjectChange; }
+        }
+
+        public override string ToString()
+        {
+            return FullPath;
+        }
+    }
+
+    /// <summary>
+    /// Список проектов (последние открытые и т.п.)
+    /// </summary>
+    public class ProjectInfoCollection : ObservableCollection<ProjectInfo>
+    {
+    }
+}

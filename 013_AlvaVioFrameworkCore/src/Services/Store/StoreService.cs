@@ -1,0 +1,293 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using AlvaVio.Framework.Core.DataModel.Instances;
+using AlvaVio.Framework.Core.DataModel.Instances.Events;
+using AlvaVio.Framework.Core.DataModel.Types;
+using AlvaVio.Framework.Core.Properties;
+using AlvaVio.Framework.Core.Services.Project;
+using AlvaVio.Framework.Core.Services.Project.LongOperations;
+
+namespace AlvaVio.Framework.Core.Services.Store
+{
+    /// <summary>
+    /// Основной сервис хранилища: расположение проекта, создание, открытие, сохранение и удаление проекта.
+    /// Наследники хранят проект своим способом (OpenProjectCore, DoSaveProject).
+    /// </summary>
+    [ServiceDefinition(typeof(StoreServiceConfig))]
+    public abstract class StoreService : StoreServiceBase
+    {
+        /// <summary>
+        /// Расположение проекта (каталог проекта)
+        /// </summary>
+        public string Location { get; set; }
+
+        /// <summary>
+        /// Каталог, в котором лежит проект
+        /// </summary>
+        public string LocationBase
+        {
+            get { return Path.GetDirectoryName(Location); }
+        }
+
+        public string ProjectName
+        {
+            get { return Path.GetFileName(Location); }
+        }
+
+        public void SetLocationByProjectName(string locationBase, string projectName)
+        {
+            Location = Path.Combine(locationBase, projectName);
+        }
+
+        public virtual bool IsProjectExists
+        {
+            get { return Directory.Exists(Location); }
+        }
+
+        /// <summary>
+        /// Проект открыт другим экземпляром хранилища
+        /// </summary>
+        public virtual bool IsProjectLocked
+        {
+            get { return false; }
+        }
+
+        public virtual bool IsProjectReadOnly
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Проект открыт только для чтения
+        /// </summary>
+        public bool OpenedAsReadOnly { get; protected set; }
+
+        public virtual bool SupportAsyncItemLoad
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Хранилище само копирует дочерние элементы при вставке (снимок буфера без них)
+        /// </summary>
+        public virtual bool SupportClipboardService
+        {
+            get { return false; }
+        }
+
+        protected override void OnInstanceAttached()
+        {
+            StoreInstance.ProjectEvent += OnProjectEvent;
+            StoreInstance.StoreEvent += StoreInstance_StoreEvent;
+        }
+
+        protected virtual void OnProjectEvent(object sender, NotifyProjectEventEventArgs e)
+        {
+        }
+
+        protected virtual void StoreInstance_StoreEvent(object sender, NotifyStoreEventEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Проверка имени проекта
+        /// </summary>
+        public virtual void CheckProjectNameValid(string projectName)
+        {
+            if (string.IsNullOrEmpty(projectName) || projectName.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
+                throw new ArgumentException(string.Format(Resources.StoreService_CheckProjectNameValid_, projectName));
+        }
+
+        #region Create and open
+
+        /// <summary>
+        /// Создание проекта по шаблону: после создания корня выполняются команды шаблона
+        /// </summary>
+        public ProjectInstance CreateProject(ProjectTemplateType projectTemplate)
+        {
+            return CreateProject(projectTemplate.ProjectType, null, projectTemplate.InitCommands);
+        }
+
+        public ProjectInstance CreateProject(ProjectType projectType, Hashtable parameters = null)
+        {
+            return CreateProject(projectType, parameters, null);
+        }
+
+        private ProjectInstance CreateProject(ProjectType projectType, Hashtable parameters, ItemServiceCommand[] initCommands)
+        {
+            CheckProjectNameValid(ProjectName);
+            if (IsProjectLocked)
+                throw new InvalidOperationException(string.Format("Проект {0} открыт ({1})", ProjectName, Location));
+            if (!CreateProjectCore(projectType, parameters))
+                return null;
+            OpenProjectCore(true, projectType);
+            ProjectInstance.ManagementService.InitCommands = initCommands;
+            ProjectInstance.OnProjectCreated(false);
+            SaveProject();
+            return ProjectInstance;
+        }
+
+        /// <summary>
+        /// Подготовка хранилища нового проекта
+        /// </summary>
+        protected virtual bool CreateProjectCore(ProjectType projectType, Hashtable hashtable)
+        {
+            LockFile(false);
+            return true;
+        }
+
+        public ProjectInstance OpenProject()
+        {
+            return OpenProject(null);
+        }
+
+        public ProjectInstance OpenProject(Dictionary<string, object> parameters)
+        {
+            if (!IsProjectExists)
+                throw new FileNotFoundException(string.Format("Проект {0} не найден", ProjectName), Location);
+            if (IsProjectLocked)
+                throw new InvalidOperationException(string.Format("Проект {0} открыт ({1})", ProjectName, Location));
+            LockFile(false);
+            OpenProjectCore(false, null, parameters);
+            ProjectInstance.OnProjectLoaded();
+            return ProjectInstance;
+        }
+
+        /// <summary>
+        /// Создание экземпляра проекта и (для существующего проекта) чтение его из хранилища
+        /// </summary>
+        protected abstract void OpenProjectCore(bool isNew, ProjectType newProjectType, Dictionary<string, object> parameters = null);
+
+        /// <summary>
+        /// Экземпляр проекта, подключенный к хранилищу
+        /// </summary>
+        protected ProjectInstance CreateProjectInstance(ProjectType projectType)
+        {
+            var project = (ProjectInstance)projectType.CreateInstance();
+            project.Name = ProjectName;
+            StoreInstance.ProjectInstance = project;
+            return project;
+        }
+
+        #endregion
+
+        #region Save
+
+        public void SaveProject()
+        {
+            SaveProject(null);
+        }
+
+        public void SaveProject(ILongOperation longOperation)
+        {
+            ProjectInstance.FireSaveCheckpoint();
+            ProjectInstance.OnBeforeProjectSave();
+            DoSaveProject();
+            ProjectInstance.OnProjectSaved();
+        }
+
+        protected virtual void DoSaveProject()
+        {
+        }
+
+        /// <summary>
+        /// Сохранение проекта в новом расположении; хранилище переходит на него
+        /// </summary>
+        public void SaveProjectAs(string locationBase, string projectName)
+        {
+            UnLockFile(true);
+            SetLocationByProjectName(locationBase, projectName);
+            CheckProjectNameValid(ProjectName);
+            LockFile(true);
+            ProjectInstance.Name = projectName;
+            SaveProject();
+        }
+
+        #endregion
+
+        public virtual void DeleteProject()
+        {
+            UnLockFile(false);
+            if (Directory.Exists(Location))
+                Directory.Delete(Location, true);
+        }
+
+        /// <summary>
+        /// Проекты этого хранилища в каталоге locationBase и его подкаталогах до глубины maxDepth
+        /// </summary>
+        public virtual IEnumerable<ProjectInfo> ScanExistingProjects(string locationBase, int maxDepth = 1, int maxCount = int.MaxValue)
+        {
+            var result = new List<ProjectInfo>();
+            ScanDirectory(locationBase, maxDepth, maxCount, result);
+            return result;
+        }
+
+        private void ScanDirectory(string directory, int depth, int maxCount, List<ProjectInfo> result)
+        {
+            if (depth <= 0 || !Directory.Exists(directory))
+                return;
+            foreach (var subDirectory in Directory.GetDirectories(directory).OrderBy(d => d))
+            {
+                if (result.Count >= maxCount)
+                    return;
+                var store = ((StoreInstance)StoreInstance.TypeBase.CreateInstance()).StoreService;
+                store.Location = subDirectory;
+                if (store.IsProjectExists)
+                    result.Add(new ProjectInfo(store.ProjectName, directory, (StoreType)StoreInstance.TypeBase));
+                else
+                    ScanDirectory(subDirectory, depth - 1, maxCount, result);
+                store.StoreInstance.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Сведения о проекте без его открытия
+        /// </summary>
+        public PersistProjectInfo CreateProjectInfo()
+        {
+            var info = new PersistProjectInfo();
+            CreateProjectInfoCore(info);
+            return info;
+        }
+
+        protected virtual void CreateProjectInfoCore(PersistProjectInfo info)
+        {
+        }
+
+        /// <summary>
+        /// Проверка хранилища проекта (вызывается при проверке проекта)
+        /// </summary>
+        public virtual void CheckProject(bool correctErrors, List<string> errors)
+        {
+        }
+
+        /// <summary>
+        /// Загрузка элементов из хранилища; null - загружать нечего
+        /// </summary>
+        public virtual ItemReaderRequest RequestItems(ItemInstance[] items, ItemReaderRequestFollowLinks[] followLinks, bool waitComplete,
+            Action<ItemReaderRequest> postAction)
+        {
+            return null;
+        }
+
+        protected virtual void LockFile(bool saveOperation)
+        {
+        }
+
+        protected virtual void UnLockFile(bool saveOperation)
+        {
+        }
+
+        /// <summary>
+        /// Проект освобожден: хранилище отключается от него
+        /// </summary>
+        public virtual void ProjectDisposed()
+        {
+            UnLockFile(false);
+            StoreInstance.ProjectInstance = null;
+        }
+    }
+}
