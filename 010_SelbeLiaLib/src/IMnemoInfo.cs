@@ -86,6 +86,8 @@ namespace SelbeLiaLib
 			set;
 		}
 
+		int OwnerWindow { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] [param: In] set; }
+
 		uint WindowOptions
 		{
 			[MethodImpl(MethodImplOptions.InternalCall)]

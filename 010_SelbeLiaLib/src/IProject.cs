@@ -231,5 +231,15 @@ namespace SelbeLiaLib
 
         [MethodImpl(MethodImplOptions.InternalCall)]
         void OnCompStateChanged([In] int nCompIndex, [In] uint dwRemoveFlags, [In] uint dwAddFlags);
+
+        object ProjectHlp { [return: MarshalAs(UnmanagedType.IUnknown)] get; }
+
+        object RightList { [return: MarshalAs(UnmanagedType.IUnknown)] get; }
+
+        IActions RTActions { [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+        void DoSystemAction([In] ESysActionType command, [In, MarshalAs(UnmanagedType.BStr)] string bstrParam, [In] int nParam);
+
+        void Relogon([In, MarshalAs(UnmanagedType.BStr)] string bstrUser, [In, MarshalAs(UnmanagedType.BStr)] string bstrPassword);
     }
 }

@@ -91,6 +91,8 @@ namespace SelbeLiaLib
       set;
     }
 
+    public virtual extern int OwnerWindow { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] [param: In] set; }
+
     public virtual extern uint WindowOptions
     {
       [MethodImpl(MethodImplOptions.InternalCall)]

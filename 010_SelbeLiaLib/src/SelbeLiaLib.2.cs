@@ -845,6 +845,8 @@ namespace SelbeLiaLib {
 		ptOwnerObject = 29,
 
 		ptServerContext = 30,
+
+		PT_OBJECT_LIST = 31,
 	}
 
 	public enum EPermissionOption {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 
 namespace AlvaVio.Library
@@ -13,6 +14,16 @@ namespace AlvaVio.Library
             if (first == null || second == null)
                 return first == null && second == null;
             return first.Equals(second, StructuralComparisons.StructuralEqualityComparer);
+        }
+
+        /// <summary>
+        /// Copies the collection into a new array of the given element type.
+        /// </summary>
+        public static Array MakeArray(ICollection collection, Type elementType)
+        {
+            Array result = Array.CreateInstance(elementType, collection.Count);
+            collection.CopyTo(result, 0);
+            return result;
         }
     }
 }

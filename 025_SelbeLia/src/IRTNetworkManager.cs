@@ -8,7 +8,6 @@ using SelbeLia.ChannelChanger;
 using SelbeLia.Hlp;
 using SelbeLia.Interfaces;
 using SelbeLia.Services;
-using AlvaVio.Library.Net;
 using SelbeLia.Common;
 
 

@@ -1,5 +1,4 @@
 using System.Net;
-using AlvaVio.Library.Net;
 using SelbeLia.Hlp;
 
 namespace SelbeLia

@@ -50,13 +50,30 @@ namespace AlvaVio.Library.Linq
         }
 
         /// <summary>
-        /// Each item with its position: Key is the index, Value the item.
+        /// Each item with its position in the sequence.
         /// </summary>
-        public static IEnumerable<KeyValuePair<int, T>> WithIndex<T>(this IEnumerable<T> items)
+        public static IEnumerable<IndexedItem<T>> WithIndex<T>(this IEnumerable<T> items)
         {
             int index = 0;
             foreach (var item in items)
-                yield return new KeyValuePair<int, T>(index++, item);
+                yield return new IndexedItem<T>(index++, item);
         }
+    }
+
+    /// <summary>
+    /// An item and its position (WithIndex).
+    /// </summary>
+    public struct IndexedItem<T>
+    {
+        public IndexedItem(int index, T value)
+            : this()
+        {
+            Index = index;
+            Value = value;
+        }
+
+        public int Index { get; private set; }
+
+        public T Value { get; private set; }
     }
 }

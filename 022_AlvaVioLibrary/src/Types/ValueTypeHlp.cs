@@ -29,5 +29,28 @@ namespace AlvaVio.Library.Types
             // Decimal, enums and other non-primitive types throw.
             throw new ArgumentException("Тип " + type.Name + " не поддерживается");
         }
+
+        /// <summary>
+        /// Сумма числа value и addition в типе value (строка и прочие типы не меняются).
+        /// </summary>
+        public static object Sum(object value, long addition)
+        {
+            if (value == null)
+                return null;
+            var type = value.GetType();
+            if (type == typeof(decimal))
+                return (decimal)value + addition;
+            if (type.IsEnum || type == typeof(bool) || type == typeof(char))
+                return value;
+            switch (type.GetGroup())
+            {
+                case ValueTypeGroup.Integer:
+                    return Convert.ChangeType(Convert.ToInt64(value) + addition, type);
+                case ValueTypeGroup.Float:
+                    return Convert.ChangeType(Convert.ToDouble(value) + addition, type);
+                default:
+                    return value;
+            }
+        }
     }
 }

@@ -32,6 +32,14 @@ namespace AlvaVio.Library.Windows
 
         private bool _forcedClose;
 
+        /// <summary>
+        /// The control the window hosts (its content).
+        /// </summary>
+        public object Control
+        {
+            get { return Content; }
+        }
+
         public CustomWindow()
         {
             if (CommonStyle != null)

@@ -19,7 +19,7 @@ namespace SelbeLia.Attributes
             
             // The raw name is the resource key, and a missing resource falls back to the key
             // itself. ResourceManager.GetString throws on a null key.
-            get { return Resources.ResourceManager.GetString(base.DisplayName) ?? base.DisplayName; }
+            get { return SelbeLia.Resources.Properties.Resources.ResourceManager.GetString(base.DisplayName) ?? base.DisplayName; }
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace SelbeLia.Attributes
         {
             // The raw description is the resource key, and a missing resource falls back to the
             // text itself.
-            get { return Resources.ResourceManager.GetString(base.Description) ?? base.Description; }
+            get { return SelbeLia.Resources.Properties.Resources.ResourceManager.GetString(base.Description) ?? base.Description; }
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace SelbeLia.Attributes
         {
             // CategoryAttribute calls this when Category is first read and keeps the result. The
             // raw name is kept when no resource exists.
-            return Resources.ResourceManager.GetString(value) ?? value;
+            return SelbeLia.Resources.Properties.Resources.ResourceManager.GetString(value) ?? value;
         }
     }
     
@@ -112,7 +112,7 @@ namespace SelbeLia.Attributes
         {
             // The lookup uses OriginalCategory, not value. A missing or empty localization returns
             // value as is, without GetSortedCategory.
-            var localized = Resources.ResourceManager.GetString(OriginalCategory);
+            var localized = SelbeLia.Resources.Properties.Resources.ResourceManager.GetString(OriginalCategory);
             return String.IsNullOrEmpty(localized) ? value : GetSortedCategory(localized);
         }
     }

@@ -122,7 +122,7 @@ namespace SelbeLia.Common
 
         private void Instance_PrepareRuntime(SelbeLiaHlp sender, IProjectHlp project, EPrepareRuntimeState state)
         {
-            if (state == EPrepareRuntimeState.BeforeRuntime)
+            if (state == EPrepareRuntimeState.prsBeforeStart)
             {
                 PrepareChannelsBeforeRuntime();
             }

@@ -14,12 +14,12 @@ namespace SelbeLia.Common
 		/// </summary>
 		public static bool IsVariable(EObjectType ot)
 		{
-			return ot == EObjectType.emtPIN
-				|| ot == EObjectType.emtDIN
-				|| ot == EObjectType.emtCalc
-				|| ot == EObjectType.emtValue
-				|| ot == EObjectType.emtEvent
-				|| ot == EObjectType.emtCmnd;
+			return ot == EObjectType.otFBPin
+				|| ot == EObjectType.otFBPout
+				|| ot == EObjectType.otParser
+				|| ot == EObjectType.otValue
+				|| ot == EObjectType.otEvent
+				|| ot == EObjectType.otCommand;
 		}
 
 		/// <summary>
@@ -27,8 +27,8 @@ namespace SelbeLia.Common
 		/// </summary>
 		public static bool IsFB(EObjectType ot)
 		{
-			return ot == EObjectType.otFB
-				|| ot == EObjectType.otVFB;
+			return ot == EObjectType.otGenericFB
+				|| ot == EObjectType.otVisualFB;
 		}
 
 		/// <summary>
@@ -37,68 +37,68 @@ namespace SelbeLia.Common
 		public static bool IsObject(EObjectType ot)
 		{
 			return ot == EObjectType.otObject
-				|| ot == EObjectType.otRootObject;
+				|| ot == EObjectType.otObjectRoot;
 		}
 
 		public static string GetDisplayName(EObjectType type)
 		{
 			switch (type)
 			{
-				case EObjectType.emtCmnd:
+				case EObjectType.otCommand:
 					return "Команда";
-                case EObjectType.emtComputer:
+                case EObjectType.otComputer:
                     return "Компьютер";
-                case EObjectType.emtController:
+                case EObjectType.otController:
 					return "Контроллер";
-                case EObjectType.emtDBReader:
+                case EObjectType.otDBConnector:
                     return "БД коннектор";
-                case EObjectType.emtBlockCommand:
+                case EObjectType.otDBProc:
 					return "Блок процедуры";
-				case EObjectType.emtEvent:
+				case EObjectType.otEvent:
 					return "Событие";
-				case EObjectType.emtIO:
+				case EObjectType.otExternalModule:
 					return "Модуль ввода-вывода";
-				case EObjectType.emtPIN:
+				case EObjectType.otFBPin:
 					return "Вход";
-				case EObjectType.emtDIN:
+				case EObjectType.otFBPout:
 					return "Выход";
 				case EObjectType.otObject:
 					return "Объект";
-				case EObjectType.otFB:
+				case EObjectType.otGenericFB:
 					return "ФБ";
-                case EObjectType.otFBC:
+                case EObjectType.otGroup:
                     return "Группа";
-                case EObjectType.emtLIO:
+                case EObjectType.otInternalModule:
 					return "Встроенный модуль ввода-вывода";
-				case EObjectType.otRootObject:
+				case EObjectType.otObjectRoot:
 					return "Корневой объект";
-				case EObjectType.emtOPCServer:
+				case EObjectType.otOPC:
 					return "OPC сервер";
-                case EObjectType.emtOPC2Server:
+                case EObjectType.otOPCHDA:
                     return "OPC HDA сервер";
-                case EObjectType.emtOPCUA:
+                case EObjectType.otOPCUA:
                     return "OPC UA сервер";
-				case EObjectType.emtCalc:
+				case EObjectType.otParser:
 					return "Расчет";
-                case EObjectType.otFbInputs:
+                case EObjectType.otPinGroup:
                     return "Группа входов";
                 case EObjectType.otPort:
                     return "Порт";
-                case EObjectType.otFbOutputs:
+                case EObjectType.otPoutGroup:
                     return "Группа выходов";
                 case EObjectType.otRepeater:
                     return "Повторитель";
-                case EObjectType.otResources:
+                case EObjectType.otResourceFB:
                     return "Ресурсы";
-                case EObjectType.otSystem:
+                case EObjectType.otSystemRoot:
 					return "Система";
-				case EObjectType.emtValue:
+				case EObjectType.otValue:
 					return "Значение";
-				case EObjectType.otVFB:
+				case EObjectType.otVisualFB:
 					return "ВФБ";
-                case EObjectType.emtOneCConnector:
+                case EObjectType.otConnector1C:
 					return "1С коннетор";
-                case EObjectType.emtOneCQuery:
+                case EObjectType.otRequest1C:
 					return "1С запрос";
                 // Any kind not listed yields an empty string, not an exception, so callers must
                 // cope with a blank name.

@@ -145,13 +145,13 @@ namespace SelbeLia.Common
                 // name here moves both locations.
                 switch (SelbeLia.Config.ProgramFeatures.ProgramMode)
                 {
-                    case SelbeLiaLib.EProgramMode.epmABV:
+                    case SelbeLiaLib.EProgramMode.pmABV:
                         return @"SelbeLia ABV";
-                    case SelbeLiaLib.EProgramMode.epmLogic:
+                    case SelbeLiaLib.EProgramMode.pmMasterLogic:
                         return @"MasterLogic";
-                    case SelbeLiaLib.EProgramMode.epmTrend:
+                    case SelbeLiaLib.EProgramMode.pmMasterTrend:
                         return @"MasterTrend";
-                    case SelbeLiaLib.EProgramMode.epmReport:
+                    case SelbeLiaLib.EProgramMode.pmMasterReport:
                         return @"MasterReport";
 
                     default:

@@ -70,20 +70,20 @@ namespace SelbeLia.Common
         /// </summary>
         public static bool IsRightUsedForItem(EObjectType ot, ERightFlags flags)
         {
-            if (ot == EObjectType.emtComputer || ot == EObjectType.otSystem)
+            if (ot == EObjectType.otComputer || ot == EObjectType.otSystemRoot)
                 return true;
 
             // Events are excluded here because they are governed by the HasEvent flag below.
-            if ((flags & ERightFlags.HasAlarm) != 0 && EObjectTypeHlp.IsVariable(ot) && ot != EObjectType.emtEvent)
+            if ((flags & ERightFlags.rfMaskVariable) != 0 && EObjectTypeHlp.IsVariable(ot) && ot != EObjectType.otEvent)
                 return true;
 
-            if ((flags & ERightFlags.HasEvent) != 0 && ot == EObjectType.emtEvent)
+            if ((flags & ERightFlags.rfMaskEvent) != 0 && ot == EObjectType.otEvent)
                 return true;
 
-            if ((flags & ERightFlags.HasFB) != 0 && EObjectTypeHlp.IsFB(ot))
+            if ((flags & ERightFlags.rfMaskFB) != 0 && EObjectTypeHlp.IsFB(ot))
                 return true;
 
-            if ((flags & ERightFlags.HasObject) != 0 && EObjectTypeHlp.IsObject(ot))
+            if ((flags & ERightFlags.rfMaskObject) != 0 && EObjectTypeHlp.IsObject(ot))
                 return true;
 
             return false;

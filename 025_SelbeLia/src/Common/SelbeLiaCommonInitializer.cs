@@ -1,6 +1,5 @@
 using System;
 using AlvaVio.Library;
-using AlvaVio.Localization;
 using System.IO;
 using System.Runtime.Remoting;
 using SelbeLia.Config;
@@ -15,7 +14,7 @@ namespace SelbeLia.Common
         /// </summary>
         public static void Initialize()
         {
-            Hlp.Archive.ArchivesManager.Init();
+            SelbeLia.Hlp.Archive.ArchivesManager.Init();
             string configName = AlvaVio.Library.PathUtils.ExecutableDirectory + "\\SelbeLia.exe.config";
             try
             {
@@ -33,25 +32,25 @@ namespace SelbeLia.Common
            
             // Services are registered before their Init calls below, so Init can find other
             // services through the helper.
-            Hlp.SelbeLiaHlp.Instance.Services.AddService(typeof(Services.ObjectFactory.ObjectFactoryService), Services.ObjectFactory.ObjectFactoryService.Instance);
-            Hlp.SelbeLiaHlp.Instance.Services.AddService(typeof(Services.ConditionsService.ConditionsService), Services.ConditionsService.ConditionsService.New());
-            Hlp.SelbeLiaHlp.Instance.Services.AddService(typeof(Services.ItemWrapperManager), Services.ItemWrapperManager.Instance);
-            Hlp.SelbeLiaHlp.Instance.AddService(new Services.MessageNetFiltersProcessor());
-            Hlp.SelbeLiaHlp.Instance.AddService(new ProgramFeatures());
+            SelbeLia.Hlp.SelbeLiaHlp.Instance.Services.AddService(typeof(Services.ObjectFactory.ObjectFactoryService), Services.ObjectFactory.ObjectFactoryService.Instance);
+            SelbeLia.Hlp.SelbeLiaHlp.Instance.Services.AddService(typeof(Services.ConditionsService.ConditionsService), Services.ConditionsService.ConditionsService.New());
+            SelbeLia.Hlp.SelbeLiaHlp.Instance.Services.AddService(typeof(Services.ItemWrapperManager), Services.ItemWrapperManager.Instance);
+            SelbeLia.Hlp.SelbeLiaHlp.Instance.AddService(new Services.MessageNetFiltersProcessor());
+            SelbeLia.Hlp.SelbeLiaHlp.Instance.AddService(new ProgramFeatures());
 
             Services.ObjectFactory.ObjectFactoryService.Instance.Init();
             Services.ItemWrapperManager.Instance.Init();
             AlvaVio.Library.LanguageService.LanguageService.InitLanguageService(Path.Combine(AlvaVio.Library.PathUtils.ExecutableDirectory, "Localization"), null, null);
             // Every project opened after this point gets the per-project services added in
             // Instance_InitProject.
-            Hlp.SelbeLiaHlp.Instance.InitProject += Instance_InitProject;
+            SelbeLia.Hlp.SelbeLiaHlp.Instance.InitProject += Instance_InitProject;
         }
 
         /// <summary>
         /// Runs for each project, so each project gets its own new KKS editor, startup info and
         /// undo/redo notifier instances.
         /// </summary>
-        static void Instance_InitProject(Hlp.SelbeLiaHlp sender, Hlp.IProjectHlp project)
+        static void Instance_InitProject(SelbeLia.Hlp.SelbeLiaHlp sender, SelbeLia.Hlp.IProjectHlp project)
         {
             project.Services.AddService(typeof(Services.KKS.KKSEditorService), new Services.KKS.KKSEditorService(project));
             project.AddService(new Services.StartupInfoService());

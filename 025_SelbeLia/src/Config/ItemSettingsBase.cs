@@ -1,4 +1,3 @@
-using AlvaVio.Library.Cfg.Serialization;
 using AlvaVio.Library.Types;
 using SelbeLia.Common;
 using SelbeLia.Hlp;

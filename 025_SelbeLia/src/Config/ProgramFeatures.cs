@@ -77,12 +77,12 @@ namespace SelbeLia.Config
 
         public static uint GuardantKeyType
         {
-            get { return GetFeatureParameter(EFeatureParameter.EFP_GuardantKeyType); }
+            get { return GetFeatureParameter(EFeatureParameter.fpGuardantKeyType); }
         }
 
         public static uint TimeLeft
         {
-            get { return GetFeatureParameter(EFeatureParameter.EFP_TimeLeft); }
+            get { return GetFeatureParameter(EFeatureParameter.fpTimeLeft); }
         }
 
 
@@ -95,7 +95,7 @@ namespace SelbeLia.Config
             {
                 if (IsFeatureActive(EProgramFeature.VersionTimerDemo))
                     return false;
-                return IsFeatureActive(EProgramFeature.VersionDemo);
+                return IsFeatureActive(EProgramFeature.pfDemoVersion);
             }
         }
 
@@ -108,7 +108,7 @@ namespace SelbeLia.Config
         {
             get
             {
-                return IsFeatureActive(EProgramFeature.ArchiveServer) || UseArchiveClient;
+                return IsFeatureActive(EProgramFeature.pfUseArchiveServer) || UseArchiveClient;
             }
         }
 
@@ -116,8 +116,8 @@ namespace SelbeLia.Config
         {
             get
             {
-                return IsFeatureActive(EProgramFeature.ArchiveClient) ||
-                       IsFeatureActive(EProgramFeature.NetClient) ||
+                return IsFeatureActive(EProgramFeature.pfUseArchiveClient) ||
+                       IsFeatureActive(EProgramFeature.pfNetClient) ||
                        IsFeatureActive(EProgramFeature.NetClientLocal);
             }
         }
@@ -158,17 +158,17 @@ namespace SelbeLia.Config
 
         public static bool RestrictionOnlyNetClient
         {
-            get { return IsFeatureActive(EProgramFeature.NetClient) || IsFeatureActive(EProgramFeature.NetClientLocal); }
+            get { return IsFeatureActive(EProgramFeature.pfNetClient) || IsFeatureActive(EProgramFeature.NetClientLocal); }
         }
 
         public static bool IsInternalVersion
         {
-            get { return IsFeatureActive(EProgramFeature.InternalVersion); }
+            get { return IsFeatureActive(EProgramFeature.pfInternal); }
         }
 
         public static uint SystemCode
         {
-            get { return GetFeatureParameter(EFeatureParameter.EFP_UnicSystemCode); }
+            get { return GetFeatureParameter(EFeatureParameter.fpSystemCode); }
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace SelbeLia.Controls
             Description = description;
             InitializeComponent();
             
-            WindowService.WindowsManagementService.CenterToMainWindow(this);
+            Services.WindowService.WindowsManagementService.CenterToMainWindow(this);
         }
         #endregion
 

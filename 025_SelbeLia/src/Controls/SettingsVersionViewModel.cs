@@ -4,12 +4,9 @@ using System.Windows.Forms;
 using AlvaVio.Library;
 using SelbeLia.Resources.Localization;
 using AlvaVio.Library.MVVM.Commands;
-using AlvaVio.UI;
-using AlvaVio.UI.MessageBoxExtModel;
 using SelbeLia.Hlp;
 using SelbeLia.Resources;
 using SelbeLia.ViewModels;
-using SaveFileDialog = AlvaVio.UI.SaveFileDialog;
 
 namespace SelbeLia.Controls
 {

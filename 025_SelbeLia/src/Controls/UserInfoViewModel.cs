@@ -1,6 +1,6 @@
-using SelbeLia.Hlp.OperatorsHlp;
-using SelbeLia.Hlp.PostsHlp;
 using SelbeLia.Resources.Properties;
+using static SelbeLia.Hlp.OperatorsHlp;
+using static SelbeLia.Hlp.PostsHlp;
 using SelbeLia.ViewModels;
 
 namespace SelbeLia.Controls

@@ -8,15 +8,10 @@ namespace SelbeLia.Cycles
     using System.Threading;
     using System.Xml.Serialization;
     using AlvaVio.Library;
-    using AlvaVio.Library.Security;
-    using AlvaVio.Library.UI;
-    using AlvaVio.Library.UI.Converters;
     using SelbeLia.Hlp;
     using SelbeLia.RT;
     using SelbeLia.RT.Statistic;
     using SelbeLiaLib;
-    using SelbeLia.Enums;
-    using SelbeLia.Model;
 
     /// <summary>
     /// Statistic adapter over a cycle, covering both the whole cycle and each of its components.
@@ -57,8 +52,8 @@ namespace SelbeLia.Cycles
                 {
                     Description = Cycle.Cycle.GetFBLongName(i),
                     Average = average, // average
-                    Count = (uint)Cycle.GetFBStatisticValue(i, ECycleStatIndex.CSTAT_COUNT),
-                    Last = (uint)Cycle.GetFBStatisticValue(i, ECycleStatIndex.CSTAT_LAST), // last
+                    Count = (uint)Cycle.GetFBStatisticValue(i, ECycleStatIndex.csiTotalCount),
+                    Last = (uint)Cycle.GetFBStatisticValue(i, ECycleStatIndex.csiLastWorkTime), // last
                     Min = min, // min
                     Max = max // max
                 };
@@ -91,8 +86,8 @@ namespace SelbeLia.Cycles
                 {
                     Description = comName,
                     Average = average, // average
-                    Count = (uint)Cycle.GetFBStatisticValue(i, ECycleStatIndex.CSTAT_COUNT),
-                    Last = (uint)Cycle.GetFBStatisticValue(i, ECycleStatIndex.CSTAT_LAST), // last
+                    Count = (uint)Cycle.GetFBStatisticValue(i, ECycleStatIndex.csiTotalCount),
+                    Last = (uint)Cycle.GetFBStatisticValue(i, ECycleStatIndex.csiLastWorkTime), // last
                     Min = min, // min
                     Max = max // max
                 };
@@ -109,10 +104,10 @@ namespace SelbeLia.Cycles
         {
             get 
             { 
-                var fullWork = Cycle.GetStatisticValue(ECycleStatIndex.CSTAT_FULLWORK);
+                var fullWork = Cycle.GetStatisticValue(ECycleStatIndex.csiCurWorkTime);
                 // Reads the LAST index, not a busy index, and shows it after the full work time,
                 // as "full/last".
-                var busy = Cycle.GetStatisticValue(ECycleStatIndex.CSTAT_LAST);
+                var busy = Cycle.GetStatisticValue(ECycleStatIndex.csiLastWorkTime);
                 return string.Format("{0}/{1}", CycleStatistic.Format(fullWork), CycleStatistic.Format(busy));                
             }
         }
@@ -120,9 +115,9 @@ namespace SelbeLia.Cycles
         /// <summary>
         /// The criteria value is divided by 1000 before formatting.
         /// </summary>
-        public double BusyTime => CycleStatistic.Format(Cycle.GetStatisticValue(ECycleStatIndex.CSTAT_CRITERIA) / 1000.0);
+        public double BusyTime => CycleStatistic.Format(Cycle.GetStatisticValue(ECycleStatIndex.csiAveWorkTime) / 1000.0);
 
-        public long Count => (long)Cycle.GetStatisticValue(ECycleStatIndex.CSTAT_COUNT);
+        public long Count => (long)Cycle.GetStatisticValue(ECycleStatIndex.csiTotalCount);
 
         public Thread Thread => null;
 
@@ -131,7 +126,7 @@ namespace SelbeLia.Cycles
         public void Reset()
         {
             // Reset is requested by reading the RESET index; the returned value is discarded.
-            Cycle.GetStatisticValue(ECycleStatIndex.CSTAT_RESET);
+            Cycle.GetStatisticValue(ECycleStatIndex.csiCommandReset);
         }
     }
 
@@ -292,7 +287,7 @@ namespace SelbeLia.Cycles
                 {
                     FilterThreads();
                     _threads[thread] = name;
-                    _debugManager?.DoAction(EDebugManagerAction.DMA_CYCLETHREADBEGIN, (uint)thread.ManagedThreadId);
+                    _debugManager?.DoAction(EDebugManagerAction.dmaRegisterNewThread, (uint)thread.ManagedThreadId);
                 }
             }
         }
@@ -300,7 +295,7 @@ namespace SelbeLia.Cycles
         public void RegisterRTThread(string name)
         {
             // Notifies the debug manager only; the thread is not tracked in _threads.
-            _debugManager?.DoAction(EDebugManagerAction.DMA_CYCLETHREADBEGIN, (uint)Thread.CurrentThread.ManagedThreadId);
+            _debugManager?.DoAction(EDebugManagerAction.dmaRegisterNewThread, (uint)Thread.CurrentThread.ManagedThreadId);
         }
 
         public void RegisterThread(string name, Thread thread)

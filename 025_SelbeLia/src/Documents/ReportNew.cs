@@ -4,6 +4,7 @@ namespace SelbeLia.Documents
     using System.Linq;
     using System.Xml;
     using SelbeLia.Interfaces;
+    using SelbeLiaLib;
 
     /// <summary>
     /// Report document whose layout lives in a report.mrt file under DocFile; source checks go

@@ -15,7 +15,7 @@ namespace SelbeLia.Documents
         public TrendNew(string name) : base(new AttributeClass())
         {
             Attribute.Name = _prefix + name;
-            Attribute.dtType = EDocType.DT_DATA_SET;
+            Attribute.dtType = EDocType.dtTrend;
             Attribute.EditorName = TrendRightParam;
             Attribute.DocType = 0;
             Attribute.DocClass = "{923A0984-DC92-11D4-BF15-F4EADDA13766}";

@@ -3,10 +3,8 @@ namespace SelbeLia.Documents
     using AlvaVio.Library;
     using AlvaVio.Library.Interop;
     using AlvaVio.Library.Interop.WinAPI;
-    using AlvaVio.Library.Serialization;
     using SelbeLia.GUI;
     using SelbeLia.Interfaces;
-    using SelbeLia.Model;
     using SelbeLiaLib;
     using System;
     using System.Collections.Generic;
@@ -140,6 +138,14 @@ namespace SelbeLia.Documents
             }
         }
 
+        public void GetItem(int nID, out NativePinTypes ppt, out object ppUnkItem)
+        {
+            // The document's own item with that ID; an unknown ID gives no item.
+            var item = GetDocumentItems().FirstOrDefault(i => i.ID == nID);
+            ppt = item == null ? NativePinTypes.PT_NOTHING : item.ItemType == DocumentItemType.Pin ? NativePinTypes.Pin : NativePinTypes.Pout;
+            ppUnkItem = item;
+        }
+
         void IBrowseFB2.GetItemsConnections(uint dwCount, int[] pnIDs, out string[] pbstrConnections)
         {
             pbstrConnections = new string[dwCount];
@@ -189,6 +195,18 @@ namespace SelbeLia.Documents
             }
         }
         
+        // The document keeps its content in a file (capability 0x10): a source or target is
+        // the file's path, read and written as through IPersistFile.
+        void IPersistControl.LoadFromSource(object varSource, uint dwFlags)
+        {
+            Load((string)varSource, dwFlags);
+        }
+
+        void IPersistControl.SaveToTarget(object varTarget, uint dwFlags)
+        {
+            Save((string)varTarget, true);
+        }
+
         void IPersistControl.SaveCompleted(bool bClearChanged)
         {
             OnSaveCompleted();
@@ -218,6 +236,18 @@ namespace SelbeLia.Documents
                 return 0; // will get Save call
 
             return 1;
+        }
+
+        /// <summary>
+        /// A document that keeps content of its own reads and writes it here; the base document
+        /// has none.
+        /// </summary>
+        protected virtual void LoadFromFile(string fileName)
+        {
+        }
+
+        protected virtual void SaveToFile(string fileName)
+        {
         }
 
         public void Load(string fileName, uint mode)
@@ -297,9 +327,9 @@ namespace SelbeLia.Documents
             pbstrFBName = "";
         }
 
-        string IVisualControl.FunkBlockRID
+        string IVisualControl.get_FunkBlockRID()
         {
-            get { return ""; }
+            return "";
         }
 
         void IVisualControl.put_Attribute(object pUnkAttr)

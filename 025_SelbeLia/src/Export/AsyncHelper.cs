@@ -4,7 +4,7 @@ using System.Threading;
 using System.Windows.Threading;
 using AlvaVio.Library;
 using AlvaVio.Library.CustomWindows;
-using AlvaVio.Library.MainWPF;
+using static AlvaVio.Library.MainWPF;
 
 namespace SelbeLia.Export
 {

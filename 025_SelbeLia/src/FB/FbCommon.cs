@@ -12,6 +12,13 @@ namespace SelbeLia.FB
   };
 
   public delegate void KeyUpHandler(object sender, KeyUpHandlerArgs args);
+
+  /// <summary>
+  /// Arguments of the key release that ends an action started on key press.
+  /// </summary>
+  public class KeyUpHandlerArgs : System.EventArgs
+  {
+  }
   /// <summary>
   /// The explicit int values fix the numbering, so reordering members does not change stored or
   /// compared values.

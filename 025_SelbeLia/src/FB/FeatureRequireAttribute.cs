@@ -99,23 +99,23 @@ namespace FB
                     return "MSRT-Mtl2";
                 case SelbeLiaLib.EProgramFeature.pfDp2:
                     return "MSRT-Psp";
-                case SelbeLiaLib.EProgramFeature.pfAsl:
+                case SelbeLiaLib.EProgramFeature.pfASL:
                     return "MSRT-ASL";
-                case SelbeLiaLib.EProgramFeature.pfHda:
+                case SelbeLiaLib.EProgramFeature.pfOPCHDA:
                     return "MSRT-HDA-Client ";
-                case SelbeLiaLib.EProgramFeature.pfEmail:
+                case SelbeLiaLib.EProgramFeature.pfUseEmailChannel:
                     return "MSRT-MC-Email";
-                case SelbeLiaLib.EProgramFeature.pfSms:
+                case SelbeLiaLib.EProgramFeature.pfUseSmsReceiverFb:
                     return "MSRT-MC-SMS";
-                case SelbeLiaLib.EProgramFeature.pfArcSql:
+                case SelbeLiaLib.EProgramFeature.pfUseMSSQL:
                     return "MSRT-TE";
                 case SelbeLiaLib.EProgramFeature.pfArcClientSql:
                     return "MSRT-SQL-Arc-Client";
                 // Several archive connectors are sold as one option and share one name.
-                case SelbeLiaLib.EProgramFeature.pfArcOracle:
+                case SelbeLiaLib.EProgramFeature.pfUseOracle:
                 case SelbeLiaLib.EProgramFeature.pfArcOleDbCli:
                 case SelbeLiaLib.EProgramFeature.pfArcITech:
-                case SelbeLiaLib.EProgramFeature.pfArcMySql:
+                case SelbeLiaLib.EProgramFeature.pfUseMySQL:
                 case SelbeLiaLib.EProgramFeature.pfArcPostgre:
                     return "MSRT-DB-Connect";
                 case SelbeLiaLib.EProgramFeature.pfHvac:

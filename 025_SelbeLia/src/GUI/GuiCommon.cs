@@ -5,6 +5,7 @@ namespace SelbeLia.GUI
   /// </summary>
   public enum ControlOptions
   {
+    Nothing = 0,
     /// <summary>
     /// Values are powers of two and are combined as bits, although the enum has no Flags attribute.
     /// </summary>

@@ -398,7 +398,7 @@ namespace SelbeLia.GUI
         {
             // Types without CatIDAttribute are never registered or unregistered as ActiveX
             // controls.
-            if (Attribute.GetCustomAttributes(typeof(CatIDAttribute), true).Length == 0)
+            if (System.Attribute.GetCustomAttributes(typeof(CatIDAttribute), true).Length == 0)
                 return;
             ComCategoryRegistrator.RegisterFunction(t);
             new ActiveXRegistrator(t, false).Register();
@@ -407,7 +407,7 @@ namespace SelbeLia.GUI
         [ComUnregisterFunction]
         protected static void UnregisterFunction(Type t)
         {
-            if (Attribute.GetCustomAttributes(typeof(CatIDAttribute), true).Length == 0)
+            if (System.Attribute.GetCustomAttributes(typeof(CatIDAttribute), true).Length == 0)
                 return;
             ComCategoryRegistrator.UnregisterFunction(t);
             new ActiveXRegistrator(t, false).Unregister();
@@ -419,7 +419,7 @@ namespace SelbeLia.GUI
         /// </summary>
         protected static void UnregisterFunctionPerUser(Type t)
         {
-            if (Attribute.GetCustomAttributes(typeof(CatIDAttribute), true).Length == 0)
+            if (System.Attribute.GetCustomAttributes(typeof(CatIDAttribute), true).Length == 0)
                 return;
             ComCategoryRegistrator.UnregisterFunctionPerUser(t);
             new ActiveXRegistrator(t, true).Unregister();
@@ -427,7 +427,7 @@ namespace SelbeLia.GUI
 
         protected static void RegisterFunctionPerUser(Type t)
         {
-            if (Attribute.GetCustomAttributes(typeof(CatIDAttribute), true).Length == 0)
+            if (System.Attribute.GetCustomAttributes(typeof(CatIDAttribute), true).Length == 0)
                 return;
             ComCategoryRegistrator.RegisterFunctionPerUser(t);
             new ActiveXRegistrator(t, true).Register();

@@ -110,7 +110,7 @@ namespace SelbeLia.Hlp
             task.put_AssignValueEx(value.Value, value.Time.ToLocalTime(), value.Quality.Code);           
             return task;
         }
-        public void AddTask(ITask task, int index, bool permanent, bool afterFB)
+        public void AddTask(ITask task, int index, bool permanent = false, bool afterFB = false)
         {
             CycleRT.AddTask(index, permanent ? 1 : 0, afterFB ? 1 : 0, task);
         }
@@ -142,14 +142,15 @@ namespace SelbeLia.Hlp
         #endregion Derived
 
         /// <summary>
-        /// Runs at most one pending task per call. A zero return from HasNextTask is taken to mean
+        /// Runs at most one pending task per call. A next-task time of zero from HasNextTask means
         /// a task is ready; the return value tells the caller whether any work was done.
         /// </summary>
         bool IWorker.Update()
         {
             var wo = this.WorkerObject;
             uint lPeriod;
-            if (wo.HasNextTask(out lPeriod) == 0)
+            wo.HasNextTask(out lPeriod);
+            if (lPeriod == 0)
             {
                 wo.ExecuteTask();
                 return true;

@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using AlvaVio.OPC;
-using AlvaVio.OPC.EventsAndAlarms;
 using SelbeLia.Common;
-using SelbeLia.DataTypes;
 using SelbeLia.Interfaces;
 using SelbeLiaLib;
 
@@ -136,7 +134,7 @@ namespace SelbeLia.Hlp
 				// Anything other than exactly one event for the index is treated as unknown.
 				if (evs == null || evs.Length != 1)
 					return null;
-				return (evs[0].wNewState & (int)EventAlarmsStates.acknowledged) != 0;
+				return (evs[0].wNewState & (int)SelbeLia.Hlp.Events.OpcEventState.Acked) != 0;
 			}
 		}
 

@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using SelbeLia.Common;
-using SelbeLia.Designer;
 using SelbeLia.Documents;
 using SelbeLia.Interfaces;
 using SelbeLia.RT;
@@ -15,7 +14,6 @@ using SelbeLiaLib;
 using AlvaVio.Library;
 using AlvaVio.Library.IO;
 using AlvaVio.Library.Interop;
-using AlvaVio.Library.StringHlp;
 
 namespace SelbeLia.Hlp
 {
@@ -30,7 +28,7 @@ namespace SelbeLia.Hlp
 		/// Подтипы типизированных документов.
 		/// </summary>
 		public EDocType SubType
-		{ get; set; } = EDocType.dtObject;
+		{ get; set; } = EDocType.dtOther;
 
 		#endregion
 
@@ -48,7 +46,7 @@ namespace SelbeLia.Hlp
 			// into the newer format and Excel.
 			switch (attribute.dtType)
 			{
-				case EDocType.dtMnemoscheme:
+				case EDocType.dtMnemo:
 					return new Mnemo(attribute);
 				case EDocType.dtJournal:
 					return new Journal(attribute);
@@ -65,7 +63,7 @@ namespace SelbeLia.Hlp
 		{
 			switch (docType)
 			{
-				case EDocType.dtMnemoscheme:
+				case EDocType.dtMnemo:
 					return new Mnemo(name, docTypeId);
 				case EDocType.dtJournal:
 					return new Journal(name, docTypeId);
@@ -148,7 +146,7 @@ namespace SelbeLia.Hlp
 				// For non-typed documents the attribute's own call info wins unless its call type
 				// is ctNotAKK; otherwise, and always for schematics and journals, the project's
 				// info is used.
-				if ((Type != EDocType.dtMnemoscheme && Type != EDocType.dtJournal))
+				if ((Type != EDocType.dtMnemo && Type != EDocType.dtJournal))
 				{
 					var info = _attribute.MnemoInfo as IMnemoInfo;
 					if (info != null && info.CallType != (uint)ECallType.ctNotAKK)
@@ -165,7 +163,7 @@ namespace SelbeLia.Hlp
 			{
 				// Schematic settings outside the system tree and all journal settings are stored
 				// as list properties of the tree item, keyed by editor id and name.
-				if (Type == EDocType.dtMnemoscheme && !TreeItem.InSystemTree)
+				if (Type == EDocType.dtMnemo && !TreeItem.InSystemTree)
 				{
 					TreeItem.Properties.AddListProperty(ListID.MnemoInfo, TypeID, Name, false, value.Info);
 					TreeItem.ApplyChange("Изменение настроек открытия " + FullDisplayName);
@@ -287,7 +285,7 @@ namespace SelbeLia.Hlp
 
 				// Example: "Main" on object "Pump1" gives "Main (Pump1)", if GetKKSOrName returns
 				// "Pump1".
-				return DisplayName + " (" + TreeItem.GetKKSOrName(EKKSUsing.ucOpenWindow) + ")";
+				return DisplayName + " (" + TreeItem.GetKKSOrName(EKKSUsing.kksuseDocumentWindow) + ")";
 			}
 		}
 
@@ -317,7 +315,7 @@ namespace SelbeLia.Hlp
 		/// </summary>
 		public bool IsTyped
 		{
-			get { return _attribute.dtType == EDocType.dtMnemoscheme || _attribute.dtType == EDocType.dtJournal; }
+			get { return _attribute.dtType == EDocType.dtMnemo || _attribute.dtType == EDocType.dtJournal; }
 		}
 
 		/// <summary>
@@ -340,7 +338,7 @@ namespace SelbeLia.Hlp
 		{
 			// && binds tighter than ||: every schematic supports pins, trends only when the file
 			// ends in ".mtc".
-			get { return _attribute.dtType == EDocType.dtMnemoscheme || _attribute.dtType == EDocType.dtTrend && _attribute.DocFile.EndsWith(".mtc"); }
+			get { return _attribute.dtType == EDocType.dtMnemo || _attribute.dtType == EDocType.dtTrend && _attribute.DocFile.EndsWith(".mtc"); }
 		}
 
 		public ITreePinHlp[] Pins
@@ -388,7 +386,7 @@ namespace SelbeLia.Hlp
 		/// </summary>
 		public bool HasSavedDocuments
 		{
-			get { return Type == EDocType.dtMnemoscheme || Type == EDocType.dtTrend || Type == EDocType.dtReport || Type == EDocType.dtJournal; }
+			get { return Type == EDocType.dtMnemo || Type == EDocType.dtTrend || Type == EDocType.dtReport || Type == EDocType.dtJournal; }
 		}
 
 		public Size DefaultSize
@@ -461,7 +459,7 @@ namespace SelbeLia.Hlp
 			MnemoInfo info = new MnemoInfoClass();
 			info.OwnerWindow = parentHWND;
 			if (newWindow)
-				info.CallType = (uint)ECallType.ctParams;
+				info.CallType = (int)ECallType.ctParams;
 			_attribute.OpenDocumentEx((MnemoInfo) info);
 		}
 
@@ -588,7 +586,7 @@ namespace SelbeLia.Hlp
 
 			var docData = info.StringDocData;
 			if (String.IsNullOrEmpty(docData))
-				docData = DisplayName + " (" + TreeItem.GetKKSOrName(EKKSUsing.ucOpenWindow) + ")";
+				docData = DisplayName + " (" + TreeItem.GetKKSOrName(EKKSUsing.kksuseDocumentWindow) + ")";
 
 			// The state name is appended only when the caption asks for it, a positive state id is
 			// set and the runtime is running.
@@ -615,33 +613,33 @@ namespace SelbeLia.Hlp
 		{
 			switch (sType)
 			{
-				case EMnemoFileTypes.mftDocFile:
+				case EMnemoFileTypes.mftMain:
 					return DocFile;
-				case EMnemoFileTypes.mftDocImage:
+				case EMnemoFileTypes.mftImage:
 					return DocFile + "\\image.bmp";
-				case EMnemoFileTypes.mftDocMrt:
+				case EMnemoFileTypes.mftXml:
 					return DocFile + "\\mrt.mgs";
 
-				case EMnemoFileTypes.mftDocResources:
+				case EMnemoFileTypes.mftResources:
 					return DocFile + "\\resources.xml";
 
-				case EMnemoFileTypes.mftDocControls:
+				case EMnemoFileTypes.mftControlsState:
 					return DocFile + "\\mrt_controls.dat";
-				case EMnemoFileTypes.mftDocSControls:
+				case EMnemoFileTypes.mftControlsStateOptimized:
 					return DocFile + "\\mrts_controls.dat";
 
-				case EMnemoFileTypes.mftDocDocumentation:
+				case EMnemoFileTypes.mftDocumentation:
 					return DocFile + "\\Документация.html";
-				case EMnemoFileTypes.mftDocSMrt:
+				case EMnemoFileTypes.mftXmlOptimized:
 					return DocFile + "\\mrts.mgs";
-				case EMnemoFileTypes.mftDocLinks:
+				case EMnemoFileTypes.mftLinks:
 					return DocFile + "\\links.xml";
 				case EMnemoFileTypes.mftMacroFB:
 					return DocFile + "\\macrovfb.xml";
-				case EMnemoFileTypes.mftDocBestMrt:
+				case EMnemoFileTypes.mftXmlOptimizedIfActual:
 					{
-						var scriptFile = GetMnemoFile(EMnemoFileTypes.mftDocMrt);
-						var sscriptFile = GetMnemoFile(EMnemoFileTypes.mftDocSMrt);
+						var scriptFile = GetMnemoFile(EMnemoFileTypes.mftXml);
+						var sscriptFile = GetMnemoFile(EMnemoFileTypes.mftXmlOptimized);
 						// The "s" script is preferred when it is at least as new; a missing file
 						// reads with a very old time, so an absent "s" file loses whenever the
 						// main one exists.

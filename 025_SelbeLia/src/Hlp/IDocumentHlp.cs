@@ -1,5 +1,4 @@
 using System;
-using SelbeLia.RT.DocServer;
 using SelbeLiaLib;
 
 namespace SelbeLia.Hlp

@@ -90,7 +90,7 @@ namespace SelbeLia.Hlp
             {
                 // Mnemo sheets store the derived MnemoDocumentSettings type, so the XML must be
                 // read back with that type or its extra fields would be lost.
-                Type t = Type == EDocType.def_MnemoSheet ? typeof(MnemoDocumentSettings) : typeof(DocumentSettings);
+                Type t = Type == EDocType.dtMnemo ? typeof(MnemoDocumentSettings) : typeof(DocumentSettings);
                 string s = _info.SettingsXml;
                 try
                 {

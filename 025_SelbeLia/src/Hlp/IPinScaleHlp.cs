@@ -47,7 +47,7 @@ namespace SelbeLia.Hlp
             // Id 0 means no scale, so the index lookup is skipped.
             if (id == 0)
             {
-                _scaleType = EScaleType.stUndef;
+                _scaleType = EScaleType.ST_UNDEFINED;
                 _index = 0;
             }
             else
@@ -70,7 +70,7 @@ namespace SelbeLia.Hlp
             _index = (short)(validity >> 16);
             if (_index <= 0)
             {
-                _scaleType = EScaleType.stUndef;
+                _scaleType = EScaleType.ST_UNDEFINED;
                 _id = 0;
             }
             else
@@ -297,14 +297,14 @@ namespace SelbeLia.Hlp
                     return "";
                 switch (ScaleType)
                 {
-                    case EScaleType.stAnalog:
+                    case EScaleType.ST_INTERVAL:
                         double scaleLo, scaleHi;
                         string name;
                         short digits;
                         int unitID;
                         GetInterval(out scaleLo, out scaleHi, out name, out digits, out unitID);
                         return name;
-                    case EScaleType.stDiscr:
+                    case EScaleType.ST_DISCR:
                         return DiscreteScale.Name;
                     default:
                         return "";

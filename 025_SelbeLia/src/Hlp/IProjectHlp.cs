@@ -780,7 +780,7 @@ namespace SelbeLia.Hlp {
         public delegate void ScadaDocumentHandler(IProjectHlp project, IAttributeHlp attribute);
 
         public void OnPrepareRuntime(EPrepareRuntimeState state) {
-            if (state == EPrepareRuntimeState.sPrepareItems) {
+            if (state == EPrepareRuntimeState.prsBeforePrepareFB) {
                 ResetRTSystemHost();
                 // Relies on _scaleCache set by InitRuntime. Calling this with sPrepareItems before
                 // InitRuntime throws a NullReferenceException.

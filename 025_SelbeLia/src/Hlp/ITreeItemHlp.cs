@@ -6,13 +6,11 @@ using System.Runtime.InteropServices;
 using FB;
 using AlvaVio.Library;
 using AlvaVio.Library.Interop;
-using AlvaVio.SelbeLia;
 using SelbeLia.Common;
 using SelbeLia.Config.Project;
 using SelbeLia.Hlp.Actions;
 using SelbeLia.Hlp.Archive;
 using SelbeLia.Hlp.Events;
-using SelbeLia.Project;
 using SelbeLia.RT.ObjectCall.Persist;
 using SelbeLiaLib;
 using Attribute = System.Attribute;
@@ -36,7 +34,7 @@ namespace SelbeLia.Hlp
 		[Obsolete("Use EnumHlpChilds")]
 		public ArrayList EnumChilds(TreeItemMask mask)
 		{
-			return COM.EnumUnknown2Array(_treeItem.EnumChilds((uint)mask));
+			return new ArrayList(COM.EnumUnknown2Array(_treeItem.EnumChilds((uint)mask)));
 		}
 
 		public List<ITreeObjectHlp> EnumHlpChilds(TreeItemMask mask)
@@ -108,7 +106,7 @@ namespace SelbeLia.Hlp
 					case EObjectType.OT_TABLE:
 						elemClass = @"S{DA65E954-0C81-4822-B7FD-C06ED4EA71F5}";
 						break;
-					case EObjectType.OT_CONTROLLER:
+					case EObjectType.otController:
 						elemClass = @"S{B040E180-D9EA-4BD4-BD2F-F3AC262D30BE}";
 						break;
 					case EObjectType.OT_PLCDESC:
@@ -139,19 +137,19 @@ namespace SelbeLia.Hlp
 			}
 			TreeItemType treeItemType;
 			switch (elemType) {
-				case EObjectType.OT_FPIN:
+				case EObjectType.otFBPin:
 					treeItemType = TreeItemType.Pin;
 					break;
-				case EObjectType.OT_FPOUT:
+				case EObjectType.otFBPout:
 					treeItemType = TreeItemType.Pout;
 					break;
-				case EObjectType.OT_PARSER:
+				case EObjectType.otParser:
 					treeItemType = TreeItemType.Parser;
 					break;
-				case EObjectType.OT_EVENT:
+				case EObjectType.otEvent:
 					treeItemType = TreeItemType.Event;
 					break;
-				case EObjectType.OT_GROUP:
+				case EObjectType.otGroup:
 					treeItemType = TreeItemType.Group;
 					break;
 				case EObjectType.OT_FOLDERC:
@@ -194,7 +192,7 @@ namespace SelbeLia.Hlp
 		/// </summary>
 		public override object FBObject {
 			get {
-				if (ItemType == ETreeItemType.TIT_OBJECT || ItemType == ETreeItemType.TIT_FOLDER || ItemType == ETreeItemType.TIT_FOLDAPPL) {
+				if (ItemType == ETreeItemType.titOBJECT || ItemType == ETreeItemType.titFOLDER || ItemType == ETreeItemType.TIT_FOLDAPPL) {
 					if (_useMultipleCycles == true) {
 						return _treeItem.Object;
 					}
@@ -244,11 +242,11 @@ namespace SelbeLia.Hlp
 					return false;
 				}
 				switch (ObjectType) {
-					case EObjectType.OT_COMPUTER:
+					case EObjectType.otComputer:
 					case EObjectType.OT_DRIVER:
 					case EObjectType.OT_OBJECT:
 					case EObjectType.OT_PROJECTCOMPS:
-					case EObjectType.OT_CONTROLLER:
+					case EObjectType.otController:
 						return true;
 				}
 				return false;
@@ -335,13 +333,13 @@ namespace SelbeLia.Hlp
 		public bool NavigateChilds(TreeObjectDelegate d, TreeItemMask mask, NavigateItemsFlags flags)
 		{
 			bool result;
-			if ((flags & NavigateItemsFlags.FollowHostComputer) != 0 && ObjectType != EObjectType.OT_COMPUTER) {
-				result = NavigateChilds(d, mask, flags, (ITreeItemHlp)GetParent(EParentType.PT_COMPUTER), null);
+			if ((flags & NavigateItemsFlags.FollowHostComputer) != 0 && ObjectType != EObjectType.otComputer) {
+				result = NavigateChilds(d, mask, flags, (ITreeItemHlp)GetParent(EParentType.ptComputer), null);
 			} else {
 				result = NavigateChilds(d, mask, flags, null, null);
 			}
 
-			if (result && (flags & NavigateItemsFlags.FollowHostComputer) != 0 && ObjectType == EObjectType.OT_COMPUTER) {
+			if (result && (flags & NavigateItemsFlags.FollowHostComputer) != 0 && ObjectType == EObjectType.otComputer) {
 				result = ((ITreeItemHlp)Project.ObjectTreeRootItem).NavigateChilds(d, mask, flags | NavigateItemsFlags.IncludeCurrentItem, null, null);
 			}
 
@@ -349,7 +347,7 @@ namespace SelbeLia.Hlp
 				result = ((ITreeItemHlp)Project.ObjectTreeRootItem).NavigateChilds(d, mask, flags | NavigateItemsFlags.IncludeCurrentItem, this, null);
 			}
 
-			if (result && (flags & NavigateItemsFlags.FollowHostController) != 0 && ObjectType == EObjectType.OT_CONTROLLER) {
+			if (result && (flags & NavigateItemsFlags.FollowHostController) != 0 && ObjectType == EObjectType.otController) {
 				result = ((ITreeItemHlp)Project.ObjectTreeRootItem).NavigateChilds(d, mask, flags, null, this);
 			}
 			return result;
@@ -367,8 +365,8 @@ namespace SelbeLia.Hlp
 			var ignoreChildsOnReturnFalse = (flags & NavigateItemsFlags.IgnoreChildsOnReturnFalse) != 0;
 			if ((flags & NavigateItemsFlags.IncludeCurrentItem) != 0) {
 				if ((flags & NavigateItemsFlags.CurrentComputer) == 0 || InCurrentComputer) { // если в FollowAllComputersObjects и в Readonly режиме все равно добавлять текущий компьютер
-					if (compFilter == null || GetParent(EParentType.PT_COMPUTER) == compFilter || ((flags & NavigateItemsFlags.FollowAllComputersObjects) != 0 && IsLocalObject)) {
-						if (controllerFilter == null || GetParent(EParentType.PT_CONTROLLER) == controllerFilter) {
+					if (compFilter == null || GetParent(EParentType.ptComputer) == compFilter || ((flags & NavigateItemsFlags.FollowAllComputersObjects) != 0 && IsLocalObject)) {
+						if (controllerFilter == null || GetParent(EParentType.ptController) == controllerFilter) {
 							if ((ItemMask & mask) != 0) {
 								var result = d(this);
 								if (!result) {
@@ -393,8 +391,8 @@ namespace SelbeLia.Hlp
 			foreach (ITreeObjectHlp child in Childs) {
 				if ((child.ItemMask & mask) != 0) {
 					if ((flags & NavigateItemsFlags.CurrentComputer) == 0 || child.HostTreeItem.InCurrentComputer) { // если в FollowAllComputersObjects и в Readonly режиме все равно добавлять текущий компьютер
-						if (compFilter == null || child.GetParent(EParentType.PT_COMPUTER) == compFilter || ((flags & NavigateItemsFlags.FollowAllComputersObjects) != 0 && child.IsLocalObject)) {
-							if (controllerFilter == null || child.GetParent(EParentType.PT_CONTROLLER) == controllerFilter) {
+						if (compFilter == null || child.GetParent(EParentType.ptComputer) == compFilter || ((flags & NavigateItemsFlags.FollowAllComputersObjects) != 0 && child.IsLocalObject)) {
+							if (controllerFilter == null || child.GetParent(EParentType.ptController) == controllerFilter) {
 								var result = d(child);
 								if (!result) {
 									if (ignoreChildsOnReturnFalse) {
@@ -429,7 +427,7 @@ namespace SelbeLia.Hlp
 			return items;
 		}
 
-		public override int IndexInCycle { get { return GetParent(EParentType.PT_CYCLE).TreeItem.IndexInCycle; } }
+		public override int IndexInCycle { get { return GetParent(EParentType.ptCycle).TreeItem.IndexInCycle; } }
 		public override bool IsCurrentComputerItem { get { return CompIndex == -2; } }
 		public int NetworkObjectIndex {
 			get {
@@ -545,12 +543,12 @@ namespace SelbeLia.Hlp
 		/// </summary>
 		public virtual ValuesConfig ValuesConfig {
 			get {
-				if (ObjectType == EObjectType.OT_CONTROLLER) {
+				if (ObjectType == EObjectType.otController) {
 					var host = CreateTreeItemHlp((SelbeLiaLib.ITreeItem)((SelbeLiaLib.IMSController)FBObject).GetControllerHostItem(EControllerHostType.ect_Values));
 					return host.ValuesConfig;
 				}
 
-				ITreeItemHlp parent = GetParent(EParentType.PT_CONTROLLER);
+				ITreeItemHlp parent = GetParent(EParentType.ptController);
 				if (parent != null) {
 					return parent.ValuesConfig;
 				} else {
@@ -571,12 +569,12 @@ namespace SelbeLia.Hlp
 
 		public virtual object RTArchiveConfig {
 			get {
-				if (ObjectType == EObjectType.OT_CONTROLLER) {
+				if (ObjectType == EObjectType.otController) {
 					var host = CreateTreeItemHlp((SelbeLiaLib.ITreeItem)((SelbeLiaLib.IMSController)FBObject).GetControllerHostItem(EControllerHostType.ect_ArchiveConfig));
 					return host.RTArchiveConfig;
 				}
 
-				ITreeItemHlp parent = GetParent(EParentType.PT_CONTROLLER);
+				ITreeItemHlp parent = GetParent(EParentType.ptController);
 				if (parent == null) {
 					return HostComputer.RTArchiveConfig;
 				} else {
@@ -676,7 +674,7 @@ namespace SelbeLia.Hlp
 			{
 				// Feature is read from a managed class's attribute; COM-class objects are matched
 				// by their class ID against a fixed list instead.
-				if (ObjectType == EObjectType.OT_FOLDER || ObjectType == EObjectType.OT_FOLDAPPL)
+				if (ObjectType == EObjectType.otFolder || ObjectType == EObjectType.OT_FOLDAPPL)
 				{
 					var obj = FBObject;
 					if (!obj.GetType().IsCOMObject) {

@@ -23,9 +23,9 @@ using SelbeLia.Interfaces;
 using SelbeLia.RT;
 using SelbeLia.RT.ObjectCall;
 using SelbeLia.Services;
-using SelbeLia.Services.Flowsheet;
 using SelbeLia.Services.KKS;
 using SelbeLiaLib;
+using IPinInternal = SelbeLia.Interfaces.IPinInternal;
 #pragma warning disable 169
 #pragma warning disable 1591
 
@@ -217,7 +217,7 @@ namespace SelbeLia.Hlp
             {
                 // The name is sanitised before renaming, but the cache keeps the unsanitised value
                 // until the next NameChanged notice.
-                _treeObject.Rename(ConvertToValidScadaObjectName(value, ItemType == ETreeItemType.TreeItem), 1);
+                _treeObject.Rename(ConvertToValidScadaObjectName(value, ItemType == ETreeItemType.titOBJECT), 1);
                 _name = value;
             }
         }
@@ -230,7 +230,7 @@ namespace SelbeLia.Hlp
                 // Only the English runtime uses the localized name; every other case returns the
                 // plain name.
                 if (!RTManager.HasInstance || RTManager.Instance.LanguageIndex != LanguageIndex.liEnglish) return Name;
-                    return _localizedName ?? (_localizedName = _treeObject.get_KKSOrName(EKKSUsing.KKSUseNameA, EItemNameFormat.NameFormatLocalized));
+                    return _localizedName ?? (_localizedName = _treeObject.get_KKSOrName(EKKSUsing.kksuseRawName, EItemNameFormat.infLocalizedName));
                 
             }
         }
@@ -310,7 +310,7 @@ namespace SelbeLia.Hlp
                 return type == EObjectType.otComputer ||
                        type == EObjectType.otControllerIO ||
                        type == EObjectType.otReceptorIO ||
-                       type == EObjectType.otRoot;
+                       type == EObjectType.otSystemRoot;
             }
         }
 
@@ -326,7 +326,7 @@ namespace SelbeLia.Hlp
                 // otNone is not kept as a final value; the type is re-read until it resolves to
                 // something else.
                 if (_objectType == null) _objectType = _treeObject.ObjectType;
-                else if (_objectType == EObjectType.otNone) _objectType = _treeObject.ObjectType;
+                else if (_objectType == EObjectType.otUnknown) _objectType = _treeObject.ObjectType;
 
                 return _objectType.Value;
             }
@@ -398,7 +398,7 @@ namespace SelbeLia.Hlp
                 // from the tree object; the first result is cached.
                 return _project ?? (_project = RTManager.HasInstance
                                                    ? RTManager.Instance.Project
-                                                   : IProjectHlp.FromIProject(_treeObject.Project));
+                                                   : IProjectHlp.FromIProject((IProject)_treeObject.Project));
             }
         }
 
@@ -602,7 +602,7 @@ namespace SelbeLia.Hlp
                         ITreeObjectHlp currentObject = this;
                         do
                         {
-                            if (currentObject.ObjectType == EObjectType.otRoot)
+                            if (currentObject.ObjectType == EObjectType.otSystemRoot)
                             {
                                 _hostComputerID = CurrentComputerIndex;
                                 break;
@@ -650,7 +650,7 @@ namespace SelbeLia.Hlp
         {
             get
             {
-                if (_rid == null) _rid = _treeObject.get_IDByType(EIDType.eitRID);
+                if (_rid == null) _rid = _treeObject.get_IDByType(EIDType.idtRID);
                 return _rid.Value;
             }
         }
@@ -659,7 +659,7 @@ namespace SelbeLia.Hlp
         {
             get
             {
-                if (_fbid == null) _fbid = _treeObject.get_IDByType(EIDType.eitFBID);
+                if (_fbid == null) _fbid = _treeObject.get_IDByType(EIDType.idtFBID);
                 return _fbid.Value;
             }
         }
@@ -680,7 +680,7 @@ namespace SelbeLia.Hlp
             get
             {
                 // The project node has no parent and always returns null.
-                if (_parent == null && ItemType != ETreeItemType.TreeProject)
+                if (_parent == null && ItemType != ETreeItemType.titROOTFOLDER)
                 {
                     _parent = ITreeItemHlp.CreateTreeItemHlp(_treeObject.get_Parent(EParentType.eptTarget));
                     //Замечательный костыль. Баг из-за которого родитель не является родителем для непарсерных объектов
@@ -785,7 +785,7 @@ namespace SelbeLia.Hlp
                 {
                     // Function blocks and objects must have a resolved type; an unresolved one
                     // throws with the full name.
-                    if (type == EObjectType.otNone)
+                    if (type == EObjectType.otUnknown)
                         throw new InvalidOperationException("Не определен тип " + treeObject.FullName);
                 }
 
@@ -793,11 +793,11 @@ namespace SelbeLia.Hlp
                 {
                     hlpObject = new ComputerHlp((ITreeItem) treeObject);
                 }
-                else if (type == EObjectType.otRoot)
+                else if (type == EObjectType.otSystemRoot)
                 {
                     hlpObject = new SystemRootHlp((ITreeItem)treeObject);
                 }
-                else if (type == EObjectType.otArchive)
+                else if (type == EObjectType.otDBConnector)
                 {
                     hlpObject = new DBConnectorHlp((ITreeItem) treeObject);
                 }
@@ -894,7 +894,7 @@ namespace SelbeLia.Hlp
 
         public virtual PinIDInItem GetPinIDInItem()
         {
-            return new PinIDInItem(ID, 0, PinTypes.Unknown, ItemPinType.Direct);
+            return new PinIDInItem(ID, 0, PinTypes.PT_NOTHING, ItemPinType.Direct);
         }
 
         public virtual RTPinHlp GetRTPin(PinIDInItem pinId)
@@ -934,14 +934,14 @@ namespace SelbeLia.Hlp
                 else
                 {
                     var netController = (INetController)vfbHost.FBObject;
-                    int pinIdx = netController.FindPin(ID, pinId.IndexInItem, pinId.PinType, EItemPinType.epidDirectInRT);
+                    int pinIdx = netController.FindPin(ID, pinId.IndexInItem, pinId.PinType, EItemPinType.iptDirect);
                     // A pin not found by the controller falls through to the exception at the end.
                     if (pinIdx >= 0)
                     {
                         // The pin is switched to sending value changes before its runtime wrapper
                         // is returned.
                         netController.SetPinDataMode(pinIdx, EPinDataMode.epdmSendVarChange);
-                        return netController.GetRTPin(ID, pinId.IndexInItem, pinId.PinType, EItemPinType.epidDirectInRT);
+                        return netController.GetRTPin(ID, pinId.IndexInItem, pinId.PinType, EItemPinType.iptDirect);
                     }
                 }
             }
@@ -1049,19 +1049,19 @@ namespace SelbeLia.Hlp
                     // Items are their own tree item; pins return the parent.
                     return (ItemMask & TreeItemMask.TreeItem) != 0 ? (ITreeItemHlp) this : Parent;
                 case EParentType.eptArchiveHolder:
-                    if (ObjectType == EObjectType.otRoot ||
+                    if (ObjectType == EObjectType.otSystemRoot ||
                         ObjectType == EObjectType.otControllerIO ||
                         ObjectType == EObjectType.otComputer ||
                         ObjectType == EObjectType.otController)
                         return (ITreeItemHlp) this;
                     break;
                 case EParentType.eptParentObject:
-                    if (ItemType == ETreeItemType.TreeProject || ItemType == ETreeItemType.TreeItem)
+                    if (ItemType == ETreeItemType.titROOTFOLDER || ItemType == ETreeItemType.titOBJECT)
                         return (ITreeItemHlp) this;
                     break;
                 case EParentType.eptStateStorageDir:
-                    if (ItemType == ETreeItemType.TreeProject || ItemType == ETreeItemType.TreeItem ||
-                        ItemType == ETreeItemType.TreePin)
+                    if (ItemType == ETreeItemType.titROOTFOLDER || ItemType == ETreeItemType.titOBJECT ||
+                        ItemType == ETreeItemType.titPIN)
                         return (ITreeItemHlp) this;
                     break;
                 case EParentType.eptComputer:
@@ -1069,14 +1069,14 @@ namespace SelbeLia.Hlp
                         ObjectType == EObjectType.otFlowSheet ||
                         ObjectType == EObjectType.otReport ||
                         ObjectType == EObjectType.otWorkArea ||
-                        ObjectType == EObjectType.otArchive ||
+                        ObjectType == EObjectType.otDBConnector ||
                         ObjectType == EObjectType.otScript)
                         return (ITreeItemHlp) this;
                     break;
                 case EParentType.eptHostComputer:
                     if (HostTreeItem.InSystemTree)
                     {
-                        if (ObjectType == EObjectType.otComputer || ObjectType == EObjectType.otRoot)
+                        if (ObjectType == EObjectType.otComputer || ObjectType == EObjectType.otSystemRoot)
                         {
                             return (ITreeItemHlp) this;
                         }
@@ -1140,11 +1140,11 @@ namespace SelbeLia.Hlp
         {
             switch (nameFormat)
             {
-                case EItemNameFormat.NameFormatRelative:
+                case EItemNameFormat.infShortName:
                     return DisplayName;
-                case EItemNameFormat.NameFormatFull:
+                case EItemNameFormat.infFullName:
                     return FullName;
-                case EItemNameFormat.NameFormatOriginal:
+                case EItemNameFormat.infDisplayName:
                     return Name;
                 default:
                     return "";
@@ -1153,7 +1153,7 @@ namespace SelbeLia.Hlp
 
         public string GetKKSOrName(EKKSUsing kksUsing)
         {
-            return GetKKSOrName(kksUsing, EItemNameFormat.NameFormatRelative);
+            return GetKKSOrName(kksUsing, EItemNameFormat.infShortName);
         }
 
         public string GetKKSOrName(EKKSUsing kksUsing, EItemNameFormat nameFormat)
@@ -1243,27 +1243,27 @@ namespace SelbeLia.Hlp
         /// <param name="kind">Тип изменения.</param>
         public EItemWrapperNotifyResult OnItemChanging(EItemWrapperNotifyKind kind, object varData, uint dwFlags, ref object outData)
         {
-            EItemWrapperNotifyResult result = EItemWrapperNotifyResult.none;
+            EItemWrapperNotifyResult result = EItemWrapperNotifyResult.iwnrDoChange;
             if (kind == EItemWrapperNotifyKind.Deleting)
             {
                 ItemRemoving?.Invoke(this, kind, varData, ref outData, ref result);
                 // The first handler that sets a result stops the chain: the object's own handler
                 // first, then each parent up to the root.
-                if (result != EItemWrapperNotifyResult.none) return result;
+                if (result != EItemWrapperNotifyResult.iwnrDoChange) return result;
                 for (ITreeItemHlp parent = Parent; parent != null; parent = parent.Parent)
                 {
                     parent.FireChildItemRemoving(this, kind, varData, ref outData, ref result);
-                    if (result != EItemWrapperNotifyResult.none) return result;
+                    if (result != EItemWrapperNotifyResult.iwnrDoChange) return result;
                 }
             }
             else
             {
                 ItemChanging?.Invoke(this, kind, varData, ref outData, ref result);
-                if (result != EItemWrapperNotifyResult.none) return result;
+                if (result != EItemWrapperNotifyResult.iwnrDoChange) return result;
                 for (ITreeItemHlp parent = Parent; parent != null; parent = parent.Parent)
                 {
                     parent.FireChildItemChanging(this, kind, varData, ref outData, ref result);
-                    if (result != EItemWrapperNotifyResult.none) return result;
+                    if (result != EItemWrapperNotifyResult.iwnrDoChange) return result;
                 }
             }
 
@@ -1372,7 +1372,7 @@ namespace SelbeLia.Hlp
             get
             {
                 //Если включен режим по ИДу - то имя файла игнорируем
-                if ((Project.ProjectOptions & 1) == 0)
+                if (((int)Project.ProjectOptions & 1) == 0)
                     return PathUtils.ValidateName(Name);
 
                 return string.Format("i_{0}", RID);

@@ -7,15 +7,11 @@ using AlvaVio.Library;
 using AlvaVio.Library.Interop;
 using SelbeLia.Common;
 using SelbeLia.Config.Project;
-using SelbeLia.Config.Types;
 using SelbeLia.FB;
 using SelbeLia.Hlp.Archive;
-using SelbeLia.Hlp.Design;
-using SelbeLia.Hlp.Props;
 using SelbeLia.Interfaces;
 using SelbeLia.RT;
 using SelbeLia.RT.ObjectCall;
-using SelbeLia.RT.ObjectCall.RTTypes;
 using SelbeLiaLib;
 
 namespace SelbeLia.Hlp
@@ -47,7 +43,7 @@ namespace SelbeLia.Hlp
         /// <summary>
         /// Возвращает выходы, через которые пин может подключаться
         /// </summary>
-        protected readonly List<PinTypes> _poutTypes = new List<PinTypes>(new[] { PinTypes.ptMOUT, PinTypes.ptVOUT, PinTypes.ptFB_POUT });
+        protected readonly List<PinTypes> _poutTypes = new List<PinTypes>(new[] { PinTypes.PT_POUT, PinTypes.PT_POUT, PinTypes.PT_POUT });
         private Type _designType = typeof(object);
         private IPinScaleHlp _pinScale = IPinScaleHlp.Undefined;
         private object _designInitialValue = Null;
@@ -574,7 +570,7 @@ namespace SelbeLia.Hlp
             {
                 // Only MOUT pins can have archiving customers, namely block outputs connected to
                 // them that archive their own values.
-                if (PinType != PinTypes.ptMOUT)
+                if (PinType != PinTypes.PT_POUT)
                     return false;
                 foreach (ITreePinHlp outPin in GetConnections(EConnectionTypeMask.ctGenericPout))
                 {
@@ -630,7 +626,7 @@ namespace SelbeLia.Hlp
 	    public ITreePinHlp InputPin {
 		    // Returns this pin when it is already a VIN. Otherwise it returns the wrapper of its
 		    // paired Same pin, or null when that pin is not an ITreePin.
-		    get { return PinType == PinTypes.ptVIN ? this : CreateTreePinHlp(TreePin.Same as ITreePin); }
+		    get { return PinType == PinTypes.PT_PIN ? this : CreateTreePinHlp(TreePin.Same as ITreePin); }
 	    }
 
 	    #region Методы
@@ -721,7 +717,7 @@ namespace SelbeLia.Hlp
         public override PinIDInItem GetPinIDInItem()
         {
             // Any type other than VIN is addressed as MOUT.
-            return GetPinIDInItem(PinType == PinTypes.ptVIN ? PinTypes.ptVIN : PinTypes.ptMOUT);
+            return GetPinIDInItem(PinType == PinTypes.PT_PIN ? PinTypes.PT_PIN : PinTypes.PT_POUT);
         }
 
         /// <summary>
@@ -812,7 +808,7 @@ namespace SelbeLia.Hlp
         /// </summary>
         public virtual RTPinHlp GetRTPin()
         {
-            return GetRTPin(PinTypes.ptMOUT);
+            return GetRTPin(PinTypes.PT_POUT);
         }
         /// <summary>
         /// Возвращает устройство выполнения для конкретного пина.
@@ -851,7 +847,7 @@ namespace SelbeLia.Hlp
             // The object for the given state is asked for its input when the type is VIN, and for
             // its output for any other type.
             object fb = GetObject(stateId);
-            if (pinType == PinTypes.ptVIN)
+            if (pinType == PinTypes.PT_PIN)
             {
                 IRTBlock rtBlock = (IRTBlock)fb;
                 object result;
@@ -908,7 +904,7 @@ namespace SelbeLia.Hlp
 			}
 
 			// Проверить режим выполнения.
-			if (PinType == PinTypes.ptFB_POUT || PinType == PinTypes.ptVOUT)
+			if (PinType == PinTypes.PT_POUT || PinType == PinTypes.PT_POUT)
 			{
 				((IBrowseFB)fb).GetItem(0x0FFF0000, out _, out var _pin);
 
@@ -917,7 +913,7 @@ namespace SelbeLia.Hlp
 
 			// For everything else, the pin type in the ID decides whether the RT block's input or
 			// output is returned.
-			if (pinId.PinType == PinTypes.ptVIN)
+			if (pinId.PinType == PinTypes.PT_PIN)
 			{
 				// Получить вход
 				IRTBlock rtBlock = (IRTBlock)fb;
@@ -968,7 +964,7 @@ namespace SelbeLia.Hlp
                 return new RTPinHlp(pin);
             }
 			// Проверить режим выполнения.
-			if (PinType == PinTypes.ptFB_POUT || PinType == PinTypes.ptVOUT)
+			if (PinType == PinTypes.PT_POUT || PinType == PinTypes.PT_POUT)
 			{
 				((IBrowseFB)fb).GetItem(0x0FFF0000, out var _, out var _pin);
 
@@ -1068,7 +1064,7 @@ namespace SelbeLia.Hlp
         {
             if (IsCurrentComputerItem)
             {
-                return GetRTPin(PinTypes.ptMOUT).Value;
+                return GetRTPin(PinTypes.PT_POUT).Value;
             }
 
             // Remote access needs the owning computer's connected network proxy. Without the
@@ -1083,7 +1079,7 @@ namespace SelbeLia.Hlp
             RemoteItemCommandDef rdef = new RemoteItemCommandDef
             {
                 Command = RemoteItemCommand.Read,
-                TargetID = GetPinIDInItem(PinTypes.ptMOUT)
+                TargetID = GetPinIDInItem(PinTypes.PT_POUT)
             };
             // One read command is sent, and the first returned value (or null) is the result.
             PinValue[] pinValues = proxy.ProcessRemoteItemCommands(RemoteItemCommand.Read, new RemoteItemCommandDef[] { rdef });
@@ -1141,7 +1137,7 @@ namespace SelbeLia.Hlp
             if (IsCurrentComputerItem)
             {
                 // The local write goes straight to the VIN RT pin and always reports success.
-                GetRTPin(PinTypes.ptVIN).SetValue(value, flags);
+                GetRTPin(PinTypes.PT_PIN).SetValue(value, flags);
                 return true;
             }
 
@@ -1155,7 +1151,7 @@ namespace SelbeLia.Hlp
             RemoteItemCommandDef rdef = new RemoteItemCommandDef
             {
                 Command = RemoteItemCommand.Write,
-                TargetID = GetPinIDInItem(PinTypes.ptVIN),
+                TargetID = GetPinIDInItem(PinTypes.PT_PIN),
                 InValue = value,
                 ReceiveValueFlags = flags
             };
@@ -1173,9 +1169,9 @@ namespace SelbeLia.Hlp
                 // A positive state ID writes to the per-state instance of the object, and anything
                 // else writes to the shared RT pin.
                 if (stateId > 0)
-                    GetRTPin(PinTypes.ptVIN, stateId).SetValue(value, flags);
+                    GetRTPin(PinTypes.PT_PIN, stateId).SetValue(value, flags);
                 else
-                    GetRTPin(PinTypes.ptVIN).SetValue(value, flags);
+                    GetRTPin(PinTypes.PT_PIN).SetValue(value, flags);
                 return true;
             }
 
@@ -1189,7 +1185,7 @@ namespace SelbeLia.Hlp
             RemoteItemCommandDef rdef = new RemoteItemCommandDef
             {
                 Command = RemoteItemCommand.Write,
-                TargetID = GetPinIDInItem(PinTypes.ptVIN),
+                TargetID = GetPinIDInItem(PinTypes.PT_PIN),
                 InValue = value,
                 ReceiveValueFlags = flags,
                 StateID = stateId
@@ -1275,7 +1271,7 @@ namespace SelbeLia.Hlp
             IPinScaleHlp pinScaleHlp = PinScale;
             // Only interval scales report bounds. The error text, pattern and colour outputs are
             // read and then discarded.
-            if (pinScaleHlp != null && pinScaleHlp.ScaleType == EScaleType.stInterval)
+            if (pinScaleHlp != null && pinScaleHlp.ScaleType == EScaleType.ST_INTERVAL)
             {
                 hasIntervalScale = true;
 
@@ -1348,7 +1344,7 @@ namespace SelbeLia.Hlp
         {
             // A block output is addressed through its VIN side, and every other object through
             // MOUT.
-            return GetPinIDInItem(ObjectType == EObjectType.otBlockOutput ? PinTypes.ptVIN : PinTypes.ptMOUT);
+            return GetPinIDInItem(ObjectType == EObjectType.otBlockOutput ? PinTypes.PT_PIN : PinTypes.PT_POUT);
         }
 
         /// <summary>
@@ -1540,11 +1536,11 @@ namespace SelbeLia.Hlp
 
             // The order of these checks fixes which side's name-based connect call is made.
             // Disconnect repeats the same order so that it undoes exactly what Connect did.
-            if ((ObjectType == EObjectType.otLink) && (pin.PinType == PinTypes.ptVIN))
+            if ((ObjectType == EObjectType.otLink) && (pin.PinType == PinTypes.PT_PIN))
                 TreePin.ConnectByName(pin.FullName, 1, 0);
             else if ((PinType == pin.PinType) && ((HostType == HostItemType.hitAttribute) ||
                                                   (pin.HostType == HostItemType.hitAttribute) ||
-                                                  (PinType == PinTypes.ptMOUT)))
+                                                  (PinType == PinTypes.PT_POUT)))
                 ((IConnect)TreeObject).Connect(pin.TreeObject, 1, 1);
             else if (IsPinNotPout)
                 pin.TreePin.ConnectByName(FullName, 1, 0);
@@ -1582,11 +1578,11 @@ namespace SelbeLia.Hlp
             if (Project.InRuntime)
                 throw new Exception("Изменение проекта в режиме исполнения запрещено.");
 
-            if ((ObjectType == EObjectType.otLink) && (pin.PinType == PinTypes.ptVIN))
+            if ((ObjectType == EObjectType.otLink) && (pin.PinType == PinTypes.PT_PIN))
                 TreePin.DisconnectByName(pin.FullName, 1, 0);
             else if ((PinType == pin.PinType) && ((HostType == HostItemType.hitAttribute) ||
                                                   (pin.HostType == HostItemType.hitAttribute) ||
-                                                  (PinType == PinTypes.ptMOUT)))
+                                                  (PinType == PinTypes.PT_POUT)))
                 ((IConnect)TreeObject).DisconnectByString(pin.FullName, 1, 1);
             else if (IsPinNotPout)
                 pin.TreePin.DisconnectByName(FullName, 1, 0);
@@ -1614,11 +1610,11 @@ namespace SelbeLia.Hlp
                 var sfb = (IMSController)_container.FBObject;
                 // The container's controller gives the RT pin directly, without going through the
                 // task queue.
-                RTPinHlp _pin = new RTPinHlp(sfb.GetRTPin(ID, 1, PinTypes.ptMOUT, EItemPinType.iptDirect), this, false);
+                RTPinHlp _pin = new RTPinHlp(sfb.GetRTPin(ID, 1, PinTypes.PT_POUT, EItemPinType.iptDirect), this, false);
                 _pin.SetValue(new PinValue(nextValue));
 
                 if (nextValue != null) {
-                    RTPinHlp _pin2 = new RTPinHlp(sfb.GetRTPin(ID, 2, PinTypes.ptMOUT, EItemPinType.iptDirect), this, false);
+                    RTPinHlp _pin2 = new RTPinHlp(sfb.GetRTPin(ID, 2, PinTypes.PT_POUT, EItemPinType.iptDirect), this, false);
 					_pin2.SetValue(new PinValue(value));
 				}
 			}

@@ -165,7 +165,7 @@ namespace SelbeLia.Hlp
                 return;
             var curUser = TryGetUser(curUserName);
             if (curUser == null || curUser.IsLocked || curUser.Post == null)
-                RT.RTManager.Instance.DoSystemAction(ESysActionType.Logout, null, 1);
+                RT.RTManager.Instance.DoSystemAction(ESysActionType.satLogoff, null, 1);
         }
         #endregion
 

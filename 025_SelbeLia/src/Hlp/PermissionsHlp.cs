@@ -191,7 +191,7 @@ namespace SelbeLia.Hlp
 
 			// Function blocks and templates take their rights from the block itself; if the block
 			// does not supply them, RightsList stays empty.
-			if (Parent.ObjectType == EObjectType.eFB || Parent.ObjectType == EObjectType.eTemplate)
+			if (Parent.ObjectType == EObjectType.otGenericFB || Parent.ObjectType == EObjectType.eTemplate)
 			{
 				if (Parent.FBObject is IFBRights fb)
 				{
@@ -199,7 +199,7 @@ namespace SelbeLia.Hlp
 					return;
 				}
 			}
-			else if (Parent.ObjectType == EObjectType.eSystem)
+			else if (Parent.ObjectType == EObjectType.otSystemRoot)
 			{
 				foreach (RightDefinition right in Parent.Project.RightsList)
 					RightsList.Add(right);

@@ -9,7 +9,7 @@ using AlvaVio.Library.Types;
 
 namespace SelbeLia.Hlp
 {
-    [Property("PropID", (int)SystemPropIndex.SPI2_USERS)]
+    [Property("PropID", (int)SelbeLia.Common.PropID.Objects.Users)]
     [SerializationType(SerializationType.Xml)]
     public class PersistUsers : SelbeLia.Config.ItemSettingsBase<PersistUsers>
     {

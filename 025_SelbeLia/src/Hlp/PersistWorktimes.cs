@@ -7,11 +7,12 @@ using SelbeLia.Hlp;
 using AlvaVio.Library;
 using AlvaVio.Library.Helpers;
 using AlvaVio.Library.Persistence;
+using AlvaVio.Library.Types;
 using SelbeLia.Config;
 
 namespace SelbeLia.Hlp
 {
-    [Property("PropID", (int)SystemPropIndex.SPI2_WORKTIMES)]
+    [Property("PropID", (int)SelbeLia.Common.PropID.Objects.Worktimes)]
     [SerializationType(SerializationType.Xml)]
     public class PersistWorktimes : ItemInheritableSettingsBase<PersistWorktimes>
     {
@@ -70,7 +71,7 @@ namespace SelbeLia.Hlp
             public string EndTimeStr;
 
             [XmlAttribute]
-            public DaysOfWeek DaysOfWeek = DaysOfWeek.Everyday;
+            public DaysOfWeek DaysOfWeek = DaysOfWeek.All;
 
             [XmlIgnore]
             public bool Inherated { get; set; }

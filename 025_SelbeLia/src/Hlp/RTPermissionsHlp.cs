@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using AlvaVio.Library;
 using SelbeLiaLib;
 using SelbeLia.Hlp;
+using SelbeLia.RT;
 
 namespace SelbeLia.Hlp
 {
@@ -20,12 +21,12 @@ namespace SelbeLia.Hlp
 		/// </summary>
 		private readonly int _compIndex = -2;
 
-		internal RTPermissionsHlp(IRTPermissions permissions, ITreeObjectHlp treeObject)
+		internal RTPermissionsHlp(IRTPermissions permissions, ITreeObjectHlp treeObject = null)
 		{
 			_permissions = permissions;
 			_treeObject = treeObject;
 			if (_treeObject != null)
-				_compIndex = _treeObject.GetParent(EParentType.EPT_Computer).CompIndex;
+				_compIndex = _treeObject.GetParent(EParentType.ptComputer).CompIndex;
 		}
 
 		public IPermissions RawPermissions => (IPermissions)_permissions.PermissionsDef;
@@ -167,7 +168,7 @@ namespace SelbeLia.Hlp
 				// comment throws here and returns false.
 				if (comm.IndexOf('\n') < 0 && _treeObject != null)
 				{
-					comm = comm + '\n' + _treeObject.GetKKSOrName(EKKSUsing.KKSON, EItemNameFormat.Localized);
+					comm = comm + '\n' + _treeObject.GetKKSOrName(EKKSUsing.kksuseGeneral, EItemNameFormat.infLocalizedName);
 					if (_treeObject.Parent != null)
 						comm = comm + " (" + _treeObject.Parent.DisplayName + ")";
 				}
@@ -207,7 +208,7 @@ namespace SelbeLia.Hlp
 
 				if (comm.IndexOf('\n') < 0 && _treeObject != null)
 				{
-					comm = comm + '\n' + _treeObject.GetKKSOrName(EKKSUsing.KKSON, EItemNameFormat.Localized);
+					comm = comm + '\n' + _treeObject.GetKKSOrName(EKKSUsing.kksuseGeneral, EItemNameFormat.infLocalizedName);
 					if (_treeObject.Parent != null)
 						comm = comm + " (" + _treeObject.Parent.DisplayName + ")";
 				}

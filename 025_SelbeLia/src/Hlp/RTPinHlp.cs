@@ -8,24 +8,9 @@ using AlvaVio.Library.Interop;
 using SelbeLia.Hlp.Pins;
 using SelbeLia.Interfaces;
 using SelbeLiaLib;
-using SelbeLia.Hlp.SupportedFiles;
-using SelbeLia.RT.Hlp;
-using AlvaVio.Library.Security;
-using SelbeLia.TransferableSettingsLib;
-using AlvaVio.Library.Messaging;
-using SelbeLia.LangResources;
-using SelbeLia.RT.ObjectImpl;
-using SelbeLia.Security.LocalSupport;
-using SelbeLia.Hlp.ActiveXScreenLib;
 using SelbeLia.Common;
 using Newtonsoft.Json;
 using SelbeLia.RT;
-using AlvaVio.Library.Interceptions;
-using sm = SelbeLia.ScadaMaster;
-using SelbeLia.SCADAControl;
-using AlarmAckStates = AlvaVio.Library.UiContracts.AlarmAckStates;
-using AlarmState = AlvaVio.Library.UiContracts.AlarmState;
-using AlarmPropertyData = AlvaVio.Library.UiContracts.AlarmPropertyData;
 using IPinInternal = SelbeLia.Interfaces.IPinInternal;
 using IPinDataTransfer = SelbeLia.Interfaces.IPinDataTransfer;
 using IPinDataInfo = SelbeLia.Interfaces.IPinDataInfo;
@@ -37,9 +22,6 @@ using IScanMethod = SelbeLia.Interfaces.IScanMethod;
 
 namespace SelbeLia.Hlp
 {
-    using SelbeLia.Security;
-    using SelbeLia.RT.ResourceLocking;
-    using AlvaVio.Library.UiContracts;
 
     public partial class RTPinHlp : IDisposable, INotifyPropertyChanged
     {
@@ -163,7 +145,7 @@ namespace SelbeLia.Hlp
         /// </summary>
         public ushort ValueTypeCode
         {
-            get { return ((IPin)_pin).ValueType; }
+            get { return (ushort)((IPin)_pin).ValueType; }
         }
 
         /// <summary>
@@ -625,7 +607,7 @@ namespace SelbeLia.Hlp
             // With PT_ADRESSED this pin connects the other one; with any other value the other pin
             // connects this one. Nothing is checked first, so the cast throws if the connecting
             // side lacks IPoutConnect.
-            if (pinType == PinTypes.PT_ADRESSED)
+            if (pinType == PinTypes.PT_PIN)
             {
                 ((IPoutConnect)Pin).Connect(pin.Pin);
             }
@@ -659,7 +641,7 @@ namespace SelbeLia.Hlp
             // relative to the enclosing object or function block.
             CycleHlp cycle = _hostPin.RTCycle;
             string pinName;
-            if (_hostPin.GetParent(EParentType.EPT_ITEM).ObjectType == EObjectType.OT_LIBRARY)
+            if (_hostPin.GetParent(EParentType.ptTreeItem).ObjectType == EObjectType.OT_LIBRARY)
             {
                 // Проверка Shortcut и пользовательской функции
                 if (_hostPin.ObjectType == EObjectType.OT_USRFB || _hostPin.ObjectType == EObjectType.OT_APP)
@@ -690,7 +672,7 @@ namespace SelbeLia.Hlp
                 // The host may be null or not a tree pin; the value is then formatted with a null
                 // pin.
                 ITreePinHlp pin = _hostPin as ITreePinHlp;
-                pin?.SetPinDataMode(EPinDataMode.PDM_SHOW);
+                pin?.SetPinDataMode(EPinDataMode.pdmRequired);
 
                 str = GetValue().GetFormattedValue(pin);
             }
@@ -758,7 +740,7 @@ namespace SelbeLia.Hlp
             // This needs a tree pin as host, or the cast throws. The show mode is set before the
             // value is read.
             ITreePinHlp pin = (ITreePinHlp)_hostPin;
-            pin.SetPinDataMode(EPinDataMode.PDM_SHOW);
+            pin.SetPinDataMode(EPinDataMode.pdmRequired);
 
             PinValue pinValue = GetValue();
 
@@ -922,7 +904,7 @@ namespace SelbeLia.Hlp
                     {
                         lItemID = _hostPin.ID,
                         lIndexInItem = 0,
-                        pt = PinTypes.PT_SOURCE
+                        pt = PinTypes.PT_POUT
                     };
 
                     // The -1 and the single-element arrays make one request per call, so the
@@ -937,7 +919,7 @@ namespace SelbeLia.Hlp
                     {
                         lItemID = _hostPin.ID,
                         lIndexInItem = 0,
-                        pt = PinTypes.PT_SOURCE,
+                        pt = PinTypes.PT_POUT,
                         ItemPinType = EItemPinType.PointValue,
                         StateID = _objectStateId
                     };
@@ -965,7 +947,7 @@ namespace SelbeLia.Hlp
 
                     if (callSendPinSpace)
                     {
-                        _hostPin.Project.ScanManager.ExecuteCommand(EScanManagerCommand.SMC_SENDPINSPACE);
+                        _hostPin.Project.ScanManager.ExecuteCommand(EScanManagerCommand.smcCallSendPinSpaceIfNeed);
                     }
                 }
             }
@@ -993,7 +975,7 @@ namespace SelbeLia.Hlp
                         {
                             lItemID = _hostPin.ID,
                             lIndexInItem = _connectedRemotePinId.Value,
-                            pt = PinTypes.PT_SOURCE
+                            pt = PinTypes.PT_POUT
                         };
 
                         _hostPin.Project.ScanManager.DisconnectForeignSources(-1, new int[] { _sourceID }, new[] { pinId },
@@ -1007,7 +989,7 @@ namespace SelbeLia.Hlp
                         {
                             lItemID = _hostPin.ID,
                             lIndexInItem = 0,
-                            pt = PinTypes.PT_SOURCE,
+                            pt = PinTypes.PT_POUT,
                             ItemPinType = EItemPinType.PointValue,
                             StateID = _objectStateId
                         };

@@ -66,7 +66,7 @@ namespace SelbeLia.Hlp
         /// </summary>
         public ScaleTypeBase[] GetTypes(EScaleType type)
         {
-            if (type == EScaleType.Unit)
+            if (type == EScaleType.ST_UNIT)
                 return new ScaleTypeBase[0];
 
             short endIndex;
@@ -80,16 +80,16 @@ namespace SelbeLia.Hlp
                 {
 
                     // A kind not listed in the switch leaves its slots null in the returned array.
-                    case EScaleType.Discrete:
+                    case EScaleType.ST_DISCR:
                         types[i] = GetDiscreteType(_firstDiscrIndex + i);
                         break;
-                    case EScaleType.Analog:
+                    case EScaleType.ST_INTERVAL:
                         types[i] = GetAnalogType(_firstAnalogIndex + i);
                         break;
-                    case EScaleType.Enum:
+                    case EScaleType.ST_ENUM:
                         types[i] = GetEnumType(_firstEnumIndex + i);
                         break;
-                    case EScaleType.IntervalEnum:
+                    case EScaleType.ST_INTERVALENUM:
                         types[i] = GetIntervalEnumType(_firstIntervalEnumIndex + i);
                         break;
                 }
@@ -110,18 +110,18 @@ namespace SelbeLia.Hlp
                 // item of another kind is added without first clearing that kind.
                 switch (scaleTypeBase.ScaleType)
                 {
-                    case EScaleType.Unit:
+                    case EScaleType.ST_UNIT:
                         break;
-                    case EScaleType.Discrete:
+                    case EScaleType.ST_DISCR:
                         AddDiscreteType((ScaleDiscreteType)scaleTypeBase);
                         break;
-                    case EScaleType.Analog:
+                    case EScaleType.ST_INTERVAL:
                         AddAnalogType((ScaleAnalogType)scaleTypeBase);
                         break;
-                    case EScaleType.Enum:
+                    case EScaleType.ST_ENUM:
                         AddEnumType((ScaleEnumType)scaleTypeBase);
                         break;
-                    case EScaleType.IntervalEnum:
+                    case EScaleType.ST_INTERVALENUM:
                         AddIntervalEnumType((ScaleIntervalEnumType)scaleTypeBase);
                         break;
                 }
@@ -137,10 +137,10 @@ namespace SelbeLia.Hlp
             EScaleType scaleType = scaleTypeBase.ScaleType;
             switch (scaleType)
             {
-                case EScaleType.Discrete:
+                case EScaleType.ST_DISCR:
                     SetDiscreteType((ScaleDiscreteType)scaleTypeBase);
                     break;
-                case EScaleType.Analog:
+                case EScaleType.ST_INTERVAL:
                     SetAnalogType((ScaleAnalogType)scaleTypeBase);
                     break;
                 default:
@@ -168,7 +168,7 @@ namespace SelbeLia.Hlp
             _scale.AddInterval(type.Name, type.ScaleLo, type.ScaleHi, type.ID, type.Digits, type.UnitID);
             short index;
             short endIndex;
-            _scale.GetCount(EScaleType.Analog, out index, out endIndex);
+            _scale.GetCount(EScaleType.ST_INTERVAL, out index, out endIndex);
             _scale.SetValueFormat(index, type.ValueFormat);
             _scale.SetIntervalControl(index, type.MinError, type.MaxError, type.MinWarning, type.MaxWarning, type.Speed, type.ControlDeadband);
         }
@@ -201,10 +201,10 @@ namespace SelbeLia.Hlp
         public ScaleTypeBase[] GetTypes()
         {
             List<ScaleTypeBase> list = new List<ScaleTypeBase>();
-            list.AddRange(GetTypes(EScaleType.Analog));
-            list.AddRange(GetTypes(EScaleType.Discrete));
-            list.AddRange(GetTypes(EScaleType.Enum));
-            list.AddRange(GetTypes(EScaleType.IntervalEnum));
+            list.AddRange(GetTypes(EScaleType.ST_INTERVAL));
+            list.AddRange(GetTypes(EScaleType.ST_DISCR));
+            list.AddRange(GetTypes(EScaleType.ST_ENUM));
+            list.AddRange(GetTypes(EScaleType.ST_INTERVALENUM));
             return list.ToArray();
         }
 
@@ -240,7 +240,7 @@ namespace SelbeLia.Hlp
         public ScaleDiscreteType GetDiscreteType(int index)
         {
             ScaleDiscreteType type = new ScaleDiscreteType();
-            type.ID = _scale.GetIDByIndex((short)index, EScaleType.Discrete);
+            type.ID = _scale.GetIDByIndex((short)index, EScaleType.ST_DISCR);
             _scale.GetDiscrVal((short)index, out type.True, out type.False);
             return type;
         }
@@ -248,7 +248,7 @@ namespace SelbeLia.Hlp
         public ScaleAnalogType GetAnalogType(int index)
         {
             ScaleAnalogType type = new ScaleAnalogType();
-            type.ID = _scale.GetIDByIndex((short)index, EScaleType.Analog);
+            type.ID = _scale.GetIDByIndex((short)index, EScaleType.ST_INTERVAL);
             _scale.GetInterval((short)index, out type.Name, out type.ScaleLo, out type.ScaleHi, out type.Digits, out type.UnitID);
             // Unit name and description stay empty when the unit ID is 0 or its index does not
             // resolve above 0.
@@ -284,7 +284,7 @@ namespace SelbeLia.Hlp
         {
             ScaleIntervalEnumType type = new ScaleIntervalEnumType();
             // The ID read here is overwritten by the ID that GetIntervalEnum returns.
-            type.ID = _scale.GetIDByIndex((short)index, EScaleType.IntervalEnum);
+            type.ID = _scale.GetIDByIndex((short)index, EScaleType.ST_INTERVALENUM);
             object begins;
             object ends;
             object names;

@@ -22,11 +22,11 @@ namespace SelbeLia.Hlp
             {
                 case ValueTypeGroup.Integer:
                 case ValueTypeGroup.Float:
-                    return EScaleType.SecalTypeAnalog;
+                    return EScaleType.ST_INTERVAL;
                 case ValueTypeGroup.Boolean:
-                    return EScaleType.SecalTypeDiscrete;
+                    return EScaleType.ST_DISCR;
             }
-            return EScaleType.SecalTypeOther;
+            return EScaleType.ST_UNDEFINED;
         }
   }
 
@@ -35,7 +35,7 @@ namespace SelbeLia.Hlp
         public string True;
         public string False;
 
-        public override EScaleType ScaleType { get { return EScaleType.SecalTypeDiscrete; } }
+        public override EScaleType ScaleType { get { return EScaleType.ST_DISCR; } }
 
         public override string ToString()
         {
@@ -61,7 +61,7 @@ namespace SelbeLia.Hlp
         public double ControlDeadband;
         public String ValueFormat;
 
-        public override EScaleType ScaleType { get { return EScaleType.SecalTypeAnalog; } }
+        public override EScaleType ScaleType { get { return EScaleType.ST_INTERVAL; } }
 
         public override string ToString()
         {
@@ -75,7 +75,7 @@ namespace SelbeLia.Hlp
         public string[] Names;
         public int[] Values;
 
-        public override EScaleType ScaleType { get { return EScaleType.SecalTypeEnum; } }
+        public override EScaleType ScaleType { get { return EScaleType.ST_ENUM; } }
 
         public override string ToString()
         {
@@ -113,7 +113,7 @@ namespace SelbeLia.Hlp
         /// Interval enumerations report the same enum kind as ScaleEnumType, so ScaleType alone
         /// cannot tell the two apart.
         /// </summary>
-        public override EScaleType ScaleType { get { return EScaleType.SecalTypeEnum; } }
+        public override EScaleType ScaleType { get { return EScaleType.ST_ENUM; } }
 
         public override string ToString()
         {

@@ -12,6 +12,9 @@ using SelbeLia.Network;
 using SelbeLia.RT;
 using SelbeLia.Services;
 using SelbeLiaLib;
+using TARGET_PIN_ID = SelbeLia.Interfaces.TARGET_PIN_ID;
+using TARGET_PIN_ID_STATE = SelbeLia.Interfaces.TARGET_PIN_ID_STATE;
+using TARGET_PIN_DEF = SelbeLia.Interfaces.TARGET_PIN_DEF;
 
 namespace SelbeLia.Hlp
 {
@@ -161,7 +164,7 @@ namespace SelbeLia.Hlp
                 {
                     // Index -1 asks for the total over all computers; any failure is reported as
                     // 0.
-                    return ScanRT.CompDynConnectionsCount[-1];
+                    return ScanRT.get_CompDynConnectionsCount(-1);
                 }
                 catch (Exception e)
                 {
@@ -355,12 +358,12 @@ namespace SelbeLia.Hlp
         /// </summary>
         private void _rtManager_PrepareRuntime(RTManager sender, EPrepareRuntimeState state)
         {
-            if (state == EPrepareRuntimeState.InitializeRuntime)
+            if (state == EPrepareRuntimeState.prsInitRuntime)
             {
                 _redManager = RTManager.Instance.GetService<INetRedundancyManager>();
                 _uaNetClientService = RTManager.Instance.GetService<IUaNetClientService>();
             }
-            else if (state == EPrepareRuntimeState.BeginExecuteRuntime)
+            else if (state == EPrepareRuntimeState.prsStartRuntime)
             {
                 CreateCompProxies();
             }
@@ -383,7 +386,7 @@ namespace SelbeLia.Hlp
             return ScanFBRegister.get_NewID();
         }
 
-        public void ExecuteCommand(EScanManagerCommand command, string param)
+        public void ExecuteCommand(EScanManagerCommand command, string param = null)
         {
             ScanRT.ExecuteCommand(command, param);
         }
@@ -402,7 +405,7 @@ namespace SelbeLia.Hlp
                     continue;
                 }
 
-                var comp = compGroup.First().Value.GetParent(EParentType.Computer) as ComputerHlp;
+                var comp = compGroup.First().Value.GetParent(EParentType.ptComputer) as ComputerHlp;
                 var proxy = comp?.RTComputer.ConnectedProxy;
                 if (proxy == null)
                 {
@@ -417,7 +420,7 @@ namespace SelbeLia.Hlp
                     var commands = compGroup.Select(pair => new RemoteItemCommandDef()
                         {
                             Command = RemoteItemCommand.Read,
-                            TargetID = pair.Value.GetPinIDInItem(PinTypes.OutputPin)
+                            TargetID = pair.Value.GetPinIDInItem(PinTypes.PT_POUT)
                         }).ToArray();
 
                     var values = proxy.ProcessRemoteItemCommands(RemoteItemCommand.Read, commands);
@@ -480,7 +483,7 @@ namespace SelbeLia.Hlp
                                 // Proxy index i follows the position in the project computer list,
                                 // so the engine's CompProxy order must match it.
                                 _compProxies.Add(comps[i],
-                                    new RTComputerHlp(comps[i], ScanRT.CompProxy[i]));
+                                    new RTComputerHlp(comps[i], ScanRT.get_CompProxy(i)));
                             }
                         }                        
                     }

@@ -57,7 +57,7 @@ public class SelbeLiaHlp
     ///     Режим работы прграммы.
     ///     Для веб-страниц и при старте SCADA возвращает - eumDesign.
     /// </summary>
-    private EUserMode _userMode = EUserMode.eumDesign;
+    private EUserMode _userMode = EUserMode.umDesign;
 
     private SelbeLiaHlp(IApplication application)
     {
@@ -139,7 +139,7 @@ public class SelbeLiaHlp
             if (_programmMode == null)
             {
                 _application.get_ProgramMode(out var mode, out _);
-                if (mode == EProgramMode.eumNone)
+                if (mode == EProgramMode.pmNotInitialized)
                     return mode;
                 _programmMode = mode;
             }
@@ -155,25 +155,25 @@ public class SelbeLiaHlp
         get
         {
             _application.get_ProgramMode(out var mode, out _);
-            return mode != EProgramMode.eumNone;
+            return mode != EProgramMode.pmNotInitialized;
         }
     }
 
     /// <summary>
     /// Проверка на ограничение, для проверки возможности работы с компьютерами/каналами
     /// </summary>
-    public bool RestrictionNoComputers => ProgrammMode != EProgramMode.eumFull;
+    public bool RestrictionNoComputers => ProgrammMode != EProgramMode.pmSelbeLia;
 
     public EUserMode UserMode => _userMode;
-    public bool DesignMode => UserMode == EUserMode.eumDesign;
+    public bool DesignMode => UserMode == EUserMode.umDesign;
 
     /// <summary>
     /// eumRunFake and eumStartingPCs are not counted as started, unlike InRuntimeOrPrepareMode,
     /// which excludes eumRunFull instead.
     /// </summary>
-    public bool RuntimeStarted => UserMode == EUserMode.eumRunFull || UserMode == EUserMode.eumRuntime || UserMode == EUserMode.eumHide;
+    public bool RuntimeStarted => UserMode == EUserMode.eumRunFull || UserMode == EUserMode.umRuntime || UserMode == EUserMode.eumHide;
     
-    public bool InRuntimeOrPrepareMode => UserMode == EUserMode.eumRunFake || UserMode == EUserMode.eumStartingPCs || UserMode == EUserMode.eumRuntime || UserMode == EUserMode.eumHide;
+    public bool InRuntimeOrPrepareMode => UserMode == EUserMode.umImitation || UserMode == EUserMode.umPrepareRuntime || UserMode == EUserMode.umRuntime || UserMode == EUserMode.eumHide;
 
     public IProjectHlp RTProject => RTManager.Instance.Project;
 
@@ -183,7 +183,7 @@ public class SelbeLiaHlp
     /// </summary>
     public IntPtr MainWindowHandle => new IntPtr((long)IApplication.MainWindowHandle);
 
-    public IWin32Window MainWindow => Win32Window.FromIntPtr(MainWindowHandle);
+    public IWin32Window MainWindow => AlvaVio.Library.Gui.Win32Window.FromInt32(MainWindowHandle);
 
     public EStartupType StartupType => _application.StartupType;
     public bool IsRuntimeByShortcut => _application.IsRuntimeByShortcut;
@@ -275,7 +275,7 @@ public class SelbeLiaHlp
     {
         try
         {
-            IApplication.CreateProject(EProjectLocation.eprojInFile, fullName, string.Empty, string.Empty, string.Empty);
+            IApplication.CreateProject(EProjectLocation.plFileLocation, fullName, string.Empty, string.Empty, string.Empty);
             // Creating a project makes it current, so the result is read back from CurrentProject
             // rather than returned by the call.
             return IProjectHlp.FromIProject((IProject)(object)IApplication.CurrentProject);
@@ -294,7 +294,7 @@ public class SelbeLiaHlp
         {
             // A temporary project is returned directly by the host and does not replace
             // CurrentProject.
-            object projectIface = IApplication.CreateProjectTemp(EProjectLocation.eprojInFile, fullName, string.Empty, string.Empty, string.Empty);
+            object projectIface = IApplication.CreateProjectTemp(EProjectLocation.plFileLocation, fullName, string.Empty, string.Empty, string.Empty);
             return IProjectHlp.FromIProject((IProject)projectIface);
         }
         catch (Exception ex)
@@ -313,7 +313,7 @@ public class SelbeLiaHlp
     {
         try
         {
-            _application.OpenProject(EProjectLocation.eprojInFile, fullName, string.Empty, toRuntime, string.Empty, string.Empty, false);
+            _application.OpenProject(EProjectLocation.plFileLocation, fullName, string.Empty, toRuntime, string.Empty, string.Empty, false);
             return IProjectHlp.FromIProject((IProject)(object)_application.CurrentProject);
         }
         catch (Exception ex)
@@ -327,7 +327,7 @@ public class SelbeLiaHlp
     {
         try
         {
-            object projectIface = _application.OpenProjectTemp(EProjectLocation.eprojInFile, fullName, string.Empty, false, string.Empty, string.Empty, false);
+            object projectIface = _application.OpenProjectTemp(EProjectLocation.plFileLocation, fullName, string.Empty, false, string.Empty, string.Empty, false);
             return IProjectHlp.FromIProject((IProject)projectIface);
         }
         catch (Exception ex)

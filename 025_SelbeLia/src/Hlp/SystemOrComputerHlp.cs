@@ -3,7 +3,6 @@ using SelbeLia.Common;
 using SelbeLia.Config;
 using SelbeLia.Config.Project;
 using SelbeLia.Documents;
-using SelbeLia.Hierarchy;
 using SelbeLia.Hlp.Settings;
 using SelbeLia.RT.DocumentOperationsService;
 using SelbeLia.RT.ObjectCall.Persist;

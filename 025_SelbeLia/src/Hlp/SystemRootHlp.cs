@@ -5,7 +5,6 @@ using SelbeLia.Common;
 using SelbeLia.Config;
 using SelbeLia.Config.Project;
 using SelbeLia.Documents;
-using SelbeLia.Hierarchy;
 using SelbeLia.Hlp.Events;
 using SelbeLia.Hlp.Settings;
 using SelbeLia.RT.DocumentOperationsService;
@@ -178,7 +177,7 @@ namespace SelbeLia.Hlp
 					// notifications do not overwrite existing ones.
 					if (!Directory.Exists(path))
 					{
-						TrendService.CreateDefaultDocument(new AttributeImpl(this, EDocType.EDocType_JOURNAL, type.lPropID,
+						TrendService.CreateDefaultDocument(new AttributeImpl(this, EDocType.dtJournal, type.lPropID,
 							type.bstrName, path).AttributeHlp, new DocumentOperationSettings());
 					}
 				}

@@ -58,9 +58,9 @@ namespace SelbeLia.Hlp
         /// </summary>
         public void Initialize()
         {
-            Add(1, "Смена 1", new DateTime(2000, 1, 1, 8, 0, 0), new DateTime(2000, 1, 1, 16, 0, 0), DaysOfWeek.AllDays);
-            Add(2, "Смена 2", new DateTime(2000, 1, 1, 16, 0, 0), new DateTime(2000, 1, 1, 0, 0, 0), DaysOfWeek.AllDays);
-            Add(3, "Смена 3", new DateTime(2000, 1, 1, 0, 0, 0), new DateTime(2000, 1, 1, 8, 0, 0), DaysOfWeek.AllDays);
+            Add(1, "Смена 1", new DateTime(2000, 1, 1, 8, 0, 0), new DateTime(2000, 1, 1, 16, 0, 0), DaysOfWeek.All);
+            Add(2, "Смена 2", new DateTime(2000, 1, 1, 16, 0, 0), new DateTime(2000, 1, 1, 0, 0, 0), DaysOfWeek.All);
+            Add(3, "Смена 3", new DateTime(2000, 1, 1, 0, 0, 0), new DateTime(2000, 1, 1, 8, 0, 0), DaysOfWeek.All);
             Save();
         }
 
@@ -306,7 +306,7 @@ namespace SelbeLia.Hlp
                 {
                     var utcNow = DateTime.Now;
                     if (_daysOfWeek == DaysOfWeek.None) return false;
-                    if (_daysOfWeek != DaysOfWeek.AllDays)
+                    if (_daysOfWeek != DaysOfWeek.All)
                     {
                         var currDayOfWeek = DaysOfWeekHlp.ConvertDayOfWeek(utcNow.DayOfWeek);
                         if ((_daysOfWeek & currDayOfWeek) == DaysOfWeek.None) return false;

@@ -4,7 +4,7 @@ using AlvaVio.Library.Interop.WinAPI;
 using SelbeLia.Common;
 using SelbeLia.Hlp;
 using SelbeLia.Hlp.Archive;
-using SelbeLia.Hlp.OperatorsHlp;
+using static SelbeLia.Hlp.OperatorsHlp;
 using SelbeLia.Resources;
 
 namespace SelbeLia.Interfaces

@@ -21,6 +21,8 @@ namespace SelbeLia.Interfaces
         // окно с другим (есть ли такой параметр)
         ctNewWindow = 0x0040,
         // Это значение нужно состыковать с CallType в таблице атрибутов.
-        ctUseDefault = 0x0080
+        ctUseDefault = 0x0080,
+        ctParams = 0x0100,
+        ctNotAKK = 0x0200
     }
 }

@@ -62,11 +62,31 @@ namespace SelbeLia.Interfaces
         PT_EVENT = 5,
         PT_PARSER = 6,
         PT_NOTHING = 7,
+        /// <summary>
+        /// An item that is read and written both ways (no native code of its own).
+        /// </summary>
+        InputOutput = 8,
+
+        // Other names the callers use for the same codes.
+        Pin = PT_PIN,
+        In = PT_PIN,
+        Input = PT_PIN,
+        vt_input = PT_PIN,
+        vt_native_input = PT_PIN,
+        Pout = PT_POUT,
+        Out = PT_POUT,
+        Output = PT_POUT,
+        DG_Output = PT_POUT,
+        vt_output = PT_POUT,
+        vt_native_output = PT_POUT,
+        vt_combined = PT_GROUP,
+        vt_native_inout = InputOutput,
     }
 
     [Flags]
     public enum ReceiveValueFlags : uint
     {
+        None = 0,
         /// <summary>
         /// Single bits that may be combined; the composite values below are unions of these bits.
         /// </summary>
@@ -81,6 +101,10 @@ namespace SelbeLia.Interfaces
         rvfNotFireEvents = 256,
         rvfNotCallPinReceive = 512,
         rfIgnoreChangedOnlyOnValueChange = 1024,
+        /// <summary>
+        /// The value's time is local time, not UTC.
+        /// </summary>
+        rvfLocalTime = 2048,
         /// <summary>
         /// Equals 3, the union of rvfNotSource and rvfNotCheckEnable.
         /// </summary>

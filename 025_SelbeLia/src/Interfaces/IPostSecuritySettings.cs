@@ -1,4 +1,4 @@
-using SelbeLia.Hlp.PostsHlp;
+using static SelbeLia.Hlp.PostsHlp;
 using System;
 
 namespace SelbeLia.Interfaces

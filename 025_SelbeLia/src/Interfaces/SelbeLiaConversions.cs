@@ -3,11 +3,11 @@ using SelbeLiaLib;
 
 namespace SelbeLia.Interfaces
 {
-    public class SelbeLiaConversions
+    public static class SelbeLiaConversions
     {
         //	Represents the number of 100-nanosecond intervals 
         //	that have elapsed since 12:00 midnight, January 1, 1601
-        public static DateTime FILETIMEToDateTimeUtc(_FILETIME ftTime)
+        public static DateTime FILETIMEToDateTimeUtc(this _FILETIME ftTime)
         {
             Int64 longTick = ((((Int64)ftTime.dwHighDateTime) << 32) + (Int64)ftTime.dwLowDateTime);
 

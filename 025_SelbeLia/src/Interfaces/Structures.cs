@@ -1,5 +1,5 @@
 using System;
-using AlvaVio.Library.Interop;
+using WinAPI = AlvaVio.Library.Interop.WinAPI;
 
 
 #region Disable StyleChecker for this file

@@ -33,7 +33,7 @@ namespace SelbeLia.Interfaces
                 StateID = stateId, 
                 lItemID = id.ItemID,
                 lIndexInItem = id.IndexInItem,
-                ItemPinType = id.ItemPinType,
+                ItemPinType = (EItemPinType)id.ItemPinType,
                 pt = id.PinType	
             };
         }

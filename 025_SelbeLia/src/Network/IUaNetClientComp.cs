@@ -1,5 +1,3 @@
-using AlvaVio.Library.Serialization;
-using SelbeLia.Enums;
 using SelbeLia.Hlp;
 using SelbeLia.Interfaces;
 using System;

@@ -1,9 +1,7 @@
 using AlvaVio.Library;
-using SelbeLia.Enums;
 using SelbeLia.Hlp;
 using SelbeLia.Interfaces;
 using SelbeLia.RT;
-using SelbeLia.Scripting;
 
 
 namespace SelbeLia.Network

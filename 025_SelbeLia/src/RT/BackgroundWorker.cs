@@ -4,8 +4,6 @@ using System.Linq;
 using System.Threading;
 using AlvaVio.Library;
 using SelbeLia.Common.Logging;
-using SelbeLia.Common.Threading;
-using SelbeLia.Exceptions;
 using SelbeLia.Logging;
 using Exception = System.Exception;
 

@@ -15,15 +15,15 @@ namespace SelbeLia.RT
         {
             switch (state)
             {
-                case EPrepareRuntimeState.prsPrepareStarted:
+                case EPrepareRuntimeState.prsInitRuntime:
                     // Must run at the first stage, because cycles cannot be added after
                     // RTCycles.Start at the runtime-mode stage.
                     CreateDataArchiveCycle();
                     break;
-                case EPrepareRuntimeState.prsBeforeArcInit:
+                case EPrepareRuntimeState.prsAfterSetConnections:
                     AddStatisticAgent();
                     break;
-                case EPrepareRuntimeState.prsRuntimeMode:
+                case EPrepareRuntimeState.prsStartRuntime:
                     AddComStatistic();
                     break;
             }

@@ -334,14 +334,14 @@ namespace SelbeLia.RT
         {
             switch (state)
             {
-                case ERollbackRuntimeState.rrsBeforeStop:
+                case ERollbackRuntimeState.rrsBeforeStopThreads:
                     _rtCycles.Stop();
                     _project.DisposeAlarmManager();
                     break;
-                case ERollbackRuntimeState.rrsStart:
+                case ERollbackRuntimeState.rrsStopRuntime:
                     _stoppingRuntime = true;
                     break;
-                case ERollbackRuntimeState.rrsAfterDone:
+                case ERollbackRuntimeState.rrsDoneRuntime:
                     _project.GetService<IDBDriversService>().ClearCache();
                     break;
             }
@@ -355,7 +355,7 @@ namespace SelbeLia.RT
         /// </summary>
         public void OnPrepareRuntime(EPrepareRuntimeState state)
         {
-            if (state == EPrepareRuntimeState.prsPrepareStarted)
+            if (state == EPrepareRuntimeState.prsInitRuntime)
             {
                 _scanManager = new ScanManagerHlp(_project.Project.ScanManager, this);
                 LogManager.ToRuntime(_project);
@@ -368,16 +368,16 @@ namespace SelbeLia.RT
             
             switch (state)
             {
-                case EPrepareRuntimeState.prsPrepareStarted:
+                case EPrepareRuntimeState.prsInitRuntime:
                     _localeId = _project.Scale.RTLocaleId;
                     break;
-                case EPrepareRuntimeState.prsBeforeArcInit:
+                case EPrepareRuntimeState.prsAfterSetConnections:
                     _project.CreateAlarmManager();
                     break;
                 case EPrepareRuntimeState.prsBeforeStart:
                     PrepareDocActions();
                     break;
-                case EPrepareRuntimeState.prsRuntimeMode:
+                case EPrepareRuntimeState.prsStartRuntime:
                     _rtCycles.Start();
                     break;
             }
@@ -436,13 +436,13 @@ namespace SelbeLia.RT
         {
             switch (eventType)
             {
-                case ERuntimeEventType.reOperatorChanged:
+                case ERuntimeEventType.retAfterLogin:
                     OnOperatorChanged();
                     break;
-                case ERuntimeEventType.reLogout:
+                case ERuntimeEventType.retBeforeLogout:
                     OnOperatorLogout();
                     break;
-                case ERuntimeEventType.reAfterLogout:
+                case ERuntimeEventType.retAfterLogout:
                     OnOperatorAfterLogout();
                     break;
             }

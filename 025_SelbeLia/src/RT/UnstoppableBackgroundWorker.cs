@@ -1,4 +1,3 @@
-using SelbeLia.Exceptions;
 
 namespace SelbeLia.RT
 {

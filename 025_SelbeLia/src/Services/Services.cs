@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using SelbeLia.Hlp;
 using SelbeLia.Hlp.Controllers;
-using SelbeLia.Hlp.OperatorsHlp;
+using static SelbeLia.Hlp.OperatorsHlp;
 using SelbeLia.Interfaces;
 using SelbeLiaLib;
 using SelbeLia.RT;

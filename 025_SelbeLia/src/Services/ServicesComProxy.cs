@@ -4,6 +4,7 @@ using AlvaVio.Library;
 using SelbeLia.Hlp;
 using SelbeLia.Interfaces;
 using SelbeLia.Services.ObjectFactory;
+using SelbeLiaLib;
 using Type = System.Type;
 
 namespace SelbeLia.Services

@@ -13,6 +13,11 @@ namespace AlvaVio.Library.Extensions.Simple
             return obj == null;
         }
 
+        public static bool NotNull<T>(this T obj) where T : class
+        {
+            return obj != null;
+        }
+
         /// <summary>
         /// length items of the array starting at index start.
         /// </summary>

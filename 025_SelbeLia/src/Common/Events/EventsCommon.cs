@@ -210,6 +210,7 @@ namespace SelbeLia.Hlp.Events
     /// </summary>
     Normal = 0,
     ReadFromChangesTable = 1,
+    ReadByEventTime = 3,
     ReadByLastChangeTime = 2
   }
 

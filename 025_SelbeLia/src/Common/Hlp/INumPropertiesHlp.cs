@@ -56,7 +56,7 @@ namespace SelbeLia.Common.Hlp
         /// <param name="inherated">Получить унаследованное значение свойства.</param>
         /// <param name="defaultValue">Возвращаемое значение, если свойство было не определенно.</param>
         /// <returns>Значение свойства.</returns>
-        public object GetProperty(CatID catID, int propID, bool inherated, object defaultValue)
+        public object GetProperty(CatID catID, int propID, bool inherated = true, object defaultValue = null)
         {
             object value = null;
 
@@ -75,7 +75,7 @@ namespace SelbeLia.Common.Hlp
             return (value ?? defaultValue);
         }
 
-        public T GetProperty<T>(CatID catID, int propID, bool inherated, T defaultValue)
+        public T GetProperty<T>(CatID catID, int propID, bool inherated = true, T defaultValue = default(T))
         {
             // defaultValue is boxed and substituted before conversion, so it goes through the same
             // ConversionUtils path as a stored value.
@@ -132,7 +132,7 @@ namespace SelbeLia.Common.Hlp
         /// <param name="inherated">Получить унаследованное значение свойства.</param>
         /// <param name="defaultValue">Возвращаемое значение, если свойство было не определенно.</param>
         /// <returns>Значение свойства.</returns>
-        public int GetIntProperty(CatID catID, int propID, bool inherated, int defaultValue)
+        public int GetIntProperty(CatID catID, int propID, bool inherated = true, int defaultValue = 0)
         {
             return GetProperty<int>(catID, propID, inherated, defaultValue);
         }
@@ -145,7 +145,7 @@ namespace SelbeLia.Common.Hlp
         /// <param name="inherated">Получить унаследованное значение свойства.</param>
         /// <param name="defaultValue">Возвращаемое значение, если свойство было не определенно.</param>
         /// <returns>Значение свойства.</returns>
-        public bool GetBoolProperty(CatID catID, int propID, bool inherated, bool defaultValue)
+        public bool GetBoolProperty(CatID catID, int propID, bool inherated = true, bool defaultValue = false)
         {
             return GetProperty<bool>(catID, propID, inherated, defaultValue);
         }
@@ -158,7 +158,7 @@ namespace SelbeLia.Common.Hlp
         /// <param name="inherated">Получить унаследованное значение свойства.</param>
         /// <param name="defaultValue">Возвращаемое значение, если свойство было не определенно.</param>
         /// <returns>Значение свойства.</returns>
-        public double GetDoubleProperty(CatID catID, int propID, bool inherated, double defaultValue)
+        public double GetDoubleProperty(CatID catID, int propID, bool inherated = true, double defaultValue = 0)
         {
             return (double)GetProperty<double>(catID, propID, inherated, defaultValue);
         }
@@ -171,7 +171,7 @@ namespace SelbeLia.Common.Hlp
         /// <param name="inherated">Получить унаследованное значение свойства.</param>
         /// <param name="defaultValue">Возвращаемое значение, если свойство было не определенно.</param>
         /// <returns>Значение свойства.</returns>
-        public string GetStringProperty(CatID catID, int propID, bool inherated, string defaultValue)
+        public string GetStringProperty(CatID catID, int propID, bool inherated = true, string defaultValue = null)
         {
             return GetProperty<string>(catID, propID, inherated, defaultValue);
         }
@@ -222,10 +222,17 @@ namespace SelbeLia.Common.Hlp
         /// <param name="catID">Номер категории.</param>
         /// <param name="propID">Номер свойства.</param>
         /// <returns>Значение свойства.</returns>
-        public T GetObjectProperty<T>(CatID catID, int propID, bool inherated, bool createNew) where T : class, new()
+        /// <summary>
+        /// A missing object throws with throwIfDoesntExist, and is created only when both
+        /// createNew and addIfDoesntExist allow it (callers name either pair).
+        /// </summary>
+        public T GetObjectProperty<T>(CatID catID, int propID, bool inherated = false, bool createNew = true,
+            bool throwIfDoesntExist = false, bool addIfDoesntExist = true) where T : class, new()
         {
             var str = GetStringProperty(catID, propID, inherated, null);
-            return CreateObjectFromString<T>(str, createNew);
+            if (throwIfDoesntExist && string.IsNullOrEmpty(str))
+                throw new InvalidOperationException(string.Format("Свойство {0}.{1} не задано", catID, propID));
+            return CreateObjectFromString<T>(str, createNew && addIfDoesntExist);
         }
 
         /// <summary>

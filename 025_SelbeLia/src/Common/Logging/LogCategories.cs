@@ -157,5 +157,37 @@ namespace SelbeLia.Common.Logging
     /// </summary>
     [DefaultValue(true)]
     UaNetClient = 30,
+    [DefaultValue(true)]
+    DP = 31,
+    [DefaultValue(true)]
+    CLEANUP = 32,
+    [DefaultValue(true)]
+    NetClient = 33,
+    [DefaultValue(true)]
+    DataServer = 34,
+    [DefaultValue(true)]
+    SubscribeItems = 35,
+    [DefaultValue(true)]
+    Archive = 36,
+    [DefaultValue(true)]
+    Transport = 37,
+    [DefaultValue(true)]
+    Traffic = 38,
+    [DefaultValue(true)]
+    Communication = 39,
+    [DefaultValue(true)]
+    Connection = 40,
+    [DefaultValue(true)]
+    Controllers = 41,
+    [DefaultValue(true)]
+    RT = 42,
+    [DefaultValue(true)]
+    Serials = 43,
+    [DefaultValue(true)]
+    Hardware = 44,
+    [DefaultValue(true)]
+    Driver = 45,
+    [DefaultValue(true)]
+    Stream = 46,
   }
 }

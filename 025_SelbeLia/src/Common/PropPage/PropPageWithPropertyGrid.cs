@@ -109,7 +109,7 @@ namespace SelbeLia.Common.PropPage
     {
         private IDesignerFilter GetDesignerFilter(IComponent component)
         {
-            DesignerAttribute da = (DesignerAttribute)Attribute.GetCustomAttribute(
+            DesignerAttribute da = (DesignerAttribute)System.Attribute.GetCustomAttribute(
                 component.GetType(), typeof(DesignerAttribute));
             
             if (da == null)

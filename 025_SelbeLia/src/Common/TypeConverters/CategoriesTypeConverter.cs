@@ -50,7 +50,7 @@ namespace SelbeLia.Common.TypeConverters
         {
             try
             {
-                return Hlp.SelbeLiaHlp.Instance.CurrentProject.SystemTreeRootItem.GetCategory(ID).Name;
+                return SelbeLia.Hlp.SelbeLiaHlp.Instance.CurrentProject.SystemTreeRootItem.GetCategory(ID).Name;
             }
             catch
             {
@@ -62,9 +62,9 @@ namespace SelbeLia.Common.TypeConverters
         /// <summary>
         /// Unlike IdToString, failures here propagate to the caller.
         /// </summary>
-        public static Hlp.Events.IAlarmCategoryHlp IdToCategory(int ID)
+        public static SelbeLia.Hlp.Events.IAlarmCategoryHlp IdToCategory(int ID)
         {
-            return Hlp.SelbeLiaHlp.Instance.CurrentProject.SystemTreeRootItem.GetCategory(ID);
+            return SelbeLia.Hlp.SelbeLiaHlp.Instance.CurrentProject.SystemTreeRootItem.GetCategory(ID);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace SelbeLia.Common.TypeConverters
         {
             // Parsing goes through the value's text so an integer or a name both work; a null
             // value throws NullReferenceException.
-            Hlp.Pins.OpcQualityBits res = (Hlp.Pins.OpcQualityBits)Enum.Parse(typeof(Hlp.Pins.OpcQualityBits), value.ToString());
+            SelbeLia.Hlp.Pins.OpcQualityBits res = (SelbeLia.Hlp.Pins.OpcQualityBits)Enum.Parse(typeof(SelbeLia.Hlp.Pins.OpcQualityBits), value.ToString());
             return base.ConvertTo(context, culture, res, typeof(string));
         }
     }

@@ -7,7 +7,6 @@ using System.Text;
 using FB;
 using AlvaVio.Library;
 using AlvaVio.Library.Interop;
-using AlvaVio.Library.Interop.InP;
 using AlvaVio.Library.Interop.WinAPI;
 using SelbeLia.Common.PropPage;
 using SelbeLia.Config;

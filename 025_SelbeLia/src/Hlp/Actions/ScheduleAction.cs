@@ -71,7 +71,7 @@ namespace SelbeLia.Hlp.Actions
                 _schedule.GetAction(i, out target, out action, out param, out repeat, out date);
 
                 // An action name that is not recognised becomes ActionType.None.
-                return new ScheduleActionHlp(ActionHlp.GetActionFromName(action), target, param, 0, repeat, date);
+                return new ScheduleActionHlp(ActionHlp.GetActionFromName(action), target, param, 0, (ActionRepeatType)repeat, date);
             }
             // Setting one item rewrites the whole schedule through Actions; an index out of range
             // throws before anything is removed.
@@ -85,7 +85,7 @@ namespace SelbeLia.Hlp.Actions
 
         public void Add(ScheduleActionHlp actionHlp)
         {
-            _schedule.Add(actionHlp.Target, ActionHlp.GetNameForAction(actionHlp.ActionType), actionHlp.Param, actionHlp.Repeat, actionHlp.Date);
+            _schedule.Add(actionHlp.Target, ActionHlp.GetNameForAction(actionHlp.ActionType), actionHlp.Param, (RepeatType)actionHlp.Repeat, actionHlp.Date);
         }
 
         public void RemoveAll()

@@ -468,7 +468,7 @@ namespace SelbeLia.Hlp.Archive
                 set { throw new NotImplementedException(); }
             }
 
-            public SelbeLiaLib.Attribute MasterLogicDocument
+            public SelbeLiaLib.IAttribute MasterLogicDocument
             {
                 get { throw new NotImplementedException(); }
             }

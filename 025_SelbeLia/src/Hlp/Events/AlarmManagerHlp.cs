@@ -7,15 +7,12 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using SelbeLia.Common.Events;
 using SelbeLia.Common;
-using SelbeLia.Hlp.Interop;
 using SelbeLia.Interfaces;
 using IAlarmServer = SelbeLia.Interfaces.IAlarmServer;
 using AlvaVio.Library;
 using AlvaVio.Library.Interop;
 using AlvaVio.Library.Interop.WinAPI;
 using _IArchiveChangeEvents = SelbeLia.Interfaces._IArchiveChangeEvents;
-using _IArchiveChangeEvents_OnRecordsChangeEventHandler = SelbeLia.Interfaces._IArchiveChangeEvents_OnRecordsChangeEventHandler;
-using _IArchiveChangeEvents_OnSystemConditionEventHandler = SelbeLia.Interfaces._IArchiveChangeEvents_OnSystemConditionEventHandler;
 using EVENT_INTERNAL = SelbeLia.Interfaces.EVENT_INTERNAL;
 
 namespace SelbeLia.Hlp.Events

@@ -2,7 +2,6 @@ using SelbeLia.Common;
 using SelbeLia.Common.Events;
 using SelbeLiaLib;
 using AlvaVio.Library;
-using AlvaVio.Library.Prop;
 using IEventArchive = SelbeLia.Interfaces.IEventArchive;
 
 namespace SelbeLia.Hlp.Events

@@ -111,7 +111,7 @@ namespace SelbeLia.Hlp.Events
 
 	    public EventData.EventDataFlags IgnoreMessagesWithFlags;
 
-	    public static EventFilter New(EventFilterData f, ITreeItemHlp currentItem)
+	    public static EventFilter New(EventFilterData f, ITreeItemHlp currentItem = null)
 	    {
 	        var result = new EventFilter();
 	        result.Init(f, currentItem);

@@ -476,7 +476,7 @@ namespace SelbeLia.Hlp.Events
         [DisplayName("Дочерние объекты")]
         [Description("Включать в фильтр сообщения дочерних объектов")]
         [Category("Фильтр")]
-        [TypeConverter(typeof(LocalizedBoolConverter))]
+        [TypeConverter(typeof(LocalizedBoolYesNoTypeConverter))]
         public bool ChildObjects
         {
             get
@@ -501,7 +501,7 @@ namespace SelbeLia.Hlp.Events
         [DisplayName("Только актуальные")]
         [Description("Фильтр только актуальных сообщений")]
         [Category("Фильтр")]
-        [TypeConverter(typeof(LocalizedBoolConverter))]
+        [TypeConverter(typeof(LocalizedBoolYesNoTypeConverter))]
         public bool OnlyActual
         {
             get
@@ -526,7 +526,7 @@ namespace SelbeLia.Hlp.Events
         [DisplayName("Только неквитированные")]
         [Description("Фильтр только неквитированных сообщений")]
         [Category("Фильтр")]
-        [TypeConverter(typeof(LocalizedBoolConverter))]
+        [TypeConverter(typeof(LocalizedBoolYesNoTypeConverter))]
         public bool OnlyNotAcked
         {
             get
@@ -551,7 +551,7 @@ namespace SelbeLia.Hlp.Events
         [DisplayName("Только активные или неквитированные")]
         [Description("Фильтр только активных или неквитированных сообщений")]
         [Category("Фильтр")]
-        [TypeConverter(typeof(LocalizedBoolConverter))]
+        [TypeConverter(typeof(LocalizedBoolYesNoTypeConverter))]
         public bool OnlyActualOrNotAcked
         {
             get
@@ -577,7 +577,7 @@ namespace SelbeLia.Hlp.Events
         [DisplayName("Только компьютер объекта")]
         [Description("Фильтр только компьютера объекта, подобъекты других компьютеров не включаются в фильтр")]
         [Category("Фильтр")]
-        [TypeConverter(typeof(LocalizedBoolConverter))]
+        [TypeConverter(typeof(LocalizedBoolYesNoTypeConverter))]
         public bool OnlyObjectComp
         {
             get
@@ -1306,7 +1306,7 @@ namespace SelbeLia.Hlp.Events
         [DisplayName("Показывать сообщения текущего объекта")]
         [Description("Всегда показывать сообщения текущего объекта")]
         [Category("Фильтр")]
-        [TypeConverter(typeof(LocalizedBoolConverter))]
+        [TypeConverter(typeof(LocalizedBoolYesNoTypeConverter))]
         public bool AlwaysIncludeCurrentObject
         {
             get
@@ -1369,7 +1369,7 @@ namespace SelbeLia.Hlp.Events
         [DisplayName("Показывать сообщения текущего объекта")]
         [Description("Всегда показывать сообщения текущего объекта")]
         [Category("Фильтр")]
-        [TypeConverter(typeof(LocalizedBoolConverter))]
+        [TypeConverter(typeof(LocalizedBoolYesNoTypeConverter))]
         public bool AllProject
         {
             get
@@ -1395,7 +1395,7 @@ namespace SelbeLia.Hlp.Events
         [DisplayName("Включать подобъекты текущего объекта")]
         [Description("Включать подобъекты текущего объекта в фильтр")]
         [Category("Фильтр")]
-        [TypeConverter(typeof(LocalizedBoolConverter))]
+        [TypeConverter(typeof(LocalizedBoolYesNoTypeConverter))]
         public bool AlwaysIncludeCurrentSubObjects
         {
             get { return this._alwaysIncludeCurrentSubObjects; }

@@ -37,6 +37,15 @@ namespace SelbeLia.Hlp.Pins
   public enum MSQualityBits : ushort
   {
     /// <summary>
+    /// Ни одного флага.
+    /// </summary>
+    MSBitsZero = 0,
+    /// <summary>
+    /// The interval index is kept in the high word of the quality code, outside these bits, so
+    /// no bit of the low word marks it.
+    /// </summary>
+    IntervalIndexForAllTypes = 0,
+    /// <summary>
     /// Максимальная скорость изменения
     /// </summary>
     [MyDisplayName("Максимальная скорость изменения")]
@@ -193,6 +202,7 @@ namespace SelbeLia.Hlp
   [Flags]
   public enum NavigateItemsFlags
   {
+    None = 0,
     /// <summary>
     /// Искать только на локальном компьютере
     /// </summary>

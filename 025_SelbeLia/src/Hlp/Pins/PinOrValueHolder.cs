@@ -1,5 +1,6 @@
 using System;
 using AlvaVio.Library;
+using SelbeLiaLib;
 
 namespace SelbeLia.Hlp.Pins
 {

@@ -713,7 +713,7 @@ namespace SelbeLia.Hlp.ProjectContent
 
                     switch (attr.Type)
                     {
-                        case SelbeLiaLib.EDocType.Trend:
+                        case SelbeLiaLib.EDocType.dtTrend:
                         case SelbeLiaLib.EDocType.TrendExt:
                             // Existence is checked on DocFile as given, so it must be a full or
                             // current-directory-relative path.
@@ -725,7 +725,7 @@ namespace SelbeLia.Hlp.ProjectContent
 
                             break;
 
-                        case SelbeLiaLib.EDocType.Mrt:
+                        case SelbeLiaLib.EDocType.dtReport:
                             if (Directory.Exists(docName))
                             {
                                 // Файлы не кэшируем, т.к. отчеты зачастую будут отключаться.

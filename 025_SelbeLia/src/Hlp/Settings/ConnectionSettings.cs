@@ -251,6 +251,24 @@ namespace SelbeLia.Hlp.Settings
             set { _usedNetworkAddresses = value; }
         }
 
+        private double _reportServiceTimeout = 60;
+
+        /// <summary> Таймаут сохранения отчета службой отчетов, секунд </summary>
+        public double ReportServiceTimeout
+        {
+            get { return _reportServiceTimeout; }
+            set { _reportServiceTimeout = value; }
+        }
+
+        private int _reportServiceRetryCount = 3;
+
+        /// <summary> Количество попыток сохранения отчета </summary>
+        public int ReportServiceRetryCount
+        {
+            get { return _reportServiceRetryCount; }
+            set { _reportServiceRetryCount = value; }
+        }
+
         private int _tcpChannelPort = 0;
 
         /// <summary> Порт TCP канала. По умолчанию 3675</summary>

@@ -57,13 +57,13 @@ namespace SelbeLia.Hlp.Settings
                     return HotRestartElement.FBPin;
                 case EObjectType.OT_PinBout:
                     return HotRestartElement.FBPout;
-                case EObjectType.OT_Value:
+                case EObjectType.otValue:
                     return HotRestartElement.Value;
                 case EObjectType.OT_Pip:
                     return HotRestartElement.Command;
-                case EObjectType.OT_Parser:
+                case EObjectType.otParser:
                     return HotRestartElement.Parser;
-                case EObjectType.OT_Event:
+                case EObjectType.otEvent:
                     return HotRestartElement.Event;
                 case EObjectType.OT_MainPID:
                 case EObjectType.OT_PIDBlock:

@@ -7,7 +7,7 @@ using SelbeLia.Hlp;
 using SelbeLia.RT.ReportingService.RequestProcessor;
 using SelbeLia.Services;
 using SelbeLiaLib;
-using Attribute = SelbeLiaLib.Attribute;
+using Attribute = SelbeLiaLib.IAttribute;
 using StartSaveResponse = SelbeLia.RT.ReportingService.RequestProcessor.StartSaveResponse;
 
 namespace SelbeLia.RT.DocumentOperationsService
@@ -177,7 +177,7 @@ namespace SelbeLia.RT.DocumentOperationsService
 
         private void Instance_RollbackRuntime(RTManager sender, ERollbackRuntimeState state)
         {
-            if ( state == ERollbackRuntimeState.RRS_DONE )
+            if ( state == ERollbackRuntimeState.rrsDoneRuntime )
             {
                 RTManager.Instance.RollbackRuntime -= Instance_RollbackRuntime;
 

@@ -6,6 +6,7 @@ using SelbeLia.Hlp;
 using SelbeLia.Hlp.Pins;
 using SelbeLia.Interfaces;
 using SelbeLiaLib;
+using IPinDataTransfer = SelbeLia.Interfaces.IPinDataTransfer;
 
 namespace SelbeLia.RT.PinImpl
 {
@@ -80,7 +81,7 @@ namespace SelbeLia.RT.PinImpl
 
         public override PinTypes Type
         {
-            get { return PinTypes.Input; }
+            get { return PinTypes.PT_PIN; }
         }
 
         protected override void OnReceiveValue(PinValue value, bool valueChanged, ReceiveValueFlags flags)
@@ -118,7 +119,7 @@ namespace SelbeLia.RT.PinImpl
         protected override void CorrectQuality(object value, ref PinQuality quality)
         {
             // Limit bits mean nothing for non-numeric, non-boolean types, so they are cleared.
-            if (ValueTypeGroup != ValueTypeGroup.Numeric &&
+            if (ValueTypeGroup != ValueTypeGroup.Integer && ValueTypeGroup != ValueTypeGroup.Float &&
                 ValueTypeGroup != ValueTypeGroup.Boolean)
                 quality.MSLimitsBits = MSQualityBits.MSBitsZero;
             // An interval index the current type cannot take is reset to 0.

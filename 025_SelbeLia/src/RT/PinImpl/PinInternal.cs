@@ -6,6 +6,8 @@ using SelbeLia.Hlp;
 using SelbeLia.Hlp.Pins;
 using SelbeLia.Interfaces;
 using SelbeLiaLib;
+using IPinDataTransfer = SelbeLia.Interfaces.IPinDataTransfer;
+using IPinDataInfo = SelbeLia.Interfaces.IPinDataInfo;
 
 namespace SelbeLia.RT.PinImpl
 {
@@ -76,7 +78,7 @@ namespace SelbeLia.RT.PinImpl
 
 		public override PinTypes Type
 		{
-			get { return PinTypes.Input; }
+			get { return PinTypes.PT_PIN; }
 		}
 
 		/// <summary>
@@ -127,7 +129,7 @@ namespace SelbeLia.RT.PinImpl
 
 		protected override void CorrectQuality(object value, ref PinQuality quality)
 		{
-            if (ValueTypeGroup != ValueTypeGroup.Numeric &&
+            if (ValueTypeGroup != ValueTypeGroup.Integer && ValueTypeGroup != ValueTypeGroup.Float &&
 				ValueTypeGroup != ValueTypeGroup.Boolean)
 				quality.MSLimitsBits = MSQualityBits.MSBitsZero;
 			if (quality.IntervalIndex != 0 && !CanConvertIntervalToNewType(quality.IntervalIndex, ValueTypeGroup))

@@ -6,17 +6,16 @@ using System.Runtime.InteropServices;
 using AlvaVio.Library;
 using AlvaVio.Library.Interop;
 using AlvaVio.Library.Types;
-using AlvaVio.SelbeLia.ComClient;
 using SelbeLia.FB;
 using SelbeLia.Hlp;
-using SelbeLia.Hlp.Alarma;
 using SelbeLia.Hlp.Archive;
-using SelbeLia.Hlp.Extensions;
 using SelbeLia.Hlp.Pins;
-using SelbeLia.Hlp.RtProxies;
 using SelbeLia.Interfaces;
 using SelbeLiaLib;
-using AlvaVio.Library.Logging;
+using IPinInternal = SelbeLia.Interfaces.IPinInternal;
+using IPinDataTransfer = SelbeLia.Interfaces.IPinDataTransfer;
+using IPinDataInfo = SelbeLia.Interfaces.IPinDataInfo;
+using IScanMethod = SelbeLia.Interfaces.IScanMethod;
 
 namespace SelbeLia.RT.PinImpl
 {
@@ -303,7 +302,7 @@ namespace SelbeLia.RT.PinImpl
         }
 
         void IPinInternal.GetTimeStamp(out _FILETIME pfTime) {
-            pfTime = _value.Time.DateTimeUtcToFILETIME();
+            pfTime = SelbeLiaConversions.DateTimeUtcToFILETIME(_value.Time);
         }
 
         public virtual void RemoveConnections() {
@@ -318,7 +317,7 @@ namespace SelbeLia.RT.PinImpl
                 Marshal.GetNativeVariantForObject(val.Value, pvarValue);
             }
             if (pfTime != IntPtr.Zero) {
-                Marshal.StructureToPtr(val.Time.DateTimeUtcToFILETIME(), pfTime, false);
+                Marshal.StructureToPtr(SelbeLiaConversions.DateTimeUtcToFILETIME(val.Time), pfTime, false);
             }
             if (pdwValidity != IntPtr.Zero) {
                 Marshal.WriteInt32(pdwValidity, (int)val.Quality.Code);
@@ -638,7 +637,7 @@ namespace SelbeLia.RT.PinImpl
                 var fb = _fb as IFBControl;
                 if (fb != null)
                 {
-                    var treeObject = fb.TreeItem as ITreeObject;
+                    var treeObject = fb.get_TreeItem() as ITreeObject;
                     if (treeObject != null)
                     {
                         return ITreeObjectHlp.CreateHlp(treeObject);
@@ -813,7 +812,7 @@ namespace SelbeLia.RT.PinImpl
             _valueChangedEvent.Fire(val);
             if (PinDataChanged != null) {
                 object value = val.Value;
-                PinDataChanged(ref value, val.Time.DateTimeUtcToFILETIME(), val.Quality.Code);
+                PinDataChanged(ref value, SelbeLiaConversions.DateTimeUtcToFILETIME(val.Time), val.Quality.Code);
             }
         }
 

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using AlvaVio.Library;
 using AlvaVio.Library.Types;
-using SelbeLia.Common.Properties;
 using SelbeLia.Hlp;
 using SelbeLia.Hlp.Pins;
 using SelbeLia.Interfaces;
 using SelbeLiaLib;
+using IPinDataTransfer = SelbeLia.Interfaces.IPinDataTransfer;
 using PinQuality = SelbeLia.Hlp.Pins.PinQuality;
 
 namespace SelbeLia.RT.PinImpl
@@ -295,7 +295,7 @@ namespace SelbeLia.RT.PinImpl
 
 		public override PinTypes Type
 		{
-			get { return PinTypes.pinOut; }
+			get { return PinTypes.PT_POUT; }
 		}
 
 		ControlDataClass ControlData
@@ -380,7 +380,7 @@ namespace SelbeLia.RT.PinImpl
 			var value = _value;
 			var val = value.Value;
 			foreach (var pin in cp)
-				pin.Receive(ref val, value.Time.DateTimeUtcToFILETIME(), value.Quality.Code, lFlags);
+				pin.Receive(ref val, SelbeLiaConversions.DateTimeUtcToFILETIME(value.Time), value.Quality.Code, lFlags);
 		}
 
 		void CheckEvent(PinValue value)
@@ -398,7 +398,7 @@ namespace SelbeLia.RT.PinImpl
 					// Values with no time set raise no event and do not set _poutEventCalled.
 					if (value.Time != DateTime.MinValue)
 					{
-						_alarmReceiver.OnPoutEventTimed(_alarmID, curq, value.Time.DateTimeUtcToFILETIME(), 0,
+						_alarmReceiver.OnPoutEventTimed(_alarmID, curq, SelbeLiaConversions.DateTimeUtcToFILETIME(value.Time), 0,
 							_objectStateId);
 						_poutEventCalled = true;
 					}

@@ -16,7 +16,7 @@ namespace SelbeLia.Services.ConditionsService
         private string _name;
         private SysCategories _category;
         private uint _qualityBits;
-        private TreeItemTypeMask _itemTypeMask;
+        private SelbeLiaLib.TreeItemMask _itemTypeMask;
         private EConditionFlags _flags;
         private ConditionType _type;
         private ConditionGroup _groupID;
@@ -27,7 +27,7 @@ namespace SelbeLia.Services.ConditionsService
         {
         }
 
-        public Condition(ESysConditions id, string name, SysCategories category, uint validityMask, TreeItemTypeMask itemTypeMask, int groupID, EConditionFlags flags)
+        public Condition(ESysConditions id, string name, SysCategories category, uint validityMask, SelbeLiaLib.TreeItemMask itemTypeMask, int groupID, EConditionFlags flags)
         {
             Id = id;
             Name = name;
@@ -59,7 +59,7 @@ namespace SelbeLia.Services.ConditionsService
         /// Conditions built this way have the scNone id and so are not reachable through the id
         /// indexer.
         /// </summary>
-        public Condition(string name, SysCategories category, uint validityMask, TreeItemTypeMask itemTypeMask, int groupID, EConditionFlags flags)
+        public Condition(string name, SysCategories category, uint validityMask, SelbeLiaLib.TreeItemMask itemTypeMask, int groupID, EConditionFlags flags)
             : this(ESysConditions.scNone, name, category, validityMask, itemTypeMask, groupID, flags)
         {
         }
@@ -93,7 +93,7 @@ namespace SelbeLia.Services.ConditionsService
         }
 
         [XmlAttribute]
-        public TreeItemTypeMask ItemTypeMask
+        public SelbeLiaLib.TreeItemMask ItemTypeMask
         {
             get { return _itemTypeMask; }
             set { _itemTypeMask = value; }

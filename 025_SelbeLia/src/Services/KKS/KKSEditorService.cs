@@ -210,7 +210,7 @@ namespace SelbeLia.Services.KKS
         {
             if (KKSFormat == null)
             {
-                return SelbeLiaLib.EKKSType.ktNone;
+                return SelbeLiaLib.EKKSType.kksNone;
             }
             return SelbeLiaLib.EKKSType.ktPartExceptPostfix;
         }

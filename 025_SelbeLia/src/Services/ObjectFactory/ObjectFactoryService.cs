@@ -269,7 +269,7 @@ namespace SelbeLia.Services.ObjectFactory
                                 foreach (Type t in a.GetTypes())
                                 {
                                     GuidAttribute guidAtt =
-                                        (GuidAttribute) Attribute.GetCustomAttribute(t, typeof (GuidAttribute));
+                                        (GuidAttribute) System.Attribute.GetCustomAttribute(t, typeof (GuidAttribute));
                                     if (guidAtt != null)
                                     {
                                         // Later scans overwrite earlier entries by GUID and by

@@ -263,7 +263,7 @@ namespace SelbeLia.Services.WindowService
             {
                 // Absolute positions are either an offset from the cursor or a point scaled from
                 // the old screen to the new one, and the size is scaled the same way.
-                case EPositionType.Absolute:
+                case EPositionType.ptCustomPosition:
                     if (info.IsMousePosition)
                     {
                         var point = System.Windows.Forms.Control.MousePosition;
@@ -276,7 +276,7 @@ namespace SelbeLia.Services.WindowService
 
                     bounds.Size = GetScaleSizeToScreen(bounds, oldScreenBounds, newScreenBounds);
                     break;
-                case EPositionType.Center:
+                case EPositionType.ptCenterPosition:
                     bounds.Location = GetCenterToScreen(bounds, newScreenBounds);
                     bounds.Size = GetSizeToScreen(bounds, newScreenBounds);
                     break;
@@ -540,7 +540,7 @@ namespace SelbeLia.Services.WindowService
         private void ToDesign(SelbeLiaHlp sender, IProjectHlp project, ERollbackRuntimeState state)
         {
             // Acts only before rollback, so windows close while runtime is still up.
-            if (state != ERollbackRuntimeState.rsin_BeforeRollback)
+            if (state != ERollbackRuntimeState.rrsStopRuntime)
                 return;
             Design = true;
 
@@ -554,7 +554,7 @@ namespace SelbeLia.Services.WindowService
 
         private void ToRuntime(SelbeLiaHlp sender, IProjectHlp project, EPrepareRuntimeState state)
         {
-            if (state != EPrepareRuntimeState.prin_AfterPrepare)
+            if (state != EPrepareRuntimeState.prsAfterPrepareDocuments)
                 return;
 
             Design = false;

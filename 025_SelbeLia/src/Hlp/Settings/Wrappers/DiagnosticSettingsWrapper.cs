@@ -8,7 +8,6 @@ using AlvaVio.Library.Network;
 using AlvaVio.Library.TypeDescriptors;
 
 using SelbeLia.RT;
-using SelbeLia.RT.Reduplication;
 
 namespace SelbeLia.Hlp.Settings.Wrappers
 {
