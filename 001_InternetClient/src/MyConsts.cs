@@ -1,4 +1,3 @@
-using AlvaVio.Library.GridCommon;
 using System;
 using System.Web;
 using System.IO;

@@ -127,9 +127,9 @@ namespace InternetClient
 		}
 
 		/// <summary>
-		/// Only types from the config's own assemblies and the core library are resolved, and
-		/// delegate types are refused. Any other type makes Deserialize throw, which gives default
-		/// settings.
+		/// Only types from the config's own assemblies, SelbeLiaLib (the document types' EDocType) and the
+		/// core library are resolved, and delegate types are refused. Any other type makes Deserialize
+		/// throw, which gives default settings.
 		/// </summary>
 		private sealed class CookieTypeBinder : SerializationBinder
 		{
@@ -141,6 +141,7 @@ namespace InternetClient
 				if (type.Assembly != typeof(UserConfig).Assembly
 					&& type.Assembly != typeof(DocumentTypes).Assembly
 					&& type.Assembly != typeof(BusinessLogic.KeyAndObjectItemID).Assembly
+					&& type.Assembly != typeof(SelbeLiaLib.EDocType).Assembly
 					&& type.Assembly != typeof(object).Assembly)
 					throw new SerializationException("Type is not allowed in user config.");
 				return type;

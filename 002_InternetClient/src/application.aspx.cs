@@ -31,11 +31,11 @@ namespace InternetClient
             get { return (System.Web.Profile.DefaultProfile)Context.Profile; }
         }
 
-        protected new ASP.global_asax ApplicationInstance
+        protected new InternetClient.Global ApplicationInstance
         {
             get
             {
-                return (ASP.global_asax)Context.ApplicationInstance;
+                return (InternetClient.Global)Context.ApplicationInstance;
             }
         }
 

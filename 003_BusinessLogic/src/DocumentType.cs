@@ -1,6 +1,6 @@
 using System;
 using SelbeLiaLib;
-using DarkGray.Library;
+using AlvaVio.Library;
 using System.Collections;
 
 namespace BusinessLogic
@@ -97,14 +97,14 @@ namespace BusinessLogic
         public DocumentTypes()
         {
             DocumentType dt;
-            dt = new DocumentType("Мнемосхема", EDocType.MnemoShemeType, TimeSpan.FromSeconds(10), TimeSpan.FromSeconds(10), 0,  true);
-            _items[EDocType.MnemoShemeType] = dt;
-            dt = new DocumentType("Рапорт", EDocType.Report, TimeSpan.FromMinutes(10), TimeSpan.FromMinutes(10), 1,  true);
-            _items[EDocType.Report] = dt;
-            dt = new DocumentType("Тренд", EDocType.Trend, TimeSpan.FromMinutes(0.5), TimeSpan.FromMinutes(0.5), 2, true);
-            _items[EDocType.Trend] = dt;
-            dt = new DocumentType("Журнал", EDocType.EventsLog, TimeSpan.FromMinutes(0.5), TimeSpan.FromMinutes(0.5), 3, true);
-            _items[EDocType.EventsLog] = dt;
+            dt = new DocumentType("Мнемосхема", EDocType.dtMnemo, TimeSpan.FromSeconds(10), TimeSpan.FromSeconds(10), 0,  true);
+            _items[EDocType.dtMnemo] = dt;
+            dt = new DocumentType("Рапорт", EDocType.dtReport, TimeSpan.FromMinutes(10), TimeSpan.FromMinutes(10), 1,  true);
+            _items[EDocType.dtReport] = dt;
+            dt = new DocumentType("Тренд", EDocType.dtTrend, TimeSpan.FromMinutes(0.5), TimeSpan.FromMinutes(0.5), 2, true);
+            _items[EDocType.dtTrend] = dt;
+            dt = new DocumentType("Журнал", EDocType.dtJournal, TimeSpan.FromMinutes(0.5), TimeSpan.FromMinutes(0.5), 3, true);
+            _items[EDocType.dtJournal] = dt;
         }
 
         public DocumentType GetDocType(int key)

@@ -1,11 +1,10 @@
 using System.Collections.Generic;
 using SelbeLia.Hlp;
 using SelbeLiaLib;
-using SelbeLia.Common.Attributes;
 using BusinessLogic.Documents;
+using Document = BusinessLogic.Documents.Document;
 using System;
 using System.Collections.Concurrent;
-using SelbeLia.Security;
 using SelbeLia.Common;
 
 namespace BusinessLogic
@@ -45,10 +44,10 @@ namespace BusinessLogic
 
         private bool FillItems(SelbeLiaSession session)
         {
-            if ((_treeItem.ObjectType == EObjectType.OBJECT_TYPE_SUBSYSTEM) ||   //при описании директории в дереве объектов (но не при вызове)
-                (_treeItem.ObjectType == EObjectType.OBJECT_TYPE_NODE))          //при описании директории в дереве объктов через класс Узла для того, чтобы выводились мнемосхемы в корневой директории Узла
+            if ((_treeItem.ObjectType == EObjectType.otFolder) ||   //при описании директории в дереве объектов (но не при вызове)
+                (_treeItem.ObjectType == EObjectType.otComputer))          //при описании директории в дереве объктов через класс Узла для того, чтобы выводились мнемосхемы в корневой директории Узла
             {
-                foreach (object child in _treeItem.EnumChilds(TreeItemMask.LoadStoredAttributes))
+                foreach (object child in _treeItem.EnumChilds(TreeItemMask.TreeItem))
                 {
                     ITreeItemHlp childItem = ITreeItemHlp.CreateTreeItemHlp((ITreeItem)child);
                     ObjectItem item = new ObjectItem(childItem, session);
@@ -80,16 +79,16 @@ namespace BusinessLogic
             Document document = null;
             switch (attribute.Type)
             {
-                case EDocType.EventsLog:
+                case EDocType.dtJournal:
                     document = new Journal(attribute);
                     break;
-                case EDocType.MnemoShemeType:
+                case EDocType.dtMnemo:
                     document = new Mnemosheme(attribute);
                     break;
-                case EDocType.Report:
+                case EDocType.dtReport:
                     document = new Report(attribute);
                     break;
-                case EDocType.Trend:
+                case EDocType.dtTrend:
                     document = new Trend(attribute);
                     break;
             }

@@ -1,12 +1,9 @@
 using System;
 using SelbeLia.Interfaces;
 using SelbeLia.Common;
-using SelbeLia.Security;
-using SelbeLia.Common.Attributes;
 using SelbeLiaLib;
 using SelbeLia.Services;
 using SelbeLia.Hlp;
-using SelbeLia.Hlp.Collections;
 using BusinessLogic.Exceptions;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
@@ -137,7 +134,7 @@ namespace BusinessLogic
 
             ELoginStatus loginResult = rt_permissions.LoginRemoteUser(userName, password, out errorMsg);
 
-            if (loginResult.CompareTo(ELoginStatus.lsSuccess) != 0)
+            if (loginResult.CompareTo(ELoginStatus.lsLoggedIn) != 0)
                 throw new MessageForDisplayingOnLoginPageException(errorMsg);
 
             lock (typeof(SelbeLiaSession))

@@ -11,7 +11,7 @@ namespace InternetClient.RequestForms
 public class RequestForm : System.Web.UI.UserControl
 {
     protected System.Web.Profile.DefaultProfile Profile { get { return (System.Web.Profile.DefaultProfile)Context.Profile; } }
-	protected ASP.global_asax ApplicationInstance { get { return (ASP.global_asax)Context.ApplicationInstance; } }
+	protected InternetClient.Global ApplicationInstance { get { return (InternetClient.Global)Context.ApplicationInstance; } }
     
     protected void Page_Load(object sender, EventArgs e)
     {

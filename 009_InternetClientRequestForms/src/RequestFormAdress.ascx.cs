@@ -12,7 +12,7 @@ namespace InternetClient.RequestForms {
 public class RequestForms_IntervalRequestControl : RequestForm {
 	protected DropDownList DropDownList1;
 	protected System.Web.Profile.DefaultProfile Profile { get { return (System.Web.Profile.DefaultProfile)Context.Profile; } }
-	protected ASP.global_asax ApplicationInstance { get { return (ASP.global_asax)Context.ApplicationInstance; } }
+	protected InternetClient.Global ApplicationInstance { get { return (InternetClient.Global)Context.ApplicationInstance; } }
 	protected void Page_Load(object sender, EventArgs e) {
 		// Binds the interval list only when MyIsPostBack is false; otherwise the selection kept
 		// from the earlier bind is left as is.

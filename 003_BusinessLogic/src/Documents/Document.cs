@@ -6,7 +6,6 @@ using System.Xml.XPath;
 using System.IO;
 using System.Collections;
 using BusinessLogic.Request;
-using SelbeLia.Ext;
 using SelbeLia.Hlp;
 
 namespace BusinessLogic.Documents

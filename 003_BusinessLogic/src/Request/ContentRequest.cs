@@ -2,18 +2,19 @@ using System.IO;
 using System;
 using System.Diagnostics;
 using BusinessLogic.Documents;
+using Document = BusinessLogic.Documents.Document;
 using System.Threading;
 using SelbeLia.Interfaces;
 using SelbeLiaLib;
 using AlvaVio.Library;
 using AlvaVio.Library.Persistence;
-using SelbeLia.Hlp.Collections;
 using StartSaveRequest = SelbeLia.RT.ReportingService.RequestProcessor.StartSaveRequest;
 using StartSaveResponse = SelbeLia.RT.ReportingService.RequestProcessor.StartSaveResponse;
 using SaveStateRequest = SelbeLia.RT.ReportingService.RequestProcessor.SaveStateRequest;
 using SaveStateResponse = SelbeLia.RT.ReportingService.RequestProcessor.SaveStateResponse;
 using CloseRequest = SelbeLia.RT.ReportingService.RequestProcessor.CloseRequest;
 using ErrorResponse = SelbeLia.RT.ReportingService.RequestProcessor.ErrorResponse;
+using Message = SelbeLia.RT.ReportingService.RequestProcessor.Message;
 
 namespace BusinessLogic.Request
 {
@@ -124,7 +125,7 @@ namespace BusinessLogic.Request
         {
             string serviceId = _document.OperationsService;
             //для Мнемосхемы всегда используем SelbeLia.RT.MnemoServices.MnemoService
-            if (_document.DocumentType == EDocType.MnemoShemeType)
+            if (_document.DocumentType == EDocType.dtMnemo)
             {                                                               //мнемосхема
                 serviceId = "SelbeLia.RT.MnemoServices.MnemoService";
             }

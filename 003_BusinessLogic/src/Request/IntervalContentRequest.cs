@@ -1,6 +1,7 @@
 using System;
 using SelbeLiaLib;
 using BusinessLogic.Documents;
+using Document = BusinessLogic.Documents.Document;
 using System.Collections;
 using System.Xml;
 
