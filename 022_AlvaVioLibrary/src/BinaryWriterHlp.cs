@@ -189,6 +189,42 @@ namespace AlvaVio.Library
             }
         }
 
+        /// <summary>
+        /// Writes value to writer: a string as StringToArray bytes, an array item by item with no
+        /// count, any other value as WriteValueType does.
+        /// </summary>
+        public void Write(BinaryWriter writer, object value, bool appendNull)
+        {
+            Write(writer, value, null, appendNull);
+        }
+
+        /// <summary>
+        /// Same as Write(writer, value, appendNull); strings use encoding (null - this helper's
+        /// encoding).
+        /// </summary>
+        public void Write(BinaryWriter writer, object value, Encoding encoding, bool appendNull)
+        {
+            if (value == null)
+                return;
+            var text = value as string;
+            if (text != null)
+            {
+                writer.Write(StringToArray(text, encoding ?? _encoding, appendNull));
+                return;
+            }
+            var array = value as System.Array;
+            if (array != null)
+            {
+                foreach (var item in array)
+                    Write(writer, item, encoding, appendNull);
+                return;
+            }
+            if (writer == _writer)
+                WriteValueType(value);
+            else
+                new BinaryWriterHlp(writer, _encoding).WriteValueType(value);
+        }
+
         #endregion
     }
 }

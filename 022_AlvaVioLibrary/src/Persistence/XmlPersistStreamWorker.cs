@@ -50,6 +50,9 @@ namespace AlvaVio.Library.Persistence
                     continue;
                 foreach (var member in current.GetMembers(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
                 {
+                    // not stored: neither its type nor its rules matter (and its type may not load here)
+                    if (Attribute.IsDefined(member, typeof(XmlIgnoreAttribute)))
+                        continue;
                     var memberType = member is FieldInfo ? ((FieldInfo) member).FieldType
                         : member is PropertyInfo ? ((PropertyInfo) member).PropertyType : null;
                     if (memberType == null)

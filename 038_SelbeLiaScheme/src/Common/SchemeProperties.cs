@@ -1,4 +1,3 @@
-using AlvaVio.Framework.Core.DataModel.GlobalErrors;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Messages;
 using AlvaVio.Framework.Core.DataModel.Types;

@@ -38,7 +38,7 @@ namespace SelbeLia.Scheme.Helper
         public static ItemInstance GetInstanceTypeItem(ItemInstance item)
         {
             // Null when the item has no inbound Reference link.
-            return item.FollowLink(AlvaVio.Framework.Core.Common.CommonLinks.Reference, AlvaVio.Framework.Core.DataModel.Instances.LinkDirection.In).FirstOrDefault();
+            return item.FollowLink(AlvaVio.Framework.Core.Common.CommonLinks.Reference, AlvaVio.Framework.Core.DataModel.Instances.LinkDirection.Forward).FirstOrDefault();
         }
 
         public static IEnumerable<ItemInstance> GetItemAncestors(ItemInstance item, bool includeThis )
@@ -49,7 +49,7 @@ namespace SelbeLia.Scheme.Helper
             }
             // Follows only the first inbound Inherit link at each step, stopping when none
             // remains.
-            while ((item = item.FollowLink(AlvaVio.Framework.Core.Common.CommonLinks.Inherit, AlvaVio.Framework.Core.DataModel.Instances.LinkDirection.In).FirstOrDefault()) != null)
+            while ((item = item.FollowLink(AlvaVio.Framework.Core.Common.CommonLinks.Inherit, AlvaVio.Framework.Core.DataModel.Instances.LinkDirection.Forward).FirstOrDefault()) != null)
             {
                 yield return item;
             }
@@ -64,7 +64,7 @@ namespace SelbeLia.Scheme.Helper
                 return null;
             ItemInstance sourcePin = null;
             //источник для параметра управляющего контроллера
-            ItemInstance conParam = param.FollowLink(SchemeLinks.OutLink, AlvaVio.Framework.Core.DataModel.Instances.LinkDirection.Out).FirstOrDefault();
+            ItemInstance conParam = param.FollowLink(SchemeLinks.OutLink, AlvaVio.Framework.Core.DataModel.Instances.LinkDirection.Backward).FirstOrDefault();
             // The ancestor controller's same-named child is consulted only when the parameter
             // itself has no outgoing OutLink.
             if (conParam == null && ancestorControl != null)
@@ -73,12 +73,12 @@ namespace SelbeLia.Scheme.Helper
                 ItemInstance SomeAncestorParam = paramControl.FindSameChildByRefName(ancestorControl, param);
                 if ( SomeAncestorParam != null )
                 {
-                    conParam = SomeAncestorParam.FollowLink(SchemeLinks.OutLink, AlvaVio.Framework.Core.DataModel.Instances.LinkDirection.Out).FirstOrDefault();
+                    conParam = SomeAncestorParam.FollowLink(SchemeLinks.OutLink, AlvaVio.Framework.Core.DataModel.Instances.LinkDirection.Backward).FirstOrDefault();
                 }
             }
             // Both hops take only the first link; a missing link at either hop yields null.
             if (conParam != null)
-                sourcePin = conParam.FollowLink(SchemeLinks.InLink, AlvaVio.Framework.Core.DataModel.Instances.LinkDirection.Out).FirstOrDefault();
+                sourcePin = conParam.FollowLink(SchemeLinks.InLink, AlvaVio.Framework.Core.DataModel.Instances.LinkDirection.Backward).FirstOrDefault();
             return sourcePin;
         }
 

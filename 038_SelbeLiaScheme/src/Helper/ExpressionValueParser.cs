@@ -10,14 +10,8 @@ using AlvaVio.Library.Linq.ExpressionParser;
 using AlvaVio.Library.Types;
 using Microsoft.CSharp.RuntimeBinder;
 using SelbeLia.Scheme.Common;
-using SelbeLia.Scheme.Designer;
-using SelbeLia.Scheme.Elements;
-using SelbeLia.Scheme.Elements.Displayables;
-using SelbeLia.Scheme.Elements.Visuals;
-using SelbeLia.Scheme.Elements.Visuals.Actions;
 using SelbeLia.Scheme.Helper;
 using SelbeLia.Scheme.Properties;
-using SelbeLia.Scheme.Services.ItemsTask;
 using SelbeLia.Scheme.Services.ValueType;
 using System;
 using System.Collections.Generic;
@@ -37,6 +31,18 @@ public class ExpressionValueParser : ExpressionParserBase
     readonly ValueTypeDef _valueTypeDef = null;
     string _formatString = null;
     IFormatProvider _formatProvider = null;
+
+    /// <summary>
+    /// Parses text as a value of the given type; without a type the literal decides.
+    /// </summary>
+    public ExpressionValueParser(string text, ValueTypeDef valueTypeDef) : base(null, text, null)
+    {
+        _valueTypeDef = valueTypeDef;
+    }
+
+    public ExpressionValueParser(string text) : this(text, null)
+    {
+    }
 
     /// <summary>
     /// True for the types whose text has to go through this parser rather than a plain conversion:
@@ -214,7 +220,7 @@ public class ExpressionValueParser : ExpressionParserBase
             }
             // A name match gives the member's position among the members; the result is decimal
             // like the other numbers.
-            var enumItem = valueTypeDef.ComplexTypeItem.FindChildsByDisplayName(strEnumValue).FirstOrDefault();
+            var enumItem = valueTypeDef.ComplexTypeItem.FindChildsByDisplayName(strEnumValue, false).FirstOrDefault();
             if (enumItem != null)
             {
                 return (decimal)enumChildrens.IndexOf(enumItem);
@@ -341,7 +347,7 @@ public class ExpressionValueParser : ExpressionParserBase
 
         while (token.id == TokenId.Identifier)
         {
-            var field = valueTypeDef.ComplexTypeItem.FindChildsByDisplayName(token.text).FirstOrDefault();
+            var field = valueTypeDef.ComplexTypeItem.FindChildsByDisplayName(token.text, false).FirstOrDefault();
             if (field == null)
                 throw ParseError(textPos, Res2.StructFieldNotFound, token.text);
 

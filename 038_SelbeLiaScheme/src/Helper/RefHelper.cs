@@ -129,8 +129,8 @@ namespace SelbeLia.Scheme.Helper
                 if (!CommonSettings.IsDebugProfile)
                 {
                     //значение, связанное с потоками
-                    var inLink = item.FollowLink(SchemeLinks.OutLink, LinkDirection.TargetSource).FirstOrDefault()
-                        ?.FollowLink(SchemeLinks.InLink, LinkDirection.TargetSource)
+                    var inLink = item.FollowLink(SchemeLinks.OutLink, LinkDirection.Backward).FirstOrDefault()
+                        ?.FollowLink(SchemeLinks.InLink, LinkDirection.Backward)
                         .FirstOrDefault();
                     if (inLink != null)
                     {
@@ -204,7 +204,7 @@ namespace SelbeLia.Scheme.Helper
                     }
 
                     //Если связь на POU
-                    if (CompileService.ItemTypeChecker.IsProgram(declaration))
+                    if (Services.CompileService.ItemTypeChecker.IsProgram(declaration))
                     {
                         var pou = declaration.GetService<POUTypeService>();
                         if (pou != null)
@@ -236,7 +236,7 @@ namespace SelbeLia.Scheme.Helper
 
             var references = new List<ItemInstance>();
             // ToArray takes a copy of the link enumeration before it is added.
-            references.AddRange(item.FollowLink(CommonLinks.Reference, LinkDirection.TargetSource).ToArray());
+            references.AddRange(item.FollowLink(CommonLinks.Reference, LinkDirection.Backward).ToArray());
 
             var pouTypeService = item.FindService<POUTypeService>(true);
             if (pouTypeService != null)
@@ -281,7 +281,7 @@ namespace SelbeLia.Scheme.Helper
                 {
                     if (GetPersistParam(item) != null)
                     {
-                        foreach (var pin in item.FollowLink(SchemeLinks.InLink, LinkDirection.SourceTarget))
+                        foreach (var pin in item.FollowLink(SchemeLinks.InLink, LinkDirection.Forward))
                         {
                             if (pin != null)
                             {
@@ -300,11 +300,11 @@ namespace SelbeLia.Scheme.Helper
                             }
                         }
 
-                        foreach (var pout in item.FollowLink(SchemeLinks.OutLink, LinkDirection.TargetSource))
+                        foreach (var pout in item.FollowLink(SchemeLinks.OutLink, LinkDirection.Backward))
                         {
                             if (pout != null)
                             {
-                                var link = pout.FollowLink(SchemeLinks.InLink, LinkDirection.TargetSource).FirstOrDefault();
+                                var link = pout.FollowLink(SchemeLinks.InLink, LinkDirection.Backward).FirstOrDefault();
                                 if (link != null)
                                 {
                                     var param = GetPersistParam(link);

@@ -163,6 +163,11 @@ namespace SelbeLia.Scheme.Properties
             get { return ResourceManager.GetString("BaseCachedFormService_ResolveForm_Недопустимый_вызов_экземпляра__0__из_ФБ", resourceCulture); }
         }
 
+        public static string BaseCachedFormService_InternalWriteInitialValue_Обнаружена_циклическая_связь_при_получении_начального_значения_для__0_
+        {
+            get { return ResourceManager.GetString("BaseCachedFormService_InternalWriteInitialValue_Обнаружена_циклическая_связь_при_получении_начального_значения_для__0_", resourceCulture); }
+        }
+
         public static string BaseCreateIOLinkService_CanCreate_Создание_параметра
         {
             get { return ResourceManager.GetString("BaseCreateIOLinkService_CanCreate_Создание_параметра", resourceCulture); }

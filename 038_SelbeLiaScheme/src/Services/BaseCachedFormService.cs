@@ -17,7 +17,6 @@ using AlvaVio.Framework.Core.Services.Item;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Project.Clipboard;
-using AlvaVio.Framework.Core.Services.Project.UndoRedo.Actions;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
 using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Framework.Designer.Common;
@@ -35,9 +34,13 @@ using TranslatorST.Errors;
 using TranslatorST.FunctionBlocks;
 using TranslatorST.Parser;
 using SelbeLia.Scheme.Types;
+using DataType = TranslatorST.DataTypes.DataType;
+using DesignerProperties = AlvaVio.Framework.Designer.Common.DesignerProperties;
 
 namespace SelbeLia.Scheme.Services
 {
+    using Resources = SelbeLia.Scheme.Properties.Resources;
+
     [ServiceRegisterType(typeof(BaseCachedFormService))]
     public abstract class BaseCachedFormService : ItemService, IResolver, INotifyPropertyChanged, IDisposable
     {
@@ -1211,7 +1214,7 @@ namespace SelbeLia.Scheme.Services
         /// </summary>
         public bool CheckCrossThread(ItemInstance inst, ItemInstance currentTask)
         {
-            var linkedTasks = currentTask.FollowLink(CommonLinks.Reference, LinkDirection.Straight).ToList();
+            var linkedTasks = currentTask.FollowLink(CommonLinks.Reference, LinkDirection.Forward).ToList();
             if (linkedTasks.Count > 0)
                 foreach (var linkedTask in linkedTasks)
                 {

@@ -4,7 +4,6 @@ using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Item;
 using AlvaVio.Framework.Core.Services.Item.DragDrop;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
-using AlvaVio.Framework.Core.Services.Item.Properties;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Properties;
@@ -16,11 +15,12 @@ using System.Linq;
 using SelbeLia.Scheme.Services.ValueType;
 using AlvaVio.Framework.Core.Services;
 using SelbeLia.Types;
-using AlvaVio.Framework.Core.DataModel.Properties;
 using TranslatorST;
 
 namespace SelbeLia.Scheme.Services
 {
+    using Resources = SelbeLia.Scheme.Properties.Resources;
+
     /// <summary>
     /// Сервис привязки к устройству
     /// </summary>

@@ -13,7 +13,6 @@ using System.Collections.Specialized;
 using AlvaVio.Framework.Core.Services.Store;
 using SelbeLia.Scheme.Services.ValueType;
 using SelbeLia.Types;
-using AlvaVio.Framework.Core.Services.History;
 
 namespace SelbeLia.Scheme.Services
 {
@@ -58,11 +57,11 @@ namespace SelbeLia.Scheme.Services
         {
             if (e.LinkType == CommonLinks.Own && e.Direction == LinkDirection.Forward)
             {
-                if (e.Action == NotifyItemLinkChangedAction.Added)
+                if (e.Action == NotifyItemLinkChangedAction.AddLink)
                 {
                     UpdateVisibleIOs();
                 }
-                else if (e.Action == NotifyItemLinkChangedAction.Changed)
+                else if (e.Action == NotifyItemLinkChangedAction.RemoveLink)
                 {
                     UpdateVisibleIOs();
                 }
@@ -180,7 +179,7 @@ namespace SelbeLia.Scheme.Services
                     else
                     {
                         parameters = ParametersInstance.UngroupedChilds;
-                        parameters.CollectionChanged += OrderedChilds_CollectionChanged;
+                        if (parameters is System.Collections.Specialized.INotifyCollectionChanged observable) observable.CollectionChanged += OrderedChilds_CollectionChanged;
                         parametersInstance.ItemChanged += ParametersInstance_ItemChanged;
                     }
                 }
@@ -197,7 +196,7 @@ namespace SelbeLia.Scheme.Services
             {
                 if (parameters != null)
                 {
-                    parameters.CollectionChanged -= OrderedChilds_CollectionChanged;
+                    if (parameters is System.Collections.Specialized.INotifyCollectionChanged observable) observable.CollectionChanged -= OrderedChilds_CollectionChanged;
                     // Clearing the field lets the next Parameters access rebuild the collection
                     // and subscribe again.
                     parameters = null;
@@ -215,7 +214,7 @@ namespace SelbeLia.Scheme.Services
             IUIService uiService = ItemInstance.ProjectInstance.GetService<IUIService>();
             // The property notifications are deferred through the UI service instead of being
             // raised inside the model event.
-            uiService.LazyInvoke(InternalUpdateVisibleIOs);
+            uiService?.LazyInvoke(InternalUpdateVisibleIOs);
         }
 
         protected virtual void InternalUpdateVisibleIOs()
@@ -259,13 +258,13 @@ namespace SelbeLia.Scheme.Services
         protected virtual void ItemInstance_ItemLinkChanged(ItemInstance sender, NotifyItemLinkChangedEventEventArgs e)
         {
             // Link deletions on the block itself cause no refresh here.
-            if (e.Action != NotifyItemLinkChangedAction.Deleted)
+            if (e.Action != NotifyItemLinkChangedAction.RemovedLink)
             {
-                if (e.Action == NotifyItemLinkChangedAction.Added)
+                if (e.Action == NotifyItemLinkChangedAction.AddLink)
                 {
                     UpdateVisibleIOs();
                 }
-                else if (e.Action == NotifyItemLinkChangedAction.Changed)
+                else if (e.Action == NotifyItemLinkChangedAction.RemoveLink)
                 {
                     UpdateVisibleIOs();
                 }
@@ -285,18 +284,18 @@ namespace SelbeLia.Scheme.Services
             }
 
             //добавляем реакцию на удаление скрытых переменных необходимых для выполнения внутренней логики блока
-            if(!e.IsRecordedActionInScope())
+            if(!e.IsRecordedActionInScope(e.Item))
                 if (this.ParametersInstance != null)
                     if (e.Item.UngroupedParent == ParametersInstance)
                         if (e.LinkType == CommonLinks.Own)
-                            if (e.Action == NotifyItemLinkChangedAction.Deleted)
+                            if (e.Action == NotifyItemLinkChangedAction.RemovedLink)
                             {
-                                var inlinkedTAgs = e.Item.FollowLink(SchemeLinks.InLink, LinkDirection.Self);
+                                var inlinkedTAgs = e.Item.FollowLink(SchemeLinks.InLink, LinkDirection.Forward);
 
                                 // Copied to an array first so the deletions cannot change the
                                 // sequence while it is being enumerated.
                                 foreach (var tag in inlinkedTAgs.ToArray())
-                                    tag.ManagementService.Delete(doBackup: false);
+                                    tag.ManagementService.Delete(false);
 
 
                                 // Inlinked tags are followed in the Self direction, but outlinked
@@ -304,7 +303,7 @@ namespace SelbeLia.Scheme.Services
                                 inlinkedTAgs = e.Item.FollowLink(SchemeLinks.OutLink, LinkDirection.Forward);
 
                                 foreach (var tag in inlinkedTAgs.ToArray())
-                                    tag.ManagementService.Delete(doBackup: false);
+                                    tag.ManagementService.Delete(false);
 
                             }
 
@@ -380,7 +379,7 @@ namespace SelbeLia.Scheme.Services
 
             if (parameters != null)
             {
-                parameters.CollectionChanged -= OrderedChilds_CollectionChanged;
+                if (parameters is System.Collections.Specialized.INotifyCollectionChanged observable) observable.CollectionChanged -= OrderedChilds_CollectionChanged;
             }
 
             ItemInstance.ItemLinkChanged -= ItemInstance_ItemLinkChanged;

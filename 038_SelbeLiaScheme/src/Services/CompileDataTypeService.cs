@@ -128,20 +128,20 @@ namespace SelbeLia.Scheme.Services
                     formBuilder.Append(parameterInst.UngroupedName.ToST() + ": " + parameterTypeST);
                     // Each member's initial value goes between its type and the closing semicolon,
                     // e.g. "x: INT := 5;".
-                    initValueService.WriteInitialValue(parameterInst, formBuilder, Errors, showInitAcceptedMessage: false);
+                    initValueService.WriteInitialValue(parameterInst, formBuilder, Errors, ignoreInOutCheck: false);
                     formBuilder.AppendLine(";");
                 }
 
                 // A structure-level initial value is written after the last member and before
                 // END_STRUCT.
-                initValueService.WriteInitialValue(ItemInstance, formBuilder, Errors, showInitAcceptedMessage: false);
+                initValueService.WriteInitialValue(ItemInstance, formBuilder, Errors, ignoreInOutCheck: false);
 
                 formBuilder.AppendLine("END_STRUCT;");
             }
             else if (type == SchemeTypes.Array)
             {
                 formBuilder.Append(ValueTypeService.GetArrayTypeString(ItemInstance));
-                initValueService.WriteInitialValue(ItemInstance, formBuilder, Errors, showInitAcceptedMessage: false);
+                initValueService.WriteInitialValue(ItemInstance, formBuilder, Errors, ignoreInOutCheck: false);
                 formBuilder.AppendLine(";");
             }
             else if (type == SchemeTypes.UserString)
@@ -150,7 +150,7 @@ namespace SelbeLia.Scheme.Services
 
                 // The length is written as stored, e.g. a length of 80 gives "STRING[80] ".
                 formBuilder.Append("STRING[" + length + "] ");
-                initValueService.WriteInitialValue(ItemInstance, formBuilder, Errors, showInitAcceptedMessage: false);
+                initValueService.WriteInitialValue(ItemInstance, formBuilder, Errors, ignoreInOutCheck: false);
                 formBuilder.AppendLine(";");
             }
             else if (type == SchemeTypes.Range)
@@ -162,7 +162,7 @@ namespace SelbeLia.Scheme.Services
                 // Builds the subrange as base(from..to), e.g. "INT(0..100) "; the bounds are
                 // inserted as their stored strings, unchecked.
                 formBuilder.Append(dtype + "(" + from + ".." + to + ") ");
-                initValueService.WriteInitialValue(ItemInstance, formBuilder, Errors, showInitAcceptedMessage: false);
+                initValueService.WriteInitialValue(ItemInstance, formBuilder, Errors, ignoreInOutCheck: false);
                 formBuilder.AppendLine(";");
             }
             else if (type == SchemeTypes.Enum)
@@ -182,7 +182,7 @@ namespace SelbeLia.Scheme.Services
                 }
 
                 formBuilder.Append(enumST + ") ");
-                initValueService.WriteInitialValue(ItemInstance, formBuilder, Errors, showInitAcceptedMessage: false);
+                initValueService.WriteInitialValue(ItemInstance, formBuilder, Errors, ignoreInOutCheck: false);
                 formBuilder.AppendLine(";");
             }
             else if (type == SchemeTypes.Derived)

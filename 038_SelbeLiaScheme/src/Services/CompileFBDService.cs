@@ -6,26 +6,21 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Messages;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Item;
-using AlvaVio.Framework.Core.Services.Persistence;
-using AlvaVio.Framework.Core.Services.Transaction;
-using AlvaVio.Framework.Core.Services.Transaction.Messages;
-using AlvaVio.Framework.Designer.Properties.Services;
 using AlvaVio.Framework.UI.Helpers;
 using AlvaVio.Library;
 using AlvaVio.Library.Persistence;
-using AlvaVio.Library.Serialization;
 using SelbeLia.Scheme.Helper;
 using SelbeLia.Scheme.Properties;
 using SelbeLia.Scheme.Services.CompileService;
 using TranslatorST.Errors;
-using AlvaVio.Framework.Core.Services.Item.Queries;
 using System.Security.Cryptography;
 using AlvaVio.Framework.UI.Services.Visual.Document.Persistance;
-using STCompiler;
 using SelbeLia.Scheme.Services.CompileService.DeclarationServices;
 
 namespace SelbeLia.Scheme.Services
 {
+    using Resources = SelbeLia.Scheme.Properties.Resources;
+
     [AlvaVio.Library.Persistence.SerializationType(SerializationType.Xml, typeof(PersistCompileFBDServiceConfig))]
     public class CompileFBDServiceConfig : ItemServiceConfig
     {

@@ -4,7 +4,6 @@ using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Messages;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Library.Values;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.System;
@@ -22,6 +21,8 @@ using System.Linq;
 
 namespace SelbeLia.Scheme.Services
 {
+    using Resources = SelbeLia.Scheme.Properties.Resources;
+
     [DisplayName("Сервис компиляции программы LD")]
     [Description("Сервис компиляции программы LD")]
     [Browsable(false)]

@@ -5,20 +5,17 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Messages;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services;
-using AlvaVio.Library.STST;
 using AlvaVio.Framework.Core.Common;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Helper;
 using SelbeLia.Scheme.Types;
-using SelbeLia.Scheme.Types.TypeDescriptors;
 using SelbeLia.Types;
+using SelbeLia.Scheme.Services.CompileService.DeclarationServices;
 
 namespace SelbeLia.Scheme.Services
 {
 	using System.ComponentModel;
-	using AlvaVio.Framework.Core.Services.Operations;
 	using AlvaVio.Framework.Core.Services.Store;
-	using AlvaVio.Framework.Core.Services.Array;
     using CompileService;
     using TranslatorST;
     using ValueType;

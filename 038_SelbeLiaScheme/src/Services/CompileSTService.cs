@@ -4,29 +4,22 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Messages;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Item;
-using AlvaVio.Framework.Core.Services.Security.Attributes;
-using AlvaVio.Framework.Core.Services.Transaction;
-using AlvaVio.Framework.Core.Services.Transaction.Messages;
-using AlvaVio.Framework.UI.Designer.Services;
 using AlvaVio.Framework.UI.Helpers;
 using AlvaVio.Library;
 using AlvaVio.Library.Persistence;
 using SelbeLia.Scheme.Helper;
 using SelbeLia.Scheme.Properties;
 using SelbeLia.Scheme.Services.CompileService;
-using SelbeLia.Scheme.Validation;
 using TranslatorST.Errors;
-using AlvaVio.Framework.Core.Services.Item.Queries;
 using System.Security.Cryptography;
 using Linq = System.Linq;
 using AlvaVio.Framework.UI.Services.Visual.Document.Persistance;
-using AlvaVio.Framework.Core.Services.Persistence;
-using AlvaVio.Library.Serialization;
-using STCompiler;
 using SelbeLia.Scheme.Services.CompileService.DeclarationServices;
 
 namespace SelbeLia.Scheme.Services
 {
+    using Resources = SelbeLia.Scheme.Properties.Resources;
+
     /// <summary>
     /// Сервис компиляции ST
     /// </summary>

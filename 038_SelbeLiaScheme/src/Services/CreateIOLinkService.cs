@@ -24,6 +24,8 @@ using SelbeLia.Scheme.Properties;
 
 namespace SelbeLia.Scheme.Services
 {
+	using Resources = SelbeLia.Scheme.Properties.Resources;
+
 	/// <summary>
 	/// Определяет сервис создания связей в языке FBD с
 	/// перехватом и обработкой Drop и DragOver,
@@ -49,7 +51,7 @@ namespace SelbeLia.Scheme.Services
 			// Changes made by undo/redo replay are skipped, so the replay does not delete
 			// connections a second time.
 			if (ReferenceEquals(e.PropertyType, SchemeProperties.AccessType)
-				&& !e.IsRecordedActionInScope())
+				&& !e.IsRecordedActionInScope(e.Item))
 			{
 				// A null on either side counts as a change. Every connection that touches this
 				// item is then deleted, because its old direction may no longer fit.
@@ -155,7 +157,7 @@ namespace SelbeLia.Scheme.Services
 			// passes the usage rule. A link whose target id does not resolve is ignored.
 			var targetLink =
 				snapshot.Links.FirstOrDefault(
-					linkSnapshot => linkSnapshot.LinkType == SchemeLinks.OutLink && linkSnapshot.InnerType == InnerLinkType.Tail);
+					linkSnapshot => linkSnapshot.LinkType == SchemeLinks.OutLink && linkSnapshot.InnerType == InnerLinkType.InnerToOuter);
 			if (targetLink != null)
 			{
 				var targetVariable = parent.ProjectInstance.ItemById(targetLink.TargetId);
@@ -169,7 +171,7 @@ namespace SelbeLia.Scheme.Services
 			}
 			var sourceLink =
 				snapshot.Links.FirstOrDefault(
-					linkSnapshot => linkSnapshot.LinkType == SchemeLinks.InLink && linkSnapshot.InnerType == InnerLinkType.Head);
+					linkSnapshot => linkSnapshot.LinkType == SchemeLinks.InLink && linkSnapshot.InnerType == InnerLinkType.OuterToInner);
 			if (sourceLink != null)
 			{
 				var sourceVariable = parent.ProjectInstance.ItemById(sourceLink.SourceId);

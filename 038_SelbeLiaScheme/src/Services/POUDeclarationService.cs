@@ -4,7 +4,6 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services;
 using System.ComponentModel;
 using AlvaVio.Framework.Core.Services.Store;
-using SelbeLia.Hlp;
 using SelbeLia.Scheme.Common;
 
 namespace SelbeLia.Scheme.Services
@@ -26,7 +25,7 @@ namespace SelbeLia.Scheme.Services
 		{
 			base.OnInstanceAttached();
 			// Paired with the unsubscribe in Dispose.
-			Instance.PropertyRequested += ItemInstance_PropertyRequested;
+			ItemInstance.PropertyRequested += ItemInstance_PropertyRequested;
 		}
 
 		public System.Collections.Generic.IEnumerable<ItemInstance> PouUsages => ItemInstance.FollowLink(CommonLinks.Reference, LinkDirection.Backward);
@@ -84,7 +83,7 @@ namespace SelbeLia.Scheme.Services
 		public override void Dispose()
 		{
 			base.Dispose();
-			Instance.PropertyRequested -= ItemInstance_PropertyRequested;
+			ItemInstance.PropertyRequested -= ItemInstance_PropertyRequested;
 		}
 	}
 }

@@ -444,7 +444,7 @@ namespace SelbeLia.Scheme.Services
 				{
 					if (declare.FindParent(SchemeTypes.POUType) == pou)
 					{
-						var parents = declare.FollowLink(CommonLinks.Reference, LinkDirection.Up).ToArray();
+						var parents = declare.FollowLink(CommonLinks.Reference, LinkDirection.Backward).ToArray();
 						if (parents.Length == 1 && parents.FirstOrDefault() == ItemInstance && !e.IsRecordedActionInScope(declare))
 						{
 							var polservice = declare.GetService<POUDeclarationService>();
@@ -462,7 +462,7 @@ namespace SelbeLia.Scheme.Services
 		private void ItemInstance_ChildItemLinkChanged(ItemInstance sender, NotifyItemLinkChangedEventEventArgs e)
 		{
 			// Reference links from a child to a program parameter are refused.
-			if (e.Action == NotifyItemLinkChangedAction.Connect
+			if (e.Action == NotifyItemLinkChangedAction.AddLink
 				&& e.LinkType == CommonLinks.Reference
 				&& e.Item.ItemType == SchemeTypes.ProgramParam)
 			{
@@ -564,7 +564,7 @@ namespace SelbeLia.Scheme.Services
 
 		private void ItemInstance_PropertyRequested(ItemInstance sender, PropertyRequestedEventArgs e)
 		{
-			if (e.PropertyDefAttribute != PropertyDefAttribute.Get) return;
+			if (e.PropertyDefAttribute != PropertyDefAttribute.Value) return;
 
 			// Only Get requests are answered, and only when no heavier value is already set. A
 			// link to a POU type shows its name in square brackets; other targets show their own
@@ -595,13 +595,13 @@ namespace SelbeLia.Scheme.Services
 
 			// Connect events and in/out link changes do not refresh visible IOs here. Other
 			// disconnects and changes do.
-			if (e.Action != NotifyItemLinkChangedAction.Connect &&
+			if (e.Action != NotifyItemLinkChangedAction.AddLink &&
 				e.LinkType != SchemeLinks.InLink && e.LinkType != SchemeLinks.OutLink)
 				UpdateVisibleIOs();
 
 			// перенесем данное событие в данный класс, т.к. сервис в случае неиспользования может не иметь возможности
 			// логичнее, если удаление произойдет в случае, если удаляется уже последнее присоединение
-			if (e.LinkType == CommonLinks.Own && e.Item.ItemType.Is(SchemeTypes.Var) && e.Action == NotifyItemLinkChangedAction.Disconnect)
+			if (e.LinkType == CommonLinks.Own && e.Item.ItemType.Is(SchemeTypes.Var) && e.Action == NotifyItemLinkChangedAction.RemovedLink)
 			{
 				var list = GetAllConnections(e.Item).ToArray();
 

@@ -5,9 +5,6 @@ using AlvaVio.Library.Persistence;
 using AlvaVio.Framework.UI.Services.Visual.Document.Persistance;
 
 using AlvaVio.Framework.Core.Services.Item;
-using AlvaVio.Framework.Core.Services.Base.Serialization;
-using SelbeLia.Specific.HMI;
-using AlvaVio.Framework.Core.Services.Composite;
 
 namespace SelbeLia.Scheme.Services
 {

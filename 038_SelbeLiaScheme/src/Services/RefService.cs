@@ -35,7 +35,7 @@ namespace SelbeLia.Scheme.Services
 
         private void ItemInstance_ItemLinkChanged(ItemInstance sender, NotifyItemLinkChangedEventEventArgs e)
         {
-            if (e.Action == NotifyItemLinkChangedAction.Deleted)
+            if (e.Action == NotifyItemLinkChangedAction.RemovedLink)
             {
                 var r = Ref;
                 if (r != null)
@@ -45,7 +45,7 @@ namespace SelbeLia.Scheme.Services
             }
             // Any link being added or deleted drops the cached item and name, so the next read
             // follows the link again.
-            if (e.Action == NotifyItemLinkChangedAction.Deleted || e.Action == NotifyItemLinkChangedAction.Add)
+            if (e.Action == NotifyItemLinkChangedAction.RemovedLink || e.Action == NotifyItemLinkChangedAction.AddLink)
             {
                 _ref = null;
                 refDisplayName = null;

@@ -2,7 +2,6 @@ using AlvaVio.Framework.Core.DataModel;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Instances.Events;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Services.Configurations;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Library;
 using AlvaVio.Framework.Core.Services;

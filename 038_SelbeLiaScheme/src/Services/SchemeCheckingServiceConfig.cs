@@ -1,7 +1,5 @@
 using AlvaVio.Framework.Core.DataModel;
 using AlvaVio.Framework.Core.Services.Base;
-using AlvaVio.Framework.Core.Services.Base.Diagnostic;
-using AlvaVio.Framework.Core.Services.Configurations;
 using AlvaVio.Framework.UI.Services.Visual.Document.Persistance;
 using AlvaVio.Library.Persistence;
 using SelbeLia.Scheme.Services.Persistance;

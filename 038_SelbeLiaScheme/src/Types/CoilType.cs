@@ -7,6 +7,8 @@ using System.ComponentModel.DataAnnotations;
 
 namespace SelbeLia.Scheme.Types
 {
+    using Resources = SelbeLia.Scheme.Properties.Resources;
+
     /// <summary>
     /// GLOB-1399
     /// Тип катушки LD-диаграммы

@@ -7,6 +7,8 @@ using System.ComponentModel.DataAnnotations;
 
 namespace SelbeLia.Scheme.Types
 {
+    using Resources = SelbeLia.Scheme.Properties.Resources;
+
     /// <summary>
     /// Тип контакта LD-диаграммы
     /// </summary>

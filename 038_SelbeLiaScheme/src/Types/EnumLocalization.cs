@@ -5,6 +5,8 @@ using System.ComponentModel.DataAnnotations;
 
 namespace SelbeLia.Scheme.Types
 {
+    using Resources = SelbeLia.Scheme.Properties.Resources;
+
     /// <summary>
     /// Определяет место выполнения диаграммы.
     /// </summary>

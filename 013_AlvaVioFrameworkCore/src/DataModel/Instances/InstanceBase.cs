@@ -147,6 +147,14 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
 			return testThis ? GetService<T>() : default(T);
 		}
 
+		/// <summary>
+		/// Поиск сервиса у экземпляра и у его владельцев
+		/// </summary>
+		public T FindService<T>()
+		{
+			return FindService<T>(true);
+		}
+
 		public virtual object FindService(Type type, bool testThis)
 		{
 			return testThis ? GetService(type) : null;

@@ -17,6 +17,14 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
 		}
 
 		/// <summary>
+		/// Элементы типа type (strictCompare - только этого типа, иначе и его наследников)
+		/// </summary>
+		public ItemInstanceCollection OfType(Types.ItemType type, bool strictCompare)
+		{
+			return new ItemInstanceCollection(FindAll(item => strictCompare ? item.ItemType == type : item.ItemType.Is(type)));
+		}
+
+		/// <summary>
 		/// Сортировка по ключу
 		/// </summary>
 		public void Sort<TKey>(Func<ItemInstance, TKey> keySelector)

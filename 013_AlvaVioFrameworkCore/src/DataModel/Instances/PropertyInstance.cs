@@ -66,7 +66,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
     /// </summary>
     /// <param name="value"></param>
     /// <param name="valueVersion">Если указано значение большее -1, то оно устанавливается в хранилище без увеличения, в противном случае версия увеличивается</param>
-    public void SetValueInternal(object value, long valueVersion)
+    public void SetValueInternal(object value, long valueVersion = 0)
     {
       if (PropertyType.ValueType != null)
         _value = ConversionUtils.Convert(value, PropertyType.ValueType);

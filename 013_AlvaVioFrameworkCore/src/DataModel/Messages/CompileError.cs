@@ -38,6 +38,14 @@ namespace AlvaVio.Framework.Core.DataModel.Messages
 
         public object Tag { get; set; }
 
+        /// <summary>
+        /// Добавляет в errors ошибку message об элементе item
+        /// </summary>
+        public static void AddError(Instances.ItemInstance item, ErrorCollection errors, string message)
+        {
+            errors.Add(SystemMessage.GetMessage(new CompileError(message) { Tag = item }, "SelbeLia.Program.POUType"));
+        }
+
         public override string ToString()
         {
             return ErrorMessage;

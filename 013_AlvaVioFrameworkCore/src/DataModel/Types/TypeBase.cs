@@ -64,6 +64,17 @@ namespace AlvaVio.Framework.Core.DataModel.Types
 		}
 
 		/// <summary>
+		/// Является ли тип типом с именем typeName или его наследником
+		/// </summary>
+		public bool Is(string typeName)
+		{
+			for (var current = this; current != null; current = current.BaseType)
+				if (current.TypeName == typeName)
+					return true;
+			return false;
+		}
+
+		/// <summary>
 		/// Описание сервиса, класс которого совпадает с serviceType или наследует его
 		/// </summary>
 		public TypeServiceDef GetServiceDef(Type serviceType)

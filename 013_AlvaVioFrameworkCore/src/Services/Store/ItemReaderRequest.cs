@@ -79,7 +79,7 @@ namespace AlvaVio.Framework.Core.Services.Store
         /// <summary>
         /// Сигнал окончания первой стадии (элементы загружены); null, если ждать нечего
         /// </summary>
-        public ManualResetEvent FirstStageCompletedEvent { get; set; }
+        public EventWaitHandle FirstStageCompletedEvent { get; set; }
 
         /// <summary>
         /// Ошибка хранилища при выполнении запроса

@@ -123,7 +123,9 @@ namespace AlvaVio.Framework.Core.Services.Store
                 throw new InvalidOperationException(string.Format("Проект {0} открыт ({1})", ProjectName, Location));
             if (!CreateProjectCore(projectType, parameters))
                 return null;
-            OpenProjectCore(true, projectType);
+            // The creation built the project instance: a store that did not is opened as a new project.
+            if (ProjectInstance == null)
+                OpenProjectCore(true, projectType);
             ProjectInstance.ManagementService.InitCommands = initCommands;
             ProjectInstance.OnProjectCreated(false);
             SaveProject();
@@ -136,6 +138,7 @@ namespace AlvaVio.Framework.Core.Services.Store
         protected virtual bool CreateProjectCore(ProjectType projectType, Hashtable hashtable)
         {
             LockFile(false);
+            CreateProjectInstance(projectType);
             return true;
         }
 
@@ -160,6 +163,14 @@ namespace AlvaVio.Framework.Core.Services.Store
         /// Создание экземпляра проекта и (для существующего проекта) чтение его из хранилища
         /// </summary>
         protected abstract void OpenProjectCore(bool isNew, ProjectType newProjectType, Dictionary<string, object> parameters = null);
+
+        /// <summary>
+        /// Начало загрузки открываемого проекта (событие Loading)
+        /// </summary>
+        protected void OnProjectLoading()
+        {
+            ProjectInstance.OnProjectLoading();
+        }
 
         /// <summary>
         /// Экземпляр проекта, подключенный к хранилищу
@@ -198,6 +209,11 @@ namespace AlvaVio.Framework.Core.Services.Store
         /// </summary>
         public void SaveProjectAs(string locationBase, string projectName)
         {
+            SaveProjectAs(locationBase, projectName, null);
+        }
+
+        public virtual void SaveProjectAs(string locationBase, string projectName, ILongOperation longOperation)
+        {
             UnLockFile(true);
             SetLocationByProjectName(locationBase, projectName);
             CheckProjectNameValid(ProjectName);
@@ -207,6 +223,32 @@ namespace AlvaVio.Framework.Core.Services.Store
         }
 
         #endregion
+
+        [Flags]
+        public enum ExportProjectFlags
+        {
+            None = 0,
+            /// <summary>
+            /// Заменить существующий проект
+            /// </summary>
+            Force = 1,
+            Overwrite = 2,
+        }
+
+        /// <summary>
+        /// Копия проекта в каталоге targetPath под именем projectName (по умолчанию под своим); хранилище остается на месте
+        /// </summary>
+        public virtual void ExportProject(string targetPath, ExportProjectFlags flags = ExportProjectFlags.None, string projectName = null)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// Сжатие хранилища проекта; по умолчанию сжимать нечего
+        /// </summary>
+        public virtual void CompactProject()
+        {
+        }
 
         public virtual void DeleteProject()
         {

@@ -6,6 +6,8 @@ using SelbeLia.Scheme.Properties;
 
 namespace SelbeLia.Types
 {
+    using Resources = SelbeLia.Scheme.Properties.Resources;
+
     /// <summary>
     /// Тип доступа объекта для передачи как параметра.
     /// </summary>

@@ -1,5 +1,4 @@
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Branches;
 using SelbeLia.Scheme.Helper;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.DataModel.Messages;
@@ -14,8 +13,6 @@ using AlvaVio.Library;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.Core.Services.Project.ProjectCache;
 using SelbeLia.Types;
-using SelbeLia.Scheme.Services.IterationService.STProgram;
-using SelbeLia.Scheme.Services.TempVariableService;
 using SelbeLia.Scheme.Services.CompileService.DeclarationServices;
 using TranslatorST.DataTypes;
 using SelbeLia.Scheme.Services.NameService;
@@ -25,6 +22,8 @@ using TranslatorST.Errors;
 
 namespace SelbeLia.Scheme.Services.CompileService
 {
+    using Resources = SelbeLia.Scheme.Properties.Resources;
+
     /// <summary>
     /// Функции, выполняющие компиляцию POU
     /// </summary>
@@ -67,11 +66,11 @@ namespace SelbeLia.Scheme.Services.CompileService
             if (attr.ItemType.Is(SchemeTypes.Attribute) || attr.ItemType.Is(SchemeTypes.ExternalChannel))
             {
                 RWAccessTypes access = attr.GetPropertyValue<RWAccessTypes>(SchemeProperties.RWAccessType);
-                if (access == RWAccessTypes.R)
+                if (access == RWAccessTypes.Read)
                 {
                     attrLevel = 1;
                 }
-                else if (access == RWAccessTypes.W)
+                else if (access == RWAccessTypes.Write)
                 {
                     attrLevel = 2;
                 }

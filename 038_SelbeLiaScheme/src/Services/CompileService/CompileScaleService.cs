@@ -55,7 +55,7 @@ namespace SelbeLia.Scheme.Services.CompileService
       var declCollection = new DeclCollection();
 
       _paramDeclarationAdder.AddDeclarations(paramCollection, declCollection, Errors, Context);
-      string declText = declCollection.GetDeclarationsText();
+      string declText = declCollection.GetDeclarationsText(null);
       return declText;
     }
 

@@ -84,7 +84,7 @@ namespace SelbeLia.Scheme.Services.CompileService
       // Standard parameters are added after the user parameters, so they always follow them in the
       // generated header.
       AddDefaultParams(declCollection);
-      string declText = declCollection.GetDeclarationsText();
+      string declText = declCollection.GetDeclarationsText(null);
 
       string typeName = CompilePOUHlp.GetTypeName(ItemInstance) + VarsTypeSuffix;
 
@@ -99,7 +99,7 @@ namespace SelbeLia.Scheme.Services.CompileService
         // The struct name is the item's type name plus the Vars suffix, the same name used for the
         // Vars array parameter.
         string structDeclaration = ComposeStructDeclaration(typeName, childItems.ToArray());
-        var declNS = ParseTypes(structDeclaration);
+        var declNS = ParseTypes(structDeclaration, false);
         foreach (var keyValuePair in declNS)
         {
           TranslatorST.Parser.BaseParser.ParserStateClass.GlobalNamespace.DefiniteTypes.Add(keyValuePair.Key, keyValuePair.Value);

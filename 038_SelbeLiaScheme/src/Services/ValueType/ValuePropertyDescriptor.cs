@@ -94,6 +94,14 @@ namespace SelbeLia.Scheme.Services.ValueType
 			return base.GetEditor(editorBaseType);
 		}
 
+		/// <summary>
+		/// The standard values are a fixed choice list, not a collection the user edits.
+		/// </summary>
+		public bool IsEditableCollection
+		{
+			get { return false; }
+		}
+
 		public ICollection Collection
 		{
 			get { return _service.StandartValues; }

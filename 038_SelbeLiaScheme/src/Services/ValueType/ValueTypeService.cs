@@ -11,8 +11,6 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Base;
-using AlvaVio.Framework.Core.Services.DataBinding.TypeConverterServices;
-using AlvaVio.Framework.Core.Services.Feature;
 using AlvaVio.Framework.Core.Services.Item;
 using AlvaVio.Framework.Core.Services.Item.LinksManagement;
 using AlvaVio.Framework.Core.Services.Item.PropertiesSet;
@@ -27,12 +25,9 @@ using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Library;
 using AlvaVio.Library.LanguageService;
 using AlvaVio.Library.Types;
-using SelbeLia.Scheme.Applications.EditorSch.Services;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Helper;
-using SelbeLia.Scheme.Services.Compile;
 using SelbeLia.Scheme.Services.CompileService;
-using SelbeLia.Scheme.Services.ItemType;
 using TranslatorST.DataTypes;
 using Attribute = System.Attribute;
 
@@ -90,12 +85,12 @@ namespace SelbeLia.Scheme.Services.ValueType
                 // Global-priority requests below weight 90 go to the theme service when the config
                 // asks for theme values. Third-priority requests are answered with the
                 // VarValueLocalizable flag at weight 150.
-                if (Config.RequestThemeValue && args.PropertyDefAttribute == PropertyDefAttribute.PriorityGlobal && args.ValueWeight < 90)
+                if (Config.RequestThemeValue && args.PropertyDefAttribute == PropertyDefAttribute.Value && args.ValueWeight < 90)
                 {
                     ElementThemeService serv = ItemInstance.FindService<ElementThemeService>(false);
                     serv?.OnPropertyRequested(args, base.ItemInstance.RefName);
                 }
-                else if (args.PropertyDefAttribute == PropertyDefAttribute.PriorityThird)
+                else if (args.PropertyDefAttribute == PropertyDefAttribute.Localizable)
                 {
                     bool localizable = ItemInstance.GetPropertyValue<bool>(SchemeProperties.VarValueLocalizable);
                     args.SetValue(localizable, 150, ItemInstance, null, ServiceName);
@@ -171,13 +166,13 @@ namespace SelbeLia.Scheme.Services.ValueType
 
         private void ItemInstanceOnItemChanged(ItemInstance sender, NotifyItemChangedEventEventArgs args)
         {
-            if (args.Action == NotifyItemChangedAction.ItemCreated)
+            if (args.Action == NotifyItemChangedAction.Load)
             {
                 // Copied items keep the value they were copied with. Only new, non-copied items
                 // get a default from the converter.
-                if (((NotifyLoadItemChangedEventEventArgs)args).Reason != NotifyLoadItemReason.ItemCopying)
+                if (((NotifyLoadItemChangedEventEventArgs)args).Reason != NotifyLoadItemReason.CopyRoot)
                 {
-                    IItemProperty prop = ItemInstance.FindProperty(Config.ValueProperty);
+                    PropertyInstance prop = ItemInstance.FindProperty(Config.ValueProperty);
                     if (prop == null)
                     {
                         ItemInstance src = null;
@@ -403,7 +398,7 @@ namespace SelbeLia.Scheme.Services.ValueType
             IUIService uiService = SystemServices.Instance.GetService<IUIService>();
             // The notification is deferred through the UI service rather than run inside the
             // property-change event.
-            uiService.LazyInvoke(NotifyConnectedTargetsInCycle);
+            uiService?.LazyInvoke(NotifyConnectedTargetsInCycle);
         }
 
         private void NotifyConnectedTargetsInCycle()
@@ -742,7 +737,7 @@ namespace SelbeLia.Scheme.Services.ValueType
                     return false;
 
                 // для полей типа и POU
-                ItemInstance pou = ItemInstance.FindParent(new[] { SchemeTypes.POUDeclarationInObject, SchemeTypes.AlarmUsage }, findseparateitems:false);
+                ItemInstance pou = ItemInstance.FindParent(new[] { SchemeTypes.POUDeclarationInObject, SchemeTypes.AlarmUsage }, false);
                 if (pou != null)
                     return false;
 
@@ -1057,9 +1052,9 @@ namespace SelbeLia.Scheme.Services.ValueType
         private void ItemInstance_ChildItemLinkChanged(ItemInstance sender, NotifyItemLinkChangedEventEventArgs e)
         {
             // Link changes raised inside a recorded action are ignored here.
-            if (!e.IsRecordedActionInScope())
+            if (!e.IsRecordedActionInScope(e.Item))
             {
-                if (e.Action == NotifyItemLinkChangedAction.LinkCreated || e.Action == NotifyItemLinkChangedAction.LinkDeleted)
+                if (e.Action == NotifyItemLinkChangedAction.AddLink || e.Action == NotifyItemLinkChangedAction.RemovedLink)
                 {
                     if (ComplexType != null)
                     {
@@ -1195,7 +1190,7 @@ namespace SelbeLia.Scheme.Services.ValueType
 
         private void ItemInstance_ItemLinkChanged(ItemInstance sender, NotifyItemLinkChangedEventEventArgs e)
         {
-            if (e.Action == NotifyItemLinkChangedAction.LinkCreated || e.Action == NotifyItemLinkChangedAction.LinkDeleted)
+            if (e.Action == NotifyItemLinkChangedAction.AddLink || e.Action == NotifyItemLinkChangedAction.RemovedLink)
             {
                 if (e.LinkType == Config.TypeLink && e.Direction == LinkDirection.Forward)
                 {
@@ -1203,10 +1198,10 @@ namespace SelbeLia.Scheme.Services.ValueType
                 }
             }
             // Children added inside a recorded action are skipped here.
-            if (e.Action == NotifyItemLinkChangedAction.LinkCreated
+            if (e.Action == NotifyItemLinkChangedAction.AddLink
                 && e.LinkType == CommonLinks.Own 
                 && e.Direction == LinkDirection.Forward
-                && !e.IsRecordedActionInScope())
+                && !e.IsRecordedActionInScope(e.Item))
             {
                 // устанавливаем для вложенного элемента структуры или массива "старый" тип
                 ItemInstance complexType1 = this.ComplexType;

@@ -23,7 +23,7 @@ namespace AlvaVio.Framework.Core.Services.Project.ProjectCache
     /// сбрасываются при изменении источника
     /// </summary>
     [ServiceDefinition(typeof(ProjectCacheServiceConfig))]
-    public class ProjectCacheService : ProjectService
+    public partial class ProjectCacheService : ProjectService
     {
         private readonly Dictionary<object, HashSet<Tuple<ItemInstance, PropertyType>>> _taggedProps = new Dictionary<object, HashSet<Tuple<ItemInstance, PropertyType>>>();
 

@@ -674,4 +674,19 @@ namespace SelbeLia.Scheme.Services.CompileService.Import
     #endregion
     #endregion
 
+    /// <summary>
+    /// Вход блока: имя и тип.
+    /// </summary>
+    [XmlType(AnonymousType = true)]
+    public class VariablesExchangeFileFBSourceInputParametersVariables
+    {
+        [XmlElement("attribute")]
+        public VariablesExchangeFileFBSourceInOutParametersVariablesAttribute[] attribute;
+
+        [XmlAttribute]
+        public string name;
+
+        [XmlAttribute]
+        public string typeName;
+    }
 }

@@ -206,4 +206,67 @@ namespace SelbeLia.Scheme.Services.CompileService.Import
             }
         }
     }
+
+    /// <summary>
+    /// Атрибут переменной: имя и значение.
+    /// </summary>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true)]
+    public class VariablesExchangeFileDataBlockVariablesAttribute
+    {
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string name;
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string value;
+    }
+
+    /// <summary>
+    /// Описание элемента экземпляра (элемента массива или поля): комментарий, значения и вложенные
+    /// описания в порядке файла.
+    /// </summary>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true)]
+    public class VariablesExchangeFileDataBlockVariablesInstanceElementDesc
+    {
+        [System.Xml.Serialization.XmlElementAttribute("comment", typeof(string))]
+        [System.Xml.Serialization.XmlElementAttribute("instanceElementDesc", typeof(VariablesExchangeFileDataBlockVariablesInstanceElementDesc))]
+        [System.Xml.Serialization.XmlElementAttribute("value", typeof(string))]
+        [System.Xml.Serialization.XmlChoiceIdentifierAttribute("ItemsElementName")]
+        public object[] Items;
+
+        [System.Xml.Serialization.XmlElementAttribute("ItemsElementName")]
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public ItemsChoiceType[] ItemsElementName;
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string name;
+
+        /// <summary>
+        /// Значения элемента; null, когда их нет.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public string[] Values
+        {
+            get { return ItemsOf<string>(ItemsChoiceType.value); }
+        }
+
+        /// <summary>
+        /// Вложенные описания; null, когда их нет.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public VariablesExchangeFileDataBlockVariablesInstanceElementDesc[] InnerValues
+        {
+            get { return ItemsOf<VariablesExchangeFileDataBlockVariablesInstanceElementDesc>(ItemsChoiceType.instanceElementDesc); }
+        }
+
+        private T[] ItemsOf<T>(ItemsChoiceType choice)
+        {
+            if (Items == null || ItemsElementName == null)
+                return null;
+            var result = new System.Collections.Generic.List<T>();
+            for (int i = 0; i < Items.Length && i < ItemsElementName.Length; i++)
+                if (ItemsElementName[i] == choice)
+                    result.Add((T)Items[i]);
+            return result.Count == 0 ? null : result.ToArray();
+        }
+    }
 }

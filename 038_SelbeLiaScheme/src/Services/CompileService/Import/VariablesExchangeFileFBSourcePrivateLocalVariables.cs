@@ -28,4 +28,20 @@ namespace SelbeLia.Scheme.Services.CompileService.Import
             }
         }
     }
+
+    /// <summary>
+    /// Локальная переменная блока: имя и тип.
+    /// </summary>
+    [XmlType(AnonymousType = true)]
+    public class VariablesExchangeFileFBSourcePrivateLocalVariablesVariables
+    {
+        [XmlElement("attribute")]
+        public VariablesExchangeFileFBSourceInOutParametersVariablesAttribute[] attribute;
+
+        [XmlAttribute]
+        public string name;
+
+        [XmlAttribute]
+        public string typeName;
+    }
 }

@@ -65,12 +65,12 @@ namespace SelbeLia.Scheme.Services.CompileService.InitValueService
 
         private bool HasInitValue(ItemInstance param)
         {
-            var access = param.GetPropertyValue<Types.AccessTypes>(
+            var access = param.GetPropertyValue<SelbeLia.Types.AccessTypes>(
                 SchemeProperties.AccessType);
             return HasInitValue(access);
         }
 
-        protected abstract bool HasInitValue(Types.AccessTypes accessType);
+        protected abstract bool HasInitValue(SelbeLia.Types.AccessTypes accessType);
         protected abstract ItemInstance GetParametersNode(ItemInstance item);
         protected abstract void AddSpecInit(List<string> initList, ItemInstance itemInstance);
     }

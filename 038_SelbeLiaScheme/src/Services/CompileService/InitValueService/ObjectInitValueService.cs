@@ -15,11 +15,11 @@ namespace SelbeLia.Scheme.Services.CompileService.InitValueService
             _paramNameService = new WithTypeIdUngrouppedNameService();
         }
 
-        protected override bool HasInitValue(Types.AccessTypes accessType)
+        protected override bool HasInitValue(SelbeLia.Types.AccessTypes accessType)
         {
             // InOut is accepted here because the parameter service is called with the InOut check
             // switched off.
-            return accessType == Types.AccessTypes.Input || accessType == Types.AccessTypes.InOut;
+            return accessType == SelbeLia.Types.AccessTypes.Input || accessType == SelbeLia.Types.AccessTypes.InOut;
         }
 
         protected override ItemInstance GetParametersNode(ItemInstance item)

@@ -21,6 +21,8 @@ using SchemeTypes = SelbeLia.Scheme.Common.SchemeTypes;
 
 namespace SelbeLia.Scheme.Services.CompileService.InitValueService
 {
+    using Resources = SelbeLia.Scheme.Properties.Resources;
+
     /// <summary>
     /// Produces the " := value" suffix for one parameter, following links to the source attribute
     /// and expanding structs field by field.
@@ -39,8 +41,8 @@ namespace SelbeLia.Scheme.Services.CompileService.InitValueService
         {
             // InOut parameters get no initial value unless the caller asks to skip this check;
             // followed links never skip it.
-            if (!ignoreInOutCheck&&current.GetPropertyValue<Types.AccessTypes>(SchemeProperties.AccessType) ==
-                Types.AccessTypes.InOut)
+            if (!ignoreInOutCheck&&current.GetPropertyValue<SelbeLia.Types.AccessTypes>(SchemeProperties.AccessType) ==
+                SelbeLia.Types.AccessTypes.InOut)
                 return;
 
             var connectedPout = BaseCachedFormService.GetConnectedPout(current);

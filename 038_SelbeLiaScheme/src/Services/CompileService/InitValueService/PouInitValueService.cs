@@ -17,9 +17,9 @@ namespace SelbeLia.Scheme.Services.CompileService.InitValueService
             _paramNameService = new DisplayNameService();
         }
 
-        protected override bool HasInitValue(Types.AccessTypes accessType)
+        protected override bool HasInitValue(SelbeLia.Types.AccessTypes accessType)
         {
-            return accessType == Types.AccessTypes.Input;
+            return accessType == SelbeLia.Types.AccessTypes.Input;
         }
 
         protected override ItemInstance GetParametersNode(ItemInstance item)

@@ -55,12 +55,36 @@ namespace AlvaVio.Framework.Core.Services.Project.UndoRedo.Action
       _propertyType = property.PropertyType;
       _oldValue = newValue.Remove(args.Offset, args.InsertedText.Length).Insert(args.Offset, args.RemovedText);
       _newValue = newValue;
+      NewText = newValue;
       AllowToMergeWithPrevious = true;
     }
 
     public TextEditActionArgs Args
     {
       get { return _args; }
+    }
+
+    public long ItemId
+    {
+      get { return _itemId; }
+    }
+
+    public PropertyType PropertyType
+    {
+      get { return _propertyType; }
+    }
+
+    /// <summary>
+    /// Новый текст для записи в хранилище; хранилище сбрасывает его после записи
+    /// </summary>
+    public string NewText { get; set; }
+
+    /// <summary>
+    /// Текст до правки, восстановленный из нового текста
+    /// </summary>
+    public string GetOldText(string newText)
+    {
+      return newText.Remove(_args.Offset, _args.InsertedText.Length).Insert(_args.Offset, _args.RemovedText);
     }
 
     protected override void ExecuteCore(ExecutionContext context)
@@ -98,6 +122,7 @@ namespace AlvaVio.Framework.Core.Services.Project.UndoRedo.Action
         return false;
       _args = merged;
       _newValue = following._newValue;
+      NewText = following.NewText;
       return true;
     }
   }

@@ -4,10 +4,10 @@ namespace AlvaVio.Framework.Core.Services.Item.ScaleType
     using AlvaVio.Framework.Core.Services;
     using AlvaVio.Framework.Core.Services.Base;
     using SelbeLia.Scheme.Common;
-    using System;
-    using System.Collections.Generic;
-    using System.ComponentModel;
-    using System.Linq;
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.ComponentModel;
+    using global::System.Linq;
 
     /// <summary>
     /// Links an item to its scale type and archive template and reads scale settings, where local

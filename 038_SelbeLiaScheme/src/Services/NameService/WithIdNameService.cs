@@ -1,0 +1,21 @@
+using AlvaVio.Framework.Core.DataModel.Instances;
+using SelbeLia.Scheme.Helper;
+
+namespace SelbeLia.Scheme.Services.NameService
+{
+    /// <summary>
+    /// Имя переменной - отображаемое имя элемента и его номер: "Name_ID_17" (точки заменяются на "_").
+    /// </summary>
+    public class WithIdNameService : INameService
+    {
+        public static string GetNameImpl(ItemInstance inst)
+        {
+            return inst.DisplayName.Replace('.', '_').ToST() + "_ID_" + inst.Id;
+        }
+
+        public string GetName(ItemInstance inst)
+        {
+            return GetNameImpl(inst);
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using System.IO;
+using System.Linq;
+using AlvaVio.Framework.Core.DataModel.Instances;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using SelbeLia.Scheme.Common;
+using SelbeLia.Scheme.Services;
+using SelbeLia.Scheme.Services.ValueType;
+
+namespace SelbeLia.Scheme.Tests
+{
+    [TestClass]
+    public class STCompileTests : SchemeTestBase
+    {
+        private static ItemInstance AddVar(ItemInstance pou, string name, string type)
+        {
+            var v = pou.FindChildByRefName("Declarations").ManagementService.InsertChild(SchemeTypes.LocalVar, name, name);
+            v.GetService<ValueTypeService>().ValueTypeString = type;
+            return v;
+        }
+
+        [TestMethod]
+        public void CompileOfACleanProgramGivesNoErrors()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var program = project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramST, "Main", "Main");
+            AddVar(program, "counter", "INT");
+            program.FindChildByRefName("Scheme").SetProperty("Designer.Font.Text", "counter := counter + 1;");
+
+            var service = program.GetService<BaseCachedFormService>();
+            service.ExecuteCommand("Compile", null);
+
+            StringAssert.Contains(service.STFullText, "counter");
+            Assert.AreEqual(0, service.Errors.Count, string.Join("; ", service.Errors.Select(e => e.Message)));
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
+        public void CompileReportsAnUndeclaredVariable()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var program = project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramST, "Main", "Main");
+            AddVar(program, "counter", "INT");
+            program.FindChildByRefName("Scheme").SetProperty("Designer.Font.Text", "counter := missing + 1;");
+
+            var service = program.GetService<BaseCachedFormService>();
+            service.ExecuteCommand("Compile", null);
+
+            Assert.AreEqual(1, service.Errors.Count);
+            StringAssert.Contains(service.Errors[0].Message, "missing");
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+    }
+}
