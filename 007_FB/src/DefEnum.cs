@@ -47,6 +47,11 @@ namespace FB
     public enum FBItemOptions
     {
         /// <summary>
+        /// No option
+        /// </summary>
+        None = 0,
+
+        /// <summary>
         /// Option "Archiving"
         /// </summary>
         Archiving = 1, // 0x00000001
@@ -69,6 +74,10 @@ namespace FB
     [System.Flags]
     public enum FBOptions : uint
     {
+        /// <summary>
+        /// No option
+        /// </summary>
+        None = 0,
         /// <summary>
         /// Включение использования режима синхронизации по интервалу. Задается например для модулей ввода вывода
         /// </summary>

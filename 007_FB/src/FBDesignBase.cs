@@ -11,12 +11,10 @@ using AlvaVio.Library;
 using AlvaVio.Library.Interop;
 using AlvaVio.Library.Interop.WinAPI;
 using AlvaVio.Library.Persistence;
-using AlvaVio.Library.Security;
 using SelbeLia.Common;
 using SelbeLia.Common.Events;
 using SelbeLia.FB;
 using SelbeLia.Hlp;
-using SelbeLia.Hlp.Archives100;
 using SelbeLia.Hlp.Rights;
 using SelbeLiaLib;
 using SelbeLia.Interfaces;
@@ -240,7 +238,7 @@ namespace FB
                         // For system rights the name, ID and category are refreshed from the enum
                         // before returning, so values coming from the attribute or an override are
                         // replaced by the localized system values.
-                        if (right.SystemRight != RightsEnum.NotRight)
+                        if (right.SystemRight != RightsEnum.None)
                         {
                             right.Name = LocalizedEnumConverter.GetDisplayValue(right.SystemRight);
                             right.ID = Rights.GetRightByEnum(right.SystemRight);
@@ -273,7 +271,7 @@ namespace FB
             foreach (FBRightDefinition fbright in fbrights)
             {
                 RightDefinition right;
-                if (fbright.SystemRight != RightsEnum.NotRight)
+                if (fbright.SystemRight != RightsEnum.None)
                 {
                     right = new RightDefinition() 
                     {
@@ -295,7 +293,7 @@ namespace FB
                 // A right with a parent also needs its parent right in the list. The parent is
                 // looked up in the project's rights list and added once, before the child, so it
                 // comes ahead of the child in the result.
-                if (fbright.ParentRight != RightsEnum.NotRight)
+                if (fbright.ParentRight != RightsEnum.None)
                 {
                     right.ParentID = Rights.GetRightByEnum(fbright.ParentRight);
                     right.ParentName = LocalizedEnumConverter.GetDisplayValue(fbright.ParentRight);
@@ -318,7 +316,7 @@ namespace FB
                 }
 
                 // Сделано так, что бы не влезать в перечень RightsEnum
-                if (fbright.AutomaticActionKind != NetMessages_AutomaticActionKindEnum.NetMessages_AutomaticActionKindEnum_NotUse)
+                if (fbright.AutomaticActionKind != FBAutomaticActionKind.None)
                     right.Flags |= ERightFlags.rfAllowAutomaticAction;
 
                 rights.Add(right);
@@ -935,7 +933,7 @@ namespace FB
             if (Utils.IsEmpty(message))
                 message = persistEvent.ResultName;
 
-            _alarmReceiver.OnFBEvent(_alarmID, message, index, (short)REventOp.reoFirePulse, quality);
+            _alarmReceiver.OnFBEvent(_alarmID, message, index, (short)SelbeLia.Common.Events.EventStatus.SimpleEvent, quality);
         }
 
         /// <summary>
@@ -995,7 +993,7 @@ namespace FB
             // The cached state is updated before notifying the receiver, so if the receiver
             // throws, the change is not sent again on retry.
             this._eventsStatus[index] = on;
-            this._alarmReceiver.OnFBEvent(this._alarmID, message, index, (short)(on ? REventOp.reoSetTrue : REventOp.reoSetFalse), quality);
+            this._alarmReceiver.OnFBEvent(this._alarmID, message, index, (short)(on ? SelbeLia.Common.Events.EventStatus.EventOn : SelbeLia.Common.Events.EventStatus.EventOff), quality);
         }
 
         /// <summary>
@@ -1112,7 +1110,7 @@ namespace FB
 
             // Otherwise, and whenever the checks above do not return true, membership falls back
             // to CatID attributes on the type.
-            return GetType().GetCustomAttributes(typeof(CatIDAttribute)).Cast<CatIDAttribute>().Any(attr => attr.CatIDGuid.Equals(catid));
+            return GetType().GetCustomAttributes(typeof(CatIDAttribute)).Cast<CatIDAttribute>().Any(attr => attr.CatID.Equals(catid));
         }
 
         /// <summary>

@@ -9,15 +9,6 @@ using System.Xml.Serialization;
 
 namespace FB
 {
-	public enum FBItemOptions
-	{
-        None=0,
-		/// <summary> пин не сохраняется в шаблон </summary>
-		DontPersist=1,
-		/// <summary> пин не создается для фиксированной ФБ </summary>
-		DontUseForFixedFB=2,
-	}
-
     [Serializable]
     [Guid("6A2FFC12-DF81-42e9-9BF6-E9B285A8D9E9")]
     [ComVisible(true)]

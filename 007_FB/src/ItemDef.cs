@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using AlvaVio.Library.Interop;
-using AlvaVio.Library.Interop.VBCompatible;
 using AlvaVio.Library.Persistence;
 
 using SelbeLia.Hlp;

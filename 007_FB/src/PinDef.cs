@@ -36,7 +36,7 @@ namespace FB
             get
             {
                 // Any type other than Input is reported as Output.
-                if (_type == PinType.Input)
+                if (_type == PinType.Pin)
                     return NativePinTypes.Input;
                 return NativePinTypes.Output;
             }
@@ -49,10 +49,10 @@ namespace FB
         {
             if (MSSettings.UsingNewRTPin)
                 return PinInternalBase.CreateNew(type, multiPinMode, treePin);
-            Guid guidOfObjectToCreate = type == PinType.Input ? MyConsts.clsidPin : MyConsts.clsidPout;
+            Guid guidOfObjectToCreate = type == PinType.Pin ? MyConsts.clsidPin : MyConsts.clsidPout;
             // Multi-pin mode only changes input pins; outputs always use clsidPout. With the new
             // RT pin setting on, the COM class choice is skipped entirely.
-            if (type == PinType.Input && multiPinMode)
+            if (type == PinType.Pin && multiPinMode)
                 guidOfObjectToCreate = MyConsts.clsidMultiPin;
             return ObjectFactoryService.Instance.CreateCOMObject(guidOfObjectToCreate);
         }

@@ -4,7 +4,6 @@ using FB.Persist;
 using AlvaVio.Library;
 using AlvaVio.Library.Attributes;
 using AlvaVio.Library.Interop;
-using AlvaVio.Library.Serializer;
 using SelbeLiaLib;
 using SelbeLia.Hlp;
 

@@ -354,6 +354,8 @@ namespace SelbeLiaLib {
 		fbefHasDescription = 16,
 	}
 
+	public enum SimpleRenameFlags { srfRenameHlp = 1 } // ITreeItem.Rename flags (bCreateScript); 007 ItemInstance
+
 	public enum EFBEventProps {
 
 		fbepDescription = 1,

@@ -14,9 +14,8 @@ using TranslatorST.Parser;
 namespace SelbeLia.Scheme.Tests
 {
     /// <summary>
-    /// FBD, LD and SFC programs translated to ST by their compile services, and the FBD and LD ST
-    /// through the ST compiler to Lua (060's SFC grammar does not read the TRANSITION blocks
-    /// 038 writes yet, so the SFC ST is checked as text).
+    /// FBD, LD and SFC programs translated to ST by their compile services, and the ST through
+    /// the ST compiler to Lua.
     /// </summary>
     [TestClass]
     public class SchemeToSTTests : SchemeTestBase
@@ -190,6 +189,8 @@ namespace SelbeLia.Scheme.Tests
             var transition = st.Substring(st.IndexOf("TRANSITION FROM"));
             StringAssert.Contains(transition, " := go;");
             StringAssert.Contains(transition, "END_TRANSITION");
+            var lua = ToLua(st);
+            StringAssert.Contains(lua, "FROM_Idle_TO_Run");
         }
     }
 }

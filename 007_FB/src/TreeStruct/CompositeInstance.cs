@@ -92,7 +92,7 @@ namespace FB.TreeStruct
 		public int GetExistingChildsCount(ChildReference childRef)
 		{
 			int count = 0;
-			foreach (ITreeObjectHlp childItem in HostObject.HostTreeItem.EnumHlpChilds(TreeItemMask.cicLabelFBComponent | TreeItemMask.cicFBObject))
+			foreach (ITreeObjectHlp childItem in HostObject.HostTreeItem.EnumHlpChilds(TreeItemMask.Group | TreeItemMask.FuncBlock))
 			{
 				ItemInstance currentChildInstance = FromHostItem(childItem);
 				if ((currentChildInstance != null) && childRef.IsValidForType(currentChildInstance.Type))

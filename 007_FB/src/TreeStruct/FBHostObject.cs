@@ -64,7 +64,7 @@ namespace FB.TreeStruct
 
         public bool CanShowPropPage(Guid guid, ITreeObject pItem)
         {
-            string pathToItem = pItem.get_RelativeName(Utils.Mask((int) TreeStructureWalkDirection.PinOrPropDefToItemDef));
+            string pathToItem = pItem.get_RelativeName(Utils.Mask((int) TreeItemType.FuncBlock));
             return _instance.CanShowPropPage(Type.GetTypeFromCLSID(guid), this[pathToItem]);
         }
 

@@ -182,9 +182,9 @@ namespace FB.TreeStruct
 		{
             // Folder items hold a CompositeHostObject and common items hold an FBHostObject. Any
             // other tree item type yields null.
-            if (pTargetItem.TreeObject.ItemType == (int)SelbeLiaLib.TreeItemType.ittDir)
+            if (pTargetItem.TreeObject.ItemType == (int)SelbeLiaLib.TreeItemType.Group)
                 return ((CompositeHostObject)pTargetItem.FBObject).Instance;
-            else if (pTargetItem.TreeObject.ItemType == (int)SelbeLiaLib.TreeItemType.ittCommon)
+            else if (pTargetItem.TreeObject.ItemType == (int)SelbeLiaLib.TreeItemType.FuncBlock)
                 return ((FBHostObject)pTargetItem.FBObject).Instance;
 
 			return null;
@@ -325,7 +325,7 @@ namespace FB.TreeStruct
 	        ITreeItemHlp parent = ((ITreeObjectHlp)hostTreeItem).GetParent(SelbeLiaLib.EParentType.ptDirect);
             // Only direct siblings of the same Kind and ModuleType take part. The item itself is
             // excluded, so its own number never counts as used.
-            foreach (ITreeObjectHlp hostItemObj in parent.EnumHlpChilds((SelbeLiaLib.TreeItemMask) (SelbeLiaLib.TreeItemMask.TI_COMMON | SelbeLiaLib.TreeItemMask.TI_DIR)))
+            foreach (ITreeObjectHlp hostItemObj in parent.EnumHlpChilds((SelbeLiaLib.TreeItemMask) (SelbeLiaLib.TreeItemMask.FuncBlock | SelbeLiaLib.TreeItemMask.Group)))
             {
                 ItemInstance item = ItemInstance.FromHostItem(hostItemObj);
                 if (item.Kind == this.Kind && item != this)
@@ -347,7 +347,7 @@ namespace FB.TreeStruct
             }
 
             // The name follows the number only when this common name property reads true.
-            if (((ITreeObjectHlp)hostTreeItem).Properties.GetBoolProperty(CatID.common, (int)PrID.name, false, true))
+            if (((ITreeObjectHlp)hostTreeItem).Properties.GetBoolProperty(CatID.common, (int)PropID.General.UseDefaultName, false, true))
             {
                 // E.g. a type named "Module" with number 3 gives "Module 3".
                 string newName = string.Format("{0} {1}", Type.Name, instance.Number);

@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using FB.VisualFB;
 using SelbeLia.Hlp;
-using SelbeLia.Hlp.Enums;
 using SelbeLia.Common.Interfaces;
 using AlvaVio.Library;
 using AlvaVio.Library.Interop.WinAPI;
@@ -32,6 +31,7 @@ namespace FB.VisualFB
         private int? _defaultPriorityOfVisualControl;
         private IntPtr windowHandle;
 	    private bool _cachedControllerAssigned;
+	    private INetController _cachedController;
 	    private bool isInvalidateByTimer;
         private bool isSubscribeOnTimer;
         private string _visualFBRid;
@@ -458,9 +458,9 @@ namespace FB.VisualFB
                 foreach (ItemDef pin in FBConnector.Fb.VisualPins.Root.VisibleItems)
                 {
                     // Если переменная является выходной для Virtual FB, то изменяем приоритет её опрашивания
-                    if (((PinDef)pin).Type == PinType.Out)
+                    if (((PinDef)pin).Type == PinType.Pout)
                     {
-                        controller.SetPriorityToPin(new PinIDInItem(fbid, pinIdx, PinTypes.PT_POUT, ItemPinType.Visual), priority);
+                        controller.SetPriorityToPin(new PinIDInItem(fbid, pinIdx, SelbeLiaLib.PinTypes.PT_POUT, ItemPinType.Visual), priority);
                     }
                     pinIdx++;
                 }

@@ -4,17 +4,11 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using AlvaVio.Library;
-using AlvaVio.Library.Gui.GDI;
-using AlvaVio.Library.Serializer;
-using AlvaVio.Library.Wrappers;
 using AlvaVio.Library.Persistence;
-using SelbeLia.Graphics.Local;
 using SelbeLia.Hlp;
 using SelbeLiaLib;
 using AlvaVio.Library.Gui.Windowless;
 
-using WindowlessHost = AlvaVio.Library.Gui.Windowless.WindowlessHost;
-using AlvaVio.Library.Res;
 using System.Resources;
 
 

@@ -10,7 +10,6 @@ using System.Runtime.InteropServices;
 using FB.VisualFB;
 using SelbeLia.Interfaces;
 using SelbeLia.Hlp;
-using SelbeLia.Hlp.Enums;
 using SelbeLia.Common;
 using FB.Persist;
 
@@ -35,6 +34,9 @@ namespace FB.VisualFB
 
         [NonSerialized]
         private bool _hostControllerChecked;
+
+        [NonSerialized]
+        private SelbeLia.Common.Interfaces.INetController _hostController;
 
         public VisualFBBase()
         {
@@ -127,7 +129,7 @@ namespace FB.VisualFB
             for (int iPropertyCount = 0; iPropertyCount < dwCount; iPropertyCount++)
             {
                 PinDef pinProperty = (PinDef)VisualPins.Root[iPropertyCount];
-                pSM.ConnectToProxyFB(TreeItemHlp.CycleID, _fbIDs[iPropertyCount], (pinProperty.PTType == NativePinTypes.In ? SelbeLiaLib.PinTypes.PT_IN : SelbeLiaLib.PinTypes.PT_OUT), nCycle, nIndexInCycle, pnIDs[iPropertyCount]).Connect(pinProperty.RTPinHlp);
+                pSM.ConnectToProxyFB(TreeItemHlp.CycleID, _fbIDs[iPropertyCount], (pinProperty.PTType == NativePinTypes.In ? SelbeLiaLib.PinTypes.PT_PIN : SelbeLiaLib.PinTypes.PT_POUT), nCycle, nIndexInCycle, pnIDs[iPropertyCount]).Connect(pinProperty.RTPinHlp);
             }
             FastRequestData(0, FastRequestDataType.VisualPins | FastRequestDataType.Connect);
 
@@ -233,7 +235,7 @@ namespace FB.VisualFB
                 {
                     // Proxy path: the scan manager links the control pin to this FB's own session
                     // pin.
-                    pinVisual = pSM.ConnectToProxyFB(TreeItemHlp.CycleID, _fbIDs[i], (pinProperty.PTType == NativePinTypes.In ? SelbeLiaLib.PinTypes.PT_IN : SelbeLiaLib.PinTypes.PT_OUT), cycleID, indexInCycle, connectingPin.VisualPinID);
+                    pinVisual = pSM.ConnectToProxyFB(TreeItemHlp.CycleID, _fbIDs[i], (pinProperty.PTType == NativePinTypes.In ? SelbeLiaLib.PinTypes.PT_PIN : SelbeLiaLib.PinTypes.PT_POUT), cycleID, indexInCycle, connectingPin.VisualPinID);
                     pinSession = pinProperty.RTPinHlp;
                 }
                 else
@@ -241,8 +243,8 @@ namespace FB.VisualFB
                     // Direct path: the session pin is taken from the host controller and written
                     // back into the pin definition, so later reads of pinProperty.RTPinHlp see the
                     // controller pin.
-                    pinSession = HostController.GetRTPin(TreeItemHlp.ID, i, pinProperty.PTType, SelbeLiaLib.EItemPinType.iptVisual);
-                    int pinIndex = HostController.FindPin(TreeItemHlp.ID, i, pinProperty.PTType, SelbeLiaLib.EItemPinType.iptVisual);
+                    pinSession = HostController.GetRTPin(TreeItemHlp.ID, i, (SelbeLiaLib.PinTypes)pinProperty.PTType, SelbeLiaLib.EItemPinType.iptVisual);
+                    int pinIndex = HostController.FindPin(TreeItemHlp.ID, i, (SelbeLiaLib.PinTypes)pinProperty.PTType, SelbeLiaLib.EItemPinType.iptVisual);
                     if (pinIndex >= 0)
                     {
                         // Marks the pin as required so the controller keeps supplying data while
@@ -294,7 +296,7 @@ namespace FB.VisualFB
                 }
                 else
                 {
-                    int pinIndex = HostController.FindPin(TreeItemHlp.ID, i, pinProperty.PTType, SelbeLiaLib.EItemPinType.iptVisual);
+                    int pinIndex = HostController.FindPin(TreeItemHlp.ID, i, (SelbeLiaLib.PinTypes)pinProperty.PTType, SelbeLiaLib.EItemPinType.iptVisual);
                     if (pinIndex >= 0)
                     {
                         // Undoes the required mode set on connect so the controller can stop
@@ -328,7 +330,7 @@ namespace FB.VisualFB
                 if (index >= pins.Count)
                     throw new ArgumentException("Не найдена переменная " + pinID);
 
-                return HostController.GetRTPin(TreeItemHlp.ID, index, pins[index].PTType, SelbeLiaLib.EItemPinType.iptVisual);
+                return HostController.GetRTPin(TreeItemHlp.ID, index, (SelbeLiaLib.PinTypes)pins[index].PTType, SelbeLiaLib.EItemPinType.iptVisual);
             }
         }
         #endregion visual

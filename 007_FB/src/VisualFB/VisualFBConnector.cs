@@ -7,6 +7,8 @@ using SelbeLia.Hlp;
 using SelbeLia.Interfaces;
 using SelbeLiaLib;
 using ITreeObject = SelbeLiaLib.ITreeObject;
+using TARGET_PIN_ID = SelbeLia.Interfaces.TARGET_PIN_ID;
+using TARGET_PIN_DEF = SelbeLia.Interfaces.TARGET_PIN_DEF;
 
 namespace FB.VisualFB
 {
@@ -20,6 +22,12 @@ namespace FB.VisualFB
 	{
 		private readonly INetVisualControl _controlBase;
 		private VisualFBBase _fb;
+		[NonSerialized]
+		private ITreeItemHlp _fbItem;
+		[NonSerialized]
+		private IAttributeHlp _attribute;
+		[NonSerialized]
+		private ProxyManagerHlp _proxyManager;
 		private int _attrIndex;
 		private int _cycleID;
 
@@ -163,7 +171,7 @@ namespace FB.VisualFB
 					VisualPinDef pinDef = (VisualPinDef) Root.Items[nPin];
 					targetPinID[nPin].lItemID = _fbItem.ID;
 					targetPinID[nPin].lIndexInItem = pinDef.OtherCompProxyPinID;
-					targetPinID[nPin].pt = pinDef.PTType == NativePinTypes.DG_Output ? PinTypes.PT_Input : PinTypes.PT_Output;
+					targetPinID[nPin].pt = pinDef.PTType == NativePinTypes.DG_Output ? PinTypes.PT_PIN : PinTypes.PT_POUT;
 					iSrcPinID[nPin] = pinDef.VisualPinID;
 				}
                 try
@@ -224,7 +232,7 @@ namespace FB.VisualFB
                 //в качестве типа указываем противоположный по типу
                 vDef.ID = pin.ID;
                 vDef.Name = pin.Name;
-                vDef.Type = (pin.Type == PinType.Input ? PinType.Output : PinType.Input);
+                vDef.Type = (pin.Type == PinType.Pin ? PinType.Pout : PinType.Pin);
                 vDef.ValueType = pin.ValueType;
                 vDef.DefaultValue = pin.DefaultValue;
 				//выделение и присвоение ID, необходимого для создания пинов в ProxyManager
@@ -244,7 +252,7 @@ namespace FB.VisualFB
 					VisualPinDef pinDef = (VisualPinDef) Root.Items[nPin];
 					targetPinID[nPin].lItemID = _fbItem.ID;
 					targetPinID[nPin].lIndexInItem = nPin;
-					targetPinID[nPin].pt = pinDef.PTType == NativePinTypes.DG_Output ? PinTypes.PT_Input : PinTypes.PT_Output;
+					targetPinID[nPin].pt = pinDef.PTType == NativePinTypes.DG_Output ? PinTypes.PT_PIN : PinTypes.PT_POUT;
 					iSrcPinID[nPin] = pinDef.VisualPinID;
 				}
 				TARGET_PIN_DEF[] targetPinDefs = _fbItem.Project.ScanManager.ConnectToOtherComp(_attribute.ID, _cycleID, _attrIndex, iSrcPinID, targetPinID, _fbItem.CompIndex);
@@ -274,7 +282,7 @@ namespace FB.VisualFB
 				foreach (VisualPinDef vPinDef in Root.Items)
 				{
 					int proxyPinID = _proxyManager.AddPin(
-						vPinDef.PTType == NativePinTypes.DG_Output ? PinTypes.PT_Input : PinTypes.PT_Output,
+						vPinDef.PTType == NativePinTypes.DG_Output ? PinTypes.PT_PIN : PinTypes.PT_POUT,
 						proxyIDList[nPinCounter++],
 						vPinDef.VisualPinID);
 

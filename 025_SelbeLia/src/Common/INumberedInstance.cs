@@ -16,7 +16,7 @@ namespace SelbeLia.Common
         /// <summary>
         /// Тип данного объекта
         /// </summary>
-        string ModuleType { get; }
+        int ModuleType { get; }
 
         /// <summary>
         /// Для использования через Remote удаленного сервера. Число задействованных номеров для данного типа(размерность массива id).

@@ -103,6 +103,8 @@ namespace SelbeLia.Hlp
 			return index;
 		}
 
+		public int CreateNewID() => ScanManager.NewID(); // ID пина прокси (007 VisualFBConnector)
+
 		public RTPinHlp GetPin(int index)
 		{
 		    return new RTPinHlp(_proxy.GetPin(index));

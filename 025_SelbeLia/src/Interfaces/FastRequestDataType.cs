@@ -12,6 +12,7 @@ namespace SelbeLia.Interfaces
         TEST_ENABLE = -1,
         UPDATE_ENABLE = 0,
         ADD_CONSUMER = -3,
-        REMOVE_CONSUMER = -4
+        REMOVE_CONSUMER = -4,
+        VisualPins = 0x100, Connect = 0x200, Disconnect = 0x400 // флаги запросов визуального ФБ (007 VisualFBBase)
     }
 }

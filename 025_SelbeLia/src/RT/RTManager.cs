@@ -311,7 +311,16 @@ namespace SelbeLia.RT
         /// </summary>
         void IRTManager.Init(object project)
         {
-            var debugManager = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("8CB9E815-9580-449C-A624-87E4E4F3F0CA"))) as IDebugManagerEx2;
+            IDebugManagerEx2 debugManager = null;
+            try
+            {
+                debugManager = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("8CB9E815-9580-449C-A624-87E4E4F3F0CA"))) as IDebugManagerEx2;
+            }
+            catch (Exception ex)
+            {
+                // The debug manager class is not registered: it is missing, as the summary says.
+                TimedTrace.WriteException(false, ex);
+            }
             _dllVersion = debugManager == null ? 0 : debugManager.Version;
             _project = IProjectHlp.FromIProject((IProject) project);
             _instance = this;

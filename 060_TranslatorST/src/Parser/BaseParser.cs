@@ -249,7 +249,7 @@ namespace TranslatorST.Parser
             return result;
         }
 
-        /// <summary>Разбор transition. Синтаксис: transition_name from transition_steps to transition_steps[:= Priority_Constant][:= (expression) ;] END_TRANSITION</summary>
+        /// <summary>Разбор transition. Синтаксис: [transition_name] from transition_steps to transition_steps [(PRIORITY := целое)] [: {statement ;}] := expression ; END_TRANSITION</summary>
         private Transition Transition()
         {
             string transitionName = null;
@@ -259,13 +259,16 @@ namespace TranslatorST.Parser
             string transitionDeclaration = LanguageService.GetString("ST.Common.Declarations.Transition");
             if (Sequence(
                     CreateRule(FixedLexeme.Transition),
-                    CreateRule(() => transitionName = IsName()),
+                    CreateRule(() => MayBe(() => transitionName = IsName())),
                     CreateRule(() => toSteps = Arg_list(() => IsName(), FixedLexeme.Comma)),
                     CreateRule(FixedLexeme.From),
                     CreateRule(() => fromSteps = Steps(), transitionDeclaration, LanguageService.GetString("ST.For.SFC.ToSteps"), FixedLexeme.From.GetFixedWordInComas()),
                     CreateRule(FixedLexeme.To, transitionDeclaration, FixedLexeme.To.GetFixedWordInComas(), null),
                     CreateRule(() => toSteps = Steps(), transitionDeclaration, LanguageService.GetString("ST.For.SFC.ToSteps"), FixedLexeme.To.GetFixedWordInComas()),
                     CreateRule(() => Priority_statement_options()),
+                    CreateRule(() => MayBe(() => Sequence(
+                        CreateRule(FixedLexeme.Colon),
+                        CreateRule(() => MayBe(() => conditionStatement = Statement_list(FixedLexeme.AssignmentOperator)))))),
                     CreateRule(FixedLexeme.AssignmentOperator),
                     CreateRule(() => transitionCondition = Expression(), LanguageService.GetString("ST.Common.SFC.TransactionCondition"), ST.For.Expression, FixedLexeme.AssignmentOperator.GetFixedWordInComas()),
                     CreateRule(FixedLexeme.Semi, LanguageService.GetString("ST.Common.SFC.TransactionCondition"), FixedLexeme.Semi.GetFixedWordInComas(), null),

@@ -2,8 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using AlvaVio.Library;
 using SelbeLia.Hlp;
-using SelbeLia.PTL.Runtime;
-using SelbeLia.Scada.Common;
 
 namespace FB.TreeStruct.ComputerTypes
 {

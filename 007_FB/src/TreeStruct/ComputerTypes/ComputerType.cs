@@ -20,6 +20,12 @@ namespace FB.TreeStruct.ComputerTypes
             }
         }
 
+        /// <summary>Создает хост-объект компьютера (экземпляр он создает сам).</summary>
+        public override object CreateHostObject()
+        {
+            return new ComputerHostObject();
+        }
+
         /// <summary>Создает экземпляр объекта.</summary>
         public override ItemInstance CreateInstance()
         {

@@ -268,6 +268,11 @@ namespace SelbeLia.Common.Events
 		/// Действие оператора
 		/// </summary>
 		scUserAction,
+
+		/// <summary>
+		/// Время работы демо-режима закончено
+		/// </summary>
+		scDemoMode,
 	}
 
 	/// <summary>

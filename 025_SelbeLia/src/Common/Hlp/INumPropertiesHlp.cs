@@ -79,7 +79,7 @@ namespace SelbeLia.Common.Hlp
         {
             // defaultValue is boxed and substituted before conversion, so it goes through the same
             // ConversionUtils path as a stored value.
-            return ConversionUtils.Convert<T>(GetProperty(catID, propID, inherated, defaultValue));
+            return ConversionUtils.Convert<T>(GetProperty(catID, propID, inherated, (object)defaultValue));
         }
 
         /// <summary>

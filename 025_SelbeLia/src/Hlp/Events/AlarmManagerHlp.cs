@@ -193,8 +193,11 @@ namespace SelbeLia.Hlp.Events
             OnSystemConditionTimed(condition, elementID, message, eventStatus, DateTime.UtcNow);
         }
 
-        public void OnSystemConditionTimed(ESysConditions condition, int elementID, string message, EventStatus eventStatus, DateTime time,
-            long objectStateId = 0)
+        /// <summary>
+        /// isMain tells which driver of a redundant node reports the condition (null: not redundant).
+        /// </summary>
+        public virtual void OnSystemConditionTimed(ESysConditions condition, int elementID, string message, EventStatus eventStatus, DateTime time,
+            long objectStateId = 0, bool? isMain = null)
         {
             _FILETIME time2 = SelbeLia.Interfaces.SelbeLiaConversions.DateTimeUtcToFILETIME(time);
             _receiver.OnSystemConditionTimed((int)condition, elementID, message, (short)eventStatus, time2, (int)objectStateId);

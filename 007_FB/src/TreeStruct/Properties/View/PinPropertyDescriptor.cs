@@ -13,7 +13,7 @@ namespace FB.TreeStruct.Properties.View
 			_pinID = pinID;
 			// The read-only flag comes from the same call that reads the pin value, so it is fixed
 			// for the lifetime of the descriptor.
-			_value = Property.GetPinPropertyValue(_pinID, out _isReadOnly);
+			_value = Property.GetPinPropertyValue(_pinID, ref _isReadOnly);
 			_hasPinValue = Property.HasPinValue(_pinID);
 		}
 
