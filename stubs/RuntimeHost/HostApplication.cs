@@ -17,8 +17,6 @@ namespace RuntimeHost.StandIn
 
         public HostProject CurrentProject { get; private set; }
 
-        public IReadOnlyList<HostProject> OpenedProjects => _projects;
-
         /// <summary>The runtime switches this as it prepares, runs and rolls back a project.</summary>
         public EUserMode UserMode { get; set; } = EUserMode.umDesign;
 
@@ -32,13 +30,6 @@ namespace RuntimeHost.StandIn
             _projects.Add(project);
             CurrentProject = project;
             return project;
-        }
-
-        public void CloseProject(HostProject project)
-        {
-            _projects.Remove(project);
-            if (CurrentProject == project)
-                CurrentProject = _projects.Count > 0 ? _projects[_projects.Count - 1] : null;
         }
 
         object IApplication.CurrentProject => CurrentProject;

@@ -41,7 +41,6 @@ namespace RuntimeHost.StandIn
         public HostAlarmManager AlarmManager { get; } = new HostAlarmManager();
 
         /// <summary>The calculation cycle the project's function blocks are registered in at runtime.</summary>
-        /// <summary>The calculation cycle the project's function blocks are registered in at runtime.</summary>
         public HostCycle Cycle { get; } = new HostCycle("Основной цикл", 50);
 
         /// <summary>The project helper (SelbeLia.Hlp.IProjectHlp), created by CLSID at first use.</summary>

@@ -149,7 +149,8 @@ namespace RuntimeHost.StandIn
         short ITreeObject.ItemType => (short)ItemType;
         EObjectType ITreeObject.ObjectType => ObjectType;
         object ITreeObject.Project => Project;
-        int ITreeObject.CompIndex => Project.Computers.IndexOf(GetParent(EParentType.eptHostComputer) ?? this);
+        // The index of the computer the item is under; -2 (the current computer) for the object tree.
+        int ITreeObject.CompIndex => ObjectType == EObjectType.otComputer ? Project.Computers.IndexOf(this) : GetParent(EParentType.eptHostComputer) is HostTreeItem computer ? Project.Computers.IndexOf(computer) : -2;
         object ITreeObject.ItemWrapper { get => ItemWrapper; set => ItemWrapper = value; }
         object ITreeItem.ItemWrapper { get => ItemWrapper; set => ItemWrapper = value; }
         string ITreeItem.ShortName { get => Name; set => Name = value; }

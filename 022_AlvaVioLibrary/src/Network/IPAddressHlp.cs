@@ -121,6 +121,14 @@ namespace AlvaVio.Library.Network
         /// Адрес или имя этого компьютера: localhost, ".", имя компьютера, петлевой или свой IP.
         /// Имя экземпляра сервера после '\' и порт после ',' не учитываются.
         /// </summary>
+        /// <summary>
+        /// Адрес этого компьютера (петлевой или одного из его интерфейсов).
+        /// </summary>
+        public static bool IsLocalAddress(IPAddress address)
+        {
+            return address != null && (IPAddress.IsLoopback(address) || LocalAddresses.Contains(address));
+        }
+
         public static bool IsLocalAddress(string address)
         {
             if (string.IsNullOrEmpty(address))

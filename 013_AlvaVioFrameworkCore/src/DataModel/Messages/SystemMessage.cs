@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Properties;
@@ -8,7 +9,7 @@ namespace AlvaVio.Framework.Core.DataModel.Messages
     /// <summary>
     /// Сообщение системы (ошибка компиляции, предупреждение ...) для окна сообщений
     /// </summary>
-    public class SystemMessage
+    public class SystemMessage : INotifyPropertyChanged, IDisposable
     {
         public SystemMessage()
         {
@@ -29,7 +30,7 @@ namespace AlvaVio.Framework.Core.DataModel.Messages
 
         public string SourceName { get; set; }
 
-        public string Message { get; set; }
+        public virtual string Message { get; set; }
 
         public string Description { get; set; }
 
@@ -69,6 +70,44 @@ namespace AlvaVio.Framework.Core.DataModel.Messages
         {
             return string.Format(Resources.SystemMessage_GetFullDescription__2____0_______Источник___1_______Детали___3_,
                 Message, SourceName, Type == MessageType.System ? Resources.SystemMessage_GetFullDescription_ : Type.ToString(), Description);
+        }
+
+        /// <summary>
+        /// Время последнего появления сообщения (повторное сообщение обновляет его)
+        /// </summary>
+        public DateTime ActivateTime { get; set; }
+
+        private readonly SystemMessageActionCollection _actions = new SystemMessageActionCollection();
+
+        /// <summary>
+        /// Действия сообщения (кнопки окна сообщений), по коду
+        /// </summary>
+        public SystemMessageActionCollection Actions
+        {
+            get { return _actions; }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// Сообщает окну, что текст сообщения надо прочитать заново
+        /// </summary>
+        public void NotifyMessage()
+        {
+            var handler = PropertyChanged;
+            if (handler != null)
+            {
+                handler(this, new PropertyChangedEventArgs("Message"));
+                handler(this, new PropertyChangedEventArgs("Description"));
+            }
+        }
+
+        /// <summary>
+        /// Сообщение убрано из окна сообщений
+        /// </summary>
+        public virtual void Dispose()
+        {
+            PropertyChanged = null;
         }
 
         public override string ToString()

@@ -8,7 +8,6 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Base;
-using AlvaVio.Framework.Core.Services.Formula;
 using AlvaVio.Framework.Core.Services.Item;
 using AlvaVio.Framework.Core.Services.Item.Commands;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
@@ -20,7 +19,6 @@ using AlvaVio.Framework.DbStore.Services.Item.Library.Persistance;
 using AlvaVio.Framework.DbStore.Properties;
 using AlvaVio.Library;
 using AlvaVio.Library.Persistence;
-using AlvaVio.Library.Threading;
 using SelbeLia.Scheme.Services;
 
 namespace AlvaVio.Framework.DbStore.Services.Item.Library

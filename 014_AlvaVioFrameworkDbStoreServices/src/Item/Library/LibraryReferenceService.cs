@@ -197,6 +197,14 @@ namespace AlvaVio.Framework.DbStore.Services.Item.Library
             }
         }
 
+        /// <summary>
+        /// Идентификатор проекта библиотеки, запомненный при ее обновлении
+        /// </summary>
+        public string LibraryProjectId
+        {
+            get { return ItemInstance.GetPropertyValue<string>(PropertyLibraryProjectId); }
+        }
+
         public string LibraryDisplayName
         {
             get

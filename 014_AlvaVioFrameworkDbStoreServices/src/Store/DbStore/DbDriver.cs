@@ -6,7 +6,6 @@ using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Library;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Services.Project.LongOperations.Actions;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.DbStore.Services.Store.DbStore.Actions;

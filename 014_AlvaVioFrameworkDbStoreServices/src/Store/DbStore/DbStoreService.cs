@@ -13,7 +13,6 @@ using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Instances.Events;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Helpers;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Project.LongOperations;
@@ -100,9 +99,9 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore
 
         private void StoreInstance_ProjectChanged(object sender, NotifyProjectChangeEventArgs e)
         {
-            if (e.Action == NotifyProjectChangeAction.RemoveItem)
+            if (e.Action == NotifyProjectChangeAction.ItemRemoved)
             {
-                // The cast holds only because RemoveItem events carry item change args; the thread
+                // The cast holds only because ItemRemoved events carry item change args; the thread
                 // must exist, so this relies on the project having been attached first.
                 _storeThread.MarkRemovedItem(((NotifyProjectItemChangeEventArgs)e).Item.Id);
             }
@@ -210,7 +209,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore
 
                     try
                     {
-                        // This needs RootItemId to be set, which happens on ProjectLoaded; a
+                        // This needs RootItemId to be set, which happens when the project is created or loaded; a
                         // missing or non-numeric value throws here and rolls back.
                         rootItemId = int.Parse(GetSysProp(driver, SysPropRootItemId));
                         var configName = GetSysProp(driver, SysPropConfigName);
@@ -232,7 +231,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore
 
                 // The root item has to be loaded before version control and the config update,
                 // which read properties of RootItem.
-                ProjectInstance.ItemById(rootItemId, RequestMode.Persistent);
+                ProjectInstance.ItemById(rootItemId, RequestMode.WaitRequest);
 
                 var trvc = StoreInstance.GetService<DbStoreVersionControlService>();
                 trvc.ReadLastTransInfoOnOpen();
@@ -428,7 +427,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore
         {
             base.OnProjectEvent(sender, e);
 
-            if (e.Action == NotifyProjectAction.ProjectLoaded)
+            if (e.Action == NotifyProjectAction.Created || e.Action == NotifyProjectAction.Load)
             {
                 using (var driver = GetDriver())
                 {
@@ -436,9 +435,9 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore
                 }
             }
 
-            if (e.Action == NotifyProjectAction.ProjectClose ||
-                e.Action == NotifyProjectAction.SaveProject ||
-                e.Action == NotifyProjectAction.ProjectDisposed)
+            if (e.Action == NotifyProjectAction.Unload ||
+                e.Action == NotifyProjectAction.BeforeSave ||
+                e.Action == NotifyProjectAction.Unloaded)
             {
                 // A held mergeable action is flushed on close, save and dispose, or it would never
                 // reach the store thread.
@@ -547,9 +546,9 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore
 
             // Both maps are guarded by the one lock on _typesIdByType, since lookups can come from
             // the store thread as well as the caller.
+            int typeId;
             lock (_typesIdByType)
             {
-                int typeId;
                 if (!_typesIdByType.TryGetValue(typeBase, out typeId))
                 {
                     typeId = LoadTypeId(driver, typeBase);

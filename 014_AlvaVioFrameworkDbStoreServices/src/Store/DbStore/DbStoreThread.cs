@@ -9,7 +9,6 @@ using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Library;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Services.Project.LongOperations.Actions;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services;
 using System.Diagnostics;
@@ -247,7 +246,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore
 								}
 								// Waiters are released either by the event or by the post action.
 								// When an event exists, the post action is not called here.
-								request.State = ItemReaderRequestState.Done;
+								request.State = ItemReaderRequestState.Completed;
 								if (request.FirstStageCompletedEvent != null)
 								{
 									request.FirstStageCompletedEvent.Set();
@@ -352,7 +351,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore
 		/// </summary>
 		protected AlvaVio.Framework.Core.DataModel.Instances.ItemInstance InitLoadedItem(long itemId, Core.DataModel.Types.ItemType itemType)
 		{
-			var item = _storeService.ProjectInstance.ItemById(itemId);
+			var item = _storeService.ProjectInstance.ItemById(itemId, RequestMode.NoRequest);
 			if (item.Inited)
 				return null;
 

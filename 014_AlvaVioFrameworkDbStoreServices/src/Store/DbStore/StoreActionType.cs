@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using AlvaVio.Framework.Core.DataModel.Instances.InstanceLoader;
 using AlvaVio.Framework.DbStore.Services.Store.DbStore.Actions;
 
 namespace AlvaVio.Framework.DbStore.Services.Store.DbStore

@@ -111,6 +111,8 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore {
     public static void CompactDb(string connectionString) {
 
       var tempFileName = Path.GetTempFileName();
+      // The server writes the backup file and may run as another user: it creates the file itself.
+      File.Delete(tempFileName);
 
       var msgBackup    = new StringBuilder();
       var msgRestore   = new StringBuilder();
@@ -199,6 +201,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore {
       try {
         // The temp file is deleted only on success; an exception leaves it in place.
         var tempFileName = Path.GetTempFileName();
+        File.Delete(tempFileName);
 
         var backupService = new FbBackup() {
           ConnectionString  = connectionString,

@@ -16,6 +16,7 @@ using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Framework.DbStore.Services.Store.DbStore;
 using AlvaVio.Framework.DbStore.Services.Store.DbStore.Actions;
+using AlvaVio.Framework.DbStore.Services.Store.DbStore.VersionControl;
 using AlvaVio.Library;
 using AlvaVio.Library.IO;
 using AlvaVio.Library.Persistence;
@@ -148,7 +149,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
 
                     // Blob properties never go through an external table because their values have
                     // no fixed width; WritePropertiesData always inserts them row by row.
-                    if (valueType == StoreValueType.Blob)
+                    if (valueType == StoreValueType.Binary)
                         continue;
 
                     if (propsDataByValueTypes[i].Count >= MinCountForExtTables)
@@ -180,7 +181,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
                 trans.TransactionId = CreateWriteTransactionId();
 
                 DateTime dtUtcNow;
-                if (trans.EventType != NotifyActionEventType.None)
+                if (trans.EventType != NotifyActionEventType.NewAction)
                 {
                     // Undo and copy events reuse stored rows of the originating transaction
                     // through stored procedures instead of writing the item, link and property
@@ -237,7 +238,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
                     for (int i = 0; i < PropertyTypesCount; i++)
                     {
                         StoreValueType valueType = (StoreValueType)i;
-                        if (valueType != StoreValueType.Blob && propsDataByValueTypes[i].Count >= MinCountForExtTables)
+                        if (valueType != StoreValueType.Binary && propsDataByValueTypes[i].Count >= MinCountForExtTables)
                             DropDataFile(GetPropertiesTableName(valueType) + "_EXT");
                     }
                 if (trans.ClipboardData.Count > 0)
@@ -341,9 +342,9 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
         {
             foreach (ClipboardData clipboardData in clipboardsData)
             {
-                if (clipboardData.ClipboardActionType == ClipboardActionType.Copy || clipboardData.ClipboardActionType == ClipboardActionType.Cut)
+                if (clipboardData.ClipboardActionType == ClipboardActionType.Copy || clipboardData.ClipboardActionType == ClipboardActionType.Delete)
                 {
-                    if (eventType == NotifyActionEventType.None)
+                    if (eventType == NotifyActionEventType.NewAction)
                     {
                         FbCommand cmd = Driver.CreateCommand("CLEAR_STORE");
                         cmd.CommandType = System.Data.CommandType.StoredProcedure;
@@ -368,7 +369,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
                         Driver.AddParameter(cmd2, 1, "@LINK_TYPE", FbDbType.Integer, _storeService.GetTypeId(CommonLinks.Own, Driver));
                         cmd2.ExecuteNonQuery();
 
-                        if (clipboardData.ClipboardActionType == ClipboardActionType.Cut)
+                        if (clipboardData.ClipboardActionType == ClipboardActionType.Delete)
                         {
                             FbCommand cmd3 = Driver.CreateCommand("CUT_ITEMS_TO_STORE");
                             cmd3.CommandType = System.Data.CommandType.StoredProcedure;
@@ -410,9 +411,9 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
                     }
                 }
 
-                if (clipboardData.ClipboardActionType == ClipboardActionType.CopyPaste || clipboardData.ClipboardActionType == ClipboardActionType.CutPaste)
+                if (clipboardData.ClipboardActionType == ClipboardActionType.Paste || clipboardData.ClipboardActionType == ClipboardActionType.Duplicate)
                 {
-                    if (eventType == NotifyActionEventType.None)
+                    if (eventType == NotifyActionEventType.NewAction)
                     {
                         FbCommand cmd = Driver.CreateCommand("UPDATE STORE_ITEMS SET NEWITEMID = @NEWITEMID WHERE STOREID = @STOREID AND ITEMID = @ITEMID");
                         // ItemsId and ClipboardAction.NewItemsId are matched by index, so both
@@ -444,7 +445,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
 
                                 // Clipboard-internal links are left out of the outer links the
                                 // action applies.
-                                if (linkType != InnerLinkType.ClipboardLink)
+                                if (linkType != InnerLinkType.Inner)
                                 {
                                     LinkType link = (LinkType)_storeService.FindTypeById(typeId);
                                     if (link == null)
@@ -466,7 +467,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
                     }
                 }
 
-                if (clipboardData.ClipboardActionType == ClipboardActionType.CopyPaste || clipboardData.ClipboardActionType == ClipboardActionType.CutPaste || clipboardData.ClipboardActionType == ClipboardActionType.Cut)
+                if (clipboardData.ClipboardActionType == ClipboardActionType.Paste || clipboardData.ClipboardActionType == ClipboardActionType.Duplicate || clipboardData.ClipboardActionType == ClipboardActionType.Delete)
                 {
                     if (clipboardData.DeletedLoadedItemsId != null)
                         WriteLoadedList(clipboardData.DeletedLoadedItemsId, false);
@@ -585,7 +586,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
                     LoggingService.Log("*Db set prop : {0}", data.ToString());
             }
 
-            if (valueType == StoreValueType.Blob || propertiesData.Count < MinCountForExtTables)
+            if (valueType == StoreValueType.Binary || propertiesData.Count < MinCountForExtTables)
             {
                 FbCommand cmdInsertProp = Driver.CreateCommand(
                     string.Format("INSERT INTO TRANS_{0}(TRANSID, ITEMID, OLDVALUE, NEWVALUE, TYPEID, ACTIONTYPE) " +
@@ -627,7 +628,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
                 case (StoreValueType.String):
                     return "PROPSSTR";
 
-                case (StoreValueType.Blob):
+                case (StoreValueType.Binary):
                     return "PROPSBLOB";
 
                 default:
@@ -660,7 +661,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
                 case (StoreValueType.String):
                     return FbDbType.VarChar;
 
-                case (StoreValueType.Blob):
+                case (StoreValueType.Binary):
                     return FbDbType.Binary;
 
                 default:
@@ -695,7 +696,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
                     TypeConverter tc = TypeDescriptor.GetConverter(value);
                     return tc.ConvertToInvariantString(value);
 
-                case (StoreValueType.Blob):
+                case (StoreValueType.Binary):
                     if (value.GetType() == typeof(byte[]))
                         return value;
                     if (value is string)
@@ -722,7 +723,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
 
             switch (storeValueType)
             {
-                case StoreValueType.Undefined:
+                case StoreValueType.Auto:
                 case StoreValueType.Numeric:
 
                     return value;
@@ -735,7 +736,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
                     TypeConverter tc = TypeDescriptor.GetConverter(valueType);
                     return tc.ConvertFromInvariantString((string)value);
 
-                case StoreValueType.Blob:
+                case StoreValueType.Binary:
 
                     if (valueType == typeof(byte[]))
                         return value;
@@ -965,7 +966,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
             {
                 ReadItemsProps(resultItems, "PROPSSTR", StoreValueType.String);
                 ReadItemsProps(resultItems, "PROPSNUM", StoreValueType.Numeric);
-                ReadItemsProps(resultItems, "PROPSBLOB", StoreValueType.Blob);
+                ReadItemsProps(resultItems, "PROPSBLOB", StoreValueType.Binary);
 
                 ReadItemsLinks(resultItems, LinkDirection.Forward, true, null);
                 ReadItemsLinks(resultItems, LinkDirection.Backward, false, null);
@@ -1060,7 +1061,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
                 if (includeInner && targetItem != null)
                     return null;
                 if (targetItem == null)
-                    targetItem = _storeService.ProjectInstance.ItemById(targetId);
+                    targetItem = _storeService.ProjectInstance.ItemById(targetId, RequestMode.NoRequest);
                 else
                     targetItem.AddLink(linkType, LinkDirection.Backward, sourceItem);
 
@@ -1077,7 +1078,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
                 if (includeInner && sourceItem != null)
                     return null;
                 if (sourceItem == null)
-                    sourceItem = _storeService.ProjectInstance.ItemById(sourceId);
+                    sourceItem = _storeService.ProjectInstance.ItemById(sourceId, RequestMode.NoRequest);
                 else
                     sourceItem.AddLink(linkType, LinkDirection.Forward, targetItem);
 
@@ -1188,7 +1189,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
         {
             switch(versionControlData.Action.ActionType)
             {
-                case VersionControlOperationType.Revert:
+                case VersionControlActionType.RevertToOldTrans:
                     {
                         FbCommand cmd = Driver.CreateCommand("REVERT_TO_OLD_TRANS");
                         cmd.CommandType = System.Data.CommandType.StoredProcedure;

@@ -124,6 +124,14 @@ namespace SelbeLia.Common.PropPage
         /// Marks the page dirty, but only after InitPage, so that filling the controls does not
         /// count as an edit.
         /// </summary>
+        /// <summary>
+        /// Страница заполнена (InitPage закончен): изменения в ней - правка пользователя.
+        /// </summary>
+        protected bool _initialized
+        {
+            get { return _isInit; }
+        }
+
         public void SetDirtyIfInit()
         {
             if (_isInit)

@@ -161,11 +161,11 @@ namespace SelbeLia.DB.TreeStruct
 			return Activator.CreateInstance(Type.GetTypeFromCLSID(LegacyGUID));
 		}
 	}
-	public class DbConnectorType : FB.TreeStruct.ItemType
+	public class DbConnectorType : ItemType
 	{
 		public override ItemKind Kind
 		{
-			get { return ItemKind.ikGroup; }
+			get { return ItemKind.DbConnector; }
 		}
 		public override object CreateHostObject()
 		{
@@ -214,7 +214,7 @@ namespace SelbeLia.DB.Instances
 		{
 			get
 			{
-				return ItemKind.ikGroup;
+				return ItemKind.DbConnector;
 			}
 		}
 		public override Type[] GetPropPages()
@@ -222,7 +222,7 @@ namespace SelbeLia.DB.Instances
 			return new Type[]
 						{
 							typeof(CompositeHostObjectPP), //Стандартный интерфейс редактирования свойств Мастер
-							Type.GetType("DBExport.DbConnectorExportPP, DBExport")
+							System.Type.GetType("DBExport.DbConnectorExportPP, DBExport")
 						};			
 		}
 		void IAdoConnection.Close()
@@ -566,7 +566,7 @@ namespace SelbeLia.DB.Drivers
 		{
 			get
 			{
-				return ((TreeStruct.DbConnectorHostObject)((ITreeObjectHlp)((MsDBConnectionInfoHolder)ConnectionInfoHolder).ConnectorHlp).FBObject).DbInstance;
+				return ((TreeStruct.DbConnectorHostObject)((ITreeObjectHlp)((MsDBConnectionInfoHolder)ConnectionInfoHolder).Connector).FBObject).DbInstance;
 			}
 		}
 		protected SelbeLia.DB.IDBConnectionInfoHolder ConnectionInfoHolder

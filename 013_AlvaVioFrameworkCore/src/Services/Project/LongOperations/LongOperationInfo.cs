@@ -20,6 +20,19 @@ namespace AlvaVio.Framework.Core.Services.Project.LongOperations
         private Dispatcher m_Dispatcher;
         private DispatcherPriority m_DispatcherPriority;
 
+        /// <summary>
+        /// Notifications go to the given dispatcher at the given priority.
+        /// </summary>
+        public LongOperationInfo(DispatcherPriority dispatcherPriority, Dispatcher dispatcher)
+        {
+            m_DispatcherPriority = dispatcherPriority;
+            m_Dispatcher = dispatcher;
+        }
+
+        public LongOperationInfo()
+        {
+        }
+
         public string LastReportedDisplayText { get; private set; }
         public double? LastReportedProgressValue { get; private set; }
         public bool IsRunning { get; private set; }

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using AlvaVio.Framework.Core.DataModel.Instances;
+using AlvaVio.Framework.Core.DataModel.Types;
+using AlvaVio.Framework.Core.Services.Project.ProjectCacheService;
 using AlvaVio.Library;
 
 namespace AlvaVio.Framework.Core.Services.Project.ProjectCache
@@ -81,6 +83,43 @@ namespace AlvaVio.Framework.Core.Services.Project.ProjectCache
                 return new List<ItemInstance>();
             var findName = Fix(name, fixName);
             return Descendants(root).Where(item => Fix(item.DisplayName, fixName) == findName).ToList();
+        }
+
+
+        /// <summary>
+        /// Элементы проекта с их отображаемыми именами: пары (имя, элемент).
+        /// </summary>
+        public IEnumerable<Pair<string, ItemInstance>> GetItemsByName()
+        {
+            var root = ProjectInstance?.RootItem;
+            return root == null ? Enumerable.Empty<Pair<string, ItemInstance>>() : Descendants(root).Select(item => new Pair<string, ItemInstance>(item.DisplayName, item)).ToList();
+        }
+
+        /// <summary>
+        /// Элементы проекта типа type или его наследников.
+        /// </summary>
+        public IEnumerable<ItemInstance> GetItemsByType(ItemType type)
+        {
+            var root = ProjectInstance?.RootItem;
+            return root == null ? Enumerable.Empty<ItemInstance>() : Descendants(root).Where(item => item.ItemType.Is(type)).ToList();
+        }
+
+        /// <summary>
+        /// Элементы типа typeName (или его наследников) под узлом кэша nodeName; узел без элемента (как "Linear") - весь проект.
+        /// </summary>
+        public PaletteCacheItemCollection this[string nodeName, string typeName]
+        {
+            get
+            {
+                var result = new PaletteCacheItemCollection();
+                var type = TypesManager.Instance.TryGetType(TypeKind.Item, typeName) as ItemType;
+                var root = Config.Nodes.FirstOrDefault(node => node.Name == nodeName)?.ItemInstance ?? ProjectInstance?.RootItem;
+                if (type == null || root == null)
+                    return result;
+                foreach (var item in Descendants(root).Where(item => item.ItemType.Is(type)))
+                    result.Add(new PaletteCacheItem(item));
+                return result;
+            }
         }
     }
 }

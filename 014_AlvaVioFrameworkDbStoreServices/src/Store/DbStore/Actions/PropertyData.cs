@@ -110,7 +110,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore.Actions
         {
             // Blob values and changes with both sides null print without values, since blobs have
             // no useful text form.
-            if (ReferenceEquals(OldValue, null) && ReferenceEquals(NewValue, null) || PropertyType.StoreValueType == StoreValueType.Blob)
+            if (ReferenceEquals(OldValue, null) && ReferenceEquals(NewValue, null) || PropertyType.StoreValueType == StoreValueType.Binary)
             {
                 return $"{ActionType} : [{base.ToString()}]";
             }

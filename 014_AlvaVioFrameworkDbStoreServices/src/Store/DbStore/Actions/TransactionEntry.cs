@@ -109,7 +109,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore.Actions
                     clipboardAction.PendingWriteOperationEvent = clipboardData.CompletedEvent;
 
                     if ((clipboardData.ClipboardActionType == ClipboardActionType.Copy ||
-                         clipboardData.ClipboardActionType == ClipboardActionType.Cut) && (eventType == NotifyActionEventType.Forward ||
+                         clipboardData.ClipboardActionType == ClipboardActionType.Delete) && (eventType == NotifyActionEventType.NewAction ||
                           eventType == NotifyActionEventType.Redo))
                     {
                         // Items are marked as being written only when no outer links were loaded;
@@ -156,7 +156,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore.Actions
                 // Checks the entry's own event type, not the argument, so ordinary model changes
                 // are recorded only for forward actions; undo and redo add just clipboard and
                 // version-control data.
-                if (EventType != NotifyActionEventType.Forward) return;
+                if (EventType != NotifyActionEventType.NewAction) return;
 
                 if (action is ItemAddedAction)
                 {
@@ -206,10 +206,10 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore.Actions
                 {
                     ItemPropertyChangeAction itemPropertyChangeAction = (ItemPropertyChangeAction)action;
                     if (eventType != NotifyActionEventType.Undo)
-                        AddPropertyChangeAction(itemPropertyChangeAction.ItemId, itemPropertyChangeAction.PropType, itemPropertyChangeAction.OldValue,
+                        AddPropertyChangeAction(itemPropertyChangeAction.ItemId, itemPropertyChangeAction.PropertyType, itemPropertyChangeAction.OldValue,
                                                 itemPropertyChangeAction.NewValue);
                     else
-                        AddPropertyChangeAction(itemPropertyChangeAction.ItemId, itemPropertyChangeAction.PropType, itemPropertyChangeAction.NewValue,
+                        AddPropertyChangeAction(itemPropertyChangeAction.ItemId, itemPropertyChangeAction.PropertyType, itemPropertyChangeAction.NewValue,
                                                 itemPropertyChangeAction.OldValue);
                 }
                 else if (action is LinkAddedAction)
@@ -249,10 +249,10 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore.Actions
                     // The old text is rebuilt from the new text before the new text is cleared
                     // below, so this order must be kept.
                     if (eventType != NotifyActionEventType.Undo)
-                        AddPropertyChangeAction(textEditAction.ItemId, textEditAction.PropType, textEditAction.GetOldText(textEditAction.NewText),
+                        AddPropertyChangeAction(textEditAction.ItemId, textEditAction.PropertyType, textEditAction.GetOldText(textEditAction.NewText),
                                                 textEditAction.NewText);
                     else
-                        AddPropertyChangeAction(textEditAction.ItemId, textEditAction.PropType, textEditAction.NewText,
+                        AddPropertyChangeAction(textEditAction.ItemId, textEditAction.PropertyType, textEditAction.NewText,
                                                 textEditAction.GetOldText(textEditAction.NewText));
                     // Dropped after recording, so the action no longer holds the new text.
                     textEditAction.NewText = null;
@@ -302,7 +302,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore.Actions
                 throw new ArgumentException(string.Format("Превышена длина {0} : {1}", _dbStoreActionsService.StrPropertyValueLen, propType.DisplayName));
             }
             // Compared by absolute value, so -5 and 5 both pass a limit of 5 and -6 fails.
-            if (propType.StoreValueType == StoreValueType.Number && newValue != null && Math.Abs(ConversionUtils.Convert<double>(newValue)) > _dbStoreActionsService.NumPropertyMaxValue)
+            if (propType.StoreValueType == StoreValueType.Numeric && newValue != null && Math.Abs(ConversionUtils.Convert<double>(newValue)) > _dbStoreActionsService.NumPropertyMaxValue)
             {
                 // ставим такое исключение, чтобы можно было показать уведомление об ошибке пользователям
                 throw new ArgumentException(String.Format("Превышено допустимое значение {0} : {1}", _dbStoreActionsService.NumPropertyMaxValue, propType.DisplayName));

@@ -7,7 +7,6 @@ using AlvaVio.Framework.Core.DataModel.Instances.Events;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
 using AlvaVio.Framework.Core.Services.Store;
-using AlvaVio.Framework.Core.Services.Store.DbStore;
 using AlvaVio.Framework.DbStore.Properties;
 using AlvaVio.Framework.DbStore.Services.Store.DbStore.Actions;
 
@@ -49,7 +48,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore.VersionControl
         private void StoreInstance_ProjectEvent(object sender, NotifyProjectEventEventArgs e)
         {
             // An opened or refreshed project has no unsaved transactions.
-            if (e.Action == NotifyProjectAction.Refreshed || e.Action == NotifyProjectAction.Opened)
+            if (e.Action == NotifyProjectAction.Load)
             {
                 FirstUnSavedTrans = null;
             }
@@ -72,10 +71,25 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore.VersionControl
 
         protected virtual void StoreInstance_StoreEvent(object sender, NotifyStoreEventEventArgs e)
         {
-            if (e.Action == NotifyStoreAction.Closed)
+            if (e.Action == NotifyStoreAction.AfterProjectDetached)
             {
                 ResetSessions();
                 // Dispose the driver on close. Driver creates a new one on its next access.
+                if (_driver != null)
+                {
+                    _driver.Dispose();
+                    _driver = null;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Закрывает соединение с базой; следующее обращение к Driver открывает новое
+        /// </summary>
+        internal void CloseDriver()
+        {
+            lock (this)
+            {
                 if (_driver != null)
                 {
                     _driver.Dispose();
@@ -137,7 +151,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore.VersionControl
         public abstract List<ItemData> ReadTransactionItems(long transId, bool onlyLoaded);
         public abstract List<LinkData> ReadTransactionLinks(long transId, bool onlyLoaded);
         public abstract List<PropertyData> ReadTransactionProps(long transId, bool onlyLoaded, bool loadAllValues);
-        public abstract void ClearTransactionsInfo(long minTransId, long maxTransId, bool clearUsers);
+        public abstract void ClearTransactionsInfo(long minTransId, long maxTransId, bool clearUsers = false);
 
         public abstract TransactionInfo ReadTransaction(long newTransId);
 

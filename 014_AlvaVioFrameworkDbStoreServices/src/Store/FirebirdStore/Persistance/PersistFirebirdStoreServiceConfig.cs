@@ -1,5 +1,4 @@
 using AlvaVio.Framework.Core.Services.Base.Persistance;
-using AlvaVio.Framework.Core.Services.Store.Persistance;
 using System.Xml.Serialization;
 
 namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore.Persistance

@@ -26,14 +26,14 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore.VersionConverte
 		{
 			var fb = (FirebirdDriver)driver;
 			var cmd = fb.CreateCommand("SELECT TYPEID, NAME FROM TYPES WHERE KIND=@kind");
-			fb.AddParameter(cmd, 0, "@kind", FirebirdSql.Data.FirebirdClient.FbDbType.SmallInt, (short)TypeKind.LinkType);
+			fb.AddParameter(cmd, 0, "@kind", FirebirdSql.Data.FirebirdClient.FbDbType.SmallInt, (short)TypeKind.Link);
 			using (var r = cmd.ExecuteReader())
 			{
 				while (r.Read())
 				{
 					var typeId = ConversionUtils.Convert<int>(r[0]);
 					var name = (string)r[1];
-					var lt = TypesManager.Instance.TryGetType(TypeKind.LinkType, name);
+					var lt = TypesManager.Instance.TryGetType(TypeKind.Link, name);
 					if (lt == null) continue;
 
 					// переносим свойства типа связи в таблицу LINKTYPES

@@ -471,9 +471,7 @@ namespace Stimulsoft.Report.WpfDesign
             IsAlphabetical = Stimulsoft.Report.StiSettings.GetBool("PropertyGrid", "IsAlphabetical", this.IsAlphabetical);
             IsProperties = Stimulsoft.Report.StiSettings.GetBool("PropertyGrid", "IsProperties", this.IsProperties);
             IsEvents = Stimulsoft.Report.StiSettings.GetBool("PropertyGrid", "IsEvents", this.IsEvents);
-            // The localizable flag is read from a different section and key than the one
-            // OnPropertyChanged writes.
-            IsLocalizable = Stimulsoft.Report.StiSettings.GetBool("StiDesigner", "PropertyGridLocalizable", this.IsLocalizable);
+            IsLocalizable = Stimulsoft.Report.StiSettings.GetBool("PropertyGrid", "IsLocalizable", this.IsLocalizable);
             
             Stimulsoft.Report.StiOptions.Designer.PropertyGrid.Localizable = IsLocalizable;
 

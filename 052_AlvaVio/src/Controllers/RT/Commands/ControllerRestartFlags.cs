@@ -8,6 +8,8 @@ namespace Controllers.RT.Commands
     [Flags]
     public enum ControllerRestartFlags : byte
     {
+        // Без флагов
+        None = 0x00,
         // Нужно перезагрузить контроллер
         NeedRestartController = 0x01,
         // Запрет на горячую перезагрузку контроллера
