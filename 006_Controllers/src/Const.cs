@@ -1,12 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
-using Controllers.SignatureValidation;
 using SelbeLia.Common;
 using SelbeLia.Interfaces;
 using AlvaVio.Library;
-using SelbeLia.Common.Statistics;
 using Controllers.RT;
-using Controllers.ControllerDrivers;
 using AlvaVio.Library.Interop;
 
 namespace Controllers

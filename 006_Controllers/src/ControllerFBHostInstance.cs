@@ -17,5 +17,13 @@ namespace Controllers
             :base(typeID)
         {
         }
+
+        /// <summary>
+        /// Запись задачи о данном объекте в конфигурации контроллера; модули дают свою.
+        /// </summary>
+        public virtual ItemConfig CreateItemConfig(TaskConfig task)
+        {
+            return new ItemConfig(task);
+        }
     }
 }

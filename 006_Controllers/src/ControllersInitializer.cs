@@ -1,6 +1,5 @@
 using SelbeLiaLib;
 using SelbeLia.Hlp;
-using SelbeLia.Script.Intf;
 using SelbeLia.Common;
 using Controllers.RT;
 

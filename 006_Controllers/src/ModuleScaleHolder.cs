@@ -35,14 +35,4 @@ namespace Controllers
         Analog = 2,
         Numeral = 3
     }
-
-    /// <summary>
-    /// Says whether there is no scale, one scale for the whole module, or a scale for each pin.
-    /// </summary>
-    public enum ModuleScaleScope
-    {
-        NoScale = 0,
-        ModuleScale = 1,
-        ModulePinScale = 2
-    }
 }

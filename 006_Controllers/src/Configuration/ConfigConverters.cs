@@ -1,7 +1,5 @@
 using System;
 
-using AlvaVio.Library.SLEPortal;
-using AlvaVio.Library.Converters;
 using System.Xaml; 
 
 namespace Controllers.Configuration

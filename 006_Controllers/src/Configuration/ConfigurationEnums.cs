@@ -23,25 +23,4 @@ namespace Controllers.Configuration
         Ethernet = 1,
         Serial = 2
     }
-
-    [Flags]
-    public enum TypeFlags
-    {
-        Float = 0,
-        Binary = 0x4000,
-        Analog = 0x8000,
-        Unknown = 0xC000,
-        Mask = 0xC000
-    }
-
-    [Flags]
-    public enum ValueFlags
-    {
-        ValueNotDefined = 0x100,
-        ValueBlocked = 0x200,
-        /// <summary>
-        /// Mask covers bits 8 to 13; only two of them are named.
-        /// </summary>
-        Mask = 0x3F00
-    }
 }

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using Controllers.Protocols.ModbusMaster;
 using SelbeLia.Common;
-using TranslatorST.Language;
 
 namespace Controllers.Configuration
 {
@@ -171,7 +170,7 @@ namespace Controllers.Configuration
             // that is not a Value pin, or an output link is added if none is set.
             if ((param.pin != null && param.pout != null))
             {
-                if (idMS.PinType == SelbeLiaLib.PinTypes.SCADA_PIN_INPUT && idMS.ItemPinType == SelbeLia.Hlp.ItemPinType.Value && idMS.IndexInItem == 1 && param.idMSpin.ItemPinType != SelbeLia.Hlp.ItemPinType.Value)
+                if (idMS.PinType == SelbeLiaLib.PinTypes.PT_PIN && idMS.ItemPinType == SelbeLia.Hlp.ItemPinType.Value && idMS.IndexInItem == 1 && param.idMSpin.ItemPinType != SelbeLia.Hlp.ItemPinType.Value)
                 {
                     param.kind = kind;
                     param.ident = name;
@@ -185,12 +184,12 @@ namespace Controllers.Configuration
                     }
                 }
                 else
-                    if (LinkGlobalPin != null && LinkGlobalPin.IdMS.PinType == SelbeLiaLib.PinTypes.SCADA_PIN_OUTPUT && param.LinkGlobalPin == null)
+                    if (LinkGlobalPin != null && LinkGlobalPin.IdMS.PinType == SelbeLiaLib.PinTypes.PT_POUT && param.LinkGlobalPin == null)
                     param.LinkGlobalPin = LinkGlobalPin;
                 return;
 
             }
-            else if (idMS.PinType == SelbeLiaLib.PinTypes.SCADA_PIN_INPUT)
+            else if (idMS.PinType == SelbeLiaLib.PinTypes.PT_PIN)
             {
                 // A Defaulte kind input always overwrites the previous input, other kinds only
                 // fill an empty slot.
@@ -206,7 +205,7 @@ namespace Controllers.Configuration
                     return;
                 }
             }
-            if (idMS.PinType == SelbeLiaLib.PinTypes.SCADA_PIN_OUTPUT && param.pout == null)
+            if (idMS.PinType == SelbeLiaLib.PinTypes.PT_POUT && param.pout == null)
             {
                 param.kind = kind;
                 param.ident = name;
@@ -233,7 +232,7 @@ namespace Controllers.Configuration
             bool isLogical = (newparam.MBType == ModbusValueType.Логический);
             // Span in cells: a bit is 1, a 16-bit value 1, a 32-bit value 2, an IEEE value per its
             // type.
-            int capacity = ModbusModuleConfig.GetSpanCellsCount((isLogical ? ModbusParamType.Coils : ModbusParamType.Registers), newparam.MBType);
+            int capacity = ModbusModuleConfig.GetSpanCellsCount((isLogical ? ModbusParamType.ЛогическаяЯчейка : ModbusParamType.РегистрХранения), newparam.MBType);
             //1 - бит 16bit 2- 32bit 4 -IEEE
             //Указывается адрес внешнего доступа для Modbus – на , который выставлено значения из OPC
             //Адреса заполняются автоматически, но могут быть и заполнены вручную
@@ -335,7 +334,7 @@ namespace Controllers.Configuration
                 }
      
                 if (updatePins)
-                    AddTaskPin(_pin, idMS, idMS.PinType == SelbeLiaLib.PinTypes.SCADA_PIN_OUTPUT);
+                    AddTaskPin(_pin, idMS, idMS.PinType == SelbeLiaLib.PinTypes.PT_POUT);
                 param.fidvis = 0;
                 if(param.pin!=null)
                 { 
@@ -397,7 +396,7 @@ namespace Controllers.Configuration
                 f.WriteLine("Группа;Параметр;Адрес;Адрес(hex);Адрес IEC104;Направление;Тип;Тип значения;Комментарий");
                 foreach (ExtAccessTaskParams config in _taskParams)
                 {
-                    var paramType = config.MBType == ModbusValueType.Логический ? ModbusParamType.Coils : ModbusParamType.Registers;
+                    var paramType = config.MBType == ModbusValueType.Логический ? ModbusParamType.ЛогическаяЯчейка : ModbusParamType.РегистрХранения;
                   
                     Type type = config.MBType.ToType();
 

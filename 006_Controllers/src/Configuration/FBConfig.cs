@@ -290,7 +290,7 @@ namespace Controllers.Configuration
         {          
                 SelbeLia.Hlp.PinIDInItem idSource = new SelbeLia.Hlp.PinIDInItem();
                 if (pout != null)
-                    idSource = new SelbeLia.Hlp.PinIDInItem(pout.ID, 0, SelbeLiaLib.PinTypes.SCADA_PIN_OUTPUT, ItemPinType.None);
+                    idSource = new SelbeLia.Hlp.PinIDInItem(pout.ID, 0, SelbeLiaLib.PinTypes.PT_POUT, ItemPinType.None);
                 return AddFBPin(idTask, idMS, type, idSource, pinFBID);
         }
 

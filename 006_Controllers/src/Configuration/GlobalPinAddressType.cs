@@ -1,10 +1,5 @@
 using System;
 using AlvaVio.Library;
-using Controllers.Mapping;
-using FB.TreeStruct.Parameters;
-using AlvaVio.Library.Mathematical;
-using AlvaVio.Library.ValueProperties;
-using AlvaVio.Library.Designers;
 
 namespace Controllers.Configuration
 {
@@ -15,6 +10,10 @@ namespace Controllers.Configuration
     {
         Index,
         UniqueId8,
-        Index4
+        Index4,
+        /// <summary>
+        /// 2-байтовый индекс глобального пина (команды 0x1F, 21, 0x21).
+        /// </summary>
+        TaskAndIndex
     }
 }

@@ -139,7 +139,7 @@ namespace Controllers.Configuration
             set { throw new NotSupportedException(); }
         }
 
-        public bool IsEventPin { get { return (TreeObject != null) && TreeObject.ObjectType == EObjectType.clsDouItemEvent && IdMS.PinType == PinTypes.SCADA_PIN_OUTPUT; } }
+        public bool IsEventPin { get { return (TreeObject != null) && TreeObject.ObjectType == EObjectType.clsDouItemEvent && IdMS.PinType == PinTypes.PT_POUT; } }
 
         [XmlIgnore]
         public bool ModuleFaultPin { get { return _moduleFaultPin; } set { _moduleFaultPin = value; } }
@@ -155,8 +155,8 @@ namespace Controllers.Configuration
         {
             switch (type)
             {
-                case GlobalPinAddressType.Index2:
-                    // Index2 keeps only the low 16 bits of the index.
+                case GlobalPinAddressType.TaskAndIndex:
+                    // TaskAndIndex keeps only the low 16 bits of the index.
                     return BitConverter.GetBytes(unchecked((UInt16)this.IdGlobal));
                 case GlobalPinAddressType.Index4:
                     return BitConverter.GetBytes(this.IdGlobal);

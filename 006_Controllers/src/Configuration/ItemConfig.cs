@@ -56,7 +56,7 @@ namespace Controllers.Configuration
         {
             PinIDInItem idSource = default(PinIDInItem);
             if (pout != null)
-                idSource = new PinIDInItem(pout.ID, 0, PinTypes.Output, ItemPinType.Any);
+                idSource = new PinIDInItem(pout.ID, 0, PinTypes.PT_POUT, ItemPinType.Any);
             _pins.Add(new ItemPinDef(idTask, idMS, type, idSource, this));
             return _pins.Count - 1;
         }

@@ -16,7 +16,7 @@ namespace Controllers.Configuration
                 if (_config.ControllerTreeItem.ID != ctrlID)
                     return TreeItemMask.Archives;
                 else
-                    return TreeItemMask.Any;
+                    return TreeItemMask.All;
             }
         }
 

@@ -3,6 +3,7 @@ using System.Linq;
 using SelbeLia.Hlp;
 using AlvaVio.Library;
 using FB;
+using SelbeLiaLib;
 
 namespace Controllers.Configuration
 {
@@ -132,7 +133,7 @@ namespace Controllers.Configuration
                     break;
 
                 case EObjectType.OUTPUT_VARIABLE:
-                    PinIDInItem idOutput = new PinIDInItem(pin.ID, 0, PinTypes.Output, ItemPinType.Any);
+                    PinIDInItem idOutput = new PinIDInItem(pin.ID, 0, PinTypes.PT_POUT, ItemPinType.Any);
 
                     GlobalPinDef globalPin = _config.AddGlobalPin(idOutput, pinType, _config.HasExternalConnections(pin), pin);
                     // Runtime values become initial values only when the settings include them and

@@ -6,7 +6,6 @@ using AlvaVio.Library;
 using SelbeLia.Hlp;
 using SelbeLiaLib;
 using FB.TreeStruct.Properties.Config;
-using SelbeLia.Translator;
 using Controllers.ModuleTypes;
 using Controllers.Ports;
 namespace Controllers.Configuration

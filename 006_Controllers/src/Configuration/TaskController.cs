@@ -10,7 +10,6 @@ using AlvaVio.Library;
 using SelbeLia.Hlp;
 using SelbeLiaLib;
 
-using SelbeLia.Translator;
 using Controllers.ModuleTypes;
 namespace Controllers.Configuration
 {
@@ -82,7 +81,7 @@ namespace Controllers.Configuration
             switch (pin.ObjectType)
             {
                 case EObjectType.InData:
-                    PinIDInItem pinID = new PinIDInItem(pin.ID, 0, PinTypes.InData, ItemPinType.Data);
+                    PinIDInItem pinID = new PinIDInItem(pin.ID, 0, PinTypes.PT_PIN, ItemPinType.Data);
                     ITreePinHlp pout = CollectionUtils.GetFirstElem(pin.PoutsForPin);
                     // Input pins get a task-local slot without a global pin. Only the first source
                     // pin is passed on, and it may be null when nothing is connected.
@@ -98,7 +97,7 @@ namespace Controllers.Configuration
                     break;
 
                 case EObjectType.OutData:
-                    PinIDInItem pinIDMSOut = new PinIDInItem(pin.ID, 0, PinTypes.OutData,
+                    PinIDInItem pinIDMSOut = new PinIDInItem(pin.ID, 0, PinTypes.PT_POUT,
                         ItemPinType.Data);
                     GlobalPinDef gpd;
                     bool fault = IsModuleFaultPin(pin);

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Collections;
 using SelbeLia.Hlp;
+using SelbeLia.Common;
 using FB;
 using System.Runtime.InteropServices;
 using SelbeLiaLib;
@@ -103,7 +104,7 @@ namespace Controllers.Configuration
                         PinIDInItem destPinID;
                         if(destPin.ObjectType == EObjectType.PinIn)
                         {
-                            destPinID = new PinIDInItem(destPin.ID, 1, PinTypes.Value, ItemPinType.Visualization);
+                            destPinID = new PinIDInItem(destPin.ID, 1, PinTypes.Value, ItemPinType.Visual);
                         } 
                         else
                         {
@@ -169,7 +170,7 @@ namespace Controllers.Configuration
                         AddArchivingEventPin(fb, treeObject, 1, 0);
                         AddArchivingEventPin(fb, treeObject, 2, null);
                     }
-                    AddEventPin(fb, treeObject, PinTypes.Event, !_config.Instance.DoArchiving);
+                    AddEventPin(fb, treeObject, PinTypes.PT_EVENT, !_config.Instance.DoArchiving);
                     AddEventPin(fb, treeObject, PinTypes.Value, !_config.Instance.DoArchiving);
                 }
 
@@ -211,7 +212,7 @@ namespace Controllers.Configuration
             else
             {
                 ITreeItemHlp treeItem = (ITreeItemHlp)treeObject;
-                foreach (ITreeObjectHlp child in treeItem.EnumHlpChilds(TreeItemMask.Any))
+                foreach (ITreeObjectHlp child in treeItem.EnumHlpChilds(TreeItemMask.All))
                     ScanFBPins(fb, child);
             }
         }
@@ -335,11 +336,11 @@ namespace Controllers.Configuration
                         pinType = typeof(int);
                         pinValue = null;
                     }
-                    PinIDInItem pinID = new PinIDInItem(itemNum, pinNum, ((ItemDef)pinDef).PTType, ItemPinType.Visualization);
+                    PinIDInItem pinID = new PinIDInItem(itemNum, pinNum, ((ItemDef)pinDef).PTType, ItemPinType.Visual);
                     GlobalPinDef pinDesc = _config.AddGlobalPin(pinID, pinType, false, treeObject);
                     pinDesc.InitialValue = pinValue;
                     // Only inputs and input-outputs are writable from the task side.
-                    bool writeable = (pinDef.Type == PinType.Input || pinDef.Type == PinType.InputOutput);
+                    bool writeable = (pinDef.Type == PinType.Pin || pinDef.Type == PinType.InputOutput);
                     int taskPinIndex = AddTaskPin(pinDesc, pinID, writeable);
                     fb.AddPin(taskPinIndex, pinID, pinType, null);
                     pinNum++;
@@ -382,7 +383,7 @@ namespace Controllers.Configuration
                         pinValue = null;
                     }
 
-                    PinIDInItem pinID = new PinIDInItem(itemNum, pinNum, fbItemDef.pt, ItemPinType.Visualization);
+                    PinIDInItem pinID = new PinIDInItem(itemNum, pinNum, fbItemDef.pt, ItemPinType.Visual);
                     GlobalPinDef pinDesc = _config.AddGlobalPin(pinID, pinType, false, treeObject);
                     pinDesc.InitialValue = pinValue;
                     bool writeable = (fbItemDef.pt == NativePinTypes.Input || fbItemDef.pt == NativePinTypes.InputOutput);
@@ -399,14 +400,14 @@ namespace Controllers.Configuration
             PinIDInItem pinID = new PinIDInItem(treeObject.ID, 0, pinType, ItemPinType.Warning);
             GlobalPinDef pinDesc = _config.AddGlobalPin(pinID, typeof(int), externalReference, treeObject);
             pinDesc.InitialValue = 0;
-            bool writeable = (pinType == PinTypes.Event);
+            bool writeable = (pinType == PinTypes.PT_EVENT);
             int taskPinIndex = AddTaskPin(pinDesc, pinID, writeable);
             fb.AddPin(taskPinIndex, pinID, typeof(int), null);
         }
 
         private void AddArchivingEventPin(FBConfig fb, ITreeObjectHlp treeObject, int index, object initialValue)
         {
-            PinIDInItem pinID = new PinIDInItem(treeObject.ID, index, PinTypes.Event, ItemPinType.Warning);
+            PinIDInItem pinID = new PinIDInItem(treeObject.ID, index, PinTypes.PT_EVENT, ItemPinType.Warning);
             GlobalPinDef pinDesc = _config.AddGlobalPin(pinID, typeof(int), false, treeObject, ControllerArchiveType.EventsArchive);   
             pinDesc.InitialValue = initialValue;
             int taskPinIndex = AddTaskPin(pinDesc, pinID, true);
@@ -476,7 +477,7 @@ namespace Controllers.Configuration
 
             if (pin.ObjectType != EObjectType.ConstIn)
             {
-                PinIDInItem pinID = new PinIDInItem(pin.ID, 0, PinTypes.Event, ItemPinType.Input);
+                PinIDInItem pinID = new PinIDInItem(pin.ID, 0, PinTypes.PT_EVENT, ItemPinType.Input);
                 bool archiving = (pin.ObjectType == EObjectType.Function && _config.Instance.DoArchiving);
                 GlobalPinDef pinDesc = _config.AddGlobalPin(pinID, pinType, _config.HasExternalConnections(pin), pin,
                      archiving ? ControllerArchiveType.EventsArchiveWithoutIndex

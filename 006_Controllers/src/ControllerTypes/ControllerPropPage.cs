@@ -4,8 +4,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using AlvaVio.Library.Gui;
-using SelbeLia.Common.Config;
-using SelbeLia.Common.FBTypes;
 using SelbeLia.Common.PropPage;
 using Controllers.RT;
 using Controllers.RT.Commands;
@@ -1113,7 +1111,7 @@ namespace Controllers.ControllerTypes
             if (!ManagerExists()) return;
             // Waiting and executing states take priority over link loss; the text is shown in red
             // only when the link is down.
-            if (loadCommand.CommandState == CommandState.Waiting)
+            if (loadCommand.CommandState == CommandState.ReadyForStart)
             {
                 label.Text = "Ожидание";
                 label.Visible = true;
@@ -1151,7 +1149,7 @@ namespace Controllers.ControllerTypes
             // settings file of that node.
             LoadFileCommand loadFileCommand = driver.GetLoadFileCommand(file);
             // Any pending file command that is not waiting is shown as executing.
-            if (loadFileCommand != null && loadFileCommand.CommandState == CommandState.Waiting)
+            if (loadFileCommand != null && loadFileCommand.CommandState == CommandState.ReadyForStart)
             {
                 label.Text = "Ожидание";
                 label.Visible = true;

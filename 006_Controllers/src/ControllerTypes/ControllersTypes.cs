@@ -6,14 +6,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using FB;
-using FB.ParamDatabase;
 using FB.TreeStruct;
 using Controllers.Configuration;
 using Controllers.Ports;
-using Controllers.Protocols.IEC61850;
-using Controllers.TasksLoad;
-using Controllers.Protocols.IEC60870.Types;
-using Alvavio.Opc.Server;
 using AlvaVio.Library;
 using SelbeLia.Common;
 using SelbeLia.Hlp;
@@ -377,7 +372,7 @@ namespace Controllers.ControllerTypes
     /// One descriptor stands for one protocol driver in the preferred port grid and lists the names
     /// of the ports that driver can use.
     /// </summary>
-    public class PrefferedPortForDriversPropDescriptor : BasePropertyDescriptor, AlvaVio.Library.Types.ICollectionProvider
+    public class PrefferedPortForDriversPropDescriptor : BasePropertyDescriptor, AlvaVio.Library.Property.ICollectionProvider
     {
         readonly Protocol _protocolType;
         List<string> _portNames = new List<string>();
@@ -413,14 +408,19 @@ namespace Controllers.ControllerTypes
         {
             // Each request returns a new converter that wraps the same live list, so names added
             // later are visible to it.
-            get { return new AlvaVio.Library.Types.FromObjectArrayConverter(PortNames); }
+            get { return new AlvaVio.Library.GUI.FromObjectArrayConverter(PortNames); }
         }
 
         public List<string> PortNames { get { return _portNames; } }
 
-        ICollection AlvaVio.Library.Types.ICollectionProvider.Collection
+        ICollection AlvaVio.Library.Property.ICollectionProvider.Collection
         {
             get { return PortNames; }
+        }
+
+        bool AlvaVio.Library.Property.ICollectionProvider.IsEditableCollection
+        {
+            get { return false; }
         }
 
         public override object GetEditor(Type editorBaseType)
@@ -469,12 +469,12 @@ namespace Controllers.ControllerTypes
             // Several protocol types can share one driver ID. They are merged into a single
             // descriptor named after the first protocol type met, and their port names are
             // combined.
-            foreach (Protocol protocolType in ConfigManager.Instance.GetItemsByKind(ItemKind.ProtocolInPortType))
+            foreach (Protocol protocolType in ConfigManager.Instance.GetItemsByKind(ItemKind.Protocol))
             {
                 // Protocols with an unknown driver, and drivers with no matching port on the
                 // controller, get no row, so every descriptor created here holds at least one port
                 // name.
-                if (protocolType.ProtocolDriverID == ProtocolDrivers.Unknown)
+                if (protocolType.ProtocolDriverID == ProtocolDrivers.None)
                     continue;
                 var portInstances = _instance.FindRawPortsByDriverID(protocolType.ProtocolDriverID, null);
                 if (portInstances.Count == 0)

@@ -13,17 +13,14 @@ using FB.TreeStruct;
 using AlvaVio.Library;
 using AlvaVio.Library.IO.Limited;
 using AlvaVio.Library.Network;
-using AlvaVio.Library.Serialization;
 
 using SelbeLia.Inheritance;
 
 using Controllers.Ports;
 using Controllers.RT;
-using Controllers.RT.Common;
 using Controllers.RT.Commands;
 using Controllers.RT.UDP;
 using Controllers.RT.Emulator;
-using Controllers.RT.TCP;
 
 #pragma warning disable 0169
 #pragma warning disable 0649

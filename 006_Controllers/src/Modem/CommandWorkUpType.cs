@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using AlvaVio.Library;
-using AlvaVio.Library.Designers;
 using SelbeLia.Common;
 using Controllers.ControllerTypes;
 using Controllers.Ports;

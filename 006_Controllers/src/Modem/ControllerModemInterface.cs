@@ -8,9 +8,7 @@ using SelbeLia.Common.Hlp;
 using AlvaVio.Library;
 
 using Controllers.Ports;
-using Controllers.Common;
 using Controllers.Configuration;
-using Controllers.HlpClasses;
 
 namespace Controllers.Modem
 {

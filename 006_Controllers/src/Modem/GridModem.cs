@@ -1,10 +1,8 @@
 using System.ComponentModel;
 using SelbeLia.Common;
-using AlvaVio.OPC.DA;
 
 using Controllers.ModuleTypes;
 using Controllers.Configuration;
-using Controllers.HlpClasses;
 
 namespace Controllers.Modem
 {

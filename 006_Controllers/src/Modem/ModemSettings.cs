@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 
 using SelbeLia.Common;
-using SelbeLia.Common.TagSource;
 using SelbeLia.Hlp;
 
 using AlvaVio.Library;
@@ -11,8 +10,6 @@ using AlvaVio.Library;
 using System.Runtime.InteropServices;
 using Controllers.ModuleTypes;
 using Controllers.Configuration;
-using Controllers.HlpClasses;
-using Controllers.Common;
 using Controllers.Ports;
 
 namespace Controllers.Modem

@@ -12,8 +12,6 @@ using AlvaVio.Library;
 using System.Runtime.InteropServices;
 using Controllers.ModuleTypes;
 using Controllers.Configuration;
-using Controllers.HlpClasses;
-using Controllers.Common;
 
 namespace Controllers.Modem
 {

@@ -4,15 +4,14 @@ using System.ComponentModel.Design;
 using System.Reflection;
 
 using SelbeLia.Common;
+using SelbeLia.Common.Hlp;
 using SelbeLia.Hlp;
 using AlvaVio.Library;
 
 
 using System.Runtime.InteropServices;
 using Controllers.ModuleTypes;
-using Controllers.Persist;
 using Controllers.Configuration;
-using Controllers.HlpClasses;
 using AlvaVio.Library.Persistence;
 
 namespace Controllers.Modem

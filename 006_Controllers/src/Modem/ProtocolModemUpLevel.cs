@@ -7,15 +7,11 @@ using System.Xml.Serialization;
 using Controllers;
 using Controllers.Ports;
 using FB.VisualFB;
-using FB.Modbus;
 using AlvaVio.Library;
 using SelbeLiaLib;
 using FB.TreeStruct;
 using System.Windows.Forms;
 using SelbeLia.Hlp;
-using FB.Commands;
-using FB.Values;
-using Controllers.DataBuilder;
 using ModemLib;
 
 
@@ -447,7 +443,7 @@ namespace Controllers.Modem
         public override PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {
             var properties = new List<GridModemCheck>();
-            foreach (var ms in _settings.Settings)
+            foreach (ModemSettings ms in _settings.Settings)
             {
                 properties.Add(new GridModemCheck(ms.Name,ms.ID));
             }

@@ -5,23 +5,20 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using FB;
-using FB.BlackBox;
 using AlvaVio.Library;
 using AlvaVio.Library.Collections;
 using SelbeLia.Common;
-using SelbeLia.Common.Core;
 using SelbeLia.Hlp;
 using SelbeLia.Types;
 using SelbeLiaLib;
 using Controllers;
+using Controllers.Configuration;
 using FB.TreeStruct;
 using FB.TreeStruct.Properties;
 using FB.TreeStruct.Properties.Comparies;
 using FB.TreeStruct.Properties.Config;
 using FB.TreeStruct.Properties.View;
 using FB.VisualFB;
-using SelbeLia.Common.Licences;
-using SelbeLia.Common.Namings;
 using SelbeLia.Common.PropPage;
 
 
@@ -67,7 +64,7 @@ namespace Controllers.ModuleTypes
         {
             get
             {
-                return ItemKind.iModule;
+                return ItemKind.Module;
             }
         }
 		
@@ -293,14 +290,14 @@ namespace Controllers.ModuleTypes
         {
             get
             {
-                return ItemKind.iModule;
+                return ItemKind.Module;
             }
         }
 
         public override object CreateHostObject()
         {
             ModuleHostObject obj = new ModuleHostObject();
-            obj.Instance = CreateInstance();
+            obj.Instance = (FBHostInstance)CreateInstance();
             return obj;
         }
     }
@@ -665,7 +662,7 @@ namespace Controllers.ModuleTypes
                 numericUpDownNumber.Value = ((INumberedInstance)_instance).Number;
             }
 
-            if (_instance.ModuleScaleScope != ModuleScaleScope.NoScales)
+            if (_instance.ModuleScaleScope != ModuleScaleScope.NoScale)
             {
                 comboBox1.Items.AddRange(_instance.Scales);
                 if (_idPin == -1)
@@ -734,7 +731,7 @@ namespace Controllers.ModuleTypes
                 _instance.UseFloatParams = _useFloatingParam.Checked;
             }
 
-            if (_instance.ModuleScaleScope == ModuleScaleScope.NoScales)
+            if (_instance.ModuleScaleScope == ModuleScaleScope.NoScale)
             {
                 return true;
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Controllers.Configuration;
 using FB;
-using FB.DesignTime.EditInterfaces;
 using FB.Persist;
 using AlvaVio.Library;
 using SelbeLia.Hlp;
@@ -146,14 +145,14 @@ namespace Controllers.ModuleTypes
             {
                 // AI[0.FixedType.AI - 1] - Аналоговые входы.
                 HostObject.Root.AddFixedContentGroup((int)Groups.AI, "AI",
-                    new FixedContent(PinType.IN, AnalogType, fixedType.AI, "", fixedType.StartNumber)
+                    new FixedContent(PinType.Pin, AnalogType, fixedType.AI, "", fixedType.StartNumber)
                       { TemplateID = (int)FixedTypeTemplates.AI });
             }
             if (fixedType.AO > 0)
             {
                 // AO - Аналоговые выходы.
                 HostObject.Root.AddFixedContentGroup((int)Groups.AO, "AO",
-                    new FixedContent(PinType.OUT, AnalogType, fixedType.AO, "", fixedType.StartNumber)
+                    new FixedContent(PinType.Pout, AnalogType, fixedType.AO, "", fixedType.StartNumber)
                         { TemplateID = (int)FixedTypeTemplates.AO });
             }
             // With no counter flags set yet, DI is a plain fixed group; otherwise each input is
@@ -162,7 +161,7 @@ namespace Controllers.ModuleTypes
             {
                 // DI[0..FixedType.DI - 1] - Дискретные входы.
                 HostObject.Root.AddFixedContentGroup((int)Groups.DI, "DI",
-                    new FixedContent(PinType.IN, typeof(bool), fixedType.DI, "", fixedType.StartNumber)
+                    new FixedContent(PinType.Pin, typeof(bool), fixedType.DI, "", fixedType.StartNumber)
                         { TemplateID = (int)FixedTypeTemplates.DI });
             }
             else if (fixedType.DI > 0)
@@ -177,23 +176,23 @@ namespace Controllers.ModuleTypes
                     {
                         FBGroup counter = DI.AddGroup((int)Groups.FirstCounterGroup + i, (i + fixedType.StartNumber).ToString());
                         counter.TemplateID = (int)FixedTypeTemplates.CI;
-                        counter.AddPin(0, "CI", PinType.IN, typeof(int), 0).TemplateID = (int)FixedTypeTemplates.CIValue;
-                        counter.AddPin(1, "Сброс", PinType.OUT, typeof(bool), false).TemplateID = (int)FixedTypeTemplates.CIReset;
+                        counter.AddPin(0, "CI", PinType.Pin, typeof(int), 0).TemplateID = (int)FixedTypeTemplates.CIValue;
+                        counter.AddPin(1, "Сброс", PinType.Pout, typeof(bool), false).TemplateID = (int)FixedTypeTemplates.CIReset;
                     }
                     else
-                        DI.AddPin(i, (i + fixedType.StartNumber).ToString(), PinType.IN, typeof(bool), false).TemplateID = (int)FixedTypeTemplates.DI;
+                        DI.AddPin(i, (i + fixedType.StartNumber).ToString(), PinType.Pin, typeof(bool), false).TemplateID = (int)FixedTypeTemplates.DI;
                 }
             }
             if (fixedType.DO > 0)
             {
                 // DO - Дискретный выход.
                 HostObject.Root.AddFixedContentGroup((int)Groups.DO, "DO",
-                    new FixedContent(PinType.OUT, typeof(bool), fixedType.DO, "", fixedType.StartNumber))
+                    new FixedContent(PinType.Pout, typeof(bool), fixedType.DO, "", fixedType.StartNumber))
                         .TemplateID = (int)FixedTypeTemplates.DO; 
             }
 
             // The Fault pin is added last with ID 1000, apart from all signal groups.
-            HostObject.Root.AddPin((int)Pins.Fault, "Отказ", PinType.IN, typeof(bool), null);
+            HostObject.Root.AddPin((int)Pins.Fault, "Отказ", PinType.Pin, typeof(bool), null);
         }
 
         public override bool CanShowPropPage(Type propPage, ItemDef itemDef)

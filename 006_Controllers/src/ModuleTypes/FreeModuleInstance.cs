@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using Controllers.Configuration;
 using FB;
-using FB.PropertyTypeManager;
 using FB.TreeStruct;
 using FB.TreeStruct.Properties;
 using AlvaVio.Library;

@@ -1,15 +1,12 @@
 using System;
 using Controllers.ModuleTypes;
-using FB.DesignTime.EditInterfaces;
 using FB.Persist;
 using FB.TreeStruct;
 using Controllers.Configuration;
 using FB;
 using SelbeLia.Hlp;
-using FB.ExpressionCalc;
 using SelbeLia.Common;
 using SelbeLia.Common.PropPage;
-using FB.ExpressionCalc.TaskConfigProviders;
 
 namespace Controllers.ModuleTypes
 {

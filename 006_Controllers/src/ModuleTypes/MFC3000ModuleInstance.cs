@@ -7,7 +7,6 @@ using FB.TreeStruct;
 using FB.TreeStruct.Properties;
 using FB;
 using Controllers.Configuration;
-using Controllers.HlpClasses;
 using Controllers.ModuleTypes;
 using System.Drawing.Design;
 

@@ -3,17 +3,14 @@ using System.Collections;
 using System.ComponentModel.Design;
 
 using SelbeLia.Common;
-using SelbeLia.Common.TagSource;
 using SelbeLia.Hlp;
 
 using AlvaVio.Library;
 
 using System.Collections.Generic;
 using Controllers.Configuration;
-using Controllers.HlpClasses;
 using Controllers.ModuleTypes;
 using FB;
-using FB.ConnectionEditor;
 using FB.TreeStruct;
 using FB.TreeStruct.Properties;
 using FB.TreeStruct.Properties.View;
@@ -101,13 +98,13 @@ namespace Controllers.ModuleTypes
 				ModuleScale scale = CurrentModuleScale;
 				if (scale != ModuleScale.ScaleNotDefined)
 				{
-					if (scale.ModulePinType != ModulePinType.NotDefined)
+					if (scale.ModulePinType != ModulePinType.Unknown)
 						retVal = scale.ModulePinType;
 					if (scale.PinValueType != null)
 						valueType = TypeHlp.StringToType(scale.PinValueType);
 				}
 
-				if (retVal == ModulePinType.NotDefined)
+				if (retVal == ModulePinType.Unknown)
 					if (valueType == typeof(Boolean))
 						retVal = ModulePinType.Discrete;
 					else
@@ -194,7 +191,7 @@ namespace Controllers.ModuleTypes
 				Type pinValueType = currPinValueType;
 				if (scale != ModuleScale.ScaleNotDefined)
 				{
-					if (scale.ModulePinType != ModulePinType.NotDefined)
+					if (scale.ModulePinType != ModulePinType.Unknown)
 						modulePinType = scale.ModulePinType;
 					if (scale.PinValueType != null)
 						pinValueType = TypeHlp.StringToType(scale.PinValueType);
@@ -207,7 +204,7 @@ namespace Controllers.ModuleTypes
 
 				HostObject.Root.AddPin(fbPinID, id.ToString(), ThisType.PinType, pinValueType, null);
 			}
-			HostObject.Root.AddPin((int)SimpleModuleInstance.FixedID.Fault, "Отказ", PinType.IN, typeof(Boolean), null);
+			HostObject.Root.AddPin((int)SimpleModuleInstance.FixedID.Fault, "Отказ", PinType.Pin, typeof(Boolean), null);
 		}
 		public override float ScaleHi
 		{

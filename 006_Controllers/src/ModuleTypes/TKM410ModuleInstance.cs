@@ -2,16 +2,13 @@ using System;
 using System.ComponentModel.Design;
 
 using SelbeLia.Common;
-using SelbeLia.Common.TagSource;
 using SelbeLia.Hlp;
 
 using AlvaVio.Library;
 
 using Controllers.ModuleTypes;
 using Controllers.Configuration;
-using Controllers.HlpClasses;
 using FB;
-using FB.ConnectionEditor;
 using FB.TreeStruct;
 using FB.TreeStruct.Properties;
 using System.Drawing.Design;

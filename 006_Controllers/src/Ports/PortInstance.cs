@@ -14,7 +14,7 @@ namespace Controllers.Ports
         public override ItemKind Kind
         {
             // Ports report the port-type kind, which matches PortType.Kind.
-            get { return ItemKind.ikPortType; }
+            get { return ItemKind.Port; }
         }
 
         [System.ComponentModel.Browsable(false)]

@@ -18,7 +18,7 @@ namespace Controllers.Ports
         /// </summary>
         public override ItemKind Kind
         {
-            get { return ItemKind.ikPortType; }
+            get { return ItemKind.Port; }
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace Controllers.Ports
         private List<Protocol> GetProtocols()
         {
             List<Protocol> protocols = new List<Protocol>();
-            foreach (ItemType it in ConfigManager.Instance.GetItemsByKind(ItemKind.ikProtocolType))
+            foreach (ItemType it in ConfigManager.Instance.GetItemsByKind(ItemKind.Protocol))
                 if (it.IsValidParent(this))
                     protocols.Add((Protocol)it);
             // Sorted by Order, with DriverID breaking ties; for example orders 1,1,0 with IDs

@@ -8,7 +8,7 @@ namespace Controllers.Ports
     {
         public override ItemKind Kind
         {
-            get { return ItemKind.ikProtocolType; }
+            get { return ItemKind.Protocol; }
         }
 
         public override object CreateHostObject()

@@ -243,9 +243,9 @@ namespace Controllers.Ports
         /// <param name="protocolDriverID">DriverId драйвера проверяемого</param>
         public override bool IsSupportProtocol(ProtocolDrivers protocolDriverID)
         {
-            // For Any, a port with no protocol also matches; for a specific driver a protocol must
+            // For None, a port with no protocol also matches; for a specific driver a protocol must
             // be set and match.
-            return protocolDriverID == ProtocolDrivers.Any
+            return protocolDriverID == ProtocolDrivers.None
                 ? _protocolInstance == null || _protocolInstance.DriverID == (int)protocolDriverID
                 : _protocolInstance != null && _protocolInstance.DriverID == (int)protocolDriverID;
         }

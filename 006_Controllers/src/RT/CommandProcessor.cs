@@ -4,7 +4,6 @@ using SelbeLia.Common.Logging;
 using System.Threading;
 using AlvaVio.Library.Interop;
 using Controllers.RT.Commands;
-using Controllers.ControllerDrivers;
 using AlvaVio.Library;
 
 namespace Controllers.RT

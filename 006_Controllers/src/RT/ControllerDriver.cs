@@ -231,7 +231,7 @@ namespace Controllers.RT
             { 
                 // In Auto mode the last connection check decides; in Main or Reserv mode the role
                 // is fixed.
-                return _manager.ChooseMode == RedundancyManager.ChooseCurrentMode.Auto ?
+                return _manager.ChooseMode == RedundancyManager.ChooseCurrentMode.CurrentMaster ?
                     _canBeCurrentDriver :
                     _manager.ChooseMode == RedundancyManager.ChooseCurrentMode.Main ? IsMainDriver : !IsMainDriver;
             }
@@ -379,7 +379,7 @@ namespace Controllers.RT
                 // command is already queued; in that case RequestLoadCommandRestartAction only
                 // records the options.
                 if (State.ConfigDiffer && ((!State.ProgramMainPartDiffer && !Instance.DisableAutoLoadConfig) || Instance.ForceLoadConfig) 
-                    && _canLoadControllerConfig && !RequestLoadCommandRestartAction(ControllerLoadOptions.NONE))
+                    && _canLoadControllerConfig && !RequestLoadCommandRestartAction(ControllerLoadOptions.NoNeedRestart))
                 {
                     startLoadingControllerConfig = true;
                     configLoadingStatus = ConfigLoadingStatus.ConfigDiffer;
@@ -412,7 +412,7 @@ namespace Controllers.RT
                     if (State.ProgramTickCounter.Value > checkCommand.Counter)
                     {
                         changedConnectionState = true;
-                        ControllerRestartReason restartReason = (DateTime.UtcNow - State.LastManualRestart) < _detectManualRestartTimeout ? ControllerRestartReason.ManualRestart : ControllerRestartReason.Unknown;
+                        ControllerRestartReason restartReason = (DateTime.UtcNow - State.LastManualRestart) < _detectManualRestartTimeout ? ControllerRestartReason.ManualRestart : ControllerRestartReason.UnknownReason;
                         startLoadingControllerConfig = true;
                         configLoadingStatus = ConfigLoadingStatus.ConfigDiffer;
                         // запланируем синхронизацию времени, тк модуль не мог ее сделать пока был перезагружен
@@ -433,7 +433,7 @@ namespace Controllers.RT
 
             if (startError != State.StartError)
             {
-                if (State.StartError == ControllerStartError.NoError)
+                if (State.StartError == ControllerStartError.Good)
                     this.SetEventState(StartErrorCondition, "", EventInactive);
                 else
                     this.SetEventState(StartErrorCondition, "Ошибка запуска : " + State.StartErrorText, EventActive);
@@ -477,7 +477,7 @@ namespace Controllers.RT
                 }
                 else
                 {
-                    if (State.LoadingState == ControllerLoadingState.NeedCheckNewConfig || State.LoadingState == ControllerLoadingState.Unknown)
+                    if (State.LoadingState == ControllerLoadingState.NeedCheckNewConfig || State.LoadingState == ControllerLoadingState.NeedConnection)
                         ChangeStateToSendConsts();
                 }
             }
@@ -767,7 +767,7 @@ namespace Controllers.RT
                         OtherDriver.State.LoadingState == ControllerLoadingState.NeedCheckNewConfig)
                         return false;
                     
-                    if(OtherDriver.State.LoadingState != ControllerLoadingState.Unknown)
+                    if(OtherDriver.State.LoadingState != ControllerLoadingState.NeedConnection)
                         if (OtherDriver.PendingLoadConfigCommand.CommandState != CommandState.Completed && !OtherDriver.PendingLoadConfigCommand.DisableHotRestart || 
                             OtherDriver.PendingLoadExecCommand.CommandState != CommandState.Completed && !OtherDriver.PendingLoadExecCommand.DisableHotRestart || 
                             OtherDriver._pendingLoadFileCommands.Count > 0)
@@ -819,7 +819,7 @@ namespace Controllers.RT
                 return true;
 
             // внешняя команда выполняется, если ее приоритет выше приоритета внутренних
-            if (IsCurrentDriver && State.StartError == ControllerStartError.NoError)
+            if (IsCurrentDriver && State.StartError == ControllerStartError.Good)
             {
                 var externalCommandPriority = _manager.GetExternalCommandPriority(this);
                 var internalCommandPriority = InternalMaxCommandPriorityToSend;
@@ -852,7 +852,7 @@ namespace Controllers.RT
 
             // далее идут все команды, которые мы отправляем контроллеру только после полного старта, при успешном подключении к нему.
 
-            if (State.StartError != ControllerStartError.NoError || !State.ProtectionIsOK)
+            if (State.StartError != ControllerStartError.Good || !State.ProtectionIsOK)
                 return false;
                         
             if (SendCheckValuesFileIfNeed())
@@ -944,11 +944,11 @@ namespace Controllers.RT
         {
             get
             {
-                if (PendingLoadExecCommand.CommandState == CommandState.NotUsed)
+                if (PendingLoadExecCommand.CommandState == CommandState.ReadyForStart)
                     return CommandPriority.LoadExecCommand;
                 if (CanLoadNewConfig)
                 {
-                    if (PendingLoadConfigCommand.CommandState == CommandState.NotUsed)
+                    if (PendingLoadConfigCommand.CommandState == CommandState.ReadyForStart)
                         return CommandPriority.LoadConfigCommand;
 
                     lock (_pendingLoadFileCommands)
@@ -956,7 +956,7 @@ namespace Controllers.RT
                             return CommandPriority.LoadFileCommand;
                 }
 
-                if (State.LoadingState == ControllerLoadingState.NeedCheckNewConfig || State.LoadingState == ControllerLoadingState.Unknown)
+                if (State.LoadingState == ControllerLoadingState.NeedCheckNewConfig || State.LoadingState == ControllerLoadingState.NeedConnection)
                 {
                     if (NeedCheckForConnection)
                         return CommandPriority.CheckConnectionCommand;
@@ -1037,7 +1037,7 @@ namespace Controllers.RT
                 bool needDisconnect = !commandContinuing && (CacheAndFlags.NeedToDisconnect || !CreateNewCommand());
                 if (needDisconnect)
                 {
-                    _connectionManager.Disconnect(CacheAndFlags.NeedToDisconnect ? ConnectionDisconnectReason.Disconnect : ConnectionDisconnectReason.Idle);
+                    _connectionManager.Disconnect(CacheAndFlags.NeedToDisconnect ? ConnectionDisconnectReason.NeedToDisconnect : ConnectionDisconnectReason.ComandsQueueIsEmpty);
                     CacheAndFlags.NeedToDisconnect = false;
                 }
                 else
@@ -1330,7 +1330,7 @@ namespace Controllers.RT
         /// </summary>
         private bool ExecPendingCommandIfNeed(ControllerCommand command)
         {
-            if (command.CommandState != CommandState.NotUsed)
+            if (command.CommandState != CommandState.ReadyForStart)
                 return false;
 
             try
@@ -1370,7 +1370,7 @@ namespace Controllers.RT
         {
             lock (_pendingLoadFileCommands)
             {
-                if (PendingLoadExecCommand.CommandState == CommandState.NotUsed || PendingLoadConfigCommand.CommandState == CommandState.NotUsed || _pendingLoadFileCommands.Count > 0)
+                if (PendingLoadExecCommand.CommandState == CommandState.ReadyForStart || PendingLoadConfigCommand.CommandState == CommandState.ReadyForStart || _pendingLoadFileCommands.Count > 0)
                 {
                     _controllerLoadOptions |= options;
                     return true;
@@ -1513,7 +1513,7 @@ namespace Controllers.RT
             return true;
         }
 
-        public void PutLoadValuesConfigCommandToCommandsQueue(bool forceReloading, ConfigLoadingStatus status, ControllerValuesConfig valuesConfig)
+        public void PutLoadValuesConfigCommandToCommandsQueue(bool forceReloading, ConfigLoadingStatus status, ControllerValuesConfig valuesConfig = null)
         {
             if (valuesConfig == null)
             {
@@ -1528,7 +1528,7 @@ namespace Controllers.RT
             PutLoadFileCommandToCommandsQueue(command);
         }
 
-        public void PutLoadArchiveConfigCommandToCommandsQueue(bool forceReloading, ConfigLoadingStatus status, ControllerArchiveConfig archiveConfig)
+        public void PutLoadArchiveConfigCommandToCommandsQueue(bool forceReloading, ConfigLoadingStatus status, ControllerArchiveConfig archiveConfig = null)
         {
             if (archiveConfig == null)
                 archiveConfig = new ControllerArchiveConfig(ProxyFB.ControllerTreeItem, Manager);

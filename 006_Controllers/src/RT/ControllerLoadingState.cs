@@ -23,5 +23,7 @@ namespace Controllers.RT
         UnknownReason,
         [AlvaVio.Library.MyDisplayName("Загрузка конфигурации")]
         LoadConfig,
+        [AlvaVio.Library.MyDisplayName("Ручной перезапуск")]
+        ManualRestart,
     }
 }

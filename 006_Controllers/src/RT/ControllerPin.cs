@@ -9,6 +9,7 @@ using SelbeLiaLib;
 using System;
 using Controllers.Configuration;
 using Controllers.RT.Commands;
+using CatID = SelbeLia.Common.CatID;
 
 namespace Controllers.RT
 {
@@ -319,7 +320,7 @@ namespace Controllers.RT
                         {
                             bool newBitValue = (((uint)changedValue) & (1 << pos)) != 0;
                             int eventNumber = (_idMS.IndexInItem == 1) ? pos : pos + 32;
-                            _proxyFB.SetEventState(_idMS.ItemID, eventNumber, newBitValue ? SelbeLia.Common.Events.EventStatus.OFF : SelbeLia.Common.Events.EventStatus.ON, nativeValue.Time);
+                            _proxyFB.SetEventState(_idMS.ItemID, eventNumber, newBitValue ? SelbeLia.Common.Events.EventStatus.EventOff : SelbeLia.Common.Events.EventStatus.EventOn, nativeValue.Time);
                         }
                         changesNls = changesNls >> 1;
                         pos++;

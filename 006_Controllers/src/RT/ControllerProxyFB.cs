@@ -5,13 +5,11 @@ using System.Reflection;
 
 using SelbeLiaLib;
 using SelbeLia.Hlp;
-using SelbeLia.Runtime;
 using SelbeLia.Common;
 using SelbeLia.Common.Events;
 using AlvaVio.OPC;
 using FB;
 using FB.VisualFB;
-using FB.Editor.Configurator;
 using Controllers.Configuration;
 using Controllers.ControllerTypes;
 using Controllers.RT.Commands;
@@ -117,7 +115,7 @@ namespace Controllers.RT
         {
             foreach (ControllerPin pin in GlobalGroup.Items)
             {
-                if (pin.ExternalReference && pin.Type ==  PinType.Output && (pin.GetQuality() & SelbeLiaLib.EQuality.QT_MASK) == SelbeLiaLib.EQuality.QTM_GOOD_NONSPECIFIC)
+                if (pin.ExternalReference && pin.Type ==  PinType.Pout && (pin.GetQuality() & SelbeLiaLib.EQuality.QT_MASK) == SelbeLiaLib.EQuality.QTM_GOOD_NONSPECIFIC)
                 {
                     pin.SetQuality(quality);
                 }
@@ -269,7 +267,7 @@ namespace Controllers.RT
             {
                 // Only redundant input pins that have a good, non-null value and are marked for
                 // resending are queued, and never on a hot restart.
-                if (!Insatance.HotRestart && pin.Type == PinType.Input && pin.GlobalPin.UseRedundant 
+                if (!Insatance.HotRestart && pin.Type == PinType.Pin && pin.GlobalPin.UseRedundant 
                     && pin.GetValue() != null && (pin.GetQuality() & SelbeLiaLib.EQuality.QT_MASK) == SelbeLiaLib.EQuality.QTM_GOOD_NONSPECIFIC 
                     && pin.GlobalPin.ResendingPinInController)
                 {
@@ -285,7 +283,7 @@ namespace Controllers.RT
         public void SetEventState(int itemId, int eventId, bool eventOn)
         {
             // With no timestamp available, DateTime.MinValue is passed as the event time.
-            SetEventState(itemId, eventId, eventOn ? EventStatus.active : EventStatus.notActive, DateTime.MinValue);
+            SetEventState(itemId, eventId, eventOn ? EventStatus.EventOn : EventStatus.EventOff, DateTime.MinValue);
         }
 
         /// <summary>
@@ -350,7 +348,7 @@ namespace Controllers.RT
             
             // Controller events are always reported as momentary events with good quality.
             this.Project.AlarmManager.OnFBEventTimed(eventsFB.AlarmID, modemEvent.GetText(eventTextIndex), 
-                index, (short)EventStatus.moment, (uint)EQuality.QTM_GOOD_NONSPECIFIC, time, 0);
+                index, (short)EventStatus.SimpleEvent, (uint)EQuality.QTM_GOOD_NONSPECIFIC, time, 0);
         }
         #endregion
 

@@ -411,7 +411,7 @@ namespace Controllers.RT
             DateTime lastUpdatedArchiveTime = DateTime.MinValue;
             var pinCache = _proxyFB.Project.GetService<SelbeLia.Archive.Data.DataServer>();
             bool anyItemsUpdatable = true;
-            foreach (var archivPin in CurrentArchiveTask.TaskConfig.Pins)
+            foreach (Controllers.Configuration.TaskConfig.TaskPinDef archivPin in CurrentArchiveTask.TaskConfig.Pins)
             {
                 var pin = (ControllerPin)_proxyFB.GlobalGroup[archivPin.IdGlobal];
                 var hlp = pin.TreePinHlp;

@@ -1,6 +1,5 @@
 using System;
 using Controllers.ControllerTypes;
-using Controllers.RT.Workers;
 using FB;
 using SelbeLia.Common.Logging;
 

@@ -27,7 +27,7 @@ namespace Controllers.ResourceFB
 			{
 				if (_controllerHostObject == null)
 				{
-					var parent = TreeItemHlp.GetParent(EParentType.FB);
+					var parent = TreeItemHlp.GetParent(EParentType.ptFB);
 					_controllerHostObject = (ControllerHostObject) parent.FBObject;
 				}
 				return _controllerHostObject;

@@ -1,6 +1,5 @@
 using System;
 using Controllers.ControllerTypes;
-using Controllers.RT.Workers;
 using FB;
 using FB.Persist;
 using FB.TreeStruct;
@@ -23,7 +22,7 @@ namespace Controllers.ResourceFB
 
         public override ItemKind Kind
         {
-            get { return ItemKind.Resource; }
+            get { return ItemKind.ResourceFB; }
         }
 
 		public override void CreatePinMap(bool newObject)

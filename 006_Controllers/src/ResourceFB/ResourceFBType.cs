@@ -21,7 +21,7 @@ namespace Controllers.ResourceFB
 
 		public override ItemKind Kind
 		{
-            get { return ItemKind.Resource; }
+            get { return ItemKind.ResourceFB; }
 		}
 
 		[XmlIgnore]
@@ -59,7 +59,7 @@ namespace Controllers.ResourceFB
 		public override object CreateHostObject()
 		{
 			var hostObj = new ResourceFBHostObject();
-			hostObj.Instance = CreateInstance();
+			hostObj.Instance = (FBHostInstance)CreateInstance();
 			return hostObj;
 		}
 	}

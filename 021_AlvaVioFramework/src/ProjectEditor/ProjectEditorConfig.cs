@@ -5,12 +5,10 @@ using AlvaVio.Framework.UI.Helpers;
 using AlvaVio.Library;
 using System.Xml.Serialization;
 using SelbeLia.Scheme;
-using AlvaVio.Framework.Core.DataModel.Commands;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.DbStore;
 using AlvaVio.Framework.ProjectEditor.Settings;
-using Cmd = AlvaVio.Framework.Core.DataModel.Commands;
 using AlvaVio.Framework.UI.Properties;
 
 namespace AlvaVio.Framework.ProjectEditor

@@ -80,7 +80,7 @@ namespace AlvaVio.Framework.ProjectEditorStarter
 			{
 					Errors = Project.ManagementService.CheckProject(true);
 					IUIService uiService = SystemServices.Instance.GetService<IUIService>();
-					uiService.Show(Resources.CheckProjectWindow_Button_Click_Проверка, Resources.CheckProjectWindow_Button_Click_Все_ошибки_исправлены, null);
+					uiService.Show(UI.Properties.Resources.CheckProjectWindow_Button_Click_Проверка, UI.Properties.Resources.CheckProjectWindow_Button_Click_Все_ошибки_исправлены, null);
 					this.Close();
 			}
 		}

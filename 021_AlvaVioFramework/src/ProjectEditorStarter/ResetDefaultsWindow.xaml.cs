@@ -140,13 +140,13 @@ namespace AlvaVio.Framework.ProjectEditorStarter
                 Close();
                 IUIService ui = SystemServices.Instance.GetService<IUIService>();
                 if (ui != null)
-                    ui.Show(Resources.ResetDefaultsWindow_Button_Click_Восстановление_умолчаний, Resources.ResetDefaultsWindow_Button_Click_Восстановление_умолчаний_произведено_успешно, null);
+                    ui.Show(UI.Properties.Resources.ResetDefaultsWindow_Button_Click_Восстановление_умолчаний, UI.Properties.Resources.ResetDefaultsWindow_Button_Click_Восстановление_умолчаний_произведено_успешно, null);
             }
             catch (Exception ex)
             {
                 IUIService ui = SystemServices.Instance.GetService<IUIService>();
                 if (ui != null)
-                    ui.Show(Resources.ResetDefaultsWindow_Button_Click_Восстановление_умолчаний, Resources.ResetDefaultsWindow_Button_Click_Восстановление_умолчаний_произведено_неуспешно, ex);
+                    ui.Show(UI.Properties.Resources.ResetDefaultsWindow_Button_Click_Восстановление_умолчаний, UI.Properties.Resources.ResetDefaultsWindow_Button_Click_Восстановление_умолчаний_произведено_неуспешно, ex);
             }
         }
 

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Windows.Controls;
 using System.Windows.Data;
 using AlvaVio.Framework.Core.Services.Base;
-using AlvaVio.Framework.Resources;
 using AlvaVio.Framework.UI.Commands;
 using AlvaVio.Framework.UI.Controls;
 

@@ -60,7 +60,7 @@ namespace Controllers.Configuration.ExtraBlockConfig
             // Nothing is written for UTC, so a missing property means UTC.
             if (_config.Instance.ContollerTimeFormat != ControllerTimeFormat.UTC)
             {
-                Properties.Add(new PropertyConfig(FB.TreeStruct.Properties.PropertyCategory.System,
+                Properties.Add(new PropertyConfig(global::FB.TreeStruct.Properties.PropertyCategory.SysProperties,
                 (int)PropertyIDs.ContollerTimeFormat,
                 (int)_config.Instance.ContollerTimeFormat));
                 if (_config.Instance.ContollerTimeFormat == ControllerTimeFormat.LocalComputer)
@@ -68,7 +68,7 @@ namespace Controllers.Configuration.ExtraBlockConfig
                     // Uses the base offset only, without daylight saving. Example: UTC+3 gives
                     // 10800.
                     var utcOffset = (int)TimeZoneInfo.Local.BaseUtcOffset.TotalSeconds;
-                    Properties.Add(new PropertyConfig(FB.TreeStruct.Properties.PropertyCategory.System,
+                    Properties.Add(new PropertyConfig(global::FB.TreeStruct.Properties.PropertyCategory.SysProperties,
                          (int)PropertyIDs.ContollerTimeTimeZone,
                          utcOffset));
                 }
@@ -78,7 +78,7 @@ namespace Controllers.Configuration.ExtraBlockConfig
                     // seconds.
                     var customUtcOffset = (int)(_config.Instance.ContollerTimeCustomOffset * 60 * 60);
 
-                        Properties.Add(new PropertyConfig(FB.TreeStruct.Properties.PropertyCategory.System,
+                        Properties.Add(new PropertyConfig(global::FB.TreeStruct.Properties.PropertyCategory.SysProperties,
       (int)PropertyIDs.ContollerTimeTimeZone,
       customUtcOffset));
 
@@ -93,7 +93,7 @@ namespace Controllers.Configuration.ExtraBlockConfig
                 MD5 md5 = MD5.Create();
                 var hash = md5.ComputeHash(fileStream.ToArray());
 
-                Properties.Add(new PropertyConfig(FB.TreeStruct.Properties.PropertyCategory.System,
+                Properties.Add(new PropertyConfig(global::FB.TreeStruct.Properties.PropertyCategory.SysProperties,
                     (int)PropertyIDs.ContollerAdditionalFilesHash,
                     hash));
             }
@@ -118,7 +118,7 @@ namespace Controllers.Configuration.ExtraBlockConfig
         {
             // Duplicates are not checked; when an id is added twice, GetProperty returns the first
             // one.
-            Properties.Add(new PropertyConfig(FB.TreeStruct.Properties.PropertyCategory.System,
+            Properties.Add(new PropertyConfig(global::FB.TreeStruct.Properties.PropertyCategory.SysProperties,
                     (int)propertyID, value));
         }
 
@@ -132,7 +132,7 @@ namespace Controllers.Configuration.ExtraBlockConfig
         public T GetProperty<T>(PropertyIDs propertyID, T defaultValue = default(T))
         {
             var prop = Properties.FirstOrDefault(config =>
-                config.Category == FB.TreeStruct.Properties.PropertyCategory.System && config.PropID == (int)propertyID);
+                config.Category == global::FB.TreeStruct.Properties.PropertyCategory.SysProperties && config.PropID == (int)propertyID);
 
             // The cast is unboxing, so T must match the stored type exactly or it throws.
             if (prop != null)

@@ -34,7 +34,7 @@ namespace Controllers.Configuration.OtherControllerConnections
             ControllerIDToOtherControllerPins[hostControllerId].AddOtherPin(pin, sourcePin);
         }
 
-        public void AddOtherPin(long otherControllerId, ItemInstance ownPin, ItemInstance otherPin, Func<ControllerConfig> controllerConfigGetter, PinTypes ownPinType = PinTypes.InData, PinTypes otherPinType = PinTypes.OutData)
+        public void AddOtherPin(long otherControllerId, ItemInstance ownPin, ItemInstance otherPin, Func<ControllerConfig> controllerConfigGetter, PinTypes ownPinType = PinTypes.PT_PIN, PinTypes otherPinType = PinTypes.PT_POUT)
         {
             AddOtherControllerPinsIfNotExist((int) otherControllerId, controllerConfigGetter);
             ControllerIDToOtherControllerPins[(int) otherControllerId].AddOtherPin(ownPin, otherPin, ownPinType, otherPinType);

@@ -32,7 +32,7 @@ namespace Controllers.Configuration.OtherControllerConnections
             throw new NotSupportedException();
         }
 
-        public OtherControllerPin(OtherControllerPins otherControllerPins, PinIDInItem PinID, PinIDInItem SourcePinID, PinTypes ownPinType = PinTypes.InData)
+        public OtherControllerPin(OtherControllerPins otherControllerPins, PinIDInItem PinID, PinIDInItem SourcePinID, PinTypes ownPinType = PinTypes.PT_PIN)
         {
             this._otherControllerPins = otherControllerPins;
             this.PinID = PinID;
@@ -62,7 +62,7 @@ namespace Controllers.Configuration.OtherControllerConnections
             // Record: size, direction (1 for input, 2 otherwise), a zero word, own global id,
             // other controller's global id, then the source pin id.
             w.Write((byte) OtherControllerPin.FieldSize);
-            if (OwnPinType == PinTypes.InData)
+            if (OwnPinType == PinTypes.PT_PIN)
                 w.Write((byte) 1);
             else
                 w.Write((byte) 2);
@@ -91,7 +91,7 @@ namespace Controllers.Configuration.OtherControllerConnections
                 // When the stated direction is not found, the opposite direction is tried.
                 // SourcePinID is changed only if that lookup succeeds, so the record then carries
                 // the flipped direction.
-                sourcePinIdNew.PinType = sourcePinIdNew.PinType == PinTypes.InData ? PinTypes.OutData : PinTypes.InData;
+                sourcePinIdNew.PinType = sourcePinIdNew.PinType == PinTypes.PT_PIN ? PinTypes.PT_POUT : PinTypes.PT_PIN;
                 otherGlobalPin = otherConfig.FindPinForMSId(sourcePinIdNew);
                 if (otherGlobalPin != null)
                     SourcePinID = sourcePinIdNew;

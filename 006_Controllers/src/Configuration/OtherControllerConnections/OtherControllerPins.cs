@@ -7,8 +7,8 @@ using AlvaVio.Library;
 using AlvaVio.Library.Network;
 using SelbeLia.Hlp;
 using Controllers.ControllerTypes;
-using Controllers.Mapping;
 using Controllers.Ports;
+using JetBrains.Annotations;
 
 namespace Controllers.Configuration.OtherControllerConnections
 {
@@ -79,7 +79,7 @@ namespace Controllers.Configuration.OtherControllerConnections
         {
             var otherController = OtherConfig().Instance;
 
-            var portInstances = otherController.FindPortsByDriverID(ProtocolDrivers.UpperLevel,
+            var portInstances = otherController.FindRawPortsByDriverID(ProtocolDrivers.UpperLevel,
                 typeof(EthernetInstance));
 
             if (portInstances.Count == 0)
@@ -117,7 +117,7 @@ namespace Controllers.Configuration.OtherControllerConnections
 
         public void AddOtherPin([NotNull] ITreePinHlp pin, [NotNull] ITreePinHlp sourcePin)
         {
-            Pins.Add(new OtherControllerPin(this, pin.GetPinIDInItem(), sourcePin.GetPinIDInItemAsPout(), SelbeLiaLib.PinTypes.Input));
+            Pins.Add(new OtherControllerPin(this, pin.GetPinIDInItem(), sourcePin.GetPinIDInItemAsPout(), SelbeLiaLib.PinTypes.PT_PIN));
         }
 
         internal void AddOtherPin(
@@ -180,8 +180,8 @@ namespace Controllers.Configuration.OtherControllerConnections
 
             // Input pins are written before output pins, and the two counts must follow that same
             // order.
-            var wPins = Pins.Where(pin => pin.OwnPinType == SelbeLiaLib.PinTypes.Input).ToArray();
-            var rPins = Pins.Where(pin => pin.OwnPinType == SelbeLiaLib.PinTypes.Output).ToArray();
+            var wPins = Pins.Where(pin => pin.OwnPinType == SelbeLiaLib.PinTypes.PT_PIN).ToArray();
+            var rPins = Pins.Where(pin => pin.OwnPinType == SelbeLiaLib.PinTypes.PT_POUT).ToArray();
             w.Write(wPins.Length);
             w.Write(rPins.Length);
             w.Write(ConversionUtils.GetASCIIString(_ipAddressString, AddressStringLen));

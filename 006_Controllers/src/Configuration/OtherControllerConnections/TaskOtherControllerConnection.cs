@@ -4,13 +4,14 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using AlvaVio.Library;
-using AlvaVio.Library.Designers;
 using SelbeLia.Hlp;
 using Controllers.ControllerTypes;
 using Controllers.Ports;
 using FB.VisualFB;
-using FB.VisualFB.CommonValues;
 using SelbeLiaLib;
+using AlvaVio.Library.Designers;
+using FB.VisualFB.CommonValues;
+using JetBrains.Annotations;
 
 
 namespace Controllers.Configuration.OtherControllerConnections

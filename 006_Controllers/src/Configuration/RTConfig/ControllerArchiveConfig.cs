@@ -6,8 +6,6 @@ using SelbeLia.Hlp;
 using SelbeLia.RT;
 using SelbeLiaLib;
 using Controllers.RT;
-using SelbeLia.Tasking;
-using SelbeLia.Translator;
 
 namespace Controllers.Configuration.RTConfig
 {
@@ -55,7 +53,7 @@ namespace Controllers.Configuration.RTConfig
                 // global pin are skipped.
                 foreach (RTArchiveItemConfig item in _rtArchiveConfig.NewArchivingItems)
                 {
-                    GlobalPinDef pinDef = _manager.ProxyFB.Host.GetGlobalPin(item.ItemID, 0, PinTypes.OutData, EItemPinType.Data);
+                    GlobalPinDef pinDef = _manager.ProxyFB.Host.GetGlobalPin(item.ItemID, 0, PinTypes.PT_POUT, EItemPinType.Data);
                     {
                         if (pinDef != null)
                             AddParam(pinDef.IdGlobal, pinDef.IdMS, taskConfig);

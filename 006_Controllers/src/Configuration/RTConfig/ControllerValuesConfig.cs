@@ -6,7 +6,6 @@ using SelbeLia.Hlp;
 using SelbeLia.RT;
 using SelbeLiaLib;
 using Controllers.RT;
-using SelbeLia.Translator;
 
 namespace Controllers.Configuration.RTConfig
 {
@@ -83,11 +82,11 @@ namespace Controllers.Configuration.RTConfig
                     var id = globPin.IdMS.ItemID;
                     if (CollectionUtils.GetFirstElem(pinhlp.GetConnections(EConnectionTypeMask.InData)) == null)
                         //Значит входная переменная не подключена
-                        globPin = _manager.ProxyFB.Config.FindPinForMSId(new PinIDInItem(id, 1, PinTypes.InData,
+                        globPin = _manager.ProxyFB.Config.FindPinForMSId(new PinIDInItem(id, 1, PinTypes.PT_PIN,
                             ItemPinType.Value));
                     else
                     {
-                        globPin = _manager.ProxyFB.Config.FindPinForMSId(new PinIDInItem(id, 0, PinTypes.InData, ItemPinType.Data));
+                        globPin = _manager.ProxyFB.Config.FindPinForMSId(new PinIDInItem(id, 0, PinTypes.PT_PIN, ItemPinType.Data));
                     }
                 }
     

@@ -395,11 +395,11 @@ namespace Controllers.ControllerTypes.Fb
                 SetPinValue(baseIndex + PoutIPAddress, driverTCP.ControllerEndPoint.Address.ToString());
 
             LoadExecFileCommand exeCommand = driver.PendingLoadExecCommand;
-            SetPinValue(baseIndex + PoutExeLoadStatus, exeCommand.CommandState == CommandState.NotUsed || exeCommand.CommandState == CommandState.Executing);
+            SetPinValue(baseIndex + PoutExeLoadStatus, exeCommand.CommandState == CommandState.ReadyForStart || exeCommand.CommandState == CommandState.Executing);
             SetPinValue(baseIndex + PoutExeDiffer, driverState.StateIsOK && driverState.ControllerProgramVersion != Const.CurrentVersion);
 
             LoadConfigCommand mainDriverConfigCommand = driver.PendingLoadConfigCommand;
-            SetPinValue(baseIndex + PoutConfigLoadStatus, mainDriverConfigCommand.CommandState == CommandState.NotUsed || mainDriverConfigCommand.CommandState == CommandState.Executing);
+            SetPinValue(baseIndex + PoutConfigLoadStatus, mainDriverConfigCommand.CommandState == CommandState.ReadyForStart || mainDriverConfigCommand.CommandState == CommandState.Executing);
             SetPinValue(baseIndex + PoutConfigDiffer, driverState.StateIsOK && driverState.ConfigDiffer);
 
             LoadFileCommand mainDriverValuesCommand = driver.GetLoadFileCommand("values.bin");

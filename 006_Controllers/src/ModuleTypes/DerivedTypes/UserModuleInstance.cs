@@ -2,13 +2,11 @@ using System;
 using System.ComponentModel.Design;
 
 using SelbeLia.Common;
-using SelbeLia.Common.TagSource;
 using SelbeLia.Hlp;
 
 using AlvaVio.Library;
 
 using Controllers.Configuration;
-using Controllers.HlpClasses;
 using Controllers.ModuleTypes;
 using FB.TreeStruct;
 using FB.TreeStruct.Properties;

@@ -145,7 +145,7 @@ namespace Controllers.Protocols.TREI5B05
                 pinDefExt.Address = instance.GetPropertyValue<int>(PinPropertyParamAddress, pinDef.ID);
 					
 				// In pins are written to the device; every other pin type is read.
-				if (pinDef.Type == PinType.In)
+				if (pinDef.Type == PinType.Pin)
 					writePins.Add(pinDefExt);
 				else
 					readPins.Add(pinDefExt);
@@ -166,14 +166,14 @@ namespace Controllers.Protocols.TREI5B05
 			// Each pin becomes its own request with a single FB index, so no addresses are merged.
 			WriteRequests = writePins.ConvertAll<TREI5B05Request>(def => new TREI5B05Request
 			{
-                RequestType = GetTREI5B05RequestType(PinType.In, def.ValueType),
+                RequestType = GetTREI5B05RequestType(PinType.Pin, def.ValueType),
 			    ValueType = def.ValueType,
 			    StartAddress = def.Address,
 			    FBIndexes = new List<short>(new[] { def.FBIndex })
 			});
 			ReadRequests = readPins.ConvertAll<TREI5B05Request>(def => new TREI5B05Request
 			{
-			    RequestType = GetTREI5B05RequestType(PinType.Out, def.ValueType),
+			    RequestType = GetTREI5B05RequestType(PinType.Pout, def.ValueType),
                 ValueType = def.ValueType,
 			    StartAddress = def.Address,
 			    FBIndexes = new List<short>(new[] { def.FBIndex })
@@ -188,8 +188,8 @@ namespace Controllers.Protocols.TREI5B05
         {
             switch (pinType)
             {
-                case PinType.In: return TREI5B05RequestType.WriteValue;
-                case PinType.Out: return TREI5B05RequestType.ReadValue;
+                case PinType.Pin: return TREI5B05RequestType.WriteValue;
+                case PinType.Pout: return TREI5B05RequestType.ReadValue;
                 default: throw new System.InvalidOperationException();
             }
         }

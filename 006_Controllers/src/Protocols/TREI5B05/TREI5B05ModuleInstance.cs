@@ -36,7 +36,7 @@ namespace Controllers.Protocols.TREI5B05
             if (!newObject && HostObject.MapIDtoItem.TryGetValue((int)Pins.Fault, out existing))
 			    existing.Parent.RemoveItem(existing);
 
-		    HostObject.Root.AddPin((int)Pins.Fault, "Отказ", PinType.Output, typeof(bool), null);
+		    HostObject.Root.AddPin((int)Pins.Fault, "Отказ", PinType.Pout, typeof(bool), null);
 		}
 
 		public override ItemConfig CreateItemConfig(TaskConfig task)
@@ -86,14 +86,14 @@ namespace Controllers.Protocols.TREI5B05
                 switch (element.TREI5B05ParamType)
                 {
 				case TREI5B05ParamType.ПеременнаяЧтение:
-                        ImportMasterPLCItem(root, element, 12, PinType.Output, element.Name);
+                        ImportMasterPLCItem(root, element, 12, PinType.Pout, element.Name);
                         // A writeable variable gets a second, Source pin named with a trailing
                         // underscore.
                         if (element["Standard.IsWriteable"] == "True")
                             ImportMasterPLCItem(root, element, 12, PinType.Source, element.Name + "_");
                         break;
 				case TREI5B05ParamType.ПеременнаяЗапись:
-                        ImportMasterPLCItem(root, element, 10, PinType.Output, element.Name);
+                        ImportMasterPLCItem(root, element, 10, PinType.Pout, element.Name);
                         if (element["Standard.IsWriteable"] == "True")
                             ImportMasterPLCItem(root, element, 10, PinType.Source, element.Name + "_");
                         break;

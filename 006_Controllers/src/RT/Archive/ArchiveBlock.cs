@@ -117,7 +117,7 @@ namespace Controllers.RT.Archive
 					var treePinHlp = pin.TreePinHlp;
 					// Only Out pins and pins of user objects take archive values; other pins are
 					// skipped without a log line.
-					if (pin.Type == PinType.Out || (treePinHlp != null && treePinHlp.ObjectType == SelbeLiaLib.EObjectType.User))
+					if (pin.Type == PinType.Pout || (treePinHlp != null && treePinHlp.ObjectType == SelbeLiaLib.EObjectType.User))
 					{
 						// Контроллер запишет в SelbeLia записи из архива не только с отметками времени позже, чем последние посланные в SelbeLia, но и даже с 
 						// совпадающими отметками времени. При этом новое значение контроллер передает даже, если оно не отличается от предыдущего (используя архивный

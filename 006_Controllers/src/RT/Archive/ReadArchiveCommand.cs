@@ -23,7 +23,7 @@ namespace Controllers.RT.Archive
         /// <param name="nextContextLabel">метка контекста следующего архивного пакета</param>
         /// <param name="driver">драйвер контроллера</param>
         public ReadArchiveCommand(int nextContextLabel, ControllerDriver driver) : 
-            base((byte)ControllerCommands.ReadArchiveCommand, driver)
+            base((byte)Const.ModbusExtensionFunctions.ReadArchive, driver)
 		{
 			_nextContextLabel = nextContextLabel;
 			_commandLogger.Category = LogCategories.Archive;
@@ -37,7 +37,7 @@ namespace Controllers.RT.Archive
 		{
 			InitRequest();
 
-			AddStartSignature((byte)ControllerCommands.ReadArchiveCommand);
+			AddStartSignature((byte)Const.ModbusExtensionFunctions.ReadArchive);
 			// The reply holds a 2-byte signature, a command byte, a flags byte, a 4-byte label, a
 			// 2-byte size, the context, and a 2-byte CRC. With a context of 1000 bytes that is
 			// 1012 bytes.

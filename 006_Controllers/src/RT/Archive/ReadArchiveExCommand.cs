@@ -34,7 +34,7 @@ namespace Controllers.RT.Archive
         {
             InitRequest();
 
-            AddStartSignature((byte) ControllerCommands.ReadArchiveExCommand);
+            AddStartSignature((byte) Const.ModbusExtensionFunctions.ReadArchiveEx);
 
             ReadArchiveFlags flags = ReadArchiveFlags.Ok;
             if (_addressType == GlobalPinAddressType.UniqueId8)

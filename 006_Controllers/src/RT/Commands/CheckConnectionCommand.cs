@@ -345,7 +345,7 @@ namespace Controllers.RT.Commands
             string message = attribute.Message;
             ESysConditions state =attribute.Condition;
             // A set flag raises no event: a set bit gives Ok and a cleared bit gives Raising.
-            EventStatus eventState = ((stateFlags & flagsForCheck) != 0) ? EventStatus.Ok: EventStatus.Raising;
+            EventStatus eventState = ((stateFlags & flagsForCheck) != 0) ? EventStatus.EventOff: EventStatus.EventOn;
             _driver.SetEventState(state, message, eventState);
         }
 

@@ -41,15 +41,4 @@ namespace Controllers.RT.Commands
         int GetCommandPriority(ControllerDriver driver);
         ControllerCommand GetNextCommand(ControllerDriver driver);
     }
-
-    /// <summary>
-    /// Stored in one byte; bits combine, e.g. restart plus delete settings gives 0x05.
-    /// </summary>
-    [Flags]
-    public enum ControllerRestartFlags : byte
-    {
-        NeedRestartController = 0x01,
-        DisableHotRestart     = 0x02,
-        DeleteControllerSettings = 0x04,
-    }
 }

@@ -5,7 +5,6 @@ using AlvaVio.Library;
 using SelbeLia.Common.Events;
 using SelbeLia.Types;
 
-using SelbeLia.Serialization.Events;
 
 namespace Controllers.RT.Commands
 {
@@ -69,19 +68,19 @@ namespace Controllers.RT.Commands
         /// <summary>
         /// Only members carrying this attribute map to a system condition and a display text.
         /// </summary>
-        [ControllerStateFlagsInfo("Отказ встроенных модулей УСО", ESysConditions.InternalModuleFault)]
+        [ControllerStateFlagsInfo("Отказ встроенных модулей УСО", ESysConditions.scInternalModuleFault)]
         InternalModuleFault = 0x00000100,
 
-        [ControllerStateFlagsInfo("Отказ внешних модулей УСО", ESysConditions.ExternalModuleFault)]
+        [ControllerStateFlagsInfo("Отказ внешних модулей УСО", ESysConditions.scExternalModuleFault)]
         ExternalModuleFault = 0x00000200,
 
-        [ControllerStateFlagsInfo("Отказ связи с другим узлом", ESysConditions.ConnectionWithAnotherControllerFault)]
+        [ControllerStateFlagsInfo("Отказ связи с другим узлом", ESysConditions.scConnectionWithAnotherControllerFault)]
         ConnectionWithAnotherControllerFault = 0x00000400,
 
-        [ControllerStateFlagsInfo("Ручной запрет управления", ESysConditions.HandInhibitionOfControl)]
+        [ControllerStateFlagsInfo("Ручной запрет управления", ESysConditions.scHandInhibitionOfControl)]
         HandInhibitionOfControl = 0x00000800,
 
-        [ControllerStateFlagsInfo("Отказ связи с верхним уровнем", ESysConditions.ConnectionWithUpperLevelFault)]
+        [ControllerStateFlagsInfo("Отказ связи с верхним уровнем", ESysConditions.scConnectionWithUpperLevelFault)]
         ConnectionWithUpperLevelFault = 0x00001000,
 
         /// <summary>
@@ -97,7 +96,7 @@ namespace Controllers.RT.Commands
         ProcBigEndian = 0x00200000, // формат процессора контроллера
         ImitationMode = 0x00400000, // режим имитации
         
-        [ControllerStateFlagsInfo("Время работы демо-режима закончено (опрос устройств отключен)", ESysConditions.DemoMode)]
+        [ControllerStateFlagsInfo("Время работы демо-режима закончено (опрос устройств отключен)", ESysConditions.scDemoMode)]
         DemoMode = 0x00800000, // Время работы демо режима закончено, опрос устройств отключен
 
         /// <summary>

@@ -74,7 +74,7 @@ namespace Controllers.RT.Commands
             string s = string.Format("Ошибка удаления файла {0} : {1}", _controllerFile, message);
             // The failure is raised as a WaitingFileCommand event before the base class decides
             // what to do next.
-            _driver.SetEventState(ESysConditions.WaitingFileCommand, s, EventStatus.Error);
+            _driver.SetEventState(ESysConditions.WaitingFileCommand, s, EventStatus.EventOn);
             if (_commandLogger.CachedEnabled)
             {
                 _commandLogger.Trace("DeleteFileCommand.OnError", s);

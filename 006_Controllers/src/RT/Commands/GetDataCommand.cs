@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using Controllers.RT.Enums;
 
 namespace Controllers.RT.Commands
 {

@@ -102,8 +102,8 @@ namespace Controllers.RT.Commands
 
         protected void ShowError(string error, bool throwException)
         {
-            _driver.SetEventState(ESysConditions.ConfigurationLoadError,
-                string.Format("Ошибка загрузки {0} узла: {1}", LoadingItem, error), EventStatus.Active);
+            _driver.SetEventState(ESysConditions.scControllerConfigLoadingError,
+                string.Format("Ошибка загрузки {0} узла: {1}", LoadingItem, error), EventStatus.EventOn);
             if (_commandLogger.CachedEnabled)
                 _commandLogger.Trace("LoadConfigCommand.ShowError " + LoadingItem, error);
             if (throwException)
@@ -338,7 +338,7 @@ namespace Controllers.RT.Commands
             if (_startedLodingConfig)
                 return;
             _startedLodingConfig = true;
-            _driver.SetEventState(ESysConditions.ConfigurationLoad, sending, EventStatus.Unacknowledged);
+            _driver.SetEventState(ESysConditions.scControllerConfigLoading, sending, EventStatus.EventOn);
         }
 
         void SetEventStateEndLoadingConfig()
@@ -350,7 +350,7 @@ namespace Controllers.RT.Commands
             if (_startedLodingConfig)
             {
                 _startedLodingConfig = false;
-                _driver.SetEventState(ESysConditions.ConfigurationLoad, null, EventStatus.Normal);
+                _driver.SetEventState(ESysConditions.scControllerConfigLoading, null, EventStatus.EventOff);
             }
         }
 

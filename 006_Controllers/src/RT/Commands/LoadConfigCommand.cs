@@ -145,7 +145,7 @@ namespace Controllers.RT.Commands
             {
                 // A failed index read or file delete does not stop the load; any other failed
                 // nested command aborts it.
-                if (mergedCommand.StatusOfCurrentReplay != ResultErrorType.Code_ExecuteCommand_Success
+                if (mergedCommand.StatusOfCurrentReplay != ReplyStatus.OK
                     && _loadFilesState != LoadFilesState.GetIndexFile && !(mergedCommand is DeleteFileCommand))
                 {
                     return ProcessError(string.Format("Ошибка выполнения команды {0} : {1}", mergedCommand, mergedCommand.ReplyErrorMessage));

@@ -34,7 +34,7 @@ namespace Controllers.RT.Commands
 
         public LoadFileCommand(ControllerDriver driver, string file, string controllerFile,
             Options options, int checkByteCount, ConfigLoadingStatus status)
-            : this(driver, null, controllerFile, options, checkByteCount, status)
+            : this(driver, (Stream)null, controllerFile, options, checkByteCount, status)
         {
             _file = file;
         }
@@ -70,9 +70,14 @@ namespace Controllers.RT.Commands
 
         public enum Options
         {
+            None = 0,
             CheckHeader = 1,
             OnlyCheckFile = 2,
-            UseRestartCommand = 4
+            UseRestartCommand = 4,
+            // загрузка с проверкой заголовка и перезапуском
+            Normal = CheckHeader | UseRestartCommand,
+            // только проверка файла по заголовку, без загрузки и перезапуска
+            DontRunRestartCommand = CheckHeader | OnlyCheckFile
         }
 
         protected override void LoadConfigSuccess(bool same)

@@ -202,7 +202,7 @@ namespace Controllers.RT.Commands
                 // time.
                 w.Write((UInt16)0); //id
                 w.Write(0); // reserv
-                w.Write(DateTimeUtcToFT(Time));
+                w.Write(Time.ToFileTimeUtc());
             }
             w.Write(ControllerConfig.GetValueAsBinary(Value,_sizeParamValue));
         }

@@ -84,7 +84,7 @@ namespace Controllers.RT.Commands
                         nativeValue.CorrectValue(pin.ValueType, false, _driver.Instance);
                         // Output pins update only their runtime view, and only when reading back
                         // is allowed; input pins take the value through SetNativeValue.
-                        if (pin.Type == PinType.Output && pin.AllowReadFromController)
+                        if (pin.Type == PinType.Pout && pin.AllowReadFromController)
                         {
                             var rtPinHlp = pin.RTPinHlp;
                             // A null value keeps the previous value while quality, timestamp and
@@ -98,7 +98,7 @@ namespace Controllers.RT.Commands
                             rtPinHlp.RTBlocked = (nativeValue.Flags & ValueFlags.ValueBlocked) != 0;
                             rtPinHlp.FireValueChanged();
                         }
-                        if (pin.Type == PinType.Input)
+                        if (pin.Type == PinType.Pin)
                         {
                             pin.SetNativeValue(nativeValue, _driver.Instance.DoArchiving ? ReceiveValueFlags.Archive :
                                     ReceiveValueFlags.None, _driver);
@@ -131,7 +131,7 @@ namespace Controllers.RT.Commands
                     try
                     {
                         // Only input pins are switched to the error state.
-                        if (pin.Type == PinType.Input)
+                        if (pin.Type == PinType.Pin)
                             pin.OnPinError();
                         if (l.CachedEnabled) l.Trace("\n\t {0} - Error", pin.GlobalPin);
                     }

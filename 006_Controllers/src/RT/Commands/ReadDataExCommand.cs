@@ -8,7 +8,6 @@ using SelbeLia.Interfaces;
 using SelbeLia.Hlp;
 using AlvaVio.OPC;
 using SelbeLia.Hlp.Pins;
-using SelbeLia.Hlp.Functions;
 
 namespace Controllers.RT.Commands
 {

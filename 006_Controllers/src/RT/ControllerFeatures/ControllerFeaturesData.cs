@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Controllers.RT.Commands;
-using SelbeLia.Common.CoreAPI;
 using Newtonsoft.Json;
 
 namespace Controllers.RT.ControllerFeatures

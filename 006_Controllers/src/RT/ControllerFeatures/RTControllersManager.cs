@@ -1,7 +1,6 @@
 using SelbeLia;
 using SelbeLia.Hlp;
 using SelbeLia.Config;
-using SelbeLia.Common.Configuration;
 using SelbeLiaLib;
 using SelbeLia.Common;
 using SelbeLia.Common.Logging;

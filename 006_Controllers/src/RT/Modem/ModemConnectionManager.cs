@@ -151,7 +151,7 @@ namespace Controllers.RT.Modem
                 Driver.Manager.ReadingManager.StartNewReadingExternalReason();
 
                 string owner = isCallback ? " по запросу узла" : "";
-                Driver.SetEventState(SelbeLia.Common.Events.ESysConditions.ConnectingState, string.Format("Установлено соединение {0} ({1})", owner, modem.Settings.Name), EventStatus.OnOk);
+                Driver.SetEventState(SelbeLia.Common.Events.ESysConditions.scEstablishConnection, string.Format("Установлено соединение {0} ({1})", owner, modem.Settings.Name), EventStatus.EventOn);
                 if (_logger.CachedEnabled)
                     _logger.Trace("OnConnected", "{0} cycle={1} (modem={2})", owner, Driver.ReadingCycle, modem.Settings.Name);
                 OnConnected();
@@ -190,7 +190,7 @@ namespace Controllers.RT.Modem
         {
             lock (this)
             {
-                Driver.SetEventState(SelbeLia.Common.Events.ESysConditions.ModemGlobalError, description, EventStatus.OnError);
+                Driver.SetEventState(SelbeLia.Common.Events.ESysConditions.scEstablishConnectionError, description, EventStatus.EventOn);
                 // A modem-wide error forces the driver into the disconnected state even when the
                 // fault is not on this controller's line.
                 Driver.GoToDisconnectedState();
@@ -208,7 +208,7 @@ namespace Controllers.RT.Modem
             _connectedModem = null;
             _lastDisconnectTime = DateTime.UtcNow;
             _disconnecting = false;
-            Driver.SetEventState(SelbeLia.Common.Events.ESysConditions.ConnectingState, string.Format("Установлено соединение ({0})", modem.Settings.Name), EventStatus.OnOff);
+            Driver.SetEventState(SelbeLia.Common.Events.ESysConditions.scEstablishConnection, string.Format("Установлено соединение ({0})", modem.Settings.Name), EventStatus.EventOff);
             if (_logger.CachedEnabled)
                 _logger.Trace("OnDisconnected", "cycle={0} (modem={1})", Driver.ReadingCycle, modem.Settings.Name);
             OnDisconnected();
@@ -220,13 +220,13 @@ namespace Controllers.RT.Modem
             lock (this)
             {
                 _modemManager.CancelRequestForConnection(this);
-                Driver.SetEventState(SelbeLia.Common.Events.ESysConditions.ModemGlobalError, "Ошибка установки соединения: " + error, EventStatus.OnError);
+                Driver.SetEventState(SelbeLia.Common.Events.ESysConditions.scEstablishConnectionError, "Ошибка установки соединения: " + error, EventStatus.EventOn);
                 // The count stops at MaxErrorsCount, so the "no connection" event is raised on
                 // every failure once three failures follow each other.
                 if (_errorsCount < MaxErrorsCount)
                     _errorsCount++;
                 if (_errorsCount == MaxErrorsCount)
-                    Driver.SetDisconnectEventState("Нет соединения с узлом", EventStatus.OnOk);
+                    Driver.SetDisconnectEventState("Нет соединения с узлом", EventStatus.EventOn);
                 if (_logger.CachedEnabled)
                     _logger.Trace("OnConnectingError", "{0} cycle={1}", error, Driver.ReadingCycle);
             }

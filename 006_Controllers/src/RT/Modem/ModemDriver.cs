@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using Controllers.Ports;
 using SelbeLia.Logging;
 using Controllers.RT.Commands;
-using Controllers.RT.Bond;
 using SelbeLia.Common.Events;
 using Controllers.Modem;
 

@@ -24,7 +24,7 @@ namespace Controllers.RT.Modem
 
         public ModemManager(Controllers.Modem.ModemsSettings settings)
         {
-            foreach (var it in settings.Settings)
+            foreach (Controllers.Modem.ModemSettings it in settings.Settings)
             {
                 _settings[it.ID] = it;
             }

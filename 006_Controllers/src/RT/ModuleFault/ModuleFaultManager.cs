@@ -35,7 +35,7 @@ namespace Controllers.RT.ModuleFault
             // When faults are archived as events, the fault pins are not polled.
             _useEventArchiveFaults = driver.Instance.DoArchiving && driver.Instance.MaxArchivEventsSize != 0;
 
-            _conditions = ESysConditions.ESC_HARDWARE | ESysConditions.ESC_LEVELCRITIC; 
+            _conditions = ESysConditions.scModuleFault;
             _message =
                 "Отказ модуля"
                 ;
@@ -109,7 +109,7 @@ namespace Controllers.RT.ModuleFault
             var on = nativeValue.Value.Convert<bool>();
             // A true pin value means the module is healthy, so the event becomes Normal; false
             // makes the fault event Active.
-            var status = on ? EventStatus.Normal : EventStatus.Active;
+            var status = on ? EventStatus.EventOff : EventStatus.EventOn;
             _driver.Manager.SetEventState(_conditions, _message + " " + module.Name, status, module.ID, nativeValue.Time);
             if (_logger.CachedEnabled)
             {

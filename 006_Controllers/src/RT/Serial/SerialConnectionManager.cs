@@ -57,7 +57,7 @@ namespace Controllers.RT.Serial
 
             if (Driver.Protocol.PauseIfNotConnected > 0)
             {
-                if (reason == ConnectionDisconnectReason.SlaveIsNotResponding)
+                if (reason == ConnectionDisconnectReason.ControllerNotConnected)
                 {
                     // The first three unanswered connections are only counted; from the fourth on,
                     // each one starts a pause of PauseIfNotConnected milliseconds.
@@ -84,7 +84,7 @@ namespace Controllers.RT.Serial
             else
             {
                 // Without a configured pause, an unresponsive slave always closes the port.
-                if (reason == ConnectionDisconnectReason.SlaveIsNotResponding && reason == ConnectionDisconnectReason.SlaveIsNotResponding)
+                if (reason == ConnectionDisconnectReason.ControllerNotConnected && reason == ConnectionDisconnectReason.ControllerNotConnected)
                 {
                     closePort = true;
                 }

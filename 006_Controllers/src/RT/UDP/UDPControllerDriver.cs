@@ -185,7 +185,7 @@ namespace Controllers.RT.UDP
             }
 
             var message = string.Format("Указан некорректный IP-адрес компьютера({0})", defaultIPs.GetArrayString());
-            SetEventState(ESysConditions.ecBadController, message, EventStatus.eOff);
+            SetEventState(ESysConditions.ecBadController, message, EventStatus.EventOff);
         }
 
 
@@ -377,7 +377,7 @@ namespace Controllers.RT.UDP
                         {
                             TimedTrace.WriteTimed(
                                 "UDPControllerDriver ({5}): OnReply from old request Time = {0} CallTime={1} ClientChanged={2} ClientDisposed={3} : {4}",
-                                (long) duration.TotalMilliseconds, state.Time.FormatTime(), udpClient != currUdpClient,
+                                (long) duration.TotalMilliseconds, PinValue.FormatTime(state.Time), udpClient != currUdpClient,
                                 _clientToDispose == udpClient,
                                 receivedBuffer.ByteArrayToString(), Name);
                         }

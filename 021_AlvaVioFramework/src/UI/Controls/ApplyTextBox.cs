@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using AlvaVio.Library.FormControls;
 using AlvaVio.Framework.UI.Helpers;
 
 namespace AlvaVio.Framework.UI.Controls

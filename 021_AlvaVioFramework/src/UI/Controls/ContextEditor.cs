@@ -14,16 +14,9 @@ namespace AlvaVio.Framework.UI.Controls
    using AlvaVio.Framework.Core.DataModel.Instances;
    using AlvaVio.Framework.Core.DataModel.Types;
    using AlvaVio.Framework.Core.Services.Base;
-   using AlvaVio.Framework.Designer.Services;
-   using AlvaVio.Framework.Resources;
    using AlvaVio.Framework.UI.Properties;
    using AlvaVio.Framework.UI.Services.Visual;
    using AlvaVio.Library;
-   using AlvaVio.Library.Application;
-   using AlvaVio.Library.Cryptography;
-   using AlvaVio.Library.Interfaces.Data;
-   using AlvaVio.Library.Interfaces.Modulars;
-   using AlvaVio.Library.Interfaces.Visual;
 
    using ItemSelectionChangedEventArgs = AlvaVio.Framework.UI.Services.Visual.ItemSelectionChangedEventArgs;
 

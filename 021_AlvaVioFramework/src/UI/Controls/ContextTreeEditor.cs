@@ -10,12 +10,9 @@ using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.UI.Services.Visual;
 using AlvaVio.Library;
-using AlvaVio.Library.Interfaces.Data;
 
 namespace AlvaVio.Framework.UI.Controls
 {
-    using AlvaVio.Library.Modulars;
-    using AlvaVio.Library.NativeHelpers;
     using AlvaVio.Library.Property;
 
     /// <summary>

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.UI.Services.Visual;
 using AlvaVio.Framework.UI.Settings;
-using AlvaVio.Framework.UI.Views;
 
 namespace AlvaVio.Framework.UI.Controls
 {

@@ -8,25 +8,15 @@ namespace AlvaVio.Framework.UI.Controls
    using System.Windows.Input;
    using System.Windows.Media;
    using System.Windows.Documents;
-   using AlvaVio.Library.Metadata;
    using AlvaVio.Framework.Core.Services;
    using AlvaVio.Framework.Core.Services.Project;
 
-   using AlvaVio.Framework.Designer.Gallery;
-   using AlvaVio.Library.Converters;
    using AlvaVio.Framework.UI;
-   using SelbeLia.Scheme.DataModel.Types.Scheme;
-   using AlvaVio.Framework.Resources;
    using SelbeLia.Scheme;
    using System.ComponentModel.Design.Serialization;
    using AlvaVio.Framework.Core.DataModel.Types;
-   using SelbeLia.Scheme.DataModel.Types.Presentation;
-   using AlvaVio.Framework.Core.DataModel.DocumentTree.Sections;
-   using SelbeLia.Scheme.UserObjects;
    using System.ComponentModel.Design;
-   using AlvaVio.Editors;
    using System.Linq;
-   using SelbeLia.Scheme.ControlService;
    using AlvaVio.Framework.Core.DataModel.Instances;
    using ReflectionAttributes;
 

@@ -2,16 +2,11 @@ using System.Windows;
 using System.Windows.Media;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Library.Property;
-using AlvaVio.Framework.Core.DataModel.Instances.Extensions;
-using AlvaVio.Framework.Core.Scheme;
 using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Framework.Core.ViewModel.TreeViewModel;
-using AlvaVio.Framework.UI.Extensions.Visual;
-using AlvaVio.Framework.Core.DataModel.Interfaces;
 using AlvaVio.Framework.UI.Controls;
 using AlvaVio.Library;
 using System.Windows.Controls;
-using AlvaVio.Framework.UI.ViewModels;
 using AlvaVio.Framework.UI.Services;
 namespace AlvaVio.Framework.UI.Extensions
 {

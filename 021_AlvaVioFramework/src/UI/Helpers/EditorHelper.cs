@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using AlvaVio.Framework.Core.DataModel.Collections;
 using AlvaVio.Framework.Core.DataModel.Filters;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.ViewModel.TreeViewModel;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using JetBrains.Annotations;
 using AlvaVio.Framework.Core.DataModel;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Visualization;
 using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Designer.UI.Services;

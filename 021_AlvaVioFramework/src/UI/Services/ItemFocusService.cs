@@ -5,7 +5,6 @@ using System.ComponentModel;
 using AlvaVio.Framework.Core.DataModel;
 using AlvaVio.Framework.Core.Services;
 using System;
-using AlvaVio.Library.Tracing;
 using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Framework.Designer.UI.Services;
 using AlvaVio.Framework.Core.DataModel.Instances;

@@ -1,10 +1,8 @@
 using System.Windows;
 using System.Windows.Media;
-using AlvaVio.Framework.Core.Menu;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using System.Windows.Controls;
 using AlvaVio.Framework.Core.DataModel;
-using AlvaVio.Library.Wpf;
 
 namespace AlvaVio.Framework.UI.Services
 {

@@ -4,7 +4,6 @@ using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Project.ProjectDialog;
 using AlvaVio.Framework.Core.Services.System;
-using AlvaVio.Framework.UI.Dialogs.ProjectDialogs;
 
 namespace AlvaVio.Framework.UI.Services
 {

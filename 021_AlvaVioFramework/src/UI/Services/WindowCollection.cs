@@ -10,8 +10,6 @@ using System.Windows;
 using AlvaVio.Framework.Core.Services.Item;
 using AlvaVio.Framework.UI.Helpers;
 using AlvaVio.Framework.UI.Properties;
-using AlvaVio.Library.Forms;
-using MessageBox = AlvaVio.Library.Forms.MessageBox;
 
 namespace AlvaVio.Framework.UI.Services
 {

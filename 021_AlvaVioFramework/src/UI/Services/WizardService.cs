@@ -6,7 +6,6 @@ using AlvaVio.Framework.Core.Services.Project.LongOperations;
 using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Framework.UI.Services.Persistance;
 using AlvaVio.Framework.UI.Services.Visual;
-using AlvaVio.Library.Forms;
 using AlvaVio.Library.Persistence;
 using System;
 using System.Collections.Generic;

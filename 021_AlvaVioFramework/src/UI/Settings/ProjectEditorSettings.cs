@@ -20,13 +20,11 @@ using AlvaVio.Framework.UI.Services;
 using AlvaVio.Library.LanguageService;
 using LoggingService = AlvaVio.Framework.Core.Services.System.LoggingService;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Resources;
 using ProjectEditorSettings = AlvaVio.Framework.UI.Settings.ProjectEditorSettings;
 using AlvaVio.Library;
 using System.Windows.Documents;
 using System.Windows.Controls;
 using System.Windows.Media;
-using AlvaVio.Library.Wpf;
 using Font = System.Drawing.Font;
 using System.Text;
 
@@ -763,7 +761,7 @@ namespace AlvaVio.Framework.UI.Settings
                 // The width is also pushed into the shared VectorConst instance, so vector icons
                 // everywhere take the new size.
                 _iconWidth = value; 
-                AlvaVio.Framework.Resources.VectorConst.Instance.SizeX = value;
+                VectorConst.Instance.SizeX = value;
                 NotifyPropertyChanged("IconWidth");
             }
         }
@@ -779,7 +777,7 @@ namespace AlvaVio.Framework.UI.Settings
             {
                 // The height is also pushed into the shared VectorConst instance, like IconWidth.
                 _iconHeight = value;
-                AlvaVio.Framework.Resources.VectorConst.Instance.SizeY = value;
+                VectorConst.Instance.SizeY = value;
                 NotifyPropertyChanged("IconHeight");
             }
         }

@@ -2,7 +2,6 @@ using System.Windows;
 using AlvaVio.Framework.Core;
 using AlvaVio.Framework.UI.Editors;
 using AlvaVio.Library.CustomControls;
-using AlvaVio.Library.Images;
 
 namespace AlvaVio.Framework.UI.Tables
 {

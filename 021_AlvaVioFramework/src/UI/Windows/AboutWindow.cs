@@ -101,13 +101,13 @@ namespace AlvaVio.Framework.UI.Windows
             this.ResizeMode = ResizeMode.NoResize;
 
             // Текст
-            var text = Resources.AboutWindow_Init_Версия__;
+            var text = Properties.Resources.AboutWindow_Init_Версия__;
             text += Version + $"{Environment.NewLine}{Environment.NewLine}";
             text += $"© {LifeTime} AlvaVio Company";
             text += $"{Environment.NewLine}www.vendor.example, support@vendor.example (000) 000-0000";
             // DateTime.MaxValue means there is no end date, so that line is left out.
             if (CommonUISettings.Instance.EndDate != DateTime.MaxValue)
-                text += Resources.AboutWindow_Init_ + CommonUISettings.Instance.EndDate.Date;
+                text += Properties.Resources.AboutWindow_Init_ + CommonUISettings.Instance.EndDate.Date;
 
             // A read-only text box lets the user select and copy the contact text.
             var tb = new TextBox
@@ -122,10 +122,10 @@ namespace AlvaVio.Framework.UI.Windows
             };
 
             // Кнопка закрытия
-            var closeButton = new TextButton { Content = Resources.AboutWindow_Init_Закрыть };
+            var closeButton = new TextButton { Content = Properties.Resources.AboutWindow_Init_Закрыть };
             closeButton.Click += (sender, e) => this.Close();
 
-            var aboutDeveloper = new TextButton { Content = Resources.AboutWindow_Init_О_разработчике };
+            var aboutDeveloper = new TextButton { Content = Properties.Resources.AboutWindow_Init_О_разработчике };
             aboutDeveloper.Margin = new Thickness(0, 0, 5, 0);
             aboutDeveloper.Click += (sender, e) => HelpHelper.ShowHelp(chm: "app.chm::/Informaciya_o_razrabotchike.htm>sss");
             // Панель для кнопок
@@ -154,7 +154,7 @@ namespace AlvaVio.Framework.UI.Windows
             this.Width = 350;
             this.Height = 150;
 
-            this.Title = Resources.AboutWindow_Init_О_программе;
+            this.Title = Properties.Resources.AboutWindow_Init_О_программе;
         }
 
         /// <summary>

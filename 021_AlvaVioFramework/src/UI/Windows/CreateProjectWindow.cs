@@ -5,7 +5,6 @@ using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Framework.UI.Dialogs;
-using AlvaVio.Framework.UI.Operations;
 using AlvaVio.Framework.UI.Properties;
 using ALVAVIOWin = AlvaVio.Library.Windows.CustomWindow;
 namespace AlvaVio.Framework.UI.Windows
@@ -33,7 +32,7 @@ namespace AlvaVio.Framework.UI.Windows
             IsTransparent = true;
             Maximazable = false;
             Minimazable = false;
-            Title = Resources.CreateProjectWindow_Init_Диалог_создания;
+            Title = Properties.Resources.CreateProjectWindow_Init_Диалог_создания;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             // SizeToContent is set later, so these sizes only serve until content measurement
             // replaces them.

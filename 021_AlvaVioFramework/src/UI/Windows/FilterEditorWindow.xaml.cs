@@ -3,7 +3,6 @@ using System.Windows;
 using AlvaVio.Framework.UI.Controls;
 using AlvaVio.Framework.UI.Properties;
 using AlvaVio.Library.Gui;
-using AlvaVio.Library.Gui.Validation;
 using AlvaVio.Library.Windows;
 using AlvaVio.Framework.Core.DataModel.Conditions;
 
@@ -53,7 +52,7 @@ namespace AlvaVio.Framework.UI.Windows
             Maximazable = false;
             Minimazable = false;
             Closable = true;
-            Title = Resources.FilterEditorWindow_Init_Редактор_фильтра;
+            Title = Properties.Resources.FilterEditorWindow_Init_Редактор_фильтра;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             Height = 500;
             Width = 900;

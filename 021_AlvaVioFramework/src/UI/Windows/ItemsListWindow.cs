@@ -27,7 +27,7 @@ namespace AlvaVio.Framework.UI.Windows
             IsTransparent = true;
             Maximazable = false;
             Minimazable = false;
-            Title = Resources.ItemsListWindow_ItemsListWindow_Диалог_открытия;
+            Title = Properties.Resources.ItemsListWindow_ItemsListWindow_Диалог_открытия;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             Height = 300;
             Width = 600;
@@ -41,7 +41,7 @@ namespace AlvaVio.Framework.UI.Windows
             IsTransparent = true;
             Maximazable = false;
             Minimazable = false;
-            Title = Resources.ItemsListWindow_ItemsListWindow_Диалог_открытия;
+            Title = Properties.Resources.ItemsListWindow_ItemsListWindow_Диалог_открытия;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             Height = 300;
             Width = 600;

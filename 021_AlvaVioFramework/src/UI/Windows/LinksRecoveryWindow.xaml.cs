@@ -3,7 +3,6 @@ using System.Windows;
 using AlvaVio.Framework.Core.Services.Project.LinksRecovery;
 using AlvaVio.Framework.UI.Dialogs;
 using AlvaVio.Framework.UI.Dialogs.LinksRecovery.Mvvm;
-using AlvaVio.Framework.UI.Dialogs.ProjectDialogs.LinksRecovery;
 using AlvaVio.Library.Windows;
 
 namespace AlvaVio.Framework.UI.Windows

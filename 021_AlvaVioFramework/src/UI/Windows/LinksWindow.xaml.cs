@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using Ribbon.Controls;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Properties;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.System;

@@ -8,7 +8,6 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.System;
-using AlvaVio.Framework.UI.Designer;
 using AlvaVio.Framework.UI.Properties;
 using AlvaVio.Framework.Core.Services;
 using ALVAVIOWin = AlvaVio.Library.Windows.CustomWindow;
@@ -56,8 +55,8 @@ namespace AlvaVio.Framework.UI.Windows
             Maximazable = false;
             Minimazable = false;
             Closable = true;
-            Title = Resources.MiniMapWindow_Init_Мини_карта;
-            ToolTip = Resources.MiniMapWindow_Init_;
+            Title = Properties.Resources.MiniMapWindow_Init_Мини_карта;
+            ToolTip = Properties.Resources.MiniMapWindow_Init_;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             Height = 400;
             Width = 400;

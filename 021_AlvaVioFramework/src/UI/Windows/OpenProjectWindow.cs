@@ -6,7 +6,6 @@ using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Framework.UI.Dialogs;
-using AlvaVio.Framework.UI.Operations;
 using AlvaVio.Framework.UI.Properties;
 using ALVAVIOWin = AlvaVio.Library.Windows.CustomWindow;
 namespace AlvaVio.Framework.UI.Windows
@@ -36,7 +35,7 @@ namespace AlvaVio.Framework.UI.Windows
             // below 400 by 600.
             Maximazable = true;
             Minimazable = false;
-            Title = Resources.OpenProjectWindow_Init_Диалог_открытия;
+            Title = Properties.Resources.OpenProjectWindow_Init_Диалог_открытия;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             Height = 600;
             Width = 700;

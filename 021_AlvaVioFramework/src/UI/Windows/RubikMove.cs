@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;
-using AlvaVio.Library.Gui.Validation;
 using System.Windows.Media;
 
 namespace AlvaVio.Framework.UI.Windows

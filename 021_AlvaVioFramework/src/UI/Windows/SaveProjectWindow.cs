@@ -2,12 +2,10 @@ using System.Windows;
 using Ribbon.Controls;
 using AlvaVio.Library.Windows;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Store;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Framework.UI.Dialogs;
-using AlvaVio.Framework.UI.Operations;
 using AlvaVio.Framework.UI.Properties;
 using ALVAVIOWin = AlvaVio.Library.Windows.CustomWindow;
 
@@ -36,7 +34,7 @@ namespace AlvaVio.Framework.UI.Windows
             IsTransparent = true;
             Maximazable = false;
             Minimazable = false;
-            Title = Resources.SaveProjectWindow_Init_Диалог_сохранения;
+            Title = Properties.Resources.SaveProjectWindow_Init_Диалог_сохранения;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             // Startup size gets replaced by content measurement because SizeToContent is
             // WidthAndHeight and resizing is off.

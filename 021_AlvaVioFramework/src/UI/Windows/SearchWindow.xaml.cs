@@ -6,7 +6,6 @@ using SelbeLia.Scheme.UI.Tables;
 using AlvaVio.Framework.UI.Properties;
 using AlvaVio.Library.Gui;
 using AlvaVio.Library.Windows;
-using AlvaVio.Library.Gui.Validation;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.UI.Services;
 using AlvaVio.Framework.Core.DataModel.Types;
@@ -48,8 +47,8 @@ namespace AlvaVio.Framework.UI.Windows
             Closable = true;
             // The layout transform is applied once to the content, so the whole table scales with
             // the global setting.
-            Title = Resources.FindWindow_Init_Окно_поиска;
-            ToolTip = Resources.FindWindow_Init_Окно_поиска__Производит_поиск_всех_элементов_и_отображает_результат;
+            Title = Properties.Resources.FindWindow_Init_Окно_поиска;
+            ToolTip = Properties.Resources.FindWindow_Init_Окно_поиска__Производит_поиск_всех_элементов_и_отображает_результат;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             Height = 400;
             Width = 1200;

@@ -6,7 +6,6 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.System;
-using AlvaVio.Framework.UI.Designer;
 using AlvaVio.Framework.UI.Properties;
 using AlvaVio.Framework.Core.Services;
 using ALVAVIOWin = AlvaVio.Library.Windows.CustomWindow;
@@ -41,7 +40,7 @@ namespace AlvaVio.Framework.UI.Windows
             Maximazable = false;
             Minimazable = false;
             Closable = true;
-            Title = Resources.VersionEditorWindow_Init_История_версий;
+            Title = Properties.Resources.VersionEditorWindow_Init_История_версий;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             Height = 500;
             Width = 1024;

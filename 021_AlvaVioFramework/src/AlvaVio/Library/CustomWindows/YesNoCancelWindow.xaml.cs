@@ -18,19 +18,19 @@ public partial class YesNoCancelWindow : CustomWindow, INotifyPropertyChanged
         DependencyProperty.Register(
         "YesButtonName",
         typeof(string),
-        typeof(YesNoCancelWindow), new PropertyMetadata(Resources.YesNoCancelWindow_YesButtonNameProperty_Да, OnPropertyChanged));
+        typeof(YesNoCancelWindow), new PropertyMetadata(AlvaVio.Framework.UI.Properties.Resources.YesNoCancelWindow_YesButtonNameProperty_Да, OnPropertyChanged));
 
     public static DependencyProperty NoButtonNameProperty =
         DependencyProperty.Register(
         "NoButtonName",
         typeof(string),
-        typeof(YesNoCancelWindow), new PropertyMetadata(Resources.YesNoCancelWindow_NoButtonNameProperty_Нет, OnPropertyChanged));
+        typeof(YesNoCancelWindow), new PropertyMetadata(AlvaVio.Framework.UI.Properties.Resources.YesNoCancelWindow_NoButtonNameProperty_Нет, OnPropertyChanged));
 
     public static DependencyProperty CancelButtonNameProperty =
         DependencyProperty.Register(
         "CancelButtonName",
         typeof(string),
-        typeof(YesNoCancelWindow), new PropertyMetadata(Resources.YesNoCancelWindow_CancelButtonNameProperty_Отмена, OnPropertyChanged));
+        typeof(YesNoCancelWindow), new PropertyMetadata(AlvaVio.Framework.UI.Properties.Resources.YesNoCancelWindow_CancelButtonNameProperty_Отмена, OnPropertyChanged));
 
     /// <summary>
     /// True and false come from the first two handlers; null comes from the third and also from

@@ -1,10 +1,8 @@
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using AlvaVio.Library.UI.Binding;
 using AlvaVio.Framework.UI.Services.Visual;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Library.UI;
 using System.Windows.Input;
 using AlvaVio.Library;
 using AlvaVio.Framework.Designer.UI.Panels;

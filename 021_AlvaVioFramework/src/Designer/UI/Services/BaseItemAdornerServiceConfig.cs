@@ -1,18 +1,14 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using AlvaVio.Library.General;
 using AlvaVio.Library.Persistence;
 using AlvaVio.Framework.Core.DataModel;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.Extensions;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Item;
 using AlvaVio.Framework.Designer.UI.Panels;
 using AlvaVio.Framework.Designer.UI.Services.Persistance;
-using AlvaVio.Framework.DataStorage.Storage.Serialization;
-using AlvaVio.Library.Imaging;
 using AlvaVio.Framework.Core.Services.Base.Persistance;
 using AlvaVio.Library;
 

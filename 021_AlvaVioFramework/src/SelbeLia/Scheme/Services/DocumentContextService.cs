@@ -4,11 +4,9 @@ using System.Linq;
 using System.Windows.Media;
 using System.Runtime.CompilerServices;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Properties;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Visual;
 using SelbeLia.Scheme.Services.ValueType;
-using AlvaVio.Library.TypeExtenders;
 using AlvaVio.Framework.Core.Services;
 
 namespace SelbeLia.Scheme.Services

@@ -1,5 +1,4 @@
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Items;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Library;
 using AlvaVio.Framework.UI.Dialogs;
@@ -14,16 +13,11 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
-using AlvaVio.Framework.UI.Config;
 using AlvaVio.Framework.UI.Controls.AsyncControls;
 using AlvaVio.Framework.UI.Settings;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
-using AlvaVio.Framework.Resources;
-using AlvaVio.Framework.Core.Services.Project.HelpService;
-using AlvaVio.Framework.UI.Designer;
 using AlvaVio.Framework.Core.Common;
-using AlvaVio.Framework.Core.Common.HelpService;
 
 namespace AlvaVio.Framework.UI.Controls.TreeListView
 {

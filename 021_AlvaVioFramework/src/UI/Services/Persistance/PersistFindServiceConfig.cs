@@ -1,6 +1,5 @@
 using System.Xml.Serialization;
 using AlvaVio.Framework.Core.Services.Base.Persistance;
-using AlvaVio.Framework.UI.Services.Find;
 
 namespace AlvaVio.Framework.UI.Services.Persistance
 {

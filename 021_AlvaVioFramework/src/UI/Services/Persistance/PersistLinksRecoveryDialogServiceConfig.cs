@@ -3,7 +3,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Base.Persistance;
-using AlvaVio.Framework.UI.Services.Dialog;
 
 namespace AlvaVio.Framework.UI.Services.Persistance
 {

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 using AlvaVio.Framework.Core.Services.Base.Persistance;
 using AlvaVio.Framework.UI.Services.Visual;
-using AlvaVio.Framework.UI.Services.Wizard;
 
 namespace AlvaVio.Framework.UI.Services.Persistance
 {

@@ -10,10 +10,8 @@ using AlvaVio.Library.Property;
 using AlvaVio.Framework.UI.Adorners;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Visual;
-using AlvaVio.Framework.Designer.UI.Adorners;
 using AlvaVio.Framework.Core.DataModel.Types;
 using System.ComponentModel;
-using AlvaVio.Framework.Core.DataModel.Types.Meta;
 using AlvaVio.Framework.UI.Controls;
 using System.Windows.Controls;
 using AlvaVio.Framework.Core.DataModel;
@@ -21,7 +19,6 @@ using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services;
 using System.Runtime.Remoting.Contexts;
-using AlvaVio.Framework.Core.DataModel.Events;
 
 namespace AlvaVio.Framework.UI.Services.Visual
 {

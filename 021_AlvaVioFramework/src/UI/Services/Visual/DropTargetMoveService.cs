@@ -11,15 +11,7 @@ using AlvaVio.Library;
 using IO = AlvaVio.Library.IO;
 using AlvaVio.Framework.UI.Adorners;
 using System.Xml.Serialization;
-using AlvaVio.Library.Security;
-using AlvaVio.Framework.Core.Commands;
-using AlvaVio.Framework.Core.DataModel.Templates.Instances;
-using AlvaVio.Framework.Core.DataModel.Symbols;
-using AlvaVio.Framework.UI.Scada3D.Commands;
-using AlvaVio.Framework.Core.DataModel.Templates;
-using AlvaVio.UI.Windows.MoveCopyDialog;
 using AlvaVio.Library.Helpers;
-using AlvaVio.Framework.Core.DataModel.Assemblies.Instances;
 
 namespace AlvaVio.Framework.UI.Services.Visual
 {

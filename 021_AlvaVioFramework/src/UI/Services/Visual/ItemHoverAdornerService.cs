@@ -2,12 +2,8 @@ using System.ComponentModel;
 using System.Windows;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Base;
-using AlvaVio.Framework.Core.Model;
 using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Framework.Designer.UI.Services;
-using AlvaVio.Framework.UI.UI.Adorner;
-using AlvaVio.Library.Interfaces;
-using AlvaVio.Library.BaseTypes;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel;
 

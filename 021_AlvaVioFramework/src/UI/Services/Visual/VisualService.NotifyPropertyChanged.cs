@@ -4,11 +4,7 @@ using System.Windows.Controls;
 
 using AlvaVio.Library;
 using AlvaVio.Framework.Core;
-using AlvaVio.Framework.Core.Collections;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Security;
-using AlvaVio.Framework.Resources.ProperyGrid;
-using AlvaVio.Framework.Resources;
 using AlvaVio.Framework.UI.Controls;
 
 namespace AlvaVio.Framework.UI.Services.Visual

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media.Effects;
 using System.Xml.Serialization;
-using AlvaVio.Library.Persistence.Extensions;
 using System.ComponentModel;
 
 namespace AlvaVio.Framework.Designer.UI.Services.Persistance

@@ -1,7 +1,6 @@
 using AlvaVio.Framework.Core.Services.Base.Persistance;
 using System.ComponentModel;
 using System.Xml.Serialization;
-using AlvaVio.Library.Persistence.Extensions;
 
 namespace AlvaVio.Framework.Designer.UI.Services.Persistance
 {

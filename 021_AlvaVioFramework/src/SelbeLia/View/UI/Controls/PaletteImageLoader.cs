@@ -2,9 +2,6 @@ using System.Windows.Media;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.UI.Editors.BasePaletteEditor;
 using AlvaVio.Library;
-using AlvaVio.Library.ExtensionMethods;
-using AlvaVio.Library.Helpers.Expressions;
-using AlvaVio.Library.Helpers.Expressions.Nodes;
 namespace SelbeLia.View.UI.Controls
 {
   /// <summary>

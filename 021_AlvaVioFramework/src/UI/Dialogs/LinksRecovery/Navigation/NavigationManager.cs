@@ -7,8 +7,6 @@ using System.Windows.Input;
 using AlvaVio.Library.Extensions;
 using AlvaVio.Framework.UI.Controls.AutoCompleteTextBox;
 using AlvaVio.Framework.UI.Dialogs.LinksRecovery.Mvvm;
-using AlvaVio.Framework.UI.Dialogs.ProjectDialogs.LinksRecovery;
-using AlvaVio.Framework.UI.Dialogs.ProjectDialogs.LinksRecovery.ViewModels;
 using Focus = AlvaVio.Framework.UI.Dialogs.ProjectDialogs.LinksRecovery.Navigation.NavigationManager.Focus;
 using Get = AlvaVio.Framework.UI.Dialogs.ProjectDialogs.LinksRecovery.Navigation.NavigationManager.Get;
 using Do = AlvaVio.Framework.UI.Dialogs.ProjectDialogs.LinksRecovery.Navigation.NavigationManager.Do;

@@ -18,7 +18,6 @@ using AlvaVio.Framework.Core.Services.Item.PropertiesSet;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Framework.Designer;
-using AlvaVio.Framework.Resources.Images;
 using AlvaVio.Framework.UI.Helpers;
 using AlvaVio.Library;
 using Microsoft.Win32;
