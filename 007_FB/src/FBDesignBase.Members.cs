@@ -17,6 +17,14 @@ namespace FB
     public partial class FBDesignBase
     {
         /// <summary>
+        /// Идентификаторы свойств ФБ (CatID.FB).
+        /// </summary>
+        public static class FBPropID
+        {
+            public const int IsPinPriority = 0;
+        }
+
+        /// <summary>
         /// Элемент дерева, в котором размещен ФБ (устанавливается через put_TreeItem).
         /// </summary>
         [NonSerialized]

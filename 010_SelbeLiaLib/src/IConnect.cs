@@ -9,6 +9,8 @@ namespace SelbeLiaLib {
 	[ComImport, Guid("32819DC1-BF2E-4AB1-92A6-43A7932CFAD0"), TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
 	public interface IConnect
 	{
+		[DispId(1)]
+		short Count { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(2)]
 		[return: MarshalAs(UnmanagedType.IDispatch)]

@@ -317,6 +317,8 @@ namespace SelbeLiaLib
     /// <summary>
     /// The index is a 16-bit short, so the range is -32768 to 32767.
     /// </summary>
+    public virtual extern short Count { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)] get; }
+
     [return: MarshalAs(UnmanagedType.IDispatch)]
     [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
     public virtual extern object GetConnection([MarshalAs(UnmanagedType.I2), In] short nIndex);

@@ -15,5 +15,9 @@ namespace SelbeLiaLib
     PT_PARSER = 6,
     PT_NOTHING = 7,
     ptCommon = 8,
+    Value = 9,
+    InteriorInput = 10,
+    Leader = 11,
+    Follower = 12,
   }
 }

@@ -329,6 +329,8 @@ namespace SelbeLiaLib
         /// The result is marshaled as IDispatch, so its members are reached by late binding or by
         /// casting to a known interface.
         /// </summary>
+        public virtual extern global::System.Int16 Count { [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; }
+
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.IDispatch)]
         public virtual extern object GetConnection([global::System.Runtime.InteropServices.In()] global::System.Int16 nIndex);

@@ -477,6 +477,8 @@ namespace SelbeLiaLib {
 		PointValue = 3,
 
 		ipitExternal = 4,
+
+		Data = 7,
 	}
 
 	public enum EItemNameFormat {
@@ -496,6 +498,7 @@ namespace SelbeLiaLib {
 		infCount = 4,
 
 		infLocalizedName = 5,
+		FullPathWithComputer = 6,
 	}
 
 	public enum EConnectionType {
@@ -849,6 +852,14 @@ namespace SelbeLiaLib {
 		ptServerContext = 30,
 
 		PT_OBJECT_LIST = 31,
+		ParentInProject = 32,
+		Any = 33,
+		SameType = 34,
+		TaskOwner = 35,
+		TypeId = 36,
+		ThisType = 37,
+		UpperThanMainTreeParents = 38,
+		Dependent = 39,
 	}
 
 	public enum EPermissionOption {
@@ -1034,6 +1045,7 @@ namespace SelbeLiaLib {
 		pfMlUnl = 90,
 		pfMtl2 = 91,
 		pfSecurity = 92,
+		FTR_UpperLevel = 93,
 	}
 
 	/// <summary>
@@ -1175,6 +1187,18 @@ namespace SelbeLiaLib {
 		fctCheckAll = 2,
 	}
 
+	public enum EPinGroupType {
+
+		pgtInputs = 0,
+	}
+
+	public enum EQuality {
+
+		QT_MASK = 0xC0,
+
+		QTM_GOOD_NONSPECIFIC = 0xC0,
+	}
+
 	public enum EDataArchiveWriteMode {
 
 		dawmByChange = 0,
@@ -1184,6 +1208,7 @@ namespace SelbeLiaLib {
 		dawmByDeadband = 2,
 
 		arcKeepCurVal = 3,
+		Automatic = 4,
 	}
 
 	public enum EScaleType {
@@ -1616,6 +1641,28 @@ namespace SelbeLiaLib {
 		otVariableX = 72,
 
 		otWorkArea = 73,
+		ModuleGroupHost = 74,
+		ModuleHost = 75,
+		InData = 76,
+		OutData = 77,
+		Function = 78,
+		ConstIn = 79,
+		clsDouItemValue = 80,
+		clsDouItemHistory = 81,
+		clsDouItemEvent = 82,
+		clsDouCollection = 83,
+		User = 84,
+		RESOURCE = 85,
+		PIN = 86,
+		OUTPUT_VARIABLE = 87,
+		INPUT_VARIABLE = 88,
+		OPCTags = 89,
+		Logger = 90,
+		FB_Type = 91,
+		DEVICES = 92,
+		DA = 93,
+		Control = 94,
+		Algorithm = 95,
 	}
 
 	public enum EObjectStateIdConstants {

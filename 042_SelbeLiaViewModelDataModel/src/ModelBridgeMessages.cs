@@ -57,4 +57,20 @@ namespace SelbeLia.View.Model.DataModel
 
         public Exception Exception { get; private set; }
     }
+
+    /// <summary>
+    /// Сообщение генератора кода для журнала сообщений: текст и идентификатор объекта проекта (0 - без объекта).
+    /// </summary>
+    public class CodeGeneratorMessage
+    {
+        public CodeGeneratorMessage(string message, long sourceID)
+        {
+            Message = message;
+            SourceID = sourceID;
+        }
+
+        public string Message { get; private set; }
+
+        public long SourceID { get; private set; }
+    }
 }

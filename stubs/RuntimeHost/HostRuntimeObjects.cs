@@ -96,9 +96,18 @@ namespace RuntimeHost.StandIn
         object IScanManager.NetManager { get => NetManager; set => NetManager = value; }
         bool IScanManager.AllowDynamicComps { get => AllowDynamicComps; set => AllowDynamicComps = value; }
 
-        // No redundant computer here.
-        object IScanManager.RedundancySupport => null;
+        // No redundant computer here: the one computer is the master.
+        private readonly HostRedundancySupport _redundancySupport = new HostRedundancySupport();
+        object IScanManager.RedundancySupport => _redundancySupport;
 
         string IScanManager.ShowTraceType => string.Empty;
+    }
+
+    /// <summary>The redundancy state of a computer without a redundant partner: redundancy off, master.</summary>
+    public class HostRedundancySupport : IRedundancySupport
+    {
+        public bool EnableRedundancy => false;
+        public bool MasterMode => true;
+        public bool MasterStatus => true;
     }
 }

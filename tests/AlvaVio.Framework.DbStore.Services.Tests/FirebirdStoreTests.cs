@@ -2,12 +2,15 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
+using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.Core.Services.System;
+using AlvaVio.Framework.DbStore.Services.Item.Library;
 using AlvaVio.Framework.DbStore.Services.Store.DbStore;
 using AlvaVio.Framework.DbStore.Services.Store.DbStore.VersionControl;
 using AlvaVio.Framework.DbStore.Services.Store.FirebirdStore;
@@ -175,6 +178,48 @@ namespace AlvaVio.Framework.DbStore.Services.Tests
             var loaded = OpenStore(folder, "Compact").OpenProject();
             Assert.AreEqual("short", loaded.RootItem.FindChildByRefName("Pump").GetPropertyValue<string>(CommonProperties.Comment));
             loaded.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [DllImport("libc")]
+        private static extern int umask(int mask);
+
+        [TestMethod, Timeout(180000)]
+        public void LibraryProjectIsIncludedAndRefreshed()
+        {
+            // the library is refreshed from a copy that the server (user firebird) writes in a new temporary folder
+            var oldMask = umask(0);
+            var folder = NewFolder();
+            var libraryStore = NewStore(folder, "Valves");
+            var library = libraryStore.CreateProject(CommonProjects.BaseLibraryProject);
+            library.RootItem.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
+            libraryStore.SaveProject();
+            library.Dispose();
+
+            var store = NewStore(folder, "Plant");
+            var project = store.CreateProject(TypesManager.Instance.DefaultProjectTemplate);
+            var libraries = project.RootItem.ManagementService.InsertChild(CommonItems.ProjectIncludedLibraries, "Библиотеки", "LibraryRoot");
+            // the include menu offers the library projects beside the project, not the project itself
+            var offered = libraries.GetService<IncludedLibrariesService>().GetSubcommands(new Command { CommandName = CommonCommands.ExternalLibraryInclude });
+            Assert.AreEqual("Valves", offered.Single().DisplayName);
+            var valves = libraries.GetService<IIncludedLibrariesService>().InsertLibrary((ProjectInfo)offered.Single().CommandParameter);
+            Assert.IsNotNull(valves.FindChildByRefName("Pump"));
+            var reference = valves.GetService<LibraryReferenceService>();
+            string version;
+            Assert.IsFalse(reference.NeedRefresh(out version));
+
+            var changedStore = OpenStore(folder, "Valves");
+            var changed = changedStore.OpenProject();
+            changed.RootItem.ManagementService.InsertChild(CommonItems.Item, "Tank", "Tank");
+            changedStore.SaveProject();
+            changed.Dispose();
+
+            Assert.IsTrue(reference.NeedRefresh(out version));
+            reference.RefreshLibrary();
+            Assert.IsNotNull(valves.FindChildByRefName("Tank"));
+            Assert.IsFalse(reference.NeedRefresh(out version));
+            project.Dispose();
+            umask(oldMask);
             Directory.Delete(folder, true);
         }
 

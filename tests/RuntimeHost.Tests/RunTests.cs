@@ -8,6 +8,7 @@ using SelbeLia.Cycles;
 using SelbeLia.Hlp;
 using SelbeLia.Hlp.Pins;
 using SelbeLia.RT;
+using SelbeLia.RT.Statistic;
 using SelbeLiaLib;
 
 namespace RuntimeHost.Tests
@@ -16,11 +17,7 @@ namespace RuntimeHost.Tests
     [TestClass]
     public class RunTests
     {
-        // Blocked in 025, not in the host: nothing implements or registers SelbeLia.RT.Statistic.IStatisticService
-        // (RTCyclesInitializer.AddStatisticAgent throws at prsAfterSetConnections), and ChannelManager's
-        // prsBeforeStart handler calls TcpClientChannel.IsSecured, which Mono's remoting does not have.
         [TestMethod]
-        [Ignore("blocked in 025: no IStatisticService; ChannelManager needs TcpClientChannel.IsSecured (absent in Mono)")]
         public void RuntimeGoesThroughItsStatesWhileACycleTicksAPinThroughAFunctionBlock()
         {
             var project = Host.OpenProject("Исполнение");
@@ -54,6 +51,9 @@ namespace RuntimeHost.Tests
                 Assert.AreEqual(0, output % 2);
                 Assert.IsTrue(output / 2 <= Convert.ToDouble(doubler.Input.GetValue()));
                 Assert.AreEqual(RTCycleState.Started, counterCycle.State);
+                var statistics = RTManager.Instance.GetService<IStatisticService>();
+                Assert.AreSame(RTManager.Instance.RTCycles.Statistic, statistics.GetStatisticHolder("CyclesStatistic"));
+                Assert.IsTrue(statistics.CycleRegisterd);
 
                 SelbeLiaHlp.Instance.ToDesign();
                 Assert.IsFalse(RTManager.HasInstance);

@@ -14,6 +14,7 @@ namespace Controllers.Configuration
         /// <summary>
         /// Negative values, so that they cannot clash with the non-negative numbers.
         /// </summary>
+        EventsArchiveWithoutIndex = -3,
         EventsArchive = -2,
         DataArchive = -1
     }

@@ -22,7 +22,7 @@ namespace Controllers.Configuration
             TaskConfig taskCfg;
             switch (_treeItem.ObjectType)
             {
-                case EObjectType.OPCServer:
+                case EObjectType.otOPC:
                     // With no internal modules protocol, the OPC server node becomes a plain
                     // controller task. Otherwise it becomes a serial task over a virtual port that
                     // carries that protocol.
@@ -31,7 +31,7 @@ namespace Controllers.Configuration
                     else
                         taskCfg = new TaskSerial(_config, new VirtualPortInstance("", new ProtocolInstance(_config.InternalModulesProtocol)));
                     break;
-                case EObjectType.Port:
+                case EObjectType.otPort:
                     if(compInstance is RSInstance) 
                     {
                         RSInstance rsCompInstance = (RSInstance)compInstance;

@@ -233,7 +233,7 @@ namespace Controllers.Configuration
             if (instance.Properties == null) return;
             foreach (PropertyInstance property in instance.Properties)
             {
-                if (property.Category == PropertyInstance.PropertyCategory.ForApplicationOnly)
+                if (property.Category == PropertyCategory.NotStoreInConfig)
                     continue;
 
                 if (property is PinPropertyInstance && instance.HostObject != null)

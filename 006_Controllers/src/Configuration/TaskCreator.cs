@@ -24,10 +24,10 @@ namespace Controllers.Configuration
             switch (treeItem.ObjectType)
             {
                 case EObjectType.FB_Type:
-                case EObjectType.FB:
+                case EObjectType.otGenericFB:
                     result = new ObjectTaskCreator();
                     break;
-                case EObjectType.CONTROLLER:
+                case EObjectType.otController:
                 case EObjectType.DEVICES:
                 case EObjectType.RESOURCE:
                     result = new ControllersTaskCreator();

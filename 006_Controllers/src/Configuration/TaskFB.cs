@@ -47,7 +47,7 @@ namespace Controllers.Configuration
                 {
                     ScanFB(pin, pin.FBObject);
                     if(pin.ObjectType == EObjectType.Function || 
-                        (pin.ObjectType == EObjectType.PinIn && pin.DesignType == typeof(bool)))
+                        (pin.ObjectType == EObjectType.otFBPin && pin.DesignType == typeof(bool)))
                     {
                         ScanActions(pin);
                     }
@@ -102,7 +102,7 @@ namespace Controllers.Configuration
 
                         Type designType = destPin.DesignType;
                         PinIDInItem destPinID;
-                        if(destPin.ObjectType == EObjectType.PinIn)
+                        if(destPin.ObjectType == EObjectType.otFBPin)
                         {
                             destPinID = new PinIDInItem(destPin.ID, 1, PinTypes.Value, ItemPinType.Visual);
                         } 
@@ -336,7 +336,7 @@ namespace Controllers.Configuration
                         pinType = typeof(int);
                         pinValue = null;
                     }
-                    PinIDInItem pinID = new PinIDInItem(itemNum, pinNum, ((ItemDef)pinDef).PTType, ItemPinType.Visual);
+                    PinIDInItem pinID = new PinIDInItem(itemNum, pinNum, (PinTypes)((ItemDef)pinDef).PTType, ItemPinType.Visual);
                     GlobalPinDef pinDesc = _config.AddGlobalPin(pinID, pinType, false, treeObject);
                     pinDesc.InitialValue = pinValue;
                     // Only inputs and input-outputs are writable from the task side.
@@ -383,7 +383,7 @@ namespace Controllers.Configuration
                         pinValue = null;
                     }
 
-                    PinIDInItem pinID = new PinIDInItem(itemNum, pinNum, fbItemDef.pt, ItemPinType.Visual);
+                    PinIDInItem pinID = new PinIDInItem(itemNum, pinNum, (PinTypes)fbItemDef.pt, ItemPinType.Visual);
                     GlobalPinDef pinDesc = _config.AddGlobalPin(pinID, pinType, false, treeObject);
                     pinDesc.InitialValue = pinValue;
                     bool writeable = (fbItemDef.pt == NativePinTypes.Input || fbItemDef.pt == NativePinTypes.InputOutput);
@@ -439,10 +439,10 @@ namespace Controllers.Configuration
             }
 
             EObjectType type = pin.ObjectType;
-            if (type == EObjectType.PinIn || type == EObjectType.PinOut || type == EObjectType.ConstIn)
+            if (type == EObjectType.otFBPin || type == EObjectType.otFBPout || type == EObjectType.ConstIn)
             {
                 ITreePinHlp valuePin = null;
-                if (pin.ObjectType == EObjectType.PinIn)
+                if (pin.ObjectType == EObjectType.otFBPin)
                 {
                     IConnect conn = (IConnect)pin.TreePin;
                     if (conn.Count > 0)
@@ -484,12 +484,12 @@ namespace Controllers.Configuration
                          : (ControllerArchiveType)(-1));
                 // Outputs get no initial value; only inputs and functions carry the pin's start
                 // value.
-                if(pin.ObjectType != EObjectType.PinOut)
+                if(pin.ObjectType != EObjectType.otFBPout)
                     pinDesc.InitialValue = initialValue;
                 int taskPinIndex = AddTaskPin(pinDesc, pinID, true);
                 // An input that is not ScanCanWrite keeps its global pin, but the block is wired
                 // to DummyPinIndex instead, so the block's event does not write to it.
-                if (pin.ObjectType != EObjectType.PinOut && pinScanType != PinScanType.ScanCanWrite)
+                if (pin.ObjectType != EObjectType.otFBPout && pinScanType != PinScanType.ScanCanWrite)
                     taskPinIndex = DummyPinIndex;
                 fb.AddFBPin(taskPinIndex, pinID, pinType, null, pin.FBID);
             }

@@ -1249,12 +1249,12 @@ namespace Controllers.ControllerTypes
                 s += Manager.ReservDriver.State.ProtectionError + "\n";
             }
 
-            if (Manager.MainDriver.State.StartError != AgentStartError.NoError)
+            if (Manager.MainDriver.State.StartError != ControllerStartError.Good)
             {
                 if (Manager.UseRedundancy) s += "(Узел 1) ";
                 s += "Ошибка запуска : " + Manager.MainDriver.State.StartErrorText + "\n";
             }
-            if (Manager.UseRedundancy && Manager.ReservDriver.State.StartError != AgentStartError.NoError)
+            if (Manager.UseRedundancy && Manager.ReservDriver.State.StartError != ControllerStartError.Good)
             {
                 s += "(Узел 2) Ошибка запуска : " + Manager.ReservDriver.State.StartErrorText + "\n";
             }

@@ -118,8 +118,8 @@ namespace Controllers.ControllerTypes
         {
             // The features are read on every check, so the outcome follows the features active at
             // that moment, not at instance creation.
-            bool featureMasterLinkActive = SelbeLia.Config.ProgramFeatures.IsFeatureActive(EProgramFeature.FTR_MasterLink);
-            bool featureMasterLinkRTUSlaveActive = SelbeLia.Config.ProgramFeatures.IsFeatureActive(EProgramFeature.FTR_Drv_RTU_Slave);
+            bool featureMasterLinkActive = SelbeLia.Config.ProgramFeatures.IsFeatureActive(EProgramFeature.pfUseMasterLinkBase);
+            bool featureMasterLinkRTUSlaveActive = SelbeLia.Config.ProgramFeatures.IsFeatureActive(EProgramFeature.pfUsePLCDrv_MODBUS_SLAVE);
             bool featureUpperlevelActive = SelbeLia.Config.ProgramFeatures.IsFeatureActive(EProgramFeature.FTR_UpperLevel);
 
             // The check fails only when all three features are inactive; any one of them lets the
@@ -559,7 +559,7 @@ namespace Controllers.ControllerTypes
                             needDelete = true;
                     }
                     if (needDelete)
-                        childObject.Project.Project.DeleteItems(new object[] { childObject.TreeItem });
+                        childObject.Project.Project.DeleteItems(new object[] { childObject.TreeObject });
                 }
             }
             var type = ConfigManager.Instance.GetItem(ItemKind.Port, "RS232/485");

@@ -162,8 +162,8 @@ namespace Controllers.ModuleTypes
                 // whose type does not allow Instance, no longer fits its scope. It is recreated
                 // with the right class, and its old value is carried over.
                 if ((instance is PinPropertyInstance &&
-                    (type.PropertyScope & PropertyScopeFlags.Output) == 0 && (type.PropertyScope & PropertyScopeFlags.Input) == 0)
-                    || (!(instance is PinPropertyInstance) && (type.PropertyScope & PropertyScopeFlags.Instance) == 0))
+                    (type.PropertyScope & PropertyScope.Pin) == 0 && (type.PropertyScope & PropertyScope.Pin) == 0)
+                    || (!(instance is PinPropertyInstance) && (type.PropertyScope & PropertyScope.Module) == 0))
                 {
                     //изменилась область возможного размещения свойства - пересоздаем свойство
                     _properties.Remove(instance);
@@ -440,11 +440,11 @@ namespace Controllers.ModuleTypes
         {
             base.InitPage();
             FB.TreeStruct.FBHostObject parentFB =
-                ((ITreeItem)HostTreeItem.Parent).Object as FB.TreeStruct.FBHostObject;
+                ((ITreeItem)HostTreeItem.get_Parent(EParentType.ptDirect)).Object as FB.TreeStruct.FBHostObject;
 
             // The page is opened on a pin, so the owning module (the parent FB) holds the per-pin
             // counter flag under the pin's ID.
-            string modName = ((ITreeObject)_object).RelativeName[Utils.Mask.NeedModuleNum];
+            string modName = ((ITreeObject)_object).get_RelativeName(Utils.Mask((int)EParentType.ptFB));
 
             _idPin = parentFB[modName].ID;
 
@@ -462,11 +462,11 @@ namespace Controllers.ModuleTypes
             base.ApplyChangesEx();
 
             ITreeObject temp = (ITreeObject)_object;
-            string modName = temp.RelativeName[Utils.Mask.NeedModuleNum];
+            string modName = temp.get_RelativeName(Utils.Mask((int)EParentType.ptFB));
             string title = string.Format("Изменение настроек {0}\nИзменение настроек {1}",
-                temp.RelativeName[Utils.Mask.NeedModulePath], temp.DisplayName);
+                temp.get_RelativeName(Utils.Mask((int)EParentType.ptController)), temp.DisplayName);
 
-            ITreeItem item = HostTreeItem.Parent;
+            ITreeItem item = HostTreeItem.get_Parent(EParentType.ptDirect);
 
             _instance.set_UseAsCounter(_idPin, checkBoxCounter.Checked);
                                   
@@ -647,9 +647,9 @@ namespace Controllers.ModuleTypes
             else
             {
                 FB.TreeStruct.FBHostObject parentFB =
-                    ((ITreeItem)HostTreeItem.Parent).Object as FB.TreeStruct.FBHostObject;
+                    ((ITreeItem)HostTreeItem.get_Parent(EParentType.ptDirect)).Object as FB.TreeStruct.FBHostObject;
 
-                string modName = ((ITreeObject)_object).RelativeName[Utils.Mask.NeedModuleNum];
+                string modName = ((ITreeObject)_object).get_RelativeName(Utils.Mask((int)EParentType.ptFB));
 
                 _idPin = parentFB[modName].ID;
 
@@ -745,11 +745,11 @@ namespace Controllers.ModuleTypes
             }
 
             ITreeObject temp = (ITreeObject)_object;
-            string modName = temp.RelativeName[Utils.Mask.NeedModuleNum];
+            string modName = temp.get_RelativeName(Utils.Mask((int)EParentType.ptFB));
             string title = string.Format("Изменение настроек {0}\nИзменение настроек {1}", 
-                temp.RelativeName[Utils.Mask.NeedModulePath], temp.DisplayName);
+                temp.get_RelativeName(Utils.Mask((int)EParentType.ptController)), temp.DisplayName);
 
-            ITreeItem item = HostTreeItem.Parent;
+            ITreeItem item = HostTreeItem.get_Parent(EParentType.ptDirect);
             if (_inherit)
             {
                 // Setting ScaleNotDefined makes the pin follow the module scale again.
@@ -762,7 +762,7 @@ namespace Controllers.ModuleTypes
             item.ApplyChange(title);
             // Reselects the pin, presumably because applying the change on the parent rebuilds its
             // children.
-            item.Project.CurrentItem = item.GetChild(modName);
+            ((IProject)item.Project).CurrentItem = (ITreeObject)item.GetChild(modName);
             return false;
         }
 
@@ -876,7 +876,7 @@ namespace Controllers.ModuleTypes
                 {
                     // Properties of the userPropertyForm category stay in the editor and are not
                     // written to the controller configuration.
-                    if (prop.Category != PropertyCategory.userPropertyForm)
+                    if (prop.Category != PropertyCategory.NotStoreInConfig)
                     {
                         Properties.Add(new FB.TreeStruct.Properties.Config.PropertyConfig(prop, instance.ThisType.PinCount));
                     }
@@ -930,8 +930,8 @@ namespace Controllers.ModuleTypes
                         {
                             // Stores the running index of the group's first pin, which is the sum
                             // of the counts of the earlier non-zero groups.
-                            Properties.Add(new FB.TreeStruct.Properties.Config.PropertyConfig(PropertyCategory.pinGroupType, subGroup.ID, i));
-                            Properties.Add(new FB.TreeStruct.Properties.Config.PropertyConfig(PropertyCategory.pinGroupConunt, subGroup.ID, subGroup.Count));
+                            Properties.Add(new FB.TreeStruct.Properties.Config.PropertyConfig(PropertyCategory.FirstParamInGroup, subGroup.ID, i));
+                            Properties.Add(new FB.TreeStruct.Properties.Config.PropertyConfig(PropertyCategory.ParamCountInGroup, subGroup.ID, subGroup.Count));
                             i += subGroup.Count;
                         }
                     }

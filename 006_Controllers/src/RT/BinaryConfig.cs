@@ -29,7 +29,14 @@ namespace Controllers.RT
 
 		public byte[] ConfigVersionID
 		{
-			get { return _configVersionID; }
+			get
+            {
+                lock (this)
+                {
+                    if (_configVersionID == null) StoreConfig();
+                    return _configVersionID;
+                }
+            }
 		}
 
 		/// <summary>

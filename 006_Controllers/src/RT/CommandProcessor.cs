@@ -256,7 +256,7 @@ namespace Controllers.RT
         /// </summary>
         public void CancelRequest()
         {
-            this.ActiveCommand.SetReply(_reply, 0);
+            this.ActiveCommand.SetReply(_reply ?? new byte[0], 0);
             StopRequest();
             if (_trafficLogger.CachedEnabled) 
             {

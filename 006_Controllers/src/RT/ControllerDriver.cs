@@ -328,6 +328,12 @@ namespace Controllers.RT
             bool changedCanBeMainRedIcon = false;
             ConfigLoadingStatus configLoadingStatus = ConfigLoadingStatus.NoLoading;
             bool newCanBeCurrentDriverFlag = checkCommand.ConnectionIsAlive;
+            if (newCanBeCurrentDriverFlag)
+            {
+                _protectionAnswerIsOK = checkCommand.ProtectionIsOK;
+                if (!_protectionAnswerIsOK)
+                    State.ProtectionIsOK = false;
+            }
 
             // Only a live, protected controller that does not report itself as reserve may be
             // chosen as current.
@@ -511,7 +517,7 @@ namespace Controllers.RT
             State.PendingGetFeatures = false;
 
             string errorText = "";
-            var newProtection = _manager.ProxyFB.Config.FeaturesManager.CheckProgramFeatures(State.FeaturesData, ref errorText);
+            var newProtection = _manager.ProxyFB.Config.FeaturesManager.CheckProgramFeatures(State.FeaturesData, ref errorText) && _protectionAnswerIsOK;
             State.ProtectionError = errorText;
 
             if (newProtection && !State.ProtectionIsOK)
@@ -1113,7 +1119,7 @@ namespace Controllers.RT
                 _manager.SetEventState(NoConnectionCondition, message, status, DateTime.UtcNow);
 
             if (warning && IsCurrentDriver)
-                _manager.ProxyFB.SetQualityOnPouts(OpcQuality.OPC_QUALITY_NOT_CONNECTED);
+                _manager.ProxyFB.SetQualityOnPouts(OpcQuality.NotConnected);
         }
 
         /// <summary>
@@ -1286,6 +1292,8 @@ namespace Controllers.RT
         }
 
         uint _sessionCode = 0;
+        // ответ защиты на последнюю проверку связи (CheckConnectionCommand)
+        bool _protectionAnswerIsOK;
         /// <summary>
         /// Generated lazily from a cryptographic RNG. Because 0 means "not yet generated", a random
         /// 0 causes regeneration on the next read.

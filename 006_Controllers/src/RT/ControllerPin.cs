@@ -65,7 +65,7 @@ namespace Controllers.RT
             if (GlobalPin.TreeObject != null)
             {
                 // Pins marked as priority start at priority 2.
-                if (GlobalPin.TreeObject.Properties.GetBoolProperty(CatID.FB, FB.FBPropID.IsPinPriority, false, false))
+                if (GlobalPin.TreeObject.Properties.GetBoolProperty(CatID.FB, FBDesignBase.FBPropID.IsPinPriority, false, false))
                     _priority = 2;
 
                 _treePin = GlobalPin.TreeObject as ITreePinHlp;
@@ -157,7 +157,7 @@ namespace Controllers.RT
 
         public void SetRequiredDataMode()
         {
-            SetDataMode(EPinDataMode.Required, false);
+            SetDataMode(EPinDataMode.pdmRequired, false);
         }
         public void SetDataMode(EPinDataMode mode, bool controllerDebugMode)
         {
@@ -230,7 +230,7 @@ namespace Controllers.RT
             if (_errorsCounter > 3)
             {
                 _errorsCounter = 0;
-                SetQuality(OpcQuality.Bad_NotConnected);
+                SetQuality(OpcQuality.NotConnected);
             }
         }
 

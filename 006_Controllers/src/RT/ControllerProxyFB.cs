@@ -115,7 +115,7 @@ namespace Controllers.RT
         {
             foreach (ControllerPin pin in GlobalGroup.Items)
             {
-                if (pin.ExternalReference && pin.Type ==  PinType.Pout && (pin.GetQuality() & SelbeLiaLib.EQuality.QT_MASK) == SelbeLiaLib.EQuality.QTM_GOOD_NONSPECIFIC)
+                if (pin.ExternalReference && pin.Type ==  PinType.Pout && ((int)pin.GetQuality() & (int)SelbeLiaLib.EQuality.QT_MASK) == (int)SelbeLiaLib.EQuality.QTM_GOOD_NONSPECIFIC)
                 {
                     pin.SetQuality(quality);
                 }
@@ -164,7 +164,7 @@ namespace Controllers.RT
             // Without a config no groups are created.
             if (_config == null)
                 return;
-            FBGroup grp = this.Root.AddGroup(EPinGroupType.pgtInputs, "Global");
+            FBGroup grp = this.Root.AddGroup((int)EPinGroupType.pgtInputs, "Global");
             int internalId = 0;
             foreach (var globalPin in _config.GlobalPins)
             {
@@ -268,7 +268,7 @@ namespace Controllers.RT
                 // Only redundant input pins that have a good, non-null value and are marked for
                 // resending are queued, and never on a hot restart.
                 if (!Insatance.HotRestart && pin.Type == PinType.Pin && pin.GlobalPin.UseRedundant 
-                    && pin.GetValue() != null && (pin.GetQuality() & SelbeLiaLib.EQuality.QT_MASK) == SelbeLiaLib.EQuality.QTM_GOOD_NONSPECIFIC 
+                    && pin.GetValue() != null && ((int)pin.GetQuality() & (int)SelbeLiaLib.EQuality.QT_MASK) == (int)SelbeLiaLib.EQuality.QTM_GOOD_NONSPECIFIC 
                     && pin.GlobalPin.ResendingPinInController)
                 {
                     _manager.AddPinToWritingQueue(pin);

@@ -453,6 +453,17 @@ namespace Controllers.RT
             alarmManager.OnSystemConditionTimed(condition, ControllerID, message, status, time, ObjectStateId);
         }
 
+        /// <summary>
+        /// Системное событие от элемента узла (модуля) с его идентификатором.
+        /// </summary>
+        public void SetEventState(ESysConditions condition, string message, EventStatus status, int elementID, DateTime time)
+        {
+            var alarmManager = AlarmManager;
+            if (alarmManager == null)
+                return;
+            alarmManager.OnSystemConditionTimed(condition, elementID, message, status, time, ObjectStateId);
+        }
+
         public void Dispose()
         {
             foreach (var driver in Drivers)

@@ -11,7 +11,6 @@ using AlvaVio.Framework.SelbeLia.Common;
 using AlvaVio.Library.Extensions;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Types;
-using SelbeLia.Scheme.Types.Enums;
 
 namespace AlvaVio.Framework.SelbeLia
 {

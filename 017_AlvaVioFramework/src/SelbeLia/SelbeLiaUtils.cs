@@ -6,15 +6,9 @@ using System.Windows;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;
 using AlvaVio.Framework.Core.Common;
-using AlvaVio.Framework.Core.Common.Messages;
-using AlvaVio.Framework.Core.Common.UI;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Implementation;
-using AlvaVio.Framework.Core.Project;
-using AlvaVio.Framework.Core.ProjectLoader;
 using AlvaVio.Framework.Core.Services;
-using AlvaVio.Framework.Core.Services.AppSettings;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Project.ProjectCache;
 using AlvaVio.Framework.Core.Services.Store;
@@ -23,8 +17,6 @@ using AlvaVio.Library.Extensions;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Helper;
 using SelbeLia.Scheme.Types;
-using SelbeLia.Scheme.Types.Enums;
-using SelbeLia.Scheme.Types.Enums.Objects;
 using AlvaVio.Library;
 using AlvaVio.Library.Linq;
 
@@ -94,7 +86,7 @@ namespace AlvaVio.Framework.SelbeLia
 			ItemInstance typeOrObjectDeclaration = CompileHelper.FindParentTypeOrObjectDeclaration(item);
 			if (typeOrObjectDeclaration != null)
 			{
-				foreach (ItemInstance referenceDeclaration in typeOrObjectDeclaration.FollowLink(CommonLinks.Reference, LinkDirection.ItemIsStart))
+				foreach (ItemInstance referenceDeclaration in typeOrObjectDeclaration.FollowLink(CommonLinks.Reference, LinkDirection.Backward))
 				{
 					if (referenceDeclaration.FindParent(SchemeTypes.Task, false) != null)
 					{
@@ -121,9 +113,9 @@ namespace AlvaVio.Framework.SelbeLia
 
 			if (typeOrObjectDeclaration != null)
 			{
-				// Last rule: declarations executable everywhere count only under a controller that
+				// Last rule: declarations executed in the controller task count only under a controller that
 				// has a Tasks/MainTask child.
-				if (typeOrObjectDeclaration.GetPropertyValue<ExecutePlaces>(SchemeProperties.ExecutePlaceProperty) == ExecutePlaces.All)
+				if (typeOrObjectDeclaration.GetPropertyValue<ExecutePlaces>(SchemeProperties.ExecutePlaceProperty) == ExecutePlaces.ControllerTask)
 				{
 					var controller = item.FindParent(SelbeLiaTypes.Controller, false);
 					if (controller != null &&
@@ -151,7 +143,7 @@ namespace AlvaVio.Framework.SelbeLia
 			ItemInstance archiveLink = obj.FindChildByRefName("Settings/DataArchiveRef");
 			if (archiveLink != null)
 			{
-				defaltArchive = archiveLink.FollowLink(CommonLinks.Reference, LinkDirection.ItemIsEnd).FirstOrDefault();
+				defaltArchive = archiveLink.FollowLink(CommonLinks.Reference, LinkDirection.Forward).FirstOrDefault();
 				if(defaltArchive != null)
 				{
 					var archivesCollection = defaltArchive.Parent.GetChildElements(SelbeLiaTypes.Archive, false, 1);
@@ -173,7 +165,7 @@ namespace AlvaVio.Framework.SelbeLia
 			ItemInstance archiveLink = obj.FindChildByRefName("Settings/EventsArchiveRef");
 			if (archiveLink != null)
 			{
-				defaltArchive = archiveLink.FollowLink(CommonLinks.Reference, LinkDirection.ItemIsEnd).FirstOrDefault(); ;
+				defaltArchive = archiveLink.FollowLink(CommonLinks.Reference, LinkDirection.Forward).FirstOrDefault(); ;
 				if (defaltArchive != null)
 				{
 					var eventsCollection = defaltArchive.Parent.GetChildElements(SelbeLiaTypes.EventsArchive, false, 1);
@@ -199,7 +191,7 @@ namespace AlvaVio.Framework.SelbeLia
 			ItemInstance controllerLink = obj.FindChildByRefName("Settings/ControllerRef");
 			if (controllerLink != null)
 			{
-				controller = controllerLink.FollowLink(CommonLinks.Reference, LinkDirection.ItemIsEnd).FirstOrDefault();
+				controller = controllerLink.FollowLink(CommonLinks.Reference, LinkDirection.Forward).FirstOrDefault();
 				if(controller != null)
 				{
 					// A reference to something that is not a Controller is treated as no

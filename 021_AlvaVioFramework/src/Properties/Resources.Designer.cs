@@ -577,6 +577,15 @@ namespace AlvaVio.Framework.UI.Properties {
                 return ResourceManager.GetString("OpenProjectDialog_OpenProjectCommand_Отмена", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на Нет системной конфигурации.
+        /// </summary>
+        public static string OpenProjectDialog_OpenProjectCommand_Нет_системной_конфигурации {
+            get {
+                return ResourceManager.GetString("OpenProjectDialog_OpenProjectCommand_Нет_системной_конфигурации", resourceCulture);
+            }
+        }
 
         /// <summary>
         ///   Ищет локализованную строку, похожую на Диалог открытия.

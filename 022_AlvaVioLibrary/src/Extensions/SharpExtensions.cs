@@ -10,6 +10,14 @@ namespace AlvaVio.Library.Extensions
 {
     public static class SharpExtensions
     {
+        /// <summary>
+        /// The type is Nullable&lt;T&gt; (e.g. int?).
+        /// </summary>
+        public static bool IsNullableType(this Type type)
+        {
+            return type != null && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Nullable<>);
+        }
+
         #region Model to string
 
 

@@ -101,14 +101,14 @@ namespace SelbeLia.Archive.Aggregates
             var leftSetting = leftValue != null ? GetSetting(settings, leftValue) : null;
             var rightSetting = rightValue != null ? GetSetting(settings, rightValue) : null;
 
-            if (leftValue == null || leftSetting.IgnoreValues == IgnoreValues.Dont)
-                return new PinValue(null, new PinQuality(OpcQualityBits.OPC_QUALITY_UNCERTAIN), point);
-            if (rightValue == null || rightSetting.IgnoreValues == IgnoreValues.Dont)
+            if (leftValue == null || leftSetting.IgnoreValues == IgnoreValues.Yes)
+                return new PinValue(null, new PinQuality(OpcQualityBits.Uncertain), point);
+            if (rightValue == null || rightSetting.IgnoreValues == IgnoreValues.Yes)
             {
                 if (point < DateTime.UtcNow && leftSetting.IgnoreValues == IgnoreValues.No)
                     return new PinValue(leftValue.Value, GetPinQuality(leftValue.Quality, settings), point);
                 else
-                    return new PinValue(null, new PinQuality(OpcQualityBits.OPC_QUALITY_UNCERTAIN), point);
+                    return new PinValue(null, new PinQuality(OpcQualityBits.Uncertain), point);
             }
 
             if (leftValue.Value is bool)
@@ -165,7 +165,7 @@ namespace SelbeLia.Archive.Aggregates
                     leftValue = integrationValues[0];
                     rightValue = integrationValues[1];
 
-                    if (numericalIntegrationMethod == NumericalIntegrationMethod.Rectangle || leftValue.Value is bool)
+                    if (numericalIntegrationMethod == NumericalIntegrationMethod.LeftRectangle || leftValue.Value is bool)
                     {
                         var leftV = (double)AlvaVio.Library.ConversionUtils.Convert(leftValue.Value, typeof(double));
                         var rect = (rightValue.Time - leftValue.Time).TotalSeconds;
@@ -205,12 +205,12 @@ namespace SelbeLia.Archive.Aggregates
             if (rightSettings.IntegrationMode == IntegrationMode.IntegrateNothing || rightSettings.IntegrationMode == IntegrationMode.IntegrateAfter)
                 return null;
 
-            if (method == NumericalIntegrationMethod.Rectangle)
+            if (method == NumericalIntegrationMethod.LeftRectangle)
                 return new PinValue[] { leftValue, rightValue };
 
             if (method == NumericalIntegrationMethod.Trapezium)
             {
-                if (rightSettings.IgnoreValues == IgnoreValues.Dont)
+                if (rightSettings.IgnoreValues == IgnoreValues.Yes)
                     return new PinValue[] { leftValue, InterpolateValue(values, index + 1, settings) };
                 if (rightSettings.IgnoreValues == IgnoreValues.No)
                     return new PinValue[] { leftValue, rightValue };
@@ -224,19 +224,19 @@ namespace SelbeLia.Archive.Aggregates
             var rightSettings = GetSetting(settings, rightValue);
             var method = settings.IntegrationMethod;
 
-            if (leftSettings.IntegrationMode == IntegrationMode.IntegrateNothing || leftSettings.IntegrationMode == IntegrationMode.Dont)
+            if (leftSettings.IntegrationMode == IntegrationMode.IntegrateNothing || leftSettings.IntegrationMode == IntegrationMode.IntegrateBefore)
                 return null;
 
             if (leftSettings.IgnoreValues == IgnoreValues.No)
                 return new PinValue[] { leftValue, rightValue };
 
-            if (method == NumericalIntegrationMethod.Rectangle && leftSettings.IgnoreValues == IgnoreValues.Dont)
+            if (method == NumericalIntegrationMethod.LeftRectangle && leftSettings.IgnoreValues == IgnoreValues.Yes)
             {
                 PinValue lastGoodValue = FindGoodValueBack(values, index - 1, settings);
                 return new PinValue[] { new PinValue((lastGoodValue != null) ? lastGoodValue.Value : rightValue.Value, leftValue.Time), rightValue };
             }
 
-            if (method == NumericalIntegrationMethod.Trapezium && leftSettings.IgnoreValues == IgnoreValues.Dont)
+            if (method == NumericalIntegrationMethod.Trapezium && leftSettings.IgnoreValues == IgnoreValues.Yes)
                 return new PinValue[] { InterpolateValue(values, index, settings), rightValue };
 
             return null;
@@ -248,15 +248,15 @@ namespace SelbeLia.Archive.Aggregates
             var rightSetting = GetSetting(settings, rightValue);
             var method = settings.IntegrationMethod;
 
-            if (leftSetting.IntegrationMode == IntegrationMode.IntegrateNothing || leftSetting.IntegrationMode == IntegrationMode.Dont)
+            if (leftSetting.IntegrationMode == IntegrationMode.IntegrateNothing || leftSetting.IntegrationMode == IntegrationMode.IntegrateBefore)
                 return null;
 
             if (rightSetting.IntegrationMode == IntegrationMode.IntegrateNothing || rightSetting.IntegrationMode == IntegrationMode.IntegrateAfter)
                 return null;
 
-            if (method == NumericalIntegrationMethod.Rectangle)
+            if (method == NumericalIntegrationMethod.LeftRectangle)
             {
-                if (leftSetting.IgnoreValues == IgnoreValues.Dont)
+                if (leftSetting.IgnoreValues == IgnoreValues.Yes)
                 {
                     PinValue lastGoodValue = FindGoodValueBack(values, index - 1, settings);
                     return new PinValue[] { new PinValue((lastGoodValue != null) ? lastGoodValue.Value : rightValue.Value, leftValue.Time), rightValue };
@@ -268,11 +268,11 @@ namespace SelbeLia.Archive.Aggregates
 
             if (method == NumericalIntegrationMethod.Trapezium)
             {
-                if (leftSetting.IgnoreValues == IgnoreValues.Dont && rightSetting.IgnoreValues == IgnoreValues.Dont)
+                if (leftSetting.IgnoreValues == IgnoreValues.Yes && rightSetting.IgnoreValues == IgnoreValues.Yes)
                     return new PinValue[] { InterpolateValue(values, index, settings), InterpolateValue(values, index + 1, settings) };
-                if (leftSetting.IgnoreValues == IgnoreValues.Dont && rightSetting.IgnoreValues == IgnoreValues.No)
+                if (leftSetting.IgnoreValues == IgnoreValues.Yes && rightSetting.IgnoreValues == IgnoreValues.No)
                     return new PinValue[] { InterpolateValue(values, index, settings), rightValue };
-                if (leftSetting.IgnoreValues == IgnoreValues.No && rightSetting.IgnoreValues == IgnoreValues.Dont)
+                if (leftSetting.IgnoreValues == IgnoreValues.No && rightSetting.IgnoreValues == IgnoreValues.Yes)
                     return new PinValue[] { leftValue, InterpolateValue(values, index + 1, settings) };
                 if (leftSetting.IgnoreValues == IgnoreValues.No && rightSetting.IgnoreValues == IgnoreValues.No)
                     return new PinValue[] { leftValue, rightValue };
@@ -343,7 +343,7 @@ namespace SelbeLia.Archive.Aggregates
             TimeSpan interval;
             double? result = Integrate(ref start, ref end, values, out interval, settings);
             if (result == null)
-                return new PinValue(null, new PinQuality(OpcQualityBits.OPC_QUALITY_UNCERTAIN), end);
+                return new PinValue(null, new PinQuality(OpcQualityBits.Uncertain), end);
             double divider = (workUpParameter == null) ? 1 : (double)AlvaVio.Library.ConversionUtils.Convert(workUpParameter, typeof(double));
             PinQuality resultQuality = GetPinQuality(values, start, end, settings);
             if (settings.ConvertBadValuesToNull && (resultQuality.IsBad || resultQuality.IsUncertain))
@@ -356,7 +356,7 @@ namespace SelbeLia.Archive.Aggregates
             TimeSpan interval;
             double? result = Integrate(ref start, ref end, values, out interval, settings);
             if (result == null)
-                return new PinValue(null, new PinQuality(OpcQualityBits.OPC_QUALITY_UNCERTAIN), end);
+                return new PinValue(null, new PinQuality(OpcQualityBits.Uncertain), end);
             PinQuality resultQuality = GetPinQuality(values, start, end, settings);
             if (settings.ConvertBadValuesToNull && (resultQuality.IsBad || resultQuality.IsUncertain))
                 return new PinValue(null, resultQuality, end);
@@ -370,7 +370,7 @@ namespace SelbeLia.Archive.Aggregates
             for (int i = 0; i < values.Count; i++)
             {
                 PinValue value = values[i];
-                if (GetSetting(settings, value).IgnoreValues != IgnoreValues.Dont || value.Value != null)
+                if (GetSetting(settings, value).IgnoreValues != IgnoreValues.Yes || value.Value != null)
                 {
                     bool currentValue = AlvaVio.Library.ConversionUtils.Convert<bool>(value.Value);
                     if (currentValue && value.Time >= start && value.Time <= end && !previousValue)
@@ -411,7 +411,7 @@ namespace SelbeLia.Archive.Aggregates
                 return new PinValue((double)AlvaVio.Library.ConversionUtils.Convert(values[0].Value, typeof(double)), GetPinQuality(values[0].Quality, settings), end);
 
             if (!resultValue.HasValue)
-                return new PinValue(null, new PinQuality(OpcQualityBits.OPC_QUALITY_UNCERTAIN), endCopy);
+                return new PinValue(null, new PinQuality(OpcQualityBits.Uncertain), endCopy);
             PinQuality resultQuality = GetPinQuality(values, start, end, settings);
             if (settings.ConvertBadValuesToNull && (resultQuality.IsBad || resultQuality.IsUncertain))
                 return new PinValue(null, resultQuality, end);
@@ -421,7 +421,7 @@ namespace SelbeLia.Archive.Aggregates
         private PinValue MinValueWorkUp(List<PinValue> values, ref DateTime start, ref DateTime end, object workUpParameter, ProcessingSettings settings)
         {
             PinValue result = null;
-            PinQuality resultQuality = new PinQuality(OpcQualityBits.OPC_QUALITY_GOOD);
+            PinQuality resultQuality = new PinQuality(OpcQualityBits.Good);
             DateTime startCopy = start;
             DateTime endCopy = end;
             values.ForEach(value =>
@@ -446,7 +446,7 @@ namespace SelbeLia.Archive.Aggregates
                 resultQuality.OpcQualityBits = values[0].OpcQuality;
             }
             if (result == null)
-                return new PinValue(null, new PinQuality(OpcQualityBits.OPC_QUALITY_UNCERTAIN), end);
+                return new PinValue(null, new PinQuality(OpcQualityBits.Uncertain), end);
             resultQuality = GetPinQuality(resultQuality, settings);
             if (settings.ConvertBadValuesToNull && (resultQuality.IsBad || resultQuality.IsUncertain))
                 return new PinValue(null, resultQuality, end);
@@ -456,7 +456,7 @@ namespace SelbeLia.Archive.Aggregates
         private PinValue MaxValueWorkUp(List<PinValue> values, ref DateTime start, ref DateTime end, object workUpParameter, ProcessingSettings settings)
         {
             PinValue result = null;
-            PinQuality resultQuality = new PinQuality(OpcQualityBits.OPC_QUALITY_GOOD);
+            PinQuality resultQuality = new PinQuality(OpcQualityBits.Good);
             DateTime startCopy = start;
             DateTime endCopy = end;
             values.ForEach(value =>
@@ -483,7 +483,7 @@ namespace SelbeLia.Archive.Aggregates
             }
 
             if (result == null)
-                return new PinValue(null, new PinQuality(OpcQualityBits.OPC_QUALITY_UNCERTAIN), end);
+                return new PinValue(null, new PinQuality(OpcQualityBits.Uncertain), end);
             resultQuality = GetPinQuality(resultQuality, settings);
             if (settings.ConvertBadValuesToNull && (resultQuality.IsBad || resultQuality.IsUncertain))
                 return new PinValue(null, resultQuality, end);
@@ -497,7 +497,7 @@ namespace SelbeLia.Archive.Aggregates
             DateTime endCopy = end;
 
             if (values.Count == 0)
-                return new PinValue(null, new PinQuality(OpcQualityBits.OPC_QUALITY_UNCERTAIN), endCopy);
+                return new PinValue(null, new PinQuality(OpcQualityBits.Uncertain), endCopy);
 
             int index  = values.FindIndex(value => GetSetting(settings, value).IgnoreValues == IgnoreValues.No && value.Time >= startCopy && value.Time <= endCopy);
 
@@ -505,7 +505,7 @@ namespace SelbeLia.Archive.Aggregates
                 index = 0;
 
             if (index == -1)
-                return new PinValue(null, new PinQuality(OpcQualityBits.OPC_QUALITY_UNCERTAIN), endCopy);
+                return new PinValue(null, new PinQuality(OpcQualityBits.Uncertain), endCopy);
 
             PinQuality quality = values[0].Time >= start ? 
                 GetPinQuality(values[0].Quality, settings) :
@@ -521,7 +521,7 @@ namespace SelbeLia.Archive.Aggregates
             DateTime endCopy = end;
 
             if (values.Count == 0)
-                return new PinValue(null, new PinQuality(OpcQualityBits.OPC_QUALITY_UNCERTAIN), endCopy);
+                return new PinValue(null, new PinQuality(OpcQualityBits.Uncertain), endCopy);
 
             int index = values.FindLastIndex(value => GetSetting(settings, value).IgnoreValues == IgnoreValues.No && value.Time >= startCopy && value.Time <= endCopy);
 
@@ -529,7 +529,7 @@ namespace SelbeLia.Archive.Aggregates
                 index = 0;
 
             if (index == -1)
-                return new PinValue(null, new PinQuality(OpcQualityBits.OPC_QUALITY_UNCERTAIN), endCopy);
+                return new PinValue(null, new PinQuality(OpcQualityBits.Uncertain), endCopy);
 
             PinQuality quality = values[values.Count - 1].Time <= endCopy ?
                 GetPinQuality(values[values.Count - 1].Quality, settings) :
@@ -541,7 +541,7 @@ namespace SelbeLia.Archive.Aggregates
 
         private PinQuality GetPinQuality(PinQuality quality, ProcessingSettings settings)
         {
-            PinQuality result = new PinQuality(OpcQualityBits.OPC_QUALITY_GOOD);
+            PinQuality result = new PinQuality(OpcQualityBits.Good);
             if (quality.IsGood)
                 return result;
 
@@ -552,11 +552,11 @@ namespace SelbeLia.Archive.Aggregates
             if (setting.ResultQuality == ResultQualityType.Inheritance)
                 result = quality;
             if (setting.ResultQuality == ResultQualityType.Bad)
-                result = new PinQuality(OpcQualityBits.OPC_QUALITY_BAD);
+                result = new PinQuality(OpcQualityBits.Bad);
             if (setting.ResultQuality == ResultQualityType.Uncertain)
-                result = new PinQuality(OpcQualityBits.OPC_QUALITY_UNCERTAIN);
+                result = new PinQuality(OpcQualityBits.Uncertain);
             if (setting.ResultQuality == ResultQualityType.Good)
-                result = new PinQuality(OpcQualityBits.OPC_QUALITY_GOOD);
+                result = new PinQuality(OpcQualityBits.Good);
 
             return result;
         }
@@ -592,7 +592,7 @@ namespace SelbeLia.Archive.Aggregates
                 }
             }
 
-            PinQuality result = new PinQuality(OpcQualityBits.OPC_QUALITY_GOOD);
+            PinQuality result = new PinQuality(OpcQualityBits.Good);
             if (hasLastSession)
                 result = GetPinQuality(lastSessionValue.Quality, settings);
 
@@ -600,7 +600,7 @@ namespace SelbeLia.Archive.Aggregates
             {
                 var q = GetPinQuality(uncertainValue.Quality, settings);
                 if (q.IsBad)
-                    result = new PinQuality(OpcQualityBits.OPC_QUALITY_BAD);
+                    result = new PinQuality(OpcQualityBits.Bad);
                 if (result.IsGood && q.IsUncertain)
                     result = q;
             }
@@ -608,9 +608,9 @@ namespace SelbeLia.Archive.Aggregates
             {
                 var q = GetPinQuality(badValue.Quality, settings);
                 if (q.IsBad)
-                    result = new PinQuality(OpcQualityBits.OPC_QUALITY_BAD);
+                    result = new PinQuality(OpcQualityBits.Bad);
                 if (result.IsGood && q.IsUncertain)
-                    result = new PinQuality(OpcQualityBits.OPC_QUALITY_UNCERTAIN);
+                    result = new PinQuality(OpcQualityBits.Uncertain);
             }
             return result;
         }

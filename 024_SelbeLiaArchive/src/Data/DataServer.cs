@@ -5,10 +5,7 @@ using System.Collections.ObjectModel;
 using System.Reflection;
 using System.ComponentModel.Design;
 using System.Runtime.CompilerServices;
-using AlvaVio.Library.Service;
 using AlvaVio.Library.Types;
-using AlvaVio.Library.Security;
-using AlvaVio.SelbeLia.Sys.Diagnostics;
 using DateTime = System.DateTime;
 using SelbeLia.Common;
 using SelbeLia.Hlp;
@@ -21,11 +18,8 @@ using SelbeLia.Archive.Data.Persistence;
 using SelbeLia.Config;
 using SelbeLia.Cycles;
 using SelbeLia.RT;
-using SelbeLia.Platforms;
 using SelbeLia.Standalone;
 using SelbeLia.Common.Logging;
-using SelbeLia.Common.Configs;
-using SelbeLia.Common.Collections;
 using SelbeLia.RT.ObjectCall;
 using SelbeLiaLib;
 
@@ -65,6 +59,9 @@ namespace SelbeLia.Archive.Data
 		{
 			this._projectName = projectName;
 			this._rtMode = rtMode;
+			// Проект с этим именем - текущий проект программы
+			if (SelbeLiaHlp.HasInstance && SelbeLiaHlp.Instance.HasCurrentProject && SelbeLiaHlp.Instance.CurrentProject.DisplayName == projectName)
+				_project = SelbeLiaHlp.Instance.CurrentProject;
 			Reset();
 		}
 
@@ -730,9 +727,9 @@ namespace SelbeLia.Archive.Data
 			// Archive server or client builds and design mode take connectors from the whole
 			// system tree; otherwise only those under the RT system host are used.
 			if (ProgramFeatures.UseArchiveServerOrClient || _project.DesignMode)
-				listDBConectors = _project.SystemTreeRootItem.FilterChilds(treeObject => treeObject.ObjectType == EObjectType.otDBConnector, TreeItemMask.DB_CONNECTOR_MASK, false);
+				listDBConectors = _project.SystemTreeRootItem.FilterChilds(treeObject => treeObject.ObjectType == EObjectType.otDBConnector, TreeItemMask.TreeItem, false);
 			else
-				listDBConectors = _project.RTSystemHost.FilterChilds(treeObject => treeObject.ObjectType == EObjectType.otDBConnector, TreeItemMask.DB_CONNECTOR_MASK, false);
+				listDBConectors = _project.RTSystemHost.FilterChilds(treeObject => treeObject.ObjectType == EObjectType.otDBConnector, TreeItemMask.TreeItem, false);
 			foreach (DBConnectorHlp connector in listDBConectors)
 			{
 				if (!connector.Settings.UseForArchiving)
@@ -978,8 +975,8 @@ namespace SelbeLia.Archive.Data
 			{
 				ClearArchiveContentForObject(itemItem);
 				if (includeChildObjects)
-					itemItem.NavigateChilds(treeObject => { ClearArchiveContentForObject((ITreeItemHlp)treeObject); return true; }, TreeItemMasks.PIN_MASK | TreeItemMasks.OBJECT_MASK,
-						NavigateItemsFlags.CheckObjectIsValid);
+					itemItem.NavigateChilds(treeObject => { ClearArchiveContentForObject((ITreeItemHlp)treeObject); return true; }, TreeItemMask.Object,
+						0);
 			}
 			else
 			{
@@ -987,8 +984,8 @@ namespace SelbeLia.Archive.Data
 				if (itemItem == null)
 					ClearArchiveContentForPin((ITreePinHlp)item);
 				if (itemItem != null)
-					itemItem.NavigateChilds(treeObject => { ClearArchiveContentForPin((ITreePinHlp)treeObject); return true; }, TreeItemMasks.PIN_SYSMASK | TreeItemMasks.SYSTEM_MASK,
-						NavigateItemsFlags.CheckObjectIsValid);
+					itemItem.NavigateChilds(treeObject => { ClearArchiveContentForPin((ITreePinHlp)treeObject); return true; }, TreeItemMask.Pin,
+						0);
 			}
 		}
 
@@ -1016,6 +1013,16 @@ namespace SelbeLia.Archive.Data
 				return;
 
 			provider.ClearArchiveContentForItem(pin);
+		}
+
+		/// <summary>
+		/// Очистить архив псевдонима в провайдере, который его хранит
+		/// </summary>
+		public void ClearArchiveContentForItem(IArchiveItemHandle handle)
+		{
+			PinCache cache = _memoryCache[handle];
+			if (cache != null && cache.Provider != null)
+				cache.Provider.ClearArchiveContentForItem(handle);
 		}
 
 		/// <summary>

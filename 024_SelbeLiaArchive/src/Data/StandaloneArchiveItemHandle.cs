@@ -45,6 +45,11 @@ namespace SelbeLia.Archive.Data
             get { return _itemID.ToString(); }
         }
 
+        public string FullId
+        {
+            get { return UniqueID; }
+        }
+
         public Type ValueType
         {
             get { return _valueType; }

@@ -4,6 +4,7 @@ using AlvaVio.Library;
 using SelbeLia.Archive.Common;
 using SelbeLia.Archive.Common.ObjectManager;
 using SelbeLia.Archive.Events.Cleaning;
+using SelbeLia.Archive.Events.Reading;
 using SelbeLia.Archive.Events.Firebird;
 using SelbeLia.Archive.Events.MSSQL;
 using SelbeLia.Archive.Events.Oracle;
@@ -162,7 +163,7 @@ namespace SelbeLia.Archive.Events
             get { return _connector.Name; }
         }
 
-        DBConnectorHlp _connector;
+        protected DBConnectorHlp _connector;
 
         public DBConnectorHlp Connector
         {
@@ -244,6 +245,8 @@ namespace SelbeLia.Archive.Events
         }
 
         public abstract CleanerBase CreateCleaner();
+
+        public abstract OneSourceEnumeratorBase CreateOneSourceEnumerator(EventFilterData filter, bool inverse, ITreeItemHlp currentItem);
 
         public virtual ProviderSettings CreateDefaultSettings()
         {
@@ -353,7 +356,7 @@ namespace SelbeLia.Archive.Events
         /// </summary>
         public void WaitWhileInitialized()
         {
-            if (!Utils.WaitForCondition(() => _tracking.AlarmManagerInited || _lastInitException != null, TimeSpan.FromMinutes(5)))
+            if (!AlvaVio.Library.Utils.WaitForCondition(() => _tracking.AlarmManagerInited || _lastInitException != null, TimeSpan.FromMinutes(5)))
                 TimedTrace.WriteTimed("!!!Ошибка инициализации " + _connector.Name);
         }
         #endregion

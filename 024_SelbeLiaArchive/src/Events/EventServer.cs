@@ -98,14 +98,14 @@ namespace SelbeLia.Archive.Events
                     return _project.SystemTreeRootItem.FilterChilds(treeObject =>
                         treeObject.ObjectType == EObjectType.otDBConnector &&
                         ((DBConnectorHlp)treeObject).Settings.UseForEventArchiving,
-                        TreeItemMask.Active | TreeItemMask.Local, false);
+                        TreeItemMask.TreeItem, false);
                 }
                 else
                 {
                     return _project.RTSystemHost.FilterChilds(treeObject =>
                         treeObject.ObjectType == EObjectType.otDBConnector && 
                         ((DBConnectorHlp)treeObject).Settings.UseForEventArchiving,
-                        TreeItemMask.Active | TreeItemMask.Local, false);
+                        TreeItemMask.TreeItem, false);
                 }
             }
         }

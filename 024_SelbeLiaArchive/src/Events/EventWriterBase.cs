@@ -140,6 +140,23 @@ namespace SelbeLia.Archive.Events
             }
         }
         
+        /// <summary>
+        /// Ставит квитирование сообщений в очередь записи: запись без источника и объекта, но с
+        /// временем квитирования.
+        /// </summary>
+        public void AckEvents(EventID[] eventIDs, string comment)
+        {
+            DateTime ackTime = DateTime.UtcNow;
+            foreach (EventID eventID in eventIDs)
+            {
+                EventData ack = EventData.From(eventID);
+                ack.Comment = comment;
+                ack.AckTime = ackTime;
+                AppendInternal(ack, true);
+                _statistic.AddAckCounter.Tick();
+            }
+        }
+
         //----------------------------------------------------------------------
         public RTCycle CreateCycle()
         {
@@ -234,7 +251,7 @@ namespace SelbeLia.Archive.Events
                     _onWritingError.SetNewValue(true);
                     if (_onWritingError.LeadingEdge)
                     {
-                        _provider.AlarmManager.OnSystemCondition(ESysConditions.CON_CHANGE_STATE_FAULT, _provider.ConnectorID, string.Format("({0}) Архивирование сообщений - запись изменений в базу: {1}", _provider.ConnectorName, e.Message), EventStatus.EVENT_STATUS_OPENED);
+                        _provider.AlarmManager.OnSystemCondition(ESysConditions.scDBConnectorEventError, _provider.ConnectorID, string.Format("({0}) Архивирование сообщений - запись изменений в базу: {1}", _provider.ConnectorName, e.Message), EventStatus.SimpleEvent);
                         TimedTrace.WriteException(false, e);
                     }
 

@@ -121,7 +121,7 @@ namespace SelbeLia.Archive.Events
                 if (_onTrackingError.LeadingEdge)
                 {
                     RTCycle.Period = CyclePeriodDisconnected;
-                    _provider.AlarmManager.OnSystemCondition(ESysConditions.CON_CHANGE_STATE_FAULT, _provider.ConnectorID, string.Format("({0}) Архивирование сообщений - отслеживание изменений: {1}", _provider.ConnectorName, exc.Message), EventStatus.EVENT_STATUS_OPENED);
+                    _provider.AlarmManager.OnSystemCondition(ESysConditions.scDBConnectorEventError, _provider.ConnectorID, string.Format("({0}) Архивирование сообщений - отслеживание изменений: {1}", _provider.ConnectorName, exc.Message), EventStatus.SimpleEvent);
                 }
             }
             return true;
@@ -183,7 +183,7 @@ namespace SelbeLia.Archive.Events
                             return input.ToCom();
                         }
                         ).ToArray(),
-                        EAddEventsInternalFlags.EAEIF_FIRE_CHANGE);
+                        EAddEventsInternalFlags.FireEvents);
         }
 
         private void InitAlarmManager(List<EventData> events)
@@ -194,7 +194,7 @@ namespace SelbeLia.Archive.Events
                             return input.ToCom();
                         }
                         ).ToArray(),
-                        EAddEventsInternalFlags.EAEIF_NONE);
+                        0);
         }
 
         public override string ToString()

@@ -84,7 +84,7 @@ namespace SelbeLia.Common
                 TcpServerChannel channel = new TcpSmartServerChannel(properties, provider);
                 if (tcpChannelSecure)
                 {
-                    channel.IsSecured = true;
+                    SetSecured(channel);
                 }
 
                 ChannelServices.RegisterChannel(channel, false);
@@ -252,12 +252,29 @@ namespace SelbeLia.Common
             IDictionary properties = new Hashtable();
             properties["connectionTimeout"] = newTimeout;
             properties["timeout"] = newTimeout;
-            var channel = new TcpSmartClientChannel(properties, provider) { IsSecured = secure };
+            var channel = new TcpSmartClientChannel(properties, provider);
+            if (secure)
+                SetSecured(channel);
             ChannelServices.RegisterChannel(channel, false);
 
             _clientChannel = channel;
             _clientTimeout = newTimeout;
             _clientSecure = secure;
+        }
+
+        /// <summary>
+        /// A new channel is not secured until this is called. Mono's remoting has no IsSecured, and
+        /// Mono fails a whole method that names a member it lacks, so the setters stand apart from
+        /// Register and UpdateClientChannel.
+        /// </summary>
+        private static void SetSecured(TcpServerChannel channel)
+        {
+            channel.IsSecured = true;
+        }
+
+        private static void SetSecured(TcpClientChannel channel)
+        {
+            channel.IsSecured = true;
         }
 
         private static void RegisterWatchers(IEnumerable<string> serverIPs, bool bindToDns, int tcpChannelPort, bool tcpChannelSecure, bool bindPort)

@@ -553,4 +553,12 @@ namespace SelbeLia.Common
         }
     #endregion
     }
+
+    /// <summary>
+    /// Идентификаторы свойств категории CatID.Settings (номер не задан в дереве: взят первый свободный).
+    /// </summary>
+    public static class SettingsID
+    {
+        public const int AS_DBBlocks = 0;
+    }
 }

@@ -113,6 +113,31 @@ namespace SelbeLia.Interfaces
         /// Equals 1 | 2 | 8 | 16 | 256 = 283.
         /// </summary>
         rvfSyncFromMaster = rvfNotSource | rvfNotCheckEnable | rvfOverwriteNull | rvfNotArchiving | rvfNotFireEvents,
+        Archive = 4096,
+        ArchiveAndDeadband = 8192,
+        readedFromArchive = 16384,
+        readedByFollower = 32768,
+        writeRelatedValues = 65536,
+        writeArchiveEmptyValue = 131072,
+        checkEps = 262144,
+        rvf_waseventarchive = 524288,
+    }
+
+    /// <summary>
+    /// Свойства сервера (CatID.Server).
+    /// </summary>
+    public enum ServerOptionsTypes
+    {
+        AvailableExtendedIO = 0,
+    }
+
+    /// <summary>
+    /// Свойства внешнего адреса Modbus (CatID.ExtAddress).
+    /// </summary>
+    public enum ExtInfoOptionsTypes
+    {
+        ModbusValueType = 0,
+        ModbusDisableWrite = 1,
     }
 
     [Flags]

@@ -325,6 +325,7 @@ namespace SelbeLia.RT
             _project = IProjectHlp.FromIProject((IProject) project);
             _instance = this;
             AddService(this);
+            AddService(typeof(IStatisticService), new StatisticService(this));
             TimedTrace.ResetSources();
             _rtCycles = new RTCycles();
             ChannelManager.Instance.OnStartRuntime();

@@ -29,6 +29,9 @@ namespace SelbeLiaLib
 		ctUsedInAction = 128,
 		[MyDisplayName("Расписание")]
 		ctUsedInShedule = 256,
+		InFromPins = 512,
+		InFromExternalPins = 1024,
+		InData = 2048,
 		[MyDisplayName("Все")]
 		All = 0xFFFF
 	}
@@ -45,7 +48,8 @@ namespace SelbeLiaLib
   {
     Scan,
     Constant,
-    Imitation
+    Imitation,
+    ScanCanWrite
   }
 
   /// <summary>
@@ -73,6 +77,8 @@ namespace SelbeLiaLib
     ObjectOrFuncBlock = (Object | FuncBlock),
     TreeItem = (Object | Group | FuncBlock | RootObject | PinGroup | PoutGroup),
     Variable = (Pin | Pout | Event | Parser),
+    Archives = (1 << 12),
+    VisibleObjects = (1 << 13),
     /// <summary>
     /// Covers the low 16 bits, which holds every TreeItemType value up to 11.
     /// </summary>

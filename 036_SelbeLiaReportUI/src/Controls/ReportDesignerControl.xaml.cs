@@ -8,6 +8,7 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Item.DragDrop;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Library;
+using AlvaVio.Library.Property;
 using SelbeLia.Report.Common;
 using SelbeLia.Report.Common.Columns;
 using SelbeLia.Report.Common.Databases;
@@ -19,6 +20,8 @@ using Stimulsoft.Report;
 using Stimulsoft.Report.Dictionary;
 using Stimulsoft.Report.Design;
 using Stimulsoft.Report.WpfDesign;
+using DragDropEffects = System.Windows.DragDropEffects;
+using DragEventArgs = System.Windows.DragEventArgs;
 
 namespace SelbeLia.Report.UI.Controls
 {
@@ -339,7 +342,7 @@ namespace SelbeLia.Report.UI.Controls
 		{
 			e.Handled = true;
 
-			var treeViewItem = (e.OriginalSource as UIElement).FindVisualParent<TreeViewItem>();
+			var treeViewItem = (e.OriginalSource as UIElement).FindAncestor<TreeViewItem>();
 			if (treeViewItem != null)
 			{
 				treeViewItem.IsSelected = true;
@@ -392,7 +395,7 @@ namespace SelbeLia.Report.UI.Controls
 				return;
 			}
 
-			var treeViewItem = (e.OriginalSource as UIElement).FindVisualParent<TreeViewItem>();
+			var treeViewItem = (e.OriginalSource as UIElement).FindAncestor<TreeViewItem>();
 			if (treeViewItem != null)
 			{
 				var tag = treeViewItem.Tag;

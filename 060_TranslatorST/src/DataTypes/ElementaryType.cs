@@ -420,6 +420,14 @@ namespace TranslatorST.DataTypes
             Common = common;
         }
 
+        /// <summary>
+        /// A type derived from parent under its own name, with the parent's default value.
+        /// </summary>
+        public ElementaryType(string name, ElementaryType parent, ElementaryType common)
+            : this(name, parent, common, parent?.DefaultValue?.Obj)
+        {
+        }
+
         public ElementaryType(string name, ElementaryType parent, ElementaryType common, object defaultValue,
             long? minValue, long? maxValue)
             : this(name, parent, common, defaultValue)

@@ -83,6 +83,11 @@ namespace TranslatorST.Metadata
         {
         }
 
+        public UID(int taskNumber, long itemID)
+            : this(taskNumber, itemID, null)
+        {
+        }
+
         public UID(int taskNumber, long itemID, string path, string uidType = null, IType dataType = null)
         {
             _taskNumber = taskNumber;

@@ -177,7 +177,7 @@ namespace Controllers.ControllerTypes.Fb
             {
                 // The chosen node is dropped if it belongs to another computer than the station
                 // holding this block.
-                if (_controller != null && _controller.Computer != null && CompTreeItem.ObjectType == EObjectType.otStation && _controller.Computer.ID != CompTreeItem.ID)
+                if (_controller != null && _controller.Computer != null && CompTreeItem.ObjectType == EObjectType.otComputer && _controller.Computer.ID != CompTreeItem.ID)
                 {
                     _controller = null;
                 }
@@ -200,12 +200,12 @@ namespace Controllers.ControllerTypes.Fb
                 // Lists every PLC object found below the block's computer.
                 CompTreeItem.NavigateChilds(delegate(ITreeObjectHlp treeObject)
                     {
-                        if (treeObject.ObjectType == EObjectType.otPLC)
+                        if (treeObject.ObjectType == EObjectType.otController)
                         {
                             result.Add(new ControllerInfo(treeObject));
                         }
                         return true;
-                    }, TreeItemMask.MaskAll, false);
+                    }, TreeItemMask.All, false);
 
                 return result;
             }
@@ -387,7 +387,7 @@ namespace Controllers.ControllerTypes.Fb
 
         private void UpdateState(int baseIndex, ControllerDriver driver, int index)
         {
-            ControllerDriverState driverState = driver.State;
+            ControllerState driverState = driver.State;
             SetPinValue(baseIndex + PoutStateFlags, (uint)driverState.StateFlags);
 
             var driverTCP = driver as UDPControllerDriver;

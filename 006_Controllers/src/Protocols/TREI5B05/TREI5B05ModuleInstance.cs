@@ -48,7 +48,7 @@ namespace Controllers.Protocols.TREI5B05
 		{
             // Pin type is changed, and the pin space change fired, only when the selected value
             // type maps to a different CLR type.
-            var valueType = GetPropertyValue<TREI5B05ValueType>(CPMPropID.ValueType, def.ID);
+            var valueType = GetPropertyValue<TREI5B05ValueType>(TREI5B05ModuleConfig.PinPropertyParamValueType, def.ID);
             var valueMSType = TREI5B05ValueTypeConvertor.ToType(valueType);
             if (def.ValueType != valueMSType)
 		    {
@@ -125,11 +125,11 @@ namespace Controllers.Protocols.TREI5B05
 
             // "Index" must parse as an integer, otherwise FormatException is thrown after the pin
             // was already added.
-            SetPropertyValue(CPMPropID.IOGroupIndex, pinDef.ID, int.Parse(element["Index"]));
+            SetPropertyValue(TREI5B05ModuleConfig.PinPropertyParamAddress, pinDef.ID, int.Parse(element["Index"]));
             Type valueType = element.ValueType;
             // FromType accepts only bool, int, float and long. Any other type, such as short from
             // a 2-byte Int32, throws ArgumentException here.
-            SetPropertyValue(CPMPropID.ValueType, pinDef.ID, TREI5B05ValueTypeConvertor.FromType(valueType));
+            SetPropertyValue(TREI5B05ModuleConfig.PinPropertyParamValueType, pinDef.ID, TREI5B05ValueTypeConvertor.FromType(valueType));
 
             pinDef.ValueType = valueType;
         }

@@ -149,7 +149,7 @@ namespace Controllers.RT.Archive
 					// A failure on one pin marks only that pin with Device quality; the other
 					// items are still processed.
 					TimedTrace.WriteException(false, exception);
-					pin.SetQuality(OpcQualityBits.Device);
+					pin.SetQuality(OpcQualityBits.DeviceFailure);
 				}
 			}
 		}

@@ -93,7 +93,7 @@ namespace Controllers.RT.Commands
                             {
                                 rtPinHlp.ObjectValue = nativeValue.Value;
                             }
-                            rtPinHlp.Quality = (PinQuality)nativeValue.Quality;
+                            rtPinHlp.Quality = (PinQuality)(uint)nativeValue.Quality;
                             rtPinHlp.TimeStamp = DateTime.UtcNow;
                             rtPinHlp.RTBlocked = (nativeValue.Flags & ValueFlags.ValueBlocked) != 0;
                             rtPinHlp.FireValueChanged();

@@ -98,7 +98,7 @@ namespace Controllers.RT.Commands
                         }
                         if (pin.Type == PinType.InParam)
                         {
-                            pin.SetNativeValue(newValue, _driver.Instance.DoArchiving ? ReceiveValueFlags.DoArchive : 0, _driver);
+                            pin.SetNativeValue(newValue, _driver.Instance.DoArchiving ? ReceiveValueFlags.Archive : 0, _driver);
                             pin.RTBlocked = ((newValue.Flags & ValueFlags.ValueBlocked) != 0);
                         }
 

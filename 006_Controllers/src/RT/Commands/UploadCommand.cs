@@ -118,7 +118,7 @@ namespace Controllers.RT.Commands
         protected override bool OnError(string message)
         {
             var s = String.Format("Ошибка выгрузки {0} узла: {1}", LoadingItem, message);
-            _driver.SetEventState(ESysConditions.UserCommandFailed, s);
+            _driver.SetEventState(ESysConditions.UserCommandFailed, s, EventStatus.SimpleEvent);
 
             if (_commandLogger.CachedEnabled)
                 _commandLogger.Trace("UploadCommand.OnError", s);

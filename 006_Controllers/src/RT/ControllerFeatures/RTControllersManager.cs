@@ -19,7 +19,7 @@ namespace Controllers.RT.ControllerFeatures
         public RTControllersManager(IProjectHlp project)
         {
             _PLCCountLimit=
-            ProgramFeatures.GetFeatureParameter(EFeatureParameter.MaxControllersCount);
+            ProgramFeatures.GetFeatureParameter(EFeatureParameter.fpPLCCountLimit);
         }
 
         public bool RegisterNewController(ref string error)

@@ -84,7 +84,7 @@ namespace Controllers.RT.Debuging
         {
             try
             {
-                SetStateFlag(GetTreeObject(fbNumber), EStateFlags.Breakpoint, value);
+                SetStateFlag(GetTreeObject(fbNumber), EStateFlags.sfBreakpoint, value);
             }
             catch (Exception ex)
             {
@@ -97,7 +97,7 @@ namespace Controllers.RT.Debuging
         {
             try
             {
-                SetStateFlag(GetTreeObject(fbNumber), EStateFlags.DbgCurrent, value);
+                SetStateFlag(GetTreeObject(fbNumber), EStateFlags.sfCurrent, value);
             }
             catch (Exception ex)
             {

@@ -184,10 +184,11 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
 		{
 			if (_disposed)
 				return;
-			_disposed = true;
 			Unregister();
+			// сервисы освобождаются, пока экземпляр еще доступен: их Dispose может обращаться к другим сервисам
 			if (_services != null)
 				_services.Dispose();
+			_disposed = true;
 		}
 	}
 }

@@ -47,6 +47,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
         TypeChanged,
         BeforeMoveToLibrary,
         AfterMoveToLibrary,
+        ExecuteAction,
     }
 
     /// <summary>
@@ -71,6 +72,10 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
         CopyChild,
         Inherit,
         TypeChanged,
+        /// <summary>
+        /// The item's links were rebuilt, as after a library refresh.
+        /// </summary>
+        RestoreLinks,
     }
 
     public enum NotifyProjectAction
@@ -94,7 +99,8 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
         ControllerStarted,
         ControllerStopped,
         BeforeCreateConfig,
-        ConfigCreated
+        ConfigCreated,
+        WorkspaceItemChanged
     }
 
     public delegate void NotifyItemChangedEventHandler(ItemInstance sender, NotifyItemChangedEventEventArgs e);

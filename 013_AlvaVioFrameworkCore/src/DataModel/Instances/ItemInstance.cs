@@ -677,6 +677,14 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
 				ProjectInstance.OnItemPropertyChanged(property, oldValue);
 		}
 
+		/// <summary>
+		/// The same raw write with the next value version, recorded and announced to the project.
+		/// </summary>
+		public void SetPropertyInternal(PropertyType propertyType, object value, bool isRecordedAction = true, ItemInstance recordedActionContext = null)
+		{
+			SetPropertyInternal(propertyType, value, -1, true, isRecordedAction, recordedActionContext);
+		}
+
 		public void SetProperty(string propertyTypeName, object value)
 		{
 			var attachedService = GetService<ItemPropertiesSetService>();
@@ -2054,6 +2062,14 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
 		{
 			if (!LockUpdateChilds)
 				InvokeItemChanged(new NotifyLoadItemChangedEventEventArgs(this, reason) { ContextItem = contextItem });
+		}
+
+		/// <summary>
+		/// Notifies that every property may have changed.
+		/// </summary>
+		public void OnPropertyChanged()
+		{
+			OnPropertyChanged(null, null, null);
 		}
 
 		public void OnPropertyChanged(PropertyType propType, object oldValue, object newValue, bool isRecordedAction = false, ItemInstance recordedActionContext = null, ItemInstance originalItem = null, ISet<ItemInstance> recordedActionContextItems = null)

@@ -64,6 +64,19 @@ namespace AlvaVio.Framework.Core.DataModel.Types
 		}
 
 		/// <summary>
+		/// Ближайший общий базовый тип двух типов (каждый тип считается базовым для себя), или null
+		/// </summary>
+		public static TypeBase GetCommonParent(TypeBase type1, TypeBase type2)
+		{
+			if (type1 == null || type2 == null)
+				return null;
+			for (var current = type1; current != null; current = current.BaseType)
+				if (type2.Is(current))
+					return current;
+			return null;
+		}
+
+		/// <summary>
 		/// Является ли тип типом с именем typeName или его наследником
 		/// </summary>
 		public bool Is(string typeName)

@@ -20,6 +20,12 @@ namespace AlvaVio.Framework.Core.Services.Store
 
         [XmlAttribute]
         public DateTime ProjectChange;
+
+        /// <summary>
+        /// Типы проектов через запятую, вместо которых можно подключить этот проект
+        /// </summary>
+        [XmlAttribute]
+        public string CompatibleProjectTypes;
     }
 
     /// <summary>
@@ -29,6 +35,10 @@ namespace AlvaVio.Framework.Core.Services.Store
     {
         private StoreInstance _storeInstance;
         private PersistProjectInfo _info;
+
+        public ProjectInfo()
+        {
+        }
 
         public ProjectInfo(string projectName, string projectLocation)
         {
@@ -48,6 +58,14 @@ namespace AlvaVio.Framework.Core.Services.Store
             _info = new PersistProjectInfo { TypeName = projectType != null ? projectType.TypeName : null };
         }
 
+        /// <summary>
+        /// Проект по строке вида &lt;каталог&gt;\&lt;имя&gt; или просто &lt;имя&gt; (обратное ToString)
+        /// </summary>
+        public static ProjectInfo Parse(string fullPath)
+        {
+            return new ProjectInfo(Path.GetFileName(fullPath), Path.GetDirectoryName(fullPath));
+        }
+
         public string ProjectName { get; set; }
 
         /// <summary>
@@ -65,6 +83,7 @@ namespace AlvaVio.Framework.Core.Services.Store
         public string StoreTypeName
         {
             get { return StoreType != null ? StoreType.TypeName : null; }
+            set { StoreType = value != null ? (StoreType)TypesManager.Instance.TryGetType(TypeKind.Store, value) : null; }
         }
 
         /// <summary>
@@ -91,6 +110,7 @@ namespace AlvaVio.Framework.Core.Services.Store
         public string TypeName
         {
             get { return Info.TypeName; }
+            set { Info.TypeName = value; }
         }
 
         public ProjectType ProjectType
@@ -103,14 +123,53 @@ namespace AlvaVio.Framework.Core.Services.Store
             get { return ProjectType != null ? ProjectType.DisplayName : TypeName; }
         }
 
+        public string CompatibleProjectTypes
+        {
+            get { return Info.CompatibleProjectTypes; }
+        }
+
+        /// <summary>
+        /// Права доступа к проекту, с которыми он найден (ScanExistingProjects)
+        /// </summary>
+        public DataAccessRights AccessRights { get; set; }
+
         public string ProjectConfiguration
         {
             get { return Info.ProjectConfiguration; }
+            set { Info.ProjectConfiguration = value; }
         }
 
         public DateTime ProjectChange
         {
             get { return Info.ProjectChange; }
+        }
+
+        /// <summary>
+        /// Имя проекта для заголовков окон (без открытия проекта - его имя в хранилище)
+        /// </summary>
+        public string LocalizedProjectName
+        {
+            get { return ProjectName; }
+        }
+
+        /// <summary>
+        /// Забывает экземпляр хранилища и прочитанные из него сведения (не закрывая хранилище: им может
+        /// пользоваться открытый проект); при следующем обращении они создаются заново
+        /// </summary>
+        public void ResetCache()
+        {
+            _storeInstance = null;
+            _info = null;
+        }
+
+        /// <summary>
+        /// Перечитывает сведения о проекте из хранилища новым экземпляром хранилища
+        /// </summary>
+        public void Fill()
+        {
+            ResetCache();
+            if (StoreInstance != null)
+                _info = StoreInstance.StoreService.CreateProjectInfo();
         }
 
         public override string ToString()

@@ -37,6 +37,25 @@ namespace AlvaVio.Framework.Core.Services.Store
             get { return Path.GetFileName(Location); }
         }
 
+        /// <summary>
+        /// Каталог пользовательских библиотек проекта (пусто - библиотеки рядом с проектом)
+        /// </summary>
+        public string CustomLibrariesPath { get; set; }
+
+        /// <summary>
+        /// Тип проекта: у открытого - его тип, иначе записанный в хранилище
+        /// </summary>
+        public ProjectType ProjectType
+        {
+            get
+            {
+                if (ProjectInstance != null)
+                    return ProjectInstance.ProjectType;
+                var typeName = CreateProjectInfo().TypeName;
+                return typeName != null ? (ProjectType)TypesManager.Instance.TryGetType(TypeKind.Project, typeName) : null;
+            }
+        }
+
         public void SetLocationByProjectName(string locationBase, string projectName)
         {
             Location = Path.Combine(locationBase, projectName);
@@ -267,6 +286,17 @@ namespace AlvaVio.Framework.Core.Services.Store
             return result;
         }
 
+        /// <summary>
+        /// Проекты этого хранилища в каталоге locationBase с заданными правами доступа к ним
+        /// </summary>
+        public IEnumerable<ProjectInfo> ScanExistingProjects(string locationBase, DataAccessRights accessRights, int maxCount)
+        {
+            var result = ScanExistingProjects(locationBase, 1, maxCount).ToList();
+            foreach (var info in result)
+                info.AccessRights = accessRights;
+            return result;
+        }
+
         private void ScanDirectory(string directory, int depth, int maxCount, List<ProjectInfo> result)
         {
             if (depth <= 0 || !Directory.Exists(directory))
@@ -297,6 +327,25 @@ namespace AlvaVio.Framework.Core.Services.Store
 
         protected virtual void CreateProjectInfoCore(PersistProjectInfo info)
         {
+        }
+
+        /// <summary>
+        /// Время последнего изменения проекта в хранилище; null - неизвестно
+        /// </summary>
+        public virtual DateTime? GetLastModifyTime()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Снимает атрибут "только чтение" с файлов проекта (например, у копии проекта из защищенного каталога)
+        /// </summary>
+        public void ClearReadOnlyFlag()
+        {
+            if (!Directory.Exists(Location))
+                return;
+            foreach (var file in Directory.GetFiles(Location, "*", SearchOption.AllDirectories))
+                File.SetAttributes(file, File.GetAttributes(file) & ~FileAttributes.ReadOnly);
         }
 
         /// <summary>

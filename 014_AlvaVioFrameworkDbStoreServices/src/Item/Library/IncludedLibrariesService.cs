@@ -175,7 +175,7 @@ namespace AlvaVio.Framework.DbStore.Services.Item.Library
                                                {
                                                    CommandName      = "CopyToLibrary",
                                                    CommandParameter = item,
-                                                   CommandType      = CommandType.Action,
+                                                   CommandType      = CommandType.Single,
                                                    DisplayName      = item.DisplayName ?? item.ItemType.DisplayName
                                                });
                                 }

@@ -68,7 +68,7 @@ namespace AlvaVio.Framework.DbStore.Services.Item.Library
         void ItemInstance_ChildItemPropertyChanged(ItemInstance sender, NotifyItemPropertyChangedEventEventArgs e)
         {
             //При изминении свойства в рабочей копии
-            if (!e.IsRecordedActionInScope(ItemInstance) && e.Action == NotifyItemPropertyChangedAction.Changed)
+            if (!e.IsRecordedActionInScope(ItemInstance) && e.Action == NotifyItemPropertyChangedAction.SetProperty)
             {
                 // Non-serialised properties are never saved to the library, so changing them does
                 // not mark the library as changed.
@@ -100,10 +100,11 @@ namespace AlvaVio.Framework.DbStore.Services.Item.Library
         LibraryReferenceServiceConfig Config => (LibraryReferenceServiceConfig)this.ServiceConfig;
         void ItemInstance_ItemChanged(ItemInstance sender, NotifyItemChangedEventEventArgs e)
         {
-            if (e.Action == NotifyItemChangedAction.Loaded)
+            if (e.Action == NotifyItemChangedAction.Created)
             {
-                // During load the refresh does not throw when the library is missing, and
-                // _inRefresh keeps the refresh's own child changes from setting HasChanged.
+                // A newly included library is filled from its project at once; the refresh does not
+                // throw when the library is missing, and _inRefresh keeps the refresh's own child
+                // changes from setting HasChanged.
                 _inRefresh = true;
                 try
                 {
@@ -238,7 +239,7 @@ namespace AlvaVio.Framework.DbStore.Services.Item.Library
 
         private void ExecuteLongOperation(string name, Action<ILongOperation> codeBlock)
         {
-            using (var longOperation = ProjectInstance.GetService<IUIService>().CreateLongOperation(name))
+            using (var longOperation = ProjectInstance.GetService<IUIService>().CreateLongOperation(name, 1))
             {
                 if (codeBlock != null)
                     codeBlock(longOperation);
@@ -409,7 +410,7 @@ namespace AlvaVio.Framework.DbStore.Services.Item.Library
                                     librariesToSave.ForEach(lib =>
                                     {
                                         if (libraryLibraries.FindChildByRefName(lib.RefName) == null)
-                                            libraryLibraries.GetService<IIncludedLibrariesService>().InsertLibrary(lib.DisplayName);
+                                            libraryLibraries.GetService<IIncludedLibrariesService>().InsertLibrary(lib.DisplayName, null);
                                     });
                                 }
 
@@ -420,7 +421,7 @@ namespace AlvaVio.Framework.DbStore.Services.Item.Library
                                     dependencyLibrarys.Except(dependentLibrariesForUserShow).ToList().ForEach(lib =>
                                     {
                                         if (libraryLibraries.FindChildByRefName(lib.RefName) == null)
-                                            libraryLibraries.GetService<IIncludedLibrariesService>().InsertLibrary(lib.DisplayName);
+                                            libraryLibraries.GetService<IIncludedLibrariesService>().InsertLibrary(lib.DisplayName, null);
                                     });
                                 }
 
@@ -603,7 +604,7 @@ namespace AlvaVio.Framework.DbStore.Services.Item.Library
                                             originIdMap.TryGetValue(libOtherItem.Id, out projOtherItem))
                                         {
                                             var projTargets = projItem.TryGetLinksCollection(libLink.LinkType,
-                                                libLink.Source == libItem ? LinkDirection.FromSource : LinkDirection.ToSource);
+                                                libLink.Source == libItem ? LinkDirection.Forward : LinkDirection.Backward);
                                             if (projTargets == null || !projTargets.Contains(projOtherItem))
                                                 library.DeleteLink(libLink.LinkType, libLink.Source, libLink.Target);
                                         }
@@ -649,12 +650,12 @@ namespace AlvaVio.Framework.DbStore.Services.Item.Library
                                             continue;
 
                                         var dir = projLink.Source == projItem
-                                            ? LinkDirection.FromSource
-                                            : LinkDirection.ToSource;
+                                            ? LinkDirection.Forward
+                                            : LinkDirection.Backward;
                                         var libTargets = libItem.TryGetLinksCollection(projLink.LinkType, dir);
                                         if (libTargets == null || !libTargets.Contains(libOtherItem))
                                         {
-                                            if (dir == LinkDirection.FromSource)
+                                            if (dir == LinkDirection.Forward)
                                                 library.AddLink(projLink.LinkType, libItem, libOtherItem);
                                             else
                                                 library.AddLink(projLink.LinkType, libOtherItem, libItem);
@@ -1528,8 +1529,8 @@ namespace AlvaVio.Framework.DbStore.Services.Item.Library
                 foreach (var link in refLinks)
                 {
                     var dir = link.Source == refItem
-                        ? LinkDirection.FromSource
-                        : LinkDirection.ToSource;
+                        ? LinkDirection.Forward
+                        : LinkDirection.Backward;
 
                     var otherItem = link.GetOtherItem(refItem);
 
@@ -1556,11 +1557,11 @@ namespace AlvaVio.Framework.DbStore.Services.Item.Library
                                     {
                                         // The link is deleted only if it still exists, because a
                                         // previous step may already have removed it.
-                                        if (link.Source.GetLinksCollection(link.LinkType, LinkDirection.FromSource).Contains(link.Target))
+                                        if (link.Source.GetLinksCollection(link.LinkType, LinkDirection.Forward).Contains(link.Target))
                                         {
                                             ProjectInstance.DeleteLink(link.LinkType, link.Source,
-                                            link.Target,
-                                            recordedActionContext: recordedActionContext, contextItems: contextItems);
+                                            link.Target, true, true,
+                                            recordedActionContext, contextItems);
                                         }
                                     }
                                     else
@@ -1569,11 +1570,11 @@ namespace AlvaVio.Framework.DbStore.Services.Item.Library
                                             (link.LinkType, dir);
                                         //Удаляем ссылку, если указывает не на тот элемент, куда нужно
                                         if ((relTarg == null || !relTarg.Contains(origLetLinkTarget)) &&
-                                            link.Source.GetLinksCollection(link.LinkType, LinkDirection.FromSource).Contains(link.Target))
+                                            link.Source.GetLinksCollection(link.LinkType, LinkDirection.Forward).Contains(link.Target))
                                         {
                                             ProjectInstance.DeleteLink(link.LinkType, link.Source,
-                                            link.Target,
-                                            recordedActionContext: recordedActionContext, contextItems: contextItems);
+                                            link.Target, true, true,
+                                            recordedActionContext, contextItems);
                                         }
                                     }
                                 }
@@ -1609,8 +1610,8 @@ namespace AlvaVio.Framework.DbStore.Services.Item.Library
                                 // library item actually links to. A target inside a nested library
                                 // is found again under the included copy of that library.
                                 ProjectInstance.DeleteLink(link.LinkType, link.Source,
-                                    link.Target, recordedActionContext: recordedActionContext,
-                                    contextItems: contextItems);
+                                    link.Target, true, true, recordedActionContext,
+                                    contextItems);
 
 
                                 //Все отношения данного элемента переедут в тот элемент, с которым связанны разсматриваемый объект
@@ -1660,17 +1661,17 @@ namespace AlvaVio.Framework.DbStore.Services.Item.Library
                                     if (targ1 == null || !targ1.Contains(moveToItem))
                                     {
                                         //Привязываем на текущий элемент
-                                        if (dir == LinkDirection.FromSource)
+                                        if (dir == LinkDirection.Forward)
                                         {
                                             if (link.LinkType == CommonLinks.Own) refItem.ManagementService.LockSiblingIndexChanges();
                                             ProjectInstance.AddLink(link.LinkType, refItem,
-                                                moveToItem, recordedActionContext: recordedActionContext, contextItems: contextItems);
+                                                moveToItem, true, recordedActionContext: recordedActionContext, recordedActionContextItems: contextItems);
                                         }
                                         else
                                         {
                                             if (link.LinkType == CommonLinks.Own) moveToItem.ManagementService.LockSiblingIndexChanges();
                                             ProjectInstance.AddLink(link.LinkType, moveToItem,
-                                                refItem, recordedActionContext: recordedActionContext, contextItems: contextItems);
+                                                refItem, true, recordedActionContext: recordedActionContext, recordedActionContextItems: contextItems);
                                         }
                                     }
                                 }
@@ -1730,25 +1731,25 @@ namespace AlvaVio.Framework.DbStore.Services.Item.Library
                         }
 
                         var dir = link.Source == libRefItem
-                            ? LinkDirection.FromSource
-                            : LinkDirection.ToSource;
+                            ? LinkDirection.Forward
+                            : LinkDirection.Backward;
 
                         //Устанавливаем отношение на библиотеку, если его нет.
                         var targ = refItem.TryGetLinksCollection
                             (link.LinkType, dir);
                         if (targ == null || !targ.Contains(otherLibProjectItem))
                         {
-                            if (dir == LinkDirection.FromSource)
+                            if (dir == LinkDirection.Forward)
                             {
                                 if (link.LinkType == CommonLinks.Own) refItem.ManagementService.LockSiblingIndexChanges();
                                 ProjectInstance.AddLink(link.LinkType, refItem,
-                                    otherLibProjectItem, recordedActionContext: recordedActionContext, contextItems: contextItems);
+                                    otherLibProjectItem, true, recordedActionContext: recordedActionContext, recordedActionContextItems: contextItems);
                             }
                             else
                             {
                                 if (link.LinkType == CommonLinks.Own) otherLibProjectItem.ManagementService.LockSiblingIndexChanges();
                                 ProjectInstance.AddLink(link.LinkType, otherLibProjectItem,
-                                    refItem, recordedActionContext: recordedActionContext, contextItems: contextItems);
+                                    refItem, true, recordedActionContext: recordedActionContext, recordedActionContextItems: contextItems);
                             }
                         }
                     }

@@ -447,6 +447,45 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore
 
         #endregion Open
 
+        #region Project info
+
+        /// <summary>
+        /// Type and last change of a stored project, read from its system properties without
+        /// opening it.
+        /// </summary>
+        protected override void CreateProjectInfoCore(PersistProjectInfo info)
+        {
+            if (!IsProjectExists)
+                return;
+            using (var driver = GetDriver())
+            {
+                info.TypeName = GetSysProp(driver, SysPropProjectType);
+                info.ProjectChange = ReadLastModifyTime(driver) ?? DateTime.MinValue;
+            }
+        }
+
+        /// <summary>
+        /// The commit time of the project's last transaction, read the way the version history
+        /// reads it; null when the project or the time is missing.
+        /// </summary>
+        public override DateTime? GetLastModifyTime()
+        {
+            if (!IsProjectExists)
+                return null;
+            using (var driver = GetDriver())
+                return ReadLastModifyTime(driver);
+        }
+
+        private DateTime? ReadLastModifyTime(DbDriver driver)
+        {
+            DateTime commitTime;
+            return DateTime.TryParseExact(GetSysProp(driver, SysPropLastTransCommitTime), "o", null, DateTimeStyles.AssumeUniversal, out commitTime)
+                ? commitTime
+                : (DateTime?)null;
+        }
+
+        #endregion Project info
+
 
         #region Close & Rename & Delete
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Project.LongOperations;
@@ -239,6 +240,26 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
             fb.AddParameter(cmd, 1, "@KIND", FbDbType.SmallInt, (short)kind);
             fb.AddParameter(cmd, 2, "@OLDNAME", FbDbType.VarChar, 255, oldName);
             cmd.ExecuteNonQuery();
+        }
+
+        /// <summary>
+        /// Сведения о проекте дополняются совместимыми типами проектов - свойством корневого элемента
+        /// </summary>
+        protected override void CreateProjectInfoCore(PersistProjectInfo info)
+        {
+            base.CreateProjectInfoCore(info);
+            if (!IsProjectExists)
+                return;
+            using (var fb = (FirebirdDriver)GetDriver())
+            {
+                var cmd = fb.CreateCommand("SELECT P.\"VALUE\" FROM PROPSSTR P JOIN TYPES T ON T.TYPEID = P.TYPEID " +
+                                           "WHERE P.ITEMID = @ITEMID AND T.KIND = @KIND AND T.NAME = @NAME");
+                fb.AddParameter(cmd, 0, "@ITEMID", FbDbType.BigInt, ConversionUtils.Convert<long>(GetSysProp(fb, SysPropRootItemId)));
+                fb.AddParameter(cmd, 1, "@KIND", FbDbType.SmallInt, (short)TypeKind.Property);
+                fb.AddParameter(cmd, 2, "@NAME", FbDbType.VarChar, 255, CommonProperties.CompatibleProjectTypes.TypeName);
+                var value = cmd.ExecuteScalar();
+                info.CompatibleProjectTypes = value == null || value is DBNull ? null : (string)value;
+            }
         }
 
         #endregion System properties and types

@@ -14,7 +14,7 @@ using SelbeLia.Scheme.Common;
 namespace AlvaVio.Framework.UI.Controls
 {
 	/// <summary>
-	/// Shows everything except in SelbeLia mode, where objects outside a controller task are
+	/// Shows everything except while the project runs (Start), where objects outside a controller task are
 	/// collapsed. Expects values in the order links, item, mode.
 	/// </summary>
 	public class IsObjectInControllerConverter : IMultiValueConverter
@@ -35,13 +35,13 @@ namespace AlvaVio.Framework.UI.Controls
 			ItemInstance objItem = values[1] as ItemInstance;
 			if (objItem == null)
 				return Visibility.Visible;
-			// A mode value that is missing or of another type counts as Designer, which keeps the
+			// A mode value that is missing or of another type counts as Stop, which keeps the
 			// item visible.
-			ProjectModes mode = ProjectModes.Designer;
+			ProjectModes mode = ProjectModes.Stop;
 			if (values[2] is ProjectModes)
 				mode = (ProjectModes)values[2];
 
-			if (mode != ProjectModes.SelbeLia)
+			if (mode != ProjectModes.Start)
 				return Visibility.Visible;
 			if (SelbeLiaUtils.IsInTask(objItem))
 				return Visibility.Visible;

@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using AlvaVio.Framework.UI.Common;
-using AlvaVio.Framework.UI.Common.Mvvm;
 using AlvaVio.Framework.UI.Controls;
 using AlvaVio.Library.Extensions;
 

@@ -13,7 +13,6 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.UI.Windows;
 using AlvaVio.Library.Windows;
-using SelbeLia.Hlp;
 
 namespace AlvaVio.Framework.UI.Editors
 {

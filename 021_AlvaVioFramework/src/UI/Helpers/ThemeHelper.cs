@@ -177,6 +177,15 @@ namespace AlvaVio.Framework.UI.Helpers
 		}
 
 		/// <summary>
+		/// Загрузить тему в ресурсы приложения (application - текущее приложение)
+		/// </summary>
+		public static void LoadTheme(Application application, string themeName, string colorName)
+		{
+			LoadOnAppLevel = true;
+			LoadTheme(themeName, colorName);
+		}
+
+		/// <summary>
 		/// Загрузить тему в Application или Window
 		/// </summary>
 		/// <param name="themeName"></param>

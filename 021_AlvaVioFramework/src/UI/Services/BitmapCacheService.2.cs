@@ -7,7 +7,6 @@ using AlvaVio.Library.Persistence;
 using Brushes = System.Windows.Media.Brushes;
 using Color = System.Windows.Media.Color;
 using Graphics = System.Drawing.Graphics;
-using MessageBox = AlvaVio.Library.Forms.MessageBox;
 
 namespace AlvaVio.Framework.UI.Services
 {

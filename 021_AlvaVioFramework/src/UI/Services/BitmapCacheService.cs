@@ -158,12 +158,12 @@ namespace AlvaVio.Framework.UI.Services
         {
             // When the item is removed, unsubscribe first so no further events reach this service,
             // then drop its cached images.
-            if (e.Action == NotifyItemChangedAction.Removed)
+            if (e.Action == NotifyItemChangedAction.Deleted)
             {
-                ((NotifyItemEventEventArgs)e).Item.ItemChanged -=
+                sender.ItemChanged -=
                     ItemInstance_ItemChanged;
 
-                ClearCache(((NotifyItemEventEventArgs)e).Item);
+                ClearCache(sender);
             }
         }
 
@@ -416,7 +416,7 @@ namespace AlvaVio.Framework.UI.Services
         }
         #endregion
         #region Визуализация в картинку
-        public static RenderTargetBitmap GetRtb(Visual visual, Size size)
+        public static RenderTargetBitmap GetRtb(System.Windows.Media.Visual visual, Size size)
         {
             // Zero size is rejected because RenderTargetBitmap needs positive pixel sizes.
             // Fractional sizes are truncated, e.g. 100.7 x 50.2 renders as 100 x 50.
@@ -440,7 +440,7 @@ namespace AlvaVio.Framework.UI.Services
             rtb.Freeze();
             return rtb;
         }
-        public static string GetStringBitmap(Visual element, Size size)
+        public static string GetStringBitmap(System.Windows.Media.Visual element, Size size)
         {
             RenderTargetBitmap rtb = GetRtb(element, size);
             string val;

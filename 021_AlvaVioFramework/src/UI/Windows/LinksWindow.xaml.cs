@@ -147,7 +147,7 @@ namespace AlvaVio.Framework.UI.Windows
                             {
                                 // A link is listed once, for the first other element that contains
                                 // its far end; links back to the first element are skipped.
-                                if (elem != elem2 && other.HasParent(elem2))                                
+                                if (elem != elem2 && other.HasParent(elem2, true))                                
                                 {
                                     _links.Add(new LinkInfo(ii,other, link.LinkType, dir,GetName(elem,ii), GetName(elem2, other)));
                                     break;

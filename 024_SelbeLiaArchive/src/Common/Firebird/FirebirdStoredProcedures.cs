@@ -126,9 +126,27 @@ namespace SelbeLia.Archive.Common.Firebird
 
         {
 
-            // Always returns null, so callers get no space information from this method and must
-            // handle null.
-            return null;
+            // Firebird не сообщает размер таблицы: место оценивается как число строк, умноженное на
+            // объявленный размер строки (сумма размеров полей таблицы)
+            var command = connection.CreateCommand("SELECT COUNT(*) FROM " + tableName);
+
+            command.CommandTimeout = TimeoutSpaceUsed;
+
+            long rows = System.Convert.ToInt64(command.ExecuteScalar());
+
+
+
+            var rowSizeCommand = connection.CreateCommand("SELECT SUM(f.RDB$FIELD_LENGTH) FROM RDB$RELATION_FIELDS rf " +
+
+                "JOIN RDB$FIELDS f ON f.RDB$FIELD_NAME = rf.RDB$FIELD_SOURCE WHERE rf.RDB$RELATION_NAME = @NAME");
+
+            connection.AddParameter(rowSizeCommand, 0, "@NAME", FbDbType.VarChar, 63, tableName.ToUpperInvariant());
+
+            long rowSize = DBConverter.ConvertDBValue<long>(rowSizeCommand.ExecuteScalar());
+
+
+
+            return new TableInfo(rows, (double) rows*rowSize);
 
         }
 

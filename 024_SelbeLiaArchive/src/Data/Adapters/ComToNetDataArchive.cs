@@ -16,6 +16,7 @@ using SelbeLia.Hlp.Pins;
 using SelbeLia.Interfaces;
 using SelbeLiaLib;
 using OpcRcw.Hda;
+using FILETIME = AlvaVio.Library.Interop.WinAPI.FILETIME;
 // ReSharper disable RedundantCast
 
 namespace SelbeLia.Archive.Data.Adapters
@@ -497,6 +498,7 @@ namespace SelbeLia.Archive.Data.Adapters
         /// </summary>
         readonly List<ClientHandle> _handles = new List<ClientHandle>();
         int _providerId;
+        ITreeItemHlp _objectItem;
         /// <summary>
         /// Throws for a handle that is negative, beyond the list, or already released.
         /// </summary>

@@ -34,9 +34,8 @@ namespace SelbeLia.Archive.Data.Adapters
             for (num = 0; num < results.Length; num++)
             {
                 ItemResult result = results[num];
-                // Item address is the base plus stride times index; ToInt32 truncates pointers, so
-                // this arithmetic holds only in a 32-bit process.
-                IntPtr ptr = new IntPtr(values.ToInt32() + (SizeOPCHDA_ITEM * num));
+                // Item address is the base plus stride times index.
+                IntPtr ptr = values + (SizeOPCHDA_ITEM * num);
                 // Every item is marshalled with client handle 0, and fDeleteOld is false because
                 // the fresh buffer holds no prior structure to release.
                 Marshal.StructureToPtr(MarshalItemResult(result, 0), ptr, false);
@@ -62,11 +61,10 @@ namespace SelbeLia.Archive.Data.Adapters
             opchda_item.pdwQualities = Marshal.AllocCoTaskMem(4 * opchda_item.dwCount);
             for (int i = 0; i < opchda_item.dwCount; i++)
             {
-                // Same 32-bit-only address arithmetic as the outer loop: element i sits at base +
-                // StructSize * i.
-                IntPtr ptr = new IntPtr(opchda_item.pvDataValues.ToInt32() + (VARIANT.StructSize * i));
+                // Element i sits at base + StructSize * i.
+                IntPtr ptr = opchda_item.pvDataValues + (VARIANT.StructSize * i);
                 Marshal.StructureToPtr(VARIANT.FromObject(result.Values[i].Value), ptr, false);
-                IntPtr destination = new IntPtr(opchda_item.pftTimeStamps.ToInt32() + (FILETIME.StructSize * i));
+                IntPtr destination = opchda_item.pftTimeStamps + (FILETIME.StructSize * i);
                 Marshal.StructureToPtr(Conversions.DateTimeUtcToFILETIME(result.Values[i].Time), destination, false);
                 // Quality code is written as a raw 32-bit DWORD, 4 bytes per entry.
                 Marshal.WriteInt32(opchda_item.pdwQualities, 4 * i, (int)result.Values[i].Quality.Code);

@@ -66,7 +66,7 @@ namespace SelbeLia.Archive.Data.Aggregates
         /// </summary>
         public bool LastSession
         {
-            get { return (PinQuality.MSQualityBits & MSQualityBits.LastSession) > 0; }
+            get { return (PinQuality.MSQualityBits & MSQualityBits.LastSessionValue) > 0; }
         }
 
         public OpcQualityBits OpcQualityBits

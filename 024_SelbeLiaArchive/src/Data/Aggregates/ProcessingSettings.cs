@@ -95,7 +95,7 @@ namespace SelbeLia.Archive.Data.Aggregates
         {
             // The last-session flag is tested in the high byte of the code and overrides the
             // quality bits, so a last-session sample never reaches the quality-based lookup.
-            if ((((ushort)((code & 0xFF00) & (ushort)Hlp.Pins.MSQualityBits.LastSession)) > 0))
+            if ((((ushort)((code & 0xFF00) & (ushort)Hlp.Pins.MSQualityBits.LastSessionValue)) > 0))
                 // Проверка признака последней сессии
                 return GetSettingLastSession();
             return GetSettingNotLastSession(code);

@@ -648,7 +648,7 @@ namespace SelbeLia.Archive.Data.Cache
         }
 
         /// <summary>
-        /// Optionally closes the session with a copy of the last value marked Old. Its time is at
+        /// Optionally closes the session with a copy of the last value marked as the last session value. Its time is at
         /// least 10 ms after the last value, so it is not rejected as a duplicate. String and
         /// DateTime values never get this closing copy.
         /// </summary>
@@ -661,7 +661,7 @@ namespace SelbeLia.Archive.Data.Cache
                 {
                     lastTime = _lastAddedValue.Time + TimeSpan.FromMilliseconds(10);
                 }
-                PinValue pin = new PinValue(_lastAddedValue.Value, _lastAddedValue.Quality.Code | (uint)PinQualityFlags.Old, lastTime);
+                PinValue pin = new PinValue(_lastAddedValue.Value, _lastAddedValue.Quality.Code | (uint)MSQualityBits.LastSessionValue, lastTime);
                 WriteToEnd(pin);
             }
             // Flushing forces out values the filter still holds, so they are written before

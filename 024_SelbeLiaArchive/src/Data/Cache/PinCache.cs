@@ -145,6 +145,11 @@ namespace SelbeLia.Archive.Data.Cache
 
         #region IArchiveItem Members
 
+        public Type ValueType
+        {
+            get { return _archiveItemHandle.ValueType; }
+        }
+
         /// <summary>
         /// ID объекта в дереве
         /// </summary>
@@ -404,7 +409,7 @@ namespace SelbeLia.Archive.Data.Cache
                 IOcOneObjectRtManager objectManager = RT.RTManager.Instance.GetService<IOcRtManager>().FindObjectRtManager(_archiveItemHandle.HostItem);
                 if (objectManager == null)
                     return null;
-                _stateContext = objectManager.GetStateContext(objectStateId, true);
+                _stateContext = objectManager.GetStateContext(objectStateId, true, false);
             }
             return _stateContext;
         }

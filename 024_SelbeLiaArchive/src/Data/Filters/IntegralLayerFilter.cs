@@ -5,6 +5,7 @@ using SelbeLia.Archive.Aggregates;
 using SelbeLia.Archive.Data.Aggregates;
 using SelbeLia.Common;
 using SelbeLia.Hlp;
+using SelbeLia.Hlp.Pins;
 
 namespace SelbeLia.Archive.Data.Filters
 {
@@ -41,7 +42,7 @@ namespace SelbeLia.Archive.Data.Filters
 
                 // A value flagged as last-of-period closes finished periods immediately instead of
                 // waiting for the next value.
-                if ((value.Quality.MSQualityBits & MSPinQuality.LastPeriod) != 0) // Это невозможно в АВС наборе, но может прийти с сервера
+                if ((value.Quality.MSQualityBits & MSQualityBits.LastSessionValue) != 0) // Это невозможно в АВС наборе, но может прийти с сервера
                     ProcessValues(value.Time);
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using SelbeLia.Common;
 using SelbeLia.Hlp;
+using SelbeLia.Hlp.Pins;
 using AlvaVio.Library;
 using System.Collections.Generic;
 
@@ -87,7 +88,7 @@ namespace SelbeLia.Archive.Data.Filters
 
             // A value flagged as last-of-period flushes the window at once, including the value
             // itself.
-            if ((value.Quality.MSQualityBits & MSPinQuality.LastPeriod) != 0) // Это невозможно в АВС наборе, но может прийти с сервера
+            if ((value.Quality.MSQualityBits & MSQualityBits.LastSessionValue) != 0) // Это невозможно в АВС наборе, но может прийти с сервера
                 Flush();
         }
 

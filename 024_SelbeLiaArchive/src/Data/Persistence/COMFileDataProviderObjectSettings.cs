@@ -1,9 +1,6 @@
 using System;
 using System.ComponentModel;
-using SelbeLia.Archive.Data.Persistence.UI;
 using AlvaVio.Library;
-using AlvaVio.Locale;
-using AlvaVio.Library.ChangeControl;
 using SelbeLia.Common;
 using SelbeLia.Hlp;
 using SelbeLiaLib;
@@ -47,7 +44,7 @@ namespace SelbeLia.Archive.Data.Persistence
                 //С учетом подчиненных объектов
                 if (IncludeSubItems)
                 {
-                    (ObjectItem as ITreeObjectHlp)
+                    ObjectItem
                         .NavigateChilds((treeObject) =>
                         {
                             var childItem = (treeObject as ITreeItemHlp);
@@ -55,13 +52,13 @@ namespace SelbeLia.Archive.Data.Persistence
                             if (childItem.IsValidForType(EParentType.ptArchive)
                                 && Provider.Server.GetObjectProviderID(childItem) == Provider.Id)
                             {
-                                TimeSpan itemDuration = TimeSpan.FromDays(childItem.DataArchive.RealTime);
+                                TimeSpan itemDuration = TimeSpan.FromDays(((IArchiveCommon)childItem.DataArchive).RealTime);
 
                                 if (itemDuration > res)
                                     res = itemDuration;
                             }
                             return true;
-                        }, TreeItemMask.Objects, NavigateItemsFlags.ArchiveCapableObjects | NavigateItemsFlags.RealObjects);
+                        }, TreeItemMask.Object, 0);
                 }
                 return res;
             }
@@ -79,7 +76,7 @@ namespace SelbeLia.Archive.Data.Persistence
                 //С учетом подчиненных объектов
                 if (IncludeSubItems)
                 {
-                    (ObjectItem as ITreeObjectHlp)
+                    ObjectItem
                         .NavigateChilds((treeObject) =>
                         {
                             var childItem = (treeObject as ITreeItemHlp);
@@ -87,10 +84,10 @@ namespace SelbeLia.Archive.Data.Persistence
                             if (childItem.IsValidForType(EParentType.ptArchive)
                                 && Provider.Server.GetObjectProviderID(childItem) == Provider.Id)
                             {
-                                res += childItem.DataArchive.RealSize;
+                                res += ((IArchiveCommon)childItem.DataArchive).RealSize;
                             }
                             return true;
-                        }, TreeItemMask.Objects, NavigateItemsFlags.ArchiveCapableObjects | NavigateItemsFlags.RealObjects);
+                        }, TreeItemMask.Object, 0);
                 }
                 return res;
             }
@@ -109,7 +106,7 @@ namespace SelbeLia.Archive.Data.Persistence
                 // С учетом подчиненных объектов
                 if (IncludeSubItems)
                 {
-                    (ObjectItem as ITreeObjectHlp)
+                    ObjectItem
                         .NavigateChilds((treeObject) =>
                         {
                             var childItem = (treeObject as ITreeItemHlp);
@@ -120,7 +117,7 @@ namespace SelbeLia.Archive.Data.Persistence
                                 res += (childItem as ITreeObjectHlp).Properties.GetProperty<Int32>(CatID.DATA_ARCHIVE_CB, (int)DataArchiveCBProperties.MaxSize, true, 0);
                             }
                             return true;
-                        }, TreeItemMask.Objects, NavigateItemsFlags.ArchiveCapableObjects | NavigateItemsFlags.RealObjects);
+                        }, TreeItemMask.Object, 0);
 
                 }
 

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using AlvaVio.Library;
 using SelbeLia.Common;
 using SelbeLia.Hlp;
-using SelbeLia.Hlp.ModuleSystem;
 
 namespace SelbeLia.Archive.Data.Persistence
 {

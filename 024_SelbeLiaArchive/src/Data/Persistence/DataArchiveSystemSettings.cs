@@ -529,7 +529,7 @@ namespace SelbeLia.Archive.Data.Persistence
             // given instance.
             DataArchiveSystemSettings res =
                 ((ITreeObjectHlp)project.SystemTreeRootItem).Properties.GetObjectProperty<DataArchiveSystemSettings>(
-                    CatID.DATA_ARCHIVE, (int)DataArchiveProperties.SystemSettings);
+                    CatID.DATA_ARCHIVE, (int)DataArchiveProperties.SystemSettings, false, true);
 
             res.Init(project);
            

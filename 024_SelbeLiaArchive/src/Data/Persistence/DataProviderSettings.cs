@@ -23,6 +23,8 @@ namespace SelbeLia.Archive.Data.Persistence
         private int _id;
         [NonSerialized] 
         private bool _includeSubItems;
+        [NonSerialized]
+        private ITreeItemHlp _objectItem;
 
         [DisplayName("Длительность")]
         [Category("Ограничения")]

@@ -42,6 +42,7 @@ namespace SelbeLia.Archive.Data.Persistence
         private DateTime _timeConfigChanged;
         private DateTime _lastConfigSaved;
         private readonly FolderStorageItem _storage;
+        private readonly ITreeItemHlp _host;
         public event EventHandler ConfigChanged;
         public event EventHandler ConfigSaved;
 

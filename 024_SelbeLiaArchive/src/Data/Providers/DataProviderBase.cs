@@ -17,7 +17,7 @@ using SelbeLiaLib;
 
 namespace SelbeLia.Archive.Data.Providers
 {
-    public abstract class DataProviderBase : IWorkerWithControl
+    public abstract class DataProviderBase : IWorker, IWorkerWithControl
     {
         public static readonly TimeSpan CyclePeriod = TimeSpan.FromMilliseconds(50);
         public static readonly TimeSpan CyclePeriodDisconnected = TimeSpan.FromMinutes(5);
@@ -963,7 +963,7 @@ namespace SelbeLia.Archive.Data.Providers
                     foreach (PinCache cache in prevParametersCopy)
                     {
 
-                        if (cleanupCycle.State == RTCycleState.Unload)
+                        if (cleanupCycle.State == RTCycleState.Terminating)
                         {
                             break;
                         }
@@ -1076,7 +1076,7 @@ namespace SelbeLia.Archive.Data.Providers
                                 // Overflow cleanup handles at most 11 parameters per call:
                                 // prevCount is checked before it is incremented, so the break
                                 // happens at 11.
-                                if (prevCount > 10 || cleanupCycle.State == RTCycleState.Unload || StopCleanup)
+                                if (prevCount > 10 || cleanupCycle.State == RTCycleState.Terminating || StopCleanup)
                                 {
                                     break;
                                 }
@@ -1310,12 +1310,12 @@ namespace SelbeLia.Archive.Data.Providers
             item.NavigateChilds(
                 treeObject =>
                     {
-                        if (treeObject.HasOwnArchive)
+                        if (treeObject is ITreePinHlp pin && pin.DoOwnArchiving)
                         {
-                            ClearArchiveContentForItem(treeObject.ArchiveHandle);
+                            ClearArchiveContentForItem(pin.ArchiveHandle);
                         }
                         return true;
-                    });
+                    }, TreeItemMask.Pin, false);
         }
         public void ClearArchiveContentForItem(IArchiveItemHandle itemHandle)
         {

@@ -23,6 +23,17 @@ namespace SelbeLia.Archive.Data.Providers
     /// </summary>
     public abstract class DbDataProviderBase : DataProviderBase
     {
+        protected DBConnectorHlp _connector;
+        protected ErrorTracerHlp _errorTracer;
+        private bool _mainArchiveComputer;
+        private bool _feauturePresent;
+        private DateTime _lastWriteTime;
+
+        /// <summary>
+        /// Компьютер, которому принадлежит БД-коннектор
+        /// </summary>
+        protected ITreeItemHlp MainCompForDb { get; private set; }
+
         public DbDataProviderBase(DataServer server, DBConnectorHlp connector)
             : base(server, connector.Name)
         {
@@ -49,7 +60,7 @@ namespace SelbeLia.Archive.Data.Providers
 
                 // Until the computer is initialized, writes stay disabled without reporting an
                 // error.
-                if (MainCompForDb.RTItemState != ERTItemState.rtInitialized)
+                if (MainCompForDb.RTItemState != ERTItemState.rtisNormal)
                     return false;
 
                 // Only computer parents are checked for the archive server feature; any other
@@ -107,6 +118,11 @@ namespace SelbeLia.Archive.Data.Providers
 
             return provider;
         }
+
+        /// <summary>
+        /// Подготовка базы: проверка и создание объектов БД архива.
+        /// </summary>
+        public abstract void PrepareDb();
 
         protected void InitManager(DBObjectManager manager)
         {
@@ -169,7 +185,7 @@ namespace SelbeLia.Archive.Data.Providers
             {
                 // While the cycle is stopping, every other check is skipped so the remaining cache
                 // can still be written.
-                if (RTCycle.State == RTCycleState.rcsStopping)
+                if (RTCycle.State == RTCycleState.Stoping)
                     return true;
 
                 if (!base.CanExecuteWrite)

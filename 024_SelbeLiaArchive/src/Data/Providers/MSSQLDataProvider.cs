@@ -22,6 +22,12 @@ namespace SelbeLia.Archive.Data.Providers
 {
     public class MSSQLDataProvider : DbDataProviderBase
     {
+        private SqlConnection _activeConnection;
+        private SqlConnection _connectionForCleanup;
+        private SqlTransaction _currentTransaction;
+        private readonly LinkedList<int> _parametersToDelete;
+        private int _initialParametersToDeleteCount;
+
         public MSSQLDataProvider(DataServer server, DBConnectorHlp connector)
             : base(server, connector)
         {
@@ -100,11 +106,11 @@ namespace SelbeLia.Archive.Data.Providers
 
                 if (_server.RTMode && connected)
                 {
-                    AlarmManager.OnSystemConditionTimed(ESysConditions.DataBaseError, _id, ConnectionErrorMessage, EventStatus.Message, DateTime.UtcNow);
+                    AlarmManager.OnSystemConditionTimed(ESysConditions.scDBConnectorDataDisconnect, _id, ConnectionErrorMessage, EventStatus.EventOn, DateTime.UtcNow);
                 }
                 if (_server.RTMode && wasConnecting)
                 {
-                    AlarmManager.OnSystemConditionTimed(ESysConditions.DataBaseError, _id, ConnectionErrorMessage, EventStatus.OK, DateTime.UtcNow);
+                    AlarmManager.OnSystemConditionTimed(ESysConditions.scDBConnectorDataDisconnect, _id, ConnectionErrorMessage, EventStatus.EventOff, DateTime.UtcNow);
                 }
             }
         }
@@ -696,11 +702,11 @@ namespace SelbeLia.Archive.Data.Providers
                         // changes in size.
                         if (currentFilled > 1.05)
                         {
-                            AlarmManager.OnSystemConditionTimed(ESysConditions.ArchiveOverflow, _id, GetOverflowErrorMessage(_statistics.UsedSpace, _statistics.MaxUsedSpace), EventStatus.Message, DateTime.UtcNow);
+                            AlarmManager.OnSystemConditionTimed(ESysConditions.scDBConnectorDataOverflow, _id, GetOverflowErrorMessage(_statistics.UsedSpace, _statistics.MaxUsedSpace), EventStatus.EventOn, DateTime.UtcNow);
                         }
                         if (currentFilled <= 1)
                         {
-                            AlarmManager.OnSystemConditionTimed(ESysConditions.ArchiveOverflow, _id, "", EventStatus.OK, DateTime.UtcNow);
+                            AlarmManager.OnSystemConditionTimed(ESysConditions.scDBConnectorDataOverflow, _id, "", EventStatus.EventOff, DateTime.UtcNow);
                         }
 
                         if (currentFilled > 1.05)

@@ -4,34 +4,20 @@ using System.ComponentModel;
 using System.Data.Common;
 using System.Runtime.InteropServices;
 using System.Text;
-using AlvaVio.Collections.Generic;
 using AlvaVio.Library;
-using AlvaVio.Library.ConnectionFactory;
 using AlvaVio.Library.Interop;
-using AlvaVio.Library.LogFile;
-using AlvaVio.Library.Nullable;
-using AlvaVio.Library.Security.Exceptions;
 using AlvaVio.Library.Types;
 using SelbeLia.Archive;
 using SelbeLia.Archive.Common;
-using SelbeLia.Archive.Common.DBTables;
 using SelbeLia.Archive.Common.ObjectManager;
 using SelbeLia.Archive.Data.Adapters;
 using SelbeLia.Archive.Data.Cache;
-using SelbeLia.Archive.Data.DBBase;
 using SelbeLia.Archive.Data.Persistence;
 using SelbeLia.Archive.Data.Requests;
-using SelbeLia.Archive.Data.Requests.Enums;
 using SelbeLia.Common;
 using SelbeLia.Cycles;
-using SelbeLia.DB.Objects;
-using SelbeLia.DB.UI.PropertyPages;
-using SelbeLia.DBAccess.Objects;
 using SelbeLia.Hlp;
 using SelbeLia.Hlp.Archive;
-using SelbeLia.Hlp.Internal;
-using SelbeLia.Shared.Security;
-using SelbeLia.Types;
 using SelbeLiaLib;
 
 namespace SelbeLia.Archive.Data.Requests
@@ -247,6 +233,7 @@ namespace SelbeLia.Archive.Data.Providers
 {
     class COMFileDataProvider : DataProviderBase, IDisposable
     {
+        private Dictionary<int, DataArchiveHlp> _comArchives;
         private Dictionary<string, PinDataArchiveHlp> _pinArchives;
         public COMFileDataProvider(DataServer server)
             : base(server, "Файловый архив")

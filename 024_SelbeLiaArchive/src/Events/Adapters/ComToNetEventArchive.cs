@@ -160,6 +160,7 @@ namespace SelbeLia.Archive.Events.Adapters
         private double _maxTime = 0.0;
         private Int32 _runtimeMode = 0;
         private int _providerID;
+        private ITreeItemHlp _objectItem;
     }
 
 }

@@ -28,7 +28,7 @@ namespace SelbeLia.Archive.Events.Adapters
 			_enumerator = enumerator;
 		}
 
-		public void Next(int celt, IntPtr pEvents, out int pCeltFetched)
+		public Int64 Next(int celt, IntPtr pEvents, out int pCeltFetched)
 		{
 			try
 			{
@@ -44,7 +44,7 @@ namespace SelbeLia.Archive.Events.Adapters
 					// prior structure to free.
 					Marshal.StructureToPtr(events[i].ToCom(), mem, false);
                 }
-				return;
+				return 0;
 			}
 			catch (Exception x)
 			{

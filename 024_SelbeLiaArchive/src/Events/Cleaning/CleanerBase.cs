@@ -65,7 +65,7 @@ namespace SelbeLia.Archive.Events.Cleaning
 
             // The overflow message combines the connector name with the condition name, e.g.
             // "(Conn1)" followed by the name.
-            string spaceStr = _provider.Project.GetService<ConditionsService>()[ESysConditions.ARCHIVE_OVERFLOW].Name;
+            string spaceStr = _provider.Project.GetService<ConditionsService>()[ESysConditions.scDBConnectorEventOverflow].Name;
             _overflowErrorMessage = string.Format("({0}){1}", _provider.ConnectorName, spaceStr);
         }
 
@@ -98,10 +98,10 @@ namespace SelbeLia.Archive.Events.Cleaning
                 if (_onError.LeadingEdge)
                 {
                     _provider.AlarmManager.OnSystemCondition
-                        (ESysConditions.ARCHIVE_CLEANING_ERROR,
+                        (ESysConditions.scDBConnectorEventError,
                         _provider.ConnectorID,
                         string.Format("({0}) Архивирование сообщений - очистка базы: {1}", _provider.ConnectorName, e.Message),
-                        EventStatus.ES_ACTIVE_INACTIVE);
+                        EventStatus.SimpleEvent);
                 }
                 throw;
             }
@@ -113,10 +113,10 @@ namespace SelbeLia.Archive.Events.Cleaning
             // The overflow condition is sent on every tick, active while either table still has
             // rows left to remove.
             _provider.AlarmManager.OnSystemCondition
-                (ESysConditions.ARCHIVE_OVERFLOW,
+                (ESysConditions.scDBConnectorEventOverflow,
                     _provider.ID,
                     _overflowErrorMessage,
-                    (_dataRowsToClean > 0 || _cacheRowsToClean > 0) ? EventStatus.ES_ACTIVE : EventStatus.ES_INACTIVE);
+                    (_dataRowsToClean > 0 || _cacheRowsToClean > 0) ? EventStatus.EventOn : EventStatus.EventOff);
 
             if (_dataRowsToClean > 0)
             {

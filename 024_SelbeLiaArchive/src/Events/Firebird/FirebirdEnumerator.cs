@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using AlvaVio.Library;
 using AlvaVio.Library.DB;
-using SelbeLia.Archive.Common.DataReading;
 using SelbeLia.Archive.Events.Reading;
 using SelbeLia.DB.Drivers;
 using SelbeLia.Hlp;
@@ -209,6 +208,11 @@ namespace SelbeLia.Archive.Events.Firebird
     }
 
     #endregion
+
+    public override void Skip(int celt)
+    {
+      throw new NotSupportedException();
+    }
 
     /// <summary>
     /// Forward reading starts at the filter start time and backward reading at the filter end time,

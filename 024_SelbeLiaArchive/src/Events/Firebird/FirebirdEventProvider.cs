@@ -114,10 +114,10 @@ namespace SelbeLia.Archive.Events.Firebird
           // The alarm is raised in finally so that it fires on both success and failure, after the
           // state flags have been set.
           if (Runtime && connectionOpened)
-            AlarmManager.OnSystemConditionTimed(ESysConditions.AcEvent, ConnectorID, _connectionErrorMessage, EventStatus.Inactive);
+            AlarmManager.OnSystemConditionTimed(ESysConditions.scDBConnectorEventDisconnect, ConnectorID, _connectionErrorMessage, EventStatus.EventOff, DateTime.UtcNow);
 
           if (Runtime && errorTraced)
-            AlarmManager.OnSystemConditionTimed(ESysConditions.AcEvent, ConnectorID, _connectionErrorMessage, EventStatus.Active);
+            AlarmManager.OnSystemConditionTimed(ESysConditions.scDBConnectorEventDisconnect, ConnectorID, _connectionErrorMessage, EventStatus.EventOn, DateTime.UtcNow);
         }
       }
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using FirebirdSql.Data.FirebirdClient;
-using SelbeLia.DB.Factories;
 using AlvaVio.Library;
 using AlvaVio.Library.DB;
 using SelbeLia.Hlp.Events;
@@ -82,7 +81,7 @@ namespace SelbeLia.Archive.Events.Firebird
             command.CommandType = CommandType.StoredProcedure;
             command.CommandTimeout = _provider.TimeoutAllActiveEventCommand;
             connection.AddParameter(command, 0, "ProjectID", FbDbType.Integer, _provider.ProjectID);
-            connection.AddParameter(command, 1, "LastChangingID", FbDbType.TimeStamp, direction: ParameterDirection.Output);
+            connection.AddParameter(command, 1, "LastChangingID", FbDbType.TimeStamp, null, ParameterDirection.Output);
             return command;
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Text;
 using FirebirdSql.Data.FirebirdClient;
-using SelbeLia.DB.Factories;
 using AlvaVio.Library;
 using AlvaVio.Library.DB;
 using SelbeLia.DB.Drivers;

@@ -123,12 +123,12 @@ namespace SelbeLia.Archive.Events.MSSQL
                 {
                     if (Runtime && connectionErrorConfiguration)
                     {
-                        AlarmManager.OnSystemConditionTimed(ESysConditions.ConnectorLogon, ConnectorID, _connectionErrorMessage, EventStatus.Active, DateTime.UtcNow, 0L, null);
+                        AlarmManager.OnSystemConditionTimed(ESysConditions.scDBConnectorEventDisconnect, ConnectorID, _connectionErrorMessage, EventStatus.EventOn, DateTime.UtcNow, 0L);
                     }
 
                     if (Runtime && connectionErrorLogon)
                     {
-                        AlarmManager.OnSystemConditionTimed(ESysConditions.ConnectorLogon, ConnectorID, _connectionErrorMessage, EventStatus.Return, DateTime.UtcNow, 0L, null);
+                        AlarmManager.OnSystemConditionTimed(ESysConditions.scDBConnectorEventDisconnect, ConnectorID, _connectionErrorMessage, EventStatus.EventOff, DateTime.UtcNow, 0L);
                     }
                 }
 	

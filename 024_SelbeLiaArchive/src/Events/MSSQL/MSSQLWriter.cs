@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using AlvaVio.Library;
 using AlvaVio.Library.DB;
 using SelbeLia.Hlp.Events;
-using SelbeLia.Interfaces.DBManaging;
 
 namespace SelbeLia.Archive.Events.MSSQL
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using SelbeLia.Hlp.Events;
 using System.Data.OracleClient;
-using SelbeLia.Common.Common;
+using SelbeLia.Hlp;
 using AlvaVio.Library.DB;
 using SelbeLia.Archive.Events.Reading;
 using SelbeLia.Interfaces;

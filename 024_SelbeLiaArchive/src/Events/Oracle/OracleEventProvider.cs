@@ -10,7 +10,6 @@ using SelbeLia.Archive.Common.ObjectManager;
 using SelbeLia.Common.Events;
 using AlvaVio.Library;
 using SelbeLia.Common;
-using SelbeLia.Archive.Common.ConditionManager;
 
 namespace SelbeLia.Archive.Events.Oracle
 {
@@ -136,9 +135,9 @@ namespace SelbeLia.Archive.Events.Oracle
                     // connection is lost and cleared once when it is restored, and only during
                     // runtime.
                     if (base.Runtime && error)
-                        AlarmManager.OnSystemConditionTimed(ESysConditions.EC_PROV_DB_ISSUE, this.ConnectorID, _connectionErrorMessage, EventStatus.Active, DateTime.UtcNow);
+                        AlarmManager.OnSystemConditionTimed(ESysConditions.scDBConnectorEventDisconnect, this.ConnectorID, _connectionErrorMessage, EventStatus.EventOn, DateTime.UtcNow);
                     if (base.Runtime && restored)
-                        AlarmManager.OnSystemConditionTimed(ESysConditions.EC_PROV_DB_ISSUE, this.ConnectorID, _connectionErrorMessage, EventStatus.Inactive, DateTime.UtcNow);
+                        AlarmManager.OnSystemConditionTimed(ESysConditions.scDBConnectorEventDisconnect, this.ConnectorID, _connectionErrorMessage, EventStatus.EventOff, DateTime.UtcNow);
                 }
             }
         }

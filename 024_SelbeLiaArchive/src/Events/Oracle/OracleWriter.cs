@@ -6,10 +6,7 @@ using SelbeLia.Hlp.Events;
 using SelbeLia.Archive.Common.Oracle;
 using AlvaVio.Library;
 using AlvaVio.Library.DB;
-using SelbeLia.Common.Common;
-using SelbeLia.Common.Common.Tracer;
 using SelbeLia.Common;
-using SelbeLia.Common.Common.Settings;
 
 namespace SelbeLia.Archive.Events.Oracle
 {

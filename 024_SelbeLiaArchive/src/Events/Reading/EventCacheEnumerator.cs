@@ -8,6 +8,7 @@ namespace SelbeLia.Archive.Events.Reading
 {
 	public partial class EventCacheEnumerator : EventEnumeratorBase
 	{
+		ITreeItemHlp _item;
 		EventFilterData _filter;
 		EventFilterData _excludefilter;
 		bool _inverse;

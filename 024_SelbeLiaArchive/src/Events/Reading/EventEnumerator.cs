@@ -15,6 +15,9 @@ namespace SelbeLia.Archive.Events.Reading
 	public class EventEnumerator : EventEnumeratorBase
 	{
 		bool _inverse;
+		ITreeItemHlp _item;
+		EventFilterData _filter;
+		EventServer _server;
 		List<OneSourceEnumeratorBase> _enumerators;
 
 		bool _readFirstTime = true;
@@ -36,6 +39,9 @@ namespace SelbeLia.Archive.Events.Reading
 		void Init(ITreeItemHlp item, EventFilterData filter, bool inverse, EventServer server)
 		{
 			_inverse = inverse;
+			_item = item;
+			_filter = filter;
+			_server = server;
 			_readingStatistic = server.Statistics.ReadingStatistic;
 			// Keyed by provider ID, so several archive items sharing one provider are read through
 			// a single enumerator.
@@ -73,7 +79,9 @@ namespace SelbeLia.Archive.Events.Reading
 		{
 			ITreeObjectHlp @object = null;
 			ITreeItemHlp objectArchive;
-			Source.ParseStringSource(item, strSource, ref @object);
+			Source source = Source.New(strSource, item);
+			if (source != null)
+				@object = item.Project.SafeItemByID(source.Id);
 
 			if (@object == null) return;
 			objectArchive = @object.GetParent(EParentType.ptArchive);
@@ -109,6 +117,14 @@ namespace SelbeLia.Archive.Events.Reading
 			// Runs for existing entries as well, so the enumerator learns about every archive item
 			// it serves.
 			enumeratorByProviderID[providerID].AddHostTreeItemIfNeed(hostTreeItem);
+		}
+
+		/// <summary>
+		/// Новый перечислитель тех же источников с тем же фильтром, читающий с начала
+		/// </summary>
+		public EventEnumerator Clone()
+		{
+			return New(_item, _filter, _inverse, _server);
 		}
 
 		public override List<EventRec> Next(int celt)

@@ -35,7 +35,7 @@ namespace SelbeLia.Archive.Events.Settings
             // the current project.
             var eventArchiveSettings =
                 project.SystemTreeRootItem.Properties.GetObjectProperty<EventArchiveSettings>(CatID.EventsObjectType,
-                    (int)EventArchivePropId.EventsSettingsId);
+                    (int)EventArchivePropId.EventsSettingsId, false, true);
             eventArchiveSettings.Init(project);
             return eventArchiveSettings;
         }

@@ -16,6 +16,9 @@ namespace SelbeLia.Archive.Events.Settings
 		[NonSerialized]
 		private bool _includeSubItems;
 
+		[NonSerialized]
+		private ITreeItemHlp _objectItem;
+
 		protected void Init(int id, string name)
 		{
 			_id = id;

@@ -28,6 +28,7 @@ namespace SelbeLia.Archive.UI.Controls
         Inheritable<int> _archiveTypeId;
         DataArchiveSystemSettings _settings;
         bool _initialized;
+        ITreePinHlp _pin;
 
         public PinArchiveParams()
         {

@@ -123,7 +123,8 @@ namespace SelbeLia.Common.Events
     /// </summary>
     sfBreakpoint = 1u,
     sfCurrent = 2u,
-    sfRunning = 4u
+    sfRunning = 4u,
+    Stopped = 8u
   }
 
   /// <summary>

@@ -273,6 +273,12 @@ namespace SelbeLia.Common.Events
 		/// Время работы демо-режима закончено
 		/// </summary>
 		scDemoMode,
+
+		ecBadController,
+
+		WaitingFileCommand,
+
+		UserCommandFailed,
 	}
 
 	/// <summary>

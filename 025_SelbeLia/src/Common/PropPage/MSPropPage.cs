@@ -121,6 +121,15 @@ namespace SelbeLia.Common.PropPage
         }
 
         /// <summary>
+        /// Отказ в применении изменений: сообщение показывается, Apply возвращает S_FALSE.
+        /// </summary>
+        protected void Error(string message)
+        {
+            MessageBox.Show(this, message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            throw new ArgumentException(message);
+        }
+
+        /// <summary>
         /// Marks the page dirty, but only after InitPage, so that filling the controls does not
         /// count as an edit.
         /// </summary>

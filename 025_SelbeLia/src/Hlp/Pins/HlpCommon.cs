@@ -127,6 +127,13 @@ namespace SelbeLia.Hlp
     /// </summary>
     [MyDisplayName("Выход")]
     Pout = 1,
+    Source = 2,
+    InParam = 3,
+    InRT = 4,
+    Leader = 5,
+    Follower = 6,
+    InputOutput = 7,
+    tAny = 8,
   }
 
 
@@ -193,7 +200,16 @@ namespace SelbeLia.Hlp
     /// <summary>
     /// Внутренний пин
     /// </summary>
-    InnerPin = 3
+    InnerPin = 3,
+    None = 4,
+    Value = 5,
+    Input = 6,
+    Data = 7,
+    DOS = 8,
+    Any = 9,
+    Warning = 10,
+    Property = 11,
+    BIG = 12,
   }
 
   /// <summary>

@@ -56,6 +56,7 @@ namespace SelbeLia.Hlp.Pins
         /// </summary>
         [MyDisplayName("Не обслуживается")]
         OutOfService = 28,
+        BadWaitingForInitialData = 32,
         /// <summary>
         /// Есть значение, но неизвестно (например, не обновилось по времени или по выходу за пределы изменения).
         /// </summary>

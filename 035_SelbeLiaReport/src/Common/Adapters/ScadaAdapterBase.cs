@@ -1,6 +1,5 @@
 using SelbeLia.Report.Common.Sources;
 using Stimulsoft.Report.DataAdapterService;
-using Stimulsoft.Report.DataAdapterService.Design;
 using Stimulsoft.Report.Dictionary;
 using System;
 

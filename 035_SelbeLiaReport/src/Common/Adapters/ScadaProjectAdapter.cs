@@ -20,7 +20,8 @@ namespace SelbeLia.Report.Common.Adapters
 
 			foreach (StiDataColumn column in source.Columns)
 			{
-				table.Columns.Add(column.Name, column.Type);
+				// A DataTable takes no Nullable<> column: a nullable column gets its underlying type.
+				table.Columns.Add(column.Name, Nullable.GetUnderlyingType(column.Type) ?? column.Type);
 			}
 
 			dataSource.DataTable = table;

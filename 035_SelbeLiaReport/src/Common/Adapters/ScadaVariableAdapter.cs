@@ -1,6 +1,5 @@
 using SelbeLia.Report.Common.Columns;
 using SelbeLia.Report.Common.Sources;
-using Stimulsoft.Report.DataAdapterService.Design;
 using Stimulsoft.Report.Dictionary;
 using System;
 using System.Data;
@@ -26,7 +25,8 @@ namespace SelbeLia.Report.Common.Adapters
             var scadaSource = (ScadaSourceBase) dataSource;
             foreach (StiDataColumn column in scadaSource.Columns)
             {
-                dataTable.Columns.Add(column.Name, column.Type);
+                // A DataTable takes no Nullable<> column: a nullable column gets its underlying type.
+                dataTable.Columns.Add(column.Name, Nullable.GetUnderlyingType(column.Type) ?? column.Type);
             }
             dataSource.DataTable = dataTable;
 

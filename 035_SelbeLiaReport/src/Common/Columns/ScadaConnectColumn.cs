@@ -2,11 +2,9 @@ using System;
 using System.ComponentModel;
 using SelbeLia.Report.Interfaces;
 using Stimulsoft.Base;
-using AlvaVio.Library.Core;
 using Stimulsoft.Base.Json.Linq;
 using Stimulsoft.Base.Localization;
 using Stimulsoft.Base.Serializing;
-using Stimulsoft.Report.Dialogs;
 using Stimulsoft.Report.Dictionary;
 using AlvaVio.Framework.Core.DataModel.Instances;
 

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using System.Reflection;
 using AlvaVio.Library.Extensions;
+using AlvaVio.Library.Extensions.Simple;
 
 namespace SelbeLia.Report.Common.Databases;
 

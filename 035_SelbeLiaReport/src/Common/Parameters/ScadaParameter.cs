@@ -5,7 +5,6 @@ using System.ComponentModel;
 using Stimulsoft.Base.Localization;
 using Stimulsoft.Base.Serializing;
 using Stimulsoft.Report.Dictionary;
-using Stimulsoft.Report.Units;
 
 namespace SelbeLia.Report.Common.Parameters {
   public abstract class ScadaNotConnectParameter : ScadaParameterBase {

@@ -4,6 +4,7 @@ using System.ComponentModel.Design.Serialization;
 using System.Globalization;
 using System.Linq;
 using AlvaVio.Library.Extensions;
+using AlvaVio.Library.Extensions.Simple;
 using SelbeLia.Report.Common.Adapters;
 using SelbeLia.Report.Common.Columns;
 using SelbeLia.Report.Common.Parameters;

@@ -11,5 +11,6 @@ namespace SelbeLia.Types
         Input  = 0,
         Output = 1,
         InOut  = 2,
+        Constant = 3,
     }
 }

@@ -466,6 +466,22 @@ namespace SelbeLia.Scheme.Services.ValueType
         }
 
         /// <summary>
+        /// Names of the system fonts (WPF); apart from StandartValues, so that the other value lists are read where
+        /// WPF is missing.
+        /// </summary>
+        private static ObservableCollection<string> SystemFontNames()
+        {
+            // no lambda over FontFamily: it would sit in the class's shared lambda cache and stop every lambda here from loading
+            var names = new System.Collections.Generic.List<string>();
+            foreach (var fam in System.Windows.Media.Fonts.SystemFontFamilies)
+            {
+                names.Add(fam.Source);
+            }
+            names.Sort();
+            return new ObservableCollection<string>(names);
+        }
+
+        /// <summary>
         /// Коллекция возможных значений
         /// </summary>
         public ObservableCollection<string> StandartValues
@@ -487,12 +503,7 @@ namespace SelbeLia.Scheme.Services.ValueType
                     // Обработка специальных случаев, когда нужно перечислить значения
                     if (_inst.RefName == "Designer.Font.Name")
                     {
-                        var res = new ObservableCollection<string>();
-                        foreach (var fam in System.Windows.Media.Fonts.SystemFontFamilies.OrderBy(c => c.Source))
-                        {
-                            res.Add(fam.Source);
-                        }
-                        return res;
+                        return SystemFontNames();
                     }
                     else
                     {

@@ -282,7 +282,7 @@ namespace SelbeLia.View
                                 paramInst
                             };
                             // Only the first out-link is followed; any others are ignored.
-                            var outlink = paramInst.FollowLink(SchemeLinks.OutLink, LinkDirection.InOut).FirstOrDefault();
+                            var outlink = paramInst.FollowLink(SchemeLinks.OutLink, LinkDirection.Backward).FirstOrDefault();
                             // The connection starts as the same link, and GetValue reads its point
                             // table.
                             ItemInstance connection = outlink;
@@ -345,7 +345,7 @@ namespace SelbeLia.View
                 return value;
             }
 
-            var currentInLink = outlink.FollowLink(SchemeLinks.InLink, LinkDirection.InOut).FirstOrDefault();
+            var currentInLink = outlink.FollowLink(SchemeLinks.InLink, LinkDirection.Backward).FirstOrDefault();
             // This branch applies when the element lies outside the resident object (objEl is not
             // among its parents) and the link has a source.
             if (objEl != null && visinst.ItemInstance != null && !visinst.ItemInstance.ParentsList.Contains(objEl) && currentInLink != null)
@@ -380,7 +380,7 @@ namespace SelbeLia.View
                     // The link is redirected to the matching child, and its out-link replaces the
                     // connection used for mapping.
                     currentInLink = objVi;
-                    var link = objVi.FollowLink(SchemeLinks.OutLink, LinkDirection.InOut).FirstOrDefault();
+                    var link = objVi.FollowLink(SchemeLinks.OutLink, LinkDirection.Backward).FirstOrDefault();
                     if (link != null)
                     {
                         connection = link;
@@ -419,7 +419,7 @@ namespace SelbeLia.View
                     // path is used.
                     if (currentLink != null && !cyclelist.Contains(currentLink) && nextItem != visualContext.ItemInstance && !nextItem.IsChild(visualContext.Parent.ItemInstance))
                     {
-                        outlink = currentLink.FollowLink(SchemeLinks.OutLink, LinkDirection.InOut).FirstOrDefault();
+                        outlink = currentLink.FollowLink(SchemeLinks.OutLink, LinkDirection.Backward).FirstOrDefault();
                         if (outlink != null)
                         {
                             visualContext = visualContext.Parent;
@@ -461,8 +461,8 @@ namespace SelbeLia.View
         /// <returns>The <see cref="object"/>.</returns>
         private static object GetStrictDynamizationValue(ItemInstance source, HashSet<ItemInstance> cyclelist, VisualInstance visinst, ItemInstance objEl, VisualInstance visualContext, object value, bool hasOriginalConverter, ItemInstance connection)
         {
-            var outlink = source.FollowLink(SchemeLinks.OutLink, LinkDirection.InOut).FirstOrDefault();
-            var inLink = outlink?.FollowLink(SchemeLinks.InLink, LinkDirection.InOut).FirstOrDefault();
+            var outlink = source.FollowLink(SchemeLinks.OutLink, LinkDirection.Backward).FirstOrDefault();
+            var inLink = outlink?.FollowLink(SchemeLinks.InLink, LinkDirection.Backward).FirstOrDefault();
             // This overload does not record inLink; the GetAllLinksValue call records it before
             // recursing further.
             if (inLink != null && !cyclelist.Contains(inLink))
@@ -495,8 +495,8 @@ namespace SelbeLia.View
         /// <returns>The <see cref="object"/>.</returns>
         private static object GetStrictDynamizationValue(ItemInstance source, HashSet<ItemInstance> cyclelist)
         {
-            var outlink = source.FollowLink(SchemeLinks.OutLink, LinkDirection.InOut).FirstOrDefault();
-            var inLink = outlink?.FollowLink(SchemeLinks.InLink, LinkDirection.InOut).FirstOrDefault();
+            var outlink = source.FollowLink(SchemeLinks.OutLink, LinkDirection.Backward).FirstOrDefault();
+            var inLink = outlink?.FollowLink(SchemeLinks.InLink, LinkDirection.Backward).FirstOrDefault();
             if (inLink != null && !cyclelist.Contains(inLink))
             {
                 // The node is recorded before recursing, which ends any loop of links.

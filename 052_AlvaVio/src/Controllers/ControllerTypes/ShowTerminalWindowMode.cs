@@ -18,6 +18,10 @@ namespace Controllers.ControllerTypes
         /// <summary>
         /// Не показывать окно и не писать сообщения в файл.
         /// </summary>
-        None = 2
+        None = 2,
+        /// <summary>
+        /// Показывать окно свёрнутым.
+        /// </summary>
+        Min = 3
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using AlvaVio.Framework.Core.DataModel.Types;
 
 namespace AlvaVio.Framework.Core.Services.Store
 {
@@ -29,6 +30,11 @@ namespace AlvaVio.Framework.Core.Services.Store
         /// Системное место (библиотеки): не предлагается для проектов пользователя
         /// </summary>
         public bool IsSystem { get; private set; }
+
+        /// <summary>
+        /// Тип проектов, для которых папка предлагается по умолчанию (null - для любых)
+        /// </summary>
+        public ProjectType ProjectType { get; set; }
 
         public override string ToString()
         {

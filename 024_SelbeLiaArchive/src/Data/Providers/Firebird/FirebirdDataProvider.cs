@@ -7,8 +7,6 @@ using System.ComponentModel;
 using AlvaVio.Library;
 using AlvaVio.Library.DB;
 using AlvaVio.Library.Interop;
-using AlvaVio.Library.IniFiles;
-using AlvaVio.Library.SyncDataAccess;
 using AlvaVio.Library.Types;
 
 using FirebirdSql.Data.FirebirdClient;
@@ -19,15 +17,12 @@ using SelbeLia.Common.Events;
 using SelbeLia.Hlp;
 using SelbeLia.Hlp.Archive;
 using SelbeLia.Hlp.Pins;
-using SelbeLia.Hlp.Tools;
 
 using SelbeLia.Archive.Common;
 using SelbeLia.Archive.Common.Firebird;
 using SelbeLia.Archive.Data.Cache;
 using SelbeLia.Archive.Data.Persistence;
-using SelbeLia.Archive.Data.Persistence.Version;
 using SelbeLia.Archive.Data.Statistics;
-using SelbeLia.Archive.Data.Tools;
 using SelbeLia.Archive.Common.ObjectManager;
 
 using SelbeLia.DB.Drivers;
@@ -38,10 +33,15 @@ namespace SelbeLia.Archive.Data.Providers.Firebird
     /// </summary>
     public class FirebirdDataProvider : DbDataProviderBase, IDisposable
     {
+        private FirebirdConnection _activeConnection;
+        private FirebirdConnection _connectionForCleanup;
         /// <summary>
         /// Parameters found in the database that are not archived any more are queued here by
         /// PrepareParameters and removed one by one by CleanupUnusedParameters.
         /// </summary>
+        private readonly LinkedList<int> _parametersToDelete;
+        private int _initialParametersToDeleteCount;
+
         public FirebirdDataProvider(DataServer server, DBConnectorHlp connector)
             : base(server, connector)
         {
@@ -123,11 +123,11 @@ namespace SelbeLia.Archive.Data.Providers.Firebird
                 if (_server.RTMode && errorOccured)
                 {
                     // Alarms are raised and cleared only in run-time mode.
-                    AlarmManager.OnSystemConditionTimed(ESysConditions.DBErrors, _id, ConnectionErrorMessage, EventStatus.Active, DateTime.UtcNow, 0);
+                    AlarmManager.OnSystemConditionTimed(ESysConditions.scDBConnectorDataDisconnect, _id, ConnectionErrorMessage, EventStatus.EventOn, DateTime.UtcNow, 0);
                 }
                 if (_server.RTMode && errorSolved)
                 {
-                    AlarmManager.OnSystemConditionTimed(ESysConditions.DBErrors, _id, ConnectionErrorMessage, EventStatus.Inactive, DateTime.UtcNow, 0);
+                    AlarmManager.OnSystemConditionTimed(ESysConditions.scDBConnectorDataDisconnect, _id, ConnectionErrorMessage, EventStatus.EventOff, DateTime.UtcNow, 0);
                 }
             }
 

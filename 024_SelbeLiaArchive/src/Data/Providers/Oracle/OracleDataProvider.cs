@@ -27,6 +27,12 @@ namespace SelbeLia.Archive.Data.Providers.Oracle
     /// </summary>
     public class OracleDataProvider : DbDataProviderBase
     {
+        private OracleConnection _activeConnection;
+        private OracleConnection _connectionForCleanup;
+        private OracleTransaction _currentTransaction;
+        private readonly LinkedList<int> _parametersToDelete;
+        private int _initialParametersToDeleteCount;
+
         public OracleDataProvider(DataServer server, DBConnectorHlp connector)
             : base(server, connector)
         {
@@ -103,15 +109,15 @@ namespace SelbeLia.Archive.Data.Providers.Oracle
                 {
                     if (error)
                         AlarmManager.OnSystemConditionTimed(
-                            ESysConditions.DatabaseConnError,
+                            ESysConditions.scDBConnectorDataDisconnect,
                             _id,
                             ConnectionErrorMessage,
-                            EventStatus.Set, DateTime.UtcNow, 0, null);
+                            EventStatus.EventOn, DateTime.UtcNow, 0);
                     if (correct)
                         AlarmManager.OnSystemConditionTimed(
-                            ESysConditions.DatabaseConnError,
+                            ESysConditions.scDBConnectorDataDisconnect,
                             _id,
-                            ConnectionErrorMessage, EventStatus.Reset, DateTime.UtcNow, 0, null);
+                            ConnectionErrorMessage, EventStatus.EventOff, DateTime.UtcNow, 0);
                 }
             }
         }
@@ -745,17 +751,17 @@ namespace SelbeLia.Archive.Data.Providers.Oracle
                         if (loadValue > 1.05)
                         {
                             AlarmManager.OnSystemConditionTimed(
-                                ESysConditions.ArchiveOverflow,
+                                ESysConditions.scDBConnectorDataOverflow,
                                 _id,
                                 GetOverflowErrorMessage(_statistics.UsedSpace, _statistics.MaxUsedSpace),
-                                EventStatus.Set, DateTime.UtcNow, 0, null);
+                                EventStatus.EventOn, DateTime.UtcNow, 0);
                         }
                         if (loadValue <= 1.0)
                         {
                             AlarmManager.OnSystemConditionTimed(
-                                ESysConditions.ArchiveOverflow,
+                                ESysConditions.scDBConnectorDataOverflow,
                                 _id,
-                                "", EventStatus.Reset, DateTime.UtcNow, 0, null);
+                                "", EventStatus.EventOff, DateTime.UtcNow, 0);
                         }
                         if (loadValue > 1.05)
                         {

@@ -1,7 +1,6 @@
 using System;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services;
-using SelbeLia.Scheme.Interfaces;
 
 namespace SelbeLia.View.Common
 {

@@ -1,7 +1,5 @@
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services;
-using AlvaVio.Framework.Core.Services.Item.Commands.ItemCommand;
-using SelbeLia.Scheme.Interfaces;
 
 namespace SelbeLia.View.Common
 {

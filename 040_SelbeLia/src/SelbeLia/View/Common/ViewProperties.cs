@@ -1,12 +1,10 @@
-using SelbeLia.Scheme.Interfaces.Actions;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using AlvaVio.Library.Utils;
+using static AlvaVio.Library.Utils;
 using System.Xml.Serialization;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services;
-using SelbeLia.Scheme.Interfaces;
 
 namespace SelbeLia.View.Common
 {

@@ -1,8 +1,6 @@
 using System;
 
 using AlvaVio.Library.Resources;
-using AlvaVio.Library.Interfaces;
-using AlvaVio.Library.TreeObjects;
 
 using AlvaVio.Framework.Core.DataModel;
 using AlvaVio.Framework.Core.DataModel.Types;
@@ -1036,7 +1034,7 @@ namespace SelbeLia.View.Common
                     // Unlike the other properties, this one asks for a Meta kind type through
                     // TryGetType and casts the result to ItemType. A null result passes through
                     // the cast and stays uncached.
-                    _panelHMIView = (ItemType)TypesManager.Instance.TryGetType(TypeKind.Meta, "SelbeLia.PanelHMI.View");
+                    _panelHMIView = (ItemType)TypesManager.Instance.TryGetType(TypeKind.Item, "SelbeLia.PanelHMI.View");
                 }
                 return _panelHMIView;
             }

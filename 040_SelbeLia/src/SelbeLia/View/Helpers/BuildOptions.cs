@@ -1,4 +1,3 @@
-using SelbeLia.Scheme.Services.SchemeConfigurator;
 using SelbeLia.View.Types;
 
 namespace SelbeLia.View.Helpers

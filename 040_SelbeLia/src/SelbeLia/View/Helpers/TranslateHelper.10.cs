@@ -3,14 +3,10 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.SelbeLia.Common;
 using AlvaVio.Library;
-using AlvaVio.Library.IEC61131_3;
 using AlvaVio.Library.LanguageService;
-using AlvaVio.Library.TypeConvertion;
-using AlvaVio.Library.TypeConvertion.ComplexTypes;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Helper;
 using SelbeLia.Scheme.Services;
-using SelbeLia.Scheme.Services.BehaviourConfig;
 using SelbeLia.Scheme.Services.ValueType;
 using SelbeLia.View.Common;
 using SelbeLia.View.Model.DataModel;
@@ -20,9 +16,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Windows;
 using TranslatorST;
-using TranslatorST.Lexical;
 using TranslatorST.Metadata;
-using TranslatorST.Operation;
 
 namespace SelbeLia.View.Helpers
 {
@@ -33,7 +27,7 @@ namespace SelbeLia.View.Helpers
         /// owned by that screen, otherwise it resolves device, task and path through the
         /// configuration callback.
         /// </summary>
-        public UID GetUID(ItemInstance inst, ItemInstance sourceParentMnemo = null, string inoutNotUsed = null, string relativePath = "", LinkDirection? direction = null, bool hasReferences = false, Element parentControl = null)
+        public UID GetUID(ItemInstance inst = null, ItemInstance sourceParentMnemo = null, string inoutNotUsed = null, string relativePath = "", LinkDirection? direction = null, bool hasReferences = false, Element parentControl = null)
         {
             if (inst == null)
             {

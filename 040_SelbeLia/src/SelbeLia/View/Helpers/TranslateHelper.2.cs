@@ -6,32 +6,24 @@ using System.Resources;
 using System.Xml.Serialization;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Services.Resource;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Base;
-using AlvaVio.Framework.Core.Services.Base.Item;
-using AlvaVio.Framework.Core.Services.Localization;
 using AlvaVio.Framework.Core.Services.Store;
-using AlvaVio.Framework.Localization;
 using AlvaVio.Framework.SelbeLia.Common;
-using AlvaVio.Framework.SelbeLia.Instances;
-using AlvaVio.Framework.SelbeLia.Scripter.Common;
 using AlvaVio.Library;
 using SelbeLia.Scheme;
 using SelbeLia.Scheme.Common;
-using SelbeLia.Scheme.Instances;
 using SelbeLia.Scheme.Services;
 using SelbeLia.Scheme.Services.CompileService;
 using SelbeLia.View.Common;
-using SelbeLia.View.Instances;
 using SelbeLia.View.Model.DataModel;
 using SelbeLia.View.Model.Helpers;
 using SelbeLia.View.Properties;
 using SelbeLia.View.Services;
-using TranslatorST.Lexer;
 
 namespace SelbeLia.View.Helpers
 {
+    using Resources = SelbeLia.View.Properties.Resources;
     public partial class TranslateHelper : IDisposable
     {
         void AddMnemoschemes(List<ItemInstance> listMnemo)
@@ -52,18 +44,18 @@ namespace SelbeLia.View.Helpers
                 // libObj is set only for declarations inside the library root. Connections and
                 // usages that stay within this top object are valid, and those pointing outside it
                 // are rejected.
-                if (IsDeclarationInObject(mnemo) && mnemo.HasParent(scheme))
+                if (IsDeclarationInObject(mnemo) && mnemo.HasParent(scheme, false))
                 {
                     libObj = mnemo.FindTopParent(SelbeLiaTypes.ObjectOrTagBase);
                 }
 
-                var connections = mnemo.ManagementService.GetLinearChilds(true, ViewTypes.ViewConnection);
+                var connections = mnemo.ManagementService.GetLinearChilds(true, ViewTypes.ViewConnection, false);
                 foreach (var conn in connections)
                 {
-                    var link1 = conn.FollowLink(SchemeLinks.InLink, LinkDirection.Reverse).FirstOrDefault();
-                    var link2 = conn.FollowLink(SchemeLinks.OutLink, LinkDirection.Direct).FirstOrDefault();
+                    var link1 = conn.FollowLink(SchemeLinks.InLink, LinkDirection.Backward).FirstOrDefault();
+                    var link2 = conn.FollowLink(SchemeLinks.OutLink, LinkDirection.Forward).FirstOrDefault();
 
-                    if (link1 != null && IsDeclarationInObject(link1) && link1.HasParent(scheme))
+                    if (link1 != null && IsDeclarationInObject(link1) && link1.HasParent(scheme, false))
                     {
                         // With no libObj the test is always true, so any link into a library
                         // declaration is rejected for a screen outside the library.
@@ -86,7 +78,7 @@ namespace SelbeLia.View.Helpers
                         }
                     }
 
-                    if (link2 != null && IsDeclarationInObject(link2) && link2.HasParent(scheme))
+                    if (link2 != null && IsDeclarationInObject(link2) && link2.HasParent(scheme, false))
                     {
                         if (libObj?.IsChild(link2) == true) continue;
                         if (_discheme.ContainsKey(link2.Id)) { break; }
@@ -253,7 +245,7 @@ namespace SelbeLia.View.Helpers
             // Nothing is copied when there is no project, no file list or no target path. A
             // missing directory is created first, and existing files with the same name are
             // overwritten.
-            var projectFiles = FindImageSourceConverter.GetProjectFilesResources(projectInstance);
+            var projectFiles = ProjectResourceFiles.GetProjectFilesResources(projectInstance);
             if (projectFiles == null)
             {
                 return;
@@ -298,7 +290,7 @@ namespace SelbeLia.View.Helpers
                 if (resolved != null)
                 {
                     var alarmInstances =
-                        resolved.Where(c => CompileService.ItemTypeChecker.IsAlarmType(c.Value.ItemInstance))
+                        resolved.Where(c => ItemTypeChecker.IsAlarmType(c.Value.ItemInstance))
                             .Select(c => c.Value.ItemInstance).ToList();
                     foreach (var alarm in alarmInstances)
                     {
@@ -354,7 +346,7 @@ namespace SelbeLia.View.Helpers
 
         public string TransliteIdent(string s)
         {
-            return ViewTransliter.TransliteString(s);
+            return AlvaVio.Library.LanguageService.Transliter.TransliteString(s);
         }
         public static ItemInstance GetViewType(ItemInstance inst, bool getFirstAncestor, ref ItemInstance objInstance)
         {
@@ -370,7 +362,7 @@ namespace SelbeLia.View.Helpers
                     objInstance = consumer.FindParent(SelbeLiaTypes.ObjectInstance);
                     // A declaration placed in an object is replaced by the matching item under the
                     // object instance, and objInstance receives that object.
-                    consumer = consumer.FindSame(SelbeLiaTypes.ObjectInstance);
+                    consumer = AlvaVio.Framework.Core.Services.Base.ItemXPath.FindSame(consumer, SelbeLiaTypes.ObjectInstance);
                 }
                 if (getFirstAncestor) return consumer;
                 if (consumer.ItemType.Is(ViewTypes.ViewDeclarationUsage))

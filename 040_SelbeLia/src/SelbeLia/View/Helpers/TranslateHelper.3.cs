@@ -4,15 +4,10 @@ using System.Linq;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.SelbeLia.Common;
-using AlvaVio.Framework.SelbeLia.Common.Design;
 using AlvaVio.Library;
-using AlvaVio.Library.Expressions;
 using SelbeLia.View.Common;
 using SelbeLia.View.Model.DataModel;
 using SelbeLia.View.Model.DataModel.Themes;
-using SelbeLia.View.Model.Parser;
-using SelbeLia.View.Model.Properties;
-using SelbeLia.View.Model.Services;
 using SelbeLia.View.Services;
 using SelbeLia.View.Types;
 using TranslatorST.Metadata;
@@ -145,7 +140,7 @@ namespace SelbeLia.View.Helpers
           pars.Add(par);
         if (inst.ItemType.Is(ViewTypes.ViewUsage))
         {
-          var panel = inst.Parent.FindParent(ViewTypes.ViewUsage, ViewTypes.ViewDeclarationUsage);
+          var panel = inst.Parent.FindParent(new[] { ViewTypes.ViewUsage, ViewTypes.ViewDeclarationUsage }, false);
           // Inside a docked panel, a relative X is sent as pixel mode, so the docked size wins.
           if (panel != null && panel.ItemType.Is(ViewTypes.ViewPanelUsage) && panel.SubTypeName == "Panel.Dock" && par != null) //если зависимый коонтрол в паннели, тверды размер не учитывается
             par.Value = "0";
@@ -165,7 +160,7 @@ namespace SelbeLia.View.Helpers
           pars.Add(par);
         if (inst.ItemType.Is(ViewTypes.ViewUsage))
         {
-          var panel = inst.Parent.FindParent(ViewTypes.ViewUsage, ViewTypes.ViewDeclarationUsage);
+          var panel = inst.Parent.FindParent(new[] { ViewTypes.ViewUsage, ViewTypes.ViewDeclarationUsage }, false);
           if (panel != null && panel.ItemType.Is(ViewTypes.ViewPanelUsage) && panel.SubTypeName == "Panel.Dock" && par != null) //если зависимый коонтрол в паннели, тверды размер не учитывается
             par.Value = "0";
         }
@@ -202,7 +197,7 @@ namespace SelbeLia.View.Helpers
           pars.Add(par);
         if (inst.ItemType.Is(ViewTypes.ViewUsage))
         {
-          var panel = inst.Parent.FindParent(ViewTypes.ViewUsage, ViewTypes.ViewDeclarationUsage);
+          var panel = inst.Parent.FindParent(new[] { ViewTypes.ViewUsage, ViewTypes.ViewDeclarationUsage }, false);
           if (panel != null && panel.ItemType.Is(ViewTypes.ViewPanelUsage) && panel.SubTypeName == "Panel.Dock" && par != null) //если зависимый коонтрол в паннели, тверды размер не учитывается
             par.Value = "0";
         }
@@ -222,7 +217,7 @@ namespace SelbeLia.View.Helpers
           pars.Add(par);
         if (inst.ItemType.Is(ViewTypes.ViewUsage))
         {
-          var panel = inst.Parent.FindParent(ViewTypes.ViewUsage, ViewTypes.ViewDeclarationUsage);
+          var panel = inst.Parent.FindParent(new[] { ViewTypes.ViewUsage, ViewTypes.ViewDeclarationUsage }, false);
           if (panel != null && panel.ItemType.Is(ViewTypes.ViewPanelUsage) && panel.SubTypeName == "Panel.Dock" && par != null) //если зависимый коонтрол в паннели, тверды размер не учитывается
             par.Value = "0";
         }

@@ -22,6 +22,7 @@ using Action = SelbeLia.View.Model.DataModel.Action;
 
 namespace SelbeLia.View.Helpers
 {
+    using Resources = SelbeLia.View.Properties.Resources;
     /// <summary>
     ///   Класс, содержащий функции для трансляции элементов модели в объекты
     ///   стандартного модуля.
@@ -159,16 +160,16 @@ namespace SelbeLia.View.Helpers
             var fields = new IgnoreKeyCaseDictionary<DataType>();
 
             fields.Clear();
-            fields.Add(TransliteIdent("@RowHeight"), GetDataType(null, "STRING", null));
-            fields.Add(TransliteIdent("@BorderThickness"), GetDataType(null, "LREAL", null));
-            fields.Add(TransliteIdent("@BorderColor"), GetDataType(null, "HMI.SolidColorType", null));
-            fields.Add(TransliteIdent("@BackgroundColor"), GetDataType(null, "HMI.GradientColorType", null));
-            fields.Add(TransliteIdent("@FontName"), GetDataType(null, "STRING", null));
-            fields.Add(TransliteIdent("@FontSize"), GetDataType(null, "BYTE", null));
-            fields.Add(TransliteIdent("@TextColor"), GetDataType(null, "HMI.SolidColorType", null));
-            fields.Add(TransliteIdent("@FontItalic"), GetDataType(null, "BOOL", null));
-            fields.Add(TransliteIdent("@FontBold"), GetDataType(null, "BOOL", null));
-            fields.Add(TransliteIdent("@FontUnderlined"), GetDataType(null, "BOOL", null));
+            fields.Add(TransliteIdent("@RowHeight"), (DataType)GetDataType(null, "STRING", null));
+            fields.Add(TransliteIdent("@BorderThickness"), (DataType)GetDataType(null, "LREAL", null));
+            fields.Add(TransliteIdent("@BorderColor"), (DataType)GetDataType(null, "HMI.SolidColorType", null));
+            fields.Add(TransliteIdent("@BackgroundColor"), (DataType)GetDataType(null, "HMI.GradientColorType", null));
+            fields.Add(TransliteIdent("@FontName"), (DataType)GetDataType(null, "STRING", null));
+            fields.Add(TransliteIdent("@FontSize"), (DataType)GetDataType(null, "BYTE", null));
+            fields.Add(TransliteIdent("@TextColor"), (DataType)GetDataType(null, "HMI.SolidColorType", null));
+            fields.Add(TransliteIdent("@FontItalic"), (DataType)GetDataType(null, "BOOL", null));
+            fields.Add(TransliteIdent("@FontBold"), (DataType)GetDataType(null, "BOOL", null));
+            fields.Add(TransliteIdent("@FontUnderlined"), (DataType)GetDataType(null, "BOOL", null));
 
             DataType[] eTypes =
                 new DataType[] 
@@ -371,7 +372,7 @@ namespace SelbeLia.View.Helpers
             foreach (ItemInstance cond in inst.OrderedChilds)
             {
                 ConditionTypes condType = GetUnlocalizedJournalEnum<ConditionTypes>(cond, JournalProperties.ConditionType);
-                if (condType == ConditionTypes.CompareValue)
+                if (condType == ConditionTypes.Compare)
                 {
                     var condInst = new CompareCondition();
 
@@ -641,7 +642,7 @@ namespace SelbeLia.View.Helpers
             {
                 // attributes are not supported in actual code
                 // the following workaround is required for attribute names containing non-ASCII symbols
-                return LanguageService.Transliter.TransliteString(inst.RefName);
+                return AlvaVio.Library.LanguageService.Transliter.TransliteString(inst.RefName);
             }
 
             // Methods are called in ST code by type name, so the transliterated display name
@@ -730,7 +731,7 @@ namespace SelbeLia.View.Helpers
             Connection conn = par.Connections?.FirstOrDefault();
             if (conn != null)
             {
-                var inst = _projectInstance.ItemById(conn.ID.ItemID, RequestMode.OnlyModel);
+                var inst = _projectInstance.ItemById(conn.ID.ItemID, RequestMode.NoRequest);
                 if (inst != null)
                 {
                     // First() throws if the connected item has no incoming InLink. The data type

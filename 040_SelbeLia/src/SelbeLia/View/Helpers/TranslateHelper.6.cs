@@ -14,7 +14,7 @@ namespace SelbeLia.View.Helpers
             AlvaVio.Framework.Core.DataModel.Instances.ItemInstance sourceActionsParent = actionsParent;
             SelbeLia.View.Model.DataModel.BaseIDElement parentElement = parent;
             System.Collections.Generic.List<SelbeLia.View.Model.DataModel.Action> actions = new System.Collections.Generic.List<SelbeLia.View.Model.DataModel.Action>();
-            foreach (var actionInst in AlvaVio.Framework.Core.DataModel.Instances.ItemInstanceCollectionHlp.OfType(sourceActionsParent.OrderedChilds, SelbeLia.View.Common.ViewTypes.Action, false))
+            foreach (var actionInst in sourceActionsParent.OrderedChilds.OfType(SelbeLia.View.Common.ViewTypes.Action, false))
             {
                 SelbeLia.View.Model.DataModel.Action action = null;
                 // Set only by window and dialog branches, and used to compare parameters with the
@@ -278,7 +278,7 @@ namespace SelbeLia.View.Helpers
                             if (param.GetPropertyValue<string>(AlvaVio.Framework.Core.Common.CommonProperties.SubTypeName) != "ProgramID")
                             {
                                 var accessType = param.GetPropertyValue<SelbeLia.Types.InOutAccessTypes>(SelbeLia.Scheme.Common.SchemeProperties.InOutAccessTypes);
-                                if (accessType == SelbeLia.Types.InOutAccessTypes.Input)
+                                if (accessType == SelbeLia.Types.InOutAccessTypes.In)
                                     pars.Add(TranslateIndividualParameter(null, param, parentMnemo, action, null, TransliteIdent(param.DisplayName)));
                                 else
                                     results.Add(TranslateIndividualParameter(null, param, parentMnemo, action, null, TransliteIdent(param.DisplayName)));
@@ -309,7 +309,7 @@ namespace SelbeLia.View.Helpers
                         // The control is looked up only among loaded items. The action is kept
                         // only if the control lies inside parentMnemo, the same window as the
                         // action.
-                        var sourceElement = _projectInstance.ItemById(sourceCallProgramUid.ItemID, AlvaVio.Framework.Core.DataModel.Instances.RequestMode.OnlyLoaded);
+                        var sourceElement = _projectInstance.ItemById(sourceCallProgramUid.ItemID, AlvaVio.Framework.Core.DataModel.Instances.RequestMode.NoRequest);
                         var controlParent = sourceElement.HasParent(parentMnemo, true);
                         if (!controlParent)
                         {
@@ -437,7 +437,7 @@ namespace SelbeLia.View.Helpers
                                 // The continuous-update flag is read from the action child, not
                                 // from the compared window parameter.
                                 parameter.ContiniuosUpdate = child.GetPropertyValue<bool>(SelbeLia.Scheme.Common.SchemeProperties.ContiniousUpdate);
-                                if (accessType == SelbeLia.Types.InOutAccessTypes.Input)
+                                if (accessType == SelbeLia.Types.InOutAccessTypes.In)
                                 {
                                     // The dictionaries are keyed by Role, so when two children
                                     // produce the same role only the first one in order is kept.
@@ -466,7 +466,7 @@ namespace SelbeLia.View.Helpers
                     // already set by the branch that built the action.
                     foreach (var par in action.Results)
                     {
-                        var resultInst = _projectInstance.ItemById(par.ID.ItemID, AlvaVio.Framework.Core.DataModel.Instances.RequestMode.OnlyLoaded);
+                        var resultInst = _projectInstance.ItemById(par.ID.ItemID, AlvaVio.Framework.Core.DataModel.Instances.RequestMode.NoRequest);
                         System.Collections.Generic.List<AlvaVio.Framework.Core.DataModel.Instances.ItemInstance> resultInstLinks = new System.Collections.Generic.List<AlvaVio.Framework.Core.DataModel.Instances.ItemInstance>();
                         // Collects every input that one of this result's outgoing links points to:
                         // OutLink gives the link nodes, and InLink on each gives their targets.

@@ -113,6 +113,45 @@ namespace SelbeLia.View.Helpers
         }
 
         /// <summary>
+        /// Значение градиента для генератора (WPF: кисть из строки); отдельно от CorrectParameterValue, чтобы
+        /// параметры других типов переводились и там, где WPF нет.
+        /// </summary>
+        private static object GradientToValue(object value)
+        {
+            // A gradient with a single stop becomes that plain colour. A radial gradient
+            // with several stops is flattened to "RadialGradient originX originY centerX
+            // centerY radiusX radiusY" followed by each stop colour. A linear gradient
+            // with several stops keeps its original string.
+            var brushStr = ColorHelper.StringToBrush(value.ToString());
+            if (brushStr is RadialGradientBrush)
+            {
+                var radialValue = (RadialGradientBrush)brushStr;
+                if (radialValue.GradientStops.Count == 1)
+                {
+                    value = radialValue.GradientStops[0].Color;
+                }
+                else
+                {
+                    value = String.Format("RadialGradient {0} {1} {2} {3} {4} {5}", radialValue.GradientOrigin.X, radialValue.GradientOrigin.Y, radialValue.Center.X, radialValue.Center.Y, radialValue.RadiusX, radialValue.RadiusY);
+                    foreach (var item in radialValue.GradientStops)
+                    {
+                        value += " " + item.Color;
+                    }
+                    
+                }
+            }
+            else
+            {
+                var lineValue = brushStr as LinearGradientBrush;
+                if (lineValue != null && lineValue.GradientStops.Count == 1)
+                {
+                    value = lineValue.GradientStops[0].Color;
+                }
+            }
+            return value;
+        }
+
+        /// <summary>
         /// Normalises the raw initial value into the text form stored in param.Value and sets
         /// param.Role from the subtype. subType is passed by ref so the caller still knows the role
         /// when this method throws part way through.
@@ -154,36 +193,7 @@ namespace SelbeLia.View.Helpers
                 }
                 else if (vTypTypeNameUpper == "HMI.GRADIENTCOLORTYPE")
                 {
-                    // A gradient with a single stop becomes that plain colour. A radial gradient
-                    // with several stops is flattened to "RadialGradient originX originY centerX
-                    // centerY radiusX radiusY" followed by each stop colour. A linear gradient
-                    // with several stops keeps its original string.
-                    var brushStr = ColorHelper.StringToBrush(value.ToString());
-                    if (brushStr is RadialGradientBrush)
-                    {
-                        var radialValue = (RadialGradientBrush)brushStr;
-                        if (radialValue.GradientStops.Count == 1)
-                        {
-                            value = radialValue.GradientStops[0].Color;
-                        }
-                        else
-                        {
-                            value = String.Format("RadialGradient {0} {1} {2} {3} {4} {5}", radialValue.GradientOrigin.X, radialValue.GradientOrigin.Y, radialValue.Center.X, radialValue.Center.Y, radialValue.RadiusX, radialValue.RadiusY);
-                            foreach (var item in radialValue.GradientStops)
-                            {
-                                value += " " + item.Color;
-                            }
-                            
-                        }
-                    }
-                    else
-                    {
-                        var lineValue = brushStr as LinearGradientBrush;
-                        if (lineValue != null && lineValue.GradientStops.Count == 1)
-                        {
-                            value = lineValue.GradientStops[0].Color;
-                        }
-                    }
+                    value = GradientToValue(value);
                 }
             }
 
@@ -403,7 +413,7 @@ namespace SelbeLia.View.Helpers
         /// is false, a parameter without connections may be dropped or replaced by
         /// OptimizeParameter.
         /// </summary>
-        public T TranslateParameter<T>(ItemInstance ownerControl, ItemInstance ancestorControl, ItemInstance parametrInst, ItemInstance parentMnemo, DataModel.BaseIDElement parent, DataModel.Element elementTyp, DataModel.Element parentEl, bool skipOptimization = false, List<DataModel.Resource> resources = null, string name = null,ValueType.ValueTypeService valueTypeService = null)
+        public T TranslateParameter<T>(ItemInstance ownerControl, ItemInstance ancestorControl, ItemInstance parametrInst, ItemInstance parentMnemo, DataModel.BaseIDElement parent, DataModel.Element elementTyp = null, DataModel.Element parentEl = null, bool skipOptimization = false, List<DataModel.Resource> resources = null, string name = null,ValueType.ValueTypeService valueTypeService = null)
             where T : DataModel.Parameter, new()
         {
             if (parametrInst == null)
@@ -579,8 +589,8 @@ namespace SelbeLia.View.Helpers
         /// </summary>
         private static void OptimizeParameter<T>(ItemInstance parametrInst, string paramRole, DataModel.Element elementTyp, ref T param) where T: DataModel.Parameter,  new()
         {
-            var inLink = parametrInst?.FollowLink(SchemeLinks.OutLink, LinkDirection.Forward).FirstOrDefault();
-            var outLink = parametrInst?.FollowLink(SchemeLinks.InLink, LinkDirection.Backward).FirstOrDefault();
+            var inLink = parametrInst?.FollowLink(SchemeLinks.OutLink, LinkDirection.Backward).FirstOrDefault();
+            var outLink = parametrInst?.FollowLink(SchemeLinks.InLink, LinkDirection.Forward).FirstOrDefault();
             var refLink = parametrInst?.FollowLink(CommonLinks.Reference).FirstOrDefault();
             if (inLink == null && outLink == null && refLink == null)
             {
@@ -619,21 +629,21 @@ namespace SelbeLia.View.Helpers
             List<KeyValuePair<ItemInstance, IEnumerable<ItemInstance>>> result = new List<KeyValuePair<ItemInstance, IEnumerable<ItemInstance>>>();
             // The parameter's own links are listed first, then the links of the same-named
             // parameter on the ancestor control.
-            IEnumerable<ItemInstance> links1 = param.FollowLink(SchemeLinks.InLink).Concat(param.FollowLink(SchemeLinks.OutLink, LinkDirection.Forward));
+            IEnumerable<ItemInstance> links1 = param.FollowLink(SchemeLinks.InLink).Concat(param.FollowLink(SchemeLinks.OutLink, LinkDirection.Backward));
             result.Add(new KeyValuePair<ItemInstance, IEnumerable<ItemInstance>>(param, links1));
             if (ancestorControl != null)
             {
                 ItemInstance syncParam = paramControl.FindSameChildByRefName(ancestorControl, param);
                 if (syncParam != null)
                 {
-                    IEnumerable<ItemInstance> links2 = syncParam.FollowLink(SchemeLinks.InLink).Concat(syncParam.FollowLink(SchemeLinks.OutLink, LinkDirection.Forward));
+                    IEnumerable<ItemInstance> links2 = syncParam.FollowLink(SchemeLinks.InLink).Concat(syncParam.FollowLink(SchemeLinks.OutLink, LinkDirection.Backward));
                     result.Add(new KeyValuePair<ItemInstance, IEnumerable<ItemInstance>>(syncParam, links2));
                 }
             }
             return result;
         }
 
-        private DataModel.Parameter CreatePseudoParameter(string val, string name, string role, DataModel.Element elementTyp, DataModel.BaseIDElement parentEl, string stType = "REAL")
+        private DataModel.Parameter CreatePseudoParameter(string val, string name, string role, DataModel.Element elementTyp = null, DataModel.BaseIDElement parentEl = null, string stType = "REAL")
         {
             DataModel.Parameter result = new DataModel.Parameter(null);
             if (parentEl != null)

@@ -3,20 +3,18 @@ using System.Collections.Generic;
 using System.Linq;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.SelbeLia.Model.DataModel.Instances;
 using SelbeLia.Scheme.Common;
-using SelbeLia.Scheme.Diagram;
 using SelbeLia.Scheme.Services.ValueType;
 using SelbeLia.View.Common;
 using SelbeLia.View.Model.DataModel;
 using SelbeLia.View.Properties;
 using SelbeLia.View.Services;
 using SelbeLia.View.Types;
-using SelbeLia.View.Utils;
 using TranslatorST.Metadata;
 
 namespace SelbeLia.View.Helpers
 {
+    using Resources = SelbeLia.View.Properties.Resources;
     public partial class TranslateHelper : IDisposable
     {
         #region Методы
@@ -29,8 +27,8 @@ namespace SelbeLia.View.Helpers
             {
                 return null;
             }
-            var source = connectionInstance.FollowLink(SchemeLinks.InLink, LinkDirection.Incoming).FirstOrDefault();
-            var target = connectionInstance.FollowLink(SchemeLinks.OutLink, LinkDirection.Outcoming).FirstOrDefault();
+            var source = connectionInstance.FollowLink(SchemeLinks.InLink, LinkDirection.Backward).FirstOrDefault();
+            var target = connectionInstance.FollowLink(SchemeLinks.OutLink, LinkDirection.Forward).FirstOrDefault();
             if (source == null || target == null)
             {
                 WriteCodeGeneratorLog(
@@ -84,7 +82,7 @@ namespace SelbeLia.View.Helpers
             // The remote end is whichever side is not paramInstance; its relative UID is resolved
             // with the direction seen from that end, Outcoming when it is the source.
             var remoteParam = source != paramInstance ? source : target;
-            var remoteDirection = source != paramInstance ? LinkDirection.Outcoming : LinkDirection.Incoming;
+            var remoteDirection = source != paramInstance ? LinkDirection.Forward : LinkDirection.Backward;
             item.Target = GetRelativeUID(remoteParam, parentMnemo, remoteDirection, parentElement);
 
             // A target whose UIDType is "ScreenProtocolTask" yields no connection record.

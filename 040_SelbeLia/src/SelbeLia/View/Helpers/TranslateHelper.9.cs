@@ -21,11 +21,10 @@ using SelbeLia.View.Model.DataModel;
 using TranslatorST.DataTypes;
 using TranslatorST.Auxiliary;
 using SelbeLia.View.Properties;
-using AlvaVio.Framework.Core.Services.LogProvider;
-using SelbeLia.View.Model.ViewController;
 
 namespace SelbeLia.View.Helpers
 {
+    using Resources = SelbeLia.View.Properties.Resources;
 	public partial class TranslateHelper : IDisposable
 	{
 		/// <summary>Выполнить транслирование преобразований</summary>
@@ -191,7 +190,7 @@ namespace SelbeLia.View.Helpers
 					if (sourceService != null)
 					{
 						Type valueTypies = sourceService.NetValueType;
-						if (valueTypies.IsAnalogType())
+						if (AlvaVio.Library.TypeHlp.IsAnalogType(valueTypies))
 							conv.Points = conv.Points.OrderBy(c => double.Parse(c.SourceValue.Value)).ToArray();
 					}
 					else
@@ -242,7 +241,7 @@ namespace SelbeLia.View.Helpers
 
 					if (sourceNetType == typeof(bool))
 						convInterpolationType = "boolean";
-					else if (sourceNetType.IsAnalogType())
+					else if (AlvaVio.Library.TypeHlp.IsAnalogType(sourceNetType))
 						convInterpolationType = "number";
 					else if (sourceValueService.IsEnum)
 						convInterpolationType = "number";
@@ -374,7 +373,7 @@ namespace SelbeLia.View.Helpers
 				{
 					List<SubrangeType.Subrange> subranges = new List<SubrangeType.Subrange>();
 					ArrayPresenter array = valueService.Array;
-					foreach (ArrayDimension ad in array.ArrayDimensions)
+					foreach (ArrayPresenter.ArrayDimension ad in array.ArrayDimensions)
 						subranges.Add(new SubrangeType.Subrange
 									  {
 										  BeginCnst = new TranslatorST.Expression.Constant(ElementaryType.DINT, ad.StartIndex),

@@ -9,10 +9,7 @@ using AlvaVio.Framework.Core;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Messages;
-using AlvaVio.Framework.Core.DataModel.ParameterTypes;
-using AlvaVio.Framework.Core.DataModel.Properties;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.DataModel.Values;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Project.LongOperations;
 using AlvaVio.Framework.Core.Services.Store;
@@ -22,7 +19,6 @@ using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Helper;
 using SelbeLia.Scheme.Services;
 using SelbeLia.View.Common;
-using SelbeLia.View.Helpers.Extentions;
 using SelbeLia.View.Model.DataModel;
 using SelbeLia.View.Model.Interfaces;
 using SelbeLia.View.Properties;
@@ -183,7 +179,7 @@ namespace SelbeLia.View.Helpers
                             }
 
                             List<Resource> localResource = new List<Resource>();
-                            Element hidden = TranslateModel(typeHidden, resources: localResource, options: _options, resultParent: startMnemo);
+                            Element hidden = TranslateModel(typeHidden, typeHidden, localResource, false, _options, startMnemo, null);
                             if (hidden != null)
                             {
                                 hidden.TypeID = typeHiddenElement.ID;
@@ -306,7 +302,7 @@ namespace SelbeLia.View.Helpers
                     Operator op = new Operator(new UID(0,userInstance.Id), null, pass) {Login = userInstance.DisplayName, SessionTime = _options.SessionTime};
 
 
-                    ItemInstance startMnemo = userInstance.FollowLink(CommonLinks.Reference, LinkDirection.DependsFromControlledItem).FirstOrDefault();
+                    ItemInstance startMnemo = userInstance.FollowLink(CommonLinks.Reference, LinkDirection.Forward).FirstOrDefault();
                     if (startMnemo !=null)
                         op.StartMnemoscheme = startMnemo.Id.ToString();
                     operators.Add(op);
@@ -348,7 +344,7 @@ namespace SelbeLia.View.Helpers
 
         private Right TranslateRight(ItemInstance user)
         {
-            ItemInstance propertyRef = user.FollowLink(CommonLinks.Reference, LinkDirection.DependsFromControlledItem).FirstOrDefault();
+            ItemInstance propertyRef = user.FollowLink(CommonLinks.Reference, LinkDirection.Forward).FirstOrDefault();
             if (propertyRef == null)
                 return null;
             Right right =  new Right(new UID(0, propertyRef.Id), user.RefName);

@@ -168,6 +168,15 @@ namespace SelbeLia.View.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Двунаправленный.
+        /// </summary>
+        public static string DirectionRoles_Bi_Двунаправленный {
+            get {
+                return ResourceManager.GetString("DirectionRoles_Bi_Двунаправленный", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Прямой.
         /// </summary>
         public static string DirectionRoles_Forward_Прямой {

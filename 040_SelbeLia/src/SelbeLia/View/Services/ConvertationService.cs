@@ -3,32 +3,20 @@ using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services;
-using AlvaVio.Framework.Core.Services.ComponentModel;
 using AlvaVio.Framework.Core.Services.Item;
-using AlvaVio.Framework.Core.Services.ItemGraph;
-using AlvaVio.Framework.Core.Services.Module;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.SelbeLia.Common;
-using AlvaVio.Framework.UI.Common;
 using AlvaVio.Framework.UI.Services.Visual;
-using SelbeLia.Core.Designer.Services;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Services;
-using SelbeLia.Scheme.Services.Templates;
 using SelbeLia.Scheme.Services.ValueType;
 using SelbeLia.View.Common;
-using SelbeLia.View.Services.EventArgs;
-using SelbeLia.View.Services.Items;
 using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
-using AlvaVio.Framework.Core.Services.Localization;
-using AlvaVio.Framework.SelbeLia.Common.LuaDebugger;
 using AlvaVio.Library.Services;
-using SelbeLia.Scheme.Services.Structure;
-using SelbeLia.STCommon;
 
 
 
@@ -65,7 +53,7 @@ namespace SelbeLia.View.Services
         {
             // Changes raised inside a recorded action scope are ignored. Only Var items whose
             // parent is the ConverterParameters node are handled.
-            if (!e.IsRecordedActionInScope() && e.Item.ItemType.Is(SchemeTypes.Var) && e.Item.Parent.ItemType.Is(ViewTypes.ConverterParameters))
+            if (!e.IsRecordedActionInScope(e.Item) && e.Item.ItemType.Is(SchemeTypes.Var) && e.Item.Parent.ItemType.Is(ViewTypes.ConverterParameters))
             {
                 if (e.PropertyType == ViewProperties.UseForTableConvertation)
                 {
@@ -106,7 +94,7 @@ namespace SelbeLia.View.Services
             // The copy keeps a Reference link back to param, and RemoveFromAllPoints finds the
             // copies only through that link.
             ItemInstance inst =
-                point.ManagementService.InsertInheritedCopy(param, ViewTypes.ConverterParameter, CommonLinks.Reference);
+                point.ManagementService.InsertInheritedCopy(param, ViewTypes.ConverterParameter, CommonLinks.Reference, param.ManagementService.Config.DisplayNameFormat, null, null);
             return inst;
         }
 
@@ -114,7 +102,7 @@ namespace SelbeLia.View.Services
         {
             // The linked copies are copied into an array first, because deleting them changes the
             // links being enumerated.
-            ItemInstance[] delinst = param.FollowLink(CommonLinks.Reference, LinkDirection.To).ToArray();
+            ItemInstance[] delinst = param.FollowLink(CommonLinks.Reference, LinkDirection.Backward).ToArray();
             foreach (var inst in delinst)
             {
                 inst.ManagementService.Delete();
@@ -129,23 +117,23 @@ namespace SelbeLia.View.Services
         private static bool _internalChan = false;
         private void ItemInstance_ChildItemLinkChanged(ItemInstance sender, NotifyItemLinkChangedEventEventArgs e)
         {
-            if (!e.IsRecordedActionInScope() && e.LinkType == CommonLinks.Own)
+            if (!e.IsRecordedActionInScope(e.Item) && e.LinkType == CommonLinks.Own)
             {
                 // A Var added to or removed from ConverterParameters is copied to or removed from
                 // all points. UseForTableConvertation is not consulted on this path.
                 if ((e.OtherItem.ItemType.Is(ViewTypes.ConverterParameters)) &&
                     ((e.Item.ItemType.Is(SchemeTypes.Var))))
                 {
-                    if (e.Action == NotifyItemLinkChangedAction.Added)
+                    if (e.Action == NotifyItemLinkChangedAction.AddLink)
                     {
                         AddInAllPoints(e.Item);
                     }
-                    else if (e.Action == NotifyItemLinkChangedAction.Removed)
+                    else if (e.Action == NotifyItemLinkChangedAction.RemovedLink)
                     {
                         RemoveFromAllPoints(e.Item);
                     }
                 }
-                else if (e.Action == NotifyItemLinkChangedAction.Added)
+                else if (e.Action == NotifyItemLinkChangedAction.AddLink)
                 {
                     if (_internalChan)
                     {

@@ -19,6 +19,7 @@ using AlvaVio.Library;
 
 namespace SelbeLia.View.Services
 {
+    using Resources = SelbeLia.View.Properties.Resources;
     /// <summary>
     /// Сервис обработки перетаскивания переменных и событий
     /// </summary>

@@ -14,27 +14,21 @@ using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Project.Clipboard;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
 using AlvaVio.Framework.Core.Services.Store;
-using AlvaVio.Framework.Core.Validation;
-using AlvaVio.Framework.Core.View;
 using AlvaVio.Framework.SelbeLia.Common;
 using SelbeLia.Scheme.Common;
-using SelbeLia.Scheme.Model;
 using SelbeLia.Scheme.Services;
-using SelbeLia.Scheme.Services.BaseCreateLink;
 using SelbeLia.Scheme.Services.CompileService;
 using SelbeLia.Scheme.Services.ValueType;
 using SelbeLia.Types;
-using SelbeLia.Types.Types.Complex;
 using SelbeLia.View.Common;
 using SelbeLia.View.Model;
 using SelbeLia.View.Properties;
 using SelbeLia.View.Types;
-using SelbeLia.View.UI.Controls;
-using SelbeLia.View.UI.Windows;
 
 
 namespace SelbeLia.View.Services
 {
+    using Resources = SelbeLia.View.Properties.Resources;
     [Browsable(false)]
     [DisplayName("Сервис создания связей динамизации переменных")]
     [Description("Перехватывает и обрабатывает Drop и DragOver с проверкой правил создания связей динамизации переменных")]
@@ -150,7 +144,7 @@ namespace SelbeLia.View.Services
                 var sourceEvent = source.FindParent(ViewTypes.Event, false);
                 if (sourceEvent != null)
                 {
-                    if (!target.HasParent(sourceEvent))
+                    if (!target.HasParent(sourceEvent, false))
                         return false;
                 }
             }
@@ -163,7 +157,7 @@ namespace SelbeLia.View.Services
                 var targetEvent = target.FindParent(ViewTypes.Event, false);
                 if (targetEvent != null)
                 {
-                    if (!source.HasParent(targetEvent))
+                    if (!source.HasParent(targetEvent, false))
                         return false;
                 }
             }
@@ -607,7 +601,7 @@ namespace SelbeLia.View.Services
                                             var accessType = var.GetPropertyValue<AccessTypes>(SchemeProperties.AccessType);
                                             if (accessType == AccessTypes.Constant)
                                             {
-                                                t.SetProperty(SchemeProperties.InOutAccessTypes, InOutAccessTypes.Output);
+                                                t.SetProperty(SchemeProperties.InOutAccessTypes, InOutAccessTypes.Out);
                                             }
 
                                             var targetValueType = var.GetService<ValueTypeService>();
@@ -902,45 +896,49 @@ namespace SelbeLia.View.Services
             // converter is returned without showing any editor.
             Type t = TypesManager.Instance.ResolveType("SelbeLia.View.UI.Windows.EditConverterWindow,SelbeLia.View.UI");
             if (t != null)
-            {
-                AlvaVio.Framework.Core.DataModel.Instances.VisualInstance instObj =
-                    AlvaVio.Framework.Core.DataModel.Instances.VisualInstance.CreateVisualInstanceByType(null, "AlvaVio.VarList.Editor.Converter", null, converter, false, false, "", true);
-
-                AlvaVio.Framework.Core.Services.Project.IUIService service = AlvaVio.Framework.Core.Services.System.SystemServices.Instance.GetService<AlvaVio.Framework.Core.Services.Project.IUIService>();
-                Window win = AlvaVio.Framework.Core.Services.ObjectFactory.CreateInstance(t) as Window;
-
-                var res = service.OpenWindow(win, isDialog, instObj, owner);
-
-                // Handler runs when the editor window closes, applying the converter to connected
-                // targets and copying it into each copyTo item.
-                win.Closing += (c, e) =>
-                {
-                    win.Closing -= win_Closing;
-
-                    // применим конвертер
-                    ValueTypeService valueTypeService = source.GetService<ValueTypeService>();
-                    valueTypeService?.NotifyConnectedTargets();
-
-                    if (copyTo != null)
-                    {
-                        foreach (var _item in copyTo)
-                        {
-                            //Сначала удаляем всё лишнее...
-                            if (_item.OrderedChilds.Count > 0)
-                            {
-                                foreach (var x in _item.OrderedChilds.ToArray())
-                                {
-                                    x.ManagementService.Delete(false);
-                                }
-                            }
-                            _item.ManagementService.InsertCopy(converter, true);
-                        }
-                    }
-                };
-
-                return converter;
-            }
+                OpenConverterWindow(t, converter, source, owner, copyTo, isDialog);
             return converter;
+        }
+
+        /// <summary>
+        /// The converter's editor window (WPF); apart from CreateConverter, so that links are made where WPF is missing.
+        /// </summary>
+        private static void OpenConverterWindow(Type t, ItemInstance converter, ItemInstance source, object owner, ItemInstance[] copyTo, bool isDialog)
+        {
+            AlvaVio.Framework.Core.DataModel.Instances.VisualInstance instObj =
+                AlvaVio.Framework.Core.DataModel.Instances.VisualInstance.CreateVisualInstanceByType(null, "AlvaVio.VarList.Editor.Converter", null, converter, false, false, "", true);
+
+            AlvaVio.Framework.Core.Services.Project.IUIService service = AlvaVio.Framework.Core.Services.System.SystemServices.Instance.GetService<AlvaVio.Framework.Core.Services.Project.IUIService>();
+            Window win = AlvaVio.Framework.Core.Services.ObjectFactory.CreateInstance(t) as Window;
+
+            var res = service.OpenWindow(win, isDialog, instObj, owner);
+
+            // Handler runs when the editor window closes, applying the converter to connected
+            // targets and copying it into each copyTo item.
+            win.Closing += (c, e) =>
+            {
+                win.Closing -= win_Closing;
+
+                // применим конвертер
+                ValueTypeService valueTypeService = source.GetService<ValueTypeService>();
+                valueTypeService?.NotifyConnectedTargets();
+
+                if (copyTo != null)
+                {
+                    foreach (var _item in copyTo)
+                    {
+                        //Сначала удаляем всё лишнее...
+                        if (_item.OrderedChilds.Count > 0)
+                        {
+                            foreach (var x in _item.OrderedChilds.ToArray())
+                            {
+                                x.ManagementService.Delete(false);
+                            }
+                        }
+                        _item.ManagementService.InsertCopy(converter, true);
+                    }
+                }
+            };
         }
 
         private static void win_Closing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -968,10 +966,10 @@ namespace SelbeLia.View.Services
             ViewService serv = sourceMnemo.GetService<ViewService>();
 
             //Source для OUT, Target для IN
-            LinkSnapshot outLink = snapshot.Links.FirstOrDefault(linkSnapshot => linkSnapshot.LinkType == SchemeLinks.OutLink && linkSnapshot.InnerType == InnerLinkType.ChildToParent);
+            LinkSnapshot outLink = snapshot.Links.FirstOrDefault(linkSnapshot => linkSnapshot.LinkType == SchemeLinks.OutLink && linkSnapshot.InnerType == InnerLinkType.InnerToOuter);
             if (outLink != null)
             {
-                ItemInstance outLinkTarget = parent.ProjectInstance.ItemById(outLink.TargetId, RequestMode.Normal);
+                ItemInstance outLinkTarget = parent.ProjectInstance.ItemById(outLink.TargetId, RequestMode.WaitRequest);
                 if (outLinkTarget != null)
                 {
                     ItemInstance sourceMnemoOut = FindMnemoscheme(outLinkTarget);
@@ -989,10 +987,10 @@ namespace SelbeLia.View.Services
                 }
             }
 
-            LinkSnapshot inLink = snapshot.Links.FirstOrDefault(linkSnapshot => linkSnapshot.LinkType == SchemeLinks.InLink && linkSnapshot.InnerType == InnerLinkType.ParentToChild);
+            LinkSnapshot inLink = snapshot.Links.FirstOrDefault(linkSnapshot => linkSnapshot.LinkType == SchemeLinks.InLink && linkSnapshot.InnerType == InnerLinkType.OuterToInner);
             if (inLink != null)
             {
-                ItemInstance inLinkSource = parent.ProjectInstance.ItemById(inLink.SourceId, RequestMode.Normal);
+                ItemInstance inLinkSource = parent.ProjectInstance.ItemById(inLink.SourceId, RequestMode.WaitRequest);
                 if (inLinkSource != null)
                 {
                     ItemInstance sourceMnemoIn = FindMnemoscheme(inLinkSource);

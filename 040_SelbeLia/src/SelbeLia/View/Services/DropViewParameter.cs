@@ -1,9 +1,7 @@
 using System;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.InterfacesGui;
 using AlvaVio.Framework.Core.Services;
-using SelbeLia.Scheme.Interfaces;
 using AlvaVio.Framework.Core.Services.Item.PropertiesSet;
 
 

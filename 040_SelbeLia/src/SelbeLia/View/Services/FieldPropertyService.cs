@@ -35,7 +35,7 @@ namespace SelbeLia.View.Services
         }
     }
 
-    public class FieldPropertyDescriptor : BasePropertyDescriptor, AlvaVio.Library.Types.ICollectionProvider
+    public class FieldPropertyDescriptor : BasePropertyDescriptor, AlvaVio.Library.Property.ICollectionProvider
     {
         private readonly FieldValueService _service;
         public FieldPropertyDescriptor( FieldValueService service )
@@ -69,7 +69,7 @@ namespace SelbeLia.View.Services
                 // read-only, so the grid offers a drop-down instead of free text.
                 if ( _service.StandardValues != null )
                 {
-                    return new AlvaVio.Library.Types.FromObjectArrayConverter( _service.StandardValues ) { IsReadonly = true };
+                    return new AlvaVio.Library.GUI.FromObjectArrayConverter( _service.StandardValues ) { IsReadonly = true };
                 }
 
                 return base.Converter;
@@ -84,6 +84,12 @@ namespace SelbeLia.View.Services
             }
 
             return base.GetEditor( editorBaseType );
+        }
+
+        // the standard values are offered read-only (see Converter)
+        public bool IsEditableCollection
+        {
+            get { return false; }
         }
 
         public System.Collections.ICollection Collection

@@ -19,6 +19,7 @@ using FieldValueServiceConfig = SelbeLia.Scheme.Services.ValueType.FieldValueSer
 
 namespace SelbeLia.View.Services
 {
+    using Resources = SelbeLia.View.Properties.Resources;
     /// <summary>
     /// Editor service for the field chosen on a journal or data-table element. The internal name is
     /// stored in the item, the list shows localized names, and UnlocalizeAlarmField and
@@ -222,14 +223,14 @@ namespace SelbeLia.View.Services
                             // When the display name equals the reference name, the result is
                             // transliterated exactly like an unmatched value. This keeps the
                             // output the same whether or not the field was found.
-                            return c.RefName == value ? ViewTransliter.TransliteChars(value) : c.RefName;
+                            return c.RefName == value ? AlvaVio.Library.LanguageService.Transliter.TransliteChars(value) : c.RefName;
                         }
 
                     }
                 }
             }
 
-            return ViewTransliter.TransliteChars(value);
+            return AlvaVio.Library.LanguageService.Transliter.TransliteChars(value);
         }
 
         /// <summary>

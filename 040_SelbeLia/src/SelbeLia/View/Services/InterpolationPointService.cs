@@ -1,6 +1,4 @@
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Properties;
-using AlvaVio.Framework.Core.DataModel.System;
 using AlvaVio.Framework.Core.Services.Item;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Library.Persistence;
@@ -35,7 +33,7 @@ namespace SelbeLia.View.Services
 
         private void ItemInstance_PropertyRequested( ItemInstance sender, PropertyRequestedEventArgs e )
         {
-            if ( e.PropertyDefAttribute != PropertyDefAttribute.None )
+            if ( e.PropertyDefAttribute != PropertyDefAttribute.Value )
                 return;
 
             // Only untagged requests for the variable type property are answered, and only when no

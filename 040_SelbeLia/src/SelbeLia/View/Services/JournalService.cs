@@ -1,44 +1,27 @@
 using AlvaVio.Framework.Core;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Services;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.DataModel.Types.Properties;
 using AlvaVio.Framework.Core.Services;
-using AlvaVio.Framework.Core.Services.ItemGraph;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.SelbeLia.Common;
-using AlvaVio.Framework.SelbeLia.Common.AWS;
-using AlvaVio.Framework.UI.Elements.EditView.Controls.AdvancedGrid;
 using AlvaVio.Library;
-using SelbeLia.Core.Designer.Services;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Services;
-using SelbeLia.Scheme.Services.Instance;
-using SelbeLia.Scheme.Services.Structure;
-using SelbeLia.Scheme.Services.Templates;
-using SelbeLia.Scheme.Services.Value;
 using SelbeLia.Scheme.Services.ValueType;
 using SelbeLia.View.Common;
-using SelbeLia.View.Elements.EditView.StandardPages.SchemeElements;
-using SelbeLia.View.Model.Services;
 using SelbeLia.View.Properties;
-using SelbeLia.View.Services.EventArgs;
-using STCommon;
 using System;
 using System.ComponentModel;
 using System.Linq;
 using AlvaVio.Framework.Core.Services.Item;
-using AlvaVio.Framework.Designer.Services;
-using SelbeLia.Core.Designer.Services.Visual;
-using SelbeLia.Scheme.Services.Instance.Tree;
-using SelbeLia.Scheme.Services.ValueType.Mapping;
 using DateTime = System.DateTime;
 using Resources = SelbeLia.View.Properties.Resources;
 
 
 namespace SelbeLia.View.Services
 {
+    using Resources = SelbeLia.View.Properties.Resources;
     /// <summary>
     /// Design-time service for a journal view. It exposes the column, filter and row style nodes of
     /// the item and raises change notifications for the column lists.
@@ -245,7 +228,7 @@ namespace SelbeLia.View.Services
             // resolving the type gives null, nothing is changed.
             if (e.Item.RefName == JournalProperties.MessageField)
             {
-                if (!e.IsRecordedActionInScope())
+                if (!e.IsRecordedActionInScope(e.Item))
                 {
                     if ((e.PropertyType == SchemeProperties.InitialValue) && (e.NewValue != null) && (e.NewValue.ToString() != ""))
                     {

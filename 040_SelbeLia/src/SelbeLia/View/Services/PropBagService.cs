@@ -1,25 +1,15 @@
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Types.Properties;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Item;
-using AlvaVio.Framework.Core.Services.ItemGraph;
 using AlvaVio.Framework.SelbeLia.Common;
-using AlvaVio.Framework.UI.Elements.EditView.Controls.AdvancedGrid;
 using AlvaVio.Framework.UI.Services.Visual;
 using AlvaVio.Framework.UI.Services.Visual.ItemAppearance;
 using AlvaVio.Library;
-using SelbeLia.Core.Designer.Services;
-using SelbeLia.Core.Designer.Services.Visual;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Services;
-using SelbeLia.Scheme.Services.Instance;
-using SelbeLia.Scheme.Services.Value;
 using SelbeLia.Scheme.Services.ValueType;
-using SelbeLia.Scheme.Services.ValueType.Mapping;
 using SelbeLia.View.Common;
-using SelbeLia.View.Elements.EditView.StandardPages.SchemeElements;
-using SelbeLia.View.Model.Services.SchemeElements;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -97,7 +87,7 @@ namespace SelbeLia.View.Services
             {
                 // Each item that points at the view's item through a Reference link is told that
                 // this instance's properties changed.
-                foreach (var example in serv.ItemInstance.FollowLink(CommonLinks.Reference, LinkDirection.To))
+                foreach (var example in serv.ItemInstance.FollowLink(CommonLinks.Reference, LinkDirection.Backward))
                 {
                     ViewService viewServ = example.GetService<ViewService>();
                     if (viewServ != null)

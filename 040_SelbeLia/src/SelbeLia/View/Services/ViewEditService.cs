@@ -1,25 +1,18 @@
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Tags;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Item;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
-using AlvaVio.Framework.Core.Services.Item.Tags.Operations;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Project.ProjectCache;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
 using AlvaVio.Framework.Core.Services.System;
-using AlvaVio.Framework.Core.TypeConverters;
-using AlvaVio.Framework.Core.Utility;
 using AlvaVio.Framework.Designer;
 using AlvaVio.Framework.Designer.UI.Services;
-using AlvaVio.Framework.SelbeLia.Converters;
-using AlvaVio.Framework.SelbeLia.Parameters;
 using SelbeLia.Scheme.Common;
 using SelbeLia.View.Common;
-using SelbeLia.View.Components;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -58,7 +51,7 @@ namespace SelbeLia.View.Services
             // second round of corrections.
             if (e.PropertyType == SchemeProperties.InitialValue && e.Item.UngroupedParent == parameters)
             {
-                if (!e.IsRecordedActionInScope())
+                if (!e.IsRecordedActionInScope(e.Item))
                 {
                     if (!_suspendCheck)
                     {
@@ -210,9 +203,9 @@ namespace SelbeLia.View.Services
                     var mnem = ItemInstance.FindParent(ViewTypes.BaseMnemoType);
                     if (mnem != null)
                     {
-                        foreach (var el in mnem.ManagementService.GetLinearChilds(true, ViewTypes.ViewPanelUsage))
+                        foreach (var el in mnem.ManagementService.GetLinearChilds(true, ViewTypes.ViewPanelUsage, false))
                         {
-                            if (!el.HasParent(ItemInstance))
+                            if (!el.HasParent(ItemInstance, false))
                             {
                                 res.Add(new Command()
                                     {CommandName = "MoveToGroup", CommandParameter = el, DisplayName = el.FullName});

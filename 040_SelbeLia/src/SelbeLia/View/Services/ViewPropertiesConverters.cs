@@ -34,40 +34,17 @@ namespace SelbeLia.View.Services
 	}
 
 	/// <summary>
-	/// Resolves an image name for an owner item: first as an item resource, then as a file in the
-	/// project Res folder, then in the program Res folder.
+	/// Resource files of the project (its Res folder). Apart from the WPF converters, so that code generation
+	/// reaches them where WPF is missing (a class implementing IValueConverter does not load there).
 	/// </summary>
-	public class FindImageSourceConverter : IValueConverter
+	public static class ProjectResourceFiles
 	{
-        public const string ResourceDir = "Res";
-		public static string GetProgramFilesResourcesDir()
-		{
-			string result = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
-			// The program Res folder is a sibling of the entry assembly's folder, one level up.
-			result += "\\..\\" + ResourceDir;
-			return result;
-		}
-
-		public static string[] GetProgramFilesResources()
-		{
-			string srcDir = GetProgramFilesResourcesDir();
-			if (Directory.Exists(srcDir))
-			{
-				// Returns full paths; callers match on the file name only.
-				return Directory.GetFiles(srcDir);
-			}
-			else
-			{
-				return new string[0];
-			}
-		}
-
 		public static string GetProjectFilesResourcesDir(ProjectInstance projInst)
 		{
 			if (projInst != null)
 			{
 				var dir = projInst.StoreProjectService.Location;
-				var result = dir + "\\" + ResourceDir;
+				var result = dir + "\\" + FindImageSourceConverter.ResourceDir;
 				return result;
 			}
 
@@ -96,6 +73,36 @@ namespace SelbeLia.View.Services
 
 			return new string[0];
 		}
+	}
+
+	/// <summary>
+	/// Resolves an image name for an owner item: first as an item resource, then as a file in the
+	/// project Res folder, then in the program Res folder.
+	/// </summary>
+	public class FindImageSourceConverter : IValueConverter
+	{
+        public const string ResourceDir = "Res";
+		public static string GetProgramFilesResourcesDir()
+		{
+			string result = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
+			// The program Res folder is a sibling of the entry assembly's folder, one level up.
+			result += "\\..\\" + ResourceDir;
+			return result;
+		}
+
+		public static string[] GetProgramFilesResources()
+		{
+			string srcDir = GetProgramFilesResourcesDir();
+			if (Directory.Exists(srcDir))
+			{
+				// Returns full paths; callers match on the file name only.
+				return Directory.GetFiles(srcDir);
+			}
+			else
+			{
+				return new string[0];
+			}
+		}
 
 		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
 		{
@@ -123,7 +130,7 @@ namespace SelbeLia.View.Services
 
 				// Project files win over program files with the same name; the match is exact and
 				// case-sensitive.
-				var files = GetProjectFilesResources(imageOwner.ProjectInstance);
+				var files = ProjectResourceFiles.GetProjectFilesResources(imageOwner.ProjectInstance);
 				foreach (var f in files)
 				{
 					if (Path.GetFileName(f) == imageName)

@@ -21,5 +21,10 @@ namespace SelbeLia.View.Types
         /// </summary>
         [Display(ResourceType = typeof(Properties.Resources), Name = "DirectionRoles_Backward_Обратный")]
         Backward,
+        /// <summary>
+        /// Двунаправленный.
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Resources), Name = "DirectionRoles_Bi_Двунаправленный")]
+        Bi,
     }
 }

@@ -1,9 +1,7 @@
 using AlvaVio.Framework.Core.Services.Base.Persistance;
-using SelbeLia.Scheme.Interfaces;
 using System.Xml.Serialization;
-using AlvaVio.Framework.Core.Exceptions;
 using AlvaVio.Framework.SelbeLia;
-using AlvaVio.Library.Utils;
+using static AlvaVio.Library.Utils;
 
 namespace SelbeLia.View.Services.Persistance
 {

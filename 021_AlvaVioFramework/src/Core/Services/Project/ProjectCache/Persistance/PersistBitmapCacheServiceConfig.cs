@@ -1,7 +1,7 @@
 namespace AlvaVio.Framework.Core.Services.Project.ProjectCache.Persistance
 {
     using AlvaVio.Framework.Core.Services.Base.Persistance;
-    using System.Xml.Serialization;
+    using global::System.Xml.Serialization;
 
     /// <summary>
     /// Serialized under the XML element name "BitmapCacheService"; keep it stable for existing

@@ -1,0 +1,108 @@
+using System;
+using System.Threading;
+using System.Windows;
+using AlvaVio.Framework.Core.Services.Store;
+using AlvaVio.Framework.UI.Settings;
+using AlvaVio.Framework.UI.Splashes;
+using AlvaVio.Library;
+
+namespace AlvaVio.Framework.UI.Helpers
+{
+    /// <summary>
+    /// Запуск приложения редактора проекта. Первое приложение работает в домене процесса; каждое
+    /// следующее (новый проект при уже открытом) - в своём домене приложения на своём STA-потоке,
+    /// так как приложение WPF создаётся один раз на домен.
+    /// </summary>
+    public static class DomainHelper
+    {
+        private static int _domainCounter;
+
+        /// <summary>
+        /// Запускает редактор: аргументы командной строки и конфигурация передаются в AppStatic, при
+        /// showSplash на время загрузки показывается заставка, затем открывается главное окно и, если
+        /// задан projInfo, в нём открывается проект. isDDMode передаётся ключом /DD в аргументах.
+        /// </summary>
+        public static void NewApplication(ProjectInfo projInfo, bool showSplash, string[] proArgs, string configuration = null,
+            bool defaultDomain = true, bool isDDMode = false)
+        {
+            if (defaultDomain)
+            {
+                Run(projInfo?.ProjectName, projInfo?.ProjectLocation, projInfo?.ProjectConfiguration, showSplash, proArgs, configuration);
+                return;
+            }
+
+            var setup = AppDomain.CurrentDomain.SetupInformation;
+            var domain = AppDomain.CreateDomain("ProjectEditor" + Interlocked.Increment(ref _domainCounter), null, setup);
+            var starter = (DomainStarter)domain.CreateInstanceAndUnwrap(typeof(DomainStarter).Assembly.FullName, typeof(DomainStarter).FullName);
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    starter.Start(projInfo?.ProjectName, projInfo?.ProjectLocation, projInfo?.ProjectConfiguration, showSplash, proArgs, configuration);
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+        }
+
+        /// <summary>
+        /// Работа приложения в текущем домене: до закрытия главного окна
+        /// </summary>
+        private static void Run(string projectName, string projectLocation, string projectConfiguration, bool showSplash,
+            string[] proArgs, string configuration)
+        {
+            AppStatic.Args = proArgs;
+            if (!string.IsNullOrEmpty(configuration))
+            {
+                AppStatic.Instance.SelectedConfig = configuration;
+            }
+
+            SplashWindow splash = null;
+            if (showSplash)
+            {
+                splash = new SplashWindow { State = "Загрузка..." };
+                splash.Show();
+            }
+
+            var app = new ProjectEditorApp();
+            var window = ProjectHelper.CreateNewProjectEditorWindow(null);
+            try
+            {
+                if (!string.IsNullOrEmpty(projectName))
+                {
+                    var info = new ProjectInfo(projectName, projectLocation);
+                    if (!string.IsNullOrEmpty(projectConfiguration))
+                    {
+                        info.ProjectConfiguration = projectConfiguration;
+                    }
+                    ProjectHelper.OpenProject(window, info, false);
+                }
+            }
+            catch (Exception ex)
+            {
+                TimedTrace.WriteException(false, ex);
+            }
+            finally
+            {
+                splash?.Close();
+            }
+            app.Run(window);
+        }
+
+        /// <summary>
+        /// Запускает приложение в своём домене
+        /// </summary>
+        private class DomainStarter : MarshalByRefObject
+        {
+            public void Start(string projectName, string projectLocation, string projectConfiguration, bool showSplash,
+                string[] proArgs, string configuration)
+            {
+                Run(projectName, projectLocation, projectConfiguration, showSplash, proArgs, configuration);
+            }
+        }
+    }
+}

@@ -1,0 +1,117 @@
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using AlvaVio.Framework.Core.DataModel.Instances;
+using AlvaVio.Framework.Core.Services;
+using AlvaVio.Framework.Core.Services.Visual;
+using AlvaVio.Framework.UI.Services.Visual.Document;
+using AlvaVio.Library.Persistence;
+using SelbeLia.Scheme.Services;
+
+namespace AlvaVio.Framework.UI.Services.Visual
+{
+    /// <summary>
+    /// Сервис окна редактора: открытые документы элементов, активный документ и активная панель легенды
+    /// </summary>
+    [DisplayName("Сервис хоста")]
+    [Description("Открывает документы элементов и хранит активный документ и активную панель легенды")]
+    [ServiceDefinition(typeof(HostServiceConfig))]
+    public class HostService : VisualService, INotifyPropertyChanged
+    {
+        private VisualInstance _activeDocument;
+        private string _activeLegendPanel;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// Открытые документы
+        /// </summary>
+        public ObservableCollection<VisualInstance> Documents { get; } = new ObservableCollection<VisualInstance>();
+
+        /// <summary>
+        /// Активный документ
+        /// </summary>
+        public VisualInstance ActiveDocument
+        {
+            get { return _activeDocument; }
+            set
+            {
+                if (_activeDocument == value) return;
+                _activeDocument = value;
+                NotifyPropertyChanged(this, nameof(ActiveDocument), PropertyChanged);
+            }
+        }
+
+        /// <summary>
+        /// Тип активной панели легенды
+        /// </summary>
+        public string ActiveLegendPanel
+        {
+            get { return _activeLegendPanel; }
+            private set
+            {
+                if (_activeLegendPanel == value) return;
+                _activeLegendPanel = value;
+                NotifyPropertyChanged(this, nameof(ActiveLegendPanel), PropertyChanged);
+            }
+        }
+
+        /// <summary>
+        /// Активировать панель легенды указанного типа
+        /// </summary>
+        public void SetActiveLegendPanel(string type)
+        {
+            ActiveLegendPanel = type;
+        }
+
+        /// <summary>
+        /// Открывает документ элемента: уже открытый документ элемента (с тем же контекстом, если он задан)
+        /// активируется, если не требуется новое окно; иначе создаётся визуальное представление, указанное
+        /// в DocumentService элемента, и его контекстом становится contextItem.
+        /// Возвращает null, если у элемента нет документа.
+        /// </summary>
+        public VisualInstance OpenDocument(ItemInstance inst, bool activate = true, bool newWindow = false,
+            string context = null, ItemInstance contextItem = null)
+        {
+            if (inst == null) return null;
+            var document = newWindow ? null : Documents.FirstOrDefault(d => d.ItemInstance == inst &&
+                (string.IsNullOrEmpty(context) || d.GetService<DocumentContextService>()?.ContextFullPath == context));
+            if (document == null)
+            {
+                var documentService = inst.FindService<DocumentService>(true);
+                var visualType = documentService?.VisualType;
+                if (visualType == null) return null;
+                document = visualType.CreateInstance(VisualInstance, inst);
+                var contextService = document.GetService<DocumentContextService>();
+                if (contextService != null && contextItem != null)
+                {
+                    contextService.Item = contextItem;
+                }
+                Documents.Add(document);
+            }
+            if (activate)
+            {
+                ActiveDocument = document;
+            }
+            return document;
+        }
+
+        /// <summary>
+        /// Закрывает документ
+        /// </summary>
+        public void CloseDocument(VisualInstance document)
+        {
+            if (!Documents.Remove(document)) return;
+            if (ActiveDocument == document)
+            {
+                ActiveDocument = Documents.LastOrDefault();
+            }
+            document.Dispose();
+        }
+    }
+
+    [SerializationType(SerializationType.Xml, typeof(Persistance.PersistHostServiceConfig))]
+    public class HostServiceConfig : VisualServiceConfig
+    {
+    }
+}

@@ -1,0 +1,102 @@
+using System.Linq;
+using AlvaVio.Framework.Core.Common;
+using AlvaVio.Framework.Core.DataModel.Instances;
+using AlvaVio.Framework.Core.DataModel.Types;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using SelbeLia.Scheme.Common;
+using SelbeLia.View.Common;
+using SelbeLia.View.Services;
+
+namespace SelbeLia.View.Tests
+{
+    /// <summary>
+    /// The view editing services on a small view: the model after each edit.
+    /// </summary>
+    [TestClass]
+    public class ViewEditingTests : ViewTestBase
+    {
+        private static ItemInstance Source(ItemInstance connection) => connection.FollowLink(SchemeLinks.InLink, LinkDirection.Backward).Single();
+
+        private static ItemInstance Target(ItemInstance connection) => connection.FollowLink(SchemeLinks.OutLink, LinkDirection.Forward).Single();
+
+        [TestMethod]
+        public void CreateViewLinkConnectsVariableOnceInItsScreen()
+        {
+            var hmi = HmiGenerationTests.BuildProject();
+            var connections = hmi.Screen1.GetService<ViewService>().ConnectionsNode;
+            var connection = connections.Childs.Single(c => Target(c) == hmi.LabelText);
+            Assert.AreEqual(hmi.Level, Source(connection));
+
+            // the same drop again is refused: the link exists
+            Assert.IsFalse(hmi.LabelText.GetService<CreateViewLinkService>().CreateLink(hmi.Level, hmi.LabelText, true, null));
+            Assert.AreEqual(1, connections.Childs.Count(c => Target(c) == hmi.LabelText));
+        }
+
+        [TestMethod]
+        public void CreateEventLinkAddsActionBoundToScreen()
+        {
+            var hmi = HmiGenerationTests.BuildProject();
+            var service = hmi.Event.GetService<CreateEventLinkService>();
+
+            // a screen dropped with OpenDialog: an OpenDialog action whose window parameter is connected to the screen
+            service.CreateLink(hmi.Screen2, hmi.Event, true, "OpenDialog");
+            var dialog = hmi.Event.Childs.Single(a => a.ItemType == ViewTypes.OpenDialogAction);
+            var window = dialog.FindChildBySubtypeName("WindowID");
+            var connection = window.FollowLink(SchemeLinks.OutLink, LinkDirection.Backward).Single();
+            Assert.AreEqual(hmi.Screen2, Source(connection));
+            Assert.AreEqual(hmi.Screen1, connection.Parent.Parent);
+
+            // an identifier (the action's own window parameter) can't be dropped on the event
+            var count = hmi.Event.Childs.Count;
+            Assert.IsFalse(service.CreateLink(window, hmi.Event, true, null));
+            Assert.AreEqual(count, hmi.Event.Childs.Count);
+        }
+
+        [TestMethod]
+        public void ConvertationKeepsParameterCopiesInPoints()
+        {
+            var hmi = HmiGenerationTests.BuildProject();
+            var converter = hmi.Screen1.ManagementService.InsertChild(ViewTypes.InterpolationConverter);
+            var parameters = converter.ManagementService.InsertChild(ViewTypes.ConverterParameters, "Parameters", "ConverterParameters");
+            var points = new[] { converter.ManagementService.InsertChild(ViewTypes.InterpolationPoint), converter.ManagementService.InsertChild(ViewTypes.InterpolationPoint) };
+
+            // a variable added to the converter's parameters gets a copy in every point, referring to it
+            var factor = parameters.ManagementService.InsertChild(SchemeTypes.Var, "Factor");
+            foreach (var point in points)
+                Assert.AreEqual(factor, point.Childs.Single(c => c.ItemType == ViewTypes.ConverterParameter).FollowLink(CommonLinks.Reference).Single());
+
+            // removed from the parameters, its copies go
+            factor.ManagementService.Delete();
+            foreach (var point in points)
+                Assert.AreEqual(0, point.Childs.Count(c => c.ItemType == ViewTypes.ConverterParameter));
+        }
+
+        [TestMethod]
+        public void JournalServiceEditsFiltersAndColumns()
+        {
+            var hmi = HmiGenerationTests.BuildProject();
+            var journal = HmiGenerationTests.AddWindow(hmi.Screen1.GetService<ViewService>().ElementsNode, ViewTypes.JournalUsage, "Journal");
+            var parameters = journal.GetService<ViewService>().ParametersNode;
+            foreach (var node in new[] { ViewRefNames.Filters, ViewRefNames.TableColumns, ViewRefNames.LegendColumns })
+                parameters.ManagementService.InsertChild(CommonItems.Item, node, node);
+            var service = journal.GetService<JournalService>();
+
+            service.AddFilter();
+            var filter = service.Filters.Single();
+            filter.ManagementService.InsertChild(CommonItems.Item, "Conditions", "Conditions");
+            service.AddCondition(filter, null);
+            Assert.AreEqual("Условие", filter.FindChildByRefName("Conditions").Childs.Single().DisplayName);
+
+            service.AddTableColumn();
+            service.AddTableColumn();
+            service.AddLegendColumn();
+            Assert.AreEqual(2, service.TableColumns.Length);
+            Assert.AreEqual(1, service.LegendColumns.Length);
+            service.DeleteTableColumn(service.TableColumns[0]);
+            Assert.AreEqual(1, service.TableColumns.Length);
+
+            service.DeleteFilter(filter);
+            Assert.AreEqual(0, service.Filters.Length);
+        }
+    }
+}
