@@ -3,6 +3,8 @@ namespace SelbeLia.Protocols.Mqtt.UI
     using System;
     using System.ComponentModel;
 
+    using SelbeLia.Protocols.OpcHda.UI;
+
     using SelbeLia.Protocols.Mqtt.Client.DT.Settings;
     using SelbeLia.Protocols.Mqtt.Client.DT.ViewModels;
     using SelbeLia.Protocols.Mqtt.UI.Client.DT.Controls;
@@ -14,7 +16,7 @@ namespace SelbeLia.Protocols.Mqtt.UI
     /// Registered under IMqttProtocolUiService, so the tool resolves this service through that
     /// interface.
     /// </summary>
-    [DisplayName("Сервис работы с OpcHda протоколом")]
+    [DisplayName("Сервис работы с Mqtt протоколом")]
     [ServiceRegisterType(typeof(IMqttProtocolUiService))]
     [ServiceDefinition(typeof(MqttProtocolUiServiceConfig))]
     public class MqttProtocolUiService : ProjectService, IMqttProtocolUiService

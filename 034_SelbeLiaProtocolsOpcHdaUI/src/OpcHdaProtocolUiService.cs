@@ -31,7 +31,7 @@ namespace SelbeLia.Protocols.OpcHda.UI
         /// The window is opened through IUIService; the selection control closes it once the view
         /// model signals that selection is complete.
         /// </summary>
-        public void SelectServer(OpcHda opcDaProtocol)
+        public void SelectServer(OpcHda.Client.Common.OpcHda opcDaProtocol)
         {
             var control = new SelectOpcServerControl();
 
@@ -42,7 +42,7 @@ namespace SelbeLia.Protocols.OpcHda.UI
             ProjectInstance.GetService<IUIService>().OpenWindow(wind, true, null, null, false);
         }
 
-        public IDisposable GetEditor(OpcHda opcDaProtocol)
+        public IDisposable GetEditor(OpcHda.Client.Common.OpcHda opcDaProtocol)
         {
             // The constructor already subscribes to the tree's check events, so DataContext and
             // CheckedTreeViewControl exist before Init runs.

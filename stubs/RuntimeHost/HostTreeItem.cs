@@ -149,8 +149,18 @@ namespace RuntimeHost.StandIn
         short ITreeObject.ItemType => (short)ItemType;
         EObjectType ITreeObject.ObjectType => ObjectType;
         object ITreeObject.Project => Project;
-        // The index of the computer the item is under; -2 (the current computer) for the object tree.
-        int ITreeObject.CompIndex => ObjectType == EObjectType.otComputer ? Project.Computers.IndexOf(this) : GetParent(EParentType.eptHostComputer) is HostTreeItem computer ? Project.Computers.IndexOf(computer) : -2;
+        // The index of the computer the item is under; -2 for the current computer (the first one), its
+        // items and the object tree.
+        int ITreeObject.CompIndex => CompIndex;
+
+        private int CompIndex
+        {
+            get
+            {
+                var computer = ObjectType == EObjectType.otComputer ? this : GetParent(EParentType.eptHostComputer);
+                return computer == null || computer == Project.Computers.FirstOrDefault() ? -2 : Project.Computers.IndexOf(computer);
+            }
+        }
         object ITreeObject.ItemWrapper { get => ItemWrapper; set => ItemWrapper = value; }
         object ITreeItem.ItemWrapper { get => ItemWrapper; set => ItemWrapper = value; }
         string ITreeItem.ShortName { get => Name; set => Name = value; }
@@ -173,6 +183,20 @@ namespace RuntimeHost.StandIn
         int ITreeItem.GetChildsCount(uint dwTypeMask, int level) => _childs.Count(c => ((1u << (int)c.ItemType) & dwTypeMask) != 0);
         object ITreeItem.GetChild(string bstrPath) => FindChild(bstrPath) ?? throw new ArgumentException("Нет элемента " + bstrPath + " в " + FullName);
         object ITreeItem.SafeGetChild(string bstrPath) => FindChild(bstrPath);
+
+        // Objects and tree roots hold archives; computers are the computer parents.
+        int ITreeItem.IsValidForType(EParentType ptType)
+        {
+            switch (ptType)
+            {
+                case EParentType.ptArchive:
+                    return ItemType == TreeItemType.Object || ItemType == TreeItemType.RootObject ? 1 : 0;
+                case EParentType.ptComputer:
+                    return ObjectType == EObjectType.otComputer ? 1 : 0;
+                default:
+                    throw StandIn.NotCalled();
+            }
+        }
 
         // The runtime re-reads the object's pins into the tree; the stand-in's tree keeps the items the
         // host program added and only counts the request.
@@ -217,7 +241,6 @@ namespace RuntimeHost.StandIn
         void ITreeItem.ConnectFBSource(int nGroup, int nIndex, string bstrSource) => throw StandIn.NotCalled();
         void ITreeItem.AddFBConnection(int nGroup, int nIndex, string bstrSource) => throw StandIn.NotCalled();
         bool ITreeItem.IsConnectionInternal(string bstrPath) => throw StandIn.NotCalled();
-        int ITreeItem.IsValidForType(EParentType ptType) => throw StandIn.NotCalled();
         ITreeObject ITreeItem.InsertNewChild(string bstrCLSID, object pUnkPrevChild) => throw StandIn.NotCalled();
         void ITreeItem.ChangeChildsOrder(object psaChilds) => throw StandIn.NotCalled();
         void ITreeItem.UpdateVisibleState() => throw StandIn.NotCalled();

@@ -72,5 +72,38 @@ namespace AlvaVio.Framework.Core.Tests
             second.OpenProject().Dispose();
             Directory.Delete(folder, true);
         }
+
+        [TestMethod]
+        public void XmlStoreTracksChangesSinceSave()
+        {
+            var folder = NewFolder();
+            var store = CommonStores.XMLFileStore.CreateInstance().GetService<StoreService>();
+            store.SetLocationByProjectName(folder, "Changes");
+            var project = store.CreateProject(TypesManager.Instance.DefaultProjectTemplate);
+            Assert.IsTrue(store.IsNewUnSavedProject);
+            Assert.IsTrue(store.ProjectChangedSinceSave);
+            store.SaveProject();
+            Assert.IsFalse(store.IsNewUnSavedProject);
+            Assert.IsFalse(store.ProjectChangedSinceSave);
+
+            var pump = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
+            Assert.IsTrue(store.ProjectChangedSinceSave);
+            store.SaveProject();
+            Assert.IsFalse(store.ProjectChangedSinceSave);
+
+            pump.SetProperty(CommonProperties.Comment, "main pump");
+            Assert.IsTrue(store.ProjectChangedSinceSave);
+            store.UndoChangesSinceSave();
+            Assert.IsFalse(store.ProjectChangedSinceSave);
+            Assert.AreNotEqual("main pump", pump.GetPropertyValue<string>(CommonProperties.Comment));
+            project.Dispose();
+
+            var reopened = CommonStores.XMLFileStore.CreateInstance().GetService<StoreService>();
+            reopened.SetLocationByProjectName(folder, "Changes");
+            reopened.OpenProject().Dispose();
+            Assert.IsFalse(reopened.ProjectChangedSinceSave);
+            Assert.IsFalse(reopened.IsNewUnSavedProject);
+            Directory.Delete(folder, true);
+        }
     }
 }

@@ -118,7 +118,7 @@ namespace AlvaVio.Framework.ProjectEditorStarter
                         ProjectEditorSettings.Instance.ErrorReportsPath = BaseDir.Text;
                         rs.BaseDir = BaseDir.Text;
                         rs.IncludeProjectConfig = IncludeProject.IsChecked.Value;
-                        rs.Screenshoot = SolreVel.IsChecked.Value;
+                        rs.Screenshoot = IncludeScreen.IsChecked.Value;
                         report = rs.Generate();
                         ok = true;
                     }

@@ -8,7 +8,7 @@ namespace SelbeLia.Protocols.Mqtt.UI.Persistance
     /// This sets the element name in saved XML. Renaming it changes the name written and expected
     /// on load.
     /// </summary>
-    [XmlRoot("OpcHdaProtocolUiService")]
+    [XmlRoot("MqttProtocolUiService")]
     public class PersistOpcHdaProtocolUiServiceConfig : PersistServiceBaseConfig
     {
     }

@@ -118,6 +118,10 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
 
         DontChangeInheritors = 1,
         NotNotifyBeforeDelete = 2,
+        /// <summary>
+        /// Операция над заблокированным элементом (удаление без проверки блокировки)
+        /// </summary>
+        Locked = 4,
     }
 
 }

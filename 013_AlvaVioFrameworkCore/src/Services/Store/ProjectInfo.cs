@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Linq;
 using System.Xml.Serialization;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
+using AlvaVio.Framework.Core.DataModel.Types.Persist;
 
 namespace AlvaVio.Framework.Core.Services.Store
 {
@@ -61,6 +64,21 @@ namespace AlvaVio.Framework.Core.Services.Store
         /// <summary>
         /// Проект по строке вида &lt;каталог&gt;\&lt;имя&gt; или просто &lt;имя&gt; (обратное ToString)
         /// </summary>
+        /// <summary>
+        /// Шаблоны проектов конфигурации configuration (каталог в configPath), загруженные в TypesManager, по порядку
+        /// </summary>
+        public static ProjectTemplateType[] GetProjectBrowsableTypes(string configPath, string configuration)
+        {
+            var path = string.IsNullOrEmpty(configuration) ? configPath : Path.Combine(configPath, configuration);
+            var manager = TypesManager.Instance;
+            Dictionary<string, PersistProjectTemplateType> templates;
+            if (!manager.ProjectTypesCache.TryGetValue(path, out templates))
+                manager.ProjectTypesCache[path] = templates = TypesManager.LoadPersistProjectTemplateTypes(path);
+            return templates.Values.OrderBy(t => t.Order)
+                .Select(t => manager.ProjectTemplates.FirstOrDefault(c => c.TypeName == t.Name))
+                .Where(t => t != null).ToArray();
+        }
+
         public static ProjectInfo Parse(string fullPath)
         {
             return new ProjectInfo(Path.GetFileName(fullPath), Path.GetDirectoryName(fullPath));

@@ -84,6 +84,67 @@ namespace AlvaVio.Framework.Core.Services.Store
         /// </summary>
         public bool OpenedAsReadOnly { get; protected set; }
 
+        /// <summary>
+        /// Проект можно открыть одновременно в нескольких окнах (сеансах)
+        /// </summary>
+        public virtual bool SupportConcurrentSessions
+        {
+            get { return false; }
+        }
+
+        private bool _changedSinceSave;
+
+        // The undo action that was the last one at the save; UndoChangesSinceSave undoes back to it.
+        private object _savedUndoAction;
+
+        /// <summary>
+        /// Проект создан и еще не сохранялся пользователем
+        /// </summary>
+        public bool IsNewUnSavedProject { get; private set; }
+
+        /// <summary>
+        /// Проект изменен после последнего сохранения (новый проект считается измененным)
+        /// </summary>
+        public bool ProjectChangedSinceSave
+        {
+            get { return IsNewUnSavedProject || _changedSinceSave; }
+        }
+
+        /// <summary>
+        /// Отмена изменений, сделанных после последнего сохранения
+        /// </summary>
+        public void UndoChangesSinceSave()
+        {
+            var manager = ProjectInstance.ActionManager;
+            while (manager.CanUndo && manager.History.NextUndoAction != _savedUndoAction)
+                manager.Undo(true);
+            if (manager.History.NextUndoAction == _savedUndoAction)
+                _changedSinceSave = false;
+        }
+
+        private void ResetChangedSinceSave()
+        {
+            _changedSinceSave = false;
+            var manager = ProjectInstance.ActionManager;
+            _savedUndoAction = manager != null ? manager.History.NextUndoAction : null;
+        }
+
+        /// <summary>
+        /// Время конфигурации, с которой работает проект (копия конфигурации в хранилище проекта)
+        /// </summary>
+        public virtual DateTime ProjectConfigTimestamp
+        {
+            get { throw new NotSupportedException(); }
+        }
+
+        /// <summary>
+        /// Восстановление системной конфигурации configPath из копии, хранимой в проекте
+        /// </summary>
+        public virtual void RestoreProjectConfig(string configPath)
+        {
+            throw new NotSupportedException();
+        }
+
         public virtual bool SupportAsyncItemLoad
         {
             get { return false; }
@@ -101,6 +162,7 @@ namespace AlvaVio.Framework.Core.Services.Store
         {
             StoreInstance.ProjectEvent += OnProjectEvent;
             StoreInstance.StoreEvent += StoreInstance_StoreEvent;
+            StoreInstance.ProjectChanged += (sender, e) => _changedSinceSave = true;
         }
 
         protected virtual void OnProjectEvent(object sender, NotifyProjectEventEventArgs e)
@@ -148,6 +210,8 @@ namespace AlvaVio.Framework.Core.Services.Store
             ProjectInstance.ManagementService.InitCommands = initCommands;
             ProjectInstance.OnProjectCreated(false);
             SaveProject();
+            // The store holds the new project, but the user has not saved it yet.
+            IsNewUnSavedProject = true;
             return ProjectInstance;
         }
 
@@ -168,18 +232,34 @@ namespace AlvaVio.Framework.Core.Services.Store
 
         public ProjectInstance OpenProject(Dictionary<string, object> parameters)
         {
+            return OpenProject(null, parameters);
+        }
+
+        /// <summary>
+        /// Открытие проекта с заменой его типа на projectType
+        /// </summary>
+        public ProjectInstance OpenProjectWithOtherType(ProjectType projectType, Dictionary<string, object> parameters)
+        {
+            return OpenProject(projectType, parameters);
+        }
+
+        private ProjectInstance OpenProject(ProjectType projectType, Dictionary<string, object> parameters)
+        {
             if (!IsProjectExists)
                 throw new FileNotFoundException(string.Format("Проект {0} не найден", ProjectName), Location);
             if (IsProjectLocked)
                 throw new InvalidOperationException(string.Format("Проект {0} открыт ({1})", ProjectName, Location));
             LockFile(false);
-            OpenProjectCore(false, null, parameters);
+            OpenProjectCore(false, projectType, parameters);
             ProjectInstance.OnProjectLoaded();
+            IsNewUnSavedProject = false;
+            ResetChangedSinceSave();
             return ProjectInstance;
         }
 
         /// <summary>
-        /// Создание экземпляра проекта и (для существующего проекта) чтение его из хранилища
+        /// Создание экземпляра проекта и (для существующего проекта) чтение его из хранилища;
+        /// newProjectType у существующего проекта - тип, на который он меняется (null - свой тип)
         /// </summary>
         protected abstract void OpenProjectCore(bool isNew, ProjectType newProjectType, Dictionary<string, object> parameters = null);
 
@@ -217,6 +297,8 @@ namespace AlvaVio.Framework.Core.Services.Store
             ProjectInstance.OnBeforeProjectSave();
             DoSaveProject();
             ProjectInstance.OnProjectSaved();
+            IsNewUnSavedProject = false;
+            ResetChangedSinceSave();
         }
 
         protected virtual void DoSaveProject()

@@ -58,12 +58,12 @@ namespace WixSetupLibrary.WixCommon
 						.Replace("SelbeLia4D" + suffixToWrite, "SelbeLia4DRT" + suffixToWrite)
 						.Replace("SelbeLia4D" + suffix, "SelbeLia4DRT" + suffixToWrite); //change to RT 
 
-			File.WriteAllText($@"{path}\Suffix.cryptxt", StringCipher.Encrypt(suffixToWrite, "<encryption-key>"));
-			File.WriteAllText($@"{path}\Version.cryptxt", StringCipher.Encrypt(version, "<encryption-key>"));
-			File.WriteAllText($@"{path}\AppDataPath.cryptxt", StringCipher.Encrypt(appDataPath, "<encryption-key>"));
-			File.WriteAllText($@"{path}\ServiceName.cryptxt", StringCipher.Encrypt("SoltaRio_" + suffixToWrite, "<encryption-key>"));
+			File.WriteAllText($@"{path}\Suffix.cryptxt", StringCipher.Encrypt(suffixToWrite, CryptoConsts.Key));
+			File.WriteAllText($@"{path}\Version.cryptxt", StringCipher.Encrypt(version, CryptoConsts.Key));
+			File.WriteAllText($@"{path}\AppDataPath.cryptxt", StringCipher.Encrypt(appDataPath, CryptoConsts.Key));
+			File.WriteAllText($@"{path}\ServiceName.cryptxt", StringCipher.Encrypt("SoltaRio_" + suffixToWrite, CryptoConsts.Key));
             File.WriteAllText($@"{path}\ServiceName.txt", "SoltaRio_" + suffixToWrite);
-            File.WriteAllText($@"{path}\EnableService.cryptxt", StringCipher.Encrypt(clientVersionAppDataPath == null ? "true" : "false", "<encryption-key>"));
+            File.WriteAllText($@"{path}\EnableService.cryptxt", StringCipher.Encrypt(clientVersionAppDataPath == null ? "true" : "false", CryptoConsts.Key));
         }
 
         private static void RunElevated(string exe, string args)
@@ -84,7 +84,7 @@ namespace WixSetupLibrary.WixCommon
 		public static void OnInstall(string InstallDir, WixHlpCommon.SCADAVersion RTversion)
         {
             WriteCustomActionOnCDrive(true);
-            var monitorCAlog = SetupLog.Create(LocationHelper.GetAndCreate_CustomActionsLogFolder_Trimmed(InstallDir));
+            var monitorCAlog = (SetupLog)SetupLog.Create(LocationHelper.GetAndCreate_CustomActionsLogFolder_Trimmed(InstallDir));
             using (monitorCAlog)
 			{
 				try
@@ -124,7 +124,7 @@ namespace WixSetupLibrary.WixCommon
 		public static void OnUnInstall(string InstallDir, WixHlpCommon.SCADAVersion RTVersion)
 		{            
             WriteCustomActionOnCDrive(false);
-            var monitorCAlog = SetupLog.Create(LocationHelper.GetAndCreate_CustomActionsLogFolder_Trimmed(InstallDir));
+            var monitorCAlog = (SetupLog)SetupLog.Create(LocationHelper.GetAndCreate_CustomActionsLogFolder_Trimmed(InstallDir));
             using (monitorCAlog)
 			{
 				try

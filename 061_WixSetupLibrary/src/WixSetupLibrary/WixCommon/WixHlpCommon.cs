@@ -628,7 +628,7 @@ namespace WixSetupLibrary.WixCommon
 			return !Environment.Is64BitOperatingSystem;
 		}
 
-		public static string removeEmpty(string str)
+		public static string removeEmpty(this string str)
 		{
 			return str.Replace(" ", string.Empty);
 		}

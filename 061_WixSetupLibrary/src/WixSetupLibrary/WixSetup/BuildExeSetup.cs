@@ -11,6 +11,7 @@ using WixSetupLibrary.WixCommon;
 using WixSetupLibrary.WixSetup.Dialogs;
 using WixSetupLibrary.WixSetupRT.Dialogs;
 using WixSharp;
+using File = System.IO.File;
 
 
 namespace WixSetupLibrary.WixSetup

@@ -47,7 +47,7 @@ namespace AlvaVio.Framework.Core.Services.Store.XmlFileStore
                 return;
             }
             var file = PersistProjectFile.Load(FileName);
-            var project = CreateProjectInstance(TypesManager.Instance.GetProjectType(file.ProjectType));
+            var project = CreateProjectInstance(newProjectType ?? TypesManager.Instance.GetProjectType(file.ProjectType));
             file.RestoreProject(project);
             // Loading handlers check the restored tree (the root item's type), so it runs after the restore.
             project.OnProjectLoading();

@@ -39,8 +39,8 @@ namespace SelbeLia.Protocols.Mqtt.UI.Client.DT.Controls
 
             // Re-raises the tree's tick and untick events with their original sender and args.
             // Does nothing when no handler is attached.
-            this.OpcDaEditorControlDc.CheckedTreeViewControl.CheckBoxGroupChekedHandler += (sender, e) => { this.Checked?.Invoke(sender, e); } ;
-            this.OpcDaEditorControlDc.CheckedTreeViewControl.CheckBoxGroupUnChekedHandler += (sender, e) => { this.Uncheked?.Invoke(sender, e); };
+            this.OpcDaEditorControlDc.CheckedTreeViewControl.GroupCheckBoxCheckedHandler += (sender, e) => { this.Checked?.Invoke(sender, e); } ;
+            this.OpcDaEditorControlDc.CheckedTreeViewControl.GroupCheckBoxUnCheckedHandler += (sender, e) => { this.Uncheked?.Invoke(sender, e); };
         }
 
         /// <inheritdoc />

@@ -25,8 +25,8 @@ namespace SelbeLia.Protocols.OpcHda.UI.Client.DT.Controls
             InitializeComponent();
             // The subscriptions must come after InitializeComponent, which sets the DataContext;
             // the lambdas read Checked at raise time, so handlers attached later are still called.
-            OpcDaEditorControlDc.CheckedTreeViewControl.CheckBoxGroupChekedHandler += (sender, e) => Checked?.Invoke(sender, e);
-            OpcDaEditorControlDc.CheckedTreeViewControl.CheckBoxGroupUnChekedHandler += (sender, e) => Uncheked?.Invoke(sender, e);
+            OpcDaEditorControlDc.CheckedTreeViewControl.GroupCheckBoxCheckedHandler += (sender, e) => Checked?.Invoke(sender, e);
+            OpcDaEditorControlDc.CheckedTreeViewControl.GroupCheckBoxUnCheckedHandler += (sender, e) => Uncheked?.Invoke(sender, e);
         }
 
         #endregion
