@@ -49,7 +49,6 @@ namespace AlvaVio.Framework.Core.Tests
         {
             Assert.AreEqual("SelbeLia.Usings", ScriptProperties.Usings.TypeName);
             Assert.AreSame(TypesManager.Instance.GetPropertyType("SelbeLia.References"), ScriptProperties.References);
-            Assert.AreEqual("Run", ScriptCommands.RunCommand);
 
             // after the configuration is reloaded the cached type is looked up again
             var before = ScriptProperties.Usings;

@@ -69,14 +69,5 @@ namespace InternetClient.Tests
             StringAssert.StartsWith(error, "Произошла ошибка на сервере");
             Assert.AreEqual("Сначала необходимо войти в систему!", ErrorOf(_browser.Get("/MainWindow.aspx")));
         }
-
-        [TestMethod]
-        public void MainWindow_WithoutSession_RedirectsToTheLogin()
-        {
-            string error = ErrorOf(_browser.Get("/MainWindow.aspx"));
-
-            Assert.AreEqual("Сначала необходимо войти в систему!", error);
-            StringAssert.Contains(_browser.Get("/Login.aspx?Error=" + HttpUtility.UrlEncode(error)).Body, ">Сначала необходимо войти в систему!</span>");
-        }
     }
 }

@@ -53,7 +53,6 @@ namespace Controllers.Configuration
         private readonly ControllerFeaturesManager _featuresManager = new ControllerFeaturesManager();
         private readonly Dictionary<string, string> _additionalFiles = new Dictionary<string, string>();
         private AllOtherControllerConnections _otherControllerConnections;
-        private readonly List<ITreeItemHlp> _changedFBConfigs = new List<ITreeItemHlp>();
 
         private int _boolUseRedundant;
         private int _intUseRedundant;
@@ -217,15 +216,6 @@ namespace Controllers.Configuration
             var archives = ArchivTasks;
             int position = archiveType == (int)ControllerArchiveType.EventsArchive ? 0 : 1;
             return position < archives.Count ? archives[position].TaskIndex : -1;
-        }
-
-        /// <summary>
-        /// Функциональные блоки, изменённые после загрузки конфигурации в узел.
-        /// </summary>
-        [XmlIgnore]
-        public List<ITreeItemHlp> ChangedFBConfigs
-        {
-            get { return _changedFBConfigs; }
         }
 
         /// <summary>

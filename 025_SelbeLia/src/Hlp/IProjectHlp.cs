@@ -782,7 +782,7 @@ namespace SelbeLia.Hlp {
         public void OnPrepareRuntime(EPrepareRuntimeState state) {
             if (state == EPrepareRuntimeState.prsBeforePrepareFB) {
                 ResetRTSystemHost();
-                // Relies on _scaleCache set by InitRuntime. Calling this with sPrepareItems before
+                // Relies on _scaleCache set by InitRuntime. Calling this with prsBeforePrepareFB before
                 // InitRuntime throws a NullReferenceException.
                 Thread.CurrentThread.CurrentUICulture = new CultureInfo((int)_scaleCache.RTLocaleId);
             }

@@ -604,7 +604,7 @@ namespace SelbeLia.Hlp
         /// <param name="pinType">Параметр, с которым соединяемся (Adressed или Source)</param>
         public void Connect(RTPinHlp pin, PinTypes pinType)
         {
-            // With PT_ADRESSED this pin connects the other one; with any other value the other pin
+            // With PT_PIN (the addressed side) this pin connects the other one; with any other value the other pin
             // connects this one. Nothing is checked first, so the cast throws if the connecting
             // side lacks IPoutConnect.
             if (pinType == PinTypes.PT_PIN)
