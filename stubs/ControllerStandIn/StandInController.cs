@@ -18,6 +18,9 @@ namespace ControllerStandIn
         private const byte TimeSync = 0x43;
         private const byte SetRTConfigId = 0x44;
 
+        // Time sync flag: report the difference, leave the clock (ESetTimeFlags.stfOnlyCheckTime in 006).
+        private const uint OnlyCheckTime = 0x08;
+
         // Reply flags of the check-connection answer (ControllerStateFlags in 006).
         private const uint ConfigDiffer = 0x00000040;
         private const uint RTConfigEquals = 0x00000080;
@@ -35,9 +38,18 @@ namespace ControllerStandIn
         private volatile bool _disposed;
 
         public StandInController(int port, byte deviceNum = 0)
+            : this(IPAddress.Loopback, port, deviceNum)
+        {
+        }
+
+        /// <summary>
+        /// On another loopback address (127.0.0.2 ...): the reserve controller of a redundant node, which the
+        /// drivers reach on the same UDP port as the main one.
+        /// </summary>
+        public StandInController(IPAddress address, int port, byte deviceNum = 0)
         {
             _deviceNum = deviceNum;
-            _udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
+            _udp = new UdpClient(new IPEndPoint(address, port));
             _thread = new Thread(Run) { IsBackground = true, Name = "ControllerStandIn:" + port };
             _thread.Start();
         }
@@ -45,6 +57,15 @@ namespace ControllerStandIn
         public int Port
         {
             get { return ((IPEndPoint)_udp.Client.LocalEndPoint).Port; }
+        }
+
+        /// <summary>
+        /// The device clock's offset from this machine's clock; a time sync that sets the time clears it.
+        /// </summary>
+        public TimeSpan ClockOffset
+        {
+            get { return _clockOffset; }
+            set { _clockOffset = value; }
         }
 
         /// <summary>
@@ -132,12 +153,13 @@ namespace ControllerStandIn
             DateTime given = ArchiveTimeToDateTime(request, 3);
             DateTime previous = DateTime.UtcNow + _clockOffset;
             bool extended = request.Length >= 3 + 8 + 4 + 2;
-            int correction = (int)(given - previous).TotalSeconds;
-            _clockOffset = given - DateTime.UtcNow;
+            uint flags = extended ? BitConverter.ToUInt32(request, 11) : 0;
+            if ((flags & OnlyCheckTime) == 0)
+                _clockOffset = given - DateTime.UtcNow;
             if (!extended)
                 return Frame(TimeSync, new byte[] { 0 }, 6);
             var body = new byte[13];
-            BitConverter.GetBytes(correction).CopyTo(body, 1);           // 4: correction (s)
+            BitConverter.GetBytes((int)Math.Round((previous - given).TotalSeconds)).CopyTo(body, 1); // 4: device - computer (s)
             DateTimeToArchiveTime(previous).CopyTo(body, 5);             // 8: previous device time
             return Frame(TimeSync, body, 18);
         }

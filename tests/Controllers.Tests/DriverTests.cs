@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Diagnostics;
 using System.Net;
 using System.Threading;
@@ -6,6 +8,7 @@ using Controllers.Configuration;
 using Controllers.ControllerTypes;
 using Controllers.Ports;
 using Controllers.RT;
+using Controllers.RT.Commands;
 using ControllerStandIn;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
@@ -32,32 +35,130 @@ namespace Controllers.Tests
             }
         }
 
+        /// <summary>
+        /// A redundant node: the main controller on 127.0.0.1, the reserve one on 127.0.0.2, the same UDP port.
+        /// </summary>
+        private class RedundantLoopbackInstance : ControllerInstance
+        {
+            public RedundantLoopbackInstance() : base("Windows") { UseRedundancy = true; }
+
+            public override List<PortInstance> GetPortForUpperScanDriver()
+            {
+                return new List<PortInstance> { new EthernetInstance("Ethernet") { MainIPAddress = IPAddress.Loopback, RedundancyIPAddress = ReserveAddress } };
+            }
+        }
+
+        private static readonly IPAddress ReserveAddress = IPAddress.Parse("127.0.0.2");
+
+        private static RedundancyManager Join(ControllerInstance instance, ControllerConfig config)
+        {
+            var proxy = new ControllerProxyFB("PLC", instance, null, 50);
+            proxy.Init(config);
+            proxy.RtCycle = new SelbeLia.Cycles.RTCycle("PLC");
+            return new RedundancyManager(proxy);
+        }
+
+        private static void Tick(int milliseconds, params ControllerDriver[] drivers)
+        {
+            Tick(milliseconds, () => true, drivers);
+        }
+
+        private static void Tick(int milliseconds, Func<bool> whileTrue, params ControllerDriver[] drivers)
+        {
+            var sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < milliseconds && whileTrue())
+            {
+                foreach (var driver in drivers)
+                    driver.Update();
+                Thread.Sleep(10);
+            }
+        }
+
+        [TestMethod]
+        public void RedundancySwitchesToTheReserveOnlyWhenItPassedTheProtectionCheckOrByHand()
+        {
+            using (var main = new StandInController(0))
+            using (var reserve = new StandInController(ReserveAddress, main.Port))
+            {
+                var instance = new RedundantLoopbackInstance { UDPRemotePort = main.Port, ReadTimeout = 100 };
+                var config = new ControllerConfig { Instance = instance };
+                config.AddTask(new RedundancyTask(config, new List<PortInstance>()));
+                var manager = Join(instance, config);
+                int switches = 0;
+                manager.CurrentDriverChanged += (sender, e) => switches++;
+                var drivers = new[] { manager.MainDriver, manager.ReservDriver };
+
+                Tick(10000, () => manager.MainDriver.State.ProtectionIsOK || manager.ReservDriver.State.ProtectionIsOK, drivers);
+                Assert.IsTrue(main.FramesReceived >= 1 && reserve.FramesReceived >= 1);
+                Assert.IsTrue(manager.ReservDriver.State.ConnectionAlive);
+                Assert.IsFalse(manager.ReservDriver.DirectMasterState);
+
+                // the main controller stops answering; the reserve one, refused by the protection check, is not taken
+                main.Answering = false;
+                manager.MainDriver.PutCheckConnectionCommandToCommandsQueue();
+                Tick(10000, () => manager.MainDriver.State.ConnectionAlive, drivers);
+                Assert.IsFalse(manager.MainDriver.State.ConnectionAlive);
+                Assert.AreSame(manager.MainDriver, manager.CurrentDriver);
+                Assert.AreEqual(0, switches);
+
+                // chosen by hand
+                manager.ChooseMode = RedundancyManager.ChooseCurrentMode.Reserv;
+                Assert.AreSame(manager.ReservDriver, manager.CurrentDriver);
+                manager.ChooseMode = RedundancyManager.ChooseCurrentMode.CurrentMaster;
+                Assert.AreSame(manager.ReservDriver, manager.CurrentDriver);
+                manager.ChooseMode = RedundancyManager.ChooseCurrentMode.Main;
+                Assert.AreSame(manager.MainDriver, manager.CurrentDriver);
+                Assert.AreEqual(2, switches);
+                manager.Dispose();
+            }
+        }
+
+        [TestMethod]
+        public void AFileToLoadConnectsTheRefusedControllerAndItsTimeIsCheckedFirst()
+        {
+            using (var device = new StandInController(0) { ClockOffset = TimeSpan.FromHours(-1) })
+            {
+                var instance = new LoopbackControllerInstance { UDPRemotePort = device.Port, ReadTimeout = 100 };
+                var manager = Join(instance, new ControllerConfig { Instance = instance });
+                var driver = manager.MainDriver;
+                Tick(10000, () => driver.State.ProtectionIsOK, driver);
+
+                // a file for the controller, as the node-management block's send-file input queues it
+                manager.PutLoadFileCommandToCommandsQueue(new MemoryStream(new byte[] { 1, 2, 3 }), "user.txt", LoadFileCommand.Options.None, 0, ConfigLoadingStatus.UserLoading);
+                Tick(10000, () => driver.CacheAndFlags.SysTimeDifference == TimeSpan.Zero, driver);
+
+                Assert.AreEqual(-3600, driver.CacheAndFlags.SysTimeDifference.TotalSeconds, 1);
+                Assert.AreEqual(TimeSpan.FromHours(-1), driver.CacheAndFlags.TimeDifference);
+                // the Windows controller's sync method (none) only checks the time: the device clock stays
+                Assert.AreEqual(TimeSpan.FromHours(-1), device.ClockOffset);
+                Assert.IsFalse(driver.State.ProtectionIsOK);
+                manager.Dispose();
+            }
+        }
+
         [TestMethod]
         public void ConnectionIsCheckedAndTheProtectionAnswerRefusesTheStandIn()
         {
             using (var device = new StandInController(0))
             {
                 var instance = new LoopbackControllerInstance { UDPRemotePort = device.Port, ReadTimeout = 100 };
-                var config = new ControllerConfig { Instance = instance };
-                var proxy = new ControllerProxyFB("PLC", instance, null, 50);
-                proxy.Init(config);
-                proxy.RtCycle = new SelbeLia.Cycles.RTCycle("PLC");
-                var manager = new RedundancyManager(proxy);
+                var manager = Join(instance, new ControllerConfig { Instance = instance });
                 var driver = manager.MainDriver;
 
-                var sw = Stopwatch.StartNew();
                 // the check-connection reply (the first after a timeout under load) sets the protection state
-                while (sw.ElapsedMilliseconds < 10000 && driver.State.ProtectionIsOK)
-                {
-                    driver.Update();
-                    Thread.Sleep(10);
-                }
+                Tick(10000, () => driver.State.ProtectionIsOK, driver);
 
                 Assert.IsTrue(device.FramesReceived >= 1);
                 Assert.IsTrue(driver.State.ConnectionAlive);
                 Assert.IsFalse(driver.State.ProtectionIsOK);
                 Assert.IsFalse(driver.State.StateIsOK);
                 Assert.IsTrue(driver.State.ConfigDiffer);
+
+                // refused: the driver sends nothing more (no features request, time sync or loading) until the next check
+                int frames = device.FramesReceived;
+                Tick(500, driver);
+                Assert.AreEqual(frames, device.FramesReceived);
+                Assert.AreEqual(TimeSpan.Zero, driver.CacheAndFlags.SysTimeDifference);
                 manager.Dispose();
             }
         }

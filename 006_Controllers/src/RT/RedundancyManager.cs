@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using SelbeLia.Common.Events;
 using SelbeLia.Hlp;
 using SelbeLia.Hlp.Events;
+using SelbeLia.RT;
 using AlvaVio.Library;
 using Controllers.Configuration;
 using Controllers.ControllerTypes;
@@ -162,11 +164,12 @@ namespace Controllers.RT
         public bool DontShowSwitchMessage { get; set; }
 
         /// <summary>
-        /// Компьютер ведёт узел (загрузки и запись идут только от ведущего компьютера).
+        /// Компьютер ведёт узел (загрузки и запись идут только от ведущего компьютера): без
+        /// исполнения или без резервирования компьютеров он ведущий.
         /// </summary>
         public bool CompInMasterMode
         {
-            get { return true; }
+            get { return !RTManager.HasInstance || RTManager.Instance.ScanManager.MasterMode; }
         }
 
         public GlobalPinAddressType CurrentPinAddressType
@@ -391,6 +394,29 @@ namespace Controllers.RT
         {
             foreach (var driver in Drivers)
                 driver.PutLoadArchiveConfigCommandToCommandsQueue(forceReloading, status, null);
+        }
+
+        /// <summary>
+        /// Файл уходит в контроллеры узла; каждому драйверу - своя копия содержимого потока.
+        /// </summary>
+        public void PutLoadFileCommandToCommandsQueue(Stream stream, string controllerFile, LoadFileCommand.Options options, int checkByteCount, ConfigLoadingStatus status)
+        {
+            var content = new MemoryStream();
+            using (stream)
+                stream.CopyTo(content);
+            foreach (var driver in Drivers)
+                driver.PutLoadFileCommandToCommandsQueue(new LoadFileCommand(driver, new MemoryStream(content.ToArray()), controllerFile, options, checkByteCount, status));
+        }
+
+        /// <summary>
+        /// Запрос связи с контроллерами узла (для последовательных линий и модема - в очередь
+        /// порта или с прерыванием текущего сеанса).
+        /// </summary>
+        public void RequestConnection(RequestConnectionType requestConnectionType)
+        {
+            foreach (var driver in Drivers)
+                driver.CacheAndFlags.RequestConnection(requestConnectionType);
+            _proxyFB.NeededUpdate();
         }
 
         private IEnumerable<ControllerDriver> Drivers

@@ -317,7 +317,7 @@ namespace Controllers.ControllerTypes.Fb
                 // Acts only on the rising edge, so holding the input true sends one request.
                 if (_toConnect.LeadingEdge)
                 {
-                    manager.RequestConnection(_breakCurrentConnection ? RequestConnectionType.CloseExistingConnectionAndWait : RequestConnectionType.Exclusive);
+                    manager.RequestConnection(_breakCurrentConnection ? RequestConnectionType.BreakCurrentConnection : RequestConnectionType.OnNextOrder);
                 }
             }
 
@@ -438,7 +438,7 @@ namespace Controllers.ControllerTypes.Fb
                 {
                     Stream fileStream = new FileStream(GetPinString(SendComputerFile), FileMode.Open, FileAccess.Read);
 
-                    Manager.PutLoadFileCommandToCommandsQueue(fileStream, GetPinString(SendControllerFile), LoadFileCommand.Options.PassivePriority, 0, ConfigLoadingStatus.UserLoading);
+                    Manager.PutLoadFileCommandToCommandsQueue(fileStream, GetPinString(SendControllerFile), LoadFileCommand.Options.None, 0, ConfigLoadingStatus.UserLoading);
                 }
             }
         }

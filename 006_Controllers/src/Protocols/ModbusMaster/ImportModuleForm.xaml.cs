@@ -13,7 +13,7 @@ namespace Controllers.Protocols.ModbusMaster
 		public ImportModuleForm(string file)
 		{
 		    _file = file;
-            using (new Gui.CursorChanger(false))
+            using (new AlvaVio.Library.Gui.CursorChanger(false))
             {
                 // Load errors propagate out of the constructor. Elements must be non-null for the
                 // loop below.

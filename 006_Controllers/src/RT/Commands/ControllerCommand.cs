@@ -118,7 +118,7 @@ namespace Controllers.RT.Commands
         {
             _subCommandCode = subCommandCode;
             AddBytesToCommand(_deviceNum);
-            AddBytesToCommand(0x41);
+            AddBytesToCommand((byte)0x41);
             AddBytesToCommand(_subCommandCode);
         }
 
