@@ -12,7 +12,7 @@ using SelbeLiaLib;
 
 namespace RuntimeHost.StandIn
 {
-    public class HostTreeItem : TreeItem, INumProperties
+    public partial class HostTreeItem : TreeItem, INumProperties
     {
         private readonly List<HostTreeItem> _childs = new List<HostTreeItem>();
         private readonly Dictionary<(int Category, int Prop), object> _properties = new Dictionary<(int, int), object>();
@@ -115,13 +115,20 @@ namespace RuntimeHost.StandIn
                 case EParentType.ptComputer:
                 case EParentType.eptComputer:
                 case EParentType.eptHostComputer:
-                    var item = Parent;
-                    while (item != null && item.ObjectType != EObjectType.otComputer)
-                        item = item.Parent;
-                    return item;
+                    return GetAncestor(EObjectType.otComputer);
+                case EParentType.ptController:
+                    return GetAncestor(EObjectType.otController);
                 default:
                     return Parent;
             }
+        }
+
+        private HostTreeItem GetAncestor(EObjectType objectType)
+        {
+            var item = Parent;
+            while (item != null && item.ObjectType != objectType)
+                item = item.Parent;
+            return item;
         }
 
         private int GetIDByType(EIDType idType) => idType == EIDType.idtFBID ? FBID : Id;

@@ -1108,5 +1108,78 @@ namespace AlvaVio.Framework.UI.Properties {
                 return ResourceManager.GetString("Создание_локального_подкрепляющего_параметра_в_дереве_для_оптимизируемого_контрола", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на Перетаскивание переменных в условие: {0}.
+        /// </summary>
+        public static string DragVarHelper_STDesigner_Drop_Перетаскивание_переменных_в_условие___0_ {
+            get {
+                return ResourceManager.GetString("DragVarHelper_STDesigner_Drop_Перетаскивание_переменных_в_условие___0_", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на Стартовая страница.
+        /// </summary>
+        public static string ProjectStartPage_ToString_Стартовая_страница {
+            get {
+                return ResourceManager.GetString("ProjectStartPage_ToString_Стартовая_страница", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на Вставка экземпляра.
+        /// </summary>
+        public static string XmlConfigStoreLoader_InsertItemsManagementMultiCondition_Вставка_экземпляра {
+            get {
+                return ResourceManager.GetString("XmlConfigStoreLoader_InsertItemsManagementMultiCondition_Вставка_экземпляра", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на Отношение к промежуточному элементу.
+        /// </summary>
+        public static string XmlConfigStoreLoader_InsertItemsManagementMultiCondition_Отношение_к_промежуточному_элементу {
+            get {
+                return ResourceManager.GetString("XmlConfigStoreLoader_InsertItemsManagementMultiCondition_Отношение_к_промежуточному_элементу", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на Отношение к шаблону.
+        /// </summary>
+        public static string XmlConfigStoreLoader_InsertItemsManagementMultiCondition_Отношение_к_шаблону {
+            get {
+                return ResourceManager.GetString("XmlConfigStoreLoader_InsertItemsManagementMultiCondition_Отношение_к_шаблону", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на Проверка свойства.
+        /// </summary>
+        public static string XmlConfigStoreLoader_InsertItemsManagementMultiCondition_Проверка_свойства {
+            get {
+                return ResourceManager.GetString("XmlConfigStoreLoader_InsertItemsManagementMultiCondition_Проверка_свойства", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на Промежуточный элемент.
+        /// </summary>
+        public static string XmlConfigStoreLoader_InsertItemsManagementMultiCondition_Промежуточный_элемент {
+            get {
+                return ResourceManager.GetString("XmlConfigStoreLoader_InsertItemsManagementMultiCondition_Промежуточный_элемент", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на Открытие конфигурации.
+        /// </summary>
+        public static string XmlConfigStoreLoader_LoadProject_Открытие_конфигурации {
+            get {
+                return ResourceManager.GetString("XmlConfigStoreLoader_LoadProject_Открытие_конфигурации", resourceCulture);
+            }
+        }
+
     }
 }

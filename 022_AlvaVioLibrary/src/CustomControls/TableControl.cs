@@ -1333,7 +1333,7 @@ namespace AlvaVio.Library.CustomControls
 
         protected bool _disposed;
 
-        public void Dispose()
+        public virtual void Dispose()
         {
 
             if (_disposed)

@@ -11,7 +11,8 @@ namespace AlvaVio.Library.Persistence
     /// Сохранение и чтение объекта в потоке, строке, упакованной строке и XML-элементе.
     /// Объект хранится в виде своего persist-класса (SerializationTypeAttribute.PersistClassType,
     /// без него - как есть); прочитанный persist-объект переносит настройки в объект нужного типа
-    /// своим методом RestoreObject(object obj, object context).
+    /// своим методом RestoreObject(object obj, object context). Способ хранения - SerializationType
+    /// (Binary - BinaryPersistStreamWorker, иначе XmlPersistStreamWorker).
     /// </summary>
     public abstract class PersistStreamWorker
     {
@@ -38,6 +39,8 @@ namespace AlvaVio.Library.Persistence
         public static PersistStreamWorker GetWorker(Type type)
         {
             var attribute = (SerializationTypeAttribute) Attribute.GetCustomAttribute(type, typeof(SerializationTypeAttribute));
+            if (attribute != null && attribute.Type == SerializationType.Binary)
+                return new BinaryPersistStreamWorker { ObjectType = type, PersistClassType = type };
             return new XmlPersistStreamWorker
             {
                 ObjectType = type,
@@ -81,7 +84,7 @@ namespace AlvaVio.Library.Persistence
         }
 
         /// <summary>
-        /// XML, сжатый GZip, в base64.
+        /// Данные Save (XML или двоичные), сжатые GZip, в base64.
         /// </summary>
         public string SaveToPackedString()
         {

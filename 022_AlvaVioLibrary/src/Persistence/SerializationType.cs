@@ -8,6 +8,11 @@ namespace AlvaVio.Library.Persistence
         /// <summary>
         /// Настройки хранятся в XML в виде persist-класса (PersistClassType, без него - сам класс).
         /// </summary>
-        Xml
+        Xml,
+
+        /// <summary>
+        /// Объект ([Serializable]) хранится целиком двоичной сериализацией (BinaryPersistStreamWorker).
+        /// </summary>
+        Binary
     }
 }

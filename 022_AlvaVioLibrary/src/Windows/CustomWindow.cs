@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
+using System.Windows.Input;
 using System.Windows.Interop;
 
 namespace AlvaVio.Library.Windows
@@ -138,6 +139,26 @@ namespace AlvaVio.Library.Windows
                 return;
             }
             CustomWindow_Closing(sender, e);
+        }
+
+        /// <summary>
+        /// Окно закрыто клавишей Escape (отказ от сделанных в нем изменений).
+        /// </summary>
+        public bool ClosedByEscape { get; private set; }
+
+        /// <summary>
+        /// Escape, не обработанный содержимым окна, закрывает окно.
+        /// </summary>
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            if (e.Key == Key.Escape && !e.Handled)
+            {
+                ClosedByEscape = true;
+                e.Handled = true;
+                Close();
+                return;
+            }
+            base.OnKeyDown(e);
         }
 
         /// <summary>

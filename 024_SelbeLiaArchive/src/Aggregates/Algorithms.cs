@@ -386,7 +386,10 @@ namespace SelbeLia.Archive.Aggregates
 
         private PinValue InterpolationWorkUp(List<PinValue> values, ref DateTime start, ref DateTime end, object workUpParameter, ProcessingSettings settings)
         {
-            return GetRightBound(end, values, settings);
+            // The whole request's values come in; the bound is taken from those up to the first value after the end.
+            DateTime endCopy = end;
+            int next = values.FindIndex(value => value.Time > endCopy);
+            return GetRightBound(end, next < 0 ? values : values.GetRange(0, next + 1), settings);
         }
 
         private PinValue AverageValueWorkUp(List<PinValue> values, ref DateTime start, ref DateTime end, object workUpParameter, ProcessingSettings settings)

@@ -1060,8 +1060,8 @@ namespace SelbeLia.Hlp
                         return (ITreeItemHlp) this;
                     break;
                 case EParentType.eptStateStorageDir:
-                    if (ItemType == ETreeItemType.titROOTFOLDER || ItemType == ETreeItemType.titOBJECT ||
-                        ItemType == ETreeItemType.titPIN)
+                    // A pin is no tree item wrapper: it asks the item that holds it.
+                    if (ItemType == ETreeItemType.titROOTFOLDER || ItemType == ETreeItemType.titOBJECT)
                         return (ITreeItemHlp) this;
                     break;
                 case EParentType.eptComputer:
@@ -1113,13 +1113,14 @@ namespace SelbeLia.Hlp
                 case EParentType.eptRTActive:
                 case EParentType.eptRTStated:
                 case EParentType.eptVFBHost:
-                    // These parent kinds are resolved by the tree object itself, not by walking up
-                    // here.
+                default:
+                    // These parent kinds and the runtime's own (pt*) kinds are resolved by the tree
+                    // object itself, not by walking up here.
                     return (ITreeItemHlp) CreateHlp(_treeObject.get_Parent(parentType));
             }
 
-            // Types that do not match their case ask the parent, so the search climbs until a
-            // matching ancestor or null.
+            // The kinds above that do not match their case ask the parent, so the search climbs
+            // until a matching ancestor or null.
             return Parent?.GetParent(parentType);
         }
 

@@ -1,15 +1,9 @@
-using AlvaVio.Framework.UI.Common;
 using AlvaVio.Framework.UI.Controls;
 using System.Windows;
-using AlvaVio.Framework.Core.Common.Messages;
-using AlvaVio.Framework.Core.Common.UI;
-using AlvaVio.Framework.Core.Implementation;
 using AlvaVio.Framework.Core.Services;
-using AlvaVio.Framework.Core.Services.AppSettings;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.SelbeLia.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.ProjectLoader;
 using AlvaVio.Library.Linq;
 using AlvaVio.Framework.Core.Common;
 using System.Windows.Controls;

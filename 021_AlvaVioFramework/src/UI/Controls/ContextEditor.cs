@@ -18,8 +18,6 @@ namespace AlvaVio.Framework.UI.Controls
    using AlvaVio.Framework.UI.Services.Visual;
    using AlvaVio.Library;
 
-   using ItemSelectionChangedEventArgs = AlvaVio.Framework.UI.Services.Visual.ItemSelectionChangedEventArgs;
-
    /// <summary>
    /// Panel that shows the object, controller or library-root child owning the current selection.
    /// It stays subscribed to that item so that child additions refresh the available definitions.
@@ -218,12 +216,12 @@ namespace AlvaVio.Framework.UI.Controls
          {
             return;
          }
-         // Only added or refreshed own-child links are considered.
+         // Only added own-child links are considered.
          if (e.LinkType == CommonLinks.Own)
          {
-            if (e.Direction == LinkDirection.Child)
+            if (e.Direction == LinkDirection.Forward)
             {
-               if (e.Action == NotifyItemLinkChangedAction.Added || e.Action == NotifyItemLinkChangedAction.InstanceRefreshed)
+               if (e.Action == NotifyItemLinkChangedAction.AddLink)
                {
                   var inst = Source as ItemInstance;
                   if (inst != null)
@@ -261,7 +259,7 @@ namespace AlvaVio.Framework.UI.Controls
       /// </summary>
       private void _source_ItemChanged(ItemInstance sender, NotifyItemChangedEventEventArgs e)
       {
-         if (e.Action == NotifyItemChangedAction.DeleteFinished)
+         if (e.Action == NotifyItemChangedAction.Deleted)
          {
             DetachSource(Source as ItemInstance);
             Source = null;

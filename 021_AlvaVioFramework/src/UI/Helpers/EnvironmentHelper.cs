@@ -40,11 +40,11 @@ namespace AlvaVio.Framework.UI.Helpers
         }
 
         /// <summary>
-        /// Файл фильтров представления проекта (рядом с пользовательскими настройками проекта)
+        /// Папка файлов фильтров представления проекта (рядом с пользовательскими настройками проекта)
         /// </summary>
         public static string GetFiltersPath(ProjectInstance project)
         {
-            return Path.Combine(Path.GetDirectoryName(GetProjectUserSettingsPath(project.Name)), "Filters.xml");
+            return Path.Combine(Path.GetDirectoryName(GetProjectUserSettingsPath(project.Name)), "Filters");
         }
     }
 }

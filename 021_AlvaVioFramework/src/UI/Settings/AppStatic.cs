@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using AlvaVio.Framework.Core.DataModel.Types;
+using AlvaVio.Framework.Core.Services.Project.ProjectDialog;
+using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.ProjectEditor;
 using AlvaVio.Framework.UI.Helpers;
@@ -153,6 +155,39 @@ namespace AlvaVio.Framework.UI.Settings
                     return store.Path;
             }
             return string.IsNullOrEmpty(Settings?.ProjectsPath) ? null : TypesManager.ResolvePath(Settings.ProjectsPath);
+        }
+
+        /// <summary>
+        /// Перенос проектов из общей папки проектов программы (StoreProj.CommonAppFolder) в папку
+        /// проектов пользователя (StoreProj.DefaultFolder): если в общей папке что-то есть, решение
+        /// спрашивается у диалогового сервиса; уже существующие в новой папке имена не переносятся
+        /// </summary>
+        public static void MoveProjectsIfNeeded()
+        {
+            var oldFolder = StoreProj.CommonAppFolder;
+            var newFolder = StoreProj.DefaultFolder;
+            if (string.IsNullOrEmpty(oldFolder) || string.IsNullOrEmpty(newFolder) || !Directory.Exists(oldFolder))
+                return;
+            if (string.Equals(Path.GetFullPath(oldFolder).TrimEnd(Path.DirectorySeparatorChar),
+                    Path.GetFullPath(newFolder).TrimEnd(Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase))
+                return;
+            var entries = Directory.GetFileSystemEntries(oldFolder);
+            if (entries.Length == 0)
+                return;
+            var dialogService = SystemServices.Instance.GetService<IProjectDialogService>();
+            if (dialogService == null || dialogService.ShowMoveProjectsDialog(oldFolder, newFolder).Decision != MoveProjectsDialogOption.Move)
+                return;
+            Directory.CreateDirectory(newFolder);
+            foreach (var entry in entries)
+            {
+                var target = Path.Combine(newFolder, Path.GetFileName(entry));
+                if (Directory.Exists(target) || File.Exists(target))
+                    continue;
+                if (Directory.Exists(entry))
+                    Directory.Move(entry, target);
+                else
+                    File.Move(entry, target);
+            }
         }
     }
 }

@@ -8,10 +8,9 @@ using AlvaVio.Framework.UI.Helpers;
 
 namespace AlvaVio.Framework.UI.Tables
 {
-	public class ItemInstanceComparer : GridViewCustomComparer
+	public class ItemInstanceComparer : DefaultListViewComparer
 	{
 		public ItemInstanceComparer()
-			: base(false)
 		{
 		}
 

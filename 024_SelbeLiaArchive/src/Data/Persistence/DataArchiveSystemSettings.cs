@@ -390,6 +390,7 @@ namespace SelbeLia.Archive.Data.Persistence
     /// types and a map from scale id to type id.
     /// </summary>
     [Serializable]
+    [SerializationType(SerializationType.Binary)]
     public class DataArchiveSystemSettings : PersistStreamImpl
     {
         [NonSerialized]

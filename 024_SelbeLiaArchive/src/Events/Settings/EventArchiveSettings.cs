@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using AlvaVio.Library;
 using AlvaVio.Library.Collections;
+using AlvaVio.Library.Persistence;
 using SelbeLia.Common;
 using SelbeLia.Hlp;
 
@@ -11,6 +12,7 @@ namespace SelbeLia.Archive.Events.Settings
     /// Настройки архива событий
     /// </summary>
     [Serializable]
+    [SerializationType(SerializationType.Binary)]
     public class EventArchiveSettings
     {
         /// <summary>

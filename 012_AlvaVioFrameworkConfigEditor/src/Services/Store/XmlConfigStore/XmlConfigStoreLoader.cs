@@ -24,7 +24,6 @@ using AlvaVio.Framework.Core.Services.Item.PropertiesSet;
 using AlvaVio.Framework.Core.Services.Item.PropertiesSet.Persistance;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.ConfigEditor.Common;
-using AlvaVio.Framework.ConfigEditor.Services.Item.ItemsManagement;
 using AlvaVio.Framework.Designer;
 using AlvaVio.Framework.Core.Services.Project.LongOperations;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.History;
@@ -33,7 +32,6 @@ using AlvaVio.Library;
 using AlvaVio.Library.Persistence;
 using AlvaVio.Framework.UI.Services.Visual.ItemAppearance;
 using AlvaVio.Framework.Core.Services.Visual;
-using AlvaVio.Framework.Core.Services.Visual.UI;
 using AlvaVio.Framework.UI.Properties;
 
 namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
@@ -81,7 +79,7 @@ namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
             // null, because this line is not in a finally block.
             _project.ActionManager.History = null;
 
-            using (var trans = _project.ActionManager.CreateTransaction(Resources.XmlConfigStoreLoader_LoadProject_Открытие_конфигурации, TransactionOptions.UndoActionManager))
+            using (var trans = _project.ActionManager.CreateTransaction(Resources.XmlConfigStoreLoader_LoadProject_Открытие_конфигурации, TransactionOptions.DisableRecordActions))
             {
                 // The File item is created before the default items, and both come before any scan
                 // of the project's own types.

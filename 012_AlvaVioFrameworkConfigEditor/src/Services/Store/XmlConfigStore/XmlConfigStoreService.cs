@@ -152,7 +152,7 @@ namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
         {
             base.OnProjectEvent(sender, e);
             string locationNewProject;
-            if (e.Action == NotifyProjectAction.New)
+            if (e.Action == NotifyProjectAction.Created)
             {
                 locationNewProject=System.IO.Path.Combine(PathUtils.GetAssemblyDirectory(typeof(XmlConfigStoreService)), "NewConfig");
                 XmlConfigStoreLoader loader = new XmlConfigStoreLoader((ProjectInstance)this.ProjectInstance, locationNewProject, this);

@@ -281,8 +281,8 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
 		}
 
 		public ItemInstance InsertChild( ItemType itemType, 
-			ItemInstance insertBefore, string displayName, string refName, string displayNameFormat, int displayNameNumberBase,
-			int? defId, int siblingOrder, Action<ItemInstance,ItemInstance> initAction, ChildItemDef def=null, ILongOperation longOperation = null)
+			ItemInstance insertBefore, string displayName, string refName, string displayNameFormat, int displayNameNumberBase = 1,
+			int? defId = null, int siblingOrder = 0, Action<ItemInstance,ItemInstance> initAction = null, ChildItemDef def=null, ILongOperation longOperation = null)
 		{
 			if( displayName != null )
 				displayName = ItemInstance.CorrectDisplayName( displayName );

@@ -29,6 +29,16 @@ namespace AlvaVio.Framework.Core.Services.Project.LongOperations
             m_Dispatcher = dispatcher;
         }
 
+        /// <summary>
+        /// Also calls onProgress with each report and onStartStop with each start and stop.
+        /// </summary>
+        public LongOperationInfo(DispatcherPriority dispatcherPriority, Dispatcher dispatcher, Action<string, double> onProgress, Action<bool> onStartStop)
+            : this(dispatcherPriority, dispatcher)
+        {
+            m_OnProgress = onProgress;
+            m_OnStartStop = onStartStop;
+        }
+
         public LongOperationInfo()
         {
         }

@@ -22,10 +22,10 @@ namespace AlvaVio.Framework.Designer.UI.Services
       ItemInstance sender,
       NotifyItemLinkChangedEventEventArgs e)
     {
-      // Only ownership links are handled; a null link or any other link type returns at once.
-      if (e.Link == null || e.Link.LinkType != CommonLinks.Own)
+      // Only ownership links are handled; any other link type returns at once.
+      if (e.LinkType != CommonLinks.Own)
         return;
-      ItemInstance source = e.Link.Source;
+      ItemInstance source = e.Direction == LinkDirection.Forward ? e.Item : e.OtherItem;
       ItemInstance itemInstance = this.ItemInstance;
     }
 

@@ -3,7 +3,7 @@ using System.Windows.Data;
 
 namespace AlvaVio.Framework.UI.Controls.AutoCompleteTextBox
 {
-    public class LimitedCollectionView : CollectionView
+    public class LimitedCollectionView : CollectionView, IEnumerable
     {
         /// <summary>
         /// Limit starts at 0 here, so Count is 0 until Limit is set.

@@ -3,7 +3,7 @@ using System.Windows.Data;
 
 namespace AlvaVio.Framework.UI.Controls.AutoCompleteTextBox
 {
-    public class LimitedListCollectionView : CollectionView
+    public class LimitedListCollectionView : CollectionView, IEnumerable
     {
         public int Limit { get; set; }
 

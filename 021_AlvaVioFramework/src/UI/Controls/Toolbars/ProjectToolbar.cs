@@ -53,7 +53,7 @@ namespace AlvaVio.Framework.UI.Controls.Toolbars
 			{
 				// The header text is the configuration name, so it must stay the plain string set
 				// when the item was built.
-				ProjectHelper.CreateNewProject(ProjectHelper.GetOwnerWindow(this) as ProjectEditorWindow, menuItem.Header.ToString());
+				ProjectHelper.CreateNewProject(ProjectHelper.GetOwnerWindow(this) as ProjectEditorWindow, menuItem.Header.ToString(), false);
 			}
 		}
 

@@ -15,7 +15,7 @@ namespace AlvaVio.Framework.UI.Controls.TreeListView
     {
         private readonly NodeCollection _children;
         private readonly ReadOnlyCollection<TreeListViewNode> _nodes;
-        private bool _isExpanded;
+        internal bool _isExpanded;
         private INotifyCollectionChanged _childrenSource;
 
         public TreeListViewNode(ITreeList tree, object tag)

@@ -8,7 +8,6 @@ using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.DataModel.Filters;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.Core.Services.Visual;
-using AlvaVio.Framework.UI.Common;
 using AlvaVio.Framework.UI.Helpers;
 using AlvaVio.Framework.UI.Windows;
 using System.ComponentModel;

@@ -29,6 +29,11 @@ namespace AlvaVio.Framework.UI.Services.Visual
         public ObservableCollection<VisualInstance> Documents { get; } = new ObservableCollection<VisualInstance>();
 
         /// <summary>
+        /// Состояние панелей окна
+        /// </summary>
+        public PanelSettings PanelSettings { get; } = new PanelSettings();
+
+        /// <summary>
         /// Активный документ
         /// </summary>
         public VisualInstance ActiveDocument

@@ -258,9 +258,9 @@ namespace SelbeLia.Scheme.UI.Tables
             Window owner = ProjectHelper.GetOwnerWindow(msgTable);
             // Owner and Project are set on every call before Show, replacing the values from any
             // earlier call.
-            AlvaVio.Framework.ProjectEditorStarter.ErrorReportWindow.Instance.Owner = owner;
-            AlvaVio.Framework.ProjectEditorStarter.ErrorReportWindow.Instance.Project = instance;
-            AlvaVio.Framework.ProjectEditorStarter.ErrorReportWindow.Instance.Show();
+            AlvaVio.Framework.UI.Editors.ErrorReportWindow.Instance.Owner = owner;
+            AlvaVio.Framework.UI.Editors.ErrorReportWindow.Instance.Project = instance;
+            AlvaVio.Framework.UI.Editors.ErrorReportWindow.Instance.Show();
         }
 
         public override ViewBase GetView(string res)

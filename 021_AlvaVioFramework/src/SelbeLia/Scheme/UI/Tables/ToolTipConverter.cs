@@ -16,7 +16,7 @@ namespace SelbeLia.Scheme.UI.Tables
             if (message == null)
                 return Binding.DoNothing;
 
-            return  message.GetFullDescription(true);
+            return  message.GetFullDescription();
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -336,7 +336,7 @@ namespace AlvaVio.Framework.UI.Services.Visual.ItemAppearance
 			var result = FindTypeIcon<T>(itemType);
 			if (result != null) return result;
 
-			if (itemType.BaseType != null) return FindRes<T>(itemType.BaseType);
+			if (itemType.BaseType is ItemType baseType) return FindRes<T>(baseType);
 
 			return default(T);
 		}

@@ -1,0 +1,94 @@
+using System;
+using System.Linq;
+using System.Runtime.InteropServices;
+using AlvaVio.Library.Interop.OPCHDA;
+using AlvaVio.Library.Interop.WinAPI;
+using AlvaVio.Library.Types;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using OpcRcw.Hda;
+using SelbeLia.Archive.Aggregates;
+using SelbeLia.Archive.Data;
+using SelbeLia.Archive.Data.Adapters;
+using SelbeLia.Hlp;
+using SelbeLia.Hlp.Archive;
+using SelbeLia.Hlp.Pins;
+using SelbeLia.Interfaces;
+using SelbeLiaLib;
+
+namespace SelbeLia.Archive.Tests
+{
+    /// <summary>
+    /// The data archive on Firebird: the project's DataServer writes the values of an archived item in
+    /// runtime (its provider stores them from the cache), and a DataServer in standalone mode
+    /// (DataServer(projectName, rtMode: false)) reads them back from the database into its cache,
+    /// raw and interpolated; and the OPC HDA interfaces of an object's data archive.
+    /// </summary>
+    [TestClass]
+    public class DataArchiveTests
+    {
+        private static readonly DateTime T0 = new DateTime(DateTime.UtcNow.AddHours(-1).Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond, DateTimeKind.Utc);
+
+        [TestMethod]
+        public void ValuesWrittenInRuntimeAreReadBackInStandaloneModeRawAndInterpolated()
+        {
+            var runtimeServer = ArchiveHost.ProjectHlp.GetService<DataServer>();
+            IArchiveItemHandle item = runtimeServer.CreateItemHandle(ITreeObjectHlp.CreateHlp(ArchiveHost.Object), "Давление", 1001, typeof(double), 0);
+            // 0, 10, 20, 30 at one-second steps
+            runtimeServer.Write(item, Enumerable.Range(0, 4).Select(i => new PinValue((double)(i * 10), PinQuality.Good, T0.AddSeconds(i))).ToArray());
+            ArchiveHost.WaitFor(() => runtimeServer.MemoryCache[item].Statistic.ValuesCount >= 4, "the values stored by the provider");
+
+            var server = new DataServer(ArchiveHost.ProjectHlp.DisplayName, false);
+            var request = new DataRequest(new Interval(T0, T0.AddSeconds(3)), false, new[] { item });
+            if (!server.AddRequest("raw", request))
+                Assert.IsTrue(request.WaitCompleted(TimeSpan.FromSeconds(30)));
+            PinValue[] values = server.ReadFromCache(request)[0].Values;
+            CollectionAssert.AreEqual(new[] { 0.0, 10.0, 20.0, 30.0 }, values.Select(v => Convert.ToDouble(v.Value)).ToArray());
+
+            // two 1.5 s intervals: the values interpolated at their ends
+            var processed = new AggregatesRequest(new Interval(T0, T0.AddSeconds(3)), new[] { item },
+                new[] { AggregateType.Interpolation }, TimeSpan.FromSeconds(1.5));
+            if (!server.AddRequest("processed", processed))
+                Assert.IsTrue(processed.WaitCompleted(TimeSpan.FromSeconds(30)));
+            PinValue[] interpolated = server.ReadFromCache(processed)[0].Values;
+            Assert.AreEqual(15.0, Convert.ToDouble(interpolated[0].Value), 1e-3);
+            Assert.AreEqual(30.0, Convert.ToDouble(interpolated[1].Value), 1e-3);
+        }
+
+        private static OPCHDA_TIME Time(DateTime time)
+        {
+            var ft = SelbeLiaConversions.DateTimeUtcToFILETIME(time);
+            return new OPCHDA_TIME { ftTime = new OPCHDA_FILETIME { dwLowDateTime = (int)ft.dwLowDateTime, dwHighDateTime = (int)ft.dwHighDateTime } };
+        }
+
+        private static object[] Values(IntPtr items)
+        {
+            var item = (OPCHDA_ITEM)Marshal.PtrToStructure(items, typeof(OPCHDA_ITEM));
+            return Enumerable.Range(0, item.dwCount)
+                .Select(i => ((VARIANT)Marshal.PtrToStructure(item.pvDataValues + i * VARIANT.StructSize, typeof(VARIANT))).ToObject()).ToArray();
+        }
+
+        [TestMethod]
+        public void OpcHdaReadsAPinsArchivedValuesRawAndAsAnAverage()
+        {
+            // the runtime hands the object's data archive its tree item and writes the pin's values into it
+            var archive = new ComToNetDataArchive();
+            ((IArchiveCommon)archive).ObjectItem = ArchiveHost.Object;
+            for (int i = 0; i < 4; i++)
+            {
+                object value = (double)(i * 10);
+                ((IDataArchive)archive).WriteValue(ArchiveHost.Flow.Id, SelbeLiaConversions.DateTimeUtcToFILETIME(T0.AddSeconds(i)), ref value, PinQuality.Good.Code, 0);
+            }
+
+            ((IOPCHDA_Server)archive).GetItemHandles(1, new[] { "Расход" }, new[] { 1 }, out IntPtr handles, out IntPtr errors);
+            int[] server = { Marshal.ReadInt32(handles) };
+            OPCHDA_TIME start = Time(T0), end = Time(T0.AddSeconds(3));
+            ((IOPCHDA_SyncRead)archive).ReadRaw(ref start, ref end, 0, 0, 1, server, out IntPtr raw, out errors);
+            CollectionAssert.AreEqual(new object[] { 0.0, 10.0, 20.0, 30.0 }, Values(raw));
+
+            // a zero resample interval: one interval over the whole range
+            ((IOPCHDA_SyncRead)archive).ReadProcessed(ref start, ref end, new OPCHDA_FILETIME(), 1, server,
+                new[] { (int)OPCHDA_AGGREGATE.OPCHDA_AVERAGE }, out IntPtr processed, out errors);
+            CollectionAssert.AreEqual(new object[] { 15.0 }, Values(processed));
+        }
+    }
+}
