@@ -25,6 +25,9 @@ namespace Opc.Ua
         public const uint BadServerNotConnected = 0x800D0000;
         public const uint BadNoCommunication = 0x80310000;
         public const uint BadWaitingForInitialData = 0x80320000;
+        public const uint BadUserAccessDenied = 0x801F0000;
+        public const uint BadIdentityTokenRejected = 0x80210000;
+        public const uint BadSessionClosed = 0x80260000;
         public const uint BadNodeIdInvalid = 0x80330000;
         public const uint BadNodeIdUnknown = 0x80340000;
         public const uint BadAttributeIdInvalid = 0x80350000;
@@ -33,9 +36,13 @@ namespace Opc.Ua
         public const uint BadOutOfRange = 0x803C0000;
         public const uint BadNotSupported = 0x803D0000;
         public const uint BadNotFound = 0x803E0000;
+        public const uint BadSecurityModeRejected = 0x80540000;
+        public const uint BadHistoryOperationUnsupported = 0x80720000;
         public const uint BadTypeMismatch = 0x80740000;
         public const uint BadConfigurationError = 0x80890000;
+        public const uint BadTcpEndpointUrlInvalid = 0x80830000;
         public const uint BadNotConnected = 0x808A0000;
+        public const uint BadInvalidState = 0x80AF0000;
         public const uint BadDeviceFailure = 0x808B0000;
         public const uint BadSensorFailure = 0x808C0000;
         public const uint BadOutOfService = 0x808D0000;

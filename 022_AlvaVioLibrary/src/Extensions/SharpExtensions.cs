@@ -11,6 +11,23 @@ namespace AlvaVio.Library.Extensions
     public static class SharpExtensions
     {
         /// <summary>
+        /// The value as the given type: itself when it already is one, else through the type converter of
+        /// the target type or of the value (invariant culture); null stays null.
+        /// </summary>
+        public static object ConvertWithTypeConverter(this object value, Type type)
+        {
+            if (value == null || type.IsInstanceOfType(value))
+                return value;
+            var targetConverter = System.ComponentModel.TypeDescriptor.GetConverter(type);
+            if (targetConverter.CanConvertFrom(value.GetType()))
+                return targetConverter.ConvertFrom(null, CultureInfo.InvariantCulture, value);
+            var sourceConverter = System.ComponentModel.TypeDescriptor.GetConverter(value);
+            if (sourceConverter.CanConvertTo(type))
+                return sourceConverter.ConvertTo(null, CultureInfo.InvariantCulture, value, type);
+            return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// The type is Nullable&lt;T&gt; (e.g. int?).
         /// </summary>
         public static bool IsNullableType(this Type type)

@@ -6,6 +6,16 @@ namespace AlvaVio.Library.Linq
     public static class EnumerableExtensions
     {
         /// <summary>
+        /// The items of all the groups, group after group.
+        /// </summary>
+        public static IEnumerable<T> Ungroup<T>(this IEnumerable<IEnumerable<T>> groups)
+        {
+            foreach (var group in groups)
+                foreach (var item in group)
+                    yield return item;
+        }
+
+        /// <summary>
         /// Calls action for every item, in order.
         /// </summary>
         public static void Each<T>(this IEnumerable<T> items, Action<T> action)

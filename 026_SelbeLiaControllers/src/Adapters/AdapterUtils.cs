@@ -1,6 +1,10 @@
 using System;
 using Controllers.Configuration;
 using AlvaVio.Framework.Core.DataModel.Instances;
+using ItemInstance = AlvaVio.Framework.Core.DataModel.Instances.ItemInstance;
+using ItemType = AlvaVio.Framework.Core.DataModel.Types.ItemType;
+using PropertyInstance = FB.TreeStruct.Properties.PropertyInstance;
+using PropertyType = FB.TreeStruct.Properties.PropertyType;
 using AlvaVio.Framework.Core.DataModel.Messages;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Store;
@@ -512,6 +516,7 @@ namespace SelbeLia.Controllers.Adapters
         [Flags]
         public enum FollowDataLinksChecks
         {
+            None = 0,
             CheckIncapsulation = 1,
             CheckSameTask = 2,
             CheckAll = CheckIncapsulation | CheckSameTask

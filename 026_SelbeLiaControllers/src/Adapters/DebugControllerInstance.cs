@@ -17,6 +17,7 @@ using FB.TreeStruct;
 using AlvaVio.Library;
 using AlvaVio.Library.IO;
 using AlvaVio.Framework.Core.DataModel.Instances;
+using ItemInstance = AlvaVio.Framework.Core.DataModel.Instances.ItemInstance;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Framework.Core.Common;

@@ -6,6 +6,7 @@ using Controllers.Ports;
 using Controllers.RT.Emulator;
 using FB.TreeStruct;
 using AlvaVio.Framework.Core.DataModel.Instances;
+using ItemInstance = AlvaVio.Framework.Core.DataModel.Instances.ItemInstance;
 using SelbeLia.Controllers.Adapters.ImportPLCOpen;
 using SelbeLia.Controllers.Services.ConfigurationService;
 using ControllerType = Controllers.ControllerTypes.ControllerType;

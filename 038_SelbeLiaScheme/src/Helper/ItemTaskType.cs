@@ -8,8 +8,12 @@ namespace SelbeLia.Scheme.Helper
         /// <summary>
         /// Kind of task that an item runs in.
         /// </summary>
-        ControllerTask,
-        ScreenTask,
-        ScreenProtocolTask
+        Control,
+        Screen,
+        ScreenProtocolTask,
+        SystemRequest,
+        Program,
+        Read,
+        POU
     }
 }

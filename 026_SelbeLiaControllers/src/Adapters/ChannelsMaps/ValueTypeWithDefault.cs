@@ -8,6 +8,8 @@ using SelbeLia.Resources.Localization;
 
 namespace SelbeLia.Controllers.Adapters.ChannelsMaps
 {
+	using Resources = global::Controllers.Properties.Resources;
+
 	/// <summary>
 	/// Тип данных Modbus
 	/// </summary>

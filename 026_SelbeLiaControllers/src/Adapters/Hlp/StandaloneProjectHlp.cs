@@ -1,9 +1,6 @@
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Library;
 using SelbeLia.Hlp;
-using SelbeLia.Hlp.Code;
-using SelbeLia.Common.Utils;
-using AlvaVio.Library.Text;
 using AlvaVio.Library.IO;
 
 namespace SelbeLia.Controllers.Adapters.Hlp

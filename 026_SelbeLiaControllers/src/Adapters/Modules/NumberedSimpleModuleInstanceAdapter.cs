@@ -4,6 +4,7 @@ using Controllers.Configuration;
 using Controllers.ModuleTypes;
 using FB.TreeStruct;
 using AlvaVio.Framework.Core.DataModel.Instances;
+using ItemInstance = AlvaVio.Framework.Core.DataModel.Instances.ItemInstance;
 using AlvaVio.Framework.Core.Services.Item.LinksManagement;
 using AlvaVio.Framework.SelbeLia.Common;
 using SelbeLia.Hlp;

@@ -10,6 +10,7 @@ using FB.TreeStruct;
 using FB.TreeStruct.Properties;
 using FB.TreeStruct.Properties.Config;
 using AlvaVio.Framework.Core.DataModel.Instances;
+using ItemInstance = AlvaVio.Framework.Core.DataModel.Instances.ItemInstance;
 using AlvaVio.Framework.SelbeLia.Common;
 using SelbeLia.Hlp;
 using SelbeLia.Controllers.Services.ConfigurationService;

@@ -1,6 +1,5 @@
 using Controllers.Ports;
 using Controllers.Protocols.ModbusMaster;
-using AlvaVio.Calc.TimeUtils;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using SelbeLia.Controllers.Services.ConfigurationService;
 using System;

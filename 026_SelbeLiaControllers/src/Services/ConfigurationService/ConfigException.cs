@@ -1,7 +1,5 @@
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Library.Interfaces;
 using SelbeLia.Controllers.Adapters;
-using SelbeLia.Scheme.Interfaces;
 using System;
 
 namespace SelbeLia.Controllers.Services.ConfigurationService

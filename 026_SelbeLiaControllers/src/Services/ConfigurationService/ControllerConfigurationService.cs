@@ -14,6 +14,7 @@ using AlvaVio.Library.Linq;
 using AlvaVio.Library.Persistence;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
+using PropertyInstance = FB.TreeStruct.Properties.PropertyInstance;
 using AlvaVio.Framework.Core.DataModel.Messages;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Item.Inheritance;
@@ -224,7 +225,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 			using (var longOperation = LongOperationsHelper.StartNestedOrStub(parentlongOperation, 8, longMsg, false))
 			{
 				longOperation.Tick("Запрос элементов проекта");
-				FB.TreeStruct.ConfigManager.Disable(); //отключаем калбэки
+				global::FB.TreeStruct.ConfigManager.Disable(); //отключаем калбэки
 
 				ProjectInstance.RequestAllItems();
 				longOperation.Tick("Добавление задач ФБ");

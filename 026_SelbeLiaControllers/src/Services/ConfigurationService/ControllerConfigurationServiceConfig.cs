@@ -28,7 +28,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
     /// <summary>
     /// Operator accounts and start screen sent to the controller as a JSON extra block.
     /// </summary>
-    public class OperatorsBlockConfig : ExtraBlockConfig.ExtraBlockJSONData
+    public class OperatorsBlockConfig : global::Controllers.Configuration.ExtraBlockConfig.ExtraBlockJSONData
     {
         public const string Name = "Operators";
         private Operator[] _operators;

@@ -35,7 +35,7 @@ using TranslatorST.DataTypes;
 using TranslatorST.Expression;
 using TranslatorST.FunctionBlocks;
 using TranslatorST.Parser;
-using TranslatorST.Parser.BaseParser;
+using static TranslatorST.Parser.BaseParser;
 using TranslatorST.Variables;
 using TranslatorST.Var;
 

@@ -1,4 +1,4 @@
-using SelbeLia.Controllers.Adapters.AdapterUtils;
+using static SelbeLia.Controllers.Adapters.AdapterUtils;
 
 namespace SelbeLia.Controllers.Services.ConfigurationService
 {

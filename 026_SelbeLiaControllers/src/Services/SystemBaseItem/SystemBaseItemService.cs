@@ -17,6 +17,8 @@ using SelbeLia.Controllers;
 
 namespace SelbeLia.Controllers.Services.SystemBaseItem
 {
+    using FB = global::FB;
+
     [DisplayName("Сервис системного элемента")]
     [ServiceDefinition(typeof(SystemBaseItemServiceConfig))]
     public class SystemBaseItemService : ItemService, IDisposable

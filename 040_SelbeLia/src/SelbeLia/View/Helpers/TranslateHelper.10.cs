@@ -129,7 +129,7 @@ namespace SelbeLia.View.Helpers
                         }
 
                         // Any other task type keeps the "MasterPLC" default.
-                        if (target.TaskType == ItemTaskType.ScreenTask) protocolTask = "ScreenTask";
+                        if (target.TaskType == ItemTaskType.Screen) protocolTask = "ScreenTask";
                         else if (target.TaskType == ItemTaskType.ScreenProtocolTask) protocolTask = "ScreenProtocolTask";
 
                         // go deep for path

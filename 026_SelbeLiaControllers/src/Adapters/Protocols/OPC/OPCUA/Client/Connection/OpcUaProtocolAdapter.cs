@@ -9,6 +9,8 @@ using AlvaVio.Library;
 
 namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.Connection
 {
+    using Attributes = Opc.Ua.Attributes;
+
     public class OpcUaProtocolAdapter
     {
         private readonly OpcUaConnection _connection;

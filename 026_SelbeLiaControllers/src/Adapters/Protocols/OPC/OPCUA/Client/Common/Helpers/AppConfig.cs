@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using AlvaVio.Library;
 using Opc.Ua;
+using Utils = Opc.Ua.Utils;
 
 namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.Common.Helpers
 {

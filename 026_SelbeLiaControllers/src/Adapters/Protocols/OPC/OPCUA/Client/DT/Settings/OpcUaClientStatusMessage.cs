@@ -3,6 +3,8 @@ using System;
 
 namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.Settings
 {
+    using Resources = SelbeLia.Controllers.Properties.Resources;
+
     public class OpcUaClientStatusMessage
     {
         /// <summary>

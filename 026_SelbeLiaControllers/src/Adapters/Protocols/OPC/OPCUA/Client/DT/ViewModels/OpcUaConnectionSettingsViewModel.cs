@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Input;
 using FluentValidation.Results;
-using SelbeLia.Controllers.Adapters.Protocols.OPC.Common.Commands;
+using AlvaVio.Library.MVVM.Commands;
 using SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.Settings;
 using SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels.Validate;
 namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels

@@ -10,8 +10,8 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels
             // The prefix check runs only as a dependent rule, after NotEmpty passes, so StartsWith
             // never sees a null or empty EndPoint.
             RuleFor(property => property.EndPoint)
-                .NotEmpty().WithMessage("Поле EndPoint не может быть пустым").DependentRules(action1 => {
-                    action1.RuleFor(property => property.EndPoint).Must(value =>
+                .NotEmpty().WithMessage("Поле EndPoint не может быть пустым").DependentRules(() => {
+                    RuleFor(property => property.EndPoint).Must(value =>
                     {
                         if (!value.StartsWith("opc.tcp://"))
                         {
@@ -40,7 +40,7 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels
                     return false;
                 }
                 return true;
-            }).WithMessage("{0}", _ => currentMessage);
+            }).WithMessage(_ => currentMessage);
 
 
         }

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Library;
 
-namespace SelbeLia.Controllers.UI.OPCUA.Client.Common.Data
+namespace SelbeLia.Controllers.Adapters.Protocols.OPC.Common.Data
 {
     [System.Serializable]
-    class ItemTreeNodeReference : ITreeViewElement
+    public class ItemTreeNodeReference : ITreeViewElement
     {
         public ItemTreeNodeReference(){}
 
