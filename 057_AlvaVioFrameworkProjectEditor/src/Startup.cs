@@ -7,6 +7,7 @@ using AlvaVio.Framework.Core.Services.Project.VersionConverter;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.ProjectEditorStarter;
+using AlvaVio.Framework.UI.Editors;
 
 namespace AlvaVio.Framework.ProjectEditor
 {

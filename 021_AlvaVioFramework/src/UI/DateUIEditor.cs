@@ -2,12 +2,13 @@ using System;
 using System.Windows;
 using System.ComponentModel;
 using System.Drawing.Design;
-using Xceed.Wpf.Toolkit;
+using AlvaVio.Library.CustomControls;
 using AlvaVio.Framework.Core.DataModel;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Library;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Base;
+using AlvaVio.Framework.Core.Services.Base.PropertiesPresenter;
 using AlvaVio.Framework.UI.PropGrid.Stimulsoft;
 
 namespace AlvaVio.Framework.UI
@@ -51,7 +52,7 @@ namespace AlvaVio.Framework.UI
             if (currentValue == DateTime.MinValue)
                 currentValue = DateTime.Now;
 
-            control.Value = currentValue;
+            control.SelectedDateTime = currentValue;
             #endregion Определение даты по умолчанию
 
             // The dialog result is not checked, so the picker's value is written back however the
@@ -59,7 +60,7 @@ namespace AlvaVio.Framework.UI
             form.ShowDialog();
             
             // The value is stored as a string; the grid then shows the service's ValueString.
-            valueTypeService.Value = ConversionUtils.Convert(control.Value, typeof(string));
+            valueTypeService.Value = ConversionUtils.Convert(control.SelectedDateTime, typeof(string));
 
             return valueTypeService.ValueString;
         }
@@ -69,7 +70,7 @@ namespace AlvaVio.Framework.UI
         /// </summary>
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
         {
-            PropertiesPresenter.PropertiesPresenterObject propObj = context.Instance as PropertiesPresenter.PropertiesPresenterObject;
+            PropertiesPresenterObject propObj = context.Instance as PropertiesPresenterObject;
             if (propObj == null)
                 return UITypeEditorEditStyle.None;
 

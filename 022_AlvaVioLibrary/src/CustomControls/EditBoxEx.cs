@@ -33,6 +33,18 @@ namespace AlvaVio.Library.CustomControls
             DependencyProperty.Register("DisplayTemplate", typeof(ControlTemplate), typeof(EditBoxEx),
                 new PropertyMetadata(null, OnTemplateSelectorChanged));
 
+        /// <summary>
+        /// Выравнивание текста (наследуется элементами шаблона, как у TextBlock).
+        /// </summary>
+        public static readonly DependencyProperty TextAlignmentProperty =
+            TextBlock.TextAlignmentProperty.AddOwner(typeof(EditBoxEx));
+
+        public TextAlignment TextAlignment
+        {
+            get { return (TextAlignment) GetValue(TextAlignmentProperty); }
+            set { SetValue(TextAlignmentProperty, value); }
+        }
+
         protected bool _isEditing;
         private string _valueBeforeEdit;
 

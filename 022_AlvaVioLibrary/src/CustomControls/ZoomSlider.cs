@@ -39,6 +39,25 @@ namespace AlvaVio.Library.CustomControls
         }
 
         /// <summary>
+        /// После правки делений границы ползунка становятся крайними делениями
+        /// </summary>
+        public void UpdateMinMax()
+        {
+            if (Ticks.Count == 0)
+                return;
+            Minimum = Ticks.Min();
+            Maximum = Ticks.Max();
+        }
+
+        /// <summary>
+        /// Передаёт значение в источник привязки, даже если оно совпало с прежним
+        /// </summary>
+        public void NotifyValue()
+        {
+            GetBindingExpression(ValueProperty)?.UpdateSource();
+        }
+
+        /// <summary>
         /// These bindings on the control itself handle the Slider step commands before the base
         /// slider's handling runs.
         /// </summary>

@@ -12,13 +12,13 @@ namespace AlvaVio.Framework.UI.Controls
    using AlvaVio.Framework.Core.Services.Project;
 
    using AlvaVio.Framework.UI;
-   using SelbeLia.Scheme;
+   using global::SelbeLia.Scheme;
+   using AlvaVio.Library.CustomControls;
    using System.ComponentModel.Design.Serialization;
    using AlvaVio.Framework.Core.DataModel.Types;
    using System.ComponentModel.Design;
    using System.Linq;
    using AlvaVio.Framework.Core.DataModel.Instances;
-   using ReflectionAttributes;
 
    /// <summary>
    /// Builds the interval menu for a slider. values[0] is the Slider and values[1] its tick

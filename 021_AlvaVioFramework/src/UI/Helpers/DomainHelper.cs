@@ -1,7 +1,9 @@
 using System;
 using System.Threading;
 using System.Windows;
+using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Store;
+using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Framework.UI.Settings;
 using AlvaVio.Framework.UI.Splashes;
 using AlvaVio.Library;
@@ -18,7 +20,9 @@ namespace AlvaVio.Framework.UI.Helpers
         private static int _domainCounter;
 
         /// <summary>
-        /// Запускает редактор: аргументы командной строки и конфигурация передаются в AppStatic, при
+        /// Запускает редактор: системные сервисы и реестр типов создаются, настройки редактора
+        /// (Config\ProjectEditor.xml) и пользовательские настройки читаются, аргументы командной строки
+        /// и конфигурация передаются в AppStatic, при
         /// showSplash на время загрузки показывается заставка, затем открывается главное окно и, если
         /// задан projInfo, в нём открывается проект. isDDMode передаётся ключом /DD в аргументах.
         /// </summary>
@@ -55,11 +59,18 @@ namespace AlvaVio.Framework.UI.Helpers
         private static void Run(string projectName, string projectLocation, string projectConfiguration, bool showSplash,
             string[] proArgs, string configuration)
         {
+            SystemServices.Init();
+            TypesManager.InitInstance(new[] { PathUtils.GetAssemblyDirectory(typeof(TypesManager)) });
+            if (AppStatic.Instance.Settings == null)
+            {
+                AppStatic.Instance.Settings = AppStatic.LoadSettings(TypesManager.ResolvePath(AppStatic.SettingsFile));
+            }
             AppStatic.Args = proArgs;
             if (!string.IsNullOrEmpty(configuration))
             {
                 AppStatic.Instance.SelectedConfig = configuration;
             }
+            ProjectHelper.OpenProjectEditorUserSettings(AppStatic.Instance.UserSettingsFolder, TypesManager.Instance.ConfigName);
 
             SplashWindow splash = null;
             if (showSplash)

@@ -41,6 +41,21 @@ namespace AlvaVio.Framework.UI.Settings
         public ProjectEditorConfig Settings { get; set; }
 
         /// <summary>
+        /// Файл настроек редактора (относительно папки программы)
+        /// </summary>
+        public static readonly string SettingsFile = Path.Combine("Config", "ProjectEditor.xml");
+
+        /// <summary>
+        /// Настройки редактора из файла; без файла - настройки по умолчанию
+        /// </summary>
+        public static ProjectEditorConfig LoadSettings(string path)
+        {
+            if (!File.Exists(path))
+                return new ProjectEditorConfig();
+            return (ProjectEditorConfig)AlvaVio.Library.XmlSerializerCache.Load(typeof(ProjectEditorConfig), path);
+        }
+
+        /// <summary>
         /// Папка конфигураций (ConfigPath настроек, относительно папки программы)
         /// </summary>
         private string ConfigsFolder

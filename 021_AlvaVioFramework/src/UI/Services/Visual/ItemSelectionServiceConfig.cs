@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 namespace AlvaVio.Framework.UI.Services.Visual
 {
 	using Core.DataModel.Types;
-	using Library.Serialization;
 	using Core.Services.Base;
     using Library.Persistence;
     using AlvaVio.Framework.UI.Adorners;
