@@ -18,7 +18,6 @@ using SelbeLia.Scheme.Common;
 
 using AlvaVio.Framework.SelbeLia.Common;
 using AlvaVio.Framework.TestBase;
-using TranslatorST.Compilers;
 using SelbeLia.Scheme.Services.ValueType;
 using AlvaVio.Library;
 using AlvaVio.Framework.UI.Services.Visual;
@@ -26,12 +25,7 @@ using AlvaVio.Framework.UI.Services;
 using AlvaVio.Framework.UI;
 using AlvaVio.Framework.UI.Editors;
 using SelbeLia.Scheme.Services;
-using AlvaVio.Framework.TestBase.Controller;
-using SelbeLia.Scheme.Services.Algorithm;
-using SelbeLia.Scheme.Services.Algorithm.ST;
-using SelbeLia.Scheme.Services.Algorithm.ST.ProjectSessions;
 using Controllers.RT.Emulator;
-using Controllers.RT.SimulatorDevice;
 
 namespace AlvaVio.Framework.Tests
 {

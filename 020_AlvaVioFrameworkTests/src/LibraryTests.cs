@@ -1,12 +1,8 @@
-using SelbeLia.Controllers.Common;
 using System;
 using System.IO;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using AlvaVio.Framework.DbStore.Prj.Serialization.DbStore;
-using AlvaVio.Framework.Core.Rtm.Defaults;
 using AlvaVio.Framework.TestBase;
 using AlvaVio.Framework.Core.Common;
-using AlvaVio.Framework.Common.ProductInfo;
 using SelbeLia.Types;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.Core.DataModel.Instances;
@@ -16,8 +12,6 @@ using AlvaVio.Framework.DbStore.Services.Item.Library;
 using AlvaVio.Framework.DbStore.Services.Store.DbStore.VersionControl;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.DbStore.Services.Store.DbStore;
-using AlvaVio.Library.Common;
-using AlvaVio.Framework.DbStore.Services.Store.DbStore.VersionControl.Base.DbControllers;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
 
 namespace AlvaVio.Framework.Tests

@@ -7,7 +7,6 @@ using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Designer.Common;
 using AlvaVio.Framework.SelbeLia.Common;
 using FluentAssertions;
-using AlvaVio.Library.Common;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
 

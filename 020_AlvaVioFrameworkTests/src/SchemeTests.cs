@@ -11,35 +11,24 @@ using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Item;
 using AlvaVio.Framework.Core.Services.Item.DragDrop;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
-using AlvaVio.Framework.Core.Services.Item.ItemsManagement.ItemCreation;
-using AlvaVio.Framework.Core.Services.Item.PropertyItems;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Project.Clipboard;
 using AlvaVio.Framework.Core.Services.Store;
-using AlvaVio.Framework.Core.Services.Transactions;
 using AlvaVio.Framework.Designer.Common;
-using AlvaVio.Framework.Designer.Interfaces;
-using AlvaVio.Framework.Designer.Services;
-using AlvaVio.Framework.Designer.Services.Port;
-using AlvaVio.Framework.Designer.Services.PortReference;
 using AlvaVio.Framework.SelbeLia;
 using AlvaVio.Framework.SelbeLia.Common;
 using AlvaVio.Framework.TestBase;
 using AlvaVio.Library;
 
-using SelbeLia.Controllers.Mechatronics;
 using SelbeLia.Scheme.Common;
-using SelbeLia.Scheme.Designer.SchemeComponents;
 using SelbeLia.Scheme.Services;
 using SelbeLia.Scheme.Services.ValueType;
-using SelbeLia.STLanguage.Services;
 using SelbeLia.Types;
 
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 using DragEventArgs = AlvaVio.Framework.Core.Services.Item.DragDrop.DragEventArgs;
 using SelbeLia.Scheme;
-using SelbeLia.Scheme.DocumentationSupport;
 
 namespace AlvaVio.Framework.Tests
 {

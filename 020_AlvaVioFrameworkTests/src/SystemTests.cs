@@ -15,7 +15,6 @@ using AlvaVio.Framework.Core.Services.Store.XmlFileStore;
 using AlvaVio.Framework.Core.Services.Project.LongOperations;
 using AlvaVio.Framework.UI.Services.Visual.ItemAppearance;
 using AlvaVio.Framework.Core.Common;
-using AlvaVio.Framework.Core.DataModel.Packages;
 using AlvaVio.Framework.Core.Services.Project.Clipboard;
 using AlvaVio.Framework.Core.DataModel;
 

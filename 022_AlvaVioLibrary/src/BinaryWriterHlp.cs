@@ -38,6 +38,14 @@ namespace AlvaVio.Library
             get { return _writer; }
         }
 
+        /// <summary>
+        /// Кодировка строк.
+        /// </summary>
+        public Encoding Encoding
+        {
+            get { return _encoding; }
+        }
+
         #endregion
 
         #region Методы

@@ -7,6 +7,7 @@ using SelbeLia.Protocols.IEC61850.Client.Common;
 using SelbeLia.Protocols.IEC61850.Client.DT.Settings;
 using SelbeLia.Protocols.IEC61850.Client.DT.ViewModels;
 using SelbeLia.Protocols.IEC61850.UI.Client.DT.Controls;
+using SelbeLia.Protocols.OpcHda.UI;
 
 namespace SelbeLia.Protocols.IEC61850.UI
 {

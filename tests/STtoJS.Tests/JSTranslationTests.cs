@@ -72,6 +72,25 @@ END_PROGRAM");
         }
 
         [TestMethod]
+        public void SubrangeType_ChecksItsBoundsInJavaScript()
+        {
+            var task = (JSTask)Translate(@"
+TYPE
+  Pct : INT(0..100);
+END_TYPE
+PROGRAM Main
+VAR
+  P : Pct;
+  J : INT;
+END_VAR
+P := J;
+END_PROGRAM");
+
+            StringAssert.Contains(task.JSCode, "function CheckPct(value) { if (value>=0 && value<=100) return value;");
+            StringAssert.Contains(task.JSCode, "this.P = CheckPct(this.J);");
+        }
+
+        [TestMethod]
         public void SfcProgram_IsRefused()
         {
             Assert.ThrowsException<NotFiniteNumberException>(() => Translate(@"

@@ -51,6 +51,7 @@ END_IF;
 CASE Mode OF
   1: I := 10;
 END_CASE;
+I := +Mode;
 FOR I := 1 TO 10 DO
   Счетчик := Счетчик + I;
 END_FOR;
@@ -84,6 +85,7 @@ END_PROGRAM";
             StringAssert.Contains(lua, "pcall(StandardFunctions.INT_TO_REAL, self._Mode)");
             StringAssert.Contains(lua, "pcall( StandardFunctions.MAX,");
             StringAssert.Contains(lua, "self._I = StandardFunctions.TO_INT(10)");
+            StringAssert.Contains(lua, "self._I = self._Mode");
             StringAssert.Contains(lua, "for __LoopVarName1Iterator = self._I,");
             StringAssert.Contains(lua, "while true do");
             // Standard block members are named as in the runtime library, without the '_' prefix.

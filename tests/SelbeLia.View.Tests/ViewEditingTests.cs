@@ -4,6 +4,7 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.Scheme.Common;
+using SelbeLia.Scheme.Services;
 using SelbeLia.View.Common;
 using SelbeLia.View.Services;
 
@@ -97,6 +98,43 @@ namespace SelbeLia.View.Tests
 
             service.DeleteFilter(filter);
             Assert.AreEqual(0, service.Filters.Length);
+        }
+
+        [TestMethod]
+        public void PropBagOfElementReadsAndAnnouncesItsParameters()
+        {
+            var hmi = HmiGenerationTests.BuildProject();
+            var properties = hmi.Label.GetService<ViewService>().Properties;
+            var changed = new System.Collections.Generic.List<string>();
+            properties.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+            hmi.LabelText.SetProperty(SchemeProperties.InitialValue, "5");
+            CollectionAssert.AreEqual(new[] { "Text" }, changed);
+            Assert.AreEqual(5.0, System.Convert.ToDouble(properties.GetPropValue("Text", out var parameter)));
+            Assert.AreEqual(hmi.LabelText, parameter);
+
+            // a name that is no parameter of the element gives nothing
+            Assert.IsNull(properties.GetPropValue("Missing", out parameter));
+            Assert.IsNull(parameter);
+        }
+
+        [TestMethod]
+        public void ViewConnectionServiceNamesItsEndsAndFollowsThem()
+        {
+            var hmi = HmiGenerationTests.BuildProject();
+            var connection = hmi.Screen1.GetService<ViewService>().ConnectionsNode.Childs.Single(c => Target(c) == hmi.LabelText);
+            var service = connection.GetService<ItemConnectionService>();
+            Assert.AreEqual(hmi.Level, service.Source);
+            Assert.AreEqual(hmi.LabelText, service.Target);
+            var root = hmi.Project.RootItem.DisplayName;
+            Assert.AreEqual(root + ".Level-Label1.Text", connection.DisplayName);
+
+            // a renamed end renames the connection; a deleted one shows it broken
+            hmi.Level.SetProperty(CommonProperties.DisplayName, "Height");
+            Assert.AreEqual(root + ".Height-Label1.Text", connection.DisplayName);
+            hmi.Level.ManagementService.Delete();
+            Assert.IsNull(service.Source);
+            Assert.AreEqual(".Связь_разорвана-Label1.Text", connection.DisplayName);
         }
     }
 }

@@ -16,7 +16,8 @@ namespace Controllers.Configuration
         /// </summary>
         EventsArchiveWithoutIndex = -3,
         EventsArchive = -2,
-        DataArchive = -1
+        DataArchive = -1,
+        None = 0
     }
 
     public enum ProtocolType : short

@@ -535,12 +535,7 @@ namespace Controllers.Configuration
                 throw new InvalidOperationException("Не задан узел для конфигурации");
 
             PreCreateExtraBlocks();
-            if (_instance.DoArchiving)
-            {
-                if (_instance.MaxArchivEventsSize != 0)
-                    AddTask(new ArchivTask(_instance, this, _instance.MaxArchivEventsSize));
-                AddTask(new ArchivTask(_instance, this, _instance.MaxArchivSize));
-            }
+            AddGeneralTasks();
 
             Scan(_controllerTreeItem, null);
             Scan(Project.ObjectTreeRootItem, null);
@@ -561,6 +556,30 @@ namespace Controllers.Configuration
             foreach (var task in _tasks)
                 task.AfterGlobalArrayCreated();
             CreateExtraBlocks();
+        }
+
+        /// <summary>
+        /// Задачи, которые узел получает по своим настройкам, а не по элементам дерева: архивы
+        /// событий и данных (при включённом архивировании).
+        /// </summary>
+        public void AddGeneralTasks()
+        {
+            if (_instance.DoArchiving)
+            {
+                if (_instance.MaxArchivEventsSize != 0)
+                    AddTask(new ArchivTask(_instance, this, _instance.MaxArchivEventsSize));
+                AddTask(new ArchivTask(_instance, this, _instance.MaxArchivSize));
+            }
+        }
+
+        /// <summary>
+        /// Учитывает count точек подключения (ограничение "Кол-во точек") и, для протокола с
+        /// лицензируемым драйвером, параметр этого драйвера.
+        /// </summary>
+        public void AddPLCConnection(int count, string protocolSubType = null)
+        {
+            FeaturesManager.AddFeatureParameter(FeatureParameters.PLCConnectionsLimit, count);
+            FeaturesManager.AddPLCFeautureBySubtype(protocolSubType, count);
         }
 
         private void Scan(ITreeItemHlp item, TaskConfig task)

@@ -148,7 +148,7 @@ namespace Controllers.ControllerTypes
         /// Имя узла в дереве проекта.
         /// </summary>
         [Browsable(false)]
-        public string Name
+        public virtual string Name
         {
             get { return HostObject == null ? TypeID : ((VavFolder)HostObject).HostTreeItem.Name; }
         }
@@ -211,7 +211,7 @@ namespace Controllers.ControllerTypes
         /// <summary>
         /// Порты узла, на которых назначен протокол с данным драйвером; portType - только порты этого типа.
         /// </summary>
-        public List<PortInstance> FindRawPortsByDriverID(ProtocolDrivers protocolDriverId, Type portType)
+        public virtual List<PortInstance> FindRawPortsByDriverID(ProtocolDrivers protocolDriverId, Type portType)
         {
             var result = new List<PortInstance>();
             foreach (var port in GetPortInstances())
@@ -226,6 +226,20 @@ namespace Controllers.ControllerTypes
             }
             return result;
         }
+
+        /// <summary>
+        /// На портах узла назначен протокол резервирования.
+        /// </summary>
+        public virtual bool FindRedundancyProtocol()
+        {
+            return FindRawPortsByDriverID(ProtocolDrivers.Redundancy, null).Count > 0;
+        }
+
+        /// <summary>
+        /// Конфигурация, построенная для узла последней.
+        /// </summary>
+        [Browsable(false)]
+        public ControllerConfig CurrentConfig { get; set; }
 
         private IEnumerable<PortInstance> GetPortInstances()
         {

@@ -34,7 +34,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
         public static double GetHorizontalShift(FrameworkElement element)
         {
             // Also reached for children that are not FrameworkElements, because callers pass
-            // "element as FrameworkElement". Such children get no shift and Left/Top alignment.
+            // "element as FrameworkElement". Such children get no shift and None alignment.
             if (element == null)
             {
                 return 0;
@@ -73,7 +73,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
         {
             if (element == null)
             {
-                return HorizontalAlign.Left;
+                return HorizontalAlign.None;
             }
             return (HorizontalAlign)element.GetValue(HorizontalAlignProperty);
         }
@@ -91,7 +91,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
         {
             if (element == null)
             {
-                return VerticalAlign.Top;
+                return VerticalAlign.None;
             }
             return (VerticalAlign)element.GetValue(VerticalAlignProperty);
         }
@@ -157,7 +157,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
 
                     #region HorizontalAlignement
 
-                    // Left, and Top below, match no case, so the child keeps its stacked position
+                    // None, here and below, matches no case, so the child keeps its stacked position
                     // and its shift is ignored.
                     var horizontalAlign = StackAttachedShiftPanel.GetHorizontalAlign(element as FrameworkElement);
 
@@ -167,13 +167,13 @@ namespace AlvaVio.Framework.Designer.UI.Panels
                     {
                         // The offset is half the panel width plus the shift. Example: width 200
                         // and shift 10 move the child 110 to the right.
-                        case HorizontalAlign.Right:
+                        case HorizontalAlign.CenterRight:
                             elementPosition.X += constraint.Width / 2 + horizontalShift;
                             maxx = Math.Max(maxx, constraint.Width / 2 + horizontalShift);
                             break;
                         // Puts the child's right edge at the middle, then applies the shift.
                         // Example: width 200, child 40 and shift 10 give an offset of 70.
-                        case HorizontalAlign.Stretch:
+                        case HorizontalAlign.CenterLeft:
                             elementPosition.X = elementPosition.X + (constraint.Width / 2 - element.DesiredSize.Width + horizontalShift);
                             maxx = Math.Max(maxx, (constraint.Width / 2 - element.DesiredSize.Width + horizontalShift));
                             break;
@@ -194,11 +194,11 @@ namespace AlvaVio.Framework.Designer.UI.Panels
 
                     switch (verticalAlign)
                     {
-                        case VerticalAlign.Bottom:
+                        case VerticalAlign.CenterBottom:
                             elementPosition.Y += constraint.Height / 2 + verticalShift;
                             maxy = Math.Max(maxy, constraint.Height / 2 + verticalShift);
                             break;
-                        case VerticalAlign.Stretch:
+                        case VerticalAlign.CenterTop:
                             elementPosition.Y = elementPosition.Y + (constraint.Height / 2 - element.DesiredSize.Height + verticalShift);
                             maxy = Math.Max(maxy, constraint.Height / 2 - element.DesiredSize.Height + verticalShift);
                             break;
@@ -264,10 +264,10 @@ namespace AlvaVio.Framework.Designer.UI.Panels
 
                     switch (horizontalAlign)
                     {
-                        case HorizontalAlign.Right:
+                        case HorizontalAlign.CenterRight:
                             elementPosition.X += arrangeSize.Width / 2 + horizontalShift;
                             break;
-                        case HorizontalAlign.Stretch:
+                        case HorizontalAlign.CenterLeft:
                             elementPosition.X = elementPosition.X + (arrangeSize.Width / 2 - element.DesiredSize.Width + horizontalShift);
                             break;
                         case HorizontalAlign.Center:
@@ -284,10 +284,10 @@ namespace AlvaVio.Framework.Designer.UI.Panels
 
                     switch (verticalAlign)
                     {
-                        case VerticalAlign.Bottom:
+                        case VerticalAlign.CenterBottom:
                             elementPosition.Y += arrangeSize.Height / 2 + verticalShift;
                             break;
-                        case VerticalAlign.Stretch:
+                        case VerticalAlign.CenterTop:
                             elementPosition.Y = elementPosition.Y + (arrangeSize.Height / 2 - element.DesiredSize.Height + verticalShift);
                             break;
                         case VerticalAlign.Center:

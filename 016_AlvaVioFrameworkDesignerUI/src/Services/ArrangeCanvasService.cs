@@ -106,12 +106,12 @@ namespace AlvaVio.Framework.Designer.UI.Services
 			{
 				if (e.OtherItem == ElementsInstance)
 				{
-					if (e.Action == NotifyItemLinkChangedAction.Add)
+					if (e.Action == NotifyItemLinkChangedAction.AddLink)
 					{
 						CheckValidArrange(e.Item);
 						if (!DenyCorrectOnAddLink)
 						{
-							if (Config.CorrectOnAdd && x.Item.HasParent(VisualInstance.ItemInstance))
+							if (Config.CorrectOnAdd && x.Item.HasParent(VisualInstance.ItemInstance, false))
 							{
 								PasteHelper.PasteByMenuCoord(this, VisualInstance, new List<ItemInstance> { x.Item }, true, ElementsInstance.UngroupedChilds.ToList());
 							}
@@ -164,7 +164,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
 
 		private void ContainerInstance_ItemLinkChanged(ItemInstance sender, NotifyItemLinkChangedEventEventArgs e)
 		{
-			if (e.LinkType == CommonLinks.Own && e.Direction == LinkDirection.Outcome && e.Action == NotifyItemLinkChangedAction.Remove && e.Item != null)
+			if (e.LinkType == CommonLinks.Own && e.Direction == LinkDirection.Forward && e.Action == NotifyItemLinkChangedAction.RemoveLink && e.Item != null)
 			{
 				if (CurrentIntersection.ContainsKey(e.Item.Id))
 				{

@@ -12,7 +12,6 @@ using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
-using AlvaVio.Framework.Core.Services.Project.UndoRedo.Actions;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
 using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Framework.Designer.Common;
@@ -23,6 +22,8 @@ using AlvaVio.Framework.UI.Services;
 using AlvaVio.Framework.UI.Services.Visual;
 using AlvaVio.Library;
 using SelbeLia.View.UI.Controls;
+using ContextMenuService = AlvaVio.Framework.UI.Services.ContextMenuService;
+using DesignerProperties = AlvaVio.Framework.Designer.Common.DesignerProperties;
 
 namespace AlvaVio.Framework.Designer.UI.Services {
 
@@ -155,7 +156,7 @@ namespace AlvaVio.Framework.Designer.UI.Services {
 
         private void VisualElementKeyDown(object sender, KeyEventArgs e) {
             if (!(e.OriginalSource is TextBox)) {
-                if (VisualInstance != null && VisualInstance.ItemInstance != null && VisualInstance.TypeName == "SelbeLia.View.Editor.PanelElement") {
+                if (VisualInstance != null && VisualInstance.ItemInstance != null && VisualInstance.VisualType.TypeName == "SelbeLia.View.Editor.PanelElement") {
                     //если панель является контейнером, проверяю активен ли контейнер, если нет то выхожу.
                     if (!VisualInstance.ItemInstance.GetPropertyValue<bool>("Designer.Layout.ActiveContent"))
                         return;
@@ -314,7 +315,7 @@ namespace AlvaVio.Framework.Designer.UI.Services {
         }
 
         private void ElementsInstance_ChildItemPropertyChanged(ItemInstance sender, NotifyItemPropertyChangedEventEventArgs e) {
-            if (!e.IsRecordedActionInScope()) {
+            if (!e.IsRecordedActionInScope(sender)) {
                 if (e.PropertyType != null) {
                     if (e.PropertyType.TypeName == "Designer.Layout.X" || e.PropertyType.TypeName == "Designer.Layout.Y")
                         if (ElementsInstance != null) {
@@ -974,7 +975,7 @@ namespace AlvaVio.Framework.Designer.UI.Services {
         /// Закоммитить или откатить трансакцию.
         /// </summary>
         /// <param name="commit">Коммитить или откатить.</param>
-        protected void EndTransformTransaction(bool commit) {
+        protected void EndTransformTransaction(bool commit = true) {
             if (TransformTransaction != null) {
                 if (commit) {
                     TransformTransaction.Commit();

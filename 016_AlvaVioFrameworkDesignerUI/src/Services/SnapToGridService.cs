@@ -11,6 +11,7 @@ using System.ComponentModel;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
 using DisplayNameAttribute = System.ComponentModel.DisplayNameAttribute;
+using DesignerProperties = AlvaVio.Framework.Designer.Common.DesignerProperties;
 using SelbeLia.Scheme.Services;
 
 namespace AlvaVio.Framework.Designer.UI.Services

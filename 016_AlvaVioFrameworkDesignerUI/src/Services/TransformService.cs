@@ -2,7 +2,6 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Visual;
-using AlvaVio.Framework.UI.Common;
 using AlvaVio.Framework.UI.Helpers;
 using AlvaVio.Framework.UI.Services.Visual.Document;
 using SelbeLia.Scheme.Services;

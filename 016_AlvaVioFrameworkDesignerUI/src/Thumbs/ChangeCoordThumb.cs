@@ -13,7 +13,6 @@ using AlvaVio.Framework.UI.Editors;
 using AlvaVio.Framework.UI.Services;
 using AlvaVio.Library;
 using AlvaVio.Library.Property;
-using AlvaVio.Framework.UI.MarkupExtensions;
 using AlvaVio.Framework.UI.Properties;
 
 namespace AlvaVio.Framework.Designer.UI.Thumbs

@@ -5,7 +5,6 @@ using System.Windows.Media;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Designer.UI.Services;
-using AlvaVio.Framework.UI.Common;
 using AlvaVio.Framework.UI.Controls;
 using AlvaVio.Framework.UI.Services;
 

@@ -17,7 +17,6 @@ using AlvaVio.Library.IO;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.Scheme.Common;
 using SelbeLia.View.Common;
-using AlvaVio.Framework.Core.Services.Store.RecentProjects;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
 using AlvaVio.Library.LanguageService;
 using AlvaVio.Library.Linq;

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using AlvaVio.Designer.Common;
 using AlvaVio.Framework.TestBase;
 using System.Windows;
 

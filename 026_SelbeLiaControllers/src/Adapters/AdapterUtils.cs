@@ -163,7 +163,7 @@ namespace SelbeLia.Controllers.Adapters
         {
             if (item == null)
                 return PinIDInItem.Null;
-            return new PinIDInItem((int)item.Id, 0, output ? PinTypes.Output : PinTypes.Input, ItemPinType.Value);
+            return new PinIDInItem((int)item.Id, 0, output ? PinTypes.PT_POUT : PinTypes.PT_PIN, ItemPinType.Value);
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace SelbeLia.Controllers.Adapters
             if (hostItem.ItemType.Is(SelbeLiaTypes.IOModule))
             {
                 var moduleCondition = hostItem.GetPropertyValue<ModuleWriteCondition>(SchemeProperties.ModuleWriteCondition);
-                if (moduleCondition == ModuleWriteCondition.Protocol)
+                if (moduleCondition == ModuleWriteCondition.Default)
                     writeCond = hostItem.UngroupedParent.GetPropertyValue<ProtocolWriteCondition>(SchemeProperties.WriteCondition);
                 else
                     writeCond = (ProtocolWriteCondition)moduleCondition;
@@ -196,12 +196,12 @@ namespace SelbeLia.Controllers.Adapters
 
             config.Properties.Add(new PropertyConfig(new PropertyInstance(SysProperties.WriteConditionPropertyType, (int)writeCond), 0));
 
-            AddModuleSystemParam("Fault", SysProperties.FaultIndexPropertyType, createFaultIfNotExists, sysParams, config, resParams, PinType.Fault);
-            AddModuleSystemParam("Connect", SysProperties.ConnectIndexPropertyType, false, sysParams, config, resParams, PinType.Input);
-            AddModuleSystemParam("Execute", SysProperties.ExecuteIndexPropertyType, false, sysParams, config, resParams, PinType.Input);
-            if (writeCond == ProtocolWriteCondition.SupportedByProtocol)
+            AddModuleSystemParam("Fault", SysProperties.FaultIndexPropertyType, createFaultIfNotExists, sysParams, config, resParams, PinType.Pin);
+            AddModuleSystemParam("Connect", SysProperties.ConnectIndexPropertyType, false, sysParams, config, resParams, PinType.Pin);
+            AddModuleSystemParam("Execute", SysProperties.ExecuteIndexPropertyType, false, sysParams, config, resParams, PinType.Pin);
+            if (writeCond == ProtocolWriteCondition.ByCondition)
             {
-                AddModuleSystemParam("Write", SysProperties.WriteIndexPropertyType, false, sysParams, config, resParams, PinType.Input);
+                AddModuleSystemParam("Write", SysProperties.WriteIndexPropertyType, false, sysParams, config, resParams, PinType.Pin);
             }
             return resParams.ToArray();
         }
@@ -219,18 +219,18 @@ namespace SelbeLia.Controllers.Adapters
             //создание параметра, если он не создан
             if (sysParam != null)
             {
-                channel = config.AddModuleChannelConfig(sysParam, null, pinType, PinDirectionTypes.AllPins, false);
+                channel = ControllerConfigurationService.AddModuleChannelConfig(config, sysParam, null, pinType, 0, false);
             }
             else if (createIfNotExists)
             {
-                var pinIDFault = new PinIDInItem(0, 0, PinTypes.Output, ItemPinType.Value);
+                var pinIDFault = new PinIDInItem(0, 0, PinTypes.PT_POUT, ItemPinType.Value);
                 var globalPin = config.Task.Config.AddGlobalPin(pinIDFault, typeof(Bool), false);
                 // The pin name is taken from the parent of the first system parameter, so this
                 // path requires sysParams to be non-empty.
                 globalPin.Name = sysParams[0].Parent.FullName + "." + refName;
 
                 int faultPinId = config.Task.AddTaskPin(globalPin, pinIDFault, true);
-                channel = config.AddPin(faultPinId, pinIDFault, typeof(Bool));
+                channel = config.AddPin(faultPinId, pinIDFault, typeof(Bool), default(PinIDInItem));
             }
 
             if (channel < 0)
@@ -354,7 +354,7 @@ namespace SelbeLia.Controllers.Adapters
             {
                 var controller = controllerParams.FindParent(SelbeLiaTypes.Controller, false);
                 if (controller != null)
-                    return GetMainControllerTask(controller, ExecutePlaces.Control);
+                    return GetMainControllerTask(controller, ExecutePlaces.ControllerTask);
             }
             return null;
         }
@@ -399,11 +399,11 @@ namespace SelbeLia.Controllers.Adapters
         /// </summary>
         public static ItemInstance GetMainControllerTask(ItemInstance controller, ExecutePlaces execPlace)
         {
-            if (execPlace == ExecutePlaces.Control || execPlace == ExecutePlaces.CustomTask)
+            if (execPlace == ExecutePlaces.ControllerTask || execPlace == ExecutePlaces.CustomTask)
             {
                 return (ItemInstance)controller.FindChildByRefName("Tasks").FindChildByRefName("MainTask");
             }
-            else if (execPlace == ExecutePlaces.Screen)
+            else if (execPlace == ExecutePlaces.ScreenTask)
             {
                 return (ItemInstance)ViewService.GetMainScreen(controller);
             }
@@ -439,12 +439,12 @@ namespace SelbeLia.Controllers.Adapters
             var sourceController = GetItemController(sourceItem);
             if (sourceController == null)
             {
-                errors.AddError("Недопустимая связь с " + sourceItem.FullName, targetItem);
+                CompileError.AddError(targetItem, errors, "Недопустимая связь с " + sourceItem.FullName);
                 return;
             }
             config?.OtherControllerConnections.AddOtherPin(sourceController.Id, targetItem, sourceItem,
                   () => sourceController.GetService<ControllerConfigurationService>().Config,
-                  PinTypes.Input, PinTypes.Output);
+                  PinTypes.PT_PIN, PinTypes.PT_POUT);
 
             
         }
@@ -461,12 +461,12 @@ namespace SelbeLia.Controllers.Adapters
                 return false;
             if (targetController == null)
             {
-                errors.AddError("Недопустимая связь на запись в " + targetItem.FullName, sourceItem);
+                CompileError.AddError(sourceItem, errors, "Недопустимая связь на запись в " + targetItem.FullName);
                 return false;
             }
             config?.OtherControllerConnections.AddOtherPin(targetController.Id, sourceItem, targetItem,
                   () => targetController.GetService<ControllerConfigurationService>().Config,
-                  PinTypes.Output, PinTypes.Input);
+                  PinTypes.PT_POUT, PinTypes.PT_PIN);
 
             return true;
         }
@@ -670,12 +670,12 @@ namespace SelbeLia.Controllers.Adapters
                         if (readItem.ItemType.Is(SchemeTypes.Attribute) && !CheckSameObject(item, readItem))
                         {
                             if (direction == LinkDirection.Forward &&
-                                readItem.GetPropertyValue<RWAccessTypes>(SchemeProperties.RWAccessType) == RWAccessTypes.WriteOnly)
+                                readItem.GetPropertyValue<RWAccessTypes>(SchemeProperties.RWAccessType) == RWAccessTypes.Write)
                             {
                                 errorStr = "Попытка передачи значения из '{0}' (доступен только для записи)";
                             }
                             if (direction == LinkDirection.Backward &&
-                                readItem.GetPropertyValue<RWAccessTypes>(SchemeProperties.RWAccessType) == RWAccessTypes.ReadOnly)
+                                readItem.GetPropertyValue<RWAccessTypes>(SchemeProperties.RWAccessType) == RWAccessTypes.Read)
                             {
                                 errorStr = "Попытка передачи значения в '{0}' (доступен только для чтения)";
                             }

@@ -22,17 +22,10 @@ using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.SelbeLia.Common;
-using FunctionBlocks;
 using ControllerType = Controllers.ControllerTypes.ControllerType;
 using SelbeLia.Hlp;
-using FB.GUI;
 using AlvaVio.Library.Linq;
-using SelbeLia.Hlp.TypeEditor;
-using AlvaVio.Library.Text;
-using AlvaVio.Framework.Core.Validation;
 using SelbeLia.Common;
-using SelbeLia.Controllers.Adapters.ViewModel.Extractor;
-using SelbeLia.Hlp.Converters;
 using SelbeLia.Resources;
 
 namespace SelbeLia.Controllers.Adapters
@@ -65,7 +58,7 @@ namespace SelbeLia.Controllers.Adapters
             };
             Type = controllerType;
             Type.TypeCode = new ItemTypeCode();
-            ContollerTimeFormat = ControllerTimeFormat.UnixLike;
+            ContollerTimeFormat = ControllerTimeFormat.UTC;
             SaveParamsID = true;
         }   
 
@@ -109,13 +102,13 @@ namespace SelbeLia.Controllers.Adapters
             // built in memory instead.
             if (!ControllerConfiguration.ImitationMode)
             {
-                var portInstances1 = FindPortsByDriverID(ProtocolDrivers.ETHERNET, typeof(EthernetInstance));
+                var portInstances1 = FindRawPortsByDriverID(ProtocolDrivers.UpperLevel, typeof(EthernetInstance));
                 if (portInstances1.Count > 0)
                 {
                     return portInstances1;
                 }
-                var portInstances2 = FindPortsByDriverID(ProtocolDrivers.ETHERNET, typeof(RSInstance));
-                portInstances2.AddRange(FindPortsByDriverID(ProtocolDrivers.UNIVERSAL, typeof(RSInstance)));
+                var portInstances2 = FindRawPortsByDriverID(ProtocolDrivers.UpperLevel, typeof(RSInstance));
+                portInstances2.AddRange(FindRawPortsByDriverID(ProtocolDrivers.ClassDriver, typeof(RSInstance)));
                 if (portInstances2.Count > 0)
                 {
                     return portInstances2;
@@ -131,7 +124,7 @@ namespace SelbeLia.Controllers.Adapters
                            {
                                TypeID = "EthernetUpperLevel",
                                InstanceClass = "Controllers.Ports.ProtocolUpLevel, Controllers",
-                               DriverID = (int) ProtocolDrivers.ETHERNET
+                               DriverID = (int) ProtocolDrivers.UpperLevel
                            };
             var newInstance = (ProtocolUpLevel)protocol.CreateInstance();
             // The protocol number is the controller's index among its parent's ungrouped
@@ -416,7 +409,7 @@ namespace SelbeLia.Controllers.Adapters
                     }
                     else
                     {
-                        session.Log("Start nodejs pid={0}", _nodeJSServer.Id);
+                        session.Log("Start nodejs pid={0}", _nodeJSServer.Process.Id);
                     }
                 }
                 else
@@ -448,7 +441,7 @@ namespace SelbeLia.Controllers.Adapters
                     var exited = _webServer == null || _webServer.WaitForExit(500);
                     if (_webServer != null && exited)
                     {
-                        session.Log($"http crashed. Error : {_webServer.ExitCode}");
+                        session.Log($"http crashed. Error : {_webServer.Process.ExitCode}");
                     }
                     else if (exited)
                     {
@@ -456,7 +449,7 @@ namespace SelbeLia.Controllers.Adapters
                     }
                     else
                     {
-                        session.Log("Start http pid={0}", _webServer.Id);
+                        session.Log("Start http pid={0}", _webServer.Process.Id);
                     }
                 }
                 else
@@ -472,9 +465,9 @@ namespace SelbeLia.Controllers.Adapters
 
         private void ProjectInstanceOnProjectEvent(object sender, NotifyProjectEventEventArgs notifyProjectEventEventArgs)
         {
-            if (notifyProjectEventEventArgs.Action == NotifyProjectAction.Computed)
+            if (notifyProjectEventEventArgs.Action == NotifyProjectAction.ControllerStarted)
             {
-                if (notifyProjectEventEventArgs.Source == ControllerConfiguration.ControllerInstance)
+                if (notifyProjectEventEventArgs.Item == ControllerConfiguration.ControllerInstance)
                 {
                     // EffectiveWebPort falls back to 8043 when WebPort is 0.
                     _explorerProc = OpenBrowser("127.0.0.1", EffectiveWebPort, ControllerConfiguration.EthAddress, ControllerConfiguration.FullScreen, ControllerConfiguration.BrowserTitle);
@@ -585,6 +578,11 @@ namespace SelbeLia.Controllers.Adapters
         }
 
         public ItemInstance HostItem { get; set; }
+
+        /// <summary>
+        /// Порт веб-сервера HMI из настроек драйвера узла (0 - порт по умолчанию).
+        /// </summary>
+        public int WebPort { get; set; }
 
         /// <summary>
         /// A WebPort of 0 means the default port, 8043.

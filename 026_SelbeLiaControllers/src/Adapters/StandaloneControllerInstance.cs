@@ -36,7 +36,7 @@ namespace SelbeLia.Controllers.Adapters
                                 Type = s.Length >= 2 ? short.Parse(s[1]) : (short) 0,
                                 Model = s.Length >= 3 ? short.Parse(s[2]) : (short) 0
                             };
-            ContollerTimeFormat = ControllerTimeFormat.UnixLike;
+            ContollerTimeFormat = ControllerTimeFormat.UTC;
             SaveParamsID = true;
         }   
 

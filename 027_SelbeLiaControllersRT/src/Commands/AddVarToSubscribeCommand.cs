@@ -23,7 +23,7 @@ namespace SelbeLia.Controllers.RT.Commands
 			foreach (var items in itemsByTask)
 			{
 				AddBytesToCommand((byte)items.Key);
-				int pos = _request.Count;
+				int pos = bh.Count;
 				AddBytesToCommand((short)0);
 				short i = 0;
 				foreach (var entry in items)
@@ -32,7 +32,7 @@ namespace SelbeLia.Controllers.RT.Commands
 					var defBytes = _session.SubscribeControlDriver.ComplexDataExchangeProtocol.GetItemDefCommandBytes(def, entry.Hash);
 					// Items that would go past the context size (4 bytes left for the CRC) are
 					// left out; Entries shows the ones actually sent.
-					if (_request.Count + defBytes.Length + 4 > maxLen)
+					if (bh.Count + defBytes.Length + 4 > maxLen)
 					{
 						break;
 					}
@@ -43,8 +43,8 @@ namespace SelbeLia.Controllers.RT.Commands
 				}
 				// Count written back little-endian into the placeholder, e.g. 300 gives 0x2C,
 				// 0x01.
-				_request[pos] = (byte)i;
-				_request[pos + 1] = (byte) (i / 256);
+				bh[pos] = (byte)i;
+				bh[pos + 1] = (byte) (i / 256);
 			}
 			AddCrcToMessage();
 			_replyMessageLength = 6;

@@ -23,7 +23,7 @@ namespace SelbeLia.Controllers.RT.Commands
 			if (reply == 0xff)
 			{
 				return ProcessError(
-					string.Format(Resources.CreateSubscribeCommand_ProcessResult_Ошибка_создания_подписки));
+					string.Format(AlvaVio.Framework.Core.Properties.Resources.CreateSubscribeCommand_ProcessResult_Ошибка_создания_подписки));
 			}
 
 			_session.SubscribeControlDriver.SubscribeId = reply;

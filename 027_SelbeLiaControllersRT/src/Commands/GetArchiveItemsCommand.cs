@@ -12,7 +12,7 @@ namespace SelbeLia.Controllers.RT.Commands
 		{
             _entries = new List<ItemSubscribtionEntry>();
             var maxLen = driver.Manager.Ability.MaxContextSize;
-            int pos = _request.Count;
+            int pos = bh.Count;
             // Placeholder for the item count, patched after the loop.
             AddBytesToCommand((short)0);
             short count = 0;
@@ -22,7 +22,7 @@ namespace SelbeLia.Controllers.RT.Commands
                 // its task byte in the request.
                 AddBytesToCommand((byte)entry.ItemDef.TaskIndex);
                 var defBytes = _session.SubscribeControlDriver.ComplexDataExchangeProtocol.GetItemDefCommandBytes(entry.ItemDef, entry.Hash);
-                if (_request.Count + defBytes.Length + 4 > maxLen)
+                if (bh.Count + defBytes.Length + 4 > maxLen)
                 {
                     break;
                 }
@@ -30,8 +30,8 @@ namespace SelbeLia.Controllers.RT.Commands
 				_entries.Add(entry);
 				count++;
 			}
-			_request[pos] = (byte)count;
-			_request[pos + 1] = (byte)(count / 256);
+			bh[pos] = (byte)count;
+			bh[pos + 1] = (byte)(count / 256);
 			AddCrcToMessage();
 			// Each item answers with a status byte and a 4-byte id; 5 covers the header and CRC.
 			_replyMessageLength = 5 + 5 * count;// не нулевые байты в ответе контроллера(статус + ид)

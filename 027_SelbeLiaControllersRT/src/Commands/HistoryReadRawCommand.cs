@@ -57,7 +57,7 @@ namespace SelbeLia.Controllers.RT.Commands
                 // Replies must come in request order; a mismatched id fails the whole command.
                 if (id != data.Entry.ItemSubscribtionId)
                 {
-                    return ProcessError();
+                    return ProcessError($"Ответ для {id} вместо {data.Entry.ItemSubscribtionId}");
                 }
 
                 data.StatusCode = br.ReadUInt32();
@@ -67,7 +67,7 @@ namespace SelbeLia.Controllers.RT.Commands
                 // larger than the remaining bytes allow is treated as bad data before allocating.
                 if (valuesCount < 0 || valuesCount > (stream.Length - stream.Position) / 20)
                 {
-                    return ProcessError();
+                    return ProcessError($"Неверное число значений {valuesCount}");
                 }
                 var values = new ArchiveValue[valuesCount];
                 for (var j = 0; j < valuesCount; j++)

@@ -1,6 +1,5 @@
 using Controllers.RT.Commands;
 using AlvaVio.Library;
-using SelbeLia.Common.Framework;
 
 namespace SelbeLia.Controllers.RT.Common
 {

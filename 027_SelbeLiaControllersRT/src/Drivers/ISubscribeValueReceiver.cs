@@ -1,4 +1,4 @@
-using SelbeLia.Controllers.Services;
+using ConfigurationService = SelbeLia.Controllers.Services.ConfigurationService;
 
 namespace SelbeLia.Controllers.RT.Drivers
 {

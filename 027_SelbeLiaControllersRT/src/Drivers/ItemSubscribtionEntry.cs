@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SelbeLia.Controllers.AdditionalInterfaces;
 using SelbeLia.Controllers.Services.ConfigurationService;
 using TranslatorST;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using Controllers.Configuration;
 using Controllers.RT;
 using Controllers.RT.Commands;
-using Controllers.Services.Controller;
 using AlvaVio.Library;
 using SelbeLia.Common.Logging;
 using SelbeLia.Controllers.RT.Common;
@@ -144,7 +143,7 @@ namespace SelbeLia.Controllers.RT.Drivers
 
 		void IControllerCommandProvider.OnDriverStageChanged(ControllerDriver driver, EControllerDriverStage stage)
 		{
-			if (stage == EControllerDriverStage.Ready)
+			if (stage == EControllerDriverStage.EndReadingCycle)
 			{
 				_needRead = true;
 			}

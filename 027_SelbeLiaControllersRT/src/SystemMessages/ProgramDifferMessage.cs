@@ -35,7 +35,7 @@ namespace SelbeLia.Controllers.RT.SystemMessages
       // The raw uint version is turned into a Version once and reused in the text and the
       // description.
       _programVersion = global::Controllers.Const.ParseProgramVersion(controllerProgramVersion);
-      Description = $"Исполнительная система устарела ({_programVersion}). Текущая версия - {global::Controllers.Const.ParseProgramVersion(global::Controllers.Const.CurrentVersion)}. Необходимо обновить исполнительную систему контроллера.";
+      Description = $"Исполнительная система устарела ({_programVersion}). Текущая версия - {(global::Controllers.Const.ParseProgramVersion(global::Controllers.Const.CurrentVersion))}. Необходимо обновить исполнительную систему контроллера.";
       Type = MessageType.Warning;
       var driver = system?.Session?.RedundancyManager?.GetDriver(_isMain);
       if (driver != null && driver.CanUpdateProgram(system.GetControllerPlatform(driver)))

@@ -105,5 +105,14 @@ namespace SelbeLia.Scheme.Services
                 return Enumerable.Empty<ItemInstance>();
             return service.Outputs.SelectMany(CompilePOUHlp.FindConnectedIn).Where(target => target != null).ToList();
         }
+
+        /// <summary>
+        /// Параметры типа POU (пусто, если у элемента нет сервиса POU).
+        /// </summary>
+        public static IEnumerable<ItemInstance> GetParameters(ItemInstance pou)
+        {
+            var service = pou.GetService<BasePOUService>();
+            return service != null ? (IEnumerable<ItemInstance>)service.Parameters : Enumerable.Empty<ItemInstance>();
+        }
     }
 }

@@ -24,7 +24,17 @@ namespace SelbeLia.Scheme.Types
         ControllerTask,
 
         [Display(Name = "ExecutePlaces_ScreenTask_В_задаче_экрана", ResourceType = typeof(Resources))]
-        ScreenTask
+        ScreenTask,
+
+        /// <summary>
+        /// Start-up pass of the controller's main task (the controller configuration's Init section).
+        /// </summary>
+        Init,
+
+        /// <summary>
+        /// The object's own task.
+        /// </summary>
+        CustomTask
     }
 
     /// <summary>

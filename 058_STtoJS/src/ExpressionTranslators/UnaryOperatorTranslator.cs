@@ -29,8 +29,8 @@ namespace STtoJS.ExpressionTranslators
                 return UnaryOperator.UnaryFuncInvocation.ExpressionTranslator.Translate();
             }
           
-            // Any operator other than NOT is treated as negation.
-            return "-" + UnaryOperator.Expression.ExpressionTranslator.Translate();
+            // Unary minus negates; unary plus leaves the operand as it is.
+            return (UnaryOperator.Op == FixedLexeme.Minus ? "-" : "") + UnaryOperator.Expression.ExpressionTranslator.Translate();
         }
     }
 }

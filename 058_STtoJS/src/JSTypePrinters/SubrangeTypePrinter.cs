@@ -21,7 +21,7 @@ namespace STtoJS.JSTypePrinters
             // The check returns the value when it lies within the inclusive bounds and raises an
             // error otherwise.
             const string template =
-                "function Check{0}(value) if value>={1} and value<={2} then return value else error(\"value is out of range\") end;end; ";
+                "function Check{0}(value) {{ if (value>={1} && value<={2}) return value; else throw new Error(\"value is out of range\"); }} ";
             return string.Format(template,  Name(subrangeType), subrangeType.subrange.BeginCnst, subrangeType.subrange.EndCnst);
         }
 

@@ -6,7 +6,7 @@ using TranslatorST.Variables;
 namespace STtoLua.ExpressionTranslators
 {
     /// <summary>
-    /// Translates NOT and unary minus.
+    /// Translates NOT, unary minus and unary plus.
     /// </summary>
     public class UnaryOperatorTranslator: IExpressionTranslator
     {
@@ -35,7 +35,7 @@ namespace STtoLua.ExpressionTranslators
             }
             else
             {
-                return "-" + UnaryOperator.Expression.ExpressionTranslator.Translate();
+                return (UnaryOperator.Op == FixedLexeme.Minus ? "-" : "") + UnaryOperator.Expression.ExpressionTranslator.Translate();
 
             }
         }

@@ -320,8 +320,8 @@ namespace TranslatorST.Parser
             Var_init_decl);
 
         /// <summary>
-        /// Parses FUNCTION name : type [var blocks] body END_FUNCTION. The Check and PouName calls
-        /// receive localized messages describing what was expected at each position.
+        /// Parses FUNCTION name : type [var blocks] body END_FUNCTION. The rules carry localized
+        /// messages describing what was expected at each position.
         /// </summary>
         protected internal IFunction Function_declaration()
         {

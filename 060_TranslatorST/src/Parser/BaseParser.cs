@@ -485,9 +485,10 @@ namespace TranslatorST.Parser
                         else
                         {
                             // No declaration matched. Parsing stops at end of input; otherwise
-                            // exactly one lexeme is skipped and the loop retries. The skip
-                            // guarantees progress, so unrecognised text cannot make the loop spin
-                            // forever.
+                            // the lexemes up to and including the next END_TYPE, END_FUNCTION,
+                            // END_FUNCTION_BLOCK or END_PROGRAM are skipped and the loop retries. The
+                            // skip guarantees progress, so unrecognised text cannot make the loop
+                            // spin forever.
                             if (Or(FixedLexeme.EOFLex) != null)
                                 break;
                             IdleGetLex(null);

@@ -6,7 +6,7 @@ using System.ComponentModel;
 namespace Controllers.RT.ControllerFeatures
 {
     /// <summary>
-    /// Bits 0 to 3 are not defined; each option is a single bit from 0x10 to 0x80, so several can
+    /// Bits 0 to 3 are not defined; each option is a single bit from 0x10 to 0x400, so several can
     /// be held at once.
     /// </summary>
     [Flags]
@@ -20,10 +20,17 @@ namespace Controllers.RT.ControllerFeatures
         PLC_OPTION_DB             = 1 << 6,
         [Description("MSRT-Reports")]
         PLC_OPTION_REPORTS        = 1 << 7,
+        [Description("Сообщения операторов")]
+        OperatorsMessage          = 1 << 8,
+        [Description("OPC UA")]
+        OpcUA                     = 1 << 9,
+        [Description("OPC UA (анонимный доступ)")]
+        OpcUAAnonymous            = 1 << 10,
     }
 
     /// <summary>
-    /// Numbers are not contiguous: limits sit at 1 to 5, drivers at 50 to 55, templates from 130;
+    /// Numbers are not contiguous: limits sit at 1 to 5, settings of the node (reported in ProjInfo) at
+    /// 10 to 21, drivers at 50 to 55, templates from 130;
     /// Last is 131, one past Template_Vent.
     /// </summary>
     public enum FeatureParameters
@@ -40,6 +47,30 @@ namespace Controllers.RT.ControllerFeatures
         InstancesLimit = 4,
         [Description("Начальный номер экземпляра")]
         InstancesStart = 5,
+        [Description("IP-адрес 2")]
+        IP2 = 10,
+        [Description("IP-адрес 3")]
+        IP3 = 11,
+        [Description("IP-адрес 4")]
+        IP4 = 12,
+        [Description("IP-адрес 5")]
+        IP5 = 13,
+        [Description("Таймаут WebSocket, с")]
+        WebsocketTimeoutSec = 14,
+        [Description("Время цикла ПЛК")]
+        PLC_cycle_time = 15,
+        [Description("Размер контекста ПЛК")]
+        PLC_context_size = 16,
+        [Description("Порт HDP")]
+        HDP_PortNumber = 17,
+        [Description("Время действия кэша FastCGI")]
+        FastCgiCacheValidationDuration = 18,
+        [Description("Глубина просмотра мнемосхем")]
+        DstViewMNEM = 19,
+        [Description("Глубина просмотра событий")]
+        DstViewEVN = 20,
+        [Description("Разница часовых поясов")]
+        TimeZoneDiff = 21,
         [Description("Драйвер Mercury230")]
         Mercury230 = 50,
         [Description("Драйвер SNMP")]

@@ -1,13 +1,24 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 
 namespace AlvaVio.Framework.Core.DataModel.Instances
 {
 	/// <summary>
 	/// Список элементов проекта
 	/// </summary>
-	public class ItemInstanceCollection : List<ItemInstance>
+	public class ItemInstanceCollection : List<ItemInstance>, INotifyCollectionChanged
 	{
+		/// <summary>
+		/// Изменение списка дочерних элементов (его поднимает ItemsManagementService)
+		/// </summary>
+		public event NotifyCollectionChangedEventHandler CollectionChanged;
+
+		internal void RaiseCollectionChanged(NotifyCollectionChangedEventArgs e)
+		{
+			CollectionChanged?.Invoke(this, e);
+		}
+
 		public ItemInstanceCollection()
 		{
 		}

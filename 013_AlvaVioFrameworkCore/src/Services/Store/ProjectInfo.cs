@@ -32,6 +32,16 @@ namespace AlvaVio.Framework.Core.Services.Store
     }
 
     /// <summary>
+    /// Версия проекта и время его последнего изменения (StoreService.GetOrCreateProjectInfo)
+    /// </summary>
+    public class ProjectVersionInfo
+    {
+        public string ProjectVersion;
+
+        public DateTime? ProjectChange;
+    }
+
+    /// <summary>
     /// Проект в хранилище: имя, расположение, тип хранилища и тип проекта
     /// </summary>
     public class ProjectInfo

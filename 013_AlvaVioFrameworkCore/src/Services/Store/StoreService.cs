@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Instances.Events;
 using AlvaVio.Framework.Core.DataModel.Types;
@@ -409,6 +410,18 @@ namespace AlvaVio.Framework.Core.Services.Store
 
         protected virtual void CreateProjectInfoCore(PersistProjectInfo info)
         {
+        }
+
+        /// <summary>
+        /// Версия открытого проекта и время его последнего изменения в хранилище (null - неизвестно)
+        /// </summary>
+        public ProjectVersionInfo GetOrCreateProjectInfo()
+        {
+            return new ProjectVersionInfo
+            {
+                ProjectVersion = ProjectInstance?.RootItem.GetPropertyValue<string>(CommonProperties.ProjectVersion),
+                ProjectChange = GetLastModifyTime()
+            };
         }
 
         /// <summary>

@@ -4,8 +4,6 @@ using AlvaVio.Framework.Core.Common;
 using AlvaVio.Library;
 using AlvaVio.Library.Collections;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.Aspects.Editing;
-using AlvaVio.Framework.Util.Tests;
 
 namespace AlvaVio.Framework.Tests.ServicesTest.Core
 {

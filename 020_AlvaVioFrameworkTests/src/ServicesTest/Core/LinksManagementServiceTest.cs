@@ -3,12 +3,10 @@ using System;
 using System.Linq;
 using AlvaVio.Framework.TestBase;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Projects;
 using AlvaVio.Framework.Core.Services.Item;
 using AlvaVio.Framework.Core.Services.Item.DragDrop;
 using AlvaVio.Framework.Core.Services.Item.LinksManagement;
 using AlvaVio.Framework.SelbeLia.Common;
-using AlvaVio.Framework.Core.Services.Item.StructRepository;
 using SelbeLia.Scheme.Common;
 using AlvaVio.Framework.Core.Common;
 

@@ -253,7 +253,7 @@ namespace AlvaVio.Framework.UI.Editors
             var sel = tree.SelectionService.CurrentSelection;
             foreach (var icItem in sel.ToArray())
             {
-                VisualElementEditService.EditItemInDialog(icItem);
+                VisualElementEditService.EditItemInDialog(icItem, null);
             }
         }
 
@@ -270,7 +270,7 @@ namespace AlvaVio.Framework.UI.Editors
             {
                 foreach (var icItem in sel.ToArray())
                 {
-                    if (VisualElementEditService.CanEditItemInDialog(icItem) && tree.HasSelectionInList(icItem))
+                    if (VisualElementEditService.CanEditItemInDialog(icItem, null) && tree.HasSelectionInList(icItem))
                     {
                         e.CanExecute = true;
                         break;

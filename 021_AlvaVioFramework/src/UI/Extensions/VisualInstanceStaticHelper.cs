@@ -14,13 +14,13 @@ namespace AlvaVio.Framework.UI.Extensions
 	/// Locates or creates the VisualInstance behind an element by searching DataContexts up the
 	/// visual and logical trees and through the VisualContainers of parent visuals.
 	/// </summary>
-	public class VisualInstanceStaticHelper
+	public static class VisualInstanceStaticHelper
 	{
 		/// <summary>
 		/// Returns null only when VisualType is null. Otherwise creation is always attempted, with
 		/// a null parent visual when no ancestor carries a VisualInstance.
 		/// </summary>
-		public static object GetVisualInstance(FrameworkElement TargetEl, ItemInstance instance, string VisualType, bool AddToContainer, string Context, FrameworkElement templatedParent, bool needDispose = true)
+		public static object GetVisualInstance(this FrameworkElement TargetEl, ItemInstance instance, string VisualType, bool AddToContainer = false, string Context = null, FrameworkElement templatedParent = null, bool needDispose = true)
 		{
             
             if (VisualType == null)
@@ -118,7 +118,7 @@ namespace AlvaVio.Framework.UI.Extensions
         /// parent visual. Returns null when instance is null, the parent visual is missing or
         /// disposed, or it has no container.
         /// </summary>
-        public static VisualInstance GetVisualInstance(ItemInstance instance, DependencyObject targetObject, bool SetVisualElement, string Context)
+        public static VisualInstance GetVisualInstance(this ItemInstance instance, DependencyObject targetObject, bool SetVisualElement = false, string Context = null)
 		{
 			if (instance != null)
 			{
@@ -153,7 +153,7 @@ namespace AlvaVio.Framework.UI.Extensions
         /// in its parent's container by instance alone, for example three lookups for a node two
         /// levels deep. Any missing link yields null.
         /// </summary>
-        public static VisualInstance GetTreeVisualInstance(Node node, ItemInstance inst, DependencyObject visual)
+        public static VisualInstance GetTreeVisualInstance(this Node node, ItemInstance inst, DependencyObject visual)
         {
             if (node == null)
                 return null;
@@ -181,7 +181,7 @@ namespace AlvaVio.Framework.UI.Extensions
         /// from visinst's element. Otherwise the children are searched in container order and the
         /// first match wins.
         /// </summary>
-        public static VisualInstance GetTreeVisualInstance(VisualInstance visinst, ItemInstance inst)
+        public static VisualInstance GetTreeVisualInstance(this VisualInstance visinst, ItemInstance inst)
         {
             if (visinst == null)
                 return null;

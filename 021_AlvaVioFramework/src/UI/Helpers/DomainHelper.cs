@@ -2,8 +2,11 @@ using System;
 using System.Threading;
 using System.Windows;
 using AlvaVio.Framework.Core.DataModel.Types;
+using AlvaVio.Framework.Core.Services.Project;
+using AlvaVio.Framework.Core.Services.Project.ProjectDialog;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.Core.Services.System;
+using AlvaVio.Framework.UI.Services;
 using AlvaVio.Framework.UI.Settings;
 using AlvaVio.Framework.UI.Splashes;
 using AlvaVio.Library;
@@ -60,6 +63,9 @@ namespace AlvaVio.Framework.UI.Helpers
             string[] proArgs, string configuration)
         {
             SystemServices.Init();
+            // сервисы интерфейса и диалогов проекта, которые ищут сервисы проектов
+            SystemServices.Instance.AddService(typeof(IUIService), new UIService(System.Windows.Threading.Dispatcher.CurrentDispatcher));
+            SystemServices.Instance.AddService(typeof(IProjectDialogService), new ProjectDialogService());
             TypesManager.InitInstance(new[] { PathUtils.GetAssemblyDirectory(typeof(TypesManager)) });
             if (AppStatic.Instance.Settings == null)
             {

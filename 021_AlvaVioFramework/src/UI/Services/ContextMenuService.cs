@@ -928,7 +928,7 @@ namespace AlvaVio.Framework.UI.Services
                     }
                     else
                     {
-                        itemcommand = itemCommandPresenters.MergedCommands.Where(c => c.CommandType != CommandType.Section).ToList();
+                        itemcommand = itemCommandPresenters.MergedCommands.Where(c => c.CommandType != CommandType.Group).ToList();
                     }
                     ProcessMenu(itemcommand, itemcommand, GroupForSelection);
                 }
@@ -949,7 +949,7 @@ namespace AlvaVio.Framework.UI.Services
                 }
                 else
                 {
-                    visualcommand = visualCommandPresenters.MergedCommands.Where(c => c.CommandType != CommandType.Section).ToList();
+                    visualcommand = visualCommandPresenters.MergedCommands.Where(c => c.CommandType != CommandType.Group).ToList();
                 }
 
                 ProcessMenu(itemcommand, visualcommand, GroupForSelection);
@@ -965,7 +965,7 @@ namespace AlvaVio.Framework.UI.Services
                     Control control = CreateItemMenu(null, 
                         command, 
                         target,
-                        CommandExecuteType.Data, false,
+                        CommandExecuteType.Editor, false,
                         instance);
                     if (control != null)
                     {
@@ -981,7 +981,7 @@ namespace AlvaVio.Framework.UI.Services
                     Control control = CreateItemMenu(null,
                         command,
                         target,
-                        CommandExecuteType.Data, false,
+                        CommandExecuteType.Editor, false,
                         instance);
                     if (control != null)
                     {
@@ -1003,13 +1003,13 @@ namespace AlvaVio.Framework.UI.Services
         /// </summary>
         static void ProcessMenu(List<Command> itemcommand, List<Command> visualcommand, bool GroupForSelection)
         {
-            Command[] secntions = visualcommand.Where(c => !GroupForSelection || c.CommandType == CommandType.Section).ToArray();
-            Command[] dropDowns = visualcommand.Where(c => c.CommandType == CommandType.Mixed).
+            Command[] secntions = visualcommand.Where(c => !GroupForSelection || c.CommandType == CommandType.Group).ToArray();
+            Command[] dropDowns = visualcommand.Where(c => c.CommandType == CommandType.Menu).
                                                                 Where(
                                                                     d =>
                                                                     d.SubCommands != null &&
                                                                     d.SubCommands.Where(
-                                                                        e => !GroupForSelection || e.CommandType == CommandType.Section).
+                                                                        e => !GroupForSelection || e.CommandType == CommandType.Group).
                                                                         FirstOrDefault() != null
                                                                 ).ToArray();
             Command[] groups = visualcommand.Where(c => !string.IsNullOrEmpty(c.CommandGroup)).ToArray();
@@ -1047,7 +1047,7 @@ namespace AlvaVio.Framework.UI.Services
             Command vcommand = visualcommand.Where(c => c.DisplayName == command.DisplayName).FirstOrDefault();
             if (vcommand == null)
             {
-                if (command.CommandType == CommandType.Mixed)
+                if (command.CommandType == CommandType.Menu)
                 {
                     if (command.SubCommands == null || command.SubCommands.Length == 0)
                     {
@@ -1091,7 +1091,7 @@ namespace AlvaVio.Framework.UI.Services
                 Control control = CreateItemMenu(executor,
                     tmp,
                     target,
-                    CommandExecuteType.Visual, true, selection.OfType<InstanceBase>().FirstOrDefault());
+                    CommandExecuteType.Selection, true, selection.OfType<InstanceBase>().FirstOrDefault());
 
                 if (control != null)
                 {
@@ -1126,7 +1126,7 @@ namespace AlvaVio.Framework.UI.Services
                 Control control = CreateItemMenu(executor, 
                     command,
                     target,
-                    CommandExecuteType.Visual, true, selection.OfType<InstanceBase>().FirstOrDefault());
+                    CommandExecuteType.Selection, true, selection.OfType<InstanceBase>().FirstOrDefault());
                 if (control != null)
                 {
                     result.Add(control);
@@ -1307,7 +1307,7 @@ namespace AlvaVio.Framework.UI.Services
             {
                 menu.FontWeight = FontWeights.Bold;
             }
-            if (command.CommandType == CommandType.Mixed)
+            if (command.CommandType == CommandType.Menu)
             {
 
                 var subCommands = command.SubCommands;

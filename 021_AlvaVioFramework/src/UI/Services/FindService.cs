@@ -131,7 +131,7 @@ namespace AlvaVio.Framework.UI.Services
             {
                 // Reverse mode reverses child order at every level, so each parent still comes
                 // before its children.
-                foreach (var child in childs.Reverse())
+                foreach (var child in childs.AsEnumerable().Reverse())
                 {
                     GetFullTree(child, true, result, false);
                 }

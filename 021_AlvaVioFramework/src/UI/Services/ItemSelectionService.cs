@@ -108,6 +108,10 @@ namespace AlvaVio.Framework.UI.Services
             var service = SelectionService;
             if (service == null || Config.DenySelect)
                 return;
+            // представление (дерево) может обработать выделение само, например диапазон по Shift
+            VisualInstance.GetService<PresenterService>()?.SelectPreview(this, e);
+            if (e.Handled)
+                return;
             var list = GetSelectable(e);
             var type = e.SelectType;
             if (!Config.MultiSelect && type != SelectionTypes.Replace)

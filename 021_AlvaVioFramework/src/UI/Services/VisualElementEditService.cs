@@ -146,7 +146,7 @@ namespace AlvaVio.Framework.UI.Services
                     var canDelete = inheritorService.Config.CanClearInheritance;
                     // Clearing is offered only when the config allows it and the item actually has
                     // an ancestor link.
-                    win.WindowContent.CanDelete = canDelete && VisualInstance.ItemInstance.FollowLink(LinkType, LinkDirection.Ancestor).FirstOrDefault() != null;
+                    win.WindowContent.CanDelete = canDelete && VisualInstance.ItemInstance.FollowLink(LinkType, LinkDirection.Backward).FirstOrDefault() != null;
                     win.ShowDialog();
                     if (win.WindowContent.Result != null)
                     {
@@ -165,7 +165,7 @@ namespace AlvaVio.Framework.UI.Services
                         // choice, so neither branch runs.
                         if (win.WindowContent.Result.Value) //есть изменения - нужно поставить связь
                         {
-                            var selectedItem = VisualInstance.ItemInstance.FollowLink(LinkType, LinkDirection.Ancestor).FirstOrDefault();
+                            var selectedItem = VisualInstance.ItemInstance.FollowLink(LinkType, LinkDirection.Backward).FirstOrDefault();
                             string selectedItemName = "";
                             if (selectedItem != null)
                                 selectedItemName = selectedItem.FullName;
@@ -189,7 +189,7 @@ namespace AlvaVio.Framework.UI.Services
                                     new LinksManagementService.LinkDropCommandParam()
                                     {
                                         Items = new[] { win.WindowContent.SelectedType },
-                                        LinkDef = new LinkDef() { Type = LinkType, Direction = LinkDirection.Ancestor },
+                                        LinkDef = new LinkDef() { Type = LinkType, Direction = LinkDirection.Backward },
                                     });
                                 //после этой команды координаты могут съехать, возвращаем их обратно
                                 VisualInstance.ItemInstance.SetProperty("Designer.Layout.X", x);
@@ -204,13 +204,13 @@ namespace AlvaVio.Framework.UI.Services
                                 // Every ancestor link of this type is removed, not just the first
                                 // one. The list is copied with ToArray first, so links are not
                                 // enumerated while they are being removed.
-                                var selectedItem = VisualInstance.ItemInstance.FollowLink(LinkType, LinkDirection.Ancestor).ToArray();
+                                var selectedItem = VisualInstance.ItemInstance.FollowLink(LinkType, LinkDirection.Backward).ToArray();
                                 foreach (var ancestor in selectedItem)
                                 {
                                     ItemCommandsPresenterService.ExecuteCommand(linkService,
                                         "LinksManagement.RemoveLink",
                                         new LinkInstance(LinkType, VisualInstance.ItemInstance,
-                                            ancestor, LinkDirection.Ancestor));
+                                            ancestor, LinkDirection.Backward));
                                 }
                             }
                         }
@@ -287,7 +287,7 @@ namespace AlvaVio.Framework.UI.Services
                 var inst = PutEdit(modelItem, putInEditMode, visualInstance, parameter);
                 if (inst != null)
                 {
-                    inst.GetService<DocumentService>()?.OpenDocument(inst.ItemInstance, true);
+                    DocumentService.OpenDocument(inst.ItemInstance, inst.FindService<HostService>(true), true, false);
                     transaction.Commit();
                 }
                 else

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
@@ -35,4 +36,26 @@ public class DisposableMenuItem : MenuItem, IDisposable
 public class GroupMenuItem : DisposableMenuItem
 {
 
+}
+
+/// <summary>
+/// Menu item of a command that takes a count (AutomateParameter); a change of the count is
+/// announced through PropertyChanged.
+/// </summary>
+public class AutomateMenuItem : DisposableMenuItem, INotifyPropertyChanged
+{
+    private int _automateParameter;
+
+    public int AutomateParameter
+    {
+        get { return _automateParameter; }
+        set
+        {
+            if (_automateParameter == value) return;
+            _automateParameter = value;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("AutomateParameter"));
+        }
+    }
+
+    public event PropertyChangedEventHandler PropertyChanged;
 }

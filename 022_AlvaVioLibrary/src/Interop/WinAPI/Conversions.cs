@@ -29,6 +29,22 @@ namespace AlvaVio.Library.Interop.WinAPI
         }
 
         /// <summary>
+        /// Местное время из FILETIME (FILETIME хранит UTC).
+        /// </summary>
+        public static DateTime FILETIMEToDateTime(this FILETIME time)
+        {
+            return DateTime.FromFileTime(time.ToInt64());
+        }
+
+        /// <summary>
+        /// Время в виде числа FILETIME (UTC); местное время переводится в UTC.
+        /// </summary>
+        public static long DateTimeToFILETIMELong(this DateTime time)
+        {
+            return time.ToFileTime();
+        }
+
+        /// <summary>
         /// Время из FILETIME; нулевое значение означает "не задано" и дает null.
         /// </summary>
         public static DateTime? GetNullableDateTimeFrom(FILETIME time)

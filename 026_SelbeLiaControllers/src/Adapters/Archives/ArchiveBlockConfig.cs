@@ -36,7 +36,7 @@ namespace SelbeLia.Controllers.Adapters.Archives
 				var value = pair.Value;
 				// Only items with the Historizing property set are added to the archive
 				// parameters.
-				if (item.GetPropertyValue(Scheme.Common.SchemeProperties.Historizing))
+				if (item.GetPropertyValue<bool>(Scheme.Common.SchemeProperties.Historizing))
 				{
 					AddParameter(pouTaskConfig.TaskIndex, item, value);
 				}
@@ -63,7 +63,7 @@ namespace SelbeLia.Controllers.Adapters.Archives
 			// controller; adding archives never disables it.
 			if (adapter.ProviderType != ArchiveProviderType.sqlite3)
 			{
-				_config.FeaturesManager.SetUseFeature(global::Controllers.RT.ControllerFeatures.FeatureOptions.Databases);
+				_config.FeaturesManager.SetUseFeature(global::Controllers.RT.ControllerFeatures.FeatureOptions.PLC_OPTION_DB);
 			}
 			archives.Add(archivesSettings);
 		}

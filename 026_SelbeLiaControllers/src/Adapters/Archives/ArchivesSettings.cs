@@ -38,15 +38,15 @@ namespace SelbeLia.Controllers.Adapters.Archives
 		{
 			name = adapter.HostItem.RefName;
 			// Time spans are stored through ToNumber, so the numeric unit depends on that helper.
-			limits.maxTime = adapter.MaxTime.ToNumber();
+			limits.maxTime = ConfigConverters.ToNumber(adapter.MaxTime);
 			// Size and count limits are copied as they are, with no range checks here.
 			limits.maxSize = adapter.MaxSize;
 			limits.maxDelValues = adapter.MaxDelValues;
 			limits.writeBufferSize = adapter.WriteBufferSize;
-			limits.cleanupPeriod = adapter.CleanupPeriod.ToNumber();
-			limits.maxTime = adapter.MaxTime.ToNumber();
+			limits.cleanupPeriod = ConfigConverters.ToNumber(adapter.CleanupPeriod);
+			limits.maxTime = ConfigConverters.ToNumber(adapter.MaxTime);
 			// writePeriod comes from WriteTaskPeriod, the period of the archive write task.
-			limits.writePeriod = adapter.WriteTaskPeriod.ToNumber();
+			limits.writePeriod = ConfigConverters.ToNumber(adapter.WriteTaskPeriod);
 			connection.providerType = adapter.ProviderType.ToString();
 			connection.location = adapter.Location;
 			connection.host = adapter.Host;
@@ -55,7 +55,7 @@ namespace SelbeLia.Controllers.Adapters.Archives
 			connection.pass = adapter.Pass;
 			connection.parameters = adapter.Parameters;
 			connection.port = adapter.Port;
-			connection.reconnectTimeout = adapter.ReconnectTimeout.ToNumber();
+			connection.reconnectTimeout = ConfigConverters.ToNumber(adapter.ReconnectTimeout);
 			connection.connectionsCount = adapter.ConnectionsCount;
 		}
 	}
@@ -77,8 +77,8 @@ namespace SelbeLia.Controllers.Adapters.Archives
 			useHDAServerAdapter = hasHistorizingExternalPins;
 			filter.writeByChange = adapter.WriteByChange;
 			filter.deadband = adapter.Deadband;
-			filter.minWritePeriod = adapter.MinWritePeriod.ToNumber();
-			filter.maxWritePeriod = adapter.MaxWritePeriod.ToNumber();
+			filter.minWritePeriod = ConfigConverters.ToNumber(adapter.MinWritePeriod);
+			filter.maxWritePeriod = ConfigConverters.ToNumber(adapter.MaxWritePeriod);
 		}
 	}
 

@@ -1,23 +1,13 @@
 using System.Collections.Generic;
 using System;
-using Controllers.Configuration.IechcConfiguration;
 using Controllers.Configuration.ExtraBlockConfig;
-using Controllers.Configuration.IecCodeContainer;
-using Controllers.Configuration.FBDLib;
 using SelbeLia.Scheme.Common;
-using Controllers.Configuration.VarLib;
 using Controllers.Configuration;
-using AlvaVio.Library.String;
-using AlvaVio.Library.Interfaces;
-using SelbeLia.Scheme.UI.Helpers;
 using TranslatorST.DataTypes;
-using TranslatorST.Addresses;
 using TranslatorST.Var;
-using SelbeLia.Scheme.Common.CodeContainer.Attributes;
 using SelbeLia.Controllers.Services.ConfigurationService;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using SelbeLia.Scheme;
-using SelbeLia.Controllers.STCodeContainer;
 using SelbeLia.Controllers.Services;
 
 namespace SelbeLia.Controllers.Adapters.Archives
@@ -72,7 +62,7 @@ namespace SelbeLia.Controllers.Adapters.Archives
 
 		public void AddArchive(ArchiveAdapter adapter)
 		{			
-			archives.Add(new ArchivesSettings(adapter, _config.HasHistorizingExternalPins));
+			archives.Add(new DataArchivesSettings(adapter, _config.HasHistorizingExternalPins));
 		}	
 
 		public class ParamDef

@@ -77,7 +77,7 @@ namespace SelbeLia.Controllers.Adapters.ChannelsMaps
 									// для каналов где только вход, можно записать только для ремонтных целей
 									// однако выводить в задачу не нужно
 									// значит rwatype игнорируем.
-									rwatype = SelbeLia.Types.RWAccessTypes.R;
+									rwatype = SelbeLia.Types.RWAccessTypes.Read;
 								}
 							}
 							// pinDef is the read pin and pinDefOut is the write pin, which is
@@ -118,12 +118,12 @@ namespace SelbeLia.Controllers.Adapters.ChannelsMaps
 					{
 						if (pinItem != null)
 						{
-							var atritem = pinItem.GetAttrValueItem();
+							var atritem = AdapterUtils.GetAttrValueItem(pinItem);
 							mvalType = ModbusValueTypeConvertor.FromType(atritem.GetService<SelbeLia.Scheme.Services.ValueType.ValueTypeService>().NetValueType);
 						}
 						else
 						{
-							mvalType = ModbusValueType.Word;
+							mvalType = ModbusValueType.Целый;
 						}
 					}
 					else
@@ -137,9 +137,9 @@ namespace SelbeLia.Controllers.Adapters.ChannelsMaps
 					// An unlinked or unassigned channel gets its own output pin, keyed by the
 					// channel Id, so it still has storage in the task.
 					if (pinDef == null)
-						pinDef = config.AddGlobalPin(new PinIDInItem(parentid, 0, PinTypes.Reference, ItemPinType.Output), ModbusValueTypeConvertor.ToType(mvalType), true);
+						pinDef = config.AddGlobalPin(new PinIDInItem(parentid, 0, PinTypes.PT_POUT, ItemPinType.Direct), ModbusValueTypeConvertor.ToType(mvalType), true);
 
-					var task = retTask.AddTaskParam(pinDef, pinDefOut, parentid, identifier, mvalType, modAddr, (SelbeLia.Types.RWAccessTypes)rwatype == SelbeLia.Types.RWAccessTypes.R);
+					var task = retTask.AddTaskParam(pinDef, pinDefOut, parentid, identifier, mvalType, modAddr, (SelbeLia.Types.RWAccessTypes)rwatype == SelbeLia.Types.RWAccessTypes.Read);
                     task.Iec104Address = iecAddr;
 
 					// для задачи накопления истории - по адресу
@@ -225,12 +225,12 @@ namespace SelbeLia.Controllers.Adapters.ChannelsMaps
 
 				// The byte order comes from the upper-level Ethernet protocol setting, with ABCD
 				// when it is not set. The same value is written on every row.
-				var modbusFormat = AdapterUtils.GetSettingValue(etherUplevel, @"ModbusBytesFormat", Modbus8BFormat.ABCD);
+				var modbusFormat = AdapterUtils.GetSettingValue(etherUplevel, @"ModbusBytesFormat", Modbus8BFormat._0_1_2_3_4_5_6_7);
 
 				foreach (var task in extTask.TaskParams)
 				{
 					// Bit values go to the coil region and all other values to the word region.
-					var standardRegion = ModbusParamTypeStaticConverter.ToModbusStandardizedName(task.MBType == ModbusValueType.Bit ? ModbusParamType.Coil : ModbusParamType.Word); // Поменяли регистры всегда пишем
+					var standardRegion = ModbusParamTypeStaticConverter.ToModbusStandardizedName(task.MBType == ModbusValueType.Логический ? ModbusParamType.ЛогическаяЯчейка : ModbusParamType.РегистрХранения); // Поменяли регистры всегда пишем
 
 					var baseType = ModbusValueTypeConvertor.ToString(task.MBType);
 					// Dots in the identifier are replaced with {g}.
@@ -268,7 +268,7 @@ namespace SelbeLia.Controllers.Adapters.ChannelsMaps
 
 			var root = new ExtChannelsRoot
 			{
-				ExtChannels = CreatedTask.TaskParams.Select(item => new ExtChannel(item, CreatedTask.Config)).ToArray()
+				ExtChannels = CreatedTask.TaskParams.Select(item => new ExtChannel(item, (ControllerConfiguration)CreatedTask.Config)).ToArray()
 			};
 
 			XmlSerializerCache.Save(root , file);

@@ -1,6 +1,5 @@
 using System;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.FileStore;
 using SelbeLia.Controllers.Adapters.ControllerPage;
 
 namespace SelbeLia.Controllers.Adapters.ControllerPage

@@ -288,7 +288,7 @@ namespace SelbeLia.Controllers.Adapters.ImportPLCOpen
 						}
 						else if (varList is projectTypesPouInterfaceInOutVars)
 						{
-							accessType = AccessTypes.InputOutput;
+							accessType = AccessTypes.InOut;
 						}
 						else
 							continue;
@@ -351,7 +351,7 @@ namespace SelbeLia.Controllers.Adapters.ImportPLCOpen
 				paramItem = pouDeclarations.ManagementService.InsertChild(SchemeTypes.LocalVar, paramName);
 			}
 
-			paramItem.SetProperty(SchemeProperties.AccessType, LocalAccessTypes.None);
+			paramItem.SetProperty(SchemeProperties.AccessType, LocalAccessTypes.Local);
 			SetProperties(paramItem, param);
 		}
 

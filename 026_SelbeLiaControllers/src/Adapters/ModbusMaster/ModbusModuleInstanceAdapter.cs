@@ -97,7 +97,7 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
                     // Если не INPUT
                     AccessTypes chAccess = channelItem.GetPropertyValue<AccessTypes>(SchemeProperties.AccessType);
                     // ModbusParamType
-                    var paramType = AdapterUtils.GetSettingValue(channelItem, ModbusAddressing.Space, ModbusParamType.REGISTER);
+                    var paramType = AdapterUtils.GetSettingValue(channelItem, ModbusAddressing.Space, ModbusParamType.РегистрХранения);
                     // Address
                     var address = AdapterUtils.GetSettingValue(channelItem, ModbusAddressing.Address, 0);
                     // ModbusValueType
@@ -117,7 +117,7 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
                     if (chAccess != AccessTypes.Input)
                     {
                         int pinOutIndex = ControllerConfigurationService.AddModuleChannelConfig(config, 
-                            channelItem.FindChildByRefName("Output"), channelItem, SelbeLia.Hlp.PinType.Output, 0, true);
+                            channelItem.FindChildByRefName("Output"), channelItem, SelbeLia.Hlp.PinType.Pout, 0, true);
                         if (chId != 0)
                         {
                             channelIDsProps[pinOutIndex] = chId;
@@ -129,7 +129,7 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
                                                                             FBIndex = (short)pinOutIndex,
                                                                             ParamType = paramType,
                                                                             ValueType = valueType,
-                                                                            RequestType = ModbusModuleConfig.GetModbusRequestType(SelbeLia.Hlp.PinType.Output, paramType, valueType, useGroupRequests),
+                                                                            RequestType = ModbusModuleConfig.GetModbusRequestType(SelbeLia.Hlp.PinType.Pout, paramType, valueType, useGroupRequests),
                                                                             Address = address
                                                                         };
                         pins.Add(pinDefOut);
@@ -139,7 +139,7 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
                     {
                         // The last argument is true only for pure input channels, unlike the
                         // output branch, which always passes true.
-                        int pinInIndex = ControllerConfigurationService.AddModuleChannelConfig(config, channelItem.FindChildByRefName("Input"), channelItem, SelbeLia.Hlp.PinType.Input, 0, chAccess == AccessTypes.Input);
+                        int pinInIndex = ControllerConfigurationService.AddModuleChannelConfig(config, channelItem.FindChildByRefName("Input"), channelItem, SelbeLia.Hlp.PinType.Pin, 0, chAccess == AccessTypes.Input);
                         if (chId != 0)
                         {
                             channelIDsProps[pinInIndex] = chId;
@@ -151,7 +151,7 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
                                                                             FBIndex = (short)pinInIndex,
                                                                             ParamType = paramType,
                                                                             ValueType = valueType,
-                                                                            RequestType = ModbusModuleConfig.GetModbusRequestType(SelbeLia.Hlp.PinType.Input, paramType, valueType, useGroupRequests),
+                                                                            RequestType = ModbusModuleConfig.GetModbusRequestType(SelbeLia.Hlp.PinType.Pin, paramType, valueType, useGroupRequests),
                                                                             Address = address
                                                                         };
                         pouts.Add(pinDefIn);
@@ -259,7 +259,7 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
                     }
                     groupPath = path;
 
-                    var paramType = AdapterUtils.GetSettingValue(channelItem, ModbusAddressing.Space, ModbusParamType.REGISTER);
+                    var paramType = AdapterUtils.GetSettingValue(channelItem, ModbusAddressing.Space, ModbusParamType.РегистрХранения);
                     var region = paramType.ToModbusStandardizedName();
                     
                     var address = AdapterUtils.GetSettingValue(channelItem, ModbusAddressing.Address, 0);
@@ -327,7 +327,7 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
                 accessType = AccessTypes.InputOutput;
             }
 
-            if (pinType == SelbeLia.Hlp.PinType.Input)
+            if (pinType == SelbeLia.Hlp.PinType.Pin)
             {
                 accessType = AccessTypes.Input;
             }
@@ -342,7 +342,7 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
 
             // The data type is set on the Input pin for input channels and on the Output pin for
             // all others.
-            ItemInstance attr = item.FindChildByRefName(pinType == SelbeLia.Hlp.PinType.Input ? "Input" : "Output");
+            ItemInstance attr = item.FindChildByRefName(pinType == SelbeLia.Hlp.PinType.Pin ? "Input" : "Output");
             attr.GetService<ValueTypeService>().NetValueType = valueType;
 
             // An empty comment leaves the item's existing comment unchanged.
@@ -384,15 +384,15 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
             //AI
             UpdateGroupItems("AI", null, thisType.AI, thisType.StartNumber, false, intParam, ModbusValueType.INT16, ModbusParamType.INPUT_REGISTER);
             //AO
-            UpdateGroupItems("AO", null, thisType.AO, thisType.StartNumber, true, intParam, ModbusValueType.INT16, ModbusParamType.REGISTER);
+            UpdateGroupItems("AO", null, thisType.AO, thisType.StartNumber, true, intParam, ModbusValueType.INT16, ModbusParamType.РегистрХранения);
             //DI
             UpdateGroupItems("DI", null, thisType.DI, thisType.StartNumber, false, boolParam, ModbusValueType.BIT, ModbusParamType.DISCRETE_INPUT);
             //DO
-            UpdateGroupItems("DO", null, thisType.DO, thisType.StartNumber, true, boolParam, ModbusValueType.INT16, ModbusParamType.COIL);
+            UpdateGroupItems("DO", null, thisType.DO, thisType.StartNumber, true, boolParam, ModbusValueType.INT16, ModbusParamType.ЛогическаяЯчейка);
             //CI
             UpdateGroupItems("CI", null, thisType.CI, thisType.StartNumber, false, intParam, isISaGRAF ? ModbusValueType.UINT32 : ModbusValueType.INT32, ModbusParamType.INPUT_REGISTER, baseAddress);
             //CO
-            UpdateGroupItems("CI_Сброс", null, thisType.CI, thisType.StartNumber, true, boolParam, ModbusValueType.BIT, ModbusParamType.COIL, isET ? 34 : 512);
+            UpdateGroupItems("CI_Сброс", null, thisType.CI, thisType.StartNumber, true, boolParam, ModbusValueType.BIT, ModbusParamType.ЛогическаяЯчейка, isET ? 34 : 512);
         }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
             ItemInstance attrValue = AdapterUtils.GetAttrValueItem(pin);
             var netType = attrValue.GetService<ValueTypeService>().NetValueType;
             // Bool pins default to coils; all other types default to holding registers.
-            return (netType == typeof(bool)) ? ModbusParamType.COIL : ModbusParamType.REGISTER;
+            return (netType == typeof(bool)) ? ModbusParamType.ЛогическаяЯчейка : ModbusParamType.РегистрХранения;
         }
     }
 }

@@ -94,7 +94,7 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
         {
             switch (accessType)
             {
-                case AccessTypes.Read:
+                case AccessTypes.Input:
                     return "Чтение";
                 case AccessTypes.Write:
                     return "Запись";
@@ -194,7 +194,7 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
 
                     AccessTypes AccessTypeThis = p.GetPropertyValue<AccessTypes>(SchemeProperties.AccessType);
                     ModbusParamType ParamType = AdapterUtils.GetSettingValue(p,
-                        (int)(ModbusChannelSettings.ParamType), ModbusParamType.HoldingRegisters);
+                        (int)(ModbusChannelSettings.ParamType), ModbusParamType.РегистрХранения);
 
 
                     int Adress = AdapterUtils.GetSettingValue(p,

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using Controllers.Ports;
 using AlvaVio.Library;
-using SelbeLia.Common.Helpers;
 
 namespace SelbeLia.Controllers.Adapters.ModbusMaster
 {

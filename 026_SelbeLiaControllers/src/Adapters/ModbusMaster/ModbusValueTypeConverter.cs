@@ -3,7 +3,6 @@ using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.SelbeLia.Common;
-using AlvaVio.Framework.SelbeLia.Helpers.Adapters;
 using AlvaVio.Library;
 using SelbeLia.Scheme;
 using SelbeLia.Scheme.Common;
@@ -32,7 +31,7 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
             ItemInstance valueItem;
             // Write and ReadWrite channels take their type from the Output child; only read-only
             // channels use Input.
-            if (accessType != AccessTypes.Read)
+            if (accessType != AccessTypes.Input)
             {
                 valueItem = channel.FindChildByRefName("Output");
             }
@@ -49,7 +48,7 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
 
             // A double value maps to AnalogInput instead of going through the general conversion.
             if (netValueType == typeof(double))
-                return ModbusValueType.AnalogInput;
+                return ModbusValueType.Вещественный;
 
             return ModbusValueTypeConvertor.FromType(netValueType);
         }

@@ -111,18 +111,18 @@ namespace SelbeLia.Controllers.Adapters.Modules
                 {
                     if (inputModule)
                     {
-                        ControllerConfigurationService.AddModuleChannelConfig(config, item.FindChildByRefName("Input"), item, PinType.Input, 0, true);
+                        ControllerConfigurationService.AddModuleChannelConfig(config, item.FindChildByRefName("Input"), item, PinType.Pin, 0, true);
                     }
                     else
                     {
-                        ControllerConfigurationService.AddModuleChannelConfig(config, item.FindChildByRefName("Output"), item, PinType.Output, 0, true);
+                        ControllerConfigurationService.AddModuleChannelConfig(config, item.FindChildByRefName("Output"), item, PinType.Pout, 0, true);
                     }
 
                     // Each counter channel also gets a Reset output entry after its input. Its
                     // last argument is false, unlike the main pin.
                     if (groupName == "CI")
                     {
-                        ControllerConfigurationService.AddModuleChannelConfig(config, item.FindChildByRefName("Reset"), item, PinType.Output, 0, false);
+                        ControllerConfigurationService.AddModuleChannelConfig(config, item.FindChildByRefName("Reset"), item, PinType.Pout, 0, false);
                     }
                 }
             }
@@ -186,7 +186,7 @@ namespace SelbeLia.Controllers.Adapters.Modules
                 }
                 var faultParent = _hostItem.FindChildByRefName("Fault");
                 // New groups are inserted relative to the Fault child.
-                groupItem = _hostItem.ManagementService.InsertChild(SelbeLiaTypes.ChannelTemplate, faultParent, groupName);
+                groupItem = _hostItem.ManagementService.InsertChild(SelbeLiaTypes.ChannelTemplate, faultParent, groupName, groupName);
             }
             groupItem.SetProperty(SelbeLiaProperties.ChannelCounts, count);
             // Only a StartNumber of 1 sets the "{Number1}" name template; otherwise the template's

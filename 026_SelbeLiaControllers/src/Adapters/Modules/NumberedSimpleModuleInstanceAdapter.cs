@@ -43,7 +43,7 @@ namespace SelbeLia.Controllers.Adapters.Modules
             ItemInstance item = HostItem.GetUngrouppedChildElements(SelbeLiaTypes.Channel, false).First();
             var accessType = item.GetPropertyValue<AccessTypes>(SchemeProperties.AccessType);
             var ioItem = accessType == AccessTypes.Output ? item.FindChildByRefName("Output") : item.FindChildByRefName("Input");
-            ThisType.PinType = accessType == AccessTypes.Output ? PinType.Output : PinType.Input;
+            ThisType.PinType = accessType == AccessTypes.Output ? PinType.Pout : PinType.Pin;
             // Casting to ushort would wrap above 65535 channels.
             ThisType.PinCount = (ushort) _hostItem.GetUngrouppedChildElements(SelbeLiaTypes.Channel, false).Count();
             ThisType.PinValueType = ioItem.GetService<ValueTypeService>().NetValueType.FullName;
@@ -55,13 +55,13 @@ namespace SelbeLia.Controllers.Adapters.Modules
                 if (inpItem != null)
                 {
                     ControllerConfigurationService.AddModuleChannelConfig(result, inpItem, chItem, 
-                        PinType.Input, 0, true);
+                        PinType.Pin, 0, true);
                 }
                 ItemInstance outpItem = chItem.FindChildByRefName("Output");
                 if (outpItem != null)
                 {
                     ControllerConfigurationService.AddModuleChannelConfig(result, outpItem, chItem, 
-                        PinType.Output, 0, inpItem == null);
+                        PinType.Pout, 0, inpItem == null);
                 }
             }
             AdapterUtils.AddModuleSystemParams(this._hostItem, result, true);
@@ -90,7 +90,7 @@ namespace SelbeLia.Controllers.Adapters.Modules
             }
 
             var pinCount = ThisType.PinCount;
-            var outputPins = ThisType.PinType == PinType.Output;
+            var outputPins = ThisType.PinType == PinType.Pout;
 
             ItemInstance typeName;
             // Only "bool" and "int" value types map to a user type; any other throws, so the
@@ -119,7 +119,7 @@ namespace SelbeLia.Controllers.Adapters.Modules
             // example, with 2 existing and PinCount 5, it adds "3", "4", "5".
             for (int i = HostItem.GetChildElements(SelbeLiaTypes.Channel, true, 1).Count(); i < pinCount; i++)
             {
-                ItemInstance chItem = _hostItem.ManagementService.InsertChild(SelbeLiaTypes.Channel, lastParent, (i + 1).ToString());
+                ItemInstance chItem = _hostItem.ManagementService.InsertChild(SelbeLiaTypes.Channel, lastParent, (i + 1).ToString(), (i + 1).ToString());
                 if (outputPins)
                 {
                     chItem.SetProperty(SchemeProperties.AccessType, AccessTypes.Output);

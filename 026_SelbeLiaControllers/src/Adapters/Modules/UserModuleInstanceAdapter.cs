@@ -180,8 +180,8 @@ namespace SelbeLia.Controllers.Adapters.Modules
             }
             // The begin index and size are recorded after the children are added, so nested group
             // pins count toward this group's size.
-            config.Properties.Add(new PropertyConfig(PropertyCategory.GroupBeginIndex, currIndex, beginCount));
-            config.Properties.Add(new PropertyConfig(PropertyCategory.GroupSize, currIndex, config.Pins.Count - beginCount));
+            config.Properties.Add(new PropertyConfig(PropertyCategory.FirstParamInGroup, currIndex, beginCount));
+            config.Properties.Add(new PropertyConfig(PropertyCategory.ParamCountInGroup, currIndex, config.Pins.Count - beginCount));
         }
 
         private static void AddChannel(SimpleModuleConfig config, List<ItemInstance> channels, ItemInstance channelItem)
@@ -193,20 +193,20 @@ namespace SelbeLia.Controllers.Adapters.Modules
             if (accessType != AccessTypes.Input)
             {
                 var outIndex = ControllerConfigurationService.AddModuleChannelConfig(config, channelItem.FindChildByRefName("Output"), channelItem,
-                                                                                     PinType.Output, 0, true);
+                                                                                     PinType.Pout, 0, true);
                 channels.Add(channelItem);
             }
             if (accessType != AccessTypes.Output)
             {
                 var inIndex = ControllerConfigurationService.AddModuleChannelConfig(config, channelItem.FindChildByRefName("Input"), channelItem,
-                                                                                    PinType.Input, 0, accessType == AccessTypes.Input);
+                                                                                    PinType.Pin, 0, accessType == AccessTypes.Input);
                 channels.Add(channelItem);
             }
             
             // A single Input-only channel switches the module PinType from Output to Input.
-            if (accessType == AccessTypes.Input && config.PinType == PinType.Output)
+            if (accessType == AccessTypes.Input && config.PinType == PinType.Pout)
             {
-                config.PinType = PinType.Input;
+                config.PinType = PinType.Pin;
             }
         }
         #endregion // Methods

@@ -43,7 +43,7 @@ namespace SelbeLia.Controllers.Adapters.Protocols
             // The store place is written only when it is set, so the controller default applies
             // otherwise.
             if (!string.IsNullOrEmpty(RestartStorePlace))
-                config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.RESTART_STOREPLACE, RestartStorePlace);
+                config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.RestartStorePlace, RestartStorePlace);
 
             // Adds one HotRestartTask per call, so calling this twice adds two tasks.
             config.Tasks.Add(new HotRestartTask(config.Instance, config));

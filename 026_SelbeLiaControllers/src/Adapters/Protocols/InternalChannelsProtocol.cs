@@ -1,18 +1,11 @@
 using Controllers.Ports;
-using AlvaVio.DataAccess.SchemeClient.NSS;
 using AlvaVio.Framework.SelbeLia.Common;
 using SelbeLia.Controllers.Adapters.Protocols;
 using SelbeLia.Controllers.Services.ConfigurationService;
 using Controllers.Configuration;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.Expressions.Actions;
-using AlvaVio.Framework.Core.Expressions.Nodes;
-using SelbeLia.Common.Utils;
-using SelbeLia.FunctionBlocks.Common;
 using SelbeLia.Scheme;
 using SelbeLia.Scheme.Common;
-using SelbeLia.Scheme.UI.InternalChannel;
-using SelbeLia.Scheme.UI.TreeDrivingLogic;
 
 namespace SelbeLia.Controllers.Adapters.Protocols
 {

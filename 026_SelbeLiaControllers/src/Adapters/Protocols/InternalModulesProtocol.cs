@@ -7,8 +7,6 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Library;
 using SelbeLia.Scheme;
 using SelbeLia.Scheme.Common;
-using SelbeLia.Scheme.UI.TreeDrivingLogic;
-using TimeControl = Controllers.Configuration.TaskConfigurationModels.TimeControl;
 
 namespace SelbeLia.Controllers.Adapters.Protocols
 {

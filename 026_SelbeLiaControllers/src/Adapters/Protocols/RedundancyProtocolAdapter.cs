@@ -4,9 +4,7 @@ using AlvaVio.Library.Network;
 using global::Controllers.Ports;
 using SelbeLia.Controllers.Services.ConfigurationService;
 using global::Controllers.Configuration;
-using AlvaVio.Library.Interfaces;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Library.Iterative;
   
 
 namespace SelbeLia.Controllers.Adapters.Protocols
@@ -14,6 +12,10 @@ namespace SelbeLia.Controllers.Adapters.Protocols
     public class RedundancyProtocolAdapter : ProtocolInstance, IInstanceAdapter
     {
         public ItemInstance HostItem { get; set; }
+
+        public void UpdateItemInProject()
+        {
+        }
 
         private TimeSpan _timeout;
         public TimeSpan Timeout
@@ -103,7 +105,7 @@ namespace SelbeLia.Controllers.Adapters.Protocols
                 config.Tasks.Add(t);
             }
 
-            config.FeaturesManager.SetUseFeature(global::Controllers.RT.ControllerFeatures.FeatureOptions.Redundancy);
+            config.FeaturesManager.SetUseFeature(global::Controllers.RT.ControllerFeatures.FeatureOptions.PLC_OPTION_RESERV);
         }
        
     }

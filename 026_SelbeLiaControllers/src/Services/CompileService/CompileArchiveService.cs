@@ -113,12 +113,12 @@ namespace SelbeLia.Controllers.Services.CompileService
             return string.Empty;
         }
 
-        public string TranslateArchiveCalls(DeclCollection declCollection, List<ItemInstance> attrs, ExecutePlaces taskPlace, bool isGlobal, ErrorCollection Errors, bool isExternal, ItemInstance objectTypeItem = null)
+        public string TranslateArchiveCalls(DeclCollection declCollection, List<ItemInstance> attrs, ExecutePlaces taskPlace, bool isGlobal, ErrorCollection Errors, bool isExternal = false, ItemInstance objectTypeItem = null)
         {
             // Реальный код для архивных объектов будет такой (Уже исчиcленный VarName = Value):
             // _Value_A(Value:=_Value);
 
-            if (taskPlace != ExecutePlaces.Normal)
+            if (taskPlace != ExecutePlaces.ObjectTask)
                 return string.Empty;
 
             // Only attributes archived locally come back here. Remote ones are registered as a
@@ -206,7 +206,7 @@ namespace SelbeLia.Controllers.Services.CompileService
                 {
                     // Если тег архивируемый - то получаем тег из другого контроллера и регистрируем его для сбора архива.
                     var readItem = otherReadAttr.Value.Source;
-                    var controller = readItem.Item.GetItemController();
+                    var controller = AdapterUtils.GetItemController(readItem.Item);
 
                     // Если с контроллером, содержащим прочитанный тег, установлена связь (уже была проверка раньше, но лучше перепроверить)
                     if (_config != null)

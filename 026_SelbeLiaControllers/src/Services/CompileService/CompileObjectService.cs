@@ -33,6 +33,7 @@ namespace SelbeLia.Controllers.Services.CompileService
         private readonly InternalParameterDeclarationAdder _paramDeclarationAdder;
         private readonly CompileArchiveService _archiveCompileService;
         private DeclarationContext _context;
+        private readonly INameService _nameService;
 
         public CompileObjectService()
         {
@@ -80,7 +81,7 @@ namespace SelbeLia.Controllers.Services.CompileService
                 pars.AddRange(attr.GetUngrouppedChildElements(SchemeTypes.Attribute, true));
 
             // Компиляция программ - выяснение типов.
-            var progs = POUConfigCreatorHlp.GetObjectPrograms(POUServ.ItemInstance, null, ExecutePlaces.Normal, true, true);
+            var progs = POUConfigCreatorHlp.GetObjectPrograms(POUServ.ItemInstance, null, ExecutePlaces.ObjectTask, true, true);
 
             // Генерируем строку описывающую типы программ - для поля вывода.
             var programs = progs.Where(ItemTypeChecker.IsProgram);
@@ -88,18 +89,18 @@ namespace SelbeLia.Controllers.Services.CompileService
 
             // ObjectId is declared first, because the object archive declarations refer to it for
             // their Id.
-            var progDecls = new DeclCollection { new Decl("ObjectId", "DINT", ":= 0") };
+            var progDecls = new DeclCollection { new Decl("ObjectId", "DINT", ":= 0", LocalAccessTypes.Local) };
             _paramDeclarationAdder.AddDeclarations(pars, progDecls, Errors, Context);
 
             // получаем текст для архивных переменных
-            var archiveCalls = _archiveCompileService.TranslateArchiveCalls(progDecls, pars, ExecutePlaces.Normal, false, Errors, false, POUServ.ItemInstance);
+            var archiveCalls = _archiveCompileService.TranslateArchiveCalls(progDecls, pars, ExecutePlaces.ObjectTask, false, Errors, false, POUServ.ItemInstance);
 
             // Генерируем ST представление программы - прототипа (для компиляции функции - прототипа)
             var progBodyText = TranslateProgramCallsText(progs, progDecls);
 
             // The declaration text is taken last, because the archive and program call steps above
             // still add declarations to the collection.
-            var declarations = progDecls.GetDeclarationsText();
+            var declarations = progDecls.GetDeclarationsText(null);
 
             return declarations + programTypes + archiveCalls + progBodyText;
         }
@@ -112,7 +113,7 @@ namespace SelbeLia.Controllers.Services.CompileService
             var retval = new StringBuilder();
 
             // Компиляция программ - выяснение типов.
-            var progs = POUConfigCreatorHlp.GetObjectPrograms(POUServ.ItemInstance, null, ExecutePlaces.Normal, true, true);
+            var progs = POUConfigCreatorHlp.GetObjectPrograms(POUServ.ItemInstance, null, ExecutePlaces.ObjectTask, true, true);
             foreach (var pouInstance in progs.Where(ItemTypeChecker.IsProgram))
             {
                 var form = pouInstance.GetService<BaseCachedFormService>();

@@ -76,7 +76,7 @@ namespace SelbeLia.Controllers.Services.CompileUsageService
         protected void AddInputParams(ItemInstance parameter, ref List<string> paramList, ref List<string> addTextList,
             ControllerConfiguration config, ErrorCollection errors, DeclCollection addedDeclarations)
         {
-            var links = AdapterUtils.FollowDataLinks(config, parameter, LinkDirection.InputData, AdapterUtils.FollowDataLinksChecks.CheckAll).ToList();
+            var links = AdapterUtils.FollowDataLinks(config, parameter, LinkDirection.Backward, AdapterUtils.FollowDataLinksChecks.CheckAll).ToList();
 
             if (links.Count > 1)
             {
@@ -111,7 +111,7 @@ namespace SelbeLia.Controllers.Services.CompileUsageService
             ErrorCollection errors, DeclCollection addedDeclarations)
         {
             // An output may feed any number of variables; each gets its own assignment.
-            var links = AdapterUtils.FollowDataLinks(config, parameter, LinkDirection.OutputData, AdapterUtils.FollowDataLinksChecks.CheckAll).ToList();
+            var links = AdapterUtils.FollowDataLinks(config, parameter, LinkDirection.Forward, AdapterUtils.FollowDataLinksChecks.CheckAll).ToList();
 
             foreach (var paramWriteInfo in links)
             {

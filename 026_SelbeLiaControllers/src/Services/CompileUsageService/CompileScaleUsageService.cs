@@ -112,7 +112,7 @@ namespace SelbeLia.Controllers.Services.CompileUsageService
             var scaleTypeName = _scaleTypeNameService.GetName(ScaleSettings.Scale);
             if (!addedDeclarations.Contains(scaledItemName))
                 addedDeclarations.Add(new Decl(scaledItemName, scaleTypeName, instance,
-                    LocalAccessTypes.Instance, ModifierTypes.Network));
+                    LocalAccessTypes.Local, ModifierTypes.NONE));
         }
 
         /// <summary>

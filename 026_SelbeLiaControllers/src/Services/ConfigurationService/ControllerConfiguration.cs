@@ -10,18 +10,15 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Messages;
 using AlvaVio.Framework.SelbeLia;
 using AlvaVio.Framework.SelbeLia.Common;
-using SelbeLia.Common.Adapters.Adapters;
 using SelbeLia.Controllers.Adapters;
 using SelbeLia.Controllers.Adapters.Archives;
 using SelbeLia.Controllers.Adapters.Protocols;
-using SelbeLia.Controllers.Services.ConfigurationService.HMI;
 using SelbeLia.Controllers.Services.ConfigurationService.ProjInfo;
 using SelbeLia.Controllers.Services.ConfigurationService.VMInfo;
 using SelbeLia.Hlp;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Helper;
 using SelbeLia.Scheme.Services;
-using SelbeLia.Scheme.Services.Archives;
 using SelbeLia.Scheme.Services.CompileService;
 using SelbeLia.Scheme.Services.ValueType;
 using SelbeLia.Types;
@@ -66,6 +63,18 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 
         public bool HasHistorizingExternalPins;
 
+        /// <summary>
+        /// Режим имитации (отладочный узел, имя узла в заголовке браузера).
+        /// </summary>
+        public bool ImitationMode;
+
+        /// <summary>
+        /// Идентификатор узла в проекте и пароль доступа к нему (8 байт).
+        /// </summary>
+        public int ControllerBinaryID;
+
+        public byte[] ProjectPassword;
+
         [XmlIgnore]
         public IEthernetSystemProtocol EthernetProtocol;
 
@@ -84,7 +93,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 
         private GlobalPinDef FindGlobalPin(long itemId, bool output)
         {
-            var idSource = new PinIDInItem((int)itemId, 0, output ? PinTypes.POut : PinTypes.PIn, ItemPinType.Default);
+            var idSource = new PinIDInItem((int)itemId, 0, output ? PinTypes.PT_POUT : PinTypes.PT_PIN, ItemPinType.Direct);
             return FindPinForMSId(idSource);
         }
 
@@ -112,7 +121,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
             return null;
         }
 
-        public GlobalPinDef FindGlobalPin(ItemInstance item, bool output)
+        public GlobalPinDef FindGlobalPin(ItemInstance item, bool output = true)
         {
             if (item == null)
             {
@@ -127,7 +136,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
                 }
                 // A system variable reference with no pin of its own is resolved through its
                 // target item.
-                item = item.FollowLink(CommonLinks.Reference, LinkDirection.Self).FirstOrDefault();
+                item = item.FollowLink(CommonLinks.Reference, LinkDirection.Forward).FirstOrDefault();
             }
             if (item == null)
             {
@@ -203,13 +212,13 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
                 return taskDef;
             }
             pouTaskConfig = null;
-            if (item.IsRefItem())
+            if (RefHelper.IsRefItem(item))
             {
                 // Reference items must be resolved to their target before asking for a
                 // description.
                 throw new InvalidOperationException($"Запрос описания по ссылке {item}");
             }
-            var userDeclareItem = item.FindParentTypeOrObjectDeclaration();
+            var userDeclareItem = CompileHelper.FindParentTypeOrObjectDeclaration(item);
             if (userDeclareItem != null)
             {
                 if (_itemToTaskConfig.TryGetValue(userDeclareItem, out pouTaskConfig))
@@ -250,7 +259,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
                 if (itemObject != null &&
                     _itemToTaskConfig.TryGetValue(itemObject, out pouTaskConfig))
                 {
-                    return pouTaskConfig.GetItemDef(item, pathInItem, objectOrProtocol: itemObject);
+                    return pouTaskConfig.GetItemDef(item, pathInItem, null, itemObject);
                 }
             }
             var parentLibItem = item.FindParent(SelbeLiaTypes.Object, false);
@@ -274,7 +283,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
                     ? 0
                     : POUTaskConfigs.Max(pair => pair.Value.TaskIndex) + 1;
             }
-            var taskConfig = new POUTaskConfig(this, taskItem, taskIndex.Value);
+            var taskConfig = new POUTaskConfig(this, taskItem, taskIndex.Value, ItemTaskType.Control);
             POUTaskConfigs.Add(taskItem, taskConfig);
             return taskConfig;
         }
@@ -456,8 +465,8 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
             }
             // A reverse link means this controller reads the value, so the pin is an output of the
             // source; any other direction makes it an input.
-            var pinType = direction == LinkDirection.Reverse ? PinTypes.POut : PinTypes.PIn;
-            var idSource = new PinIDInItem((int)item.Id, 0, pinType);
+            var pinType = direction == LinkDirection.Backward ? PinTypes.PT_POUT : PinTypes.PT_PIN;
+            var idSource = new PinIDInItem((int)item.Id, 0, pinType, ItemPinType.Direct);
             // A pin already registered for this item and direction is reused, which keeps repeated
             // references from adding duplicate global pins.
             if (FindPinForMSId(idSource) != null)
@@ -467,7 +476,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
             var dataPinType = GetPinType(item);
             // String values cannot travel over a cross-controller pin, so the pin is declared as
             // int and no link to the other controller is registered for it.
-            AddGlobalPin(idSource, dataPinType == typeof(string) ? typeof(int) : dataPinType);
+            AddGlobalPin(idSource, dataPinType == typeof(string) ? typeof(int) : dataPinType, true);
             if (dataPinType != typeof(string))
             {
                 // Only the Id is copied into a fresh item, so the other controller's pin table
@@ -482,7 +491,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
                 {
                     var configurationService = itemController.GetService<ControllerConfigurationService>();
                     return configurationService.Config;
-                }, pinType, PinTypes.POut);
+                }, pinType, PinTypes.PT_POUT);
             }
         }
 

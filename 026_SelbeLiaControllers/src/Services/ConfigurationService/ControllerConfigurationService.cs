@@ -10,8 +10,10 @@ using System.Threading;
 using AlvaVio.Library;
 using AlvaVio.Library.IO;
 using AlvaVio.Library.Extensions;
+using AlvaVio.Library.Extensions.Simple;
 using AlvaVio.Library.Linq;
 using AlvaVio.Library.Persistence;
+using AlvaVio.Library.LanguageService;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using PropertyInstance = FB.TreeStruct.Properties.PropertyInstance;
@@ -199,11 +201,11 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 				if (File.Exists(path))
 				{
 					// Stored under cfg/templates with a transliterated file name.
-					string filename = ViewTransliter.TransliteChars(Path.GetFileName(path));
+					string filename = Transliter.TransliteChars(Path.GetFileName(path));
 					string localName = Path.Combine("cfg", "templates", filename);
 
 					_config.AddAdditionalFiles(localName, path);
-					_config.FeaturesManager.SetUseFeature(FeatureOptions.Reports);
+					_config.FeaturesManager.SetUseFeature(FeatureOptions.PLC_OPTION_REPORTS);
 				}
 			}
 		}
@@ -220,7 +222,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 
 			//Записываем в журнал сообщение о начале построения конфигурации
 			ProjectInstance.InvokeProjectEvent(new NotifyProjectEventEventArgs(ItemInstance,
-						NotifyProjectAction.ControllerConfigBuildStarted));
+						NotifyProjectAction.BeforeCreateConfig));
 
 			using (var longOperation = LongOperationsHelper.StartNestedOrStub(parentlongOperation, 8, longMsg, false))
 			{
@@ -437,8 +439,8 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 						XmlSerializerCache.Save(_config.AdditionalFilesList, Path.Combine(projectConfigPath, "_files.xml"));
 
 						//Опции и параметры устаревшего механизма расширений
-						_config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.UsedFeatures, (int)_config.FeaturesManager.UsedFeatures);
-						_config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.UsedFeatureParamsArray, _config.FeaturesManager.UsedFeatureParamsArray);
+						_config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.ContollerUsedFeatures, (int)_config.FeaturesManager.UsedFeatures);
+						_config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.ContollerUsedFeatureParams, _config.FeaturesManager.UsedFeatureParamsArray);
 
 						// Must run before CreateProjInfo, which reads ProjectVersion and
 						// FormattedDateTime back from ExtraBlockProps.
@@ -473,7 +475,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 				}
 
                 // запись, что конфигурация построена
-                ProjectInstance.InvokeProjectEvent(new NotifyProjectEventEventArgs(ItemInstance, NotifyProjectAction.ControllerConfigBuildFinished));
+                ProjectInstance.InvokeProjectEvent(new NotifyProjectEventEventArgs(ItemInstance, NotifyProjectAction.ConfigCreated));
 
 				// The finished event fires even when the build has errors.
 				return !HasErrors;
@@ -506,7 +508,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 				?? string.Empty;
 
 			string strChangeVer =
-				_config.ExtraBlockProps.GetProperty<string>(ExtraBlockProps.PropertyIDs.FormattedDateTime, null)
+				_config.ExtraBlockProps.GetProperty<string>(ExtraBlockProps.PropertyIDs.ProjectChange, null)
 									?? string.Empty; 
 
 			string formattedDate = FormatDate(strChangeVer) ?? string.Empty;
@@ -552,7 +554,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 			}
 
 			AddOption(FeatureOptions.OperatorsMessage);
-			AddOption(FeatureOptions.Reports);
+			AddOption(FeatureOptions.PLC_OPTION_REPORTS);
 			AddOption(FeatureOptions.OpcUA);
 			AddOption(FeatureOptions.OpcUAAnonymous);
 
@@ -634,8 +636,8 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 			var project = _itemInstance.ProjectInstance;
 			extraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.ProjectName, project.Name);
 			extraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.ProjectId, project.ProjectId);
-			extraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.InstanceName, _itemInstance.DisplayName);
-			extraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.ScCompileVersion, ApplicationHlp.AssemblyVersion);
+			extraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.ControllerName, _itemInstance.DisplayName);
+			extraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.IDEVersion, ApplicationHlp.AssemblyVersion);
 			var prjInfo = project.StoreProjectService.GetOrCreateProjectInfo();
 			if (prjInfo.ProjectVersion != null)
 			{
@@ -645,17 +647,17 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 			{
 				// Round-trip "o" format in invariant culture, so CreateProjInfo can parse it
 				// regardless of the machine's locale.
-				extraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.FormattedDateTime, prjInfo.ProjectChange.Value.ToString("o", CultureInfo.InvariantCulture));
+				extraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.ProjectChange, prjInfo.ProjectChange.Value.ToString("o", CultureInfo.InvariantCulture));
 			}
 			var rtCommandLine = _itemInstance.GetPropertyValue<string>(SelbeLiaProperties.RTCommandLine);
 			if (!string.IsNullOrEmpty(rtCommandLine))
 			{
-				extraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.RuntimeCommandLine, rtCommandLine);
+				extraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.RTCommandLine, rtCommandLine);
 			}
 			var portNames = _itemInstance.GetPropertyValue<string>(SelbeLiaProperties.SerialPortNameTemplate);
 			if (!string.IsNullOrEmpty(portNames))
 			{
-				extraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.Prop_SerialPortNames, portNames);
+				extraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.SerialPortNameTemplate, portNames);
 			}
 			var wdtTimeout = _itemInstance.GetPropertyValue<TimeSpan>(SelbeLiaProperties.WDTTimeout);
 			// Milliseconds as int, e.g. 1.5 s gives 1500.
@@ -780,7 +782,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 					RelativeHeight = false,
 					RelativeWitdh = false,
 					FullScreenMode = false,
-					ProportionType = ProportionTypes.STRETCH,
+					ProportionType = ProportionTypes.No,
 					DisableScale = false,
 					PageAdaptation = true,
 					DialogFontName = "Arial",
@@ -829,11 +831,11 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 				{
 					allViews.Add(mainScreen);
 					// Просматриваем связь Reference с прямой целью
-					defaultScreen = mainScreen.FollowLink(CommonLinks.Reference, LinkDirection.Direct).FirstOrDefault();
+					defaultScreen = mainScreen.FollowLink(CommonLinks.Reference, LinkDirection.Forward).FirstOrDefault();
 					if (defaultScreen == null)
 					{
 						// А если цель не найдена, то просматриваем обратную связь Reference - вдруг кто-то делает на это мнемосхему ссылку, тогда используем ее.
-						defaultScreen = mainScreen.FollowLink(CommonLinks.Reference, LinkDirection.Inverse).FirstOrDefault();
+						defaultScreen = mainScreen.FollowLink(CommonLinks.Reference, LinkDirection.Backward).FirstOrDefault();
 					}
 					else
 					{
@@ -982,7 +984,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 			};
 			lock (BaseParser.ParserSyncObject)
 			{
-				string code = GetSTCode(screen, ExecutePlaces.Screen, out var internalForm, screenTask, ref resolved, true);
+				string code = GetSTCode(screen, ExecutePlaces.ScreenTask, out var internalForm, screenTask, ref resolved, true);
 				// No screen code means no screen task.
 				if (code == null)
 				{
@@ -1010,7 +1012,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 						param.ID = trans.GetUID(writeStruct.Item, null, "outer", writeStruct.FieldNameWithoutDot);
 						param.Connections = new ParameterConnection[]{new ParameterConnection
 						{
-							Direction = ConnectionDirection.ReadFromOuter,
+							Direction = ConnectionDirection.Backward,
 							Target = trans.GetUID(readStruct.Item, null, "outer", readStruct.FieldNameWithoutDot)
 						}};
 
@@ -1028,7 +1030,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 						param.ID = trans.GetUID(readInfo.Item, null, "outer", readInfo.FieldNameWithoutDot);
 						param.Connections = new ParameterConnection[]{new ParameterConnection
 						{
-							Direction = ConnectionDirection.WriteToOuter,
+							Direction = ConnectionDirection.Forward,
 							Target = trans.GetUID(writeStruct.Item, null, "outer", writeStruct.FieldNameWithoutDot)
 						}};
 
@@ -1082,7 +1084,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 			{
 				foreach (var elementItem in viewService.ElementsNode.GetChildElements(ViewTypes.ViewUsage, false, 1))
 				{
-					var viewCandidate = elementItem.FollowLink(CommonLinks.Reference, LinkDirection.Direct).FirstOrDefault(
+					var viewCandidate = elementItem.FollowLink(CommonLinks.Reference, LinkDirection.Forward).FirstOrDefault(
 						t => t.ItemType.Is(ViewTypes.ViewDeclarationUsage) || t.ItemType.Is(ViewTypes.ViewDeclarationInObject) || t.ItemType.Is(ViewTypes.ViewDeclarationInObjectInstance));
 
 					if (viewCandidate?.ItemType.Is(ViewTypes.ViewDeclarationInObjectInstance) == true)
@@ -1175,20 +1177,20 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 
 					if (driver.AllowOPCUA)
 					{
-						Config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.OPCUA_Enabled, true);
+						Config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.AllowOPCUA, true);
 						// Port 0 writes no port property. The password is written only together
 						// with a user name.
 						if (driver.OPCUAPort != 0)
 						{
-							Config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.OPCUA_Port, driver.OPCUAPort);
+							Config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.OPCUAPort, driver.OPCUAPort);
 						}
 
 						if (!string.IsNullOrEmpty(driver.OPCUAUsername))
 						{
-							Config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.OPCUA_UserName, driver.OPCUAUsername);
+							Config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.OPCUAUsername, driver.OPCUAUsername);
 							if (driver.OPCUAPassword != null)
 							{
-								Config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.OPCUA_Password, driver.OPCUAPassword);
+								Config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.OPCUAPassword, driver.OPCUAPassword);
 							}
 						}
 					}
@@ -1199,7 +1201,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 					}
 
 					// The byte format is written only when it differs from AB_CD.
-					if (driver.ModbusBytesFormat != SelbeLiaDL.Protocols.ModbusMaster.Modbus8BFormat.AB_CD)
+					if (driver.ModbusBytesFormat != SelbeLiaDL.Protocols.ModbusMaster.Modbus8BFormat._0_1_2_3_4_5_6_7)
 					{
 						Config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.ModbusBytesFormat, driver.ModbusBytesFormat);
 					}
@@ -1210,8 +1212,8 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 
 					if (driver.AllowIEC104)
 					{
-						Config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.IEC104_Enabled, true);
-						Config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.IEC104_Port, driver.IEC104Port);
+						Config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.AllowIEC104, true);
+						Config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.IEC104Port, driver.IEC104Port);
 						Config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.IEC104_ASDU, driver.IEC104_ASDU);
 						Config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.IEC104_SendPeriodical, (int)driver.IEC104_SendPeriodical.TotalMilliseconds);
 					}
@@ -1365,7 +1367,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 				{
 					var pinDirection = attrItem.GetPropertyValue<RWAccessTypes>(SchemeProperties.RWAccessType);
 					// Read access maps to an input pin; any other access maps to an output pin.
-					AddModuleChannelConfig(resourceTask.ItemConfig, attrItem, null, pinDirection == RWAccessTypes.Read ? PinType.In : PinType.Out, channelId);
+					AddModuleChannelConfig(resourceTask.ItemConfig, attrItem, null, pinDirection == RWAccessTypes.Read ? PinType.Pin : PinType.Pout, channelId);
 					channelId++;
 				}
 			}
@@ -1438,7 +1440,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 				var instClassName = moduleItem.GetPropertyValue<string>(CommonProperties.InstanceTypeName);
 				Type type = (!string.IsNullOrEmpty(instClassName) ?
 					Type.GetType(instClassName)
-					: task.TaskType == TaskConfig.TaskTypes.Fixed ?
+					: task.TaskType == TaskConfig.TaskTypes.EmbeddedModules ?
 						typeof(Modules.FixedInstanceAdapter)
 						: typeof(Modules.UserModuleInstanceAdapter));
 
@@ -1518,7 +1520,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 
 					// Category is -1 when StoreInConfig is off.
 					PropertyInstance setting = new PropertyInstance(settingId, (PropertyCategory)(storeInConfig ? category : -1), attrItem.DisplayName,
-					propType, PropertyScope.Script, false)
+					propType, PropertyScope.Module, false)
 					{
 						Value = attrItem.GetService<ValueTypeService>().Value
 					};
@@ -1565,7 +1567,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 			if (attrItem == null)
 			{
 				throw new ArgumentException(string.Format("Не найден параметр {0} в {1} ",
-					pinType == PinType.In ? "Выход" : "Вход",
+					pinType == PinType.Pin ? "Выход" : "Вход",
 					channel != null ? channel.FullName : "Task:" + item.Task.Number));
 			}
 
@@ -1598,7 +1600,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 			int pinNumber;
 			int taskPinIndex;
 
-			if (pinType == PinType.In)
+			if (pinType == PinType.Pin)
 			{
 				//Определяем есть ли источник
 				var extSource = SelbeLia.Scheme.Services.BaseCachedFormService.GetSystemAttrSource(attrItem, null);
@@ -1650,7 +1652,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 			{
 				//атрибут задачи
 				var internalPinID = new PinIDInItem(attrId, 0,
-					SelbeLiaLib.PinTypes.Attribute, ItemPinType.KnownPin);
+					SelbeLiaLib.PinTypes.Value, ItemPinType.Value);
 				var globalPin = item.Task.Config.AddGlobalPin(internalPinID, valueType, true, null, ControllerArchiveType.None, useArchiveTrendCache);
 				globalPin.Name = attrItem.FullName;
 				globalPin.InitialValue = valSvc.Value;
@@ -1692,7 +1694,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 				// target 0..100 pass 0,100,4,20 for an input and 4,20,0,100 for an output.
 				if ((taskController != null) && (sourceMin != sourceMax) && (targetMin != targetMax))
 				{
-					if (pinType == PinType.In)
+					if (pinType == PinType.Pin)
 					{
 						taskController.AddScaleParams(taskPinIndex, targetMin, targetMax, sourceMin, sourceMax);
 					}
@@ -1716,7 +1718,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 			int errorCountBefore = Errors.Count;
 			var pouTaskConfig = AddPouTask(hostItem);
 
-			var code = GetSTCode(hostItem, ExecutePlaces.Cycle, out var internalForm, pouTaskConfig, ref resolved, false);
+			var code = GetSTCode(hostItem, ExecutePlaces.ControllerTask, out var internalForm, pouTaskConfig, ref resolved, false);
 			pouTaskConfig.ConfigCreator = new POUConfigCreator(this, taskConfig, pouTaskConfig, code);
 
 			taskConfig.FBTaskIndex = (short)(pouTaskConfig.TaskIndex);
@@ -1752,7 +1754,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 				var task = new TaskFB(Config);
 				var pouTaskConfig = AddPouTask(taskItem, taskIndex);
 
-				var code = GetSTCode(taskItem, ExecutePlaces.Cycle, out var internalForm, pouTaskConfig, ref resolved);
+				var code = GetSTCode(taskItem, ExecutePlaces.ControllerTask, out var internalForm, pouTaskConfig, ref resolved);
 
 				task.Priority = taskItem.GetPropertyValue<int>(SchemeProperties.TaskPriority);
 				task.Period = taskItem.GetPropertyValue<int>(SchemeProperties.TaskPeriod);
@@ -2093,7 +2095,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 		{
 			// Children are keyed by their direct parent attribute; top-level attributes are keyed
 			// by themselves.
-			foreach (var readInfo in AdapterUtils.GetReferencesFromOtherTask(attr, _config, LinkDirection.Inverse))
+			foreach (var readInfo in AdapterUtils.GetReferencesFromOtherTask(attr, _config, LinkDirection.Backward))
 			{
 				pouTaskConfig.AddReferencedItem(
 						parent ?? attr,
@@ -2102,7 +2104,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 								readInfo));
 			}
 
-			foreach (var readInfo in AdapterUtils.GetReferencesFromOtherTask(attr, _config, LinkDirection.Direct))
+			foreach (var readInfo in AdapterUtils.GetReferencesFromOtherTask(attr, _config, LinkDirection.Forward))
 			{
 				pouTaskConfig.AddReferencedItem(
 						parent ?? attr,
@@ -2298,7 +2300,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 			programCodeText.Append(archiveService.TranslateArchiveCalls(addedDeclarations, parameters, taskPlace, false, Errors, true));
 			if (addedDeclarations.Count > 0)
 			{
-				string declaration = addedDeclarations.GetDeclarationsText();
+				string declaration = addedDeclarations.GetDeclarationsText(null);
 				// Inserted last at position 0, so local declarations end up above the attribute
 				// reads and any additionalCode.
 				programCodeText.Insert(0, declaration);
@@ -2372,7 +2374,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 		///</summary>
 		private void AddScreenReferences(ItemInstance program, POUTaskConfig pouTaskConfig, ExecutePlaces taskPlace)
 		{
-			if (taskPlace != ExecutePlaces.Screen)
+			if (taskPlace != ExecutePlaces.ScreenTask)
 			{
 				return;
 			}

@@ -11,13 +11,10 @@ using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Project.ProjectCache;
 using AlvaVio.Library;
 using AlvaVio.Library.Extensions;
-using AlvaVio.Library.Serialization;
 using AlvaVio.Framework.SelbeLia.Common;
 using SelbeLia.Hlp;
 using SelbeLia.Scheme;
 using SelbeLia.Scheme.Common;
-using SelbeLia.Scheme.Constants;
-using SelbeLia.Scheme.Evaluate;
 using SelbeLia.Scheme.Helper;
 using AlvaVio.Framework.SelbeLia;
 using SelbeLia.Scheme.Services;
@@ -306,7 +303,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
         /// </summary>
         bool HasExternalReferencesForInput(ItemInstance varItem, ItemInstance source)
         {
-            if (AdapterUtils.GetReferencesFromOtherTask(varItem, _pouTaskConfig.Config, LinkDirection.Output).Any())
+            if (AdapterUtils.GetReferencesFromOtherTask(varItem, _pouTaskConfig.Config, LinkDirection.Forward).Any())
                 return true;
             if (source == null || AdapterUtils.CheckSameTask(_pouTaskConfig.Config, source, varItem))
             {
@@ -321,8 +318,8 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
         /// </summary>
         bool HasExternalReferencesForOutput(ItemInstance varItem)
         {
-            return AdapterUtils.GetReferencesFromOtherTask(varItem, _pouTaskConfig.Config, LinkDirection.Output).Any() ||
-                   AdapterUtils.GetReferencesFromOtherTask(varItem, _pouTaskConfig.Config, LinkDirection.Input).Any() ||
+            return AdapterUtils.GetReferencesFromOtherTask(varItem, _pouTaskConfig.Config, LinkDirection.Forward).Any() ||
+                   AdapterUtils.GetReferencesFromOtherTask(varItem, _pouTaskConfig.Config, LinkDirection.Backward).Any() ||
                 AdapterUtils.GetWindowReferencesFromOtherController(varItem, _pouTaskConfig.Config).Any();
         }
 
@@ -360,7 +357,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
                         if (attr != null)
                         {
                             var source =
-                                AdapterUtils.FollowDataLinks(_pouTaskConfig.Config, attr, LinkDirection.Input,  AdapterUtils.FollowDataLinksChecks.CheckAll).FirstOrDefault();
+                                AdapterUtils.FollowDataLinks(_pouTaskConfig.Config, attr, LinkDirection.Backward,  AdapterUtils.FollowDataLinksChecks.CheckAll).FirstOrDefault();
 
                             if (source != null)
                             {
@@ -384,7 +381,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
                         if (attr != null)
                         {
                             var output =
-                                AdapterUtils.FollowDataLinks(_pouTaskConfig.Config, attr, LinkDirection.Output, AdapterUtils.FollowDataLinksChecks.CheckAll).FirstOrDefault();
+                                AdapterUtils.FollowDataLinks(_pouTaskConfig.Config, attr, LinkDirection.Forward, AdapterUtils.FollowDataLinksChecks.CheckAll).FirstOrDefault();
 
                             if (output != null)
                             {
@@ -405,7 +402,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
                         if (attr != null)
                         {
                             var source =
-                                AdapterUtils.FollowDataLinks(_pouTaskConfig.Config, attr, LinkDirection.Input, AdapterUtils.FollowDataLinksChecks.CheckAll).FirstOrDefault();
+                                AdapterUtils.FollowDataLinks(_pouTaskConfig.Config, attr, LinkDirection.Backward, AdapterUtils.FollowDataLinksChecks.CheckAll).FirstOrDefault();
 
                             if (source != null)
                             {
@@ -431,7 +428,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
             }          
             
             
-            var luaCodeBuilder = new StringBuilder(internalForm.Translate(_codeGenerator));
+            var luaCodeBuilder = new StringBuilder(internalForm.Translate(_codeGenerator).ToString());
             // The main program instance is bound to the Var<name> global before any Get/Set
             // functions that reference it are defined.
             luaCodeBuilder.AppendLine(MainProgramVar + "=" + MainProgram.Var.VarTranslator.Translate());
@@ -519,7 +516,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
                             var pin = FBConfig.Pins[info.Index];
                             var infoReaction = new VarInfo { Var = structVar.Value, Item = attr };
                             Inputs.Add(infoReaction);
-                            infoReaction.Index = FBConfig.AddFBPin(pin.IdTask, pin.IdMS, pin.Type);
+                            infoReaction.Index = FBConfig.AddFBPin(pin.IdTask, pin.IdMS, pin.Type, default(PinIDInItem), -1);
                             luaCodeBuilder.AppendLine(CreateSetInput(infoReaction.Index, structVar.Value, null, null,
                                 structVar.Quality, structVar.SourceTime));
                         }
@@ -537,7 +534,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
                         var pin = FBConfig.Pins[info.Index];
                         var infoReaction = new VarInfo { Var = var, Item = attr };
                         Inputs.Add(infoReaction);
-                        infoReaction.Index = FBConfig.AddFBPin(pin.IdTask, pin.IdMS, pin.Type);
+                        infoReaction.Index = FBConfig.AddFBPin(pin.IdTask, pin.IdMS, pin.Type, default(PinIDInItem), -1);
                         luaCodeBuilder.AppendLine(CreateSetInput(infoReaction.Index, new AnyVarOfFunctionBlock(MainProgram.Var, var.Name), null,null, null, null));
                     }
 
@@ -863,7 +860,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
             if (!output && source != null && AdapterUtils.CheckSameController(source, _pouTaskConfig.TaskItem))
             {
                 // если вход другого ПТК,то ID пина - это ID другого параметра
-                var pinSrc = new PinIDInItem((int)source.Id, 0, PinTypes.Output, ItemPinType.IODefault);
+                var pinSrc = new PinIDInItem((int)source.Id, 0, PinTypes.PT_POUT, ItemPinType.Direct);
                 if (source.ItemType.Is(SchemeTypes.Var))
                 {
                     // A source variable under an object or tag gets a global pin once; later uses
@@ -874,29 +871,29 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
                         if (tr == null)
                         {
                             var valueService = source.GetService<ValueTypeService>();
-                            var  trService = FBConfig.Task.Config.AddGlobalPin(pinSrc, valueService.NetValueType, bidirectional: true);
+                            var  trService = FBConfig.Task.Config.AddGlobalPin(pinSrc, valueService.NetValueType, externalReference: true);
                             trService.Name = source.FullName;
                             trService.InitialValue = valueService.Value;
                         }
                     }
                 }
 
-                pinDest = new PinIDInItem((int)itemId, 0, PinTypes.Input, ItemPinType.IODefault);
+                pinDest = new PinIDInItem((int)itemId, 0, PinTypes.PT_PIN, ItemPinType.Direct);
                 // -1 is passed as the task pin index because the value comes from the source pin,
                 // not from this task's pin.
-                varInfo.Index = FBConfig.AddFBPin(-1, pinDest, type, pinSrc );
+                varInfo.Index = FBConfig.AddFBPin(-1, pinDest, type, pinSrc, -1);
             }
             else
             {
-                pinDest = new PinIDInItem((int)itemId, 0, output ? PinTypes.Output : PinTypes.Input);
+                pinDest = new PinIDInItem((int)itemId, 0, output ? PinTypes.PT_POUT : PinTypes.PT_PIN, ItemPinType.Direct);
                 // Otherwise a new bidirectional global pin is made; an item id of 0 is used when
                 // no item is resolved.
-                var globalPinDef = FBConfig.Task.Config.AddGlobalPin(pinDest, type, bidirectional: true);
+                var globalPinDef = FBConfig.Task.Config.AddGlobalPin(pinDest, type, externalReference: true);
                 if (item != null)
                     globalPinDef.Name = item.FullName;
                 globalPinDef.InitialValue = initialValue;
-                var index = FBConfig.Task.AddTaskPin(globalPinDef, pinDest);
-                varInfo.Index = FBConfig.AddFBPin(index, pinDest, type);
+                var index = FBConfig.Task.AddTaskPin(globalPinDef, pinDest, output);
+                varInfo.Index = FBConfig.AddFBPin(index, pinDest, type, default(PinIDInItem), -1);
             }
         }
 

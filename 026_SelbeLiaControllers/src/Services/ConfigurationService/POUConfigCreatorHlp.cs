@@ -1,11 +1,9 @@
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Library.Serialization;
 using SelbeLia.Controllers.Adapters;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Services;
 using SelbeLia.Scheme.Services.CompileService;
 using SelbeLia.Scheme.Types;
-using SelbeLia.Scheme.UI.CaseLib.InOut;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,31 +12,16 @@ using TranslatorST.DataTypes;
 using TranslatorST.DataTypes.TypePrinters;
 using TranslatorST.FunctionBlocks;
 using TranslatorST.Statement;
-using TranslatorST.Parser_P;
-using TranslatorST.ST_Executor;
 using TranslatorST.Var;
-using SelbeLia.Scheme.BooleanType;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.SelbeLia;
-using AlvaVio.Framework.SelbeLia.Attributes;
-using AlvaVio.Framework.Core.ProjectProperties;
-using AlvaVio.Framework.Core.DataModel.Mappers;
-using AlvaVio.Library.Core;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.SelbeLia.Common;
 using AlvaVio.Library.Extensions;
-using AlvaVio.Library.ResourceLibrary;
-using AlvaVio.Library.Serialization.Exceptions;
-using AlvaVio.Library.Serialization.Schemas;
-using AlvaVio.Library.Serialization.Utils;
-using AlvaVio.Library.Serialization.Xml;
 using System.Threading.Tasks;
 using AlvaVio.Framework.Core.DataModel;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.SelbeLia.Properties;
-using AlvaVio.Library.Core.Threading.EventBased;
-using AlvaVio.Framework.DB;
-using AlvaVio.Library.Serialization.Json;
 
 namespace SelbeLia.Controllers.Services.ConfigurationService
 {
@@ -157,10 +140,10 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 
             // Passing no task makes the place rules apply; getAll takes programs of every execute
             // type.
-            var mainObjPrograms = GetObjectPrograms(controller, null, ExecutePlaces.Screen, true, false);
+            var mainObjPrograms = GetObjectPrograms(controller, null, ExecutePlaces.ScreenTask, true, false);
                 allProgramList.AddRange(mainObjPrograms);
 
-            var ctrlObjectInstances = GetAllControllerObjects(controller, ExecutePlaces.Screen);
+            var ctrlObjectInstances = GetAllControllerObjects(controller, ExecutePlaces.ScreenTask);
             // Assigned objects are listed themselves before the programs of all objects are
             // appended.
             allProgramList.AddRange(ctrlObjectInstances.Where(o => o.Item2).Select(t => t.Item1));// Добавляем объекты которые назначены сдействующей задаче
@@ -168,7 +151,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
             foreach (var obj in ctrlObjectInstances)
             {
                 var objInst = obj.Item1;
-                var objPrograms = GetObjectPrograms(objInst, null, ExecutePlaces.Screen, true, obj.Item2);
+                var objPrograms = GetObjectPrograms(objInst, null, ExecutePlaces.ScreenTask, true, obj.Item2);
                     allProgramList.AddRange(objPrograms);
             }
 
@@ -207,7 +190,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
             if (parent.IsValid)
             {
                 var isAlarm = parent.ItemType.Is(SchemeTypes.AlarmUsage);
-                var parameters = parent.GetParametersNode();
+                var parameters = parent.FindChildByRefName("Parameters");
                 retVal = ItemInstance.FindChildByAbsolutePath(parameters, ref varName, CompilePOUHlp.AdaptST, isAlarm);
                 if (retVal == null)
                 {
@@ -358,7 +341,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
             // a controller set explicitly; an explicit controller or another execute place stops
             // it, so such objects fall through to the controller's main task below.
             if (directAssignedTask == null //Задача не назначена явно
-                && execPlace == ExecutePlaces.Execute   //Выполнение объекта -- В задаче контроллера
+                && execPlace == ExecutePlaces.ObjectTask   //Выполнение объекта -- В задаче контроллера
                 && directAssignedController == null //Объект не имеет явно назначенного контроллера
                 && parentObj != null // И есть родительский объект
             )
@@ -381,7 +364,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
             // The last resort is the controller's main task for this execute place, so Task is
             // null only when no controller was resolved at all.
             if (actualController != null && directAssignedTask == null)
-                directAssignedTask = actualController.GetMainControllerTask(execPlace); // Просто ставим в задачу контроллера
+                directAssignedTask = AdapterUtils.GetMainControllerTask(actualController, execPlace); // Просто ставим в задачу контроллера
 
             return new ObjectExecutionInfo()
             {
@@ -440,7 +423,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
             if (taskInstance != objExecutionInfo.Task)
                 return false;
             var objExecPlace = objExecutionInfo.ExecutePlace;
-            return objExecPlace == taskExecPlace || objExecPlace == ExecutePlaces.Execute;
+            return objExecPlace == taskExecPlace || objExecPlace == ExecutePlaces.ObjectTask;
         }
 
         private static bool IsObjectAssignedToExecutePlace(ExecutePlaces taskExecPlace, ObjectExecutionInfo objExecutionInfo, bool parentAssignedTask)
@@ -449,7 +432,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
             if (refTask != null && taskExecPlace == ExecutePlaces.Init)
                 return true;
             var objExecPlace = objExecutionInfo.ExecutePlace;
-            return refTask == null && (parentAssignedTask && objExecPlace == ExecutePlaces.Execute || objExecPlace == taskExecPlace);
+            return refTask == null && (parentAssignedTask && objExecPlace == ExecutePlaces.ObjectTask || objExecPlace == taskExecPlace);
         }
 
         public static List<ItemInstance> GetObjectPrograms(ItemInstance obj, ItemInstance taskInstance, ExecutePlaces taskExecPlace, bool getAll, bool isObjectTask)
@@ -519,8 +502,8 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 
             var prgExecutePlace = fb.GetPropertyValue<ExecutePlaces>(SchemeProperties.ExecutePlaceProperty);
 
-            if (prgExecutePlace == ExecutePlaces.Screen)
-                return taskExecPlace == ExecutePlaces.Screen;
+            if (prgExecutePlace == ExecutePlaces.ScreenTask)
+                return taskExecPlace == ExecutePlaces.ScreenTask;
 
             var isMainTask = taskInstance.RefName == "MainTask";
 
@@ -544,7 +527,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
             var prgExecutePlace = fb.GetPropertyValue<ExecutePlaces>(SchemeProperties.ExecutePlaceProperty);
 
             return programTask == null
-                && ((isObjectTask && prgExecutePlace == ExecutePlaces.Execute) || prgExecutePlace == taskExecPlace);
+                && ((isObjectTask && prgExecutePlace == ExecutePlaces.ObjectTask) || prgExecutePlace == taskExecPlace);
         }
 
         /// <summary>
@@ -554,7 +537,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
         {
             var fbExecuteType = fb.GetPropertyValue<FBExecuteTypes>(SchemeProperties.FBExecuteTypeProperty);
 
-            return fbExecuteType == FBExecuteTypes.Cycle || getAll;
+            return fbExecuteType == FBExecuteTypes.Periodic || getAll;
         }
 
         /// <summary>

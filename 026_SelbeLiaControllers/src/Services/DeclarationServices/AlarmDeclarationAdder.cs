@@ -1,13 +1,9 @@
-using System.iec61131;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using SelbeLia.Common;
 using SelbeLia.Scheme.Services.CompileService.InitValueService;
 using SelbeLia.Scheme.Services.NameService;
-using SelbeLia.Scheme.Services.ProjectStructure.DataModel;
 using AlvaVio.Framework.Core.DataModel.Types;
 using SelbeLia.View.Common;
-using SelbeLia.View.Model.Services.ProjectStructure.Common;
-using SelbeLia.View.Services.ExtVisAPIInt;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
 using AlvaVio.Framework.DbStore.Services.Item.Library;
 
@@ -21,7 +17,7 @@ namespace SelbeLia.Controllers.Services.DeclarationServices
     {
         public AlarmDeclarationAdder()
         {
-            _typeNameService = new TypeNameService();
+            _typeNameService = new FullNameService();
             _initValueService = new AlarmInitValueService();
         }
     }

@@ -17,6 +17,8 @@ using SelbeLia.View.Model.DataModel;
 
 namespace SelbeLia.Controllers.Services.DeclarationServices
 {
+    using Resources = global::Controllers.Properties.Resources;
+
     /// <summary>
     /// Base for adders that emit one declaration per instance; subclasses differ only in which
     /// type-name and initial-value services they install in their constructors.
@@ -58,7 +60,7 @@ namespace SelbeLia.Controllers.Services.DeclarationServices
             // with the same name are skipped silently.
             if (!addedDeclarations.Contains(instanceName))
             {
-                addedDeclarations.Add(new Decl(instanceName, typeName, initValue, LocalAccessTypes.Undefined, modifierType));
+                addedDeclarations.Add(new Decl(instanceName, typeName, initValue, LocalAccessTypes.Local, modifierType));
             }
         }
 

@@ -7,7 +7,6 @@ namespace SelbeLia.Controllers.RT.Services.ControllerManager
     using System.Collections.Generic;
 
     using AlvaVio.Library;
-    using AlvaVio.Framework.Resources;
     using AlvaVio.Framework.Core.Services;
     using AlvaVio.Framework.Core.Services.System;
     using AlvaVio.Framework.Core.DataModel.Messages;

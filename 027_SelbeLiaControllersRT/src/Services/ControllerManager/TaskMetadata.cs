@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using AlvaVio.Library;
 using AlvaVio.Library.Interop.WinAPI;
+using FILETIME = AlvaVio.Library.Interop.WinAPI.FILETIME;
 using SelbeLia.Controllers.RT.Drivers;
 using SelbeLia.Controllers.Services.ConfigurationService;
 using NLua;

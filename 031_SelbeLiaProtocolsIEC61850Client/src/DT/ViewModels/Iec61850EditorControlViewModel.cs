@@ -6,7 +6,6 @@ using System.Windows.Input;
 using AlvaVio.Library;
 using AlvaVio.Library.CustomControls;
 using SelbeLia.Controllers.Adapters.Protocols.OPC.OPCDA.Client.DT.Settings;
-using SelbeLia.Controllers.PluginWrapper;
 
 namespace SelbeLia.Protocols.IEC61850.Client.DT.ViewModels
 {

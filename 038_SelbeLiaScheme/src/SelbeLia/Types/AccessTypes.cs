@@ -12,5 +12,9 @@ namespace SelbeLia.Types
         Output = 1,
         InOut  = 2,
         Constant = 3,
+        /// <summary>
+        /// Чтение и запись канала протокола (каналы IEC 61850).
+        /// </summary>
+        MasterDALD_ReadWrite = 4,
     }
 }

@@ -26,5 +26,8 @@ namespace SelbeLia.Types
 
         [MyDisplayName("Наследуется")]
         NONE ,
+
+        [MyDisplayName("Вход")]
+        In,
     }
 }

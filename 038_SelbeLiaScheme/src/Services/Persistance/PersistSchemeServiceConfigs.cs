@@ -207,6 +207,9 @@ namespace AlvaVio.Framework.UI.Services.Visual.Document.Persistance
         [XmlAttribute]
         public string ScaleSettingsLocalPath;
 
+        [XmlAttribute]
+        public string ArchiveTemplateSettingsLocalPath;
+
         public override void RestoreObject(object obj, object context)
         {
             base.RestoreObject(obj, context);
@@ -215,6 +218,8 @@ namespace AlvaVio.Framework.UI.Services.Visual.Document.Persistance
                 config.ScaleTypeItemPath = ItemXPath.Parse(ScaleTypeItemPath);
             if (!string.IsNullOrEmpty(ScaleSettingsLocalPath))
                 config.ScaleSettingsLocalPath = ItemXPath.Parse(ScaleSettingsLocalPath);
+            if (!string.IsNullOrEmpty(ArchiveTemplateSettingsLocalPath))
+                config.ArchiveTemplateSettingsLocalPath = ItemXPath.Parse(ArchiveTemplateSettingsLocalPath);
         }
     }
 }

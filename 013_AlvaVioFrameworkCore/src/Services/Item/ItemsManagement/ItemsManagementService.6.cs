@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
@@ -650,6 +651,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
 			if (_orderedChilds != null)
 			{
                 _orderedChilds.Sort(item => item.SiblingIndex);
+                _orderedChilds.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 
 				// After sorting, the indexes must be exactly 0..Count-1; any gap or duplicate
 				// throws.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using AlvaVio.Framework.Core.Common;
@@ -428,8 +429,12 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
             }
             // The ordered cache is updated even for recorded actions and while notifications are
             // locked, so it never keeps a removed child.
-            if(_orderedChilds != null)
-                _orderedChilds.Remove(child);
+            int orderedIndex = _orderedChilds != null ? _orderedChilds.IndexOf(child) : -1;
+            if (orderedIndex >= 0)
+            {
+                _orderedChilds.RemoveAt(orderedIndex);
+                _orderedChilds.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, child, orderedIndex));
+            }
             if (_ungroupedChilds != null)
             {
                 _ungroupedChilds.Remove(child);
@@ -485,11 +490,15 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                     if (_orderedChilds[i].SiblingIndex > child.SiblingIndex)
                     {
                         _orderedChilds.Insert(i, child);
+                        _orderedChilds.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, child, i));
                         isFound = true;
                     }
                 }
                 if(!isFound)
+                {
                     _orderedChilds.Add(child);
+                    _orderedChilds.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, child, _orderedChilds.Count - 1));
+                }
 
                 if (_ungroupedChilds != null && ! child.ItemType.Is(CommonItems.GroupItem))
                 {

@@ -23,7 +23,7 @@ namespace AlvaVio.Framework.Core.ViewModel.TreeViewModel
         {
             // Only a deletion of this node's own item under the ownership link drops the cache
             // entry. All other link changes are ignored.
-            if (e.LinkType == CommonLinks.Own && e.Item == _instance && e.Action == NotifyItemLinkChangedAction.Deleted)
+            if (e.LinkType == CommonLinks.Own && e.Item == _instance && e.Action == NotifyItemLinkChangedAction.RemovedLink)
             {
                 // дочерний container удалили из project container
                 _presenter.RemoveFromCache(e.Item);

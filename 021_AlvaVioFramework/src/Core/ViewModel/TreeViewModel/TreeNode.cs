@@ -89,7 +89,7 @@ namespace AlvaVio.Framework.Core.ViewModel.TreeViewModel
 
                 IEnumerable<ItemInstance> links;
                 links = _instance.FollowLink
-                    (_presenter.HierarchyLink, LinkDirection.External);
+                    (_presenter.HierarchyLink, LinkDirection.Forward);
 
                 foreach (var child in links)
                 {
@@ -157,7 +157,7 @@ namespace AlvaVio.Framework.Core.ViewModel.TreeViewModel
                 // All children are requested in one batch before any node is built. Loading is
                 // raised around the wait.
                 await ProjectInstance.AsyncWaitRequestItems(_instance.OrderedChilds.ToArray(),
-                    ItemReaderRequestFollowLinks.FirstChildsWithReferences);
+                    ItemReaderRequestFollowLinks.AllChildsWithReferences);
                 Loading = false;
                 InvokePropertyChanged("Loading");
 
@@ -180,7 +180,7 @@ namespace AlvaVio.Framework.Core.ViewModel.TreeViewModel
             else
             {
                 IEnumerable<ItemInstance> links;
-                links = _instance.FollowLink(_presenter.HierarchyLink, LinkDirection.External);
+                links = _instance.FollowLink(_presenter.HierarchyLink, LinkDirection.Forward);
                 foreach (ItemInstance child in links)
                 {
                     if (isUserPage && !ignorePermission && !child.GetPropertyValue<bool>(CommonProperties.ShowAlways))
@@ -304,21 +304,21 @@ namespace AlvaVio.Framework.Core.ViewModel.TreeViewModel
                 // of a node that is not loaded yet needs refreshing.
                 if (!_childsLoaded)
                 {
-                    if (e.Action == NotifyItemLinkChangedAction.Added ||
-                        e.Action == NotifyItemLinkChangedAction.Cleared)
+                    if (e.Action == NotifyItemLinkChangedAction.AddLink ||
+                        e.Action == NotifyItemLinkChangedAction.RemovedLink)
                         NotifyHasLinks();
                 }
             }
             else
             {
-                if (e.LinkType == _presenter.HierarchyLink && e.Direction == LinkDirection.External
-                    && e.Action == NotifyItemLinkChangedAction.Added)
+                if (e.LinkType == _presenter.HierarchyLink && e.Direction == LinkDirection.Forward
+                    && e.Action == NotifyItemLinkChangedAction.AddLink)
                 {
 
                     // The new node goes before the first later sibling (by SiblingIndex) that
                     // already has a node, else at the end. With siblings A, B, C and B new, it
                     // goes before C.
-                    var item = _instance.FollowLink(_presenter.HierarchyLink, LinkDirection.External).OrderBy(c => c.SiblingIndex);
+                    var item = _instance.FollowLink(_presenter.HierarchyLink, LinkDirection.Forward).OrderBy(c => c.SiblingIndex);
                     bool isBefore = false;
                     foreach (ItemInstance child in item)
                     {
@@ -339,8 +339,8 @@ namespace AlvaVio.Framework.Core.ViewModel.TreeViewModel
                     Childs.Add(newNd);
                     NotifyHasLinks();
                 }
-                else if (e.LinkType == _presenter.HierarchyLink && e.Direction == LinkDirection.External
-                    && e.Action == NotifyItemLinkChangedAction.Deleted)
+                else if (e.LinkType == _presenter.HierarchyLink && e.Direction == LinkDirection.Forward
+                    && e.Action == NotifyItemLinkChangedAction.RemovedLink)
                 {
                     foreach (ITreeNode node in Childs)
                     {
@@ -354,7 +354,7 @@ namespace AlvaVio.Framework.Core.ViewModel.TreeViewModel
                     }
                 }
                 // Delete all links
-                else if (e.LinkType == _presenter.HierarchyLink && e.Direction == LinkDirection.External && e.Action == NotifyItemLinkChangedAction.Cleared)
+                else if (e.LinkType == _presenter.HierarchyLink && e.Direction == LinkDirection.Forward && e.Action == NotifyItemLinkChangedAction.RemovedLink)
                 {
                     // Collapse only when no visible child is left.
                     if (!HasLinks)

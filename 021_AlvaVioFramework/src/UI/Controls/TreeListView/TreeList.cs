@@ -616,12 +616,12 @@ namespace AlvaVio.Framework.UI.Controls.TreeListView
         {
             // Only reverse ownership links matter here.
             if (e.LinkType == CommonLinks.Own
-            && e.Direction == LinkDirection.Reverse)
+            && e.Direction == LinkDirection.Backward)
             {
                 // An added child rebuilds the whole tree.
-                if (e.Action == NotifyItemLinkChangedAction.Add)
+                if (e.Action == NotifyItemLinkChangedAction.AddLink)
                     UpdateTree();
-                if (e.Action == NotifyItemLinkChangedAction.Remove)
+                if (e.Action == NotifyItemLinkChangedAction.RemovedLink)
                 {
                     // A removed child only disposes its row's node; no rebuild is scheduled.
                     TreeListViewNode row = Rows.FirstOrDefault(c => Equals(c.Tag, e.Item));

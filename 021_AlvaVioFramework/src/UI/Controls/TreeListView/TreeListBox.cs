@@ -177,11 +177,12 @@ namespace AlvaVio.Framework.UI.Controls.TreeListView
                 // Only ownership changes seen from the parent side matter. The row of the changed
                 // item's parent re-reads IsExpandable so its expander matches the new child set.
                 // Rows not currently shown are not touched.
-                if (ReferenceEquals(e.LinkType, CommonLinks.Own) && e.Direction == LinkDirection.FromParent)
+                if (ReferenceEquals(e.LinkType, CommonLinks.Own) && e.Direction == LinkDirection.Forward)
                 {
                     switch (e.Action)
                     {                        
-                        case NotifyItemLinkChangedAction.Change:
+                        case NotifyItemLinkChangedAction.AddLink:
+                        case NotifyItemLinkChangedAction.RemovedLink:
                             var node = Rows.FirstOrDefault(c => Equals(c.Tag, e.Item.Parent));
                             if (node != null)
                                 node.OnPropertyChanged("IsExpandable");

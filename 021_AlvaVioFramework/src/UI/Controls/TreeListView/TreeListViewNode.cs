@@ -75,6 +75,30 @@ namespace AlvaVio.Framework.UI.Controls.TreeListView
         }
 
         /// <summary>
+        /// Раскрывает узел
+        /// </summary>
+        public void Expand()
+        {
+            IsExpanded = true;
+        }
+
+        private bool _isSelected;
+
+        /// <summary>
+        /// Строка узла выделена
+        /// </summary>
+        public bool IsSelected
+        {
+            get { return _isSelected; }
+            set
+            {
+                if (value == _isSelected) return;
+                _isSelected = value;
+                OnPropertyChanged("IsSelected");
+            }
+        }
+
+        /// <summary>
         /// Задает состояние раскрытия без изменения строк
         /// </summary>
         public void AssignIsExpanded(bool value)

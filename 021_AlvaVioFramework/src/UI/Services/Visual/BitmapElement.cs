@@ -198,7 +198,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
             ImageSource = source;
         }
 
-        private RenderTargetBitmap GetRTB(Visual visual, Size size)
+        private RenderTargetBitmap GetRTB(System.Windows.Media.Visual visual, Size size)
         {
             // A zero size would make a zero-pixel bitmap, so nothing is rendered before layout.
             if (size.Width == 0.0 || size.Height == 0.0)

@@ -1411,7 +1411,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
             foreach (VisualInstance vi in vislist)
             {
                 var svc = vi.FindService<VisualElementEditService>(true);
-                if (svc != null && !(bool)(vi.ItemInstance.Properties["DisplayName", "IsReadonly"]))
+                if (svc != null && !vi.ItemInstance.Properties.PropertiesPresenterObject.IsReadonly("DisplayName"))
                 {
                     svc.IsEditing = !svc.IsEditing;
                 }
@@ -1445,7 +1445,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
             foreach (VisualInstance vi in vislist)
             {
                 var svc = vi.FindService<VisualElementEditService>(true);
-                if (svc == null || ((bool)(vi.ItemInstance.Properties["DisplayName", "IsReadonly"])))
+                if (svc == null || (vi.ItemInstance.Properties.PropertiesPresenterObject.IsReadonly("DisplayName")))
                 {
                     e.CanExecute = false;
                     return;

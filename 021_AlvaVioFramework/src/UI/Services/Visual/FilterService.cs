@@ -4,6 +4,7 @@ using System.Linq;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel;
 using AlvaVio.Framework.Core.DataModel.Instances;
+using AlvaVio.Framework.Core.ViewModel.TreeViewModel;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.DataModel.Filters;
 using AlvaVio.Framework.Core.Services.Store;
@@ -126,7 +127,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
                         {
                             // Throws if the new tree holds an item the old tree has no node for;
                             // the catch below then skips the filter copy too.
-                            it.Value.IsExpanded = tvpresenter2.NodeByItem[it.Key].IsExpanded;
+                            ((TreeNode)it.Value).IsExpanded = ((TreeNode)tvpresenter2.NodeByItem[it.Key]).IsExpanded;
                         }
                     }
 
@@ -178,7 +179,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
                     // from opening.
                     var it = func(arg);
 
-                    VisualInstance newVisualInstance = VisualInstance.CreateVisualInstanceByType(null, UITypes.ItemsListType.TypeName, visualInstance, null);
+                    VisualInstance newVisualInstance = VisualInstance.CreateVisualInstanceByType(null, UITypes.ItemsListType.TypeName, visualInstance, null, false, false, null);
                     // Parent is set explicitly so that service lookups from the list climb back to
                     // the source instance.
                     newVisualInstance.Parent = visualInstance;
@@ -247,7 +248,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
         /// </summary>
         private IEnumerable<ItemInstance> GetInheritors(ItemType type)
         {
-            return VisualInstance.ItemInstance.FollowLink(CommonLinks.Inherit, LinkDirection.Target).ToList();
+            return VisualInstance.ItemInstance.FollowLink(CommonLinks.Inherit, LinkDirection.Forward).ToList();
         }
 
         /// <summary>
@@ -258,8 +259,8 @@ namespace AlvaVio.Framework.UI.Services.Visual
         {
             var res = new List<ItemInstance>();
             var linktype = TypesManager.Instance.GetLinkType("SelbeLia.ReadValue");
-            res.AddRange(VisualInstance.ItemInstance.FollowLink(linktype, LinkDirection.Source));
-            res.AddRange(VisualInstance.ItemInstance.FollowLink(CommonLinks.Reference, LinkDirection.Source));
+            res.AddRange(VisualInstance.ItemInstance.FollowLink(linktype, LinkDirection.Backward));
+            res.AddRange(VisualInstance.ItemInstance.FollowLink(CommonLinks.Reference, LinkDirection.Backward));
             return res;
         }
 
@@ -270,7 +271,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
         {
             var res = new List<ItemInstance>();
             var linktype = TypesManager.Instance.GetLinkType("SelbeLia.ReadValue");
-            res.AddRange(VisualInstance.ItemInstance.FollowLink(linktype, LinkDirection.Target));
+            res.AddRange(VisualInstance.ItemInstance.FollowLink(linktype, LinkDirection.Forward));
             return res;
         }
     }

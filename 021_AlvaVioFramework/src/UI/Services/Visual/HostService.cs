@@ -102,6 +102,28 @@ namespace AlvaVio.Framework.UI.Services.Visual
         }
 
         /// <summary>
+        /// Ветви (дополнительные деревья) редактора
+        /// </summary>
+        public ObservableCollection<Branch> Branches { get; } = new ObservableCollection<Branch>();
+
+        /// <summary>
+        /// Визуальный экземпляр главного дерева редактора
+        /// </summary>
+        public VisualInstance MainTreeInstance { get; set; }
+
+        /// <summary>
+        /// Открывает ветвь: новое представление того же визуального типа для элемента visualInstance
+        /// </summary>
+        public Branch OpenBranch(VisualInstance visualInstance)
+        {
+            var branchInstance = VisualInstance.CreateVisualInstanceByType(null, visualInstance.VisualType, VisualInstance,
+                visualInstance.ItemInstance, false, true, null);
+            var branch = new Branch(branchInstance, Branches);
+            Branches.Add(branch);
+            return branch;
+        }
+
+        /// <summary>
         /// Закрывает документ
         /// </summary>
         public void CloseDocument(VisualInstance document)

@@ -20,6 +20,11 @@ namespace AlvaVio.Framework.UI.Services.Visual
         public List<string> CollapsedContextGroups { get; set; }
 
         /// <summary>
+        /// Раскрытые узлы деревьев панелей
+        /// </summary>
+        public List<ExpandedNodes> ExpandedNodes { get; set; }
+
+        /// <summary>
         /// Восстановление умолчаний: панели видны, группы развёрнуты
         /// </summary>
         public void ResetToDefaults()
@@ -27,6 +32,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
             IsContextPanelVisible = true;
             IsSettingsPanelVisible = true;
             CollapsedContextGroups = new List<string>();
+            ExpandedNodes = new List<ExpandedNodes>();
         }
     }
 }

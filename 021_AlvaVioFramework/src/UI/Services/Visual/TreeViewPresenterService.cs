@@ -27,6 +27,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using TreeView = System.Windows.Controls.TreeView;
+using TreeViewModel = AlvaVio.Framework.Core.ViewModel.TreeViewModel;
 
 namespace AlvaVio.Framework.UI.Services.Visual
 {
@@ -50,7 +51,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
             foreach (var id in exnode.Nodes)
             {
                 // ищем выделенные
-                var itm = Root.Instance.ProjectInstance.ItemById(id, RequestMode.HierarhyFromResultDown);
+                var itm = Root.Instance.ProjectInstance.ItemById(id, RequestMode.WaitRequest);
                 if (itm != null)
                 {
                     // раскрываем узлы
@@ -259,7 +260,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
                         {
                             if (CanExecuteCommand("NodeDown"))
                             {
-                                ItemCommandsPresenterService.ExecuteCommand(this, "NodeDown");
+                                ItemCommandsPresenterService.ExecuteCommand(this, "NodeDown", null);
                             }
                         }
                         else if (Keyboard.Modifiers == ModifierKeys.Shift)
@@ -296,7 +297,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
                         {
                             if (CanExecuteCommand("NodeUp"))
                             {
-                                ItemCommandsPresenterService.ExecuteCommand(this, "NodeUp");
+                                ItemCommandsPresenterService.ExecuteCommand(this, "NodeUp", null);
                             }
                         }
                         else if (Keyboard.Modifiers == ModifierKeys.Shift)

@@ -32,7 +32,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService.VMInfo
             // Only the first non-abstract report collection of the controller is used; any further
             // ones are ignored.
             var controllerReport =
-                _controller.GetChildElements(ReportTypes.Reports, includeAbstract: false)
+                _controller.GetChildElements(ReportTypes.Reports)
                     .FirstOrDefault();
             if (controllerReport != null)
             {
@@ -59,7 +59,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService.VMInfo
                         // the object root.
                         var relPath =
                             _controller.ProjectInstance.RootItem.FindChildByRefName("ObjectRoot")
-                                .GetRelativePath(item, throwReferenceError: true) + ".";
+                                .GetRelativePath(item) + ".";
                         AddReports(vmInfo, reports, vmInfoReportRoot, relPath, item.Id);
                     }
                 }
@@ -72,7 +72,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService.VMInfo
                     {
                         var relPath =
                             _controller.ProjectInstance.RootItem.FindChildByRefName("ObjectRoot")
-                                .GetRelativePath(item, throwReferenceError: true) + ".";
+                                .GetRelativePath(item) + ".";
                         AddReports(vmInfo, reports, vmInfoReportRoot, relPath, 0);
                     }
                 }

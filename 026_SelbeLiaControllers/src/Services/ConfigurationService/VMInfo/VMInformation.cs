@@ -9,7 +9,6 @@ namespace SelbeLia.Controllers.Services.ConfigurationService.VMInfo
 	using SelbeLia.Scheme.Common;
 	using SelbeLia.Scheme.Services.CompileService;
 	using SelbeLia.Scheme.Services.NameService;
-	using SelbeLia.Scheme.UI.Common;
 	using SelbeLia.Types;
 	using System;
 	using System.Collections.Generic;
@@ -19,6 +18,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService.VMInfo
 	using TranslatorST.FunctionBlocks;
 	using TranslatorST.Metadata;
 	using TranslatorST.Var;
+	using DataTypes = TranslatorST.DataTypes;
 	using AlvaVio.Library.LanguageService;
 	using AlvaVio.Library.Persistence;
 

@@ -7,6 +7,8 @@ using AlvaVio.Framework.UI.Controls.AsyncControls;
 using AlvaVio.Library.CustomControls;
 using AlvaVio.Library.Property;
 using SelbeLia.Controllers.RT.Services.ProjectManager;
+using DragEventArgs = System.Windows.DragEventArgs;
+using DragDropEffects = System.Windows.DragDropEffects;
 
 namespace SelbeLia.Scheme.UI.Tables {
     /// <summary>

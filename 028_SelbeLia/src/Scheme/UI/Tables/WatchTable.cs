@@ -57,6 +57,14 @@ namespace SelbeLia.Scheme.UI.Tables
 			defaultComparer = new ItemInstanceComparer();
 		}
 
+		/// <summary>
+		/// Открывает редактор наборов наблюдений проекта таблицы.
+		/// </summary>
+		public void EditWatches()
+		{
+			(Tag as ProjectInstance)?.GetService<WatchService>()?.EditWatches();
+		}
+
 		public override ViewBase GetView(string res)
 		{
 			return TryFindResource(new ComponentResourceKey(typeof(WatchTable), res)) as ViewBase;

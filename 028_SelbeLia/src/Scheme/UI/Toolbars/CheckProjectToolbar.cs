@@ -1,5 +1,4 @@
 using Ribbon.Controls;
-using Ribbon.Items;
 using System.Windows;
 using System.Windows.Controls;
 

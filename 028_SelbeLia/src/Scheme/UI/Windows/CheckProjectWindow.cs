@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using SelbeLia.Controllers.RT.UI.Tables;
 using AlvaVio.Library.Windows;
 using SelbeLia.Scheme.UI.Tables;
 using AlvaVio.Framework.Core.DataModel.Types;

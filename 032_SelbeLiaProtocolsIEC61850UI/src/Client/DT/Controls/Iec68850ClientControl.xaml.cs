@@ -20,9 +20,9 @@ namespace SelbeLia.Protocols.IEC61850.UI.Client.DT.Controls
             InitializeComponent();
             // InitializeComponent must run first, since it creates the view model these handlers
             // attach to.
-            Iec61850EditorControlDataContext.CheckedTreeViewControl.CheckBoxGroupChekedHandler +=
+            Iec61850EditorControlDataContext.CheckedTreeViewControl.GroupCheckBoxCheckedHandler +=
                 (sender, e) => { Checked?.Invoke(sender, e); };
-            Iec61850EditorControlDataContext.CheckedTreeViewControl.CheckBoxGroupUnChekedHandler +=
+            Iec61850EditorControlDataContext.CheckedTreeViewControl.GroupCheckBoxUnCheckedHandler +=
                 (sender, e) => { Uncheked?.Invoke(sender, e); };
         }
 

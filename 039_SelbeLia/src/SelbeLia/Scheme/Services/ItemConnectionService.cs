@@ -220,13 +220,13 @@ namespace SelbeLia.Scheme.Services
 
         private void _source_ItemPropertyChanged(ItemInstance sender, NotifyItemPropertyChangedEventEventArgs e)
         {
-            // A display-name change on a Production endpoint is ignored because its shown name
+            // A display-name change on a constant endpoint is ignored because its shown name
             // comes from its value, not its display name. A modifier-type change below always
             // rebuilds the name.
             if (e.PropertyType ==  CommonProperties.DisplayName)
             {
                 var modType = _source.GetPropertyValue<ModifierTypes>(SchemeProperties.ModifierType);
-                if (modType != ModifierTypes.Production)
+                if (modType != ModifierTypes.CONSTANT)
                 {
                     _sourceName = null;
                     _extendedDisplayName = null;
@@ -251,7 +251,7 @@ namespace SelbeLia.Scheme.Services
             if (e.PropertyType == CommonProperties.DisplayName)
             {
                 var modType = _target.GetPropertyValue<ModifierTypes>(SchemeProperties.ModifierType);
-                if (modType != ModifierTypes.Production)
+                if (modType != ModifierTypes.CONSTANT)
                 {
                     _targetName = null;
                     _extendedDisplayName = null;
@@ -333,8 +333,8 @@ namespace SelbeLia.Scheme.Services
             // Attaching or detaching an in or out link may change either endpoint, so both cached
             // ends and all derived names are dropped. They are resolved again lazily on the next
             // read.
-            if (e.Action == NotifyItemLinkChangedAction.Attached ||
-                e.Action == NotifyItemLinkChangedAction.Detached)
+            if (e.Action == NotifyItemLinkChangedAction.AddLink ||
+                e.Action == NotifyItemLinkChangedAction.RemovedLink)
             {
                 if(e.LinkType == SchemeLinks.InLink ||
                     e.LinkType == SchemeLinks.OutLink)
@@ -387,9 +387,9 @@ namespace SelbeLia.Scheme.Services
             }
             var instanceType = valueContainer.GetPropertyValue<ModifierTypes>(SchemeProperties.ModifierType);
             
-            // A Production endpoint is named by its value, or by an empty string when the value is
+            // A constant endpoint is named by its value, or by an empty string when the value is
             // null.
-            if (instanceType == ModifierTypes.Production)
+            if (instanceType == ModifierTypes.CONSTANT)
             {
                 var valContainer = valueContainer.GetService<SelbeLia.Scheme.Services.ValueType.ValueTypeService>();
 
@@ -403,7 +403,7 @@ namespace SelbeLia.Scheme.Services
             // Other endpoints are named by their full parameter name with the connection modifier
             // appended. The name is prefixed by the nearest variable container's display name when
             // one exists.
-            var valueName = SelbeLia.Scheme.Services.CompileService.CompilePOUHlp.GetFullParameterName(valueContainer) + tsElementName;
+            var valueName = SelbeLia.Scheme.Services.CompileService.CompilePOUHlp.GetFullParameterName(valueContainer, null, null) + tsElementName;
 
             var varContainer = GetVarContainer(valueContainer);
             if (varContainer != null)
@@ -470,7 +470,7 @@ namespace SelbeLia.Scheme.Services
 
             // Only the first target service that exposes the converter command is used. Later
             // services are never consulted, even if this one refuses.
-            foreach (var service in Target.Services)
+            foreach (var service in Target.Services.OfType<ServiceBase>())
             {
                 var command =
                     service.Commands.FirstOrDefault(c => c.CommandName == "CreateIOLinkService.EditConverter");
@@ -490,7 +490,7 @@ namespace SelbeLia.Scheme.Services
                 return false;
             }
 
-            foreach (var service in Target.Services)
+            foreach (var service in Target.Services.OfType<ServiceBase>())
             {
                 var command =
                     service.Commands.FirstOrDefault(c => c.CommandName == "CreateIOLinkService.EditConverter");

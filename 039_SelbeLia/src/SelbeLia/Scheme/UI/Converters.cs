@@ -10,8 +10,6 @@ using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Extensions;
-using AlvaVio.Framework.Core.Marshalling;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Library;
 using SelbeLia.Resources.Localization;

@@ -1,6 +1,7 @@
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Library;
 using AlvaVio.Library.Extensions;
+using AlvaVio.Library.Extensions.Simple;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -69,6 +69,15 @@ namespace SelbeLia.View.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Относительно родителя.
+        /// </summary>
+        public static string CoordTypes_ParentOffset_Относительно_родителя {
+            get {
+                return ResourceManager.GetString("CoordTypes_ParentOffset_Относительно_родителя", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Относительные.
         /// </summary>
         public static string CoordTypes_Relative_Относительные {

@@ -357,7 +357,7 @@ namespace SelbeLia.View.Services
                         // Runs after the children are in place because it measures the group's
                         // contents.
                         CorrectLineThicknessInGroup(pan);
-                        PasteHelper.BringToFront(pan);
+                        PasteHelper.BringToFront(pan, "Designer.Layout.Z");
                     }
                 }
             }
@@ -710,16 +710,16 @@ namespace SelbeLia.View.Services
             switch (command)
             {
                 case "BringToFront":
-                    PasteHelper.BringToFront(this.ItemInstance);
+                    PasteHelper.BringToFront(this.ItemInstance, "Designer.Layout.Z");
                     break;
                 case "SendToBack":
-                    PasteHelper.SendToBack(this.ItemInstance);
+                    PasteHelper.SendToBack(this.ItemInstance, "Designer.Layout.Z");
                     break;
                 case "BringForward":
-                    PasteHelper.BringForward(this.ItemInstance);
+                    PasteHelper.BringForward(this.ItemInstance, "Designer.Layout.Z");
                     break;
                 case "SendBackward":
-                    PasteHelper.SendBackward(this.ItemInstance);
+                    PasteHelper.SendBackward(this.ItemInstance, "Designer.Layout.Z");
                     break;
                 case "OptimizeZOrder":
                     PasteHelper.OptimizeZOrder(this.ItemInstance, "Designer.Layout.Z", null);

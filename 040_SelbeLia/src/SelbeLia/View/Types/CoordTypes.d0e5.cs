@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations;
 namespace SelbeLia.View.Types
 {
     /// <summary>
-    /// Members have implicit values Pixel = 0 and Relative = 1, so reordering them changes what
+    /// Members have implicit values Pixel = 0, Relative = 1 and ParentOffset = 2, so reordering them changes what
     /// stored numeric values mean.
     /// </summary>
     [TypeConverter(typeof(SelbeLiaLocalizedResourcesEnumConverter))]
@@ -22,5 +22,10 @@ namespace SelbeLia.View.Types
         /// </summary>
         [Display(ResourceType = typeof(Properties.Resources), Name = "CoordTypes_Relative_Относительные")]
         Relative,
+        /// <summary>
+        /// Смещение относительно родителя.
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Resources), Name = "CoordTypes_ParentOffset_Относительно_родителя")]
+        ParentOffset,
     }
 }

@@ -10,7 +10,6 @@ using AlvaVio.Library.Property;
 using System.Windows.Markup;
 using AlvaVio.Library.Windows;
 using AlvaVio.Library.CustomControls;
-using AlvaVio.Library.CustomControls.ColorPicker;
 
 namespace AlvaVio.Framework.ProjectEditorStarter
 {

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using AlvaVio.Library.Helpers;
 using AlvaVio.Library.Windows;
 using AlvaVio.Library.CustomControls;
-using AlvaVio.Library.CustomControls.ColorPicker;
 using AlvaVio.Library;
 
 namespace AlvaVio.Framework.ProjectEditorStarter

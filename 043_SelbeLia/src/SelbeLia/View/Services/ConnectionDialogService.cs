@@ -9,7 +9,6 @@ using System.Xml.Serialization;
 using System.Windows.Controls;
 using System.Windows;
 using AlvaVio.Framework.Core.Services;
-using Page = SelbeLia.View.Model.View.Items.Page;
 
 namespace SelbeLia.View.Services
 {

@@ -8,6 +8,8 @@ using SelbeLia.View.Properties;
 
 namespace SelbeLia.View.UI
 {
+    using Resources = SelbeLia.View.Properties.Resources;
+
     /// <summary>
     /// Decides whether the "Type" field of a journal column may be edited: false for predefined
     /// columns, true for other columns, and no change when this cannot be determined.

@@ -114,7 +114,7 @@ namespace SelbeLia.View.UI
 
             // The template name from the appearance service is passed on so folder templates can
             // be recognised as groups.
-            ItemAppearanceService.GetItemControlTemplate(item, out strres);
+            ItemAppearanceService.GetItemControlTemplate<System.Windows.Controls.ControlTemplate>(item, out strres);
             return GetVisualCategory(item, strres);
         }
 

@@ -4,9 +4,6 @@ using AlvaVio.Framework.Core.Common;
 using AlvaVio.Library;
 using AlvaVio.Library.Collections;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.UI.Services.Design.Primitives;
-using AlvaVio.Framework.Application.Services.Design;
-using AlvaVio.Framework.UI.Services.Design.Common;
 
 namespace AlvaVio.Framework.Tests.ServicesTest.AlvaVio.Framework.Design
 {

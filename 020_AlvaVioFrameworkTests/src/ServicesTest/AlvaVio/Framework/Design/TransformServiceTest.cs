@@ -5,8 +5,6 @@ using AlvaVio.Framework.Core.Common;
 using AlvaVio.Library;
 using AlvaVio.Library.Collections;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.UI.Services.Design.Common;
-using AlvaVio.Framework.UI.Services.Design.Primitives;
 
 namespace AlvaVio.Framework.Tests.ServicesTest.AlvaVio.Framework.Design
 {

@@ -1,17 +1,12 @@
 using System.Linq;
-using AlvaVio.Framework.Core.Automation;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.TestBase;
-using AlvaVio.Framework.UI.Designer;
 using AlvaVio.Framework.UI.Services.Visual;
-using AlvaVio.Library.Client;
 using AlvaVio.Framework.UI.Services.Visual.DragDrop;
-using AlvaVio.Framework.UI.Controllers;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using System.Windows;
 using System;
-using AlvaVio.Framework.Core.DataModel.Integration;
 using AlvaVio.Framework.SelbeLia.Common;
 using AlvaVio.Framework.Tests;
 using SelbeLia.Scheme.Common;

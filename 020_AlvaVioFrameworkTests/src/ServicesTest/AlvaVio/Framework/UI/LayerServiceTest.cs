@@ -1,12 +1,8 @@
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.TestBase;
-using AlvaVio.Framework.UI.Designer;
 using AlvaVio.Framework.UI.Services.Visual;
-using AlvaVio.Library.Client;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using System.Windows;
-using AlvaVio.Framework.Core.DataModel.Services;
-using AlvaVio.Framework.Core.DataModel.Lib;
 using AlvaVio.Framework.Tests;
 
 namespace AlvaVio.Framework.Tests.ServicesTest.AlvaVio.Framework.UI

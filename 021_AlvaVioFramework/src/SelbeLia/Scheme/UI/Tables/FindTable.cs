@@ -91,7 +91,7 @@ namespace SelbeLia.Scheme.UI.Tables
                 var proj=vi.ProjectInstance;
                 // Only the first selected result is used, looked up by Id among items already in
                 // memory.
-                var item = listView.SelectedItems.OfType<FindResult>().Select(c => proj.ItemById(c.Id, RequestMode.FromMemory)).FirstOrDefault<ItemInstance>();
+                var item = listView.SelectedItems.OfType<FindResult>().Select(c => proj.ItemById(c.Id, RequestMode.NoRequest)).FirstOrDefault<ItemInstance>();
                 EditorHelper.ScrollTo(vi, item, false, true);
             }
             e.Handled = true;

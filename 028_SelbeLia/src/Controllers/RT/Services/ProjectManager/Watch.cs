@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 using AlvaVio.Framework.Core.DataModel.Instances;
@@ -337,12 +337,12 @@ namespace SelbeLia.Controllers.RT.Services.ProjectManager
                 // argument. GetExpressionValue then passes the expression text as that argument.
                 if (parameters.Count == 0)
                 {
-                    var lambdaExpr = DynamicExpression.ParseLambda<object, object>(expression);
+                    var lambdaExpr = DynamicExpressionParser.ParseLambda<object, object>(ParsingConfig.Default, false, expression);
                     _compiledExpr = lambdaExpr.Compile();
                 }
                 else
                 {
-                    var lambdaExpr = DynamicExpression.ParseLambda(parameters.ToArray(), typeof(object), ex);
+                    var lambdaExpr = DynamicExpressionParser.ParseLambda(parameters.ToArray(), typeof(object), ex);
                     _compiledExpr = lambdaExpr.Compile();
                 }
                 Error = "";

@@ -1,5 +1,4 @@
 using AlvaVio.Library.Collections;
-using AlvaVio.Library.Mathematics;
 using SelbeLia.Controllers.RT.Services.ProjectManager;
 
 namespace SelbeLia.Controllers.RT.UI.Common

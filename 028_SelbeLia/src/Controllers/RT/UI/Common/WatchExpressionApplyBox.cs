@@ -4,9 +4,11 @@ using AlvaVio.Framework.UI;
 using AlvaVio.Framework.UI.Controls;
 using AlvaVio.Library.Property;
 using SelbeLia.Controllers.RT.Services.ProjectManager;
-using SelbeLia.Controllers.RT.UI.Services.WatchService.Commands;
 using System;
 using System.Windows;
+using DragEventArgs = System.Windows.DragEventArgs;
+using DragDropEffects = System.Windows.DragDropEffects;
+using DragEventHandler = System.Windows.DragEventHandler;
 
 namespace SelbeLia.Controllers.RT.UI.Common
 {

@@ -2,9 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using SelbeLia.Controllers.Adapters.Protocols.OPC.OPCDA.Client.DT.ViewModels;
-using SelbeLia.Controllers.Adapters.Protocols.OPC.OPCDA.DTDA.Services;
-using SelbeLia.Controllers.UI.Models;
-using SelbeLia.Controllers.UI.OPCDA.Client.DT.Data;
 
 namespace SelbeLia.Controllers.UI.OPCDA.Client.DT.Controls
 {
@@ -36,10 +33,10 @@ namespace SelbeLia.Controllers.UI.OPCDA.Client.DT.Controls
       InitializeComponent();
 
       //Добавление обработчика на событие  выделения чекбокса
-      OpcDaEditorControlDc.CheckedTreeViewControl.CheckBoxGroupChekedHandler += (sender, e) => Checked?.Invoke(sender, e);
+      OpcDaEditorControlDc.CheckedTreeViewControl.GroupCheckBoxCheckedHandler += (sender, e) => Checked?.Invoke(sender, e);
 
       //Добавление обработчика на событие потери выделения чекбокса
-      OpcDaEditorControlDc.CheckedTreeViewControl.CheckBoxGroupUnChekedHandler += (sender, e) => Uncheked?.Invoke(sender, e);
+      OpcDaEditorControlDc.CheckedTreeViewControl.GroupCheckBoxUnCheckedHandler += (sender, e) => Uncheked?.Invoke(sender, e);
     }
 
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using SelbeLia.Controllers.Adapters.Protocols.OPC.OPCDA.Client.DT.ViewModels;
-using SelbeLia.Controllers.UI.OPCDA.Client.DT.Data;
 
 namespace SelbeLia.Controllers.UI.OPCDA.Client.DT.Controls
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using AlvaVio.Library.Windows;
 using SelbeLia.Controllers.UI.OPCDA.Client.DT.Controls;
-using SelbeLia.Controllers.UI.OPCDA.Client.DT.Data;
 
 namespace SelbeLia.Controllers.UI.OPCDA.Client.DT.Windows
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.Common.Data;
 
 namespace SelbeLia.Controllers.UI.OPCUA.Client.Common.Data
 {

@@ -29,8 +29,8 @@ namespace SelbeLia.Controllers.UI.OPCUA.Client.DT.Controls
             InitializeComponent();
             // Tree checkbox events are forwarded through this control's own events. This needs a
             // DataContext to exist right after InitializeComponent.
-            OpcUaEditorControlDc.CheckedTreeViewControl.CheckBoxGroupChekedHandler += (sender, e) => Checked?.Invoke(sender, e);
-            OpcUaEditorControlDc.CheckedTreeViewControl.CheckBoxGroupUnChekedHandler += (sender, e) => Uncheked?.Invoke(sender, e);
+            OpcUaEditorControlDc.CheckedTreeViewControl.GroupCheckBoxCheckedHandler += (sender, e) => Checked?.Invoke(sender, e);
+            OpcUaEditorControlDc.CheckedTreeViewControl.GroupCheckBoxUnCheckedHandler += (sender, e) => Uncheked?.Invoke(sender, e);
 
         }
         #endregion

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using AlvaVio.Framework.UI.Controls;
-using SelbeLia.Controllers.UI.OPCUA.Client.DT.Controls.ControlDataModels;
 using Opc.Ua;
 
 namespace SelbeLia.Controllers.UI.OPCUA.Client.DT.Controls

@@ -1,7 +1,6 @@
 using AlvaVio.Library.Windows;
 using System.Windows;
 using SelbeLia.Controllers.UI.OPCUA.Client.DT.Controls;
-using SelbeLia.Controllers.UI.OPCUA.Client.DT.Controls.ControlDataModels;
 
 namespace SelbeLia.Controllers.UI.OPCUA.Client.DT.Windows
 {

@@ -55,7 +55,7 @@ namespace AlvaVio.Framework.SelbeLia.Windows
             Maximazable = false;
             Minimazable = false;
             ResizeMode = ResizeMode.NoResize;
-            this.Title = Resources.ActionEditWindow_Init_Диалог_редактирования_действия;
+            this.Title = AlvaVio.Framework.Designer.UI.Properties.Resources.ActionEditWindow_Init_Диалог_редактирования_действия;
             this.WindowStartupLocation = WindowStartupLocation.CenterScreen;
             this.MinHeight = 300;
             this.MinWidth = 700;

@@ -43,7 +43,7 @@ namespace AlvaVio.Framework.SelbeLia.Windows
             Maximazable = false;
             Minimazable = false;
             ResizeMode = ResizeMode.NoResize;
-            this.Title = Resources.ConditionEditWindow_Init_Диалог_редактирования_условия;
+            this.Title = AlvaVio.Framework.Designer.UI.Properties.Resources.ConditionEditWindow_Init_Диалог_редактирования_условия;
             this.WindowStartupLocation = WindowStartupLocation.CenterScreen;
             this.MinHeight = 200;
             this.MinWidth = 600;

@@ -24,7 +24,7 @@ namespace AlvaVio.Framework.SelbeLia.Windows
             IsTransparent = true;
             Maximazable = false;
             Minimazable = false;
-            Title = Resources.SelectValueTypeWindow_Init_Редактирование;
+            Title = AlvaVio.Framework.Designer.UI.Properties.Resources.SelectValueTypeWindow_Init_Редактирование;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             MinHeight = 500;
             MinWidth = 700;

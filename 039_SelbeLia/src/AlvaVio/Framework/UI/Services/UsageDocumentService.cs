@@ -1,5 +1,4 @@
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Items;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Base;
@@ -12,7 +11,6 @@ using System.ComponentModel;
 using System.Linq;
 using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Framework.UI.Services.Visual;
-using AlvaVio.Framework.Core.Services.Base.Isolation;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core;
 using AlvaVio.Framework.Core.Services.Store;
@@ -75,7 +73,7 @@ namespace AlvaVio.Framework.UI.Services
 
                           OpenUsageType(param);
                           return true;
-                      });
+                      }, null, null);
 
                     break;
             }
@@ -135,7 +133,7 @@ namespace AlvaVio.Framework.UI.Services
             {
                 // With no direct link, the item's counterpart under the linked type of the
                 // enclosing object instance is used, matched by reference name.
-                ItemInstance parentObj = itemInstance.FindParent("SelbeLia.ObjectInstance");
+                ItemInstance parentObj = itemInstance.FindParent("SelbeLia.ObjectInstance", false);
                 if (parentObj != null)
                 {
                     ItemInstance parentExec = parentObj.FollowLink(typeLink).FirstOrDefault();

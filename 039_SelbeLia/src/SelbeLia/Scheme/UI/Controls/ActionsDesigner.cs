@@ -1,6 +1,5 @@
 using AlvaVio.Framework.UI.Controls;
 using AlvaVio.Framework.UI.Controls.AsyncControls;
-using AlvaVio.Framework.UI.Controls.AsyncControls.AsyncBindingsControl;
 using AlvaVio.Framework.UI.Tables;
 using AlvaVio.Library.CustomControls;
 using System.Windows;

@@ -4,7 +4,7 @@ using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Framework.SelbeLia.Windows;
 using AlvaVio.Framework.UI.Helpers;
 using SelbeLia.Scheme.Common;
-using SelbeLia.Scheme.UI.Controls.ActionsDesigner;
+using static SelbeLia.Scheme.UI.Controls.ActionsDesigner;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

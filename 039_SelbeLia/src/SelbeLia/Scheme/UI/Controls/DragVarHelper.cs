@@ -5,6 +5,8 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using SelbeLia.Scheme.Common;
 using System.Windows.Controls;
 using AlvaVio.Framework.Core.Services.Item.DragDrop;
+using DragEventArgs = System.Windows.DragEventArgs;
+using DragDropEffects = System.Windows.DragDropEffects;
 using AlvaVio.Framework.UI.Helpers;
 using AlvaVio.Framework.Core.DataModel.Types;
 using SelbeLia.Scheme.Helper;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.UI.Controls;
-using AlvaVio.Framework.Core.CommonDataModel;
 using AlvaVio.Framework.UI.Controls.AsyncControls;
 
 namespace SelbeLia.Scheme.UI.Controls

@@ -3,6 +3,7 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Designer.Common;
+using DesignerProperties = AlvaVio.Framework.Designer.Common.DesignerProperties;
 using AlvaVio.Framework.UI.Helpers;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Services;

@@ -14,7 +14,6 @@ using SelbeLia.Types;
 using AlvaVio.Library.Linq;
 using System.ComponentModel;
 using AlvaVio.Framework.Core.Common;
-using AlvaVio.Framework.Core.DataModel.Types.PropertyDescriptors;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Item;
 
@@ -70,7 +69,7 @@ namespace SelbeLia.Scheme.UI.Services
                 return;
 
             elInst.ChildItemPropertyChanged += ItemInstance_ChildItemPropertyChanged;
-            elInst.OrderedChilds.CollectionChanged += UngroupedChilds_CollectionChanged;
+            if (elInst.OrderedChilds is INotifyCollectionChanged elInstObservable) elInstObservable.CollectionChanged += UngroupedChilds_CollectionChanged;
 
             serv = elInst.Parent.GetService<POUTypeService>();
             serv.PropertyChanged += serv_PropertyChanged;
@@ -79,7 +78,7 @@ namespace SelbeLia.Scheme.UI.Services
             ConnectionsInstance = serv.ConnectionsInstance;
             if (ConnectionsInstance != null)
             {
-                ConnectionsInstance.OrderedChilds.CollectionChanged += OrderedChilds_CollectionChanged;
+                if (ConnectionsInstance.OrderedChilds is INotifyCollectionChanged ConnectionsInstanceObservable) ConnectionsInstanceObservable.CollectionChanged += OrderedChilds_CollectionChanged;
                 foreach (ItemInstance c in ConnectionsInstance.OrderedChilds)
                 {
                     c.ItemLinkChanged += v_ItemLinkChanged;
@@ -153,7 +152,7 @@ namespace SelbeLia.Scheme.UI.Services
 
         void v_ItemLinkChanged(ItemInstance sender, NotifyItemLinkChangedEventEventArgs e)
         {
-            if (e.Action == NotifyItemLinkChangedAction.Add || e.Action == NotifyItemLinkChangedAction.Remove)
+            if (e.Action == NotifyItemLinkChangedAction.AddLink || e.Action == NotifyItemLinkChangedAction.RemovedLink)
             {
                 RefreshOnLayoutUpdated();
             }
@@ -177,9 +176,9 @@ namespace SelbeLia.Scheme.UI.Services
             // to ownership links from the sender cause a reroute.
             if (!e.IsRecordedActionInScope(sender))
             {
-                if (e.LinkType == CommonLinks.Own && e.Direction == LinkDirection.From)
+                if (e.LinkType == CommonLinks.Own && e.Direction == LinkDirection.Forward)
                 {
-                    if (e.Action == NotifyItemLinkChangedAction.Add || e.Action == NotifyItemLinkChangedAction.Remove)
+                    if (e.Action == NotifyItemLinkChangedAction.AddLink || e.Action == NotifyItemLinkChangedAction.RemovedLink)
                     {
                         RefreshConnection((ItemInstance)sender);
                     }
@@ -344,9 +343,9 @@ namespace SelbeLia.Scheme.UI.Services
         {
             int res = 0;
             var at = source.GetPropertyValue<AccessTypes>(SchemeProperties.AccessType);
-            if (at == AccessTypes.In)
+            if (at == AccessTypes.Input)
                 res = -connectionMargin * sourceindex;
-            else if (at == AccessTypes.Out || at == AccessTypes.InOut)
+            else if (at == AccessTypes.Output || at == AccessTypes.InOut)
                 res = connectionMargin * sourceindex + firstMargin;
             return res;
         }
@@ -358,9 +357,9 @@ namespace SelbeLia.Scheme.UI.Services
         {
             int res = 0;
             var at = target.GetPropertyValue<AccessTypes>(SchemeProperties.AccessType);
-            if (at == AccessTypes.In || at == AccessTypes.InOut)
+            if (at == AccessTypes.Input || at == AccessTypes.InOut)
                 res = -(connectionMargin * targindex + firstMargin);
-            else if (at == AccessTypes.Out)
+            else if (at == AccessTypes.Output)
                 res = connectionMargin * targindex;
 
             return res;
@@ -427,7 +426,7 @@ namespace SelbeLia.Scheme.UI.Services
 
             List<Point> fullConnPoints;
 
-            if (Config.SearchType == SearchType.Exhaustive)
+            if (Config.SearchType == SearchType.Width)
             {
                 this.DisperceDelta = Config.DisperceDelta;
                 if (this.Config.Rules != null)
@@ -717,7 +716,7 @@ namespace SelbeLia.Scheme.UI.Services
             if (!POURect.HasValue)
                 return new Point?();
             AccessTypes accessType = (io).GetPropertyValue<AccessTypes>(SchemeProperties.AccessType);
-            if (accessType == AccessTypes.In)
+            if (accessType == AccessTypes.Input)
             {
                 int index = usage.VisibleInputs.IndexOf(io);
                 // Pins are laid out in rows of VarHeight below the header, and the centre of the
@@ -735,7 +734,7 @@ namespace SelbeLia.Scheme.UI.Services
                 }
                 return CorrectRTCoord(result, start);
             }
-            else if (accessType == AccessTypes.Out)
+            else if (accessType == AccessTypes.Output)
             {
                 int index = usage.VisibleOutputs.IndexOf(io);
                 Point result = new Point(POURect.Value.Width + POURect.Value.Left, (.5 + index) * VarHeight + HeaderHeight + POURect.Value.Top);
@@ -851,7 +850,7 @@ namespace SelbeLia.Scheme.UI.Services
                         c.ChildItemLinkChanged -= instance_ChildItemLinkChanged;
                         c.ChildItemPropertyChanged -= instance_ChildItemPropertyChanged;
                     }
-                    ConnectionsInstance.OrderedChilds.CollectionChanged -= OrderedChilds_CollectionChanged;
+                    if (ConnectionsInstance.OrderedChilds is INotifyCollectionChanged ConnectionsInstanceObservable) ConnectionsInstanceObservable.CollectionChanged -= OrderedChilds_CollectionChanged;
                 }
             }
 
@@ -859,7 +858,7 @@ namespace SelbeLia.Scheme.UI.Services
             if (elinst != null)
             {
                 elinst.ChildItemPropertyChanged -= ItemInstance_ChildItemPropertyChanged;
-                elinst.OrderedChilds.CollectionChanged -= UngroupedChilds_CollectionChanged;
+                if (elinst.OrderedChilds is INotifyCollectionChanged elinstObservable) elinstObservable.CollectionChanged -= UngroupedChilds_CollectionChanged;
                 // serv is looked up again rather than reusing the field, and the result overwrites
                 // it.
                 serv = elinst.FindService<POUTypeService>(true);

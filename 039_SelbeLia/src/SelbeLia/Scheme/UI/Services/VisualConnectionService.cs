@@ -4,20 +4,21 @@ using System.Windows;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Base;
-using AlvaVio.Framework.Core.Services.Expression.UserTypes.Enum;
 using AlvaVio.Framework.Core.Services.Item.Commands;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
-using AlvaVio.Framework.Core.Services.Property.Init;
 using AlvaVio.Framework.Core.Services.Visual;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Services;
 using SelbeLia.Scheme.UI.Properties;
 using AlvaVio.Framework.Core;
+using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Designer.UI.Services;
 
 namespace SelbeLia.Scheme.UI.Services
 {
+    using Resources = SelbeLia.Scheme.UI.Properties.Resources;
+
     /// <summary>
     ///     Сервис соединения
     /// </summary>

@@ -3,7 +3,6 @@ namespace SelbeLia.View.UI.Editors;
 using System.Windows;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.UI.Controls;
-using SelbeLia.Scheme.UI.Dictionaries;
 
 public class FBDPaletteEditor : BasePaletteEditor
 {

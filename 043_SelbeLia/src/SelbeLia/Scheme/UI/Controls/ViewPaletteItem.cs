@@ -8,8 +8,6 @@ using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Project.LongOperations;
 using AlvaVio.Framework.Core.Services.Project.ProjectCacheService;
 using AlvaVio.Framework.Core.Services.Store;
-using AlvaVio.Framework.Core.Services.Undo;
-using AlvaVio.Library.DesignTimePersistence;
 using AlvaVio.Library.Property;
 using AlvaVio.Framework.Designer.Common;
 using System;
@@ -47,7 +45,7 @@ namespace SelbeLia.Scheme.UI.Controls
             // handled.
             Dispatcher.BeginInvoke(
                                DispatcherPriority.ContextIdle,
-                               new Action(() =>
+                               new System.Action(() =>
             { Unload(); }));
 
 

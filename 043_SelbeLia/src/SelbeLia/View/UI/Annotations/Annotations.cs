@@ -1,4 +1,3 @@
-using AlvaVio.Framework.UI.Controls.BaseElements;
 using System;
 using System.Windows;
 

@@ -1,6 +1,5 @@
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.UI.Controls;
-using AlvaVio.Framework.UI.Controls.Graphics;
 using AlvaVio.Framework.UI.Services;
 using SelbeLia.View.Services;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using AlvaVio.Framework.Core.DataModel;
 using System.Windows;
 using System.ComponentModel;
 using AlvaVio.Framework.UI.Tables;
-using AlvaVio.Library.Properties;
 using AlvaVio.Library.Resources;
 using System.Collections;
 using AlvaVio.Framework.Core.DataModel.Instances;

@@ -1,4 +1,3 @@
-using AlvaVio.Framework.Core.Common.Logger;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
@@ -88,7 +87,7 @@ namespace SelbeLia.View.UI.Controls
                     {
                         // Each new tab gets the localized default tab name, sits 25 units down and
                         // takes coordinates relative to its parent.
-                        ci.Parent.ManagementService.SetNewItemName(ci, Resources.ExtendedTabControl_NewCommand_Executed_Вкладка);
+                        ci.Parent.ManagementService.SetNewItemName(ci, Properties.Resources.ExtendedTabControl_NewCommand_Executed_Вкладка, "{DisplayName} {Number}");
 
                         ci.SetProperty("Designer.Layout.Y", 25);
                         ci.SetProperty("Designer.Layout.XType", CoordTypes.ParentOffset);

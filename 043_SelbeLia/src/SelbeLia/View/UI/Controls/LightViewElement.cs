@@ -3,7 +3,6 @@ using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
 using AlvaVio.Framework.UI.Controls;
 using AlvaVio.Library;
-using AlvaVio.Library.Controls.Converters;
 using AlvaVio.Library.Helpers;
 using SelbeLia.Scheme.UI.Helpers;
 using SelbeLia.View.Services;

@@ -1,16 +1,11 @@
-using AlvaVio.Framework.Core.Common.Logger;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
 using AlvaVio.Framework.Core.Services.System;
-using AlvaVio.Framework.View.Controls;
 using AlvaVio.Library.Property;
 using SelbeLia.Scheme.UI.Controls;
 using SelbeLia.View.Types;
-using SelbeLia.View.UI.Managers;
 using SelbeLia.View.UI.Properties;
-using SelbeLia.View.UI.Types;
-using SelbeLia.View.UI.ViewModels;
 using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Automation.Peers;

@@ -5,11 +5,22 @@ using System.Windows.Documents;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Library.Property;
 using SelbeLia.View.Common;
-using SelbeLia.Scheme.UI.Services.ValueType;
 using SelbeLia.Scheme.Services.ValueType;
 
 namespace SelbeLia.View.UI.Dialogs
 {
+  /// <summary>
+  /// Диалог настройки конвертера свойства (ConverterSettingsDialog.xaml): вид преобразования и опорные точки
+  /// элемента конвертера из DataContext.
+  /// </summary>
+  public partial class EditConverterDialog : UserControl
+  {
+    public EditConverterDialog()
+    {
+      InitializeComponent();
+    }
+  }
+
   /// <summary>
   /// Radio button whose Content is a ConverterType; checking it writes the matching pair of
   /// interpolation flags to the item of the nearest ItemsControl's VisualInstance.

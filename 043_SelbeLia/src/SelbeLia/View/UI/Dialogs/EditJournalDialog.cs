@@ -11,7 +11,6 @@ using System.Drawing.Design;
 using AlvaVio.Framework.Core.Common;
 using SelbeLia.Scheme.Common;
 using SelbeLia.View.UI.Windows;
-using SelbeLia.Scheme.UI.Dialogs.Services;
 using AlvaVio.Framework.UI.Dialogs;
 using AlvaVio.Library.Services;
 using System.Collections.ObjectModel;
@@ -708,7 +707,7 @@ namespace SelbeLia.View.UI.Dialogs
             if (instance == null)
                 return;
             
-            ReadOnlyCollection<ItemInstance> childs = instance.Parent.OrderedChilds;
+            var childs = instance.Parent.OrderedChilds;
             int index = childs.IndexOf(instance);
             // Relies on OnCanMoveColumnLeft having disabled the command for the first column, so
             // index - 1 always names the left neighbour. For example, index 2 takes the child at
@@ -745,7 +744,7 @@ namespace SelbeLia.View.UI.Dialogs
             if (instance == null)
                 return;
            
-            ReadOnlyCollection<ItemInstance> childs = instance.Parent.OrderedChilds;
+            var childs = instance.Parent.OrderedChilds;
             int index = childs.IndexOf(instance);
             // Relies on OnCanMoveColumnRight having disabled the command for the last column, so
             // index + 1 is the right neighbour. For example, with 4 columns, index 3 is disabled

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using AlvaVio.Framework.Core.Services;
-using AlvaVio.Framework.Core.Services.Project.UndoRedo.States;
 using AlvaVio.Library.Helpers;
 using SelbeLia.View.UI.Windows;
 using Instance = AlvaVio.Framework.Core.DataModel.Instances;
@@ -15,6 +14,7 @@ using SelbeLia.View.UI.Properties;
 
 namespace SelbeLia.View.UI.Editors
 {
+    using Resources = SelbeLia.View.UI.Properties.Resources;
     /// <summary>
     /// Picks a media resource inside an undo transaction and stores its display name.
     /// </summary>

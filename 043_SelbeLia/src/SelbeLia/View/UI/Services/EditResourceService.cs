@@ -13,7 +13,6 @@ using SelbeLia.View.UI.Windows;
 using SelbeLia.View.Services;
 using AlvaVio.Framework.SelbeLia.Common;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
-using SelbeLia.View.UI.Attributes;
 using SelbeLia.View.UI;
 
 namespace SelbeLia.View.UI.Services

@@ -20,6 +20,7 @@ namespace SelbeLia.View.UI.Services
     using AlvaVio.Framework.Core.Services.Store;
     using AlvaVio.Library;
     using AlvaVio.Library.Extensions;
+    using AlvaVio.Library.Extensions.Simple;
     using AlvaVio.Library.Windows;
     using AlvaVio.Framework.UI.Extensions;
     using AlvaVio.Framework.UI.Helpers;
@@ -54,7 +55,7 @@ namespace SelbeLia.View.UI.Services
 
         private void ProjectInstance_ProjectEvent(InstanceBase sender, NotifyProjectEventEventArgs e)
         {
-            if (e.Action == NotifyProjectAction.AfterSave)
+            if (e.Action == NotifyProjectAction.Saved)
             {
                 SaveCache();
             }
@@ -259,7 +260,7 @@ namespace SelbeLia.View.UI.Services
         private void Wintemp_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
             wintemp.Loaded -= Wintemp_Loaded;
-            Dispatcher.CurrentDispatcher.BeginInvoke(new Action(SaveAll), DispatcherPriority.ContextIdle, null);
+            Dispatcher.CurrentDispatcher.BeginInvoke(new System.Action(SaveAll), DispatcherPriority.ContextIdle, null);
         }
 
         private void SaveAll()

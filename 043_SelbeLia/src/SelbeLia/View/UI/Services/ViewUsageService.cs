@@ -8,29 +8,15 @@ using AlvaVio.Framework.Core.Services.Item;
 using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Library.Persistence;
 using AlvaVio.Framework.UI;
-using AlvaVio.Library.Forms;
-using AlvaVio.Framework.Core.Services.Commands;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Base.Persistance;
-using AlvaVio.Library.Persistence.Registration;
 using AlvaVio.Library.IO;
-using AlvaVio.Library.Interfaces;
-using AlvaVio.Library.IO.Compression;
 
 using SelbeLia.Scheme;
-using SelbeLia.Scheme.Element;
 using System.Windows.Controls;
 
-using AlvaVio.Library.Dependency;
-using SelbeLia.Scheme.Element.Basic;
-using AlvaVio.Library.DragingForms;
-using SelbeLia.Scheme.Element.Page;
-using AlvaVio.Library.UI;
 using System.ComponentModel.Design;
-using SelbeLia.Scheme.Element.DrawObject;
-using AlvaVio.Framework.Logging;
 
-using AlvaVio.Framework.Core.DataModel.Schemas;
 using SelbeLia.View.UI;
 using SelbeLia.View;
 using SelbeLia.View.Model;

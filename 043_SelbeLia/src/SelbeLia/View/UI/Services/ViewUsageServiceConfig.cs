@@ -2,7 +2,6 @@ using AlvaVio.Library.Persistence;
 using AlvaVio.Framework.Core.Services.Item;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.DataModel;
-using AlvaVio.Library.Persistence.Registration;
 using AlvaVio.Framework.Core.Services.Base.Persistance;
 using System.Xml.Serialization;
 using AlvaVio.Framework.Core.Services;

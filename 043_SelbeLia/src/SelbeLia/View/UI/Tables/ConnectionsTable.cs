@@ -6,7 +6,6 @@ using System.Windows.Input;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using System.Windows.Data;
 using AlvaVio.Framework.UI.Tables;
-using AlvaVio.Framework.Core.DataModel.Management;
 using SelbeLia.View.Services;
 
 namespace SelbeLia.View.UI.Tables

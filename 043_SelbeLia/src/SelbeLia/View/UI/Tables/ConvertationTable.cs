@@ -6,7 +6,6 @@ namespace SelbeLia.View.UI.Tables
     using System.Windows.Controls;
     using System.Windows.Input;
 
-    using AlvaVio.Framework.Core.Services.Project.UndoRedo.Actions;
 
     using SelbeLia.Scheme.Services.ValueType;
     using SelbeLia.View.UI.Properties;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using AlvaVio.Library.CustomControls;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Management;
 
 namespace SelbeLia.View.UI.Tables
 {

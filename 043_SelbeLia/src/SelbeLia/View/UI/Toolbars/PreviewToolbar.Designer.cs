@@ -1,7 +1,6 @@
 using AlvaVio.Framework.UI;
 using System.Windows;
 using System.Windows.Controls;
-using XamlTune;
 
 namespace SelbeLia.View.UI.Toolbars
 {

@@ -4,6 +4,7 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Project.ProjectCache;
 using AlvaVio.Framework.Designer.UI.Properties;
 using AlvaVio.Framework.UI.Services;
+using ContextMenuService = AlvaVio.Framework.UI.Services.ContextMenuService;
 using AlvaVio.Library.Windows;
 using SelbeLia.View.Common;
 using System;
@@ -31,7 +32,7 @@ namespace SelbeLia.View.UI.Windows
             IsTransparent = true;
             Maximazable = false;
             Minimazable = false;
-            Title = Resources.EditConverterWindow_Init_Редактирование_конвертера;
+            Title = AlvaVio.Framework.Designer.UI.Properties.Resources.EditConverterWindow_Init_Редактирование_конвертера;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             MinHeight = 400;
             MinWidth = 710;
@@ -53,9 +54,9 @@ namespace SelbeLia.View.UI.Windows
             // Parents whose display name contains "-" get the converter editing title, others the
             // property converter title.
             if(param.ItemInstance.Parent.DisplayName.Contains("-"))
-                Title = string.Format(Resources.EditConverterWindow_Init_Редактирование_конвертера, param.ItemInstance.Parent.DisplayName);
+                Title = string.Format(AlvaVio.Framework.Designer.UI.Properties.Resources.EditConverterWindow_Init_Редактирование_конвертера, param.ItemInstance.Parent.DisplayName);
             else
-                Title = string.Format(Resources.EditConverterWindow_Init_Конвертер_свойства, param.ItemInstance.Parent.DisplayName);
+                Title = string.Format(AlvaVio.Framework.Designer.UI.Properties.Resources.EditConverterWindow_Init_Конвертер_свойства, param.ItemInstance.Parent.DisplayName);
             ContextMenuService contextMenu = param.GetService<ContextMenuService>();
             // The context menu service of the edited instance is disabled while this window shows
             // it.

@@ -27,7 +27,7 @@ namespace SelbeLia.View.UI.Windows
             IsTransparent = true;
             Maximazable = false;
             Minimazable = false;
-            Title = Resources.EditJournalWindow_Init_Редактирование_журнала;
+            Title = Properties.Resources.EditJournalWindow_Init_Редактирование_журнала;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             MinHeight = 200;
             MinWidth = 300;
@@ -46,11 +46,11 @@ namespace SelbeLia.View.UI.Windows
             // types keep the previous title.
             if (DataContext is VisualInstance)
             {
-                Title = Resources.EditJournalWindow_Init_Редактирование_журнала + " " + (DataContext as VisualInstance).ItemInstance.FullName;
+                Title = Properties.Resources.EditJournalWindow_Init_Редактирование_журнала + " " + (DataContext as VisualInstance).ItemInstance.FullName;
             }  
             else if (DataContext is ItemInstance)
             {
-                Title = Resources.EditJournalWindow_Init_Редактирование_журнала + " " + (DataContext as ItemInstance).FullName;
+                Title = Properties.Resources.EditJournalWindow_Init_Редактирование_журнала + " " + (DataContext as ItemInstance).FullName;
             }
         }
 

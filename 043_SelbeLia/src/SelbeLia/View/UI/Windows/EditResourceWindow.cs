@@ -25,7 +25,7 @@ namespace SelbeLia.View.UI.Windows
             IsTransparent = true;
             Maximazable = false;
             Minimazable = false;
-            Title = Resources.SelectResourceWindow_Init_Выбор_ресурса_окна;
+            Title = AlvaVio.Framework.Designer.UI.Properties.Resources.SelectResourceWindow_Init_Выбор_ресурса_окна;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             MinHeight = 400;
             MinWidth = 700;

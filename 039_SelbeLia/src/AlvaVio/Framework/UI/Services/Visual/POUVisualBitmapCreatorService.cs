@@ -3,10 +3,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Items;
-using AlvaVio.Framework.Core.Services.Base.Services;
 using AlvaVio.Framework.Core.Services.Visual;
-using AlvaVio.Framework.UI.Services.Style;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Common;
 

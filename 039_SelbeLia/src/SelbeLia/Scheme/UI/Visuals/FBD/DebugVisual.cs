@@ -1,10 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Media;
-using Scheme.MEntities;
 using AlvaVio.Framework.UI.Controls;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using SelneZo.Welletec.Plugin.App.Base.FBD.Circuit;
 using SelbeLia.Scheme.Common;
 using System.ComponentModel;
 using Microsoft.CSharp.RuntimeBinder;

@@ -1,9 +1,6 @@
-using SelneZo.Welletec.Plugin.App.Base.FBD.Circuit;
 using AlvaVio.Library.CustomControls;
 using AlvaVio.Library.Resources;
-using AlvaVio.Library.UICommands;
 using SelbeLia.View.UI;
-using SelbeLia.VisualBase;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Data;

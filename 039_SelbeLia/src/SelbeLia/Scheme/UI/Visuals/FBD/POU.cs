@@ -13,6 +13,7 @@ using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Framework.Designer.Common;
+using DesignerProperties = AlvaVio.Framework.Designer.Common.DesignerProperties;
 using AlvaVio.Framework.UI.Controls;
 using AlvaVio.Framework.UI.Helpers;
 using SelbeLia.Scheme.Common;
@@ -20,7 +21,6 @@ using SelbeLia.Scheme.Services;
 using SelbeLia.Scheme.Services.ValueType;
 using AlvaVio.Framework.Core.Services.System;
 using System.Windows.Media.Effects;
-using AlvaVio.Framework.UI.Common;
 using SelbeLia.Scheme.UI.Controls;
 using AlvaVio.Framework.UI.Services;
 
@@ -1483,7 +1483,7 @@ namespace SelbeLia.Scheme.UI.Visuals.FBD
 
 		private void ItemInstance_ItemLinkChanged(ItemInstance sender, NotifyItemLinkChangedEventEventArgs e)
 		{
-			if (e.Action != NotifyItemLinkChangedAction.Removing)
+			if (e.Action != NotifyItemLinkChangedAction.RemoveLink)
 			{
 				return;
 			}
@@ -1495,7 +1495,7 @@ namespace SelbeLia.Scheme.UI.Visuals.FBD
 			// the block is being taken out of its parent, later collection changes from the usage
 			// service no longer rebuild pins. The flag is never cleared here, so this visual stays
 			// frozen for the rest of its life.
-			if (e.Item == _cont?.ItemInstance && e.Direction == LinkDirection.Outer)
+			if (e.Item == _cont?.ItemInstance && e.Direction == LinkDirection.Backward)
 			{
 				_denyReset = true;
 			}
@@ -1549,8 +1549,8 @@ namespace SelbeLia.Scheme.UI.Visuals.FBD
 		/// <param name="e">Параметры события</param>
 		private void io_ItemLinkChanged(ItemInstance sender, NotifyItemLinkChangedEventEventArgs e)
 		{
-			if (e.Action != NotifyItemLinkChangedAction.Inserted &&
-				e.Action != NotifyItemLinkChangedAction.Removed)
+			if (e.Action != NotifyItemLinkChangedAction.AddLink &&
+				e.Action != NotifyItemLinkChangedAction.RemovedLink)
 				return;
 			if (e.LinkType != SchemeLinks.InLink && e.LinkType != SchemeLinks.OutLink)
 				return;
@@ -1565,8 +1565,8 @@ namespace SelbeLia.Scheme.UI.Visuals.FBD
 		/// <param name="e">Параметры события</param>
 		private void i_ItemLinkChanged(ItemInstance sender, NotifyItemLinkChangedEventEventArgs e)
 		{
-			if (e.Action != NotifyItemLinkChangedAction.Inserted &&
-				e.Action != NotifyItemLinkChangedAction.Removed)
+			if (e.Action != NotifyItemLinkChangedAction.AddLink &&
+				e.Action != NotifyItemLinkChangedAction.RemovedLink)
 				return;
 			if (e.LinkType != SchemeLinks.InLink && e.LinkType != SchemeLinks.OutLink)
 				return;
@@ -1580,8 +1580,8 @@ namespace SelbeLia.Scheme.UI.Visuals.FBD
 		/// <param name="e">Параметры события</param>
 		private void o_ItemLinkChanged(ItemInstance sender, NotifyItemLinkChangedEventEventArgs e)
 		{
-			if (e.Action != NotifyItemLinkChangedAction.Inserted &&
-				e.Action != NotifyItemLinkChangedAction.Removed)
+			if (e.Action != NotifyItemLinkChangedAction.AddLink &&
+				e.Action != NotifyItemLinkChangedAction.RemovedLink)
 				return;
 			if (e.LinkType != SchemeLinks.InLink && e.LinkType != SchemeLinks.OutLink)
 				return;

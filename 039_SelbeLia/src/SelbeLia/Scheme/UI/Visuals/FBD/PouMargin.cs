@@ -1,4 +1,3 @@
-using SelneZo.Welletec.Plugin.App.Base.FBD.Circuit;
 using System;
 using System.Windows;
 using System.Windows.Controls;

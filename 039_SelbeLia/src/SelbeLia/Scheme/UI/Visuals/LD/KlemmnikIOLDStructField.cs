@@ -1,10 +1,8 @@
-using SelneZo.Welletec.Plugin.App.Base.FBD;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.SelbeLia;
 using AlvaVio.Framework.UI.Commands;
 using AlvaVio.Framework.UI.Controls;
 using SelbeLia.Scheme.Common;
-using SelbeLia.View.UI.Commands;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,8 +1,6 @@
 using System.Windows;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Project;
-using AlvaVio.Library.DesignTimePersistence;
-using AlvaVio.Library.CustomControls.ArraysEditor;
 using System.Windows.Markup;
 using System.ComponentModel;
 using System.Windows.Controls;

@@ -1,6 +1,5 @@
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Project;
-using AlvaVio.Library.DesignTimePersistence;
 using AlvaVio.Library.Property;
 using AlvaVio.Framework.Designer.Common;
 using System;

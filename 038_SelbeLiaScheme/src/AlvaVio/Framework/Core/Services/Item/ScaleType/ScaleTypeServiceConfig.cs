@@ -13,5 +13,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ScaleType
         public ItemXPath ScaleTypeItemPath;
 
         public ItemXPath ScaleSettingsLocalPath;
+
+        public ItemXPath ArchiveTemplateSettingsLocalPath;
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Base;
@@ -8,7 +9,8 @@ using AlvaVio.Framework.Core.Services.Project;
 namespace AlvaVio.Framework.UI.Services.Visual.ItemAppearance
 {
     /// <summary>
-    /// Сервис проекта для отрисовки ресурсов: хеш содержимого ресурса (имена файлов ресурсов в сгенерированном HMI).
+    /// Сервис проекта для отрисовки ресурсов: хеш содержимого ресурса (имена файлов ресурсов в сгенерированном HMI),
+    /// запоминаемый для содержимого до очистки кеша.
     /// </summary>
     [ServiceDefinition(typeof(ServiceBaseConfig))]
     [DisplayName("Сервис отрисовки")]
@@ -19,8 +21,29 @@ namespace AlvaVio.Framework.UI.Services.Visual.ItemAppearance
         /// </summary>
         public string CalculateHash(byte[] value)
         {
-            using (var md5 = MD5.Create())
-                return BitConverter.ToString(md5.ComputeHash(value ?? new byte[0])).Replace("-", "").ToLowerInvariant();
+            value = value ?? new byte[0];
+            lock (_lock)
+            {
+                string hash;
+                if (_hashes.TryGetValue(value, out hash))
+                    return hash;
+                using (var md5 = MD5.Create())
+                    hash = BitConverter.ToString(md5.ComputeHash(value)).Replace("-", "").ToLowerInvariant();
+                _hashes.Add(value, hash);
+                return hash;
+            }
         }
+
+        /// <summary>
+        /// Очистка кеша отрисовки
+        /// </summary>
+        public void ClearCache()
+        {
+            lock (_lock)
+                _hashes = new ConditionalWeakTable<byte[], string>();
+        }
+
+        private ConditionalWeakTable<byte[], string> _hashes = new ConditionalWeakTable<byte[], string>();
+        private readonly object _lock = new object();
     }
 }

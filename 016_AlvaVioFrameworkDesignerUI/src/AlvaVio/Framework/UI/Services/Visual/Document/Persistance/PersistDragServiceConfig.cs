@@ -1,0 +1,11 @@
+using System.Xml.Serialization;
+using AlvaVio.Framework.Core.Services.Base.Persistance;
+
+namespace AlvaVio.Framework.UI.Services.Visual.Document.Persistance
+{
+	/// <summary />
+	[XmlRoot("DragService")]
+	public class PersistDragServiceConfig : PersistServiceBaseConfig
+	{
+	}
+}

@@ -1,0 +1,35 @@
+// Added for the run under Mono (not of the first commit): the long-operation tests set the WinForms wait cursor,
+// which under Mono needs an X display; without one a virtual display is started when Xvfb is installed.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+
+namespace AlvaVio.Framework.Tests
+{
+    [TestClass]
+    public class XDisplay
+    {
+        private static Process _xvfb;
+
+        [AssemblyInitialize]
+        public static void Init(TestContext context)
+        {
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) && File.Exists("/usr/bin/Xvfb"))
+            {
+                var display = ":" + (90 + Process.GetCurrentProcess().Id % 100);
+                _xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", display + " -nolisten tcp") { UseShellExecute = false });
+                Environment.SetEnvironmentVariable("DISPLAY", display);
+                Thread.Sleep(1000);
+            }
+        }
+
+        [AssemblyCleanup]
+        public static void Cleanup()
+        {
+            if (_xvfb != null && !_xvfb.HasExited)
+                _xvfb.Kill();
+        }
+    }
+}

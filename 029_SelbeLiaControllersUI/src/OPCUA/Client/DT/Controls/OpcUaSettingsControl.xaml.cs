@@ -1,0 +1,24 @@
+using System;
+using System.Windows.Controls;
+
+namespace SelbeLia.Controllers.UI.OPCUA.Client.DT.Controls
+{
+    /// <summary>
+    /// Логика взаимодействия для OpcUaSettingsControl.xaml: настройки соединения и прочие настройки OPC UA.
+    /// </summary>
+    public sealed partial class OpcUaSettingsControl : UserControl
+    {
+        /// <summary>
+        /// Конструктор.
+        /// </summary>
+        public OpcUaSettingsControl()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Закрыть окно, в котором размещён контрол.
+        /// </summary>
+        public event Action Close = () => { };
+    }
+}

@@ -1,0 +1,109 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Threading;
+using AlvaVio.Framework.Core.Common;
+using AlvaVio.Framework.Core.DataModel.Instances;
+using AlvaVio.Framework.Core.DataModel.Types;
+using AlvaVio.Framework.Core.Services.Store;
+using AlvaVio.Framework.Core.Services.System;
+using AlvaVio.Library;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+
+namespace AlvaVio.Framework.Designer.UI.Tests
+{
+    /// <summary>
+    /// Loads the shipped type configuration (the core's Config\Types with the designer's Designer.xml
+    /// beside it) once, as the IDE does at start. WPF does not run under Mono: the tests go through
+    /// the designer's non-visual rules (alignment, route tracing, its configuration).
+    /// </summary>
+    [TestClass]
+    public class DesignerTestBase
+    {
+        private static Process _xvfb;
+
+        [AssemblyInitialize]
+        public static void Init(TestContext context)
+        {
+            // Creating items sets the WinForms wait cursor, which under Mono needs an X display.
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) && File.Exists("/usr/bin/Xvfb"))
+            {
+                var display = ":" + (290 + Process.GetCurrentProcess().Id % 100);
+                _xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", display + " -nolisten tcp") { UseShellExecute = false });
+                Environment.SetEnvironmentVariable("DISPLAY", display);
+                Thread.Sleep(1000);
+            }
+            AppDomain.CurrentDomain.AssemblyResolve += ResolvePresentationFramework;
+            SystemServices.Init();
+            TypesManager.InitInstance(new[] { PathUtils.GetAssemblyDirectory(typeof(TypesManager)) });
+        }
+
+        [AssemblyCleanup]
+        public static void Cleanup()
+        {
+            TypesManager.UnloadInstance();
+            SystemServices.DisposeInstance();
+            if (_xvfb != null && !_xvfb.HasExited)
+                _xvfb.Kill();
+        }
+
+        private static Assembly _presentationFramework;
+
+        /// <summary>
+        /// Stand-in for WPF's PresentationFramework, which Mono lacks: the designer assembly's ThemeInfo
+        /// attribute names it, and reading the assembly's attributes (as its ResourceManager does) needs
+        /// the attribute's types. Only ThemeInfoAttribute and ResourceDictionaryLocation are emitted.
+        /// </summary>
+        private static Assembly ResolvePresentationFramework(object sender, ResolveEventArgs args)
+        {
+            if (!args.Name.StartsWith("PresentationFramework,"))
+                return null;
+            if (_presentationFramework == null)
+            {
+                var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationFramework"), AssemblyBuilderAccess.Run);
+                var module = assembly.DefineDynamicModule("PresentationFramework");
+                var location = module.DefineEnum("System.Windows.ResourceDictionaryLocation", TypeAttributes.Public, typeof(int));
+                location.DefineLiteral("None", 0);
+                location.DefineLiteral("SourceAssembly", 1);
+                location.DefineLiteral("ExternalAssembly", 2);
+                var locationType = location.CreateType();
+                var attribute = module.DefineType("System.Windows.ThemeInfoAttribute", TypeAttributes.Public, typeof(Attribute));
+                var ctor = attribute.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, new[] { locationType, locationType });
+                var il = ctor.GetILGenerator();
+                il.Emit(OpCodes.Ldarg_0);
+                il.Emit(OpCodes.Call, typeof(Attribute).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null));
+                il.Emit(OpCodes.Ret);
+                attribute.CreateType();
+                _presentationFramework = assembly;
+            }
+            return _presentationFramework;
+        }
+
+        /// <summary>
+        /// A new project in the XML store, in a new temporary folder
+        /// </summary>
+        protected static ProjectInstance CreateProject()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "designer-tests-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            var store = CommonStores.XMLFileStore.CreateInstance().GetService<StoreService>();
+            store.SetLocationByProjectName(folder, "Test");
+            return store.CreateProject(TypesManager.Instance.DefaultProjectTemplate);
+        }
+
+        /// <summary>
+        /// An element at x, y of the given size under parent
+        /// </summary>
+        protected static ItemInstance AddElement(ItemInstance parent, string name, double x, double y, double width, double height)
+        {
+            var item = parent.ManagementService.InsertChild(CommonItems.Item, name, name);
+            item.SetProperty("Designer.Layout.X", x);
+            item.SetProperty("Designer.Layout.Y", y);
+            item.SetProperty("Designer.Layout.Width", width);
+            item.SetProperty("Designer.Layout.Height", height);
+            return item;
+        }
+    }
+}
