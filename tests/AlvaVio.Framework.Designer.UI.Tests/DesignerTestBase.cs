@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
-using System.Reflection.Emit;
 using System.Threading;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
@@ -35,7 +33,6 @@ namespace AlvaVio.Framework.Designer.UI.Tests
                 Environment.SetEnvironmentVariable("DISPLAY", display);
                 Thread.Sleep(1000);
             }
-            AppDomain.CurrentDomain.AssemblyResolve += ResolvePresentationFramework;
             SystemServices.Init();
             TypesManager.InitInstance(new[] { PathUtils.GetAssemblyDirectory(typeof(TypesManager)) });
         }
@@ -47,38 +44,6 @@ namespace AlvaVio.Framework.Designer.UI.Tests
             SystemServices.DisposeInstance();
             if (_xvfb != null && !_xvfb.HasExited)
                 _xvfb.Kill();
-        }
-
-        private static Assembly _presentationFramework;
-
-        /// <summary>
-        /// Stand-in for WPF's PresentationFramework, which Mono lacks: the designer assembly's ThemeInfo
-        /// attribute names it, and reading the assembly's attributes (as its ResourceManager does) needs
-        /// the attribute's types. Only ThemeInfoAttribute and ResourceDictionaryLocation are emitted.
-        /// </summary>
-        private static Assembly ResolvePresentationFramework(object sender, ResolveEventArgs args)
-        {
-            if (!args.Name.StartsWith("PresentationFramework,"))
-                return null;
-            if (_presentationFramework == null)
-            {
-                var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationFramework"), AssemblyBuilderAccess.Run);
-                var module = assembly.DefineDynamicModule("PresentationFramework");
-                var location = module.DefineEnum("System.Windows.ResourceDictionaryLocation", TypeAttributes.Public, typeof(int));
-                location.DefineLiteral("None", 0);
-                location.DefineLiteral("SourceAssembly", 1);
-                location.DefineLiteral("ExternalAssembly", 2);
-                var locationType = location.CreateType();
-                var attribute = module.DefineType("System.Windows.ThemeInfoAttribute", TypeAttributes.Public, typeof(Attribute));
-                var ctor = attribute.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, new[] { locationType, locationType });
-                var il = ctor.GetILGenerator();
-                il.Emit(OpCodes.Ldarg_0);
-                il.Emit(OpCodes.Call, typeof(Attribute).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null));
-                il.Emit(OpCodes.Ret);
-                attribute.CreateType();
-                _presentationFramework = assembly;
-            }
-            return _presentationFramework;
         }
 
         /// <summary>

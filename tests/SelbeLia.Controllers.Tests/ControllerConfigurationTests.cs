@@ -54,20 +54,17 @@ namespace SelbeLia.Controllers.Tests
             Directory.CreateDirectory(folder);
             var store = CommonStores.XMLFileStore.CreateInstance().GetService<StoreService>();
             store.SetLocationByProjectName(folder, "Test");
-            var project = store.CreateProject(TypesManager.Instance.DefaultProjectTemplate);
+            // The SelbeLia project template, which creates the libraries folder (LibraryRoot) and the object tree (ObjectRoot).
+            var project = store.CreateProject(TypesManager.Instance.ProjectTemplates.Single(template => template.TypeName == "SelbeLia.Project.GeneralProject"));
             // The database store gives a project its id; the XML store leaves it unset (as 020's tests, the test sets it).
             project.ProjectId = Guid.NewGuid().ToString();
-            // The project's libraries folder, which the configuration reads as its library task's root.
-            project.RootItem.ManagementService.InsertChild(TypesManager.Instance.GetItemType("SelbeLia.ProjectIncludedLibraries"), "Библиотеки", "LibraryRoot");
-            // The object tree, which the configuration searches for the objects assigned to the controller.
-            project.RootItem.ManagementService.InsertChild(CommonItems.GroupItem, "Объекты", "ObjectRoot");
             return project;
         }
 
         /// <summary>
         /// A node with its main task; programName adds a declaration of a program to the node's programs.
         /// </summary>
-        private static ItemInstance AddController(ProjectInstance project, string programName = null)
+        private static ItemInstance AddController(ProjectInstance project, string programName = null, ItemInstance program = null)
         {
             var controller = project.RootItem.ManagementService.InsertChild(TypesManager.Instance.GetItemType("SelbeLia.Tests.Controller"), "Node1", "Node1");
             var tasks = controller.ManagementService.InsertChild(CommonItems.GroupItem, "Задачи", "Tasks");
@@ -75,7 +72,9 @@ namespace SelbeLia.Controllers.Tests
             if (programName != null)
             {
                 var programs = controller.ManagementService.InsertChild(CommonItems.GroupItem, "Программы", "Programs");
-                programs.ManagementService.InsertChild(TypesManager.Instance.GetItemType("SelbeLia.Tests.ProgramInTask"), programName, programName);
+                var declaration = programs.ManagementService.InsertChild(TypesManager.Instance.GetItemType("SelbeLia.Tests.ProgramInTask"), programName, programName);
+                if (program != null)
+                    project.ManagementService.AddLink(CommonLinks.Reference, declaration, program);
             }
             return controller;
         }
@@ -96,6 +95,27 @@ namespace SelbeLia.Controllers.Tests
             StringAssert.Contains(File.ReadAllText(Path.Combine(cfg, "ProjInfo.json")), "\"NodeName\":\"Node1\"");
             var mainTask = service.Config.POUTaskConfigs.Values.Single(task => task.TaskItem.RefName == "MainTask");
             StringAssert.Contains(mainTask.ConfigCreator.TranslatedLUACode, "MainTask");
+            project.Dispose();
+            Directory.Delete(folder, true);
+            Directory.Delete(Path.GetDirectoryName(service.FolderPath), true);
+        }
+
+        [TestMethod]
+        public void CreateConfig_JoinsTheCodeOfTheNodesSTProgramToTheTasksLua()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var counter = project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramST, "Counter", "Counter");
+            counter.FindChildByRefName("Declarations").ManagementService.InsertChild(SchemeTypes.LocalVar, "ticks", "ticks").GetService<ValueTypeService>().ValueTypeString = "INT";
+            counter.FindChildByRefName("Scheme").SetProperty("Designer.Font.Text", "ticks := ticks + 7;");
+            var service = AddController(project, "Main", counter).GetService<ControllerConfigurationService>();
+
+            var ok = service.CreateConfig();
+
+            Assert.IsTrue(ok, string.Join("; ", service.Errors.Select(e => e.Message + " " + e.Description)));
+            var mainTask = service.Config.POUTaskConfigs.Values.Single(task => task.TaskItem.RefName == "MainTask");
+            StringAssert.Contains(mainTask.ConfigCreator.TranslatedLUACode, "ticks");
+            StringAssert.Contains(mainTask.ConfigCreator.TranslatedLUACode, "7");
             project.Dispose();
             Directory.Delete(folder, true);
             Directory.Delete(Path.GetDirectoryName(service.FolderPath), true);

@@ -3,6 +3,7 @@ using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Framework.UI.Helpers;
+using AlvaVio.Framework.UI.Services;
 using AlvaVio.Framework.UI.Services.Visual.Document;
 using SelbeLia.Scheme.Services;
 using System;

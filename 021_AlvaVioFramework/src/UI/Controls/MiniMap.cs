@@ -231,7 +231,7 @@ namespace AlvaVio.Framework.UI.Controls
                         // one, giving at most one per drag.
                         if (adorners == null || !adorners.Contains(rubber))
                         {
-                            rubber = new RubberbandAdorner(this, rubberbandSelectionStartPoint, SelectorMode.RubberScale)
+                            rubber = new RubberbandAdorner(this, rubberbandSelectionStartPoint, SelectorMode.RubberScale, null)
                                 {GetItem = GetItem};
                             adornerLayer.Add(rubber);
                         }

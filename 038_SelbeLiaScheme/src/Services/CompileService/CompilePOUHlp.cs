@@ -372,7 +372,7 @@ namespace SelbeLia.Scheme.Services.CompileService
             if (instance == null)
                 return null;
             var projectCache = instance.ProjectInstance.GetService<ProjectCacheService>();
-            var globalInst = projectCache?.FindLibraryNamespace(name, fixName);
+            var globalInst = FindGlobalTreeID(name, instance.ProjectInstance) ?? projectCache?.FindLibraryNamespace(name, fixName);
             if (globalInst != null)
                 return globalInst;
             // The absolute-path search starts from the project root after the library namespaces

@@ -35,7 +35,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
       {
         return this._canvasLinesRenderer ?? (this._canvasLinesRenderer = new CanvasLinesRenderer()
         {
-          ParentVisual = (Visual) this
+          ParentVisual = this
         });
       }
     }

@@ -1,4 +1,5 @@
 using AlvaVio.Framework.Core.Services.Project;
+using ProjectCacheService = AlvaVio.Framework.Core.Services.Project.ProjectCacheService;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
