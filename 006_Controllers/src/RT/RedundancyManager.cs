@@ -471,6 +471,14 @@ namespace Controllers.RT
 
         #endregion
 
+        /// <summary>
+        /// Имя основного или резервного контроллера, как его показывает драйвер.
+        /// </summary>
+        public string GetControllerName(bool isMain)
+        {
+            return (isMain ? _mainDriver : _reservDriver).FullName;
+        }
+
         public void SetEventState(ESysConditions condition, string message, EventStatus status, DateTime time)
         {
             var alarmManager = AlarmManager;

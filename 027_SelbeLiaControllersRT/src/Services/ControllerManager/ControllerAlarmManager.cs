@@ -30,15 +30,15 @@ namespace SelbeLia.Controllers.RT.Services.ControllerManager
             if (elementID != _session.RedundancyManager.ControllerID)
                 return;
             var source = _session.Config.ControllerInstance;
-            // The set tracks which conditions are raised, so duplicate Occur and Off events for
+            // The set tracks which conditions are raised, so duplicate EventOn and EventOff events for
             // the same condition produce no duplicate or spurious messages.
             lock (_activeConditions)
             {
-                if (eventStatus == EventStatus.Occur || eventStatus == EventStatus.ReOccur)
+                if (eventStatus == EventStatus.EventOn || eventStatus == EventStatus.SimpleEvent)
                 {
-                    // A repeated Occur is dropped, while ReOccur always passes through to refresh
-                    // the message.
-                    if (_activeConditions.Add(condition) == false && eventStatus == EventStatus.Occur)
+                    // A repeated EventOn is dropped, while a SimpleEvent (no on/off pair) always passes
+                    // through to refresh the message.
+                    if (_activeConditions.Add(condition) == false && eventStatus == EventStatus.EventOn)
                         return;
                 }
                 else
@@ -47,27 +47,26 @@ namespace SelbeLia.Controllers.RT.Services.ControllerManager
                         return;
                 }
             }
-            // Any status other than Occur or ReOccur has already removed the condition from the
-            // set; only Off removes the message.
-            if (eventStatus == EventStatus.Off)
+            // EventOff has removed the condition from the set and removes the message.
+            if (eventStatus == EventStatus.EventOff)
             {
                 messageService.RemoveMessage(source, typeof(SystemMessage), condition);
                 return;
             }
             var cond = _conditionsService[condition];
             MessageType messageType;
-            // Categories map one step down: Error shows as Warning, Warning as Information; other
-            // categories give no message.
+            // Alarms (category Error, "Аварий/Тревог") show as Error, system errors as Warning,
+            // Warning as a System message; other categories give no message.
             switch (cond.Category)
             {
-                case SysCategories.Alarm:
-                    messageType = MessageType.Alarm;
-                    break;
                 case SysCategories.Error:
+                    messageType = MessageType.Error;
+                    break;
+                case SysCategories.SystemError:
                     messageType = MessageType.Warning;
                     break;
                 case SysCategories.Warning:
-                    messageType = MessageType.Information;
+                    messageType = MessageType.System;
                     break;
                 default:
                     return;
@@ -79,7 +78,7 @@ namespace SelbeLia.Controllers.RT.Services.ControllerManager
                 SourceName = isMain == null ? source.DisplayName : _session.RedundancyManager.GetControllerName(isMain.Value),
                 Message = message,
                 Description = message,
-                ShowWindowOnAdd = (messageType == MessageType.Alarm || messageType == MessageType.Warning),
+                ShowWindowOnAdd = (messageType == MessageType.Error || messageType == MessageType.Warning),
                 Type = messageType
             };
             messageService.AddMessage(systemMessage);
