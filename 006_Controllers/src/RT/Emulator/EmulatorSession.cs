@@ -247,7 +247,7 @@ namespace Controllers.RT.Emulator
                             else
                             {
                                 _newProcess.StartInfo.UseShellExecute = true;
-                                _newProcess.StartInfo.WindowStyle = (ShowTerminalWindowMode == ShowTerminalWindowMode.Min)
+                                _newProcess.StartInfo.WindowStyle = (ShowTerminalWindowMode == ShowTerminalWindowMode.Min || ShowTerminalWindowMode == ShowTerminalWindowMode.MinInactive)
                                     ? ProcessWindowStyle.Minimized
                                     : ProcessWindowStyle.Hidden;
                             }

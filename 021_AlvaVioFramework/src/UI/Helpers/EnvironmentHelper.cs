@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.UI.Settings;
+using AlvaVio.Library;
 
 namespace AlvaVio.Framework.UI.Helpers
 {
@@ -11,7 +12,7 @@ namespace AlvaVio.Framework.UI.Helpers
     public static class EnvironmentHelper
     {
         /// <summary>
-        /// Путь внутри стандартной папки
+        /// Путь внутри стандартной папки (Program - папка программы)
         /// </summary>
         public static string GetProjectsPath(EnvironmentStorages storage, string subPath)
         {
@@ -24,6 +25,11 @@ namespace AlvaVio.Framework.UI.Helpers
                 case EnvironmentStorages.CommonAppData:
                     folder = Environment.SpecialFolder.CommonApplicationData;
                     break;
+                case EnvironmentStorages.MyDocuments:
+                    folder = Environment.SpecialFolder.MyDocuments;
+                    break;
+                case EnvironmentStorages.Program:
+                    return Path.Combine(ApplicationHlp.ProgramFolder, subPath ?? "");
                 default:
                     folder = Environment.SpecialFolder.ApplicationData;
                     break;

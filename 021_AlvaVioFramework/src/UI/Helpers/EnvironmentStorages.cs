@@ -7,6 +7,8 @@ namespace AlvaVio.Framework.UI.Helpers
     {
         CommonDocuments,
         ApplicationData,
-        CommonAppData
+        CommonAppData,
+        Program,
+        MyDocuments
     }
 }

@@ -64,6 +64,25 @@ namespace SelbeLia.Common.Logging
             TimedTrace.WriteTimed("Runtime: {0}", project != null ? project.Name : "");
         }
 
+        /// <summary>
+        /// Журнал исполнения включён (ToRuntime(true, ...)).
+        /// </summary>
+        public static bool InRuntime { get; private set; }
+
+        /// <summary>
+        /// Включение журнала исполнения: категории перечитываются, как в ToRuntime(project), а
+        /// протокол трассировки пишется ещё и в XML-файл fileName, если он задан.
+        /// </summary>
+        public static void ToRuntime(bool inRuntime, string fileName, IProjectHlp project)
+        {
+            InRuntime = inRuntime;
+            if (!inRuntime)
+                return;
+            if (!string.IsNullOrEmpty(fileName))
+                System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.XmlWriterTraceListener(fileName));
+            ToRuntime(project);
+        }
+
         private static bool GetDefaultValue(LogCategories category)
         {
             var field = typeof(LogCategories).GetField(category.ToString(), BindingFlags.Public | BindingFlags.Static);

@@ -22,6 +22,10 @@ namespace Controllers.ControllerTypes
         /// <summary>
         /// Показывать окно свёрнутым.
         /// </summary>
-        Min = 3
+        Min = 3,
+        /// <summary>
+        /// Показывать окно свёрнутым, не делая его активным.
+        /// </summary>
+        MinInactive = 4
     }
 }

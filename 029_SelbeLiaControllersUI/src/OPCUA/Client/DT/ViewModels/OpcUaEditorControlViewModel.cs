@@ -16,6 +16,7 @@ using SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.Settings;
 
 namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels
 {
+    using Attributes = Opc.Ua.Attributes;
     /// <summary>
     /// Модель представления редактора OPC UA: адрес сервера, дерево его узлов и вставка выбранных узлов в проект.
     /// </summary>
@@ -146,7 +147,8 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels
                     var nodeAttributes = new Dictionary<uint, object>();
                     for (int i = 0; i < identifiers.Length && i < values.Count; i++)
                     {
-                        nodeAttributes[identifiers[i]] = values[i].Value;
+                        // OpcUaProtocol.GetSystemType reads the data type back as a string.
+                        nodeAttributes[identifiers[i]] = identifiers[i] == Attributes.DataType ? values[i].Value?.ToString() : values[i].Value;
                     }
                     attributes[reference.NodeId.ToString()] = nodeAttributes;
                     result.Add(new ItemTreeNodeReference(name, reference.NodeId.ToString()));

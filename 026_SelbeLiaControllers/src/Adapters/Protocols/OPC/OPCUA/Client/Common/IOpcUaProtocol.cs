@@ -46,10 +46,5 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.Common
 		/// </summary>
 		/// <returns></returns>
 		Type[] GetSupportedTypes();
-		/// <summary>
-		/// Write to opc server
-		/// </summary>
-		/// <param name="value">SelbeLia.Scheme value</param>
-		void Write(object value);
 	}
 }

@@ -24,6 +24,7 @@ using Opc.Ua;
 
 namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.Common
 {
+    using Attributes = Opc.Ua.Attributes;
     /// <summary>
     /// Engineering-tool adapter for an OPC UA client item: copies browsed server nodes into the
     /// project as groups and channels, reads connection and security settings from the host item,
@@ -153,12 +154,12 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.Common
                     // caller's catch then traces it and the transaction is left uncommitted.
                     var attributesForCurrent = ClientInstance.DictionaryForAttributes[nodeId.ToString()];
                     // Key 17 is read as the access level; the mask keeps its read bit (1) and
-                    // write bit (2). Example: 3 gives ReadWrite, 1 gives ReadOnly, 0 or 2 give
-                    // WriteOnly.
+                    // write bit (2). Example: 3 gives InOut, 1 gives Input (read only), 0 or 2 give
+                    // Output (write only).
                     var accessLevel = Convert.ToByte(attributesForCurrent[17]) & 3;
                     var systemType = GetSystemType(attributesForCurrent, EncodeableFactory.GlobalFactory);
                     opcUaItemInstance.SetProperty(SchemeProperties.AccessType,
-                        accessLevel==3? AccessTypes.ReadWrite: accessLevel == 2? AccessTypes.ReadOnly : AccessTypes.WriteOnly);
+                        accessLevel==3? AccessTypes.InOut: accessLevel == 1? AccessTypes.Input : AccessTypes.Output);
 
                     var firstPin = opcUaItemInstance.FindChildByRefName(@"Input");
                     var secondPin = opcUaItemInstance.FindChildByRefName(@"Output");

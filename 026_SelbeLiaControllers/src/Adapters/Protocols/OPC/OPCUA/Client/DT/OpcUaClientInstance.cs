@@ -59,7 +59,7 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT
             // after another call.
             AutenticationCredentials = new OpcUaAutenticationCredentials
             {
-                AutenticationMode = _opcUaProtocol.IsAnonymousAuthentication ? OpcUaAutenticationMode.Anonymous : OpcUaAutenticationMode.UserNamePassword,
+                AutenticationMode = _opcUaProtocol.IsAnonymousAuthentication ? OpcUaAutenticationMode.Anonymous : OpcUaAutenticationMode.UserName,
                 EndPoint = endPoint,
                 MessageSecurityMode = _opcUaProtocol.GetMessageSecurityMode(),
                 SecutityPolicy = _opcUaProtocol.GetSecutityPolicy(),

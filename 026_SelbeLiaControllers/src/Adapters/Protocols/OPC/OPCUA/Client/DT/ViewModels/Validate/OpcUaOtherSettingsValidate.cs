@@ -18,13 +18,13 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels
             // keeps an empty field from also reporting "not a number".
             RuleFor(property => property.MaxNodesForAttributeRequest).NotEmpty()
                                        .WithMessage("Поле MaxNodesForAttributeRequest не может быть пустым")
-                                       .DependentRules(action1 =>
+                                       .DependentRules(() =>
                                        {
                                            // Nested under NotEmpty through DependentRules: this
                                            // rule is evaluated only when the field is filled in.
                                            // Moving it out to the top level would add a second
                                            // message for empty input.
-                                           action1.RuleFor(property => property.MaxNodesForAttributeRequest)
+                                           RuleFor(property => property.MaxNodesForAttributeRequest)
                                                   .Must(value =>
                                                   {
                                                       int val;
@@ -37,14 +37,14 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels
                                                       return Int32.TryParse(value, out val);
                                                   })
                                                   .WithMessage("Поле MaxNodesForAttributeRequest должно иметь цифровое значение")
-                                                  .DependentRules(action2 =>
+                                                  .DependentRules(() =>
                                                   {
                                                       // Innermost stage for this field. It relies on the
                                                       // two enclosing stages having passed, so reordering
                                                       // the nesting would let Convert.ToInt32 throw
                                                       // FormatException or OverflowException instead of
                                                       // producing a validation message.
-                                                      action2.RuleFor(property => property.MaxNodesForAttributeRequest)
+                                                      RuleFor(property => property.MaxNodesForAttributeRequest)
                                                              .Must(value => Convert.ToInt32(value) >= 0)
                                                              .WithMessage("Поле MaxNodesForAttributeRequest должно быть положительным.");
                                                   });
@@ -55,18 +55,18 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels
             // updated to keep the message naming the right field.
             RuleFor(property => property.MaxReferencesReturned).NotEmpty()
                                        .WithMessage("Поле MaxReferencesReturned не может быть пустым")
-                                       .DependentRules(action1 =>
+                                       .DependentRules(() =>
                                        {
-                                           action1.RuleFor(property => property.MaxReferencesReturned)
+                                           RuleFor(property => property.MaxReferencesReturned)
                                                   .Must(value =>
                                                   {
                                                       int val;
                                                       return Int32.TryParse(value, out val);
                                                   })
                                                   .WithMessage("Поле MaxReferencesReturned должно иметь цифровое значение")
-                                                  .DependentRules(action2 =>
+                                                  .DependentRules(() =>
                                                   {
-                                                      action2.RuleFor(property => property.MaxReferencesReturned)
+                                                      RuleFor(property => property.MaxReferencesReturned)
                                                              .Must(value => Convert.ToInt32(value) >= 0)
                                                              .WithMessage("Поле MaxReferencesReturned должно быть положительным.");
                                                   });
@@ -76,18 +76,18 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels
             // from 0 to 2147483647 is accepted here.
             RuleFor(property => property.ReadPeriod).NotEmpty()
                                                     .WithMessage("Поле ReadPeriod не может быть пустым")
-                                                    .DependentRules(action1 =>
+                                                    .DependentRules(() =>
                                                     {
-                                                        action1.RuleFor(property => property.ReadPeriod)
+                                                        RuleFor(property => property.ReadPeriod)
                                                                .Must(value =>
                                                                {
                                                                    int val;
                                                                    return Int32.TryParse(value, out val);
                                                                })
                                                                .WithMessage("Поле ReadPeriod должно иметь цифровое значение")
-                                                               .DependentRules(action2 =>
+                                                               .DependentRules(() =>
                                                                {
-                                                                   action2.RuleFor(property => property.ReadPeriod)
+                                                                   RuleFor(property => property.ReadPeriod)
                                                                           .Must(value => Convert.ToInt32(value) >= 0)
                                                                           .WithMessage("Поле ReadPeriod должно быть положительным.");
                                                                });
@@ -97,18 +97,18 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels
             // validator.
             RuleFor(property => property.WritePeriod).NotEmpty()
                                                      .WithMessage("Поле WritePeriod не может быть пустым")
-                                                     .DependentRules(action1 =>
+                                                     .DependentRules(() =>
                                                      {
-                                                         action1.RuleFor(property => property.WritePeriod)
+                                                         RuleFor(property => property.WritePeriod)
                                                                 .Must(value =>
                                                                 {
                                                                     int val;
                                                                     return Int32.TryParse(value, out val);
                                                                 })
                                                                 .WithMessage("Поле WritePeriod должно иметь цифровое значение")
-                                                                .DependentRules(action2 =>
+                                                                .DependentRules(() =>
                                                                 {
-                                                                                action2.RuleFor(property => property.WritePeriod)
+                                                                                RuleFor(property => property.WritePeriod)
                                                                                        .Must(value => Convert.ToInt32(value) >= 0)
                                                                                        .WithMessage("Поле WritePeriod должно быть положительным.");
                                                                 });
@@ -118,18 +118,18 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels
             // enforced here.
             RuleFor(property => property.KeepAlive).NotEmpty()
                                                    .WithMessage("Поле KeepAlive не может быть пустым")
-                                                   .DependentRules(action1 =>
+                                                   .DependentRules(() =>
                                                    {
-                                                       action1.RuleFor(property => property.KeepAlive)
+                                                       RuleFor(property => property.KeepAlive)
                                                               .Must(value =>
                                                               {
                                                                   int val;
                                                                   return Int32.TryParse(value, out val);
                                                               })
                                                               .WithMessage("Поле KeepAlive должно иметь цифровое значение")
-                                                              .DependentRules(action2 =>
+                                                              .DependentRules(() =>
                                                               {
-                                                                  action2.RuleFor(property => property.KeepAlive)
+                                                                  RuleFor(property => property.KeepAlive)
                                                                          .Must(value => Convert.ToInt32(value) >= 0)
                                                                          .WithMessage("Поле KeepAlive должно быть положительным.");
                                                               });
@@ -139,18 +139,18 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels
             // valid.
             RuleFor(property => property.UnsuccessfulAttempts).NotEmpty()
                                                               .WithMessage("Поле UnsuccessfulAttempts не может быть пустым")
-                                                              .DependentRules(action1 =>
+                                                              .DependentRules(() =>
                                                               {
-                                                                  action1.RuleFor(property => property.UnsuccessfulAttempts)
+                                                                  RuleFor(property => property.UnsuccessfulAttempts)
                                                                          .Must(value =>
                                                                          {
                                                                              int val;
                                                                              return Int32.TryParse(value, out val);
                                                                          })
                                                                          .WithMessage("Поле UnsuccessfulAttempts должно иметь цифровое значение")
-                                                                         .DependentRules(action2 =>
+                                                                         .DependentRules(() =>
                                                                          {
-                                                                             action2.RuleFor(property => property.UnsuccessfulAttempts)
+                                                                             RuleFor(property => property.UnsuccessfulAttempts)
                                                                                     .Must(value => Convert.ToInt32(value) >= 0)
                                                                                     .WithMessage("Поле UnsuccessfulAttempts должно быть положительным.");
                                                                          });
@@ -160,18 +160,18 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels
             // 10 " is accepted.
             RuleFor(property => property.SubscribeAttributesPerQuery).NotEmpty()
                                                                      .WithMessage("Поле SubscribeAttributesPerQuery не может быть пустым")
-                                                                     .DependentRules(action1 =>
+                                                                     .DependentRules(() =>
                                                                      {
-                                                                         action1.RuleFor(property => property.SubscribeAttributesPerQuery)
+                                                                         RuleFor(property => property.SubscribeAttributesPerQuery)
                                                                                 .Must(value =>
                                                                                 {
                                                                                     int val;
                                                                                     return Int32.TryParse(value, out val);
                                                                                 })
                                                                                 .WithMessage("Поле SubscribeAttributesPerQuery должно иметь цифровое значение")
-                                                                                .DependentRules(action2 =>
+                                                                                .DependentRules(() =>
                                                                                 {
-                                                                                    action2.RuleFor(property => property.SubscribeAttributesPerQuery)
+                                                                                    RuleFor(property => property.SubscribeAttributesPerQuery)
                                                                                            .Must(value => Convert.ToInt32(value) >= 0)
                                                                                            .WithMessage("Поле SubscribeAttributesPerQuery должно быть положительным.");
                                                                                 });
@@ -181,18 +181,18 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels
             // gets the numeric message.
             RuleFor(property => property.PeriodOfHistoricalData).NotEmpty()
                                                                 .WithMessage("Поле PeriodOfHistoricalData не может быть пустым")
-                                                                .DependentRules(action1 =>
+                                                                .DependentRules(() =>
                                                                 {
-                                                                    action1.RuleFor(property => property.PeriodOfHistoricalData)
+                                                                    RuleFor(property => property.PeriodOfHistoricalData)
                                                                            .Must(value =>
                                                                            {
                                                                                int val;
                                                                                return Int32.TryParse(value, out val);
                                                                            })
                                                                            .WithMessage("Поле PeriodOfHistoricalData должно иметь цифровое значение")
-                                                                           .DependentRules(action2 =>
+                                                                           .DependentRules(() =>
                                                                            {
-                                                                               action2.RuleFor(property => property.PeriodOfHistoricalData)
+                                                                               RuleFor(property => property.PeriodOfHistoricalData)
                                                                                       .Must(value => Convert.ToInt32(value) >= 0)
                                                                                       .WithMessage("Поле PeriodOfHistoricalData должно быть положительным.");
                                                                            });
@@ -202,18 +202,18 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels
             // and is repeated verbatim in the messages.
             RuleFor(property => property.AmountReturnedArhivalRecords).NotEmpty()
                                                                       .WithMessage("Поле AmountReturnedArhivalRecords не может быть пустым")
-                                                                      .DependentRules(action1 =>
+                                                                      .DependentRules(() =>
                                                                       {
-                                                                          action1.RuleFor(property => property.AmountReturnedArhivalRecords)
+                                                                          RuleFor(property => property.AmountReturnedArhivalRecords)
                                                                                  .Must(value =>
                                                                                  {
                                                                                      int val;
                                                                                      return Int32.TryParse(value, out val);
                                                                                  })
                                                                                  .WithMessage("Поле AmountReturnedArhivalRecords должно иметь цифровое значение")
-                                                                                 .DependentRules(action2 =>
+                                                                                 .DependentRules(() =>
                                                                                  {
-                                                                                     action2.RuleFor(property => property.AmountReturnedArhivalRecords)
+                                                                                     RuleFor(property => property.AmountReturnedArhivalRecords)
                                                                                             .Must(value => Convert.ToInt32(value) >= 0)
                                                                                             .WithMessage("Поле AmountReturnedArhivalRecords должно быть положительным.");
                                                                                  });
@@ -224,18 +224,18 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels
             // the same pass.
             RuleFor(property => property.TimeForRequestArhiveData).NotEmpty()
                                                    .WithMessage("Поле TimeForRequestArhiveData не может быть пустым")
-                                                   .DependentRules(action1 =>
+                                                   .DependentRules(() =>
                                                    {
-                                                       action1.RuleFor(property => property.TimeForRequestArhiveData)
+                                                       RuleFor(property => property.TimeForRequestArhiveData)
                                                               .Must(value =>
                                                               {
                                                                   int val;
                                                                   return Int32.TryParse(value, out val);
                                                               })
                                                               .WithMessage("Поле TimeForRequestArhiveData должно иметь цифровое значение")
-                                                              .DependentRules(action2 =>
+                                                              .DependentRules(() =>
                                                               {
-                                                                  action2.RuleFor(property => property.TimeForRequestArhiveData)
+                                                                  RuleFor(property => property.TimeForRequestArhiveData)
                                                                          .Must(value => Convert.ToInt32(value) >= 0)
                                                                          .WithMessage("Поле TimeForRequestArhiveData должно быть положительным.");
                                                               });
@@ -246,18 +246,18 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels
             // parsed.
             RuleFor(property => property.DepthReadingArhiveAtStart).NotEmpty()
                                                    .WithMessage("Поле DepthReadingArhiveAtStart не может быть пустым")
-                                                   .DependentRules(action1 =>
+                                                   .DependentRules(() =>
                                                    {
-                                                       action1.RuleFor(property => property.DepthReadingArhiveAtStart)
+                                                       RuleFor(property => property.DepthReadingArhiveAtStart)
                                                               .Must(value =>
                                                               {
                                                                   int val;
                                                                   return Int32.TryParse(value, out val);
                                                               })
                                                               .WithMessage("Поле DepthReadingArhiveAtStart должно иметь цифровое значение")
-                                                              .DependentRules(action2 =>
+                                                              .DependentRules(() =>
                                                               {
-                                                                  action2.RuleFor(property => property.DepthReadingArhiveAtStart)
+                                                                  RuleFor(property => property.DepthReadingArhiveAtStart)
                                                                          .Must(value => Convert.ToInt32(value) >= 0)
                                                                          .WithMessage("Поле DepthReadingArhiveAtStart должно быть положительным.");
                                                               });
