@@ -25,10 +25,10 @@ namespace SelbeLia.Controllers.RT
       // SourceCondition holds the main/reserve flag, so messages from the same source can be told
       // apart by which controller they refer to.
       SourceCondition = isMain;
-      SourceName = Source.GetService<ControllerManagerService>()?.Session?.RedundancyManager?.GetControllerName(_isMain);
+      SourceName = (Source as ItemInstance)?.GetService<ControllerManagerService>()?.Session?.RedundancyManager?.GetControllerName(_isMain);
       Description = Properties.Resources.ControllerActivationMessage_ControllerActivationMessage_Узел_не_активирован__Программы_исполняются__но_опрос_драйверов_отключен;
       Message = Properties.Resources.ControllerActivationMessage_ControllerActivationMessage_узел_не_активирован;
-      Type = MessageType.Important;
+      Type = MessageType.Warning;
       this.Actions.Add(new SystemMessageAction(Properties.Resources.ControllerActivationMessage_ControllerActivationMessage_Получить_код, this, GetActivationKey));
       this.Actions.Add(new SystemMessageAction(Properties.Resources.ControllerActivationMessage_ControllerActivationMessage_Активировать, this, ActivateController));
       ShowWindowOnAdd = true;
@@ -39,7 +39,7 @@ namespace SelbeLia.Controllers.RT
     /// </summary>
     private void GetActivationKey(SystemMessage msg)
     {
-      var cms = msg.Source?.GetService<ControllerManagerService>();
+      var cms = (msg.Source as ItemInstance)?.GetService<ControllerManagerService>();
       var driver = cms?.Session?.RedundancyManager?.GetDriver(_isMain);
       if (driver == null)
         return;
@@ -119,7 +119,7 @@ namespace SelbeLia.Controllers.RT
     /// </summary>
     private void ActivateController(SystemMessage msg)
     {
-      var cms = msg.Source?.GetService<ControllerManagerService>();
+      var cms = (msg.Source as ItemInstance)?.GetService<ControllerManagerService>();
       var driver = cms?.Session?.RedundancyManager?.GetDriver(_isMain);
       if (driver == null)
         return;

@@ -372,16 +372,16 @@ namespace Controllers.RT
                 provider.OnDriverStageChanged(driver, stage);
         }
 
-        public void PutLoadConfigCommandToCommandsQueue(bool forceReloading, ConfigLoadingStatus status, ControllerRestartFlags restartFlags)
+        public void PutLoadConfigCommandToCommandsQueue(bool forceReloading = true, ConfigLoadingStatus status = ConfigLoadingStatus.UserLoading, ControllerRestartFlags restartFlags = ControllerRestartFlags.None)
         {
             foreach (var driver in Drivers)
                 driver.PutLoadConfigCommandToCommandsQueue(forceReloading, status, restartFlags);
         }
 
-        public void PutLoadExecFileCommandToCommandsQueue(bool forceReloading, ConfigLoadingStatus status, ControllerRestartFlags restartFlags)
+        public void PutLoadExecFileCommandToCommandsQueue(bool forceReloading = true, ConfigLoadingStatus status = ConfigLoadingStatus.UserLoading, ControllerRestartFlags restartFlags = ControllerRestartFlags.None, string fileName = null)
         {
             foreach (var driver in Drivers)
-                driver.PutLoadExecFileCommandToCommandsQueue(forceReloading, status, restartFlags);
+                driver.PutLoadExecFileCommandToCommandsQueue(forceReloading, status, restartFlags, fileName);
         }
 
         public void PutLoadValuesConfigCommandToCommandsQueue(bool forceReloading, ConfigLoadingStatus status)
@@ -477,6 +477,14 @@ namespace Controllers.RT
         public string GetControllerName(bool isMain)
         {
             return (isMain ? _mainDriver : _reservDriver).FullName;
+        }
+
+        /// <summary>
+        /// Драйвер основного или резервного контроллера.
+        /// </summary>
+        public ControllerDriver GetDriver(bool isMain)
+        {
+            return isMain ? _mainDriver : _reservDriver;
         }
 
         public void SetEventState(ESysConditions condition, string message, EventStatus status, DateTime time)

@@ -16,6 +16,11 @@ namespace AlvaVio.Framework.Core.Services
         /// <summary>
         /// Загружать по требованию.
         /// </summary>
-        OnDemand = 1
+        OnDemand = 1,
+
+        /// <summary>
+        /// Загружать для отладки (онлайн-сеанса); загружается как Always.
+        /// </summary>
+        Debug = 2
     }
 }

@@ -16,15 +16,15 @@ namespace SelbeLia.Controllers.RT.SystemMessages
     private readonly bool _isMain;
     private string _message;
 
-    public string Message
+    public override string Message
     {
       get
       {
-        var con = Source.GetService<ControllerManagerService>();
+        var con = (Source as ItemInstance)?.GetService<ControllerManagerService>();
         // While a load is in progress the text says so in place of the mismatch warning; the value
         // passed to the setter is stored but never returned.
         if (_loading
-          || ((con?.Session?.RedundancyManager?.GetDriver(_isMain)) != null && con.Session.RedundancyManager.GetDriver(_isMain).State.LoadingState == global::Controllers.RT.ControllerLoadingState.LoadingInProgress))
+          || ((con?.Session?.RedundancyManager?.GetDriver(_isMain)) != null && con.Session.RedundancyManager.GetDriver(_isMain).State.LoadingState == global::Controllers.RT.ControllerLoadingState.NeedLoadConfig))
           return Properties.Resources.ConfigDifferMessage_ConfigDifferMessage_Идет_загрузка_конфигурации;
         return Properties.Resources.ConfigDifferMessage_ConfigDifferMessage_Конфигурация_не_совпадает;
       }
@@ -39,7 +39,7 @@ namespace SelbeLia.Controllers.RT.SystemMessages
       _isMain = isMain;
       Source = source;
       SourceCondition = isMain;
-      SourceName = Source.GetService<ControllerManagerService>()?.Session?.RedundancyManager?.GetControllerName(_isMain);
+      SourceName = (Source as ItemInstance)?.GetService<ControllerManagerService>()?.Session?.RedundancyManager?.GetControllerName(_isMain);
       Description = Properties.Resources.ConfigDifferMessage_ConfigDifferMessage_Конфигурация_в_контроллере_не_совпадает_с_текущей;
       Type = MessageType.Warning;
       this.Actions.Add(new SystemMessageAction(
@@ -56,7 +56,7 @@ namespace SelbeLia.Controllers.RT.SystemMessages
     /// </summary>
     private bool CanDownloadConfiguration(SystemMessage msg)
     {
-      var system = msg.Source.GetService<ControllerManagerService>();
+      var system = (msg.Source as ItemInstance)?.GetService<ControllerManagerService>();
       var driver = system?.Session?.RedundancyManager?.GetDriver(_isMain);
       if (driver != null)
       {
@@ -64,7 +64,7 @@ namespace SelbeLia.Controllers.RT.SystemMessages
           return false;
         if (driver.PendingLoadConfigCommand != null)
           return driver.PendingLoadConfigCommand.CommandState == global::Controllers.RT.Commands.CommandState.Completed;
-        return driver.State.LoadingState == global::Controllers.RT.ControllerLoadingState.NotLoaded;
+        return driver.State.LoadingState == global::Controllers.RT.ControllerLoadingState.NeedConnection;
       }
       return false;
     }
@@ -86,10 +86,10 @@ namespace SelbeLia.Controllers.RT.SystemMessages
     private void DoDownload(object ms)
     {
       if (!(ms is SystemMessage msg)) return;
-      var system = msg.Source.GetService<ControllerManagerService>();
+      var system = (msg.Source as ItemInstance)?.GetService<ControllerManagerService>();
       var session = system?.Session?.RedundancyManager;
       // Queues a load-and-save with no restart flags; this returns once the command is queued.
-      session?.GetDriver(_isMain).PutLoadConfigCommandToCommandsQueue(true, global::Controllers.RT.Commands.ConfigLoadingStatus.LoadAndSave, global::Controllers.RT.Commands.ControllerRestartFlags.None);
+      session?.GetDriver(_isMain).PutLoadConfigCommandToCommandsQueue(true, global::Controllers.RT.Commands.ConfigLoadingStatus.UserLoading, global::Controllers.RT.Commands.ControllerRestartFlags.None);
     }
   }
 }

@@ -18,7 +18,7 @@ namespace SelbeLia.Controllers.RT.SystemMessages
 
     protected override string GetMessage()
     {
-      var con = Source.GetService<ControllerManagerService>();
+      var con = (Source as ItemInstance)?.GetService<ControllerManagerService>();
       // Reads PendingLoadExecCommand without a null check, so the driver must always hold one.
       if (loading || (((con?.Session?.RedundancyManager?.GetDriver(_isMain)) != null) && con.Session.RedundancyManager.GetDriver(_isMain).PendingLoadExecCommand.CommandState != global::Controllers.RT.Commands.CommandState.Completed))
         return "Идет загрузка исполнительной системы";
@@ -30,7 +30,7 @@ namespace SelbeLia.Controllers.RT.SystemMessages
       _isMain = isMain;
       Source = source;
       SourceCondition = isMain;
-      var system = Source.GetService<ControllerManagerService>();
+      var system = (Source as ItemInstance)?.GetService<ControllerManagerService>();
       SourceName = system?.Session?.RedundancyManager?.GetControllerName(_isMain);
       // The raw uint version is turned into a Version once and reused in the text and the
       // description.
@@ -52,7 +52,7 @@ namespace SelbeLia.Controllers.RT.SystemMessages
       // The loading flag set during a download keeps the button disabled while it runs.
       if (((ProgramDifferMessage)msg).loading)
         return false;
-      var system = msg.Source.GetService<ControllerManagerService>();
+      var system = (msg.Source as ItemInstance)?.GetService<ControllerManagerService>();
       var driver = system?.Session?.RedundancyManager?.GetDriver(_isMain);
       return driver != null && driver.PendingLoadExecCommand.CommandState == global::Controllers.RT.Commands.CommandState.Completed;
     }
@@ -81,9 +81,9 @@ namespace SelbeLia.Controllers.RT.SystemMessages
     private void DoDownload(object ms)
     {
       if (!(ms is SystemMessage msg)) return;
-      var system = msg.Source.GetService<ControllerManagerService>();
+      var system = (msg.Source as ItemInstance)?.GetService<ControllerManagerService>();
       var driver = system?.Session?.RedundancyManager?.GetDriver(_isMain);
-      driver?.PutLoadExecFileCommandToCommandsQueue(true, global::Controllers.RT.Commands.ConfigLoadingStatus.LoadAndSave
+      driver?.PutLoadExecFileCommandToCommandsQueue(true, global::Controllers.RT.Commands.ConfigLoadingStatus.UserLoading
         , global::Controllers.RT.Commands.ControllerRestartFlags.None, system.GetControllerPlatform(driver));
     }
   }

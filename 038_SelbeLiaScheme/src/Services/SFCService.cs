@@ -20,16 +20,42 @@ namespace SelbeLia.Scheme.Services
         /// <summary>
         /// Действия программы (элементы узла Config.Actions).
         /// </summary>
-        public IEnumerable<ItemInstance> Actions => GetChilds(Config.Actions);
+        public IEnumerable<ItemInstance> Actions => GetChilds(ActionsInstance);
 
         /// <summary>
         /// Условия переходов программы (элементы узла Config.Conditions).
         /// </summary>
-        public IEnumerable<ItemInstance> Conditions => GetChilds(Config.Conditions);
+        public IEnumerable<ItemInstance> Conditions => GetChilds(ConditionsInstance);
 
-        private IEnumerable<ItemInstance> GetChilds(string refName)
+        /// <summary>
+        /// Узел действий программы (Config.Actions), куда добавляются новые действия.
+        /// </summary>
+        public ItemInstance ActionsInstance => ItemInstance.FindChildByRefName(Config.Actions);
+
+        /// <summary>
+        /// Узел условий переходов программы (Config.Conditions), куда добавляются новые условия.
+        /// </summary>
+        public ItemInstance ConditionsInstance => ItemInstance.FindChildByRefName(Config.Conditions);
+
+        /// <summary>
+        /// Пустой элемент, означающий "не выбрано"; ссылка на него не считается действием или условием.
+        /// </summary>
+        public ItemInstance NullInstance
         {
-            var node = ItemInstance.FindChildByRefName(refName);
+            get
+            {
+                if (_nullInstance == null)
+                {
+                    _nullInstance = new ItemInstance();
+                    _nullInstance.LoadServices();
+                }
+                return _nullInstance;
+            }
+        }
+        private ItemInstance _nullInstance;
+
+        private IEnumerable<ItemInstance> GetChilds(ItemInstance node)
+        {
             return node == null ? Enumerable.Empty<ItemInstance>() : node.UngroupedChilds;
         }
     }

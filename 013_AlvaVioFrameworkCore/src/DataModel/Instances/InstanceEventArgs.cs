@@ -100,7 +100,11 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
         ControllerStopped,
         BeforeCreateConfig,
         ConfigCreated,
-        WorkspaceItemChanged
+        WorkspaceItemChanged,
+        /// <summary>
+        /// Загрузка конфигурации в контроллер запрошена (драйвер перезапущен)
+        /// </summary>
+        DownloadControllerConfig
     }
 
     public delegate void NotifyItemChangedEventHandler(ItemInstance sender, NotifyItemChangedEventEventArgs e);

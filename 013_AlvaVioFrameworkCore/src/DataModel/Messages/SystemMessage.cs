@@ -30,7 +30,17 @@ namespace AlvaVio.Framework.Core.DataModel.Messages
 
         public string SourceName { get; set; }
 
-        public virtual string Message { get; set; }
+        private string _message;
+
+        public virtual string Message { get { return GetMessage(); } set { _message = value; } }
+
+        /// <summary>
+        /// Текст сообщения; наследник может вычислять его при каждом чтении
+        /// </summary>
+        protected virtual string GetMessage()
+        {
+            return _message;
+        }
 
         public string Description { get; set; }
 

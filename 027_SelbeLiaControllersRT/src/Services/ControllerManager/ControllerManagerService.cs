@@ -278,10 +278,10 @@ namespace SelbeLia.Controllers.RT.Services.ControllerManager
                 case "DownloadControllerConfig":
                     // Needs Control mode, a running session, and a current driver whose state is
                     // OK.
-                    return ProjectManagerService.ProjectMode == ProjectModes.Control && Session != null && Session.RedundancyManager.CurrentDriver.State.StateIsOK;
+                    return ProjectManagerService.ProjectMode == ProjectModes.Start && Session != null && Session.RedundancyManager.CurrentDriver.State.StateIsOK;
 
                 case "DownloadPLCController":
-                    return ProjectManagerService.ProjectMode == ProjectModes.Control
+                    return ProjectManagerService.ProjectMode == ProjectModes.Start
                         && Session != null && Session.RedundancyManager.CurrentDriver.State.StateIsOK && !string.IsNullOrEmpty(ExeFileName);
 
                 case "OpenClientWindow":
@@ -488,9 +488,9 @@ namespace SelbeLia.Controllers.RT.Services.ControllerManager
                 // ConfigLoaded is raised from the current driver's state, not from the sender's. A
                 // change on the other driver of a redundant pair fires only when the current one
                 // is loaded.
-                if (Session?.RedundancyManager?.CurrentDriver?.State?.LoadingState == global::Controllers.RT.ControllerLoadingState.ConfigSuccesfully)
+                if (Session?.RedundancyManager?.CurrentDriver?.State?.LoadingState == global::Controllers.RT.ControllerLoadingState.Ready)
                 {
-                    ProjectInstance.InvokeProjectEvent(new NotifyProjectEventEventArgs(ItemInstance, NotifyProjectAction.ConfigLoaded));
+                    ProjectInstance.InvokeProjectEvent(new NotifyProjectEventEventArgs(ItemInstance, NotifyProjectAction.ConfigurationDownloaded));
                 }
 
                 // The download commands depend on the driver state, so command availability has to
@@ -555,7 +555,7 @@ namespace SelbeLia.Controllers.RT.Services.ControllerManager
 
             // Each poll reads Session again instead of using the local copy. With no timeout
             // given, it waits 180 s.
-            return Utils.WaitForCondition(() => Session.RedundancyManager.CurrentDriver.State.LoadingState == global::Controllers.RT.ControllerLoadingState.ConfigSuccesfully, timeout ?? WaitConfigLoadedTimeout);
+            return Utils.WaitForCondition(() => Session.RedundancyManager.CurrentDriver.State.LoadingState == global::Controllers.RT.ControllerLoadingState.Ready, timeout ?? WaitConfigLoadedTimeout);
         }
 
 

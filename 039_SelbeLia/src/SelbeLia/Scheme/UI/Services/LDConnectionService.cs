@@ -42,8 +42,8 @@ namespace SelbeLia.Scheme.UI.Services
 
         private void ItemInstance_ChildItemLinkChanged(ItemInstance sender, NotifyItemLinkChangedEventEventArgs e)
         {
-            if (e.Action == NotifyItemLinkChangedAction.NodeToNodeLinkCreated
-                || e.Action == NotifyItemLinkChangedAction.NodeToLineLinkCreated)
+            // A link made to a node or to a line comes in as AddLink.
+            if (e.Action == NotifyItemLinkChangedAction.AddLink)
             {
                 // Only a POU usage linked to a power line triggers relayout, because its position
                 // depends on that line.
