@@ -64,6 +64,12 @@ namespace SolreVel.Prompt.Tests
             }
         }
 
+        private static bool Decrypts(string text)
+        {
+            try { StringCipher.Decrypt(text, CryptoConsts.Key); return true; }
+            catch (Exception) { return false; }
+        }
+
         private string Config(string name) => File.ReadAllText(Path.Combine(_dir, name));
 
         [TestMethod]
@@ -102,7 +108,11 @@ namespace SolreVel.Prompt.Tests
         [TestMethod]
         public void CryptxtWrittenWithAnotherKeyFailsAndLeavesTheConfigs()
         {
-            WriteCryptxt("Suffix", "S7", "another key");
+            // a wrong key still unpads cleanly now and then (random salt): take a text the installer's key can't read
+            string text;
+            do text = StringCipher.Encrypt("S7", "another key");
+            while (Decrypts(text));
+            File.WriteAllText(Path.Combine(_dir, "Suffix".DotCryptxt()), text);
             int exitCode;
             var output = Run("testinsertparams", out exitCode);
             Assert.AreEqual(1, exitCode);
