@@ -219,10 +219,11 @@ namespace AlvaVio.Framework.TestBase
 
             TypesManager.InitInstance(configPaths);
             // A UI service that is already registered is kept. The silent stub is added only when
-            // none exists.
-            if (SystemServices.Instance.GetService(typeof(IUIService)) == null)
+            // none exists, and only where WPF is present (not under Mono): without it the tests run
+            // as the program does without an interface, with no UI service.
+            if (SystemServices.Instance.GetService(typeof(IUIService)) == null && Type.GetType(WpfWindowType) != null)
             {
-                SystemServices.Instance.AddService(typeof(IUIService), new UIServiceForTests(null));
+                AddUIServiceForTests();
             }
 
             // Trace messages raise exceptions, so they fail the running test instead of waiting on
@@ -242,6 +243,14 @@ namespace AlvaVio.Framework.TestBase
             StoreProj.CommonAppFolder = TypesManager.ResolvePath(EnvironmentHelper.GetProjectsPath(EnvironmentStorages.Program, "") + @"\MasterPLC");
 
             StoreProj.DefaultFolder = TypesManager.ResolvePath(EnvironmentHelper.GetProjectsPath(EnvironmentStorages.MyDocuments, "") + @"\MasterPLC");
+        }
+
+        private const string WpfWindowType = "System.Windows.Window, PresentationFramework, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35";
+
+        // A method of its own: Mono compiles a whole method at its first call, and UIServiceForTests can't load there.
+        private static void AddUIServiceForTests()
+        {
+            SystemServices.Instance.AddService(typeof(IUIService), new UIServiceForTests(null));
         }
 
         public static void EndTests()

@@ -230,7 +230,7 @@ namespace AlvaVio.Framework.Tests
                 {
                     // Runs even when an assertion throws, so the emulated controller does not keep
                     // running after a failed test.
-                    controllerManager.ExecuteCommand("StopController");
+                    controllerManager.ExecuteCommand("StopController", null);
                 }
             }
         }

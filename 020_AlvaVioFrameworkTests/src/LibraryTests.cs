@@ -133,7 +133,7 @@ namespace AlvaVio.Framework.Tests
             // than an open instance.
             libraryInTheSameLocation.Dispose();
             // теперь обновляем
-            libraryInProject.GetService<LibraryReferenceService>().ExecuteCommand("ExternalLibrary.Refresh");
+            libraryInProject.GetService<LibraryReferenceService>().ExecuteCommand("ExternalLibrary.Refresh", null);
             // Flushing again makes each later reopen read from disk instead of the cache.
             OpenedProjectsCache.Instance.Flush();
 
@@ -144,7 +144,7 @@ namespace AlvaVio.Framework.Tests
 
             // сохранение библиотек
             // сохраняем библиотеку, в которой нет изменений
-            libraryInProject.GetService<LibraryReferenceService>().ExecuteCommand("ExternalLibrary.SaveChanges");
+            libraryInProject.GetService<LibraryReferenceService>().ExecuteCommand("ExternalLibrary.SaveChanges", null);
             // The library is reopened from disk to read its revision as stored, not as the project
             // sees it.
             var isLibSaved = TestUtils.GetStoreService();
@@ -161,7 +161,7 @@ namespace AlvaVio.Framework.Tests
             // производим изменения в библиотеке
             nestedLibObjectInProject.DisplayName = "test object 3";
             // сохраняем изменённую библиотеку
-            libraryInProject.GetService<LibraryReferenceService>().ExecuteCommand("ExternalLibrary.SaveChanges");
+            libraryInProject.GetService<LibraryReferenceService>().ExecuteCommand("ExternalLibrary.SaveChanges", null);
             // проверяем, что ревизия изменилась на 1
             var libraryStoreServiceAfterSave = TestUtils.GetStoreService();
             // Reopening from disk confirms that the rename made in the project was written back
@@ -233,7 +233,7 @@ namespace AlvaVio.Framework.Tests
 
             // Refresh must carry both the deletion and the insertion into the inherited copy made
             // earlier.
-            library2InProject.GetService<LibraryReferenceService>().ExecuteCommand("ExternalLibrary.Refresh");
+            library2InProject.GetService<LibraryReferenceService>().ExecuteCommand("ExternalLibrary.Refresh", null);
             OpenedProjectsCache.Instance.Flush();
 
             // Exactly one child proves the deleted "nested" item was removed from the copy rather

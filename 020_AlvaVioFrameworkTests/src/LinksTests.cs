@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading;
+using AlvaVio.Library;
 
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
@@ -86,7 +87,7 @@ namespace AlvaVio.Framework.Tests
                 }
                 finally
                 {
-                    controllerManagerService.ExecuteCommand("StopController");
+                    controllerManagerService.ExecuteCommand("StopController", null);
                 }
             }
         }

@@ -1,8 +1,11 @@
 // Added for the run under Mono (not of the first commit): the long-operation tests set the WinForms wait cursor,
 // which under Mono needs an X display; without one a virtual display is started when Xvfb is installed.
+// The Firebird server (user firebird) creates the projects' databases in the folders the tests create: on Unix
+// they are made writable for it (umask 0).
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Threading;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
@@ -12,6 +15,9 @@ namespace AlvaVio.Framework.Tests
     public class XDisplay
     {
         private static Process _xvfb;
+
+        [DllImport("libc")]
+        private static extern int umask(int mask);
 
         [AssemblyInitialize]
         public static void Init(TestContext context)
@@ -23,6 +29,8 @@ namespace AlvaVio.Framework.Tests
                 Environment.SetEnvironmentVariable("DISPLAY", display);
                 Thread.Sleep(1000);
             }
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                umask(0);
         }
 
         [AssemblyCleanup]

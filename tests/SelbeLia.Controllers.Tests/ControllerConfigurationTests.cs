@@ -6,8 +6,10 @@ using System.Threading;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
+using AlvaVio.Framework.Core.Services.Project.VersionConverter;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.Core.Services.System;
+using AlvaVio.Framework.SelbeLia.Common;
 using AlvaVio.Library;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.Controllers.Services.ConfigurationService;
@@ -17,7 +19,8 @@ using SelbeLia.Scheme.Services.ValueType;
 namespace SelbeLia.Controllers.Tests
 {
     /// <summary>
-    /// ControllerConfigurationService.CreateConfig on a project made in the XML store, with the shipped type configuration.
+    /// ControllerConfigurationService.CreateConfig and the project version converter on a project made in the XML store,
+    /// with the shipped type configuration.
     /// </summary>
     [TestClass]
     public class ControllerConfigurationTests
@@ -66,13 +69,13 @@ namespace SelbeLia.Controllers.Tests
         /// </summary>
         private static ItemInstance AddController(ProjectInstance project, string programName = null, ItemInstance program = null)
         {
-            var controller = project.RootItem.ManagementService.InsertChild(TypesManager.Instance.GetItemType("SelbeLia.Tests.Controller"), "Node1", "Node1");
+            var controller = project.RootItem.ManagementService.InsertChild(SelbeLiaTypes.Controller, "Node1", "Node1");
             var tasks = controller.ManagementService.InsertChild(CommonItems.GroupItem, "Задачи", "Tasks");
             tasks.ManagementService.InsertChild(SchemeTypes.Task, "MainTask", "MainTask");
             if (programName != null)
             {
                 var programs = controller.ManagementService.InsertChild(CommonItems.GroupItem, "Программы", "Programs");
-                var declaration = programs.ManagementService.InsertChild(TypesManager.Instance.GetItemType("SelbeLia.Tests.ProgramInTask"), programName, programName);
+                var declaration = programs.ManagementService.InsertChild(SchemeTypes.POUDeclarationInObject, programName, programName);
                 if (program != null)
                     project.ManagementService.AddLink(CommonLinks.Reference, declaration, program);
             }
@@ -135,6 +138,26 @@ namespace SelbeLia.Controllers.Tests
             project.Dispose();
             Directory.Delete(folder, true);
             Directory.Delete(Path.GetDirectoryName(service.FolderPath), true);
+        }
+    
+        [TestMethod]
+        public void VersionConverter_BringsAnOlderProjectToTheCurrentVersion()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var objects = project.RootItem.FindChildByRefName("ObjectRoot");
+            // An older project: its version below the configuration's, the objects folder (DefId 2 of the root) of a type
+            // the root's definition no longer gives it.
+            objects.ChangeItemType(CommonItems.Item);
+            project.RootItem.SetProperty(CommonProperties.ProjectVersion, "1.40");
+
+            // As the database store does on opening a project.
+            project.GetService<ProjectVersionConverterService>().DoUpdateIfNeed();
+
+            Assert.AreEqual("1.53", project.RootItem.GetPropertyValue<string>(CommonProperties.ProjectVersion));
+            Assert.AreEqual(0, objects.FindPropertyValue(CommonProperties.DefId, 0));
+            project.Dispose();
+            Directory.Delete(folder, true);
         }
     }
 }

@@ -24,7 +24,6 @@ using System.IO;
 using AlvaVio.Framework.TestBase;
 using AlvaVio.Framework.Core.Services.Project.LongOperations;
 using SchemeTypes = SelbeLia.Scheme.Common.SchemeTypes;
-using CommonTypes = AlvaVio.Framework.Core.Common.CommonTypes;
 using ViewTypes = SelbeLia.View.Common.ViewTypes;
 using AlvaVio.Framework.DbStore.Services.Item.Library;
 

@@ -265,4 +265,9 @@ namespace PLCOpenXML {
         [XmlElement("globalVars", typeof(varList))]
         public varList[] Items;
     }
+
+    /// <remarks/>
+    [XmlType(AnonymousType = true, Namespace = "http://www.plcopen.org/xml/tc6_0201")]
+    public class projectInstancesConfiguration {
+    }
 }

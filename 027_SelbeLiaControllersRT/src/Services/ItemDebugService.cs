@@ -84,7 +84,7 @@ namespace SelbeLia.Controllers.RT.Services
                 // No value is shown in design mode or when no project manager service is found,
                 // even if a subscription exists.
                 var projService = ItemInstance.FindService<Services.ProjectManager.ProjectManagerService>(true);
-                if (projService == null || projService.ProjectMode == ProjectModes.Design)
+                if (projService == null || projService.ProjectMode == ProjectModes.Stop)
                     return false;
 
                 var subscription = ReadSubscription ?? WriteSubscription;
@@ -282,7 +282,7 @@ namespace SelbeLia.Controllers.RT.Services
             // declaration with a computed path. Path and the context arguments are ignored.
             if (ItemTypeChecker.IsParamInWrappedFunc(inst))
             {
-                var parentPou = inst.FindParentTypeOrObjectDeclaration();
+                var parentPou = CompileHelper.FindParentTypeOrObjectDeclaration(inst);
                 var path = GetSubscriptionPath(inst);
                 return new ItemDebug.ItemDebugSubscription(parentPou, path, inst);
             }
@@ -305,7 +305,7 @@ namespace SelbeLia.Controllers.RT.Services
             // is empty.
             if (contextItem == null)
             {
-                topItem = inst.FindParentTypeOrObjectDeclaration();
+                topItem = CompileHelper.FindParentTypeOrObjectDeclaration(inst);
                 path2 = inst.UngroupedName.ToST() + "." + Path;
             }
             else
@@ -410,10 +410,10 @@ namespace SelbeLia.Controllers.RT.Services
 
         private void ItemInstance_ItemChanged(ItemInstance sender, NotifyItemChangedEventEventArgs e)
         {
-            // Removing the item or changing its value invalidates the path the subscription was
+            // Removing the item or changing its type invalidates the path the subscription was
             // built on.
-            if (e.Action == NotifyItemChangedAction.BeforeRemove ||
-                e.Action == NotifyItemChangedAction.ValueChanged)
+            if (e.Action == NotifyItemChangedAction.BeforeDelete ||
+                e.Action == NotifyItemChangedAction.TypeChanged)
             {
                 ResetSession();
             }
@@ -421,14 +421,14 @@ namespace SelbeLia.Controllers.RT.Services
 
         private void ProjectInstance_ProjectEvent(object sender, NotifyProjectEventEventArgs e)
         {
-            if (e.Action == NotifyProjectAction.ProgramChanged || e.Action == NotifyProjectAction.EndProject || e.Action == NotifyProjectAction.ProgramStop || e.Action == NotifyProjectAction.ProgramStopDisable)
+            if (e.Action == NotifyProjectAction.ConfigurationDownloaded || e.Action == NotifyProjectAction.Unload || e.Action == NotifyProjectAction.Stop || e.Action == NotifyProjectAction.ControllerStopped)
             {
                 try
                 {
                     ResetSession();
-                    // On ProgramChanged the session is only dropped. Stop and end also refresh
+                    // On ConfigurationDownloaded the session is only dropped. Stop and unload also refresh
                     // every bound property so no stale value stays shown.
-                    if (e.Action != NotifyProjectAction.ProgramChanged)
+                    if (e.Action != NotifyProjectAction.ConfigurationDownloaded)
                     {
                         NotifyPropertyChanged("PinValue");
                         NotifyPropertyChanged(nameof(Value));
@@ -436,8 +436,8 @@ namespace SelbeLia.Controllers.RT.Services
                         NotifyPropertyChanged(nameof(FormattedValue));
                         NotifyPropertyChanged(nameof(FullFormattedValue));
                         NotifyPropertyChanged(nameof(IsGood));
-                        // ProgramStopDisable skips array parsing.
-                        FireValueChanged(stopDriver: e.Action == NotifyProjectAction.ProgramStopDisable);
+                        // ControllerStopped (the driver stopped) skips array parsing.
+                        FireValueChanged(stopDriver: e.Action == NotifyProjectAction.ControllerStopped);
                         NotifyPropertyChanged(nameof(SubscriptionRW));
                     }
                 }
@@ -529,7 +529,7 @@ namespace SelbeLia.Controllers.RT.Services
         {
             if (PropertyChanged != null)
                 PropertyChanged(this, new PropertyChangedEventArgs(name));
-            var refItems = ItemInstance.GetRefItems();
+            var refItems = RefHelper.GetRefItems(ItemInstance);
             foreach (var itemInstance in refItems)
             {
                 var service = itemInstance.GetService<ItemDebugService>();
@@ -579,10 +579,10 @@ namespace SelbeLia.Controllers.RT.Services
             {
                 // A reference item has no channel of its own. It always uses the channel of the
                 // item it points to, looked up on every access without caching.
-                if (ItemInstance.IsRefItem())
+                if (RefHelper.IsRefItem(ItemInstance))
                 {
                     // из ссылки
-                    var service = GetServiceForItem(ItemInstance.GetValueItem());
+                    var service = GetServiceForItem(RefHelper.GetValueItem(ItemInstance));
                     return service != null ? service.ReadSubscription : null;
                 }
 
@@ -618,10 +618,10 @@ namespace SelbeLia.Controllers.RT.Services
         {
             get
             {
-                if (ItemInstance.IsRefItem())
+                if (RefHelper.IsRefItem(ItemInstance))
                 {
                     // из ссылки
-                    var service = GetServiceForItem(ItemInstance.GetValueItem());
+                    var service = GetServiceForItem(RefHelper.GetValueItem(ItemInstance));
                     return service != null ? service.WriteSubscription : null;
                 }
 
@@ -645,10 +645,10 @@ namespace SelbeLia.Controllers.RT.Services
             string path = null;
             if (itemInstance == null)
                 return null;
-            if (itemInstance.IsRefItem())
+            if (RefHelper.IsRefItem(itemInstance))
             {
                 // из ссылки
-                var valueItem = itemInstance.GetValueItem();
+                var valueItem = RefHelper.GetValueItem(itemInstance);
                 if (valueItem != null)
                 {
                     // The value item's grandparent is taken as the owning declaration. For an

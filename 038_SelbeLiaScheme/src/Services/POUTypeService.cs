@@ -4,6 +4,7 @@ using System.Linq;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services;
+using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Services.CompileService;
 
 namespace SelbeLia.Scheme.Services
@@ -80,30 +81,25 @@ namespace SelbeLia.Scheme.Services
         public bool IsFB => ItemTypeChecker.IsFB(ItemInstance);
 
         /// <summary>
-        /// Выходы, подключенные ко входам экземпляра usage.
+        /// Выводы экземпляра usage, от которых идут связи (по порядку выводов).
         /// </summary>
         public static IEnumerable<ItemInstance> GetConnectedSources(ItemInstance usage)
         {
             var service = usage.GetService<BasePOUService>();
             if (service == null)
-                yield break;
-            foreach (var input in service.Inputs)
-            {
-                var source = CompilePOUHlp.FindConnectedOut(input);
-                if (source != null)
-                    yield return source;
-            }
+                return Enumerable.Empty<ItemInstance>();
+            return service.Parameters.Where(io => io.Links.Any(l => l.LinkType == SchemeLinks.InLink && l.Source == io)).ToList();
         }
 
         /// <summary>
-        /// Входы, подключенные к выходам экземпляра usage.
+        /// Выводы экземпляра usage, к которым приходят связи (по порядку выводов).
         /// </summary>
         public static IEnumerable<ItemInstance> GetConnectedTargets(ItemInstance usage)
         {
             var service = usage.GetService<BasePOUService>();
             if (service == null)
                 return Enumerable.Empty<ItemInstance>();
-            return service.Outputs.SelectMany(CompilePOUHlp.FindConnectedIn).Where(target => target != null).ToList();
+            return service.Parameters.Where(io => io.Links.Any(l => l.LinkType == SchemeLinks.OutLink && l.Target == io)).ToList();
         }
 
         /// <summary>

@@ -32,3 +32,15 @@ namespace System.Windows.Input
         public event PreProcessInputEventHandler PreProcessInput;
     }
 }
+
+namespace System.Windows
+{
+    // 013's IUIService.ShowDialog takes a text alignment; classes that name it load only where the type exists
+    public enum TextAlignment
+    {
+        Left,
+        Right,
+        Center,
+        Justify,
+    }
+}

@@ -48,6 +48,12 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
         BeforeMoveToLibrary,
         AfterMoveToLibrary,
         ExecuteAction,
+        /// <summary>
+        /// Изменились отношения элемента (свои, дочерних, родителя).
+        /// </summary>
+        LinkChanged,
+        ChildLinkChanged,
+        ParentLinkChanged,
     }
 
     /// <summary>

@@ -19,6 +19,14 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
 			CollectionChanged?.Invoke(this, e);
 		}
 
+		/// <summary>
+		/// Оповестить о полном обновлении списка
+		/// </summary>
+		public void ResetCollection()
+		{
+			RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+		}
+
 		public ItemInstanceCollection()
 		{
 		}

@@ -62,11 +62,30 @@ namespace SelbeLia.Controllers.RT.Services.ItemDebug
 
         public object RawValue => Subscribe() ? _value : null;
 
-        public object Value => RawValue;
+        /// <summary>
+        /// Значение; запись сохраняет признак блокировки.
+        /// </summary>
+        public object Value
+        {
+            get { return RawValue; }
+            set { WriteValue(value, _isBlocked); }
+        }
+
+        /// <summary>
+        /// .NET-тип значения по типу переменной (object - тип неизвестен).
+        /// </summary>
+        public Type ValueType => (_dataType != null ? ValueTypeService.GetNetValueType(_dataType) : null) ?? typeof(object);
 
         public bool IsGood => Subscribe() && _hasValue;
 
-        public bool IsBlocked => _isBlocked;
+        /// <summary>
+        /// Значение заблокировано в узле; установка записывает текущее значение с новым признаком.
+        /// </summary>
+        public bool IsBlocked
+        {
+            get { return _isBlocked; }
+            set { WriteValue(Value, value); }
+        }
 
         public string FormattedValue
         {

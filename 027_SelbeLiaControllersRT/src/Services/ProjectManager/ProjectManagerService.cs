@@ -34,12 +34,18 @@ namespace SelbeLia.Controllers.RT.Services.ProjectManager
         }
 
         /// <summary>
-        /// Режим работы проекта (хранится в проекте).
+        /// Режим работы проекта (хранится в проекте); смена режима объявляется событием проекта Start/Stop.
         /// </summary>
         public ProjectModes ProjectMode
         {
             get { return ProjectInstance.ProjectMode; }
-            set { ProjectInstance.ProjectMode = value; }
+            set
+            {
+                if (ProjectInstance.ProjectMode == value)
+                    return;
+                ProjectInstance.ProjectMode = value;
+                ProjectInstance.InvokeProjectEvent(new NotifyProjectEventEventArgs(value == ProjectModes.Start ? NotifyProjectAction.Start : NotifyProjectAction.Stop));
+            }
         }
 
         protected override void OnInstanceAttached()

@@ -16,5 +16,9 @@ namespace SelbeLia.Types
         /// Чтение и запись канала протокола (каналы IEC 61850).
         /// </summary>
         MasterDALD_ReadWrite = 4,
+        /// <summary>
+        /// Участие в чтении: такой доступ не заменяется доступом по умолчанию при вставке.
+        /// </summary>
+        ReadParticipation = 5,
     }
 }

@@ -11,7 +11,7 @@ namespace SelbeLia.Scheme.Services.ValueType
     /// Представление массива переменной: размерности и тип элементов из строки типа
     /// "ARRAY [1..3, 0..1] OF INT" и начальные значения элементов из строки "[1, 2, 3(0)]".
     /// </summary>
-    public class ArrayPresenter : INotifyPropertyChanged, IDisposable
+    public partial class ArrayPresenter : INotifyPropertyChanged, IDisposable
     {
         private static readonly Regex ArrayTypeRegex = new Regex(@"^\s*ARRAY\s*\[(?<dims>[^\]]*)\]\s*OF\s+(?<type>.+?)\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
@@ -26,6 +26,11 @@ namespace SelbeLia.Scheme.Services.ValueType
         {
             public int StartIndex { get; set; }
             public int Length { get; set; }
+
+            /// <summary>
+            /// Длина не задана (звездочка).
+            /// </summary>
+            public bool IsDynamic { get; set; }
         }
 
         /// <summary>
@@ -82,7 +87,7 @@ namespace SelbeLia.Scheme.Services.ValueType
                         if (bounds.Length == 2 && long.TryParse(bounds[0].Trim(), out start) && long.TryParse(bounds[1].Trim(), out end))
                             ArrayDimensions.Add(new ArrayDimension { StartIndex = (int)start, Length = (int)(end - start + 1) });
                         else
-                            ArrayDimensions.Add(new ArrayDimension { StartIndex = 0, Length = 0 });
+                            ArrayDimensions.Add(new ArrayDimension { StartIndex = 0, Length = 0, IsDynamic = dim.Trim() == "*" });
                     }
                 }
                 FillElements();

@@ -31,6 +31,7 @@ namespace AlvaVio.Framework.Core.DataModel.Types.Persist
 		/// </summary>
 		public void Scan(DirectoryInfo directory)
 		{
+			var persistTypes = new List<PersistTypeBase>();
 			foreach (var pair in ReadFiles(directory))
 			{
 				var file = pair.Value;
@@ -44,9 +45,22 @@ namespace AlvaVio.Framework.Core.DataModel.Types.Persist
 					foreach (var converter in file.TypeConverterDefs)
 						TypesManager.AddTypeConverterDef(converter.CreateDef(TypesManager));
 				if (file.Types != null)
-					foreach (var persistType in file.Types)
-						AddType(persistType);
+					persistTypes.AddRange(file.Types);
 			}
+			// a declaration without a base type of a type that another file declares adds its services to that declaration
+			var extensions = persistTypes.Where(t => string.IsNullOrEmpty(t.BaseType) && persistTypes.Any(x => IsDeclarationOf(x, t))).ToList();
+			foreach (var extension in extensions.Where(t => t.OtherElements != null))
+			{
+				var declared = persistTypes.Last(x => IsDeclarationOf(x, extension));
+				(declared.OtherElements ?? (declared.OtherElements = new List<System.Xml.XmlElement>())).AddRange(extension.OtherElements);
+			}
+			foreach (var persistType in persistTypes.Except(extensions))
+				AddType(persistType);
+		}
+
+		private static bool IsDeclarationOf(PersistTypeBase declaration, PersistTypeBase extension)
+		{
+			return !string.IsNullOrEmpty(declaration.BaseType) && declaration.Name == extension.Name && declaration.TypeKind == extension.TypeKind;
 		}
 
 		/// <summary>
@@ -54,7 +68,8 @@ namespace AlvaVio.Framework.Core.DataModel.Types.Persist
 		/// </summary>
 		public void ScanProjectTypes(DirectoryInfo directory, Dictionary<string, PersistProjectType> types)
 		{
-			foreach (var type in ReadFiles(directory).Where(pair => pair.Value.Types != null).SelectMany(pair => pair.Value.Types).OfType<PersistProjectType>())
+			var projectTypes = ReadFiles(directory).Where(pair => pair.Value.Types != null).SelectMany(pair => pair.Value.Types).OfType<PersistProjectType>().ToList();
+			foreach (var type in projectTypes.Where(t => !string.IsNullOrEmpty(t.BaseType) || !projectTypes.Any(x => IsDeclarationOf(x, t))))
 				types[type.NameOrDisplayName] = type;
 		}
 

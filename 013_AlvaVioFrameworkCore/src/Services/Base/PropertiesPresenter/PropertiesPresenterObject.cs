@@ -65,6 +65,15 @@ namespace AlvaVio.Framework.Core.Services.Base.PropertiesPresenter
             return null;
         }
 
+        /// <summary>
+        /// Есть ли у элемента свойство с таким именем
+        /// </summary>
+        public bool IsPropertyDefined(string name)
+        {
+            object owner;
+            return FindPropertyDescriptor(name, out owner) != null;
+        }
+
         public bool IsReadonly(string name)
         {
             object owner;

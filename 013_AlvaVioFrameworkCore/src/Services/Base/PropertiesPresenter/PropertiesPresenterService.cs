@@ -39,6 +39,14 @@ namespace AlvaVio.Framework.Core.Services.Base.PropertiesPresenter
             return PropertiesPresenterObject;
         }
 
+        /// <summary>
+        /// Значение свойства элемента по имени типа свойства
+        /// </summary>
+        public object this[string propertyTypeName]
+        {
+            get { return ItemInstance.GetPropertyValue(propertyTypeName); }
+        }
+
         public void RefreshProperties()
         {
             PropertiesRefreshed?.Invoke(this, EventArgs.Empty);

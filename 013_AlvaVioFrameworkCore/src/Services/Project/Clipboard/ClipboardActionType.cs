@@ -11,6 +11,16 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard
 
         Duplicate,
 
-        Delete
+        Delete,
+
+        /// <summary>
+        /// Paste placed at the mouse (context menu) point.
+        /// </summary>
+        PasteAtMouseCoords,
+
+        /// <summary>
+        /// Paste shifted by grid cells from the items' own places.
+        /// </summary>
+        PasteCellsAtMouseCoords
     }
 }

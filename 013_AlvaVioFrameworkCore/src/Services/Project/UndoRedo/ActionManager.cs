@@ -136,6 +136,7 @@ namespace AlvaVio.Framework.Core.Services.Project.UndoRedo
 
 		/// <summary>
 		/// Закрывает открытую транзакцию: ее действия переходят во внешнюю транзакцию или в историю
+		/// (InsertToHistory - в историю и при открытой внешней транзакции)
 		/// </summary>
 		public void CommitTransaction(bool recordActions)
 		{
@@ -143,8 +144,14 @@ namespace AlvaVio.Framework.Core.Services.Project.UndoRedo
 			var action = transaction.AccumulatingAction;
 			if (!recordActions || action.Count == 0)
 				return;
-			if (_transactions.Count > 0)
+			if (_transactions.Count > 0 && (transaction.Options & TransactionOptions.InsertToHistory) == 0)
 				_transactions.Peek().AccumulatingAction.Add(action);
+			else if ((transaction.Options & TransactionOptions.CombineLast) != 0 && _history != null && _history.CanMoveBack && !_history.CanMoveForward)
+			{
+				// CombineLast: действия входят в последний шаг истории, одна отмена откатывает оба
+				_history.NextUndoAction.Add(action);
+				InvokeNotifyActionEvent(NotifyActionEventType.NewAction, action);
+			}
 			else
 				AppendToHistory(action);
 		}

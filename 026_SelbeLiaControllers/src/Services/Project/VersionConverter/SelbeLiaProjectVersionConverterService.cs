@@ -32,12 +32,14 @@ using AlvaVio.Framework.SelbeLia;
 using AlvaVio.Framework.SelbeLia.Common;
 using SelbeLia.Scheme.Services.CompileService;
 using SelbeLia.Controllers.Services.ConfigurationService;
+using AlvaVio.Framework.UI.Services.Visual.ItemAppearance;
+using AlvaVio.Library.Extensions;
 
 namespace SelbeLia.Controllers.Services.Project.VersionConverter
 {
     [ServiceDefinition(typeof(SelbeLiaProjectVersionConverterServiceConfig), LoadOrder = 20)]
     [DisplayName("Сервис конвертации проекта в новые версии")]
-    public class SelbeLiaProjectVersionConverterService : ProjectVersionConverterService
+    public partial class SelbeLiaProjectVersionConverterService : ProjectVersionConverterService
     {
         static readonly HashSet<string> AllowedTypeReplaces = new HashSet<string>()
         {
@@ -120,7 +122,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                 if (AllowedTypeReplaces.Contains(typesName))
                 {
                     TimedTrace.WriteTimed("!!!ChangeItemType DefId {0} по типу ({1} -> {2}) у {3}", defId, item.ItemType.TypeName, def.ItemType.TypeName, item.FullNameWithIdType);
-                    item.ChangeItemType(def.ItemType, true, false, null, NotifyItemEventFlags.Updating);
+                    item.ChangeItemType(def.ItemType, true, false, null, NotifyItemEventFlags.None);
                 }
                 else
                 {
@@ -170,14 +172,14 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                     {
                         // WriteValue from a parameter is turned around into ReadValue from the
                         // target. Outgoing Reference links become ReadValue from the parameter.
-                        var itemsToWrite = item.FollowLink(SchemeLinks.WriteValue, LinkDirection.OUT).ToArray();
+                        var itemsToWrite = item.FollowLink(SchemeLinks.WriteValue, LinkDirection.Forward).ToArray();
                         foreach (var itemToWrite in itemsToWrite)
                         {
                             ProjectInstance.DeleteLink(SchemeLinks.WriteValue, item, itemToWrite);
                             ProjectInstance.AddLink(SchemeLinks.ReadValue, itemToWrite, item);
                         }
 
-                        var itemsToRead = item.FollowLink(CommonLinks.Reference, LinkDirection.OUT).ToArray();
+                        var itemsToRead = item.FollowLink(CommonLinks.Reference, LinkDirection.Forward).ToArray();
                         foreach (var itemToRead in itemsToRead)
                         {
                             ProjectInstance.DeleteLink(CommonLinks.Reference, item, itemToRead);
@@ -213,7 +215,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
 
                 ItemInstance libroot = ProjectInstance.RootItem.FindChildByRefName("LibraryRoot");
                 var includedLibraries = libroot.GetService<IIncludedLibrariesService>().LibraryProjectTypes;
-                foreach (var includedLibitem in libroot.GetLinksCollection(CommonLinks.Own).ToArray())
+                foreach (var includedLibitem in libroot.GetLinksCollection(CommonLinks.Own, LinkDirection.Forward).ToArray())
                 {
                     // Child updates are locked during the type change or delete, and always
                     // unlocked in finally.
@@ -261,8 +263,8 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                         return;
 
                     var refName = (string)item.FindPropertyValue(CommonProperties.RefName);
-                    ItemInstance inlink = item.FollowLink(SchemeLinks.InLink, LinkDirection.IN).FirstOrDefault();
-                    ItemInstance outlink = item.FollowLink(SchemeLinks.OutLink, LinkDirection.OUT).FirstOrDefault();
+                    ItemInstance inlink = item.FollowLink(SchemeLinks.InLink, LinkDirection.Backward).FirstOrDefault();
+                    ItemInstance outlink = item.FollowLink(SchemeLinks.OutLink, LinkDirection.Forward).FirstOrDefault();
                     ItemInstance pa = item.Parent.Parent;
                     // The connection RefName is built from both ends' paths relative to the
                     // grandparent, with '/' replaced by '_'. For example, "Lin/a$out/b" becomes
@@ -282,14 +284,14 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                 {
                     if (item.ItemType.Is(SchemeTypes.ProgramParam))
                     {
-                        var itemsToWrite = item.FollowLink(SchemeLinks.WriteValue, LinkDirection.OUT).ToArray();
+                        var itemsToWrite = item.FollowLink(SchemeLinks.WriteValue, LinkDirection.Forward).ToArray();
                         foreach (var itemToWrite in itemsToWrite)
                         {
                             ProjectInstance.DeleteLink(SchemeLinks.WriteValue, item, itemToWrite);
                             ProjectInstance.AddLink(SchemeLinks.ReadValue, itemToWrite, item);
                         }
 
-                        var itemsToRead = item.FollowLink(CommonLinks.Reference, LinkDirection.OUT).ToArray();
+                        var itemsToRead = item.FollowLink(CommonLinks.Reference, LinkDirection.Forward).ToArray();
                         foreach (var itemToRead in itemsToRead)
                         {
                             ProjectInstance.DeleteLink(CommonLinks.Reference, item, itemToRead);
@@ -424,155 +426,6 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
 
             // This checks the "GIF" three-byte header.
             return bytes[0] == 0x47 && bytes[1] == 0x49 && bytes[2] == 0x46;
-        }
-
-        public void Update1_9_Restore_DefId()
-        {
-            using (OneStepLongOperation("update 1.9"))
-            {
-                // Без этого не происходит обращения к item.OrderedChilds и item.ItemPosition, которые уже могут быть без DefId
-                ProjectInstance.RequestAllItems();
-
-                // Keys are the parent type name and the old DefId. Values are the DefIds used by
-                // the current definition. For example, DefId 50 under ViewUsageParameters becomes
-                // 1002.
-                var replaceDefIds = new Dictionary<Tuple<string, int>, int>
-                {
-                    { Tuple.Create("SelbeLia.View.ViewUsageParameters", 1), 1001 },
-                    { Tuple.Create("SelbeLia.View.ViewUsageParameters", 50), 1002 },
-                    { Tuple.Create("SelbeLia.View.ViewUsageParameters", 51), 1003 },
-                    { Tuple.Create("SelbeLia.View.ViewUsageParameters", 52), 1004 },
-                    { Tuple.Create("SelbeLia.View.ViewUsageParameters", 53), 1005 },
-                    { Tuple.Create("SelbeLia.View.ViewUsageParameters", 54), 1006 },
-                    { Tuple.Create("SelbeLia.View.ViewUsageParameters", 55), 1007 },
-                    { Tuple.Create("SelbeLia.View.ViewUsageParameters", 56), 1008 },
-                    { Tuple.Create("SelbeLia.View.ViewUsageParameters", 9), 1009 },
-                    { Tuple.Create("SelbeLia.View.ViewUsageParameters", 10), 1010 },
-                    { Tuple.Create("SelbeLia.View.ViewUsageParameters", 11), 1011 } 
-                };
-
-                ProjectInstance.RootItem.NavigateChilds(item =>
-                {
-                    if (item.ItemType.TypeName == "SelbeLia.PanelHMI.LibraryIncludedLibraries" || item.ItemType.TypeName == "SelbeLia.HMI.LibraryIncludedLibraries")
-                    {
-                        // Both included-library node types must have DefId 100. A panel library
-                        // root must hold the PanelHMI variant.
-                        const int defId = 100;
-                        if (item.ManagementService.DefId != defId)
-                        {
-                            TimedTrace.WriteTimed("!!!Восстановление DefId ({0} -> {1}) по RefName ({2}) у {3}",
-                                item.ManagementService.DefId, defId, item.RefName, item.FullNameWithIdType);
-                            item.ManagementService.DefId = defId;
-                        }
-                        if (item.ItemType.TypeName == "SelbeLia.HMI.LibraryIncludedLibraries" && item.Parent.ItemType.TypeName == "SelbeLia.PanelHMI.LibraryRoot")
-                        {
-                            item.ChangeItemType(TypesManager.Instance.GetItemType("SelbeLia.PanelHMI.LibraryIncludedLibraries"));
-                        }
-                    }
-                    int newDefId;
-                    if (item.Parent != null && replaceDefIds.TryGetValue(Tuple.Create(item.Parent.TypeBase.TypeName, item.ManagementService.DefId), out newDefId))
-                    {
-                        TimedTrace.WriteTimed("!!!Восстановление DefId ({0} -> {1}) по replaceDefIds {2}",
-                            item.ManagementService.DefId, newDefId, item.FullNameWithIdType);
-                        item.ManagementService.DefId = newDefId;
-                    }
-
-                    var position = item.ManagementService.ItemPosition;
-                    var def = position.ItemDef;
-                    if (def != null && def.ChildItems != null)
-                    {
-                        // Child definitions give a RefName→DefId map. Children with a matching
-                        // RefName but the wrong DefId get it restored. Definitions without a
-                        // RefName or with DefId 0 are skipped.
-                        foreach (ChildItemDef childItemDef in def.ChildItems)
-                        {
-                            int defId = childItemDef.DefId;
-                            string refName = childItemDef.RefName;
-                            if (string.IsNullOrEmpty(refName))
-                                continue;
-                            if (defId == 0)
-                                continue;
-                            List<ItemInstance> listIdRefNameDef = item.OrderedChilds.Where(instance => instance.FindPropertyValue(CommonProperties.RefName, (string)null) == refName).ToList();
-                            foreach (ItemInstance itrnd in listIdRefNameDef)
-                            {
-                                if (itrnd.ManagementService.DefId != defId)
-                                {
-                                    TimedTrace.WriteTimed("!!!Восстановление DefId ({0} -> {1}) по RefName ({2}) у {3}",
-                                        itrnd.ManagementService.DefId, defId, refName, itrnd.FullNameWithIdType);
-                                    itrnd.ManagementService.DefId = defId;
-                                }
-                            }
-                        }
-                    }
-                    int itemDefId = item.FindPropertyValue(CommonProperties.DefId, 0);
-                    itemDefId = CheckItemTypeInDef(itemDefId, def, item);
-
-                    if (item.ItemType.TypeName == "SelbeLia.View.Param")
-                    {
-                        var refName = item.FindPropertyValue(CommonProperties.RefName, (string)null);
-                        var parentPosition = item.Parent.ManagementService.ItemPositionForChildItems;
-                        if (refName != null && parentPosition.ItemDef != null && parentPosition.ItemDef.ChildItems != null && refName != "ReferenceParameter")
-                        {
-                            var defByRefName = parentPosition.ItemDef.ChildItems.FirstOrDefault(itemDef => itemDef.RefName == refName);
-
-                            // There is no definition by RefName, but the item has a DefId. The
-                            // DefId is dropped and the RefName is kept.
-                            if (defByRefName == null && itemDefId != 0)
-                            {
-                                // id найти нельзя, а в RefName указано нечто иное - сбрасываем всё и оставляем как есть
-                                item.ResetProperty(CommonProperties.DefId);
-                            }
-                            else if (defByRefName != null && defByRefName.DefId != 0)
-                            {
-                                // id можно найти, а RefName тоже указан - сбрасываем RefName и назначаем верный id
-                                item.ResetProperty(CommonProperties.RefName);
-                                if (defByRefName.DefId != itemDefId)
-                                {
-                                    item.SetProperty(CommonProperties.DefId, defByRefName.DefId);
-                                }
-                            }
-
-                        }
-                    }
-                    // The position is read again because the DefId may have changed above.
-                    position = item.ManagementService.ItemPosition;
-                    def = position.ItemDef;
-
-                    // Empty children of a definition that forbids user objects, and that are not
-                    // controlled by the parent, are deleted. Return skips the rest of the work for
-                    // them.
-                    if (!item.DeletingItem && item.Childs.Count == 0 && def != null && def.Rules.HasFlag(ItemsRules.NoAllowEditUserObjects) && !def.ControlledByParent)
-                    {
-                         item.ManagementService.Delete();
-                         return;
-                    }
-
-                    if(def != null && def.AllowToRequestPropValues && def.Properties != null)
-                    {
-                        foreach (PropertyDef pDef in def.Properties)
-                        {
-                            object itemValue = item.FindPropertyValue(pDef.PropertyType);
-                            // A property stored with exactly the definition's value is reset to
-                            // fall back on inheritance. The trace notes where the inherited
-                            // default is different.
-                            if (itemValue != null && Object.Equals(itemValue, pDef.Value))
-                            {
-                                // сброс свойства для системных параметров
-                                ItemInstance ownerInstance = null;
-                                object[] path = null;
-                                int position3;
-                                object defVal = item.GetDefaultPropertyValue(pDef.PropertyType, ref ownerInstance, ref path, out position3);
-                                if (!Object.Equals(itemValue, defVal))
-                                {
-                                    TimedTrace.WriteTimed("Сброс переопределения {0}@{1} {2}->{3}",
-                                        item.FullNameWithIdType, pDef.PropertyType.TypeName, itemValue, defVal);
-                                }
-                                item.ResetProperty(pDef.PropertyType);
-                            }
-                        }
-                    }
-                }, true, true);
-            }
         }
 
         protected override void ProjectInstanceOnProjectChecking(object sender, NotifyProjectCheckingEventArgs args)
@@ -719,7 +572,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                 ItemInstance systemRoot = ProjectInstance.RootItem.FindChildByRefName("SystemRoot");
                 if (systemRoot != null)
                 {
-                    foreach (ItemInstance controller in ProjectInstance.GetProjectControllers())
+                    foreach (ItemInstance controller in SelbeLiaUtils.GetProjectControllers(ProjectInstance))
                     {
                         // Удаление присоединенных ресурсов
                         ItemInstance resources = controller.Childs.FirstOrDefault(item => item.ManagementService.DefId == 2 &&
@@ -748,7 +601,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                         ItemInstance MainIP = controller.FindChildByRefName("Ethernet/Ethernet0/Settings/MainIPAddress");
                         if (MainIP != null)
                         {
-                            string IPValue = MainIP.FindPropertyValue<string>(SchemeProperties.InitialValue);
+                            string IPValue = MainIP.FindPropertyValue<string>(SchemeProperties.InitialValue, null);
                             if (!string.IsNullOrEmpty(IPValue))
                             {
                                 MainIPAddresses[controller] = IPValue;
@@ -786,7 +639,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                                 }
                             }
                         }
-                        controller.ManagementService.UpdateChilds(NotifyLoadItemReason.ProjectOpen);
+                        controller.ManagementService.UpdateChilds(NotifyLoadItemReason.Update);
                         // I/O ports move under IOPorts when that node exists, and to the
                         // controller otherwise.
                         ItemInstance iosRoot = controller.FindChildByRefName("IOPorts") ?? controller;
@@ -815,7 +668,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                         // This throws if LibraryRoot or MainLibrary is missing.
                         var reference = ProjectInstance.RootItem.FindChildByRefName("LibraryRoot").FindChildByRefName("MainLibrary");
                         reference.GetService<LibraryReferenceService>().RefreshLibrary(false);
-                        foreach (ItemInstance controller in ProjectInstance.GetProjectControllers())
+                        foreach (ItemInstance controller in SelbeLiaUtils.GetProjectControllers(ProjectInstance))
                         {
                             // Восстановление IP-адрестов
                             string IPValue;
@@ -886,24 +739,24 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                 {
                     if (item.ItemType.TypeName == "SelbeLia.View.UsageParam")
                     {
-                        ItemInstance otherSide = item.FollowLink(SchemeLinks.InLink, LinkDirection.OUT).FirstOrDefault();
+                        ItemInstance otherSide = item.FollowLink(SchemeLinks.InLink, LinkDirection.Forward).FirstOrDefault();
                         if (otherSide == null)
                         {
-                            otherSide = item.FollowLink(SchemeLinks.InLink, LinkDirection.IN).FirstOrDefault();
+                            otherSide = item.FollowLink(SchemeLinks.InLink, LinkDirection.Backward).FirstOrDefault();
                         }
                         if (otherSide == null)
                         {
-                            otherSide = item.FollowLink(SchemeLinks.OutLink, LinkDirection.OUT).FirstOrDefault();
+                            otherSide = item.FollowLink(SchemeLinks.OutLink, LinkDirection.Forward).FirstOrDefault();
                         }
                         if (otherSide == null)
                         {
-                            otherSide = item.FollowLink(SchemeLinks.OutLink, LinkDirection.IN).FirstOrDefault();
+                            otherSide = item.FollowLink(SchemeLinks.OutLink, LinkDirection.Backward).FirstOrDefault();
                         }
                         if (otherSide != null && otherSide.Parent.Parent.ItemType.TypeName != "SelbeLia.View.ViewUsage" &&
                             otherSide.Parent.Parent.ItemType.TypeName != "SelbeLia.View.ViewDeclarationUsage")
                         {
-                            ItemInstance mnemosource = otherSide.FollowLink(SchemeLinks.InLink, LinkDirection.IN).FirstOrDefault();
-                            ItemInstance mnemoDest = otherSide.FollowLink(SchemeLinks.OutLink, LinkDirection.OUT).FirstOrDefault();
+                            ItemInstance mnemosource = otherSide.FollowLink(SchemeLinks.InLink, LinkDirection.Backward).FirstOrDefault();
+                            ItemInstance mnemoDest = otherSide.FollowLink(SchemeLinks.OutLink, LinkDirection.Forward).FirstOrDefault();
                             if (mnemoDest != null && mnemosource != null)
                             {
                                 foreach (ItemInstance deleted in innerDelete)
@@ -944,8 +797,8 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                             if (uiserv != null)
                             {
                                 ItemInstance valCon = item;
-                                ItemInstance mnemosource = valCon.FollowLink(SchemeLinks.InLink, LinkDirection.IN).FirstOrDefault();
-                                ItemInstance mnemoDest = valCon.FollowLink(SchemeLinks.OutLink, LinkDirection.OUT).FirstOrDefault();
+                                ItemInstance mnemosource = valCon.FollowLink(SchemeLinks.InLink, LinkDirection.Backward).FirstOrDefault();
+                                ItemInstance mnemoDest = valCon.FollowLink(SchemeLinks.OutLink, LinkDirection.Forward).FirstOrDefault();
 
                                 if (mnemosource != null && mnemoDest != null)
                                 {
@@ -1050,7 +903,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                     // removed after the walk.
                     if (item.ItemType.Is(viewusageType))
                     {
-                        var reference = item.FollowLink(CommonLinks.Reference, LinkDirection.OUT).FirstOrDefault();
+                        var reference = item.FollowLink(CommonLinks.Reference, LinkDirection.Forward).FirstOrDefault();
                         if (reference == null)
                         {
                             toDelete.Add(item);
@@ -1233,7 +1086,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                 if (systemRoot != null)
                 {
                     // Перенос экрана на корень контроллера
-                    foreach (ItemInstance controller in ProjectInstance.GetProjectControllers())
+                    foreach (ItemInstance controller in SelbeLiaUtils.GetProjectControllers(ProjectInstance))
                     {
                         // The Screens node is found by DefId 11. Its first ordered child becomes
                         // the controller's screen. The node is then deleted, and the screen is
@@ -1271,7 +1124,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                     // собираем все модули ввода-вывода
                     foreach (var module in systemRoot.GetChildElements(SelbeLiaTypes.IOModule, true, 0))
                     {
-                        var inherit = module.FollowLink(CommonLinks.Inherit, LinkDirection.OUT).FirstOrDefault();
+                        var inherit = module.FollowLink(CommonLinks.Inherit, LinkDirection.Forward).FirstOrDefault();
                         if (inherit != null)
                         {
                             // если стоит наследование - запоминаем себя и путь к источнику наследования
@@ -1288,7 +1141,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                 {
                     foreach (var module in modRoot.GetUngrouppedChildElements(SelbeLiaTypes.IOModule))
                     {
-                        var inherit = module.FollowLink(CommonLinks.Inherit, LinkDirection.OUT).FirstOrDefault();
+                        var inherit = module.FollowLink(CommonLinks.Inherit, LinkDirection.Forward).FirstOrDefault();
                         if (inherit != null)
                         {
                             irefs2.Add(Tuple.Create(module, inherit.FullRefName));
@@ -1297,11 +1150,11 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                         // Every module in the project library becomes a module template
                         // (IOModuleType). Its channel settings and channel groups become templates
                         // too.
-                        module.ChangeItemType(SelbeLiaTypes.IOModuleType, true, false, null, NotifyItemEventFlags.Updating);
+                        module.ChangeItemType(SelbeLiaTypes.IOModuleType, true, false, null, NotifyItemEventFlags.None);
                         // все модули делаем шаблонами
                         foreach (ItemInstance item in module.OrderedChilds.Where(item => item.ItemType.Is(SelbeLiaTypes.ChannelSettings)).ToArray())
                         {
-                            item.ChangeItemType(SelbeLiaTypes.ChannelSettingsTemplate, true, false, null, NotifyItemEventFlags.Updating);
+                            item.ChangeItemType(SelbeLiaTypes.ChannelSettingsTemplate, true, false, null, NotifyItemEventFlags.None);
                         }
                         // у каналов внутри модуля наследование перешивается к шаблонам, ибо позиция у них выставляется в шаблонах.
                         foreach (ItemInstance group in module.OrderedChilds.Where(item => item.ItemType.Is(CommonItems.GroupItem)).ToArray())
@@ -1314,13 +1167,13 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                             if (channels.Length > 0)
                             {
                                 var firstChannel = channels[0];
-                                group.ChangeItemType(SelbeLiaTypes.ChannelTemplate, true, false, null, NotifyItemEventFlags.Updating);
+                                group.ChangeItemType(SelbeLiaTypes.ChannelTemplate, true, false, null, NotifyItemEventFlags.None);
                                 CopyPropertyIfDefined(firstChannel, group, SelbeLiaProperties.ChannelType);
                                 CopyPropertyIfDefined(firstChannel, group, SelbeLiaProperties.ChannelId);
                                 CopyPropertyIfDefined(firstChannel, group, SchemeProperties.AccessType);
 
 
-                                group.OnLoaded(NotifyLoadItemReason.ProjectOpen);
+                                group.OnLoaded(NotifyLoadItemReason.Update);
                                 // Template children are rebuilt from the first channel before its
                                 // properties are synced, so the synced values have somewhere to
                                 // go.
@@ -1360,7 +1213,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                         }
                     }
                         
-                    var currentInherit = movepair.Item1.FollowLink(CommonLinks.Inherit, LinkDirection.OUT).FirstOrDefault();
+                    var currentInherit = movepair.Item1.FollowLink(CommonLinks.Inherit, LinkDirection.Forward).FirstOrDefault();
 
                     if (inherit != currentInherit)
                     {
@@ -1379,7 +1232,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                     var inherit = ProjectInstance.RootItem.FindChildByRefName(movepair.Item2);
                     if (inherit != null)
                     {
-                        var currentInherit = movepair.Item1.FollowLink(CommonLinks.Inherit, LinkDirection.OUT).FirstOrDefault();
+                        var currentInherit = movepair.Item1.FollowLink(CommonLinks.Inherit, LinkDirection.Forward).FirstOrDefault();
                         if (currentInherit != null)
                         {
                             ProjectInstance.DeleteLink(CommonLinks.Inherit, movepair.Item1, currentInherit, false);
@@ -1445,12 +1298,12 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                         {
                             if (item.RefName.ToUpper() == "OPENDIALOG.SIZETOCONTENT")
                             {
-                                val = item.FindPropertyValue<string>(SchemeProperties.InitialValue);
+                                val = item.FindPropertyValue<string>(SchemeProperties.InitialValue, null);
                             }
                         }
                         else if (item.RefName.ToUpper() == "SIZETOCONTENT")
                         {
-                            val = item.FindPropertyValue<string>(SchemeProperties.InitialValue);
+                            val = item.FindPropertyValue<string>(SchemeProperties.InitialValue, null);
                         }
                         if (!String.IsNullOrEmpty(val))
                         {
@@ -1491,7 +1344,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                     // собираем все протоколы
                     foreach (var proto in systemRoot.GetChildElements(SelbeLiaTypes.Protocol, true, 0))
                     {
-                        var inherit = proto.FollowLink(CommonLinks.Inherit, LinkDirection.OUT).FirstOrDefault();
+                        var inherit = proto.FollowLink(CommonLinks.Inherit, LinkDirection.Forward).FirstOrDefault();
                         if (inherit != null)
                         {
                             // если стоит наследование - запоминаем себя и путь к источнику наследования
@@ -1507,7 +1360,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                 {
                     foreach (var module in modRoot.GetUngrouppedChildElements(SelbeLiaTypes.Protocol))
                     {
-                        var inherit = module.FollowLink(CommonLinks.Inherit, LinkDirection.OUT).FirstOrDefault();
+                        var inherit = module.FollowLink(CommonLinks.Inherit, LinkDirection.Forward).FirstOrDefault();
                         if (inherit != null)
                         {
                             irefs2.Add(Tuple.Create(module, inherit.FullRefName));
@@ -1515,7 +1368,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
 
                         // Protocols in the project library become protocol types, like modules in
                         // Update1_24.
-                        module.ChangeItemType(SelbeLiaTypes.ProtocolType, true, false, null, NotifyItemEventFlags.Updating);
+                        module.ChangeItemType(SelbeLiaTypes.ProtocolType, true, false, null, NotifyItemEventFlags.None);
                     }
                 }
 
@@ -1526,7 +1379,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                     var inherit = ProjectInstance.RootItem.FindChildByRefName(movepair.Item2);
                     if (inherit != null)
                     {
-                        var currentInherit = movepair.Item1.FollowLink(CommonLinks.Inherit, LinkDirection.OUT).FirstOrDefault();
+                        var currentInherit = movepair.Item1.FollowLink(CommonLinks.Inherit, LinkDirection.Forward).FirstOrDefault();
 
                         if (inherit != currentInherit)
                         {
@@ -1546,12 +1399,12 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                     var inherit = ProjectInstance.RootItem.FindChildByRefName(movepair.Item2);
                     if (inherit != null)
                     {
-                        var currentInherit = movepair.Item1.FollowLink(CommonLinks.Inherit, LinkDirection.OUT).FirstOrDefault();
+                        var currentInherit = movepair.Item1.FollowLink(CommonLinks.Inherit, LinkDirection.Forward).FirstOrDefault();
                         if (currentInherit != null)
                         {
                             ProjectInstance.DeleteLink(CommonLinks.Inherit, movepair.Item1, currentInherit, false);
                         }
-                        var refItem = movepair.Item1.FollowLink(CommonLinks.Reference, LinkDirection.OUT).FirstOrDefault();
+                        var refItem = movepair.Item1.FollowLink(CommonLinks.Reference, LinkDirection.Forward).FirstOrDefault();
                         if (refItem != inherit)
                         {
                             if (refItem != null)
@@ -1608,7 +1461,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                     {
                         if (item.SubTypeName.ToUpper() == "OPACITY")
                         {
-                            string InitialValue = item.FindPropertyValue<string>(SchemeProperties.InitialValue);
+                            string InitialValue = item.FindPropertyValue<string>(SchemeProperties.InitialValue, null);
                             double val;
                             if (!String.IsNullOrEmpty(InitialValue) && Double.TryParse(InitialValue, out val))
                             {
@@ -1624,7 +1477,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                         if (item.ItemType.TypeName == "SelbeLia.View.Connection")
                         {
                             // Анимированное изменение значения
-                            ItemInstance inlink = item.FollowLink(SchemeLinks.InLink, LinkDirection.IN).FirstOrDefault();
+                            ItemInstance inlink = item.FollowLink(SchemeLinks.InLink, LinkDirection.Backward).FirstOrDefault();
                             if (inlink != null && inlink.SubTypeName.ToUpper() == "OPACITY")
                             {
                                 // The first child of an opacity connection is taken as its
@@ -1640,7 +1493,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                                             ItemInstance svalat = point.OrderedChilds.FirstOrDefault(child => child.SubTypeName == "Source");
                                             if (svalat != null)
                                             {
-                                                string InitialValue = svalat.FindPropertyValue<string>(SchemeProperties.InitialValue);
+                                                string InitialValue = svalat.FindPropertyValue<string>(SchemeProperties.InitialValue, null);
                                                 double val;
                                                 if (!String.IsNullOrEmpty(InitialValue) && Double.TryParse(InitialValue, out val))
                                                 {
@@ -1654,7 +1507,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                                     }
                                 }
                             }
-                            ItemInstance outlink = item.FollowLink(SchemeLinks.OutLink, LinkDirection.OUT).FirstOrDefault();
+                            ItemInstance outlink = item.FollowLink(SchemeLinks.OutLink, LinkDirection.Forward).FirstOrDefault();
                             if (outlink != null && outlink.SubTypeName.ToUpper() == "OPACITY")
                             {
                                 ItemInstance interpolation = item.OrderedChilds.FirstOrDefault();
@@ -1667,7 +1520,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                                             ItemInstance svalat = point.OrderedChilds.FirstOrDefault(child => child.SubTypeName == "Target");
                                             if (svalat != null)
                                             {
-                                                string InitialValue = svalat.FindPropertyValue<string>(SchemeProperties.InitialValue);
+                                                string InitialValue = svalat.FindPropertyValue<string>(SchemeProperties.InitialValue, null);
                                                 double val;
                                                 if (!String.IsNullOrEmpty(InitialValue) && Double.TryParse(InitialValue, out val))
                                                 {
@@ -1817,11 +1670,11 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                 ItemInstance systemRoot = ProjectInstance.RootItem.FindChildByRefName("SystemRoot");
                 if (systemRoot != null)
                 {
-                    foreach (ItemInstance controller in ProjectInstance.GetProjectControllers())
+                    foreach (ItemInstance controller in SelbeLiaUtils.GetProjectControllers(ProjectInstance))
                     {
                         // Children are brought up to date first, so that GroupHMI and its subnodes
                         // exist or can be created from the controller config.
-                        controller.ManagementService.UpdateChilds(NotifyLoadItemReason.ProjectOpen);
+                        controller.ManagementService.UpdateChilds(NotifyLoadItemReason.Update);
 
                         var GroupHMI = controller.FindChildByRefName("GroupHMI");
                         if (GroupHMI == null)
@@ -1946,7 +1799,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                 if (systemRoot == null)
                     return;
 
-                foreach (ItemInstance ctrl in ProjectInstance.GetProjectControllers())
+                foreach (ItemInstance ctrl in SelbeLiaUtils.GetProjectControllers(ProjectInstance))
                 {
                     ItemInstance groupHMI = ctrl.FindChildByRefName("GroupHMI");
                     if (groupHMI == null)
@@ -1966,7 +1819,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                     if (MainScreen == null)
                         continue;
 
-                    var links = MainScreen.FollowLink(CommonLinks.Reference, LinkDirection.IN);
+                    var links = MainScreen.FollowLink(CommonLinks.Reference, LinkDirection.Backward);
 
                     if (links.Any())
                         continue;
@@ -2049,7 +1902,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                 {
                     if (item.ItemType.Is(ViewTypes.Screen))
                     {
-                        foreach (ItemInstance sourceItem in item.FollowLink(CommonLinks.Reference, LinkDirection.IN).ToArray())
+                        foreach (ItemInstance sourceItem in item.FollowLink(CommonLinks.Reference, LinkDirection.Backward).ToArray())
                         {
                             if (sourceItem != null)
                             {
@@ -2059,7 +1912,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                                 // incoming references are just removed.
                                 if (!startWinUpdated)
                                 {
-                                    if (libRoot == null || !sourceItem.HasParent(libRoot))
+                                    if (libRoot == null || !sourceItem.HasParent(libRoot, false))
                                     {
                                         item.ProjectInstance.AddLink(CommonLinks.Reference, item, sourceItem);
                                         startWinUpdated = true;
@@ -2083,12 +1936,12 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                 {
                     // HasParent is called with libRoot, which can be null if the project has no
                     // LibraryRoot.
-                    if (item.RefName == "ObjectUID" && !item.HasParent(libRoot))
+                    if (item.RefName == "ObjectUID" && !item.HasParent(libRoot, false))
                     {
                         ItemType type = TypesManager.Instance.GetItemType("SelbeLia.View.UsageParam");
-                        item.ChangeItemType(type, true, false, null, NotifyItemEventFlags.Updating);
+                        item.ChangeItemType(type, true, false, null, NotifyItemEventFlags.None);
                         // Инстанс был дан в представлении, необходимо заново вернуть необходимые связи
-                        foreach (ItemInstance otherSide in item.FollowLink(CommonLinks.Reference, LinkDirection.OUT).ToArray())
+                        foreach (ItemInstance otherSide in item.FollowLink(CommonLinks.Reference, LinkDirection.Forward).ToArray())
                         {
                             if (otherSide != null)
                             {
@@ -2125,10 +1978,10 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                     obj.SetProperty(SchemeProperties.ObjectDisableExecutionProperty, true);
                     break;
                 case OldObjectExecuteTypes.ControllerTask:
-                    obj.SetProperty(SchemeProperties.ExecutePlaceProperty, ExecutePlaces.Controller);
+                    obj.SetProperty(SchemeProperties.ExecutePlaceProperty, ExecutePlaces.ControllerTask);
                     break;
                 case OldObjectExecuteTypes.ScreenTask:
-                    obj.SetProperty(SchemeProperties.ExecutePlaceProperty, ExecutePlaces.Screen);
+                    obj.SetProperty(SchemeProperties.ExecutePlaceProperty, ExecutePlaces.ScreenTask);
                     break;
             }
         }
@@ -2144,16 +1997,16 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
             switch ((OldFBExecuteTypes)(int)oldExecType)
             {
                 case OldFBExecuteTypes.No:
-                    prog.SetProperty(SchemeProperties.FBExecuteTypeProperty, FBExecuteTypes.No);
+                    prog.SetProperty(SchemeProperties.FBExecuteTypeProperty, FBExecuteTypes.OnCall);
                     break;
                 case OldFBExecuteTypes.ControllerTask:
-                    prog.SetProperty(SchemeProperties.ExecutePlaceProperty, ExecutePlaces.Controller);
+                    prog.SetProperty(SchemeProperties.ExecutePlaceProperty, ExecutePlaces.ControllerTask);
                     break;
                 case OldFBExecuteTypes.ObjectTask:
-                    prog.SetProperty(SchemeProperties.ExecutePlaceProperty, ExecutePlaces.Object);
+                    prog.SetProperty(SchemeProperties.ExecutePlaceProperty, ExecutePlaces.ObjectTask);
                     break;
                 case OldFBExecuteTypes.ScreenTask:
-                    prog.SetProperty(SchemeProperties.ExecutePlaceProperty, ExecutePlaces.Screen);
+                    prog.SetProperty(SchemeProperties.ExecutePlaceProperty, ExecutePlaces.ScreenTask);
                     break;
             }
         }
@@ -2221,7 +2074,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                 var childs = itemInstance.Childs;
                 if (childs == null || childs.Count == 0) return;
 
-                var events = childs.FirstOrDefault(x => x.TypeName == ViewTypes.UsageEvents.TypeName);
+                var events = childs.FirstOrDefault(x => x.ItemType.TypeName == ViewTypes.UsageEvents.TypeName);
 
                 if (events == null) return;
 
@@ -2235,9 +2088,9 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                         group.ManagementService.Delete();
                     }
                     else if (group.Childs?.Count > 1) { }
-                    else if (group.Childs?.Count == 1 && group.Childs.First().TypeName.Contains("Parameters"))
+                    else if (group.Childs?.Count == 1 && group.Childs.First().ItemType.TypeName.Contains("Parameters"))
                     {
-                        group.ManagementService.Delete(false, reasons: NotifyItemEventFlags.Updating);
+                        group.ManagementService.Delete(false, null, flags: NotifyItemEventFlags.None);
                     }
                 }
             }
@@ -2291,12 +2144,12 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
 
             longOperation.Tick("оптимизация контрола");
 
-            using (var progress = LongOperationsHelper.StartNestedOrStub(longOperation, "оптимизация контрола"))
+            using (var progress = LongOperationsHelper.StartNestedOrStub(longOperation, "оптимизация контрола", _treeCount.Value))
             {
                 Update1_47.OptimizeLibsControls(ProjectInstance, _treeCount.Value, progress);
             }
 
-            using (var progress = LongOperationsHelper.StartNestedOrStub(longOperation, "восстановление элементов"))
+            using (var progress = LongOperationsHelper.StartNestedOrStub(longOperation, "восстановление элементов", 0))
             {
                 Update1_47.RestoreOptimizedNonViewTypes(ProjectInstance, progress);
             }
@@ -2335,7 +2188,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
             // parameter counts as a candidate.
             foreach (ItemInstance viewUsage in root.GetChildElements(SelbeLia.View.Common.ViewTypes.JournalUsage, false, 0))
             {
-                ItemInstance j = viewUsage.FollowLink(AlvaVio.Framework.Core.Common.CommonLinks.Reference, AlvaVio.Framework.Core.DataModel.Instances.LinkDirection.OUT).FirstOrDefault();
+                ItemInstance j = viewUsage.FollowLink(AlvaVio.Framework.Core.Common.CommonLinks.Reference, AlvaVio.Framework.Core.DataModel.Instances.LinkDirection.Forward).FirstOrDefault();
                 if (j != null && hmiLib.IsChild(j) && j.DisplayName == "Журнал")
                 {
                     if (!Equals(viewUsage.FindChildByRefName("Parameters/UseArchive")?.GetService<SelbeLia.Scheme.Services.ValueType.ValueTypeService>().Value, false))
@@ -2457,7 +2310,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                             var archJournal = archJournals[i];
                             // Pointing Reference at the HMI archive journal changes the type of
                             // this journal usage.
-                            archJournal.GetService<LinksManagementService>().SetLink(CommonLinks.Reference, archJournalInHMI, LinkDirection.OUT);
+                            archJournal.GetService<LinksManagementService>().SetLink(CommonLinks.Reference, archJournalInHMI, LinkDirection.Forward);
                         }
                     }
                 }

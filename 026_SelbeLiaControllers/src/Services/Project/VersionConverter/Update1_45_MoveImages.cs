@@ -391,7 +391,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
             var libs = projectInstance.RootItem.FindChildByRefName("LibraryRoot");
             // There is nothing to migrate in projects without a LibraryRoot or in the system
             // library store.
-            if (libs == null || projectInstance.TypeName == StoreProj.SystemLibraryStore.ProjectType.TypeName)
+            if (libs == null || projectInstance.ProjectType.TypeName == StoreProj.LibraryStore.ProjectType.TypeName)
             {
                 return;
             }
@@ -637,7 +637,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                 for (int i = refrenceingItems.Length-1; i >= 0; i--)
                     projectInstance.DeleteLink
                     (
-                        CommonLinks.Reference, refrenceingItems[i], item, checkType:true
+                        CommonLinks.Reference, refrenceingItems[i], item
                     );
             }
         }

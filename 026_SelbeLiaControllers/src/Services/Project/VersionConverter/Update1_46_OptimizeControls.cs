@@ -148,7 +148,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                                                 if (localStringValue == globalStringValue
                                                     && CanOptimizeParameterWithChilds1_46(localItem, gItem))
                                                 {
-                                                    localItem.ManagementService.Delete(false, null, false, NotifyItemEventFlags.Local);
+                                                    localItem.ManagementService.Delete(false, null, false, NotifyItemEventFlags.None);
                                                 }
                                             }
                                         }
@@ -166,7 +166,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                                 foreach (ItemInstance resource in resources)
                                 {
                                     if (resource.GetPropertyValue(CommonProperties.DefId) == null)
-                                        resource.ManagementService.Delete(false, null, false, NotifyItemEventFlags.Local);
+                                        resource.ManagementService.Delete(false, null, false, NotifyItemEventFlags.None);
                                 }
                             }
                         }
@@ -182,7 +182,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                 //обход снизу вверх, т.к. в вормате 1.2 ссылки могут быть родители->дети, а не наоборот
                 //это нужно для точного определения того, можно ли удалить параметр
 
-                IEnumerable<ItemInstance> childs = itemInstance.OrderedChilds.Reverse();
+                IEnumerable<ItemInstance> childs = itemInstance.OrderedChilds.AsEnumerable().Reverse();
 
                 foreach (ItemInstance child in childs)
                 {
@@ -440,7 +440,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
             // declaration's Parameters node is created there again from the local item.
             if (itemInstance.ItemType.Is(ViewTypes.ViewDeclarationUsage) || itemInstance.ItemType.Is(ViewTypes.ViewDeclarationInObject))
             {
-                List<ItemInstance> outcomeItems = itemInstance.FollowLink(CommonLinks.Reference, LinkDirection.Outgoing);
+                List<ItemInstance> outcomeItems = itemInstance.FollowLink(CommonLinks.Reference, LinkDirection.Forward);
                 if (outcomeItems == null)
                 {
                     return;
@@ -514,7 +514,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
 
             // The system library project itself is never processed, and a project without a
             // library root needs nothing.
-            if (libraryRootInProj == null || projectInstance.TypeName == StoreProj.SystemLibraryStore.ProjectType.TypeName)
+            if (libraryRootInProj == null || projectInstance.ProjectType.TypeName == StoreProj.LibraryStore.ProjectType.TypeName)
             {
                 return;
             }
@@ -549,7 +549,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
 
             // Only protocol items that reference a protocol type are renamed; all other items are
             // walked down into.
-            if (item.ItemType.Is(TypesManager.Instance.GetType(TypeKind.Class, "SelbeLia.System.Protocol")))
+            if (item.ItemType.Is(TypesManager.Instance.GetType(TypeKind.Item, "SelbeLia.System.Protocol")))
             {
                 if (!IsOutcomeFromProtocol(item))
                 {
@@ -580,7 +580,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                     return;
                 }
 
-                IEnumerable<ItemInstance> childs = item.OrderedChilds.Reverse();
+                IEnumerable<ItemInstance> childs = item.OrderedChilds.AsEnumerable().Reverse();
                 foreach (ItemInstance child in childs)
                 {
                     UpdateOne(child, ref lib, ref isLibRefreshed, lo, adapterNamesOldNewPairs);
@@ -604,7 +604,7 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
                 return false;
             }
 
-            if (item.ItemType.Is(TypesManager.Instance.GetType(TypeKind.Class, "SelbeLia.System.ProtocolType")))
+            if (item.ItemType.Is(TypesManager.Instance.GetType(TypeKind.Item, "SelbeLia.System.ProtocolType")))
             {
                 return true;
             }

@@ -24,7 +24,8 @@ namespace AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions
       _options = options;
       _actionManager = actionManager;
       var accum = new MultiAction();
-      if (!string.IsNullOrEmpty(name) && !actionManager.RecordingTransDescriptionAssigned)
+      // InsertToHistory makes an undo step of its own, so it keeps its name inside a named transaction.
+      if (!string.IsNullOrEmpty(name) && (!actionManager.RecordingTransDescriptionAssigned || (options & TransactionOptions.InsertToHistory) != 0))
       {
         accum.Description = name;
         if ((options & TransactionOptions.OverrideName) != 0)

@@ -23,6 +23,16 @@ namespace AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions
         /// <summary>
         /// Завершение транзакций в конце использования.
         /// </summary>
-        TopTransaction = 0x00000004
+        TopTransaction = 0x00000004,
+
+        /// <summary>
+        /// Объединить действия транзакции с последним действием истории (один шаг отмены).
+        /// </summary>
+        CombineLast = 0x00000008,
+
+        /// <summary>
+        /// Записать действия транзакции прямо в историю, минуя открытую внешнюю транзакцию.
+        /// </summary>
+        InsertToHistory = 0x00000010
     }
 }

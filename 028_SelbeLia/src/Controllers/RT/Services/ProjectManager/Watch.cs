@@ -186,16 +186,16 @@ namespace SelbeLia.Controllers.RT.Services.ProjectManager
             // These actions invalidate debug subscriptions, so they are rebuilt. After all
             // subscriptions are removed, the watch stays unsubscribed until Expression or Service
             // changes.
-            if (e.Action == NotifyProjectAction.CodeUpdated ||
-                e.Action == NotifyProjectAction.ItemDebugSubscriptionReplaced ||
-                e.Action == NotifyProjectAction.ItemDebugAllSubscriptionRemoved ||
-                e.Action == NotifyProjectAction.ItemDebugSubscriptionRemoved)
+            if (e.Action == NotifyProjectAction.ConfigCreated ||
+                e.Action == NotifyProjectAction.DownloadControllerConfig ||
+                e.Action == NotifyProjectAction.ControllerStopped ||
+                e.Action == NotifyProjectAction.ConfigurationDownloaded)
             {
                 RemoveAllSubscription();
 
 
                 NotifyPropertyChanged("IsBlocked");
-                if (e.Action != NotifyProjectAction.ItemDebugAllSubscriptionRemoved)
+                if (e.Action != NotifyProjectAction.ControllerStopped)
                 {
                     AddExpressionSubscription(Expression);
                     NotifyPropertyChanged("Value");
@@ -381,7 +381,7 @@ namespace SelbeLia.Controllers.RT.Services.ProjectManager
                 var pm = Service.ProjectInstance.GetService<ProjectManagerService>();
                 // Values are evaluated only in Work mode, or when there is no project manager
                 // service.
-                if (pm != null && pm.ProjectMode != AlvaVio.Framework.Core.DataModel.Instances.ProjectModes.Work)
+                if (pm != null && pm.ProjectMode != AlvaVio.Framework.Core.DataModel.Instances.ProjectModes.Start)
                     return UI.Properties.Resources.Watch_GetExpressionValue_нет_значения;
 
 

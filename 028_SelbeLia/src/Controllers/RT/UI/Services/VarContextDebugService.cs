@@ -1,10 +1,7 @@
-using AlvaVio.Framework.Core.DataModel.Forms;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.DataModel.Types.Enum;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Base;
-using AlvaVio.Framework.Core.Services.Resources;
 using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Framework.UI.Services.Visual;
 using SelbeLia.Controllers.RT.Common;
@@ -27,7 +24,7 @@ namespace SelbeLia.Controllers.RT.UI.Services
     /// отобранных свойствами в соответствии с контекстом
     /// </summary>
     [DisplayName("Визуальный сервис текущих значений RT")]
-    [ServiceDefinition(typeof(VarContextDebugServiceConfig), LoadConditions = ServiceLoadConditions.Runtime)]
+    [ServiceDefinition(typeof(VarContextDebugServiceConfig), LoadConditions = ServiceLoadConditions.Debug)]
     public class VarContextDebugService : VisualService, IDisposable, INotifyPropertyChanged
     {
         private DocumentContextService _documentContextService;
@@ -438,7 +435,7 @@ namespace SelbeLia.Controllers.RT.UI.Services
         {
             // Resets only when this item's own link changed, not when some other child link
             // changed.
-            if (e.Action == NotifyItemLinkChangedAction.ChildChanged && e.LinkType == AlvaVio.Framework.Core.Common.CommonLinks.Own && e.ChangedItem == VisualInstance.ItemInstance)
+            if (e.Action == NotifyItemLinkChangedAction.AddLink && e.LinkType == AlvaVio.Framework.Core.Common.CommonLinks.Own && e.ChangedItem == VisualInstance.ItemInstance)
             {
                 // ссылка на свойство изменилась - сброс
                 RemoveSubscription();
@@ -482,13 +479,13 @@ namespace SelbeLia.Controllers.RT.UI.Services
 
         private void ProjectInstance_ProjectEvent(object sender, NotifyProjectEventEventArgs e)
         {
-            // All four project actions reset the subscription. Only ControllerStateChanged does so
+            // All three project actions reset the subscription. Only ControllerStopped does so
             // without also refreshing the bound properties.
-            if (e.Action == NotifyProjectAction.ControllerStateChanged || e.Action == NotifyProjectAction.ProjectModeChanged ||
-                e.Action == NotifyProjectAction.ProjectStarted || e.Action == NotifyProjectAction.ProjectStopped)
+            if (e.Action == NotifyProjectAction.ControllerStopped ||
+                e.Action == NotifyProjectAction.Start || e.Action == NotifyProjectAction.Stop)
             {
                 RemoveSubscription();
-                if (e.Action != NotifyProjectAction.ControllerStateChanged)
+                if (e.Action != NotifyProjectAction.ControllerStopped)
                 {
                     UpdateNotify();
                 }
@@ -633,7 +630,7 @@ namespace SelbeLia.Controllers.RT.UI.Services
                 // manager no subscription is ever created.
                 var pman = VisualInstance.ItemInstance.FindService<ProjectManagerService>(true);
                 // в режиме симуляции даже не начинаем подписку
-                if (pman == null || pman.ProjectMode == ProjectModes.Edit)
+                if (pman == null || pman.ProjectMode == ProjectModes.Stop)
                 {
                     return false;
                 }

@@ -15,8 +15,8 @@ namespace SelbeLia.Controllers.RT.UI.Toolbars
                 if (value is ProjectModes)
                 {
                     ProjectModes mode = (ProjectModes)value;
-                    // Only IDE gives true; every other mode, not just Normal, gives false.
-                    if (mode == ProjectModes.IDE)
+                    // Only Start gives true.
+                    if (mode == ProjectModes.Start)
                         return true;
                     else
                         return false;
@@ -36,14 +36,12 @@ namespace SelbeLia.Controllers.RT.UI.Toolbars
         {
             try
             {
-                // The mapping is lossy: a mode other than IDE or Normal that went out as false
-                // comes back as Normal.
                 if (value is bool)
                 {
                     if ((bool)value)
-                        return ProjectModes.IDE;
+                        return ProjectModes.Start;
                     else
-                        return ProjectModes.Normal;
+                        return ProjectModes.Stop;
                 }
                 // Non-bool input, including null, leaves the source untouched.
                 return Binding.DoNothing;

@@ -1,8 +1,6 @@
 using AlvaVio.Framework.Core;
 using AlvaVio.Framework.Core.DataModel;
-using AlvaVio.Framework.Core.DataModel.Attributes;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.Interfaces;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Item;
 using AlvaVio.Framework.Core.Services.Project;

@@ -1,6 +1,3 @@
-using AlvaVio.Editor.ServicesCommon.Sys;
-using AlvaVio.Library.Interfaces.Controllers;
-using AlvaVio.Library.ServiceInterfaces;
 using System.ComponentModel;
 
 namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.Vm
