@@ -173,7 +173,7 @@ namespace AlvaVio.Framework.Tests
             Assert.AreEqual(true, childs[0].Inited);
             // Asking for the item from the store checks that an item saved below the first level
             // can be loaded by its id.
-            storeProject.ItemById(subItemId, RequestMode.FromStore);
+            storeProject.ItemById(subItemId, RequestMode.WaitRequest);
 
             List<string> list = new List<string>();
             var items = project.FollowLink(CommonLinks.Own);

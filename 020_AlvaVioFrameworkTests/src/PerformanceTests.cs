@@ -80,13 +80,13 @@ namespace AlvaVio.Framework.Tests
             for (int i = 0; i < VarCount; i++)
             {
                 // Public access makes these parameters visible from outside the block.
-                fbironRootItem.FindChildByRefName("Parameters").ManagementService.InsertChild(SchemeTypes.Var).SetProperty(SchemeProperties.AccessType, global::SelbeLia.Types.AccessTypes.Public);
+                fbironRootItem.FindChildByRefName("Parameters").ManagementService.InsertChild(SchemeTypes.Var).SetProperty(SchemeProperties.AccessType, global::SelbeLia.Types.AccessTypes.Input);
             }
 
             // добавляем локальные параметры
             for (int i = 0; i < VarCount; i++)
             {
-                fbironRootItem.FindChildByRefName("Parameters").ManagementService.InsertChild(SchemeTypes.Var).SetProperty(SchemeProperties.AccessType, global::SelbeLia.Types.AccessTypes.Local);
+                fbironRootItem.FindChildByRefName("Parameters").ManagementService.InsertChild(SchemeTypes.Var).SetProperty(SchemeProperties.AccessType, global::SelbeLia.Types.LocalAccessTypes.Local);
             }
 
             // Создаем Элемент "Программы"

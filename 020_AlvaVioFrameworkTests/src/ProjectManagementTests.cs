@@ -23,6 +23,7 @@ using AlvaVio.Framework.SelbeLia.Common;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.DataModel;
 using Node = AlvaVio.Framework.Core.ViewModel.TreeViewModel.Node;
+using TreeNode = AlvaVio.Framework.Core.ViewModel.TreeViewModel.TreeNode;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
@@ -243,7 +244,7 @@ namespace AlvaVio.Framework.Tests
             Assert.AreEqual("Объект2", node2.Name);
             addedObject.ManagementService.Delete(false);
             CollectionAssert.AreEquivalent(new TreeNode[0], objectRootNode.Childs);
-            service.Dispose();
+            (service as IDisposable)?.Dispose();
         }
 
         [TestMethod]
@@ -295,7 +296,7 @@ namespace AlvaVio.Framework.Tests
         {
             ItemInstance objectRoot = _project.RootItem.FindChildByRefName("ObjectRoot");
             ItemsManagementService service = objectRoot.GetService<ItemsManagementService>();
-            var command = service.Commands.FirstOrDefault(x => x.CommandName == CommonCommands.AddItem);
+            var command = service.Commands.FirstOrDefault(x => x.CommandName == CommonCommands.AddItemCommand);
             Assert.IsNotNull(command);
             var subCommand = command.SubCommands.FirstOrDefault(x => x.DisplayName == "Объект");
             Assert.IsNotNull(subCommand);
@@ -471,50 +472,50 @@ namespace AlvaVio.Framework.Tests
             ItemInstance testObject = objectRoot.ManagementService.InsertChild(SelbeLiaTypes.Object);
             ItemInstance testProgram = testObject.ManagementService.InsertChild(SchemeTypes.Attribute);
 
-            _project.GetService<ClipboardService>().ExecuteCommand(ApplicationCommands.Copy, testProgram);
-            Assert.IsFalse(testObject.ManagementService.CanExecuteCommand(CommonCommands.PasteInheritedItem));
-            Assert.IsTrue(testObject.ManagementService.CanExecuteCommand(ApplicationCommands.Paste));
+            _project.GetService<ClipboardService>().ExecuteCommand(CommonCommands.CopyCommand, testProgram);
+            Assert.IsFalse(testObject.ManagementService.CanExecuteCommand(CommonCommands.PasteInheritedItemCommand, null));
+            Assert.IsTrue(testObject.ManagementService.CanExecuteCommand(CommonCommands.PasteCommand, null));
             ItemInstance root = objectRoot.ManagementService.InsertChild(SelbeLiaTypes.Object);
-            _project.GetService<ClipboardService>().ExecuteCommand(ApplicationCommands.Copy, root);
-            Assert.IsTrue(objectRoot.ManagementService.CanExecuteCommand(ApplicationCommands.Paste));
+            _project.GetService<ClipboardService>().ExecuteCommand(CommonCommands.CopyCommand, root);
+            Assert.IsTrue(objectRoot.ManagementService.CanExecuteCommand(CommonCommands.PasteCommand, null));
 
             int iCount = objectRoot.Childs.Count();
-            objectRoot.ManagementService.ExecuteCommand(CommonCommands.PasteInheritedItem);
+            objectRoot.ManagementService.ExecuteCommand(CommonCommands.PasteInheritedItemCommand, null);
             Assert.AreEqual(iCount + 1, objectRoot.Childs.Count());
             // PasteInheritedItem appends the new item last and links it by Inherit (forward) to
             // the copied source.
             Assert.AreEqual(root, objectRoot.OrderedChilds.Last().FollowLink(CommonLinks.Inherit, LinkDirection.Forward).First());
 
-            Assert.IsTrue(root.ManagementService.CanExecuteCommand(ApplicationCommands.Paste));
+            Assert.IsTrue(root.ManagementService.CanExecuteCommand(CommonCommands.PasteCommand, null));
             // An item cannot receive an inherited paste of itself, while its parent can.
-            Assert.IsFalse(root.ManagementService.CanExecuteCommand(CommonCommands.PasteInheritedItem));
-            Assert.IsTrue(objectRoot.ManagementService.CanExecuteCommand(CommonCommands.PasteInheritedItem));
+            Assert.IsFalse(root.ManagementService.CanExecuteCommand(CommonCommands.PasteInheritedItemCommand, null));
+            Assert.IsTrue(objectRoot.ManagementService.CanExecuteCommand(CommonCommands.PasteInheritedItemCommand, null));
 
             root.ManagementService.Delete(false);
             // Once the source is deleted, an inherited paste is no longer possible because there
             // is nothing left to inherit from.
-            Assert.IsFalse(objectRoot.ManagementService.CanExecuteCommand(CommonCommands.PasteInheritedItem));
+            Assert.IsFalse(objectRoot.ManagementService.CanExecuteCommand(CommonCommands.PasteInheritedItemCommand, null));
 
             ItemInstance islandRoot = _project.RootItem.FindChildByRefName("SystemRoot");
             ItemInstance protocol = islandRoot.ManagementService.InsertChild(SelbeLiaTypes.Controller).ManagementService.InsertChild(SelbeLiaTypes.Protocol);
 			var module1 = protocol.ManagementService.InsertChild(TypesManager.Instance.GetItemType("TestIOModule"));
             Assert.AreEqual(1, module1.Childs.Count());
-			var module2 = protocol.ManagementService.InsertCopy(module1);
+			var module2 = protocol.ManagementService.InsertCopy(module1, true);
 			Assert.AreEqual(module2.DisplayName, "Модуль ввода-вывода 1");
 			Assert.AreEqual(1, module2.Childs.Count());
 			module2.SetProperty("CountVariables", 5);
 			Assert.AreEqual(5, module2.Childs.Count());
 			Assert.AreEqual(module2.OrderedChilds.ElementAt(4).DisplayName, "Канал 5");
-			_project.GetService<ClipboardService>().ExecuteCommand(ApplicationCommands.Copy, module1);
+			_project.GetService<ClipboardService>().ExecuteCommand(CommonCommands.CopyCommand, module1);
 
 			// A copied module cannot be pasted under the system root; paste depends on where the
 			// target accepts that item type.
-			Assert.IsFalse(islandRoot.ManagementService.CanExecuteCommand(ApplicationCommands.Paste));
+			Assert.IsFalse(islandRoot.ManagementService.CanExecuteCommand(CommonCommands.PasteCommand, null));
 
             ItemInstance child = objectRoot.ManagementService.InsertChild(SelbeLiaTypes.Object, "Внешний");
 			ItemInstance ancestor = child.ManagementService.InsertChild(SelbeLiaTypes.Object, "Подэлемент");
 			child.ManagementService.InsertInheritedCopy(ancestor).DisplayName = "Подэлемент2";
-            ItemInstance copyDest = objectRoot.ManagementService.InsertCopy(child);
+            ItemInstance copyDest = objectRoot.ManagementService.InsertCopy(child, true);
             var finalAncestor = copyDest.FindChildByDisplayName("Подэлемент");
 			var finalAncestorCopy = copyDest.FindChildByDisplayName("Подэлемент2");
 			// Copying a subtree keeps inheritance inside it: the copied inheritor points at the
@@ -524,11 +525,11 @@ namespace AlvaVio.Framework.Tests
             ItemInstance sourceAncestor = objectRoot.ManagementService.InsertChild(SelbeLiaTypes.Object, "Исходный");
             ItemInstance sourceCopy = sourceAncestor.ManagementService.InsertInheritedCopy(sourceChild);
             Assert.AreEqual(sourceChild, sourceCopy.FollowLink(CommonLinks.Inherit, LinkDirection.Forward).FirstOrDefault());
-            _project.GetService<ClipboardService>().ExecuteCommand(ApplicationCommands.Cut, sourceAncestor);
+            _project.GetService<ClipboardService>().ExecuteCommand(CommonCommands.CutCommand, sourceAncestor);
             // The template of the cut item's inner inheritor is deleted before paste, so the
             // pasted inheritor must come with no Inherit link.
             sourceChild.ManagementService.Delete(false);
-            ItemInstance insertByCondition = ((ItemInstance[])objectRoot.ManagementService.ExecuteCommand(ApplicationCommands.Paste))[0].Childs[0];
+            ItemInstance insertByCondition = ((ItemInstance[])objectRoot.ManagementService.ExecuteCommand(CommonCommands.PasteCommand, null))[0].Childs[0];
             Assert.AreEqual(null, insertByCondition.FollowLink(CommonLinks.Inherit, LinkDirection.Forward).FirstOrDefault());
         }
 
@@ -539,8 +540,8 @@ namespace AlvaVio.Framework.Tests
             ItemInstance ancestor = objectRoot.ManagementService.InsertChild(SelbeLiaTypes.Object, "Ancestor");
             ItemInstance child = objectRoot.ManagementService.InsertChild(SelbeLiaTypes.Object, "Внешний");
             child.ManagementService.InsertInheritedCopy(ancestor).DisplayName = "Inheritor";
-            _project.GetService<ClipboardService>().ExecuteCommand(ApplicationCommands.Copy, child);
-            var copyDest = ((ItemInstance[])objectRoot.ManagementService.ExecuteCommand(ApplicationCommands.Paste))[0];
+            _project.GetService<ClipboardService>().ExecuteCommand(CommonCommands.CopyCommand, child);
+            var copyDest = ((ItemInstance[])objectRoot.ManagementService.ExecuteCommand(CommonCommands.PasteCommand, null))[0];
             var copy = copyDest.FindChildByDisplayName("Inheritor");
             // The template here sits outside the copied subtree, so the pasted inheritor keeps
             // pointing at the original template.
@@ -558,8 +559,8 @@ namespace AlvaVio.Framework.Tests
 
             ItemInstance testParam = testProgram.FindChildByRefName("Parameters").ManagementService.InsertChild(SchemeTypes.ProgramParam, "Вход");
             testParam.SetProperty(SchemeProperties.AccessType, AccessTypes.InOut);
-            _project.GetService<ClipboardService>().ExecuteCommand(ApplicationCommands.Copy, testParam);
-            ItemInstance newParam = ((ItemInstance[])testProgram2.FindChildByRefName("Parameters").ManagementService.ExecuteCommand(ApplicationCommands.Paste))[0];
+            _project.GetService<ClipboardService>().ExecuteCommand(CommonCommands.CopyCommand, testParam);
+            ItemInstance newParam = ((ItemInstance[])testProgram2.FindChildByRefName("Parameters").ManagementService.ExecuteCommand(CommonCommands.PasteCommand, null))[0];
             Assert.AreEqual("Вход", newParam.DisplayName);
             ReopenProject();
 
@@ -664,33 +665,33 @@ namespace AlvaVio.Framework.Tests
             Assert.AreEqual("Новый объект", obj.DisplayName);
             // Insert and rename give two undo steps; the newest is always at the front of
             // UndoableActions.
-            Assert.AreEqual(2, actionManager.UndoableActions.Count());
-            Assert.AreEqual(actionManager.NextUndoAction, actionManager.UndoableActions.First());
-            Assert.AreEqual(0, actionManager.RedoableActions.Count());
-            Assert.IsNull(actionManager.NextRedoAction);
+            Assert.AreEqual(2, actionManager.History.EnumUndoableActions().Count());
+            Assert.AreEqual(actionManager.History.NextUndoAction, actionManager.History.EnumUndoableActions().First());
+            Assert.AreEqual(0, actionManager.History.EnumRedoableActions().Count());
+            Assert.IsNull(actionManager.History.NextRedoAction);
 
             actionManager.Undo(true);
             Assert.AreEqual("Объект", obj.DisplayName);
-            var undoStack = actionManager.UndoableActions.ToArray();
+            var undoStack = actionManager.History.EnumUndoableActions().ToArray();
             Assert.AreEqual(1, undoStack.Length);
-            Assert.AreEqual(actionManager.NextUndoAction, undoStack.First());
-            var redoStack = actionManager.RedoableActions.ToArray();
+            Assert.AreEqual(actionManager.History.NextUndoAction, undoStack.First());
+            var redoStack = actionManager.History.EnumRedoableActions().ToArray();
             Assert.AreEqual(1, redoStack.Length);
-            Assert.AreEqual(actionManager.NextRedoAction, redoStack.First());
+            Assert.AreEqual(actionManager.History.NextRedoAction, redoStack.First());
 
             actionManager.Redo();
             Assert.AreEqual("Новый объект", obj.DisplayName);
-            Assert.AreEqual(2, actionManager.UndoableActions.Count());
-            Assert.AreEqual(0, actionManager.RedoableActions.Count());
+            Assert.AreEqual(2, actionManager.History.EnumUndoableActions().Count());
+            Assert.AreEqual(0, actionManager.History.EnumRedoableActions().Count());
 
             while (actionManager.CanUndo)
             {
                 actionManager.Undo(true);
             }
-            Assert.AreEqual(0, actionManager.UndoableActions.Count());
-            Assert.IsNull(actionManager.NextUndoAction);
-            Assert.AreEqual(2, actionManager.RedoableActions.Count());
-            Assert.AreEqual(actionManager.NextRedoAction, actionManager.RedoableActions.First());
+            Assert.AreEqual(0, actionManager.History.EnumUndoableActions().Count());
+            Assert.IsNull(actionManager.History.NextUndoAction);
+            Assert.AreEqual(2, actionManager.History.EnumRedoableActions().Count());
+            Assert.AreEqual(actionManager.History.NextRedoAction, actionManager.History.EnumRedoableActions().First());
 
             rootItem = _project.RootItem.FindChildByRefName("ObjectRoot");
             Assert.IsNotNull(rootItem);
@@ -700,8 +701,8 @@ namespace AlvaVio.Framework.Tests
             {
                 actionManager.Redo();
             }
-            Assert.AreEqual(2, actionManager.UndoableActions.Count());
-            Assert.AreEqual(0, actionManager.RedoableActions.Count());
+            Assert.AreEqual(2, actionManager.History.EnumUndoableActions().Count());
+            Assert.AreEqual(0, actionManager.History.EnumRedoableActions().Count());
             obj = rootItem.OrderedChilds.First();
             Assert.AreEqual("Новый объект", obj.DisplayName);
 
@@ -733,13 +734,13 @@ namespace AlvaVio.Framework.Tests
             // Consecutive typing is merged into one undo step: "D","o","t" typed at positions
             // 0,1,2 become a single step, while "Net" inserted as a block stays separate. That is
             // why the first undo gives "Dot" and the second gives empty.
-            prop.SetValue("D", new TextEditAction(new TextEditActionArgs(0, string.Empty, "D"), prop, "D"));
+            prop.SetValue("D", new TextEditAction(new TextEditActionArgs(0, string.Empty, "D"), prop, "D"), true);
             Assert.AreEqual("D", prop.Value);
-            prop.SetValue("Do", new TextEditAction(new TextEditActionArgs(1, string.Empty, "o"), prop, "Do"));
+            prop.SetValue("Do", new TextEditAction(new TextEditActionArgs(1, string.Empty, "o"), prop, "Do"), true);
             Assert.AreEqual("Do", prop.Value);
-            prop.SetValue("Dot", new TextEditAction(new TextEditActionArgs(2, string.Empty, "t"), prop, "Dot"));
+            prop.SetValue("Dot", new TextEditAction(new TextEditActionArgs(2, string.Empty, "t"), prop, "Dot"), true);
             Assert.AreEqual("Dot", prop.Value);
-            prop.SetValue("DotNet", new TextEditAction(new TextEditActionArgs(3, string.Empty, "Net"), prop, "DotNet"));
+            prop.SetValue("DotNet", new TextEditAction(new TextEditActionArgs(3, string.Empty, "Net"), prop, "DotNet"), true);
             Assert.AreEqual("DotNet", prop.Value);
             actionManager.Undo(true);
             Assert.AreEqual("Dot", prop.Value);
@@ -755,31 +756,31 @@ namespace AlvaVio.Framework.Tests
             // Deleting and retyping the same "t" at position 5 and deleting again are not merged
             // with each other. The undo chain below walks back through DotNe, DotNet and DotNe
             // separately.
-            prop.SetValue("DotNe", new TextEditAction(new TextEditActionArgs(5, "t", string.Empty), prop, "DotNe"));
+            prop.SetValue("DotNe", new TextEditAction(new TextEditActionArgs(5, "t", string.Empty), prop, "DotNe"), true);
             Assert.AreEqual("DotNe", prop.Value);
-            prop.SetValue("DotNet", new TextEditAction(new TextEditActionArgs(5, string.Empty, "t"), prop, "DotNet"));
+            prop.SetValue("DotNet", new TextEditAction(new TextEditActionArgs(5, string.Empty, "t"), prop, "DotNet"), true);
             Assert.AreEqual("DotNet", prop.Value);
-            prop.SetValue("DotNe", new TextEditAction(new TextEditActionArgs(5, "t", string.Empty), prop, "DotNe"));
+            prop.SetValue("DotNe", new TextEditAction(new TextEditActionArgs(5, "t", string.Empty), prop, "DotNe"), true);
             Assert.AreEqual("DotNe", prop.Value);
-            prop.SetValue("DotN", new TextEditAction(new TextEditActionArgs(4, "e", string.Empty), prop, "DotN"));
+            prop.SetValue("DotN", new TextEditAction(new TextEditActionArgs(4, "e", string.Empty), prop, "DotN"), true);
             Assert.AreEqual("DotN", prop.Value);
             // Deleting at position 0 after deleting at position 4 is not adjacent to it, so it
             // becomes its own step, and one undo restores "DotN".
-            prop.SetValue("otN", new TextEditAction(new TextEditActionArgs(0, "D", string.Empty), prop, "otN"));
+            prop.SetValue("otN", new TextEditAction(new TextEditActionArgs(0, "D", string.Empty), prop, "otN"), true);
             Assert.AreEqual("otN", prop.Value);
             actionManager.Undo(true);
             Assert.AreEqual("DotN", prop.Value);
             // These two deletions at position 1 happen after an undo. They merge into one step: a
             // later undo goes from "DotN" straight to "DN" and then to "DotN".
-            prop.SetValue("DtN", new TextEditAction(new TextEditActionArgs(1, "o", string.Empty), prop, "DtN"));
+            prop.SetValue("DtN", new TextEditAction(new TextEditActionArgs(1, "o", string.Empty), prop, "DtN"), true);
             Assert.AreEqual("DtN", prop.Value);
-            prop.SetValue("DN", new TextEditAction(new TextEditActionArgs(1, "t", string.Empty), prop, "DN"));
+            prop.SetValue("DN", new TextEditAction(new TextEditActionArgs(1, "t", string.Empty), prop, "DN"), true);
             Assert.AreEqual("DN", prop.Value);
-            prop.SetValue("DotN", new TextEditAction(new TextEditActionArgs(1, string.Empty, "ot"), prop, "DotN"));
+            prop.SetValue("DotN", new TextEditAction(new TextEditActionArgs(1, string.Empty, "ot"), prop, "DotN"), true);
             Assert.AreEqual("DotN", prop.Value);
-            prop.SetValue("DotNet", new TextEditAction(new TextEditActionArgs(4, string.Empty, "et"), prop, "DotNet"));
+            prop.SetValue("DotNet", new TextEditAction(new TextEditActionArgs(4, string.Empty, "et"), prop, "DotNet"), true);
             Assert.AreEqual("DotNet", prop.Value);
-            prop.SetValue("DotNet Framework", new TextEditAction(new TextEditActionArgs(6, string.Empty, " Framework"), prop, "DotNet Framework"));
+            prop.SetValue("DotNet Framework", new TextEditAction(new TextEditActionArgs(6, string.Empty, " Framework"), prop, "DotNet Framework"), true);
             Assert.AreEqual("DotNet Framework", prop.Value);
 
             // Expected undo chain, newest first: " Framework" → "et" → "ot" insert → the merged
@@ -861,7 +862,7 @@ namespace AlvaVio.Framework.Tests
             Assert.IsNotNull(subSubObject);
             Assert.AreEqual("Подподобъект", subSubObject.RefName);
 
-            var command = subObject.GetService<ItemsManagementService>().Commands.FirstOrDefault(x => x.CommandName == CommonCommands.AddItem).SubCommands.FirstOrDefault(command1 => command1.DisplayName == "Подподобъект2");
+            var command = subObject.GetService<ItemsManagementService>().Commands.FirstOrDefault(x => x.CommandName == CommonCommands.AddItemCommand).SubCommands.FirstOrDefault(command1 => command1.DisplayName == "Подподобъект2");
             Assert.IsNotNull(command);
             subObject.GetService<ItemsManagementService>().ExecuteCommand(command.CommandName, command.CommandParameter);
 
@@ -970,7 +971,7 @@ namespace AlvaVio.Framework.Tests
                 Assert.AreEqual(sender, obj);
                 if (e.Item != obj)
                     return;
-                if (e.Action == NotifyItemChangedAction.Deleting)
+                if (e.Action == NotifyItemChangedAction.BeforeDelete)
                 {
                     Assert.AreEqual(step, 0);
                     step++;
@@ -991,7 +992,7 @@ namespace AlvaVio.Framework.Tests
                     return;
                 if (childPassed)
                     return;
-                if (e.Action == NotifyItemChangedAction.Deleting)
+                if (e.Action == NotifyItemChangedAction.BeforeDelete)
                 {
                     Assert.AreEqual(step, 1);
                     childPassed = true;
@@ -1006,7 +1007,7 @@ namespace AlvaVio.Framework.Tests
                     return;
                 if (linkPassed)
                     return;
-                if (e.Action == NotifyItemLinkChangedAction.Deleting)
+                if (e.Action == NotifyItemLinkChangedAction.RemoveLink)
                 {
                     Assert.AreEqual(step, 2);
                     linkPassed = true;
@@ -1081,7 +1082,7 @@ namespace AlvaVio.Framework.Tests
             Assert.AreEqual(scheme.ManagementService.InsertByCondition(functionBlock).Childs[0].Childs[0].ItemType, SchemeTypes.UsageParam);
             Assert.AreEqual(program.FindChildByRefName("Declarations").Childs[0].Childs[0].Childs[0].ItemType, SchemeTypes.DeclarationParam);
             ReopenProject();
-            ItemInstance schemeById = _project.ItemById(scheme.Id, RequestMode.Load);
+            ItemInstance schemeById = _project.ItemById(scheme.Id, RequestMode.WaitRequest);
             rootItem = _project.RootItem.FindChildByRefName("ObjectRoot");
             scheme = rootItem.FindChildByDisplayName("obj1").Childs.First().FindChildByRefName("Scheme");
             // ItemById with load mode and tree navigation must return the same instance after a
@@ -1122,7 +1123,7 @@ namespace AlvaVio.Framework.Tests
             // A child inserted into an item that inherits the template takes VerticalAlign Center,
             // while the item itself keeps Stretch.
             Assert.AreEqual(item.ManagementService.InsertChild(TypesManager.Instance.GetItemType("Tests.PropertyTest1")).GetPropertyValue<VerticalAlign>("Designer.Layout.VerticalAlign"), VerticalAlign.Center);
-            Assert.AreEqual(item.GetPropertyValue<VerticalAlign>("Designer.Layout.VerticalAlign"), VerticalAlign.Stretch);
+            Assert.AreEqual(item.GetPropertyValue<VerticalAlign>("Designer.Layout.VerticalAlign"), (VerticalAlign)Enum.Parse(typeof(VerticalAlign), "Stretch"));
         }
 
         [TestMethod]
@@ -1137,11 +1138,11 @@ namespace AlvaVio.Framework.Tests
             ItemInstance program = obj1.FindChildByDisplayName("prg");
             // Asking for subcommands loads the add-command list before the cut. This test keeps
             // that order.
-            program.ManagementService.GetSubcommands(new Command { CommandName = CommonCommands.AddItem });
+            program.ManagementService.GetSubcommands(new Command { CommandName = CommonCommands.AddItemCommand });
             Thread.Sleep(1000);
-            _project.GetService<ClipboardService>().ExecuteCommand(ApplicationCommands.Cut, program);
+            _project.GetService<ClipboardService>().ExecuteCommand(CommonCommands.CutCommand, program);
             Thread.Sleep(1000);
-            obj1.ManagementService.ExecuteCommand(ApplicationCommands.Paste);
+            obj1.ManagementService.ExecuteCommand(CommonCommands.PasteCommand, null);
             Thread.Sleep(1000);
             _project.ActionManager.Undo(true);
             Thread.Sleep(1000);
@@ -1174,15 +1175,15 @@ namespace AlvaVio.Framework.Tests
         {
             ItemInstance rootItem = _project.RootItem.FindChildByRefName("ObjectRoot");
             ItemInstance group = rootItem.ManagementService.InsertChild(CommonItems.GroupItem);
-            group.ManagementService.GetSubcommands(new Command { CommandName = CommonCommands.AddItem });
-            _project.GetService<ClipboardService>().ExecuteCommand(ApplicationCommands.Cut, group);
+            group.ManagementService.GetSubcommands(new Command { CommandName = CommonCommands.AddItemCommand });
+            _project.GetService<ClipboardService>().ExecuteCommand(CommonCommands.CutCommand, group);
             group = rootItem.ManagementService.InsertChild(CommonItems.GroupItem);
             group.ManagementService.InsertChild(SelbeLiaTypes.Object);
-            _project.GetService<ClipboardService>().ExecuteCommand(ApplicationCommands.Copy, group);
+            _project.GetService<ClipboardService>().ExecuteCommand(CommonCommands.CopyCommand, group);
             ItemInstance programs = GetOrCreateProgramsItem(rootItem.ManagementService.InsertChild(SelbeLiaTypes.Object));
-            Assert.IsFalse(programs.ManagementService.CanExecuteCommand(ApplicationCommands.Paste));
+            Assert.IsFalse(programs.ManagementService.CanExecuteCommand(CommonCommands.PasteCommand, null));
             Assert.IsFalse(programs.ManagementService.CanInsertCopy(group, true));
-            Assert.IsTrue(rootItem.ManagementService.CanExecuteCommand(ApplicationCommands.Paste));
+            Assert.IsTrue(rootItem.ManagementService.CanExecuteCommand(CommonCommands.PasteCommand, null));
             Assert.IsTrue(rootItem.ManagementService.CanInsertCopy(group, true));
         }
 
@@ -1258,8 +1259,8 @@ namespace AlvaVio.Framework.Tests
         {
             ItemInstance controller = _project.RootItem.FindChildByRefName("LibraryRoot").FindChildByRefName("MainLibrary").FindChildByRefName("Controllers").Childs[0];
             Assert.IsFalse(controller.ManagementService.CanDelete());
-            Assert.IsFalse(controller.GetService<ControllerManagerService>().CanExecuteCommand("StartControllerWithLoad"));
-            Assert.IsTrue(_project.RootItem.FindChildByRefName("SystemRoot").ManagementService.InsertChild(SelbeLiaTypes.Controller).GetService<ControllerManagerService>().CanExecuteCommand("StartControllerWithLoad"));
+            Assert.IsFalse(controller.GetService<ControllerManagerService>().CanExecuteCommand("StartControllerWithLoad", null));
+            Assert.IsTrue(_project.RootItem.FindChildByRefName("SystemRoot").ManagementService.InsertChild(SelbeLiaTypes.Controller).GetService<ControllerManagerService>().CanExecuteCommand("StartControllerWithLoad", null));
         }
 
         [TestMethod]
@@ -1360,7 +1361,7 @@ namespace AlvaVio.Framework.Tests
             Assert.AreEqual(1, obj.Childs.Count);
             // Changing the channel type re-evaluates the expression that decides child count; for
             // this value it drops to zero.
-            obj.SetProperty("SelbeLia.ChannelType", ChannelType.MasterModbusRTU);
+            obj.SetProperty("SelbeLia.ChannelType", Enum.Parse(typeof(ChannelType), "MasterModbusRTU"));
             Assert.AreEqual(0, obj.Childs.Count);
         }
 
@@ -1417,7 +1418,7 @@ namespace AlvaVio.Framework.Tests
             library.ManagementService.GetOrInsertChild("Controllers", true).ManagementService.InsertChild(SelbeLiaTypes.Controller, "My controller");
 
             var island = _project.RootItem.FindChildByRefName("SystemRoot");
-            Command[] subCommands = island.ManagementService.GetSubcommands(island.ManagementService.FindCommand(CommonCommands.AddItem));
+            Command[] subCommands = island.ManagementService.GetSubcommands(island.ManagementService.FindCommand(CommonCommands.AddItemCommand));
             Command command = subCommands.FirstOrDefault(cmd => cmd.DisplayName == "My controller");
             Assert.IsNotNull(command);
             ItemInstance controller = ((IEnumerable<ItemInstance>)island.ManagementService.ExecuteCommand(command.CommandName, command.CommandParameter)).FirstOrDefault();
@@ -1426,7 +1427,7 @@ namespace AlvaVio.Framework.Tests
             protocol.SetProperty(SelbeLiaProperties.Category, "cat");
             ItemInstance ioModule = library.ManagementService.GetOrInsertChild("IOModules", true).ManagementService.InsertChild(SelbeLiaTypes.IOModule, "My module");
 
-            Command protocolAddCommand = protocol.ManagementService.FindCommand(CommonCommands.AddItem);
+            Command protocolAddCommand = protocol.ManagementService.FindCommand(CommonCommands.AddItemCommand);
             Command[] protocolSubCommands = protocol.ManagementService.GetSubcommands(protocolAddCommand);
             ioModule.SetProperty(SelbeLiaProperties.ParentCategory, "cat");
             subCommands = protocol.ManagementService.GetSubcommands(protocolAddCommand);

@@ -136,9 +136,9 @@ namespace AlvaVio.Framework.Tests
             Assert.IsNotNull(pouService.Config.Scheme.FindOne(pouService.ItemInstance, null));
             
             //Получение деревьев типа
-            var paramTreeIn = pouService.GetParametersChilds(AccessTypes.Read);
-            var paramTreeOut = pouService.GetParametersChilds(AccessTypes.Write);
-            var paramTreeInOut = pouService.GetParametersChilds(AccessTypes.ReadWrite);
+            var paramTreeIn = pouService.GetParametersChilds(AccessTypes.Input);
+            var paramTreeOut = pouService.GetParametersChilds(AccessTypes.Output);
+            var paramTreeInOut = pouService.GetParametersChilds(AccessTypes.InOut);
             Assert.IsNotNull(paramTreeIn);
             Assert.IsNotNull(paramTreeOut);
             Assert.IsNotNull(paramTreeInOut);
@@ -221,7 +221,7 @@ namespace AlvaVio.Framework.Tests
             Assert.IsNotNull(linkService);
             // Links the Q output of the first block, at index 3, to the CLK input of the second,
             // at index 2.
-            linkService.CreateLink(exampleParams.OrderedChilds[3], example2Params.OrderedChilds[2]);
+            linkService.CreateLink(exampleParams.OrderedChilds[3], example2Params.OrderedChilds[2], true, null);
             // The link is stored as an item of its own: following OutLink backward from the input
             // and InLink forward from the output must reach the same item.
             ItemInstance inValue = example2Params.OrderedChilds[2].FollowLink(SchemeLinks.OutLink, LinkDirection.Backward).FirstOrDefault();
@@ -337,7 +337,7 @@ namespace AlvaVio.Framework.Tests
             CreateIOLinkService linkService = q1Param.GetService<CreateIOLinkService>();
             Assert.IsNotNull(linkService);
             // The library block output Q1 is linked to the program's EnO parameter.
-            linkService.CreateLink(parameterENO, q1Param);
+            linkService.CreateLink(parameterENO, q1Param, true, null);
 
             // Мы должны получить один конец линка из выхода q1 этой сети.
             ItemInstance inLinkFollow = q1Param.FollowLink(SchemeLinks.InLink, LinkDirection.Forward).FirstOrDefault();

@@ -157,10 +157,10 @@ namespace AlvaVio.Framework.Tests
             storeProject.StoreProjectService.SaveProject();
             // After a save every store type holds the lock until the project is closed.
             Assert.IsTrue(storeService.IsProjectLocked);
-            Assert.AreEqual(SelbeLiaTypes.GeneralProject.TypeName, storeService.ProjectTypeName);
+            Assert.AreEqual(SelbeLiaTypes.GeneralProject.TypeName, storeService.CreateProjectInfo().TypeName);
             // Type and configuration names are read back from the stored project, so they are
             // available only once it has been saved.
-            Assert.AreEqual("MasterPLC", storeService.ProjectConfigName);
+            Assert.AreEqual("MasterPLC", storeService.CreateProjectInfo().ProjectConfiguration);
             storeProject.Dispose();
             // Disposing the project has to release the lock.
             Assert.IsFalse(storeService.IsProjectLocked);

@@ -6,7 +6,7 @@ using System.ComponentModel;
 namespace Controllers.RT.ControllerFeatures
 {
     /// <summary>
-    /// Bits 0 to 3 are not defined; each option is a single bit from 0x10 to 0x400, so several can
+    /// Bits 0 to 3 are not defined; each option is a single bit from 0x10 to 0x4000, so several can
     /// be held at once.
     /// </summary>
     [Flags]
@@ -26,11 +26,19 @@ namespace Controllers.RT.ControllerFeatures
         OpcUA                     = 1 << 9,
         [Description("OPC UA (анонимный доступ)")]
         OpcUAAnonymous            = 1 << 10,
+        [Description("Статус архива")]
+        ARCHIVE_STATUS            = 1 << 11,
+        [Description("Служебный обмен данными")]
+        SERVICE_DATA_EXCHANGE     = 1 << 12,
+        [Description("Группы сигналов")]
+        GROUPS_OF_SIGNALS         = 1 << 13,
+        [Description("Кратность")]
+        MULTIPLICITY              = 1 << 14,
     }
 
     /// <summary>
     /// Numbers are not contiguous: limits sit at 1 to 5, settings of the node (reported in ProjInfo) at
-    /// 10 to 21, drivers at 50 to 55, templates from 130;
+    /// 10 to 21, those the controller page compares at 22 to 35, drivers at 50 to 55, templates from 130;
     /// Last is 131, one past Template_Vent.
     /// </summary>
     public enum FeatureParameters
@@ -71,6 +79,34 @@ namespace Controllers.RT.ControllerFeatures
         DstViewEVN = 20,
         [Description("Разница часовых поясов")]
         TimeZoneDiff = 21,
+        [Description("OPC AE: период включения")]
+        OPCAE_ON_PERIOD = 22,
+        [Description("OPC AE: период отключения")]
+        OPCAE_OFF_PERIOD = 23,
+        [Description("OPC AE: флаг запуска сервера")]
+        OPCAE_SERVER_START_FLAG = 24,
+        [Description("OPC AE: флаг останова сервера")]
+        OPCAE_SERVER_STOP_FLAG = 25,
+        [Description("Индекс статуса")]
+        INDEX_STATUS = 26,
+        [Description("Качество GOOD")]
+        QUALITY_ON_GOOD = 27,
+        [Description("Качество в норме")]
+        QUALITY_ON_NORMAL = 28,
+        [Description("Период опроса")]
+        REQUEST_SPAN = 29,
+        [Description("Признак ошибки устройства")]
+        IS_ERROR_DEVICE = 30,
+        [Description("Качество при аварии")]
+        EMERGENCY_QUALITY = 31,
+        [Description("Качество при отключении")]
+        DISABLED_QUALITY = 32,
+        [Description("Проверка четности")]
+        PARITY_TEST = 33,
+        [Description("Служебный опрос")]
+        SERVICE_REQUEST = 34,
+        [Description("Фоновый опрос")]
+        BACKGROUND_REQUEST = 35,
         [Description("Драйвер Mercury230")]
         Mercury230 = 50,
         [Description("Драйвер SNMP")]

@@ -460,6 +460,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore
             using (var driver = GetDriver())
             {
                 info.TypeName = GetSysProp(driver, SysPropProjectType);
+                info.ProjectConfiguration = GetSysProp(driver, SysPropConfigName);
                 info.ProjectChange = ReadLastModifyTime(driver) ?? DateTime.MinValue;
             }
         }

@@ -82,20 +82,20 @@ namespace AlvaVio.Framework.Tests.ServicesTest.Core
             obj0_1.LoadServices();
             DropTargetService s0_1 = new DropTargetService() {Instance = obj0_1 };
             obj0_1.Services.AddService(s0_1);
-            obj0_1.AddLink(CommonLinks.Own, LinkDirection.Root, obj0_0);
+            obj0_1.AddLink(CommonLinks.Own, LinkDirection.Backward, obj0_0);
 
             ItemInstance obj0_0_0 = new ItemInstance();
             obj0_0_0.LoadServices();
             DropTargetService s0_0_0 = new DropTargetService() { Instance = obj0_0_0 };
             obj0_0_0.Services.AddService(s0_0_0);
-            obj0_0_0.AddLink(CommonLinks.Own, LinkDirection.Root, obj0_1);
+            obj0_0_0.AddLink(CommonLinks.Own, LinkDirection.Backward, obj0_1);
 
             ItemInstance obj0_0_0_0 = new ItemInstance();
             obj0_0_0_0.LoadServices();
             DropTargetService s0_0_0_0 = new DropTargetService();
             s0_0_0_0.Instance = obj0_0_0_0;
             obj0_0_0_0.Services.AddService(s0_0_0_0);
-            obj0_0_0_0.AddLink(CommonLinks.Own, LinkDirection.Root, obj0_0_0);
+            obj0_0_0_0.AddLink(CommonLinks.Own, LinkDirection.Backward, obj0_0_0);
 
             // Each handler adds a different weight, so the final sum shows which handlers ran and
             // how many times.

@@ -154,7 +154,7 @@ namespace AlvaVio.Framework.Tests.ServicesTest.Core
 
             ItemInstance par = ((ItemInstance)prg.FindChildByRefName("Parameters")).
                 ManagementService.InsertChild(SchemeTypes.ProgramParam, "outp", null);
-            par.SetProperty(SchemeProperties.AccessType, global::SelbeLia.Types.AccessTypes.Read);
+            par.SetProperty(SchemeProperties.AccessType, global::SelbeLia.Types.AccessTypes.Input);
             // The parameter reads from an attribute outside the program; the test checks that this
             // link survives the move.
             par.GetService<LinksManagementService>().SetLink(SchemeLinks.ReadValue, att);

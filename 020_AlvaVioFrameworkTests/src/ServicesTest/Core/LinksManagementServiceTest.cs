@@ -137,10 +137,10 @@ namespace AlvaVio.Framework.Tests.ServicesTest.Core
             ItemInstance par = ((ItemInstance)sch.FindChildByRefName("Parameters"));
 
             ItemInstance par1 = par.ManagementService.InsertChild(SchemeTypes.ProgramParam);
-            par1.SetProperty(SchemeProperties.AccessType, global::SelbeLia.Types.AccessTypes.Read);
+            par1.SetProperty(SchemeProperties.AccessType, global::SelbeLia.Types.AccessTypes.Input);
 
             ItemInstance par2 = par.ManagementService.InsertChild(SchemeTypes.ProgramParam);
-            par2.SetProperty(SchemeProperties.AccessType, global::SelbeLia.Types.AccessTypes.Write);
+            par2.SetProperty(SchemeProperties.AccessType, global::SelbeLia.Types.AccessTypes.Output);
 
             // A coil accepts a write-access parameter as one command and refuses a read-access
             // one.
@@ -198,7 +198,7 @@ namespace AlvaVio.Framework.Tests.ServicesTest.Core
             // att2, so from att2 it is found in the reverse direction.
             s2.OnItemDrop((LinksManagementService.LinkDropCommandParam)args.Commands.Last().Parameter);
 
-            Assert.AreEqual(att2.FollowLink(SchemeLinks.ReadValue, LinkDirection.Reverse).FirstOrDefault(), att4);
+            Assert.AreEqual(att2.FollowLink(SchemeLinks.ReadValue, LinkDirection.Backward).FirstOrDefault(), att4);
             project.Dispose();
         }
     }

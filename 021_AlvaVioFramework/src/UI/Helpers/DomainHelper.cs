@@ -23,7 +23,7 @@ namespace AlvaVio.Framework.UI.Helpers
         private static int _domainCounter;
 
         /// <summary>
-        /// Запускает редактор: системные сервисы и реестр типов создаются, настройки редактора
+        /// Запускает редактор: журнал открывается, системные сервисы и реестр типов создаются, настройки редактора
         /// (Config\ProjectEditor.xml) и пользовательские настройки читаются, аргументы командной строки
         /// и конфигурация передаются в AppStatic, при
         /// showSplash на время загрузки показывается заставка, затем открывается главное окно и, если
@@ -62,6 +62,8 @@ namespace AlvaVio.Framework.UI.Helpers
         private static void Run(string projectName, string projectLocation, string projectConfiguration, bool showSplash,
             string[] proArgs, string configuration)
         {
+            // журнал редактора (sys_log), который копирует отчёт об ошибках
+            ApplicationHlp.Initialize();
             SystemServices.Init();
             // сервисы интерфейса и диалогов проекта, которые ищут сервисы проектов
             SystemServices.Instance.AddService(typeof(IUIService), new UIService(System.Windows.Threading.Dispatcher.CurrentDispatcher));

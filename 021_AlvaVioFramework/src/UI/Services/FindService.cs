@@ -242,9 +242,8 @@ namespace AlvaVio.Framework.UI.Services
             // list is already reversed, so both move away from the selection.
             var selecteditem = !reverse ? selectionService.CurrentSelection.LastOrDefault() : selectionService.CurrentSelection.FirstOrDefault();
             // With no selection, IndexOf gives -1, so the first loop starts at 0 and the second
-            // does nothing. Listing all also starts at 1, so the first item in the list is only
-            // checked by the wrap loop when count is above 0.
-            var count = all ? 0 : items.IndexOf(items.FirstOrDefault(c => c == selecteditem));
+            // does nothing; listing all starts there too.
+            var count = all ? -1 : items.IndexOf(items.FirstOrDefault(c => c == selecteditem));
 
             for (var i = count + 1; i < items.Count; i++)
             {

@@ -18,6 +18,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
     /// <summary>
     /// Runtime settings for the move drop target; filled from the xml form below.
     /// </summary>
+    [AlvaVio.Library.Persistence.SerializationType(AlvaVio.Library.Persistence.SerializationType.Xml, typeof(PersistDropTargetMoveServiceConfig))]
     public class DropTargetMoveServiceConfig : DropTargetServiceConfig
     {
         public bool Copy = false;

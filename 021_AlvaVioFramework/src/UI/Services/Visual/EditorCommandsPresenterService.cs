@@ -1607,7 +1607,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
             {
                 using (new CursorChanger(false))
                 {
-                    service.ExecuteCommand("ApplicationCommands.Undo", e?.Parameter);
+                    ((ActionManager)service).Undo(true);
                 }
             }
         }
@@ -1638,7 +1638,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
             // With no ActionManager found, CanExecute keeps its default of false.
             if (service != null)
             {
-                e.CanExecute = service.CanExecuteCommand("ApplicationCommands.Undo", null);
+                e.CanExecute = ((ActionManager)service).CanUndo;
             }
         }
 
@@ -1649,7 +1649,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
             {
                 using (new CursorChanger(false))
                 {
-                    service.ExecuteCommand("ApplicationCommands.Redo", null);
+                    ((ActionManager)service).Redo();
                 }
             }
         }
@@ -1679,7 +1679,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
             ServiceBase service = GetService<ActionManager>(sender);
             if (service != null)
             {
-                e.CanExecute = service.CanExecuteCommand("ApplicationCommands.Redo", null);
+                e.CanExecute = ((ActionManager)service).CanRedo;
             }
         }
 

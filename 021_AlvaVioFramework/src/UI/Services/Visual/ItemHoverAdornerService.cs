@@ -131,6 +131,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
         #endregion
     }
 
+    [AlvaVio.Library.Persistence.SerializationType(AlvaVio.Library.Persistence.SerializationType.Xml, typeof(ItemAppearance.Persistance.PersistItemAppearanceServiceConfig))]
     public class ItemAppearanceServiceConfig : ServiceBaseConfig
     {
         public ItemAppearanceServiceConfig()

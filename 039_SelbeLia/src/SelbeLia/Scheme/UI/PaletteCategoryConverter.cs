@@ -1,4 +1,6 @@
 using AlvaVio.Framework.Core.Services.Project;
+using ProjectCache = AlvaVio.Framework.Core.Services.Project.ProjectCache;
+using ProjectCacheService = AlvaVio.Framework.Core.Services.Project.ProjectCacheService;
 using AlvaVio.Library;
 using AlvaVio.Library.Extensions;
 using AlvaVio.Library.Extensions.Simple;

@@ -11,7 +11,6 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Item.Commands;
-using AlvaVio.Framework.Core.Services.Item.DragDrop;
 using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
@@ -343,14 +342,14 @@ namespace AlvaVio.Framework.UI.Services.Visual.DragDrop
         /// </summary>
         public void AddElement(object param)
         {
-            ItemInstance newel = VisualInstance.ItemInstance.ManagementService.ExecuteCommand<ItemInstance>("AddItem", param);
+            ItemInstance newel = VisualInstance.ItemInstance.ManagementService.ExecuteCommand<ItemInstance>("AddItem", param, false);
             AddElementPoint(VisualInstance, GetPosition(), newel);
             SelectionService selectionService = VisualInstance.ProjectInstance.GetService<SelectionService>();
             selectionService.SetSelectedComponents(new[] { newel }, SelectionTypes.Replace);
         }
         public void PasteElement(object param)
         {
-            ItemInstance[] newItems = VisualInstance.ItemInstance.ManagementService.ExecuteCommand<ItemInstance[]>("ApplicationCommands.Paste", param);
+            ItemInstance[] newItems = VisualInstance.ItemInstance.ManagementService.ExecuteCommand<ItemInstance[]>("ApplicationCommands.Paste", param, false);
             // GetPosition is evaluated per item, so each pasted item is reordered against the same
             // cursor target.
             foreach (var newel in newItems)

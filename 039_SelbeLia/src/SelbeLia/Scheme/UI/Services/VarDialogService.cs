@@ -522,7 +522,7 @@ namespace SelbeLia.Scheme.UI.Services
                             // Write access turns an outgoing read link into an incoming one, and
                             // Read access does the reverse, so the link direction matches the new
                             // access.
-                            if (Config.DefaultAccess == AccessTypes.Write)
+                            if (Config.DefaultAccess == AccessTypes.Output)
                             {
                                 var link = obj.FollowLink(SchemeLinks.ReadValue, LinkDirection.Forward).FirstOrDefault();
                                 if (link != null)
@@ -535,7 +535,7 @@ namespace SelbeLia.Scheme.UI.Services
                                     }
                                 }
                             }
-                            else if (Config.DefaultAccess == AccessTypes.Read)
+                            else if (Config.DefaultAccess == AccessTypes.Input)
                             {
                                 var link = obj.FollowLink(SchemeLinks.ReadValue, LinkDirection.Backward).FirstOrDefault();
                                 if (link != null)

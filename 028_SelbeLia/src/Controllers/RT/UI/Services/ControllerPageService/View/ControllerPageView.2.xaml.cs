@@ -259,7 +259,7 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
                     UpdateReservState();
                     // Selecting the radio raises its Checked handler, which writes the same mode
                     // back to the manager.
-                    if (Manager.ChooseMode == RedundancyManager.ChooseCurrentMode.Current)
+                    if (Manager.ChooseMode == RedundancyManager.ChooseCurrentMode.CurrentMaster)
                         radioScanCurrent.IsChecked = true;
                     else if (Manager.ChooseMode == RedundancyManager.ChooseCurrentMode.Main)
                         radioScanMain.IsChecked = true;
@@ -482,13 +482,13 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
         {
             if (!ManagerExists())
                 return;
-            if (loadCommand.CommandState == CommandState.Pending)
+            if (loadCommand.CommandState == CommandState.ReadyForStart)
             {
                 label.Text = "Ожидание";
                 label.Visibility = Visibility.Visible;
                 label.Background = StateToColor(!driver.State.StateIsOK);
             }
-            else if (loadCommand.CommandState == CommandState.Running)
+            else if (loadCommand.CommandState == CommandState.Executing)
             {
                 label.Text = "Выполнение";
                 label.Visibility = Visibility.Visible;
@@ -527,7 +527,7 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
             if (!ManagerExists())
                 return;
             var loadCommand = driver.GetLoadFileCommand(file);
-            if (loadCommand != null && loadCommand.CommandState == CommandState.Pending)
+            if (loadCommand != null && loadCommand.CommandState == CommandState.ReadyForStart)
             {
                 label.Text = "Ожидание";
                 label.Visibility = Visibility.Visible;
@@ -611,13 +611,13 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
             }
             if (Manager.UseRedundancy && !Manager.ReservDriver.State.ProtectionIsOK)
                 errorString += "Узел 2 : " + Manager.ReservDriver.State.ProtectionError + "\n";
-            if (Manager.MainDriver.State.StartError != ControllerStartError.Null)
+            if (Manager.MainDriver.State.StartError != ControllerStartError.Good)
             {
                 if (Manager.UseRedundancy)
                     errorString += "(Узел 1) ";
                 errorString += "Ошибка запуска : " + Manager.MainDriver.State.StartErrorText + "\n";
             }
-            if (Manager.UseRedundancy && Manager.ReservDriver.State.StartError != ControllerStartError.Null)
+            if (Manager.UseRedundancy && Manager.ReservDriver.State.StartError != ControllerStartError.Good)
                 errorString += "(Узел 2) Ошибка запуска : " + Manager.ReservDriver.State.StartErrorText + "\n";
             textBoxConnectionError.Text = errorString;
             _mainVersionText.Text = GetControllerVersionAndPlatform(Manager.MainDriver);
@@ -647,8 +647,8 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
         {
             if (!ManagerExists())
                 return;
-            Manager.PutLoadConfigCommandToCommandsQueue(true, ConfigLoadingStatus.Ready, RestartFlags);
-            RestartFlags = ControllerRestartFlags.Default;
+            Manager.PutLoadConfigCommandToCommandsQueue(true, ConfigLoadingStatus.UserLoading, RestartFlags);
+            RestartFlags = ControllerRestartFlags.None;
         }
 
         /// <summary>
@@ -659,17 +659,17 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
         {
             get
             {
-                var result = ControllerRestartFlags.Default;
+                var result = ControllerRestartFlags.None;
                 if (_disableHotRestart.IsChecked.Value)
                     result |= ControllerRestartFlags.DisableHotRestart;
                 if (_deleteControllerSettings.IsChecked.Value)
-                    result |= ControllerRestartFlags.ClearUserFiles;
+                    result |= ControllerRestartFlags.DeleteControllerSettings;
                 return result;
             }
             set
             {
                 _disableHotRestart.IsChecked = (value & ControllerRestartFlags.DisableHotRestart) != 0;
-                _deleteControllerSettings.IsChecked = (value & ControllerRestartFlags.ClearUserFiles) != 0;
+                _deleteControllerSettings.IsChecked = (value & ControllerRestartFlags.DeleteControllerSettings) != 0;
             }
         }
 
@@ -677,16 +677,16 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
         {
             if (!ManagerExists())
                 return;
-            Manager.MainDriver.PutLoadConfigCommandToCommandsQueue(true, ConfigLoadingStatus.Ready, RestartFlags);
-            RestartFlags = ControllerRestartFlags.Default;
+            Manager.MainDriver.PutLoadConfigCommandToCommandsQueue(true, ConfigLoadingStatus.UserLoading, RestartFlags);
+            RestartFlags = ControllerRestartFlags.None;
         }
 
         private void _revertConfigMain_Click(object sender, EventArgs e)
         {
             if (!ManagerExists())
                 return;
-            Manager.MainDriver.PutLoadConfigCommandToCommandsQueue(true, ConfigLoadingStatus.Revert, RestartFlags);
-            RestartFlags = ControllerRestartFlags.Default;
+            Manager.MainDriver.PutLoadConfigCommandToCommandsQueue(true, ConfigLoadingStatus.RevertToBaсkup, RestartFlags);
+            RestartFlags = ControllerRestartFlags.None;
         }
 
         private void _resetConfigReserv_Click(object sender, EventArgs e)
@@ -695,15 +695,15 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
                 return;
             if (!Manager.UseRedundancy)
                 return;
-            Manager.ReservDriver.PutLoadConfigCommandToCommandsQueue(true, ConfigLoadingStatus.Ready, RestartFlags); RestartFlags = ControllerRestartFlags.Default;
+            Manager.ReservDriver.PutLoadConfigCommandToCommandsQueue(true, ConfigLoadingStatus.UserLoading, RestartFlags); RestartFlags = ControllerRestartFlags.None;
         }
 
         private void _revertConfigReserv_Click(object sender, EventArgs e)
         {
             if (!ManagerExists())
                 return;
-            Manager.ReservDriver.PutLoadConfigCommandToCommandsQueue(true, ConfigLoadingStatus.Revert, RestartFlags);
-            RestartFlags = ControllerRestartFlags.Default;
+            Manager.ReservDriver.PutLoadConfigCommandToCommandsQueue(true, ConfigLoadingStatus.RevertToBaсkup, RestartFlags);
+            RestartFlags = ControllerRestartFlags.None;
         }
 
         private void _loadProgram_Click(object sender, EventArgs e)
@@ -712,17 +712,17 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
                 return;
             // The main node is queued first; the second node is queued only with redundancy, and
             // both use the same flags read before the reset.
-            Manager.MainDriver.PutLoadExecFileCommandToCommandsQueue(true, ConfigLoadingStatus.Ready, RestartFlags, GetControllerPlatform(Manager.MainDriver));
+            Manager.MainDriver.PutLoadExecFileCommandToCommandsQueue(true, ConfigLoadingStatus.UserLoading, RestartFlags, GetControllerPlatform(Manager.MainDriver));
             if (Manager.UseRedundancy)
-                Manager.ReservDriver.PutLoadExecFileCommandToCommandsQueue(true, ConfigLoadingStatus.Ready, RestartFlags, GetControllerPlatform(Manager.ReservDriver));
-            RestartFlags = ControllerRestartFlags.Default;
+                Manager.ReservDriver.PutLoadExecFileCommandToCommandsQueue(true, ConfigLoadingStatus.UserLoading, RestartFlags, GetControllerPlatform(Manager.ReservDriver));
+            RestartFlags = ControllerRestartFlags.None;
         }
 
         private void _loadProgramMain_Click(object sender, EventArgs e)
         {
             if (!ManagerExists())
                 return;
-            Manager.MainDriver.PutLoadExecFileCommandToCommandsQueue(true, ConfigLoadingStatus.Ready, RestartFlags, GetControllerPlatform(Manager.MainDriver)); RestartFlags = ControllerRestartFlags.Default;
+            Manager.MainDriver.PutLoadExecFileCommandToCommandsQueue(true, ConfigLoadingStatus.UserLoading, RestartFlags, GetControllerPlatform(Manager.MainDriver)); RestartFlags = ControllerRestartFlags.None;
         }
 
         private void _revertProgramMain_Click(object sender, EventArgs e)
@@ -730,8 +730,8 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
             if (!ManagerExists())
                 return;
             // A revert uploads no new program, so no platform is passed.
-            Manager.MainDriver.PutLoadExecFileCommandToCommandsQueue(true, ConfigLoadingStatus.Revert, RestartFlags, null);
-            RestartFlags = ControllerRestartFlags.Default;
+            Manager.MainDriver.PutLoadExecFileCommandToCommandsQueue(true, ConfigLoadingStatus.RevertToBaсkup, RestartFlags, null);
+            RestartFlags = ControllerRestartFlags.None;
         }
 
         private void _loadProgramReserv_Click(object sender, EventArgs e)
@@ -740,7 +740,7 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
                 return;
             if (!Manager.UseRedundancy)
                 return;
-            Manager.ReservDriver.PutLoadExecFileCommandToCommandsQueue(true, ConfigLoadingStatus.Ready, RestartFlags, GetControllerPlatform(Manager.ReservDriver)); RestartFlags = ControllerRestartFlags.Default;
+            Manager.ReservDriver.PutLoadExecFileCommandToCommandsQueue(true, ConfigLoadingStatus.UserLoading, RestartFlags, GetControllerPlatform(Manager.ReservDriver)); RestartFlags = ControllerRestartFlags.None;
         }
 
         private void _revertProgramReserv_Click(object sender, EventArgs e)
@@ -749,8 +749,8 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
                 return;
             if (!Manager.UseRedundancy)
                 return;
-            Manager.ReservDriver.PutLoadExecFileCommandToCommandsQueue(true, ConfigLoadingStatus.Revert, RestartFlags, null);
-            RestartFlags = ControllerRestartFlags.Default;
+            Manager.ReservDriver.PutLoadExecFileCommandToCommandsQueue(true, ConfigLoadingStatus.RevertToBaсkup, RestartFlags, null);
+            RestartFlags = ControllerRestartFlags.None;
         }
 
         /// <summary>
@@ -762,7 +762,7 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
             if (!ManagerExists())
                 return;
             if (radioScanCurrent.IsChecked.Value)
-                Manager.ChooseMode = RedundancyManager.ChooseCurrentMode.Current;
+                Manager.ChooseMode = RedundancyManager.ChooseCurrentMode.CurrentMaster;
             else if (radioScanMain.IsChecked.Value)
                 Manager.ChooseMode = RedundancyManager.ChooseCurrentMode.Main;
             else if (radioScanReserv.IsChecked.Value)
@@ -776,21 +776,21 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
         {
             if (!ManagerExists())
                 return;
-            Manager.MainDriver.PutLoadValuesConfigCommandToCommandsQueue(true, ConfigLoadingStatus.Ready, null);
+            Manager.MainDriver.PutLoadValuesConfigCommandToCommandsQueue(true, ConfigLoadingStatus.UserLoading, null);
         }
 
         private void _loadValuesReserv_Click(object sender, EventArgs e)
         {
             if (!ManagerExists())
                 return;
-            Manager.ReservDriver.PutLoadValuesConfigCommandToCommandsQueue(true, ConfigLoadingStatus.Ready, null);
+            Manager.ReservDriver.PutLoadValuesConfigCommandToCommandsQueue(true, ConfigLoadingStatus.UserLoading, null);
         }
 
         private void loadValues_Click(object sender, EventArgs e)
         {
             if (!ManagerExists())
                 return;
-            Manager.PutLoadValuesConfigCommandToCommandsQueue(true, ConfigLoadingStatus.Ready);
+            Manager.PutLoadValuesConfigCommandToCommandsQueue(true, ConfigLoadingStatus.UserLoading);
         }
 
         private void buttonResetCofig_Click(object sender, EventArgs e)
@@ -805,7 +805,7 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
         {
             if (!ManagerExists())
                 return;
-            Manager.PutLoadArchiveConfigCommandToCommandsQueue(true, ConfigLoadingStatus.Ready);
+            Manager.PutLoadArchiveConfigCommandToCommandsQueue(true, ConfigLoadingStatus.UserLoading);
 
         }
 
@@ -813,14 +813,14 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
         {
             if (!ManagerExists())
                 return;
-            Manager.MainDriver.PutLoadArchiveConfigCommandToCommandsQueue(true, ConfigLoadingStatus.Ready, null);
+            Manager.MainDriver.PutLoadArchiveConfigCommandToCommandsQueue(true, ConfigLoadingStatus.UserLoading, null);
         }
 
         private void _loadArchiveSettingsReserv_Click(object sender, EventArgs e)
         {
             if (!ManagerExists())
                 return;
-            Manager.ReservDriver.PutLoadArchiveConfigCommandToCommandsQueue(true, ConfigLoadingStatus.Ready, null);
+            Manager.ReservDriver.PutLoadArchiveConfigCommandToCommandsQueue(true, ConfigLoadingStatus.UserLoading, null);
         }
 
         private void buttonSetTime_Click(object sender, EventArgs e)
@@ -828,7 +828,7 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
             if (!ManagerExists())
                 return;
             // Asks the polled node for an immediate time sync with the default method.
-            Manager.CurrentDriver.ImmediateSyncTime = TimeSyncMethod.Default;
+            Manager.CurrentDriver.ImmediateSyncTime = TimeSyncMethod.Full;
         }
 
         private void label1_Click(object sender, EventArgs e)
@@ -863,7 +863,7 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
         {
             // The long-operation scope closes when CreateConfig returns or throws.
             var uiService = _projectInstance.GetService<AlvaVio.Framework.Core.Services.Project.IUIService>();
-            using (var longOperation = uiService.CreateLongOperation("Формирование конфигурации"))
+            using (var longOperation = uiService.CreateLongOperation("Формирование конфигурации", 1))
             {
                 _controllerConfigurationService?.CreateConfig(longOperation);
             }

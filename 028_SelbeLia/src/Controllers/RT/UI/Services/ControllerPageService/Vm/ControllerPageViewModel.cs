@@ -163,9 +163,9 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.Vm
             var config = _controllerConfigurationService.CurrentConfig;
             // When there is no configuration, or it is not a ControllerConfig, the version cell is
             // left empty.
-            var configVersion = (config as global::Controllers.Configuration.ControllerConfig)?.ExtraBlockProps.GetProperty<string>(global::Controllers.Configuration.ExtraBlockConfig.ExtraBlockProps.PropertyIDs.VersionShema) ?? "";
+            var configVersion = (config as global::Controllers.Configuration.ControllerConfig)?.ExtraBlockProps.GetProperty<string>(global::Controllers.Configuration.ExtraBlockConfig.ExtraBlockProps.PropertyIDs.ProjectVersion) ?? "";
             var projectVersion = _projectInstance.StoreProjectService.GetOrCreateProjectInfo().ProjectVersion;
-            var configDate = config != null ? FormatDate((config as global::Controllers.Configuration.ControllerConfig).ExtraBlockProps.GetProperty<string>(global::Controllers.Configuration.ExtraBlockConfig.ExtraBlockProps.PropertyIDs.VersionDate)) : "";
+            var configDate = config != null ? FormatDate((config as global::Controllers.Configuration.ControllerConfig).ExtraBlockProps.GetProperty<string>(global::Controllers.Configuration.ExtraBlockConfig.ExtraBlockProps.PropertyIDs.ProjectChange)) : "";
             var projectInfo = _projectInstance.StoreProjectService.GetOrCreateProjectInfo();
             var projectDate = FormatDate(projectInfo.ProjectChange.Value.ToString("o", System.Globalization.CultureInfo.InvariantCulture));
 
@@ -396,12 +396,12 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.Vm
 
         private void _projectInstance_ProjectEvent(InstanceBase sender, NotifyProjectEventEventArgs e)
         {
-            if (e.Action != NotifyProjectAction.RuntimeAttributesChanged)
+            if (e.Action != NotifyProjectAction.ConfigCreated)
                 return;
 
-            // Only runtime attribute changes of this page's own controller item refresh the
-            // tables.
-            if (e.Source.FullRefName != _hostItem.FullRefName)
+            // Only a configuration built for this page's own controller item (its version, date
+            // and used features) refreshes the tables.
+            if (e.Item.FullRefName != _hostItem.FullRefName)
                 return;
 
             SetBigTableRows();

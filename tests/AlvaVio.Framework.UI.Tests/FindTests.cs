@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using System.Linq;
+using AlvaVio.Framework.Core.Common;
+using AlvaVio.Framework.Core.DataModel.Instances;
+using AlvaVio.Framework.Core.Services.Item.Commands;
+using AlvaVio.Framework.Core.Services.Project;
+using AlvaVio.Framework.Core.Services.Visual;
+using AlvaVio.Framework.UI.Services;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+
+namespace AlvaVio.Framework.UI.Tests
+{
+    /// <summary>
+    /// A text editor that records what the text search asks of it (the code editor is WPF).
+    /// </summary>
+    public class RecordingTextEditor : ITextEditor
+    {
+        public readonly List<string> Calls = new List<string>();
+
+        public string DocumentText { get { return ""; } }
+        public int Pos { get { return 0; } }
+        public void SetCursor(int position, int length) { }
+        public void FindNext(string text) { Calls.Add("next " + text); }
+        public void FindPrev(string text) { Calls.Add("prev " + text); }
+        public void Replace(string text) { Calls.Add("replace " + text); }
+    }
+
+    /// <summary>
+    /// Find and replace: FindService searches the project tree by words of free text (FindAll lists
+    /// every match; the step search and the results window need IUIService and WPF);
+    /// TextFindService hands find, find-back and replace to the text editor of its visual.
+    /// </summary>
+    [TestClass]
+    public class FindTests : UITestBase
+    {
+        [TestMethod]
+        public void FindAllListsTheItemsMatchingAWord()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var root = project.RootItem;
+            var pump = root.ManagementService.InsertChild(CommonItems.Item, "Pump1", "Pump1");
+            root.ManagementService.InsertChild(CommonItems.Item, "Valve", "Valve");
+            var inner = pump.ManagementService.InsertChild(CommonItems.Item, "Pump2", "Pump2");
+            project.Services.AddService(typeof(SelectionService), new SelectionService { Instance = project });
+            var visual = VisualInstance.CreateVisualInstanceByType(null, "AlvaVio.Tree.CommonTreeItem", null, root, false, false, null);
+            var find = new FindService { Instance = visual };
+
+            Assert.IsFalse(find.CanExecuteCommand("FindAll", ""));
+            var results = find.InternalFind(true, "Pump", false);
+
+            CollectionAssert.AreEquivalent(new[] { pump, inner }, results.Select(r => r.Instance).ToArray());
+            project.Dispose();
+        }
+
+        [TestMethod]
+        public void TextSearchAndReplaceGoToTheTextEditor()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var visual = VisualInstance.CreateVisualInstanceByType(null, "AlvaVio.Tree.CommonTreeItem", null, project.RootItem, false, false, null);
+            var editor = new RecordingTextEditor();
+            visual.Services.AddService(typeof(VisualCreatorService), new VisualCreatorService { Instance = visual });
+            visual.VisualCreator.SetVisualElement(editor);
+            var find = new TextFindService { Instance = visual };
+
+            Assert.IsTrue(find.CanExecuteCommand("Replace", "x"));
+            ItemCommandsPresenterService.ExecuteCommand(find, "Find", "a");
+            ItemCommandsPresenterService.ExecuteCommand(find, "FindReverse", "b");
+            ItemCommandsPresenterService.ExecuteCommand(find, "Replace", "c");
+
+            CollectionAssert.AreEqual(new[] { "next a", "prev b", "replace c" }, editor.Calls);
+            project.Dispose();
+        }
+    }
+}
