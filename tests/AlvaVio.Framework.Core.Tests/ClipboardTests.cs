@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using AlvaVio.Framework.Core.Common;
+using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Project.Clipboard;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
@@ -35,6 +36,38 @@ namespace AlvaVio.Framework.Core.Tests
             }
             // the source stays where it was
             Assert.AreSame(root, pump.Parent);
+
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
+        public void PasteInUserTransactionIsUndoneInOneStep()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var root = project.RootItem;
+            var pump = root.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
+            pump.ManagementService.InsertChild(CommonItems.Item, "Motor", "Motor");
+            var target = root.ManagementService.InsertChild(CommonItems.Item, "Spare", "Spare");
+            var manager = project.ActionManager;
+            var undoBefore = manager.History.NextUndoAction;
+
+            var clipboard = project.GetService<ClipboardService>();
+            var id = clipboard.CopyToClipboard(new[] { pump }, ClipboardService.UserClipboardId);
+            ItemInstance copy;
+            // as the paste command does (ItemsManagementService.Paste): one user transaction around the paste
+            using (var transaction = manager.CreateTransaction("Paste", requestUserConfirmation: true))
+            {
+                copy = clipboard.PasteFromClipboard(new[] { target }, id, 1).Single();
+                transaction.Commit();
+            }
+            var motor = copy.Childs.Single();
+
+            manager.Undo(true);
+            Assert.AreSame(undoBefore, manager.History.NextUndoAction);
+            Assert.IsTrue(copy.Disposed);
+            Assert.IsTrue(motor.Disposed);
 
             project.Dispose();
             Directory.Delete(folder, true);

@@ -40,6 +40,23 @@ namespace AlvaVio.Framework.Core.Tests
         }
 
         [TestMethod]
+        public void NewProjectHasNoUndoOfItsInitialisation()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var manager = project.ActionManager;
+            Assert.IsFalse(manager.CanUndo);
+
+            project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
+            manager.Undo(true);
+            Assert.IsFalse(manager.CanUndo);
+            Assert.AreEqual(0, project.RootItem.Childs.Count);
+
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
         public void RolledBackTransactionRestoresValueAndLeavesNoHistory()
         {
             string folder;

@@ -89,6 +89,7 @@ namespace AlvaVio.Framework.DbStore.Services.Tests
             pump.SetProperty(CommonProperties.SiblingOrder, 7);
             project.ManagementService.AddLink(CommonLinks.Reference, pump, valve);
             store.SaveProject();
+            var programVersion = root.GetPropertyValue<string>(CommonProperties.ProgramVersion);
             project.Dispose();
             Assert.IsTrue(File.Exists(Path.Combine(folder, "Plant", "Plant.fdb")));
 
@@ -100,6 +101,9 @@ namespace AlvaVio.Framework.DbStore.Services.Tests
             Assert.AreEqual(7, loadedPump.GetPropertyValue<int>(CommonProperties.SiblingOrder));
             Assert.AreEqual("Valve", loadedPump.FollowLink(CommonLinks.Reference).Single().RefName);
             Assert.AreEqual(2, loaded.RootItem.Childs.Count);
+            // stamped on creation, so the first open runs no config update
+            Assert.AreEqual(programVersion, loaded.RootItem.GetPropertyValue<string>(CommonProperties.ProgramVersion));
+            Assert.IsFalse(loaded.ActionManager.CanUndo);
             loaded.Dispose();
             Directory.Delete(folder, true);
         }
@@ -158,6 +162,41 @@ namespace AlvaVio.Framework.DbStore.Services.Tests
             Assert.AreEqual(1, first.TransId);
             Assert.ThrowsException<InvalidOperationException>(() => first.Revert());
             loaded.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod, Timeout(120000)]
+        public void RevertToFirstChangeKeepsTheRoot()
+        {
+            var folder = NewFolder();
+            var store = NewStore(folder, "Revert");
+            var project = store.CreateProject(TypesManager.Instance.DefaultProjectTemplate);
+            using (var transaction = project.ActionManager.CreateTransaction("First"))
+            {
+                var pump = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
+                pump.SetProperty(CommonProperties.Comment, "main pump");
+                transaction.Commit();
+            }
+            // all that can be undone is undone and redone: the project's initialisation is no undo step
+            while (project.ActionManager.CanUndo)
+                project.ActionManager.Undo(true);
+            while (project.ActionManager.CanRedo)
+                project.ActionManager.Redo();
+            store.SaveProject();
+            var history = store.StoreInstance.GetService<DbStoreVersionControlService>();
+            var first = FindTransaction(history, "First");
+            // the reverted project is checked item by item (AssertValid runs in debug mode)
+            LoggingService.Debug = true;
+            try
+            {
+                history.RevertToOldState(first, true);
+            }
+            finally
+            {
+                LoggingService.Debug = false;
+            }
+            Assert.IsNull(project.RootItem.FindChildByRefName("Pump"));
+            project.Dispose();
             Directory.Delete(folder, true);
         }
 

@@ -31,8 +31,6 @@ namespace AlvaVio.Framework.UI.Tests
             var root = project.RootItem;
             var pump = root.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
             var spare = root.ManagementService.InsertChild(CommonItems.Item, "Spare", "Spare");
-            // the IDE's link-recovery dialog service, which paste asks (its UI stays off without IUIService)
-            project.Services.AddService(typeof(ILinksRecoveryDialogService), new LinksRecoveryDialogService { Instance = project });
             var clipboard = project.GetService<ClipboardService>();
 
             ItemCommandsPresenterService.ExecuteCommand(clipboard, "ApplicationCommands.Copy", new[] { pump });

@@ -42,7 +42,6 @@ namespace AlvaVio.Framework.UI.Tests
             var pump = root.ManagementService.InsertChild(CommonItems.Item, "Pump1", "Pump1");
             root.ManagementService.InsertChild(CommonItems.Item, "Valve", "Valve");
             var inner = pump.ManagementService.InsertChild(CommonItems.Item, "Pump2", "Pump2");
-            project.Services.AddService(typeof(SelectionService), new SelectionService { Instance = project });
             var visual = VisualInstance.CreateVisualInstanceByType(null, "AlvaVio.Tree.CommonTreeItem", null, root, false, false, null);
             var find = new FindService { Instance = visual };
 

@@ -54,6 +54,22 @@ namespace SelbeLia.View.Tests
         }
 
         [TestMethod]
+        public void ViewEditRotationWrapsAngleInOneUndoStep()
+        {
+            // no view type declares ViewEditService yet: attached as InstanceBase attaches a declared service
+            var hmi = HmiGenerationTests.BuildProject();
+            var service = new ViewEditService { ServiceConfig = new ViewEditServiceConfig(), Instance = hmi.Label };
+            hmi.Label.SetProperty("Designer.Transform.Angle", 315.0);
+
+            Assert.IsTrue(service.CanExecuteCommand("Rotate90Clock", null));
+            service.ExecuteCommand("Rotate90Clock", null);
+            Assert.AreEqual(45.0, hmi.Label.GetPropertyValue<double>("Designer.Transform.Angle"));
+
+            hmi.Label.ActionManager.Undo(false);
+            Assert.AreEqual(315.0, hmi.Label.GetPropertyValue<double>("Designer.Transform.Angle"));
+        }
+
+        [TestMethod]
         public void ConvertationKeepsParameterCopiesInPoints()
         {
             var hmi = HmiGenerationTests.BuildProject();

@@ -590,6 +590,8 @@ namespace AlvaVio.Framework.Core.DataModel.Instances {
         InvokeProjectEvent(new NotifyProjectEventEventArgs(NotifyProjectAction.Creating));
         transaction.Commit();
       }
+      // The store keeps the initialisation; a new project's undo history starts empty.
+      ActionManager.History?.Clear();
       InvokeProjectEvent(new NotifyProjectEventEventArgs(NotifyProjectAction.Created));
     }
 

@@ -109,6 +109,7 @@ namespace AlvaVio.Framework.Core.Services.Project
                     // После создания записываем время обновления конфига, чтобы не было сообщения об обновлении конфига после создания
                     DateTime configTimestamp = TypesManager.GetConfigTimestamp(TypesManager.Instance.ConfigPath).ToLocalTime();
                     ProjectInstance.RootItem.SetProperty(CommonProperties.ConfigVersion, configTimestamp.ToString(CultureInfo.InvariantCulture));
+                    ProjectInstance.RootItem.SetProperty(CommonProperties.ProgramVersion, ApplicationHlp.AssemblyCurrentVersion.ToString());
                 }
 
                 if (Config.InitCommands != null)

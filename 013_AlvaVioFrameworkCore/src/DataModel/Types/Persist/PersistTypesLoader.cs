@@ -47,20 +47,27 @@ namespace AlvaVio.Framework.Core.DataModel.Types.Persist
 				if (file.Types != null)
 					persistTypes.AddRange(file.Types);
 			}
-			// a declaration without a base type of a type that another file declares adds its services to that declaration
-			var extensions = persistTypes.Where(t => string.IsNullOrEmpty(t.BaseType) && persistTypes.Any(x => IsDeclarationOf(x, t))).ToList();
-			foreach (var extension in extensions.Where(t => t.OtherElements != null))
-			{
-				var declared = persistTypes.Last(x => IsDeclarationOf(x, extension));
-				(declared.OtherElements ?? (declared.OtherElements = new List<System.Xml.XmlElement>())).AddRange(extension.OtherElements);
-			}
-			foreach (var persistType in persistTypes.Except(extensions))
+			var extensions = Extensions(persistTypes);
+			foreach (var pair in extensions.Where(pair => pair.Key.OtherElements != null))
+				(pair.Value.OtherElements ?? (pair.Value.OtherElements = new List<System.Xml.XmlElement>())).AddRange(pair.Key.OtherElements);
+			foreach (var persistType in persistTypes.Where(t => !extensions.ContainsKey(t)))
 				AddType(persistType);
 		}
 
-		private static bool IsDeclarationOf(PersistTypeBase declaration, PersistTypeBase extension)
+		/// <summary>
+		/// A declaration without a base type of a type that another file declares adds its services to that declaration
+		/// (the last one with a base type, else the first one): extension -> declaration
+		/// </summary>
+		private static Dictionary<PersistTypeBase, PersistTypeBase> Extensions<T>(List<T> persistTypes) where T : PersistTypeBase
 		{
-			return !string.IsNullOrEmpty(declaration.BaseType) && declaration.Name == extension.Name && declaration.TypeKind == extension.TypeKind;
+			var extensions = new Dictionary<PersistTypeBase, PersistTypeBase>();
+			foreach (var group in persistTypes.GroupBy(t => new { t.Name, t.TypeKind }).Where(g => g.Count() > 1))
+			{
+				var declared = group.LastOrDefault(t => !string.IsNullOrEmpty(t.BaseType)) ?? group.First();
+				foreach (var extension in group.Where(t => t != declared && string.IsNullOrEmpty(t.BaseType)))
+					extensions[extension] = declared;
+			}
+			return extensions;
 		}
 
 		/// <summary>
@@ -69,7 +76,8 @@ namespace AlvaVio.Framework.Core.DataModel.Types.Persist
 		public void ScanProjectTypes(DirectoryInfo directory, Dictionary<string, PersistProjectType> types)
 		{
 			var projectTypes = ReadFiles(directory).Where(pair => pair.Value.Types != null).SelectMany(pair => pair.Value.Types).OfType<PersistProjectType>().ToList();
-			foreach (var type in projectTypes.Where(t => !string.IsNullOrEmpty(t.BaseType) || !projectTypes.Any(x => IsDeclarationOf(x, t))))
+			var extensions = Extensions(projectTypes);
+			foreach (var type in projectTypes.Where(t => !extensions.ContainsKey(t)))
 				types[type.NameOrDisplayName] = type;
 		}
 

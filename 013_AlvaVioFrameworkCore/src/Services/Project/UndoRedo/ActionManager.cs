@@ -116,12 +116,12 @@ namespace AlvaVio.Framework.Core.Services.Project.UndoRedo
 		}
 
 		/// <summary>
-		/// Транзакция действия пользователя (requestUserConfirmation) начинается на верхнем уровне:
-		/// оставшаяся открытой транзакция закрывается
+		/// Транзакция действия пользователя (requestUserConfirmation): вложенная в открытую транзакцию,
+		/// входит в нее (один шаг отмены); открытую транзакцию не закрывает
 		/// </summary>
 		public Transaction CreateTransaction(string name, bool requestUserConfirmation)
 		{
-			return Transaction.Create(this, name, requestUserConfirmation ? TransactionOptions.TopTransaction : TransactionOptions.None);
+			return Transaction.Create(this, name);
 		}
 
 		public Transaction CreateTransaction(string name, TransactionOptions options)
