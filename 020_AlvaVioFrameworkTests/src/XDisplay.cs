@@ -27,7 +27,7 @@ namespace AlvaVio.Framework.Tests
                 var display = ":" + (90 + Process.GetCurrentProcess().Id % 100);
                 _xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", display + " -nolisten tcp") { UseShellExecute = false });
                 Environment.SetEnvironmentVariable("DISPLAY", display);
-                Thread.Sleep(1000);
+                for (var i = 0; i < 50 && !File.Exists("/tmp/.X11-unix/X" + display.Substring(1)); i++) Thread.Sleep(200);
             }
             if (Environment.OSVersion.Platform == PlatformID.Unix)
                 umask(0);

@@ -68,6 +68,7 @@ namespace AlvaVio.Framework.Core.Tests
             Assert.AreSame(undoBefore, manager.History.NextUndoAction);
             Assert.IsTrue(copy.Disposed);
             Assert.IsTrue(motor.Disposed);
+            Assert.AreEqual(0, target.Childs.Count);
 
             project.Dispose();
             Directory.Delete(folder, true);

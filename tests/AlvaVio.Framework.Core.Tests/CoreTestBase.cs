@@ -31,7 +31,7 @@ namespace AlvaVio.Framework.Core.Tests
                 var display = ":" + (90 + Process.GetCurrentProcess().Id % 100);
                 _xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", display + " -nolisten tcp") { UseShellExecute = false });
                 Environment.SetEnvironmentVariable("DISPLAY", display);
-                Thread.Sleep(1000);
+                for (var i = 0; i < 50 && !File.Exists("/tmp/.X11-unix/X" + display.Substring(1)); i++) Thread.Sleep(200);
             }
             SystemServices.Init();
             // The configuration folder is named, as the IDE names its configuration, so ConfigPath is set.

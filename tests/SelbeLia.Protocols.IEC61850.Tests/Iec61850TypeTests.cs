@@ -34,7 +34,7 @@ namespace SelbeLia.Protocols.IEC61850.Tests
                 var display = ":" + (90 + Process.GetCurrentProcess().Id % 100);
                 _xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", display + " -nolisten tcp") { UseShellExecute = false });
                 Environment.SetEnvironmentVariable("DISPLAY", display);
-                Thread.Sleep(1000);
+                for (var i = 0; i < 50 && !File.Exists("/tmp/.X11-unix/X" + display.Substring(1)); i++) Thread.Sleep(200);
             }
             SystemServices.Init();
             TypesManager.InitInstance(new[] { PathUtils.GetAssemblyDirectory(typeof(TypesManager)) });

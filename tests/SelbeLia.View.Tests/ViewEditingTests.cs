@@ -2,6 +2,7 @@ using System.Linq;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
+using AlvaVio.Framework.Core.Services.Base;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Services;
@@ -56,9 +57,8 @@ namespace SelbeLia.View.Tests
         [TestMethod]
         public void ViewEditRotationWrapsAngleInOneUndoStep()
         {
-            // no view type declares ViewEditService yet: attached as InstanceBase attaches a declared service
             var hmi = HmiGenerationTests.BuildProject();
-            var service = new ViewEditService { ServiceConfig = new ViewEditServiceConfig(), Instance = hmi.Label };
+            var service = hmi.Label.GetService<ViewEditService>();
             hmi.Label.SetProperty("Designer.Transform.Angle", 315.0);
 
             Assert.IsTrue(service.CanExecuteCommand("Rotate90Clock", null));
@@ -67,6 +67,16 @@ namespace SelbeLia.View.Tests
 
             hmi.Label.ActionManager.Undo(false);
             Assert.AreEqual(315.0, hmi.Label.GetPropertyValue<double>("Designer.Transform.Angle"));
+        }
+
+        [TestMethod]
+        public void MoveToGroupOffersPanelsOfElementsScreen()
+        {
+            // the move itself (Group) reaches ArrangeCanvasService, whose WPF config Mono can't load
+            var hmi = HmiGenerationTests.BuildProject();
+            var panel = HmiGenerationTests.AddWindow(hmi.Screen1.GetService<ViewService>().ElementsNode, ViewTypes.ViewPanelUsage, "Panel1");
+            var commands = hmi.Label.GetService<ViewEditService>().GetSubcommands(new Command { CommandName = "MoveToGroup" });
+            Assert.AreEqual(panel, commands.Single().CommandParameter);
         }
 
         [TestMethod]

@@ -641,9 +641,9 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard
                     parent.ManagementService.SetNewItemName(newItem, sourceName, nameFormat, sourceType);
                 }
 
-                // Only child Own links are recorded as actions; root links pass isRecordedAction
-                // false and are covered by the enclosing transaction.
-                ProjectInstance.AddLink(CommonLinks.Own, parent, newItem, isRecordedAction: !isRoot, fireProjectEvent: false, ignoreContextPanelNotification:ignoreContextPanelNotification);
+                // The link's project event records it in the open transaction, so undo unlinks the
+                // pasted item; only the root's link reaches the item triggers (isRecordedAction false).
+                ProjectInstance.AddLink(CommonLinks.Own, parent, newItem, isRecordedAction: !isRoot, ignoreContextPanelNotification:ignoreContextPanelNotification);
 
                 foreach (var linkSnapshot in itemSnapshot.Links)
                 {
@@ -776,7 +776,7 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard
             // paste.
             if (linkSnapshot.LinkType.CanConnect(thisItem, thatItem))
             {
-                ProjectInstance.AddLink(linkSnapshot.LinkType, thisItem, thatItem, isRecordedAction, fireProjectEvent: false);
+                ProjectInstance.AddLink(linkSnapshot.LinkType, thisItem, thatItem, isRecordedAction);
             }
         }
 

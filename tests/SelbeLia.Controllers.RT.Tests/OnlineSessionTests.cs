@@ -1,0 +1,128 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading;
+using AlvaVio.Framework.Core.Common;
+using AlvaVio.Framework.Core.DataModel.Instances;
+using AlvaVio.Framework.Core.Services.Project;
+using AlvaVio.Framework.Core.DataModel.Types;
+using AlvaVio.Framework.Core.Services.Store;
+using AlvaVio.Framework.Core.Services.System;
+using AlvaVio.Framework.SelbeLia.Common;
+using AlvaVio.Library;
+using ControllerStandIn;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using SelbeLia.Controllers.RT.Services.ControllerManager;
+using SelbeLia.Controllers.RT.Services.ProjectManager;
+
+namespace SelbeLia.Controllers.RT.Tests
+{
+    /// <summary>
+    /// The node's online session as the IDE starts it, against the controller stand-in (stubs/ControllerStandIn) on
+    /// this machine, which refuses the protection check. The node has no task: a task's Lua needs the controller
+    /// runtime's libraries (class, SUBSCRIPTION), which are not in the tree, so no value is subscribed or decoded.
+    /// The IDE's UI service does not load under Mono, so the system messages are not followed (the session's handlers
+    /// of the driver state need it: without it the first reply's handling stops after the protection refusal).
+    /// </summary>
+    [TestClass]
+    public class OnlineSessionTests
+    {
+        private static Process _xvfb;
+
+        /// <summary>
+        /// The IDE's UI service for the node's stop: messages are dropped. A class can't implement IUIService under
+        /// Mono (a WPF type in a signature), so the calls come through a proxy.
+        /// </summary>
+        private class SilentUI : RealProxy
+        {
+            public SilentUI() : base(typeof(IUIService)) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        [ClassInitialize]
+        public static void Init(TestContext context)
+        {
+            // Creating items sets the WinForms wait cursor, which under Mono needs an X display.
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) && File.Exists("/usr/bin/Xvfb"))
+            {
+                var display = ":" + (290 + Process.GetCurrentProcess().Id % 100);
+                _xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", display + " -nolisten tcp") { UseShellExecute = false });
+                Environment.SetEnvironmentVariable("DISPLAY", display);
+                Thread.Sleep(1000);
+            }
+            SystemServices.Init();
+            TypesManager.InitInstance(new[] { PathUtils.GetAssemblyDirectory(typeof(TypesManager)) });
+        }
+
+        [ClassCleanup]
+        public static void Cleanup()
+        {
+            TypesManager.UnloadInstance();
+            SystemServices.DisposeInstance();
+            if (_xvfb != null && !_xvfb.HasExited)
+                _xvfb.Kill();
+        }
+
+        [TestMethod, Timeout(180000)]
+        public void TheSessionReachesTheNodeAndTheProtectionCheckRefusesTheLoad()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "online-session-tests-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(Path.Combine(folder, "Plant"));
+            Process.Start("chmod", "-R 777 \"" + folder + "\"").WaitForExit();
+            var store = CommonStores.FirebirdStore.CreateInstance().GetService<StoreService>();
+            store.SetLocationByProjectName(folder, "Plant");
+            var project = store.CreateProject(TypesManager.Instance.ProjectTemplates.Single(template => template.TypeName == "SelbeLia.Project.GeneralProject"));
+            var controller = (project.RootItem.FindChildByRefName("SystemRoot") ?? project.RootItem).ManagementService.InsertChild(SelbeLiaTypes.Controller, "Node1", "Node1");
+            controller.SetProperty(CommonProperties.SubTypeName, "WIN32");
+            // the node's upper-level Ethernet protocol, whose period the built configuration takes as the read period
+            var protocol = controller.ManagementService.InsertChild(CommonItems.GroupItem, "Протоколы", "Protocols").ManagementService.InsertChild(SelbeLiaTypes.Protocol, "EthernetUpperLevel", "EthernetUpperLevel");
+            protocol.SetProperty(CommonProperties.InstanceTypeName, "SelbeLia.Controllers.Adapters.Protocols.ProtocolUpLevelEthernet, SelbeLia.Controllers");
+            protocol.SetProperty(SelbeLiaProperties.ParentCategory, "System");
+            protocol.SetProperty(TypesManager.Instance.GetPropertyType("SelbeLia.Task.Period"), 100);
+            var manager = controller.GetService<ControllerManagerService>();
+            var projectManager = project.GetService<ProjectManagerService>();
+
+            // The IDE's start: the project goes to Start, then the node's start command runs StartDriver.
+            projectManager.ProjectMode = ProjectModes.Start;
+            Assert.IsTrue(manager.CanExecuteCommand("StartControllerWithLoad", null));
+            Assert.IsTrue(manager.ConfigurationService.CreateConfig());
+            var configFolder = Path.GetDirectoryName(manager.ConfigurationService.FolderPath);
+            manager.StartDriver(projectManager.ProjectSession, false, true, recreateConfig: false);
+            var session = manager.Session;
+            Assert.IsNotNull(session, string.Join("; ", manager.ConfigurationService.Errors.Select(e => e.Message)));
+            Assert.IsTrue(projectManager.ProjectSession.HasActiveSessions());
+
+            // The driver checks the connection at the instance's remote port on this machine; the stand-in's
+            // protection answer is refused, so nothing is loaded, no subscription is made and the IDE's load
+            // command stays off.
+            using (var device = new StandInController(manager.Configuration.Instance.UDPRemotePort))
+            {
+                var driver = session.RedundancyManager.MainDriver;
+                Assert.IsTrue(Utils.WaitForCondition(() => device.FramesReceived > 0 && !driver.State.ProtectionIsOK, TimeSpan.FromSeconds(30)));
+                Thread.Sleep(500);
+                Assert.IsFalse(driver.State.StateIsOK);
+                Assert.AreNotEqual(global::Controllers.RT.ControllerLoadingState.Ready, driver.State.LoadingState);
+                Assert.IsFalse(manager.ExecutingLoadCommand);
+                Assert.IsNull(session.SubscribeControlDriver.SubscribeId);
+                Assert.IsFalse(manager.CanExecuteCommand("DownloadControllerConfig", null));
+
+                SystemServices.Instance.AddService(typeof(IUIService), new SilentUI().GetTransparentProxy());
+                manager.ExecuteCommand("StopController", null);
+                Assert.IsNull(manager.Session);
+                Assert.IsFalse(projectManager.ProjectSession.HasActiveSessions());
+            }
+            projectManager.ProjectMode = ProjectModes.Stop;
+            project.Dispose();
+            Directory.Delete(folder, true);
+            Directory.Delete(configFolder, true);
+        }
+    }
+}
