@@ -244,7 +244,7 @@ namespace AlvaVio.Framework.Tests
             Assert.AreEqual("Объект2", node2.Name);
             addedObject.ManagementService.Delete(false);
             CollectionAssert.AreEquivalent(new TreeNode[0], objectRootNode.Childs);
-            (service as IDisposable)?.Dispose();
+            service.Dispose();
         }
 
         [TestMethod]

@@ -21,7 +21,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
     /// Сервис представления элементов визуального экземпляра (дерево, список): фильтры представления
     /// и скрытие/показ дочерних элементов узла. Узлы строит наследник (TreeViewPresenterService).
     /// </summary>
-    public abstract class PresenterService : Core.Services.Visual.VisualService, INotifyPropertyChanged
+    public abstract class PresenterService : Core.Services.Visual.VisualService, INotifyPropertyChanged, IDisposable
     {
         private FilterCollection _filters = new FilterCollection();
         private Filter _selectedFilter;
@@ -149,6 +149,20 @@ namespace AlvaVio.Framework.UI.Services.Visual
             if (instance == null) return;
             NodeByItem.Remove(instance.Id);
             VisibleNodes.Remove(instance.Id);
+        }
+
+        /// <summary>
+        /// Освобождает узлы представления
+        /// </summary>
+        public void Dispose()
+        {
+            foreach (var node in RootNodes.ToArray())
+                node.Dispose();
+            RootNodes.Clear();
+            NodeByItem.Clear();
+            VisibleNodes.Clear();
+            _originalRoots.Clear();
+            Disposed = true;
         }
 
         /// <summary>
