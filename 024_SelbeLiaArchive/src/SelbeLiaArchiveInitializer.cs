@@ -1,4 +1,5 @@
 using SelbeLia.Archive.Data;
+using SelbeLia.Archive.Data.Adapters;
 using SelbeLia.Archive.Events;
 using SelbeLia.Hlp;
 using SelbeLia.Hlp.Archive;
@@ -23,6 +24,8 @@ namespace SelbeLia.Archive
             var dataServer = new DataServer(project);
             project.Services.AddService(typeof(IDataServer), dataServer);
             project.Services.AddService(typeof(DataServer), dataServer);
+            // Исполнение запрашивает службу по имени (IServicesHolder.GetService) как IDataServerService
+            project.AddService(new ComDataServerService(dataServer));
             var eventServer = EventServer.New(project);
             project.AddService(eventServer);
 

@@ -77,6 +77,16 @@ namespace ControllerStandIn
             set { _answering = value; }
         }
 
+        /// <summary>
+        /// The version id of the configuration the device holds (bytes 8-23 of a loaded config.bin); a SetRTConfigId
+        /// frame sets it too.
+        /// </summary>
+        public byte[] ConfigId
+        {
+            get { return _configId; }
+            set { _configId = value; }
+        }
+
         public int FramesReceived { get; private set; }
 
         private void Run()

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Diagnostics;
+using System.Linq;
 using System.Net;
 using System.Threading;
 using Controllers.Configuration;
@@ -10,6 +11,9 @@ using Controllers.Ports;
 using Controllers.RT;
 using Controllers.RT.Commands;
 using ControllerStandIn;
+using AlvaVio.Library;
+using SelbeLia.Hlp;
+using SelbeLiaLib;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 namespace Controllers.Tests
@@ -121,7 +125,11 @@ namespace Controllers.Tests
                 var instance = new LoopbackControllerInstance { UDPRemotePort = device.Port, ReadTimeout = 100 };
                 var manager = Join(instance, new ControllerConfig { Instance = instance });
                 var driver = manager.MainDriver;
+                // the device holds this configuration: its version id, where the controller reads it in the image
+                device.ConfigId = manager.BinaryConfig.MainConfig.Skip(8).Take(16).ToArray();
                 Tick(10000, () => driver.State.ProtectionIsOK, driver);
+                Assert.IsTrue(driver.State.ConnectionAlive);
+                Assert.IsFalse(driver.State.ConfigDiffer);
 
                 // a file for the controller, as the node-management block's send-file input queues it
                 manager.PutLoadFileCommandToCommandsQueue(new MemoryStream(new byte[] { 1, 2, 3 }), "user.txt", LoadFileCommand.Options.None, 0, ConfigLoadingStatus.UserLoading);
@@ -134,6 +142,28 @@ namespace Controllers.Tests
                 Assert.IsFalse(driver.State.ProtectionIsOK);
                 manager.Dispose();
             }
+        }
+
+        [TestMethod]
+        public void ReadRequestOfAControllerWithoutParamIdsCarriesFourByteIndexes()
+        {
+            var instance = new LoopbackControllerInstance { ReadTimeout = 100, ForegroundReadTimeout = 0 };
+            var config = new ControllerConfig { Instance = instance };
+            config.AddGlobalPin(new PinIDInItem(5, 0, PinTypes.PT_PIN, ItemPinType.Direct), typeof(int), false);
+            config.AddGlobalPin(new PinIDInItem(6, 0, PinTypes.PT_POUT, ItemPinType.Direct), typeof(double), false);
+            var manager = Join(instance, config);
+            var pins = manager.ProxyFB.GlobalGroup.Items.OfType<ControllerPin>().ToArray();
+
+            // as ReadingManager builds it, addressed as the manager addresses the controller's parameters
+            var command = new ReadDataExCommand(pins, manager.MainDriver, manager.CurrentPinAddressType);
+            command.InitCommand();
+            byte[] frame = command.RequestMessage;
+
+            var expected = new byte[] { 0, 0x41, 25, 2, 0, 2, 0 }.Concat(BitConverter.GetBytes(manager.Ability.MaxContextSize))
+                .Concat(BitConverter.GetBytes(0)).Concat(BitConverter.GetBytes(1)).ToArray();
+            CollectionAssert.AreEqual(expected, frame.Take(frame.Length - 2).ToArray());
+            Assert.IsTrue(CRC.CheckCrc(frame));
+            manager.Dispose();
         }
 
         [TestMethod]

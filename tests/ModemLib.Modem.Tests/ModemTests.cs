@@ -60,6 +60,50 @@ namespace ModemLib.Modem.Tests
     }
 
     [TestMethod]
+    public void IncomingCallIsAnswered()
+    {
+      var user = new ModemUser();
+      using (var modem = Open(user))
+      {
+        modem.InitModem();
+        Assert.AreEqual(FaultCode.ModemOk, user.Next(user.Faults));
+        modem.ToAnswer();
+        modem.modemwork.stream.Device.Ring();
+        Assert.AreEqual(ResultCode.Connect, user.Next(user.Answers));
+        Assert.IsTrue(modem.modemwork.IsConnect);
+      }
+    }
+
+    [TestMethod]
+    public void InitLineTheModemRefusesIsReportedAsBadInitCommand()
+    {
+      var user = new ModemUser();
+      using (var modem = Open(user, "AT#0"))
+      {
+        modem.InitModem();
+        Assert.AreEqual(FaultCode.BadModemInitCommand, user.Next(user.Faults));
+      }
+    }
+
+    [TestMethod]
+    public void RefusedDialsPowerCycleTheGsmModem()
+    {
+      var user = new ModemUser();
+      using (var modem = Open(user, ModemInitCommand.GSM, ModemType.GSM))
+      {
+        modem.MaxErrorConnectedForPowerRestart = 1;
+        modem.modemwork.TimePowerIsOff = modem.modemwork.timePowerOn = 10;
+        modem.InitModem();
+        modem.ToDial("5550000");
+        Assert.AreEqual(ResultCode.NoCarrier, user.Next(user.Dials));
+        // The modem is switched off, powered again and initialised before the next dial.
+        modem.ToDial(AnsweringNumber);
+        Assert.AreEqual(ResultCode.Connect, user.Next(user.Dials));
+        Assert.AreEqual(1, modem.modemwork.stream.Device.PowerOffs);
+      }
+    }
+
+    [TestMethod]
     public void InvalidNumberIsRefusedBeforeDialling()
     {
       var user = new ModemUser();
@@ -82,9 +126,9 @@ namespace ModemLib.Modem.Tests
       }
     }
 
-    private static Modem Open(ModemUser user)
+    private static Modem Open(ModemUser user, string init = ModemInitCommand.Telephone, ModemType type = ModemType.Telephone)
     {
-      return new Modem(user, user, "COM1", ModemType.Telephone, ModemInitCommand.Telephone, 9600, Parity.None, 8, StopBits.One);
+      return new Modem(user, user, "COM1", type, init, 9600, Parity.None, 8, StopBits.One);
     }
 
     /// <summary>
@@ -94,6 +138,7 @@ namespace ModemLib.Modem.Tests
     {
       public readonly BlockingCollection<FaultCode> Faults = new BlockingCollection<FaultCode>();
       public readonly BlockingCollection<ResultCode> Dials = new BlockingCollection<ResultCode>();
+      public readonly BlockingCollection<ResultCode> Answers = new BlockingCollection<ResultCode>();
       public readonly ManualResetEvent Disconnected = new ManualResetEvent(false);
 
       public T Next<T>(BlockingCollection<T> events)
@@ -105,7 +150,7 @@ namespace ModemLib.Modem.Tests
 
       public void EndRead(byte[] rxbuf, object state) { }
       public void EndWrite(object state) { }
-      public void EndAnswer(ResultCode result) { }
+      public void EndAnswer(ResultCode result) { Answers.Add(result); }
       public void EndDial(ResultCode result) { Dials.Add(result); }
       public void Disconnect() { Disconnected.Set(); }
       public void Fault(FaultCode fault) { Faults.Add(fault); }

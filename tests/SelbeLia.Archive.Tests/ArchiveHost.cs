@@ -33,6 +33,7 @@ namespace SelbeLia.Archive.Tests
         public static HostTreeItem Connector { get; private set; }
         public static HostTreeItem Object { get; private set; }
         public static HostTreeItem Flow { get; private set; }
+        public static HostTreeItem OtherConnector { get; private set; }
 
         private static string _database;
 
@@ -51,14 +52,9 @@ namespace SelbeLia.Archive.Tests
 
             Computer = Project.AddComputer("Компьютер1");
             _database = Path.Combine(Path.GetTempPath(), "selbelia_archive_" + Guid.NewGuid().ToString("N") + ".fdb");
-            var type = new DbConnectorType { TypeID = "Firebird", InstanceClass = typeof(FirebirdInstance).FullName + ", SelbeLia.DB" };
-            var hostObject = (DbConnectorHostObject)type.CreateHostObject();
-            ((FirebirdInstance)hostObject.DbInstance).Database = _database;
-            Connector = Computer.AddObject("Архив", hostObject, TreeItemType.Object, EObjectType.otDBConnector);
-            var settings = ((DBConnectorHlp)ITreeObjectHlp.CreateHlp(Connector)).Settings;
-            settings.UseForArchiving = true;
-            settings.UseForEventArchiving = true;
-            settings.Save();
+            Connector = AddConnector(Computer, _database);
+            // a second computer's archive connector (its file is never created: see the licence gate test)
+            OtherConnector = AddConnector(Project.AddComputer("Компьютер2"), Path.Combine(Path.GetTempPath(), "selbelia_archive_other.fdb"));
 
             // an object of the runtime computer whose events and values go to the connector
             Object = Computer.AddChild("Насосная", TreeItemType.Object, EObjectType.otFolder);
@@ -83,6 +79,19 @@ namespace SelbeLia.Archive.Tests
             // the event cleaning cycle ticks once at the start and then once a minute: the tests run between
             var events = ProjectHlp.GetService<EventServer>();
             WaitFor(() => events.GetProvider(Connector.Id)?.Cleaner?.Statistic.DataByTime.CountAll > 0, "the first cleaning tick");
+        }
+
+        private static HostTreeItem AddConnector(HostTreeItem computer, string database)
+        {
+            var type = new DbConnectorType { TypeID = "Firebird", InstanceClass = typeof(FirebirdInstance).FullName + ", SelbeLia.DB" };
+            var hostObject = (DbConnectorHostObject)type.CreateHostObject();
+            ((FirebirdInstance)hostObject.DbInstance).Database = database;
+            var connector = computer.AddObject("Архив", hostObject, TreeItemType.Object, EObjectType.otDBConnector);
+            var settings = ((DBConnectorHlp)ITreeObjectHlp.CreateHlp(connector)).Settings;
+            settings.UseForArchiving = true;
+            settings.UseForEventArchiving = true;
+            settings.Save();
+            return connector;
         }
 
         [AssemblyCleanup]

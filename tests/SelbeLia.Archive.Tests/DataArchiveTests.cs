@@ -21,7 +21,8 @@ namespace SelbeLia.Archive.Tests
     /// The data archive on Firebird: the project's DataServer writes the values of an archived item in
     /// runtime (its provider stores them from the cache), and a DataServer in standalone mode
     /// (DataServer(projectName, rtMode: false)) reads them back from the database into its cache,
-    /// raw and interpolated; and the OPC HDA interfaces of an object's data archive.
+    /// raw and interpolated; the OPC HDA interfaces of an object's data archive; and the data server
+    /// service that the runtime asks the project for by name.
     /// </summary>
     [TestClass]
     public class DataArchiveTests
@@ -44,11 +45,10 @@ namespace SelbeLia.Archive.Tests
             PinValue[] values = server.ReadFromCache(request)[0].Values;
             CollectionAssert.AreEqual(new[] { 0.0, 10.0, 20.0, 30.0 }, values.Select(v => Convert.ToDouble(v.Value)).ToArray());
 
-            // two 1.5 s intervals: the values interpolated at their ends
+            // two 1.5 s intervals: the values interpolated at their ends, from the cache layer the raw read filled
             var processed = new AggregatesRequest(new Interval(T0, T0.AddSeconds(3)), new[] { item },
                 new[] { AggregateType.Interpolation }, TimeSpan.FromSeconds(1.5));
-            if (!server.AddRequest("processed", processed))
-                Assert.IsTrue(processed.WaitCompleted(TimeSpan.FromSeconds(30)));
+            Assert.IsTrue(server.AddRequest("processed", processed));
             PinValue[] interpolated = server.ReadFromCache(processed)[0].Values;
             Assert.AreEqual(15.0, Convert.ToDouble(interpolated[0].Value), 1e-3);
             Assert.AreEqual(30.0, Convert.ToDouble(interpolated[1].Value), 1e-3);
@@ -89,6 +89,27 @@ namespace SelbeLia.Archive.Tests
             ((IOPCHDA_SyncRead)archive).ReadProcessed(ref start, ref end, new OPCHDA_FILETIME(), 1, server,
                 new[] { (int)OPCHDA_AGGREGATE.OPCHDA_AVERAGE }, out IntPtr processed, out errors);
             CollectionAssert.AreEqual(new object[] { 15.0 }, Values(processed));
+        }
+
+        [TestMethod]
+        public void TheRuntimeGetsThePinsArchiveSourceFromTheDataServerServiceByName()
+        {
+            // the runtime asks the project's services holder for the service by name and queries IDataServerService
+            var service = (IDataServerService)((IServicesHolder)ArchiveHost.ProjectHlp).GetService(typeof(ComDataServerService).AssemblyQualifiedName);
+            Assert.AreSame(ArchiveHost.Flow, service.GetArchiveItemSource(ArchiveHost.Flow));
+        }
+
+        [TestMethod]
+        public void WithoutTheArchiveServerOptionOnlyTheRuntimeComputersConnectorsArchive()
+        {
+            // no vvtimer: the archive server/client option is absent, so the runtime takes the connectors
+            // under its own computer only, not the whole system tree's
+            Assert.IsFalse(SelbeLia.Config.ProgramFeatures.UseArchiveServerOrClient);
+            var data = ArchiveHost.ProjectHlp.GetService<DataServer>();
+            var events = ArchiveHost.ProjectHlp.GetService<Events.EventServer>();
+            Assert.IsNotNull(data.GetProviderByID(ArchiveHost.Connector.Id));
+            Assert.IsNull(data.GetProviderByID(ArchiveHost.OtherConnector.Id));
+            CollectionAssert.AreEqual(new[] { ArchiveHost.Connector.Id }, events.Connectors.Select(c => c.ID).ToArray());
         }
     }
 }

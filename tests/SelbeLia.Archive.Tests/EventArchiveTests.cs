@@ -1,20 +1,24 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.InteropServices;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.Archive.Events;
+using SelbeLia.Archive.Events.Adapters;
 using SelbeLia.Common.Events;
 using SelbeLia.Hlp;
 using SelbeLia.Hlp.Events;
 using SelbeLia.Interfaces;
+using SelbeLiaLib;
 
 namespace SelbeLia.Archive.Tests
 {
     /// <summary>
     /// The event archive on Firebird in runtime: the project's EventServer takes the connector as its
-    /// provider when the runtime prepares the archives, creates the schema, writes the events its writer
-    /// cycle takes from the queue, reads them back through the enumerator, stores acknowledgements and
-    /// cleans, with the settings saved in the project, rows older than its depth and the oldest rows
+    /// provider when the runtime prepares the archives and creates the schema; the object's event archive
+    /// that the runtime creates through COM (ComToNetEventArchive) appends events, which the writer cycle
+    /// takes from the queue, enumerates them back and stores acknowledgements; the server cleans, with
+    /// the settings saved in the project, rows older than its depth and the oldest rows
     /// when the table outgrows its limit.
     /// </summary>
     [TestClass]
@@ -44,25 +48,44 @@ namespace SelbeLia.Archive.Tests
             return Server.CreateEnumerator(item, filter, false).Next(100);
         }
 
+        // the runtime's side of IEnumEvents.Next: a buffer of EVENT_RECs, read and freed
+        private static EVENT_REC[] Read(IEventArchive archive, EventFilterData filter)
+        {
+            IEnumEvents events;
+            using (EVENT_FILTER com = filter.ToCom())
+                archive.EnumEvents(com, 0, out events);
+            int size = Marshal.SizeOf(typeof(EVENT_REC));
+            IntPtr buffer = Marshal.AllocCoTaskMem(size * 100);
+            events.Next(100, buffer, out int fetched);
+            EVENT_REC[] result = Enumerable.Range(0, fetched).Select(i => EVENT_REC.Unmarshall(buffer + i * size, true)).ToArray();
+            Marshal.FreeCoTaskMem(buffer);
+            return result;
+        }
+
         [TestMethod]
         public void EventsAreWrittenReadWithAFilterAndAcknowledged()
         {
-            int connectorId = ArchiveHost.Connector.Id;
-            Server.AppendEvent(connectorId, NewEvent(0, "Насос 1 включен", 100));
-            Server.AppendEvent(connectorId, NewEvent(1, "Давление выше нормы", 700));
-            Server.AppendEvent(connectorId, NewEvent(2, "Насос 2 включен", 100));
-            Server.AppendEvent(connectorId, NewEvent(3, "Давление аварийное", 900));
+            // the runtime creates the object's event archive and hands it its tree item
+            var archive = new ComToNetEventArchive();
+            ((IArchiveCommon)archive).ObjectItem = ArchiveHost.Object;
+            IEventArchive events = archive;
+            events.Append(NewEvent(0, "Насос 1 включен", 100).ToCom(), out _);
+            events.Append(NewEvent(1, "Давление выше нормы", 700).ToCom(), out _);
+            events.Append(NewEvent(2, "Насос 2 включен", 100).ToCom(), out _);
+            events.Append(NewEvent(3, "Давление аварийное", 900).ToCom(), out _);
             var recent = new EventFilterData { StartTime = T0.AddMinutes(-1) };
-            ArchiveHost.WaitFor(() => Read(recent).Count == 4, "four events in the archive");
+            ArchiveHost.WaitFor(() => Read(events, recent).Length == 4, "four events in the archive");
 
             var severe = new EventFilterData { StartTime = T0.AddMinutes(-1), LowSeverity = 500, HighSeverity = 1000 };
-            List<EventRec> alarms = Read(severe);
-            CollectionAssert.AreEqual(new[] { "Давление выше нормы", "Давление аварийное" }, alarms.Select(e => e.Message).ToArray());
+            EVENT_REC[] alarms = Read(events, severe);
+            CollectionAssert.AreEqual(new[] { "Давление выше нормы", "Давление аварийное" }, alarms.Select(e => e.szMessage).ToArray());
 
-            Server.AckEvents(connectorId, new[] { alarms[0].EventID }, "Проверено");
-            ArchiveHost.WaitFor(() => Read(severe)[0].Comment == "Проверено", "the acknowledgement");
-            Assert.IsTrue((Read(severe)[0].NewState & OpcEventState.Acked) != 0);
-            Assert.IsTrue((Read(severe)[1].NewState & OpcEventState.Acked) == 0);
+            EventID[] ids = { alarms[0].eventID };
+            events.AckEvents(1, ref ids, "Проверено");
+            ArchiveHost.WaitFor(() => Read(events, severe)[0].szComment == "Проверено", "the acknowledgement");
+            alarms = Read(events, severe);
+            Assert.IsTrue((alarms[0].wNewState & (ushort)OpcEventState.Acked) != 0);
+            Assert.IsTrue((alarms[1].wNewState & (ushort)OpcEventState.Acked) == 0);
         }
 
         [TestMethod]

@@ -10,10 +10,6 @@ namespace Controllers.Configuration
     {
         Index,
         UniqueId8,
-        Index4,
-        /// <summary>
-        /// 2-байтовый индекс глобального пина (команды 0x1F, 21, 0x21).
-        /// </summary>
-        TaskAndIndex
+        Index4
     }
 }

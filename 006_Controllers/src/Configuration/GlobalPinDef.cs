@@ -155,8 +155,8 @@ namespace Controllers.Configuration
         {
             switch (type)
             {
-                case GlobalPinAddressType.TaskAndIndex:
-                    // TaskAndIndex keeps only the low 16 bits of the index.
+                case GlobalPinAddressType.Index:
+                    // Index keeps only the low 16 bits of the index.
                     return BitConverter.GetBytes(unchecked((UInt16)this.IdGlobal));
                 case GlobalPinAddressType.Index4:
                     return BitConverter.GetBytes(this.IdGlobal);

@@ -76,7 +76,7 @@ namespace Controllers.ControllerTypes
         [Browsable(false)]
         public virtual uint SystemCode
         {
-            get { return 0; }
+            get { return Const.SystemCode; }
         }
 
         public virtual bool DebugMode { get { return _debugMode; } set { _debugMode = value; } }

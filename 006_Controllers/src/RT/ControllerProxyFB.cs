@@ -53,6 +53,7 @@ namespace Controllers.RT
             ControllerID = controllerTreeItem.ID;
             _useMultiPinMode = true;
             _host = host;
+            _host.ProxyFB = this;
             _controllerTreeItem = controllerTreeItem;
             _project = controllerTreeItem.Project;
             _instance = (ControllerInstance)_host.Instance;

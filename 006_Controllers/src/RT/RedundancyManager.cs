@@ -176,7 +176,7 @@ namespace Controllers.RT
         {
             get
             {
-                return _currentDriver.State.CanAccessParamsByID ? GlobalPinAddressType.UniqueId8 : GlobalPinAddressType.TaskAndIndex;
+                return _currentDriver.State.CanAccessParamsByID ? GlobalPinAddressType.UniqueId8 : GlobalPinAddressType.Index;
             }
         }
 

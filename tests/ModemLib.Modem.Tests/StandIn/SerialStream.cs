@@ -28,7 +28,8 @@ namespace ModemLib.ComPort
       _iData = iData;
       _iModemSignals = iModemSignals;
       _modem = new StandInModem(bytes => { lock (_rx) { _rx.AddRange(bytes); Monitor.PulseAll(_rx); } },
-                                dcd => ThreadPool.QueueUserWorkItem(_ => _iModemSignals.DetectNewDCD(dcd)));
+                                dcd => ThreadPool.QueueUserWorkItem(_ => _iModemSignals.DetectNewDCD(dcd)),
+                                () => ThreadPool.QueueUserWorkItem(_ => _iModemSignals.DetectNewRING()));
     }
 
     public void ToRead(int rxsize, int timeoutReadInterval, int timeoutReadTotal, object state)
@@ -82,12 +83,14 @@ namespace ModemLib.ComPort
 
     public bool DTR { set { _modem.SetDTR(value); } }
 
-    /// <summary>
-    /// The stand-in modem has no flow control.
-    /// </summary>
-    public bool RTS { set { } }
+    public bool RTS { set { _modem.SetRTS(value); } }
 
     public bool DCD { get { return _modem.DCD; } }
+
+    /// <summary>
+    /// The stand-in modem on the line.
+    /// </summary>
+    public StandInModem Device { get { return _modem; } }
 
     /// <summary>
     /// The modem is on and ready (&amp;S0).

@@ -34,7 +34,7 @@ namespace Controllers.RT.Commands
             InitRequest();
             // Command 21 or 23 by address type, plus one when this driver may be current but is
             // not the direct master.
-            byte cmdbyte = _addressType == GlobalPinAddressType.TaskAndIndex ? (byte)21 : (byte)23;
+            byte cmdbyte = _addressType == GlobalPinAddressType.Index ? (byte)21 : (byte)23;
             if(_driver.CanBeCurrentDriver && !_driver.DirectMasterState)
                 cmdbyte ++;
             AddStartSignature(cmdbyte);

@@ -32,7 +32,7 @@ namespace Controllers.RT.Commands
             using (var l = new CachedLogger("WriteGroupCommand Init", _commandLogger))
             {
                 InitRequest();
-                byte cmdbyte = _addressType == GlobalPinAddressType.TaskAndIndex ? (byte)(0x1F) : (byte)(0x20);
+                byte cmdbyte = _addressType == GlobalPinAddressType.Index ? (byte)(0x1F) : (byte)(0x20);
                 // Same offset rule as reading, but plus two: 0x1F/0x20 become 0x21/0x22.
                 if (_driver.CanBeCurrentDriver && !_driver.DirectMasterState)
                     cmdbyte += 2;

@@ -25,7 +25,7 @@ namespace Controllers.RT.Commands
         }
 
         public WriteRedundantStateCommand(RedundantState state, ControllerDriver driver, GlobalPinAddressType addressType)
-            : base(addressType == GlobalPinAddressType.TaskAndIndex ? (byte) 0x21 : (byte) 0x22, driver)
+            : base(addressType == GlobalPinAddressType.Index ? (byte) 0x21 : (byte) 0x22, driver)
         {
             var nativeValue = new NativeValue(state.ProgramFailure, driver.Instance.SizeParamValue);
             if (state.ManualProgramFailure)
@@ -34,7 +34,7 @@ namespace Controllers.RT.Commands
         }
 
         public WriteRedundantStateCommand(bool ignoreFailure, ControllerDriver driver, GlobalPinAddressType addressType)
-            : base(addressType == GlobalPinAddressType.TaskAndIndex? (byte)0x21 : (byte)0x22,driver)
+            : base(addressType == GlobalPinAddressType.Index? (byte)0x21 : (byte)0x22,driver)
         {
             Init(addressType, driver.Manager.IgnoreFailureGlobalPin,
                 new NativeValue(ignoreFailure, driver.Instance.SizeParamValue));

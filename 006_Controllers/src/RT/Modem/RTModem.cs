@@ -84,8 +84,15 @@ namespace Controllers.RT.Modem
                 {
                     try
                     {
-                        _modem = new ModemLib.Modem.Modem(this, this, "COM" + _settings.Number, ModemType.Telephone,
+                        _modem = new ModemLib.Modem.Modem(this, this, "COM" + _settings.Number, ModemType.GSM,
                             _settings.InitString, BaudRateValue(_settings.BaudRate), Parity.None, 8, StopBits.One);
+                        _modem.TimeoutReadIntervalForModemCommand = _settings.TimeoutReadIntervalForModemCommand;
+                        _modem.TimeoutReadIntervalForModemConnect = _settings.TimeoutReadIntervalForModemConnect;
+                        _modem.TimeoutWaitAnswerFromModemCommand = _settings.TimeoutWaitAnswerFromModemCommand;
+                        _modem.TimeoutWaitToConnected = _settings.TimeoutWaitToConnected;
+                        _modem.TimePowerIsOff = _settings.TimePowerIsOff;
+                        _modem.TimePowerPeriodicalRestart = _settings.TimePowerPeriodicalRestart;
+                        _modem.MaxErrorConnectedForPowerRestart = _settings.MaxErrorConnectedForPowerRestart;
                         _state = ModemState.Initializing;
                         _modem.InitModem();
                     }
@@ -211,7 +218,6 @@ namespace Controllers.RT.Modem
         {
             var state = _state;
             _state = ModemState.Ready;
-            _answering = false;
             if (state == ModemState.Deinitializing)
                 RaiseState(OnDeinitialized, "Соединение разорвано");
             else
@@ -253,6 +259,7 @@ namespace Controllers.RT.Modem
             if (_modem != null)
                 _modem.Dispose();
             _modem = null;
+            _answering = false;
         }
 
         public void Dispose()
