@@ -18,6 +18,7 @@ using SelbeLia.Scheme.Common;
 
 using AlvaVio.Framework.SelbeLia.Common;
 using AlvaVio.Framework.TestBase;
+using TranslatorST.Compilers;
 using SelbeLia.Scheme.Services.ValueType;
 using AlvaVio.Library;
 using AlvaVio.Framework.UI.Services.Visual;
@@ -25,7 +26,12 @@ using AlvaVio.Framework.UI.Services;
 using AlvaVio.Framework.UI;
 using AlvaVio.Framework.UI.Editors;
 using SelbeLia.Scheme.Services;
+using AlvaVio.Framework.TestBase.Controller;
+using SelbeLia.Scheme.Services.Algorithm;
+using SelbeLia.Scheme.Services.Algorithm.ST;
+using SelbeLia.Scheme.Services.Algorithm.ST.ProjectSessions;
 using Controllers.RT.Emulator;
+using Controllers.RT.SimulatorDevice;
 
 namespace AlvaVio.Framework.Tests
 {
@@ -230,7 +236,7 @@ namespace AlvaVio.Framework.Tests
                 {
                     // Runs even when an assertion throws, so the emulated controller does not keep
                     // running after a failed test.
-                    controllerManager.ExecuteCommand("StopController", null);
+                    controllerManager.ExecuteCommand("StopController");
                 }
             }
         }

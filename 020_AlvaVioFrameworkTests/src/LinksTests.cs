@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading;
-using AlvaVio.Library;
 
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
@@ -87,7 +86,7 @@ namespace AlvaVio.Framework.Tests
                 }
                 finally
                 {
-                    controllerManagerService.ExecuteCommand("StopController", null);
+                    controllerManagerService.ExecuteCommand("StopController");
                 }
             }
         }

@@ -1,16 +1,13 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
-using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.DataModel.Types.Persist;
 using AlvaVio.Framework.Core.Services.Store;
-using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Library;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using TestSupport;
 
 namespace AlvaVio.Framework.ConfigEditor.Tests
 {
@@ -22,7 +19,6 @@ namespace AlvaVio.Framework.ConfigEditor.Tests
     [TestClass]
     public class ConfigStoreTests
     {
-        private static Process _xvfb;
         private static string _folder;
 
         private const string Sample = @"<?xml version=""1.0"" encoding=""utf-8""?>
@@ -47,27 +43,14 @@ namespace AlvaVio.Framework.ConfigEditor.Tests
         [AssemblyInitialize]
         public static void Init(TestContext context)
         {
-            // Creating items sets the WinForms wait cursor, which under Mono needs an X display.
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) && File.Exists("/usr/bin/Xvfb"))
-            {
-                var display = ":" + (290 + Process.GetCurrentProcess().Id % 100);
-                _xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", display + " -nolisten tcp") { UseShellExecute = false });
-                Environment.SetEnvironmentVariable("DISPLAY", display);
-                for (var i = 0; i < 50 && !File.Exists("/tmp/.X11-unix/X" + display.Substring(1)); i++) Thread.Sleep(200);
-            }
-            SystemServices.Init();
-            TypesManager.InitInstance(new[] { PathUtils.GetAssemblyDirectory(typeof(TypesManager)) });
-            _folder = Path.Combine(Path.GetTempPath(), "configeditor-tests-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(_folder);
+            TypesEnvironment.Start(290);
+            _folder = TypesEnvironment.NewFolder("configeditor-tests-");
         }
 
         [AssemblyCleanup]
         public static void Cleanup()
         {
-            TypesManager.UnloadInstance();
-            SystemServices.DisposeInstance();
-            if (_xvfb != null && !_xvfb.HasExited)
-                _xvfb.Kill();
+            TypesEnvironment.Stop();
             Directory.Delete(_folder, true);
         }
 

@@ -1,11 +1,8 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
-using System.Threading;
 using AlvaVio.Framework.Core.Common;
-using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Store;
@@ -16,6 +13,7 @@ using AlvaVio.Framework.DbStore.Services.Store.DbStore.VersionControl;
 using AlvaVio.Framework.DbStore.Services.Store.FirebirdStore;
 using AlvaVio.Library;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using TestSupport;
 
 namespace AlvaVio.Framework.DbStore.Services.Tests
 {
@@ -26,40 +24,16 @@ namespace AlvaVio.Framework.DbStore.Services.Tests
     [TestClass]
     public class FirebirdStoreTests
     {
-        private static Process _xvfb;
-
         [AssemblyInitialize]
         public static void Init(TestContext context)
         {
-            // The item services set the WinForms wait cursor, which under Mono needs an X display.
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) && File.Exists("/usr/bin/Xvfb"))
-            {
-                var display = ":" + (90 + Process.GetCurrentProcess().Id % 100);
-                _xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", display + " -nolisten tcp") { UseShellExecute = false });
-                Environment.SetEnvironmentVariable("DISPLAY", display);
-                for (var i = 0; i < 50 && !File.Exists("/tmp/.X11-unix/X" + display.Substring(1)); i++) Thread.Sleep(200);
-            }
-            SystemServices.Init();
-            TypesManager.InitInstance(new[] { PathUtils.GetAssemblyDirectory(typeof(TypesManager)) });
+            TypesEnvironment.Start(90);
         }
 
         [AssemblyCleanup]
         public static void Cleanup()
         {
-            TypesManager.UnloadInstance();
-            SystemServices.DisposeInstance();
-            if (_xvfb != null && !_xvfb.HasExited)
-                _xvfb.Kill();
-        }
-
-        /// <summary>
-        /// A store at a new folder that the server (user firebird) may write to
-        /// </summary>
-        private static StoreService NewStore(string folder, string name)
-        {
-            Directory.CreateDirectory(Path.Combine(folder, name));
-            Process.Start("chmod", "-R 777 \"" + folder + "\"").WaitForExit();
-            return OpenStore(folder, name);
+            TypesEnvironment.Stop();
         }
 
         private static StoreService OpenStore(string folder, string name)
@@ -78,7 +52,7 @@ namespace AlvaVio.Framework.DbStore.Services.Tests
         public void ProjectIsCreatedSavedAndReopenedFromDatabase()
         {
             var folder = NewFolder();
-            var store = NewStore(folder, "Plant");
+            var store = TypesEnvironment.NewFirebirdStore(folder, "Plant");
             var project = store.CreateProject(TypesManager.Instance.DefaultProjectTemplate);
             Assert.IsInstanceOfType(store, typeof(FirebirdStoreService));
 
@@ -127,7 +101,7 @@ namespace AlvaVio.Framework.DbStore.Services.Tests
         public void SecondTransactionIsRevertedThroughVersionHistory()
         {
             var folder = NewFolder();
-            var store = NewStore(folder, "History");
+            var store = TypesEnvironment.NewFirebirdStore(folder, "History");
             var project = store.CreateProject(TypesManager.Instance.DefaultProjectTemplate);
             var pump = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
             pump.SetProperty(CommonProperties.Comment, "main pump");
@@ -169,7 +143,7 @@ namespace AlvaVio.Framework.DbStore.Services.Tests
         public void RevertToFirstChangeKeepsTheRoot()
         {
             var folder = NewFolder();
-            var store = NewStore(folder, "Revert");
+            var store = TypesEnvironment.NewFirebirdStore(folder, "Revert");
             var project = store.CreateProject(TypesManager.Instance.DefaultProjectTemplate);
             using (var transaction = project.ActionManager.CreateTransaction("First"))
             {
@@ -204,7 +178,7 @@ namespace AlvaVio.Framework.DbStore.Services.Tests
         public void ClosedProjectIsCompactedByBackupAndRestore()
         {
             var folder = NewFolder();
-            var store = NewStore(folder, "Compact");
+            var store = TypesEnvironment.NewFirebirdStore(folder, "Compact");
             var project = store.CreateProject(TypesManager.Instance.DefaultProjectTemplate);
             var pump = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
             pump.SetProperty(CommonProperties.Comment, new string('x', 1500));
@@ -229,13 +203,13 @@ namespace AlvaVio.Framework.DbStore.Services.Tests
             // the library is refreshed from a copy that the server (user firebird) writes in a new temporary folder
             var oldMask = umask(0);
             var folder = NewFolder();
-            var libraryStore = NewStore(folder, "Valves");
+            var libraryStore = TypesEnvironment.NewFirebirdStore(folder, "Valves");
             var library = libraryStore.CreateProject(CommonProjects.BaseLibraryProject);
             library.RootItem.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
             libraryStore.SaveProject();
             library.Dispose();
 
-            var store = NewStore(folder, "Plant");
+            var store = TypesEnvironment.NewFirebirdStore(folder, "Plant");
             var project = store.CreateProject(TypesManager.Instance.DefaultProjectTemplate);
             var libraries = project.RootItem.ManagementService.InsertChild(CommonItems.ProjectIncludedLibraries, "Библиотеки", "LibraryRoot");
             // the include menu offers the library projects beside the project, not the project itself
@@ -266,7 +240,7 @@ namespace AlvaVio.Framework.DbStore.Services.Tests
         public void LargeTransactionIsWrittenThroughExternalTables()
         {
             var folder = NewFolder();
-            var store = NewStore(folder, "Large");
+            var store = TypesEnvironment.NewFirebirdStore(folder, "Large");
             var project = store.CreateProject(TypesManager.Instance.DefaultProjectTemplate);
             var count = FirebirdStoreThread.MinCountForExtTables + 2;
             using (var transaction = project.ActionManager.CreateTransaction("Many"))

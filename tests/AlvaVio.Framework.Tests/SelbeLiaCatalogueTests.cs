@@ -1,21 +1,17 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Item.LinksManagement;
-using AlvaVio.Framework.Core.Services.Store;
-using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Framework.SelbeLia;
 using AlvaVio.Framework.SelbeLia.Common;
 using AlvaVio.Library;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Types;
+using TestSupport;
 
 namespace AlvaVio.Framework.Tests
 {
@@ -27,39 +23,22 @@ namespace AlvaVio.Framework.Tests
     [TestClass]
     public class SelbeLiaCatalogueTests
     {
-        private static Process _xvfb;
-
         [AssemblyInitialize]
         public static void Init(TestContext context)
         {
-            // Creating items sets the WinForms wait cursor, which under Mono needs an X display.
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) && File.Exists("/usr/bin/Xvfb"))
-            {
-                var display = ":" + (190 + Process.GetCurrentProcess().Id % 100);
-                _xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", display + " -nolisten tcp") { UseShellExecute = false });
-                Environment.SetEnvironmentVariable("DISPLAY", display);
-                for (var i = 0; i < 50 && !File.Exists("/tmp/.X11-unix/X" + display.Substring(1)); i++) Thread.Sleep(200);
-            }
-            SystemServices.Init();
-            TypesManager.InitInstance(new[] { PathUtils.GetAssemblyDirectory(typeof(TypesManager)) });
+            TypesEnvironment.Start(190);
         }
 
         [AssemblyCleanup]
         public static void Cleanup()
         {
-            TypesManager.UnloadInstance();
-            SystemServices.DisposeInstance();
-            if (_xvfb != null && !_xvfb.HasExited)
-                _xvfb.Kill();
+            TypesEnvironment.Stop();
         }
 
         private static ProjectInstance CreateProject(ProjectTemplateType template = null)
         {
-            var folder = Path.Combine(Path.GetTempPath(), "selbelia-tests-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(folder);
-            var store = CommonStores.XMLFileStore.CreateInstance().GetService<StoreService>();
-            store.SetLocationByProjectName(folder, "Test");
-            return store.CreateProject(template ?? TypesManager.Instance.DefaultProjectTemplate);
+            string folder;
+            return TypesEnvironment.CreateProject("selbelia-tests-", out folder, template);
         }
 
         private static ItemInstance Add(ItemInstance parent, ItemType type, string name)

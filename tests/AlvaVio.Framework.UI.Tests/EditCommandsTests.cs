@@ -50,12 +50,12 @@ namespace AlvaVio.Framework.UI.Tests
             Assert.AreEqual(3, root.Childs.Count);
             Assert.AreEqual(2, root.Childs.Cast<ItemInstance>().Count(c => c.RefName == "Pump"), "the duplicate and the cut item pasted back");
 
-            // the editor's undo and redo handlers call the ActionManager's Undo(true) and Redo()
+            // the editor's undo and redo handlers send ApplicationCommands.Undo/Redo to the ActionManager
             ItemCommandsPresenterService.ExecuteCommand(spare.ManagementService, "ApplicationCommands.Delete", null);
             Assert.IsTrue(spare.Disposed);
-            project.ActionManager.Undo(true);
+            project.ActionManager.ExecuteCommand("ApplicationCommands.Undo", null);
             Assert.AreEqual(1, Child(root, "Spare").Childs.Count);
-            project.ActionManager.Redo();
+            project.ActionManager.ExecuteCommand("ApplicationCommands.Redo", null);
             Assert.AreEqual(2, root.Childs.Count);
             project.Dispose();
         }

@@ -1,12 +1,10 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Net;
-using System.Threading;
 using System.Windows.Forms;
 using AlvaVio.Library.Interop.WinAPI;
 using Controllers.Ports;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using TestSupport;
 
 namespace Controllers.Tests
 {
@@ -17,26 +15,16 @@ namespace Controllers.Tests
     [TestClass]
     public class PropertyPageTests
     {
-        private static Process _xvfb;
-
         [ClassInitialize]
         public static void StartDisplay(TestContext context)
         {
-            // WinForms under Mono needs an X display: without one a virtual display is started when Xvfb is installed.
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) && File.Exists("/usr/bin/Xvfb"))
-            {
-                var display = ":" + (90 + Process.GetCurrentProcess().Id % 100);
-                _xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", display + " -nolisten tcp") { UseShellExecute = false });
-                Environment.SetEnvironmentVariable("DISPLAY", display);
-                for (var i = 0; i < 50 && !File.Exists("/tmp/.X11-unix/X" + display.Substring(1)); i++) Thread.Sleep(200);
-            }
+            XDisplay.Start(90);
         }
 
         [ClassCleanup]
         public static void StopDisplay()
         {
-            if (_xvfb != null && !_xvfb.HasExited)
-                _xvfb.Kill();
+            XDisplay.Stop();
         }
 
         [TestMethod]

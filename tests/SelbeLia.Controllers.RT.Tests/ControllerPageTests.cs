@@ -1,15 +1,11 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using AlvaVio.Framework.Core.Common;
-using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Services.Store;
-using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Framework.SelbeLia.Common;
 using AlvaVio.Library;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using TestSupport;
 using SelbeLia.Controllers.Adapters.ControllerPage;
 using SelbeLia.Controllers.RT.Services.ControllerManager;
 using SelbeLia.Controllers.RT.UI.Services.ControllerPageService;
@@ -26,41 +22,24 @@ namespace SelbeLia.Controllers.RT.Tests
     [TestClass]
     public class ControllerPageTests
     {
-        private static Process _xvfb;
-
         [ClassInitialize]
         public static void Init(TestContext context)
         {
-            // Creating items sets the WinForms wait cursor, which under Mono needs an X display.
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) && File.Exists("/usr/bin/Xvfb"))
-            {
-                var display = ":" + (390 + Process.GetCurrentProcess().Id % 100);
-                _xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", display + " -nolisten tcp") { UseShellExecute = false });
-                Environment.SetEnvironmentVariable("DISPLAY", display);
-                for (var i = 0; i < 50 && !File.Exists("/tmp/.X11-unix/X" + display.Substring(1)); i++) Thread.Sleep(200);
-            }
-            SystemServices.Init();
-            TypesManager.InitInstance(new[] { PathUtils.GetAssemblyDirectory(typeof(TypesManager)) });
+            TypesEnvironment.Start(390);
         }
 
         [ClassCleanup]
         public static void Cleanup()
         {
-            TypesManager.UnloadInstance();
-            SystemServices.DisposeInstance();
-            if (_xvfb != null && !_xvfb.HasExited)
-                _xvfb.Kill();
+            TypesEnvironment.Stop();
         }
 
         [TestMethod, Timeout(180000)]
         public void TheConfigurationTabComparesTheBuiltConfigurationWithTheProject()
         {
             var folder = Path.Combine(Path.GetTempPath(), "controller-page-tests-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(Path.Combine(folder, "Plant"));
-            Process.Start("chmod", "-R 777 \"" + folder + "\"").WaitForExit();
-            var store = CommonStores.FirebirdStore.CreateInstance().GetService<StoreService>();
-            store.SetLocationByProjectName(folder, "Plant");
-            var project = store.CreateProject(TypesManager.Instance.ProjectTemplates.Single(template => template.TypeName == "SelbeLia.Project.GeneralProject"));
+            var store = TypesEnvironment.NewFirebirdStore(folder, "Plant");
+            var project = store.CreateProject(SelbeLiaTypes.GeneralProjectTemplate);
             project.RootItem.SetProperty(CommonProperties.ProjectVersion, "1.53");
             var controller = project.RootItem.ManagementService.InsertChild(SelbeLiaTypes.Controller, "Node1", "Node1");
             controller.ManagementService.InsertChild(CommonItems.GroupItem, "Задачи", "Tasks").ManagementService.InsertChild(SchemeTypes.Task, "MainTask", "MainTask");

@@ -1,15 +1,8 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using System.Threading;
-using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Services.Store;
-using AlvaVio.Framework.Core.Services.System;
-using AlvaVio.Library;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using TestSupport;
 using SelbeLia.Controllers.RT.Services;
 using SelbeLia.Controllers.RT.Services.ControllerManager;
 using SelbeLia.Controllers.RT.Services.ProjectManager;
@@ -26,40 +19,23 @@ namespace SelbeLia.Controllers.RT.Tests
     [TestClass]
     public class ItemDebugServiceTests
     {
-        private static Process _xvfb;
-
         [ClassInitialize]
         public static void Init(TestContext context)
         {
-            // Creating items sets the WinForms wait cursor, which under Mono needs an X display.
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) && File.Exists("/usr/bin/Xvfb"))
-            {
-                var display = ":" + (190 + Process.GetCurrentProcess().Id % 100);
-                _xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", display + " -nolisten tcp") { UseShellExecute = false });
-                Environment.SetEnvironmentVariable("DISPLAY", display);
-                for (var i = 0; i < 50 && !File.Exists("/tmp/.X11-unix/X" + display.Substring(1)); i++) Thread.Sleep(200);
-            }
-            SystemServices.Init();
-            TypesManager.InitInstance(new[] { PathUtils.GetAssemblyDirectory(typeof(TypesManager)) });
+            TypesEnvironment.Start(190);
         }
 
         [ClassCleanup]
         public static void Cleanup()
         {
-            TypesManager.UnloadInstance();
-            SystemServices.DisposeInstance();
-            if (_xvfb != null && !_xvfb.HasExited)
-                _xvfb.Kill();
+            TypesEnvironment.Stop();
         }
 
         [TestMethod]
         public void AVariableShowsNoValueAndOffersNoFixUntilTheProjectRuns()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "controllers-rt-tests-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(folder);
-            var store = CommonStores.XMLFileStore.CreateInstance().GetService<StoreService>();
-            store.SetLocationByProjectName(folder, "Test");
-            var project = store.CreateProject(TypesManager.Instance.ProjectTemplates.Single(template => template.TypeName == "SelbeLia.Project.GeneralProject"));
+            string folder;
+            var project = TypesEnvironment.CreateProject("controllers-rt-tests-", out folder, AlvaVio.Framework.SelbeLia.Common.SelbeLiaTypes.GeneralProjectTemplate);
             var program = project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramST, "Counter", "Counter");
             var ticks = program.FindChildByRefName("Declarations").ManagementService.InsertChild(SchemeTypes.LocalVar, "ticks", "ticks");
             ticks.GetService<ValueTypeService>().ValueTypeString = "INT";

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
@@ -9,12 +8,12 @@ using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Framework.SelbeLia.Common;
 using AlvaVio.Library;
 using ControllerStandIn;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using TestSupport;
 using SelbeLia.Controllers.RT.Services.ControllerManager;
 using SelbeLia.Controllers.RT.Services.ProjectManager;
 
@@ -30,8 +29,6 @@ namespace SelbeLia.Controllers.RT.Tests
     [TestClass]
     public class OnlineSessionTests
     {
-        private static Process _xvfb;
-
         /// <summary>
         /// The IDE's UI service for the node's stop: messages are dropped. A class can't implement IUIService under
         /// Mono (a WPF type in a signature), so the calls come through a proxy.
@@ -50,36 +47,21 @@ namespace SelbeLia.Controllers.RT.Tests
         [ClassInitialize]
         public static void Init(TestContext context)
         {
-            // Creating items sets the WinForms wait cursor, which under Mono needs an X display.
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) && File.Exists("/usr/bin/Xvfb"))
-            {
-                var display = ":" + (290 + Process.GetCurrentProcess().Id % 100);
-                _xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", display + " -nolisten tcp") { UseShellExecute = false });
-                Environment.SetEnvironmentVariable("DISPLAY", display);
-                Thread.Sleep(1000);
-            }
-            SystemServices.Init();
-            TypesManager.InitInstance(new[] { PathUtils.GetAssemblyDirectory(typeof(TypesManager)) });
+            TypesEnvironment.Start(290);
         }
 
         [ClassCleanup]
         public static void Cleanup()
         {
-            TypesManager.UnloadInstance();
-            SystemServices.DisposeInstance();
-            if (_xvfb != null && !_xvfb.HasExited)
-                _xvfb.Kill();
+            TypesEnvironment.Stop();
         }
 
         [TestMethod, Timeout(180000)]
         public void TheSessionReachesTheNodeAndTheProtectionCheckRefusesTheLoad()
         {
             var folder = Path.Combine(Path.GetTempPath(), "online-session-tests-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(Path.Combine(folder, "Plant"));
-            Process.Start("chmod", "-R 777 \"" + folder + "\"").WaitForExit();
-            var store = CommonStores.FirebirdStore.CreateInstance().GetService<StoreService>();
-            store.SetLocationByProjectName(folder, "Plant");
-            var project = store.CreateProject(TypesManager.Instance.ProjectTemplates.Single(template => template.TypeName == "SelbeLia.Project.GeneralProject"));
+            var store = TypesEnvironment.NewFirebirdStore(folder, "Plant");
+            var project = store.CreateProject(SelbeLiaTypes.GeneralProjectTemplate);
             var controller = (project.RootItem.FindChildByRefName("SystemRoot") ?? project.RootItem).ManagementService.InsertChild(SelbeLiaTypes.Controller, "Node1", "Node1");
             controller.SetProperty(CommonProperties.SubTypeName, "WIN32");
             // the node's upper-level Ethernet protocol, whose period the built configuration takes as the read period

@@ -1,17 +1,12 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Project.VersionConverter;
-using AlvaVio.Framework.Core.Services.Store;
-using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Framework.SelbeLia.Common;
-using AlvaVio.Library;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using TestSupport;
 using SelbeLia.Controllers.Services.ConfigurationService;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Services.ValueType;
@@ -25,40 +20,22 @@ namespace SelbeLia.Controllers.Tests
     [TestClass]
     public partial class ControllerConfigurationTests
     {
-        private static Process _xvfb;
-
         [ClassInitialize]
         public static void Init(TestContext context)
         {
-            // Creating items sets the WinForms wait cursor, which under Mono needs an X display.
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) && File.Exists("/usr/bin/Xvfb"))
-            {
-                var display = ":" + (290 + Process.GetCurrentProcess().Id % 100);
-                _xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", display + " -nolisten tcp") { UseShellExecute = false });
-                Environment.SetEnvironmentVariable("DISPLAY", display);
-                for (var i = 0; i < 50 && !File.Exists("/tmp/.X11-unix/X" + display.Substring(1)); i++) Thread.Sleep(200);
-            }
-            SystemServices.Init();
-            TypesManager.InitInstance(new[] { PathUtils.GetAssemblyDirectory(typeof(TypesManager)) });
+            TypesEnvironment.Start(290);
         }
 
         [ClassCleanup]
         public static void Cleanup()
         {
-            TypesManager.UnloadInstance();
-            SystemServices.DisposeInstance();
-            if (_xvfb != null && !_xvfb.HasExited)
-                _xvfb.Kill();
+            TypesEnvironment.Stop();
         }
 
         private static ProjectInstance CreateProject(out string folder)
         {
-            folder = Path.Combine(Path.GetTempPath(), "controllers-tests-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(folder);
-            var store = CommonStores.XMLFileStore.CreateInstance().GetService<StoreService>();
-            store.SetLocationByProjectName(folder, "Test");
             // The SelbeLia project template, which creates the libraries folder (LibraryRoot) and the object tree (ObjectRoot).
-            var project = store.CreateProject(TypesManager.Instance.ProjectTemplates.Single(template => template.TypeName == "SelbeLia.Project.GeneralProject"));
+            var project = TypesEnvironment.CreateProject("controllers-tests-", out folder, SelbeLiaTypes.GeneralProjectTemplate);
             // The database store gives a project its id; the XML store leaves it unset (as 020's tests, the test sets it).
             project.ProjectId = Guid.NewGuid().ToString();
             return project;

@@ -1,15 +1,9 @@
 using System;
-using System.Diagnostics;
-using System.IO;
-using System.Threading;
-using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Services.Store;
-using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Framework.SelbeLia.Common;
-using AlvaVio.Library;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using TestSupport;
 using SelbeLia.Protocols.IEC61850.Client.Common;
 using SelbeLia.Protocols.IEC61850.Client.DT.Settings;
 using SelbeLia.Protocols.IEC61850.UI;
@@ -23,40 +17,23 @@ namespace SelbeLia.Protocols.IEC61850.Tests
     [TestClass]
     public class Iec61850TypeTests
     {
-        private static Process _xvfb;
-
         [ClassInitialize]
         public static void Init(TestContext context)
         {
-            // Creating items sets the WinForms wait cursor, which under Mono needs an X display.
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) && File.Exists("/usr/bin/Xvfb"))
-            {
-                var display = ":" + (90 + Process.GetCurrentProcess().Id % 100);
-                _xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", display + " -nolisten tcp") { UseShellExecute = false });
-                Environment.SetEnvironmentVariable("DISPLAY", display);
-                for (var i = 0; i < 50 && !File.Exists("/tmp/.X11-unix/X" + display.Substring(1)); i++) Thread.Sleep(200);
-            }
-            SystemServices.Init();
-            TypesManager.InitInstance(new[] { PathUtils.GetAssemblyDirectory(typeof(TypesManager)) });
+            TypesEnvironment.Start(90);
         }
 
         [ClassCleanup]
         public static void Cleanup()
         {
-            TypesManager.UnloadInstance();
-            SystemServices.DisposeInstance();
-            if (_xvfb != null && !_xvfb.HasExited)
-                _xvfb.Kill();
+            TypesEnvironment.Stop();
         }
 
         [TestMethod]
         public void ProtocolItemOfShippedType_GivesItsEditorAdapterAndTheProjectsUiService()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "iec61850-tests-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(folder);
-            var store = CommonStores.XMLFileStore.CreateInstance().GetService<StoreService>();
-            store.SetLocationByProjectName(folder, "Test");
-            var project = store.CreateProject(SelbeLiaTypes.GeneralProjectTemplate);
+            string folder;
+            var project = TypesEnvironment.CreateProject("iec61850-tests-", out folder, SelbeLiaTypes.GeneralProjectTemplate);
 
             var item = project.RootItem.ManagementService.InsertChild(TypesManager.Instance.GetItemType("SelbeLia.Protocols.IEC61850"));
 

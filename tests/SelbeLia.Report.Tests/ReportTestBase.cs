@@ -1,14 +1,8 @@
-using System;
-using System.Diagnostics;
 using System.IO;
-using System.Threading;
-using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
-using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Services.Store;
-using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Library;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using TestSupport;
 
 namespace SelbeLia.Report.Tests
 {
@@ -20,45 +14,28 @@ namespace SelbeLia.Report.Tests
     [TestClass]
     public class ReportTestBase
     {
-        private static Process _xvfb;
-
         protected static string WorkingFolder { get; private set; }
 
         [AssemblyInitialize]
         public static void Init(TestContext context)
         {
-            // Creating items sets the WinForms wait cursor, which under Mono needs an X display.
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) && File.Exists("/usr/bin/Xvfb"))
+            TypesEnvironment.Start(150, () =>
             {
-                var display = ":" + (150 + Process.GetCurrentProcess().Id % 100);
-                _xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", display + " -nolisten tcp") { UseShellExecute = false });
-                Environment.SetEnvironmentVariable("DISPLAY", display);
-                for (var i = 0; i < 50 && !File.Exists("/tmp/.X11-unix/X" + display.Substring(1)); i++) Thread.Sleep(200);
-            }
-            WorkingFolder = Path.Combine(Path.GetTempPath(), "report-tests-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(WorkingFolder);
-            ApplicationHlp.Initialize(WorkingFolder, null, 0);
-            SystemServices.Init();
-            TypesManager.InitInstance(new[] { PathUtils.GetAssemblyDirectory(typeof(TypesManager)) });
+                WorkingFolder = TypesEnvironment.NewFolder("report-tests-");
+                ApplicationHlp.Initialize(WorkingFolder, null, 0);
+            });
         }
 
         [AssemblyCleanup]
         public static void Cleanup()
         {
-            TypesManager.UnloadInstance();
-            SystemServices.DisposeInstance();
+            TypesEnvironment.Stop();
             Directory.Delete(WorkingFolder, true);
-            if (_xvfb != null && !_xvfb.HasExited)
-                _xvfb.Kill();
         }
 
         protected static ProjectInstance CreateProject(out string folder)
         {
-            folder = Path.Combine(Path.GetTempPath(), "report-tests-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(folder);
-            var store = CommonStores.XMLFileStore.CreateInstance().GetService<StoreService>();
-            store.SetLocationByProjectName(folder, "Test");
-            return store.CreateProject(TypesManager.Instance.DefaultProjectTemplate);
+            return TypesEnvironment.CreateProject("report-tests-", out folder);
         }
 
         /// <summary>

@@ -1,7 +1,4 @@
-using System.IO;
-using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Types;
-using AlvaVio.Framework.Core.Services.Store;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.View.Common;
 
@@ -16,11 +13,8 @@ namespace SelbeLia.View.Tests
         [TestMethod]
         public void ProjectCheckReportsConverterWithoutPointsAndDeletesItWhenCorrecting()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "view-tests-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(folder);
-            var store = CommonStores.XMLFileStore.CreateInstance().GetService<StoreService>();
-            store.SetLocationByProjectName(folder, "Test");
-            var project = store.CreateProject(TypesManager.Instance.GetProjectTemplate("SelbeLia.Project.GeneralProject"));
+            string folder;
+            var project = CreateProject(out folder, TypesManager.Instance.GetProjectTemplate("SelbeLia.Project.GeneralProject"));
             var converter = project.RootItem.ManagementService.InsertChild(ViewTypes.InterpolationConverter);
             converter.ManagementService.InsertChild(ViewTypes.InterpolationPoint);
 

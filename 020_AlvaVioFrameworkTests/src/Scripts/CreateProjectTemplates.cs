@@ -17,6 +17,7 @@ using AlvaVio.Library.IO;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.Scheme.Common;
 using SelbeLia.View.Common;
+using AlvaVio.Framework.Core.Services.Store.RecentProjects;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Transactions;
 using AlvaVio.Library.LanguageService;
 using AlvaVio.Library.Linq;
@@ -24,6 +25,7 @@ using System.IO;
 using AlvaVio.Framework.TestBase;
 using AlvaVio.Framework.Core.Services.Project.LongOperations;
 using SchemeTypes = SelbeLia.Scheme.Common.SchemeTypes;
+using CommonTypes = AlvaVio.Framework.Core.Common.CommonTypes;
 using ViewTypes = SelbeLia.View.Common.ViewTypes;
 using AlvaVio.Framework.DbStore.Services.Item.Library;
 

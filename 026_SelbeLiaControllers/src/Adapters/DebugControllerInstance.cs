@@ -353,7 +353,7 @@ namespace SelbeLia.Controllers.Adapters
                     if (showHMI)
                     {
                         // The browser opens later, once the project reports this controller as
-                        // computed.
+                        // started.
                         ControllerConfiguration.ProjectInstance.ProjectEvent += ProjectInstanceOnProjectEvent;
                     }
                     try

@@ -443,7 +443,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 						_config.ExtraBlockProps.AddProperty(ExtraBlockProps.PropertyIDs.ContollerUsedFeatureParams, _config.FeaturesManager.UsedFeatureParamsArray);
 
 						// Must run before CreateProjInfo, which reads ProjectVersion and
-						// FormattedDateTime back from ExtraBlockProps.
+						// ProjectChange back from ExtraBlockProps.
 						AddConfigProperties(Config.ExtraBlockProps);
 
 						// добавление файла с информацией о проекте

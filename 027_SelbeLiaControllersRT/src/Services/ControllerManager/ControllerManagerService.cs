@@ -467,6 +467,7 @@ namespace SelbeLia.Controllers.RT.Services.ControllerManager
                     NotifyPropertyChanged("Session");
 
                     _session.Start();
+                    ProjectInstance.InvokeProjectEvent(new NotifyProjectEventEventArgs(ItemInstance, NotifyProjectAction.ControllerStarted));
 
                 }
             }

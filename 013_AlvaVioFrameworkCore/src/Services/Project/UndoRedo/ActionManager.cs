@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.History;
@@ -101,6 +102,28 @@ namespace AlvaVio.Framework.Core.Services.Project.UndoRedo
 		public bool CanRedo
 		{
 			get { return _history != null && _history.CanMoveForward; }
+		}
+
+		/// <summary>
+		/// Команды отмены и повтора (CommonCommands.UndoCommand, RedoCommand); отмена сначала закрывает
+		/// открытые транзакции
+		/// </summary>
+		public override object ExecuteCommand(string command, object commandParameter)
+		{
+			if (command == CommonCommands.UndoCommand)
+				Undo(true);
+			else if (command == CommonCommands.RedoCommand)
+				Redo();
+			return base.ExecuteCommand(command, commandParameter);
+		}
+
+		public override bool CanExecuteCommand(string command, object commandParameter)
+		{
+			if (command == CommonCommands.UndoCommand)
+				return CanUndo;
+			if (command == CommonCommands.RedoCommand)
+				return CanRedo;
+			return base.CanExecuteCommand(command, commandParameter);
 		}
 
 		protected override void OnInstanceAttached()

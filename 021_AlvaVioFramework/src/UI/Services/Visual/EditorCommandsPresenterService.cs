@@ -1607,7 +1607,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
             {
                 using (new CursorChanger(false))
                 {
-                    ((ActionManager)service).Undo(true);
+                    service.ExecuteCommand("ApplicationCommands.Undo", e?.Parameter);
                 }
             }
         }
@@ -1638,7 +1638,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
             // With no ActionManager found, CanExecute keeps its default of false.
             if (service != null)
             {
-                e.CanExecute = ((ActionManager)service).CanUndo;
+                e.CanExecute = service.CanExecuteCommand("ApplicationCommands.Undo", null);
             }
         }
 
@@ -1649,7 +1649,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
             {
                 using (new CursorChanger(false))
                 {
-                    ((ActionManager)service).Redo();
+                    service.ExecuteCommand("ApplicationCommands.Redo", null);
                 }
             }
         }
@@ -1679,7 +1679,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
             ServiceBase service = GetService<ActionManager>(sender);
             if (service != null)
             {
-                e.CanExecute = ((ActionManager)service).CanRedo;
+                e.CanExecute = service.CanExecuteCommand("ApplicationCommands.Redo", null);
             }
         }
 

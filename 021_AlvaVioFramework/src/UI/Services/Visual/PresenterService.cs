@@ -156,13 +156,18 @@ namespace AlvaVio.Framework.UI.Services.Visual
         /// </summary>
         public void Dispose()
         {
+            ClearNodes();
+            Disposed = true;
+        }
+
+        private void ClearNodes()
+        {
             foreach (var node in RootNodes.ToArray())
                 node.Dispose();
             RootNodes.Clear();
             NodeByItem.Clear();
             VisibleNodes.Clear();
             _originalRoots.Clear();
-            Disposed = true;
         }
 
         /// <summary>
@@ -171,12 +176,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
         public virtual void UpdatePresenter(ItemInstanceCollection rootNodes, LinkType link)
         {
             HierarchyLink = link;
-            foreach (var node in RootNodes.ToArray())
-                node.Dispose();
-            RootNodes.Clear();
-            NodeByItem.Clear();
-            VisibleNodes.Clear();
-            _originalRoots.Clear();
+            ClearNodes();
             if (rootNodes != null)
                 foreach (var inst in rootNodes)
                 {

@@ -183,8 +183,8 @@ namespace SelbeLia.Controllers.RT.Services.ProjectManager
 
         void ProjectInstance_ProjectEvent(object sender, NotifyProjectEventEventArgs e)
         {
-            // These actions invalidate debug subscriptions, so they are rebuilt. After all
-            // subscriptions are removed, the watch stays unsubscribed until Expression or Service
+            // These actions invalidate debug subscriptions, so they are rebuilt. After the
+            // controller stops, the watch stays unsubscribed until Expression or Service
             // changes.
             if (e.Action == NotifyProjectAction.ConfigCreated ||
                 e.Action == NotifyProjectAction.DownloadControllerConfig ||

@@ -1,9 +1,9 @@
 using AlvaVio.Framework.Core.DataModel.Instances;
+using AlvaVio.Framework.Core.DataModel.Items;
 using AlvaVio.Framework.Core.Services.Item.DragDrop;
-using DragEventArgs = System.Windows.DragEventArgs;
-using DragDropEffects = System.Windows.DragDropEffects;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
 using AlvaVio.Framework.UI.Properties;
+using AlvaVio.Framework.UI.Services.Style;
 using AlvaVio.Framework.Core.Services.Project;
 using ICSharpCode.AvalonEdit;
 using System.Windows;

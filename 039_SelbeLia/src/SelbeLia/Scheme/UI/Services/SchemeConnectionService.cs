@@ -69,7 +69,7 @@ namespace SelbeLia.Scheme.UI.Services
                 return;
 
             elInst.ChildItemPropertyChanged += ItemInstance_ChildItemPropertyChanged;
-            if (elInst.OrderedChilds is INotifyCollectionChanged elInstObservable) elInstObservable.CollectionChanged += UngroupedChilds_CollectionChanged;
+            elInst.OrderedChilds.CollectionChanged += UngroupedChilds_CollectionChanged;
 
             serv = elInst.Parent.GetService<POUTypeService>();
             serv.PropertyChanged += serv_PropertyChanged;
@@ -78,7 +78,7 @@ namespace SelbeLia.Scheme.UI.Services
             ConnectionsInstance = serv.ConnectionsInstance;
             if (ConnectionsInstance != null)
             {
-                if (ConnectionsInstance.OrderedChilds is INotifyCollectionChanged ConnectionsInstanceObservable) ConnectionsInstanceObservable.CollectionChanged += OrderedChilds_CollectionChanged;
+                ConnectionsInstance.OrderedChilds.CollectionChanged += OrderedChilds_CollectionChanged;
                 foreach (ItemInstance c in ConnectionsInstance.OrderedChilds)
                 {
                     c.ItemLinkChanged += v_ItemLinkChanged;
@@ -850,7 +850,7 @@ namespace SelbeLia.Scheme.UI.Services
                         c.ChildItemLinkChanged -= instance_ChildItemLinkChanged;
                         c.ChildItemPropertyChanged -= instance_ChildItemPropertyChanged;
                     }
-                    if (ConnectionsInstance.OrderedChilds is INotifyCollectionChanged ConnectionsInstanceObservable) ConnectionsInstanceObservable.CollectionChanged -= OrderedChilds_CollectionChanged;
+                    ConnectionsInstance.OrderedChilds.CollectionChanged -= OrderedChilds_CollectionChanged;
                 }
             }
 
@@ -858,7 +858,7 @@ namespace SelbeLia.Scheme.UI.Services
             if (elinst != null)
             {
                 elinst.ChildItemPropertyChanged -= ItemInstance_ChildItemPropertyChanged;
-                if (elinst.OrderedChilds is INotifyCollectionChanged elinstObservable) elinstObservable.CollectionChanged -= UngroupedChilds_CollectionChanged;
+                elinst.OrderedChilds.CollectionChanged -= UngroupedChilds_CollectionChanged;
                 // serv is looked up again rather than reusing the field, and the result overwrites
                 // it.
                 serv = elinst.FindService<POUTypeService>(true);

@@ -36,7 +36,7 @@ namespace SelbeLia.View.UI.Dialogs
         /// <summary>
         /// Ресурсы окна элемента
         /// </summary>
-        public IEnumerable<ItemInstance> Resources
+        public IEnumerable<ItemInstance> WindowResources
         {
             get
             {
