@@ -72,7 +72,8 @@ namespace AlvaVio.Framework.UI.Services.Visual
         /// <summary>
         /// Открывает документ элемента: уже открытый документ элемента (с тем же контекстом, если он задан)
         /// активируется, если не требуется новое окно; иначе создаётся визуальное представление, указанное
-        /// в DocumentService элемента, и его контекстом становится contextItem.
+        /// в DocumentService элемента, а без него - сопоставленное элементу или заданное его адаптером редактора
+        /// (SelbeLia.InstanceTypeName), и его контекстом становится contextItem.
         /// Возвращает null, если у элемента нет документа.
         /// </summary>
         public VisualInstance OpenDocument(ItemInstance inst, bool activate = true, bool newWindow = false,
@@ -84,9 +85,15 @@ namespace AlvaVio.Framework.UI.Services.Visual
             if (document == null)
             {
                 var documentService = inst.FindService<DocumentService>(true);
-                var visualType = documentService?.VisualType;
+                IEditorAdapter editorAdapter = null;
+                var visualType = documentService?.VisualType ?? VisualContainerService.GetVisualType(inst, VisualInstance.VisualType, out editorAdapter);
                 if (visualType == null) return null;
                 document = visualType.CreateInstance(VisualInstance, inst);
+                if (editorAdapter != null)
+                {
+                    // Редактор элемента с адаптером (отчёт, узел, протокол) создаёт сам адаптер, как в VisualContainerService
+                    document.VisualCreator.SetVisualElement(editorAdapter.GetEditor(document));
+                }
                 var contextService = document.GetService<DocumentContextService>();
                 if (contextService != null && contextItem != null)
                 {

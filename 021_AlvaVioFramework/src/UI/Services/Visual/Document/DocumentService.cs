@@ -5,6 +5,7 @@ using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services;
 using AlvaVio.Framework.Core.Services.Base.Persistance;
 using AlvaVio.Framework.Core.Services.Item;
+using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Library.Persistence;
 
 namespace AlvaVio.Framework.UI.Services.Visual.Document
@@ -31,11 +32,13 @@ namespace AlvaVio.Framework.UI.Services.Visual.Document
         }
 
         /// <summary>
-        /// Можно ли открыть элемент как документ в указанном хосте
+        /// Можно ли открыть элемент как документ в указанном хосте: у элемента есть DocumentService или редактор
+        /// в хосте (сопоставленный тип или адаптер редактора)
         /// </summary>
         public static bool CanOpenDocument(ItemInstance inst, HostService hostService, bool activate, bool newWindow)
         {
-            return inst != null && hostService != null && inst.FindService<DocumentService>(true)?.VisualType != null;
+            return inst != null && hostService != null && (inst.FindService<DocumentService>(true)?.VisualType != null ||
+                VisualContainerService.GetVisualType(inst, hostService.VisualInstance.VisualType, out _) != null);
         }
 
         /// <summary>
@@ -62,5 +65,11 @@ namespace AlvaVio.Framework.UI.Services.Visual.Document
     {
         [XmlAttribute]
         public string VisualType { get; set; }
+
+        public override void RestoreObject(object obj, object context)
+        {
+            base.RestoreObject(obj, context);
+            ((DocumentServiceConfig)obj).VisualType = VisualType;
+        }
     }
 }

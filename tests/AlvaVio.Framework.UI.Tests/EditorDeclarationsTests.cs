@@ -1,0 +1,82 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.Serialization;
+using AlvaVio.Framework.Core.DataModel.Types;
+using AlvaVio.Framework.Core.DataModel.Types.Persist;
+using AlvaVio.Framework.UI.Services.Visual;
+using AlvaVio.Framework.UI.Services.Visual.Document;
+using AlvaVio.Library;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+
+namespace AlvaVio.Framework.UI.Tests
+{
+    /// <summary>
+    /// The shipped type configuration as the editor reads it on Windows: every part's Config\Types, the Windows-only
+    /// files too (copied beside the tests under Editor\Config\Types). Mono can't load the editors' WPF classes, so the
+    /// declarations are read as TypesManager reads them (PersistTypesFile), not the classes.
+    /// </summary>
+    [TestClass]
+    public class EditorDeclarationsTests
+    {
+        private readonly List<PersistTypeBase> _types = new List<PersistTypeBase>();
+        private readonly Dictionary<string, string> _references = new Dictionary<string, string>();
+
+        [TestMethod]
+        public void AProgramAScreenAndAReportDeclareTheirEditors()
+        {
+            var serializer = new XmlSerializer(typeof(PersistTypesFile));
+            foreach (var path in Directory.GetFiles(Path.Combine(PathUtils.GetAssemblyDirectory(GetType()), "Editor", "Config", "Types"), "*.xml"))
+                using (var stream = File.OpenRead(path))
+                {
+                    var file = (PersistTypesFile)serializer.Deserialize(stream);
+                    _types.AddRange(file.Types ?? new List<PersistTypeBase>());
+                    foreach (var reference in file.TypeReferences ?? new List<TypeReference>())
+                        _references[reference.Alias] = reference.Type;
+                }
+
+            // The editor's host (the settings' EditorVisualType) opens an item in the visual type its DocumentService names.
+            Assert.IsNotNull(Service(TypeKind.Visual, "AlvaVio.Project.Editor", typeof(HostService)));
+            Assert.AreEqual("SelbeLia.Scheme.UI.Editors.FBDEditor, SelbeLia.Scheme.UI", EditorClass("SelbeLia.Program.ProgramFBD"));
+            Assert.AreEqual("SelbeLia.Scheme.UI.Editors.STEditor, SelbeLia.Scheme.UI", EditorClass("SelbeLia.Program.ProgramST"));
+            Assert.AreEqual("SelbeLia.View.UI.Editors.ViewEditor, SelbeLia.View.UI", EditorClass("SelbeLia.View.Screen"));
+            // An editor takes the mouse and keys through its selection service (BaseEditor): declared for Windows.
+            Assert.IsNotNull(Service(TypeKind.Visual, "SelbeLia.POUAlgoritm.Editor.FBD", "AlvaVio.Framework.UI.Services.ItemSelectionService, AlvaVio.Framework.UI"));
+
+            // A report names its editor adapter (VisualContainerService.GetProgramEditor), the designer service of the
+            // visual type ReportTypes.Designer names.
+            var instanceType = Service(TypeKind.Item, "SelbeLia.Report", "AlvaVio.Framework.Core.Services.Item.PropertiesSet.ItemPropertiesSetService, AlvaVio.Framework.Core")
+                .ChildNodes.OfType<XmlElement>().Single(p => p.GetAttribute("TypeName") == "SelbeLia.InstanceTypeName").GetAttribute("Value");
+            Assert.AreEqual("SelbeLia.Report.UI.Services.ReportDesignerService, SelbeLia.Report.UI", instanceType);
+            Assert.IsNotNull(Service(TypeKind.Visual, "SelbeLia.Report.UI.Designer", instanceType));
+        }
+
+        /// <summary>
+        /// The editor class of the visual type that the item type's DocumentService names
+        /// </summary>
+        private string EditorClass(string itemType)
+        {
+            var visualType = Service(TypeKind.Item, itemType, typeof(DocumentService)).GetAttribute("VisualType");
+            return Service(TypeKind.Visual, visualType, "AlvaVio.Framework.Core.Services.Visual.VisualCreatorService, AlvaVio.Framework.Core")["VisualClass"].InnerText;
+        }
+
+        private XmlElement Service(TypeKind kind, string typeName, System.Type serviceClass)
+        {
+            return Service(kind, typeName, serviceClass.FullName + ", " + serviceClass.Assembly.GetName().Name);
+        }
+
+        /// <summary>
+        /// The element of the service class on the type, from any of its declarations, else from its base type
+        /// </summary>
+        private XmlElement Service(TypeKind kind, string typeName, string serviceClass)
+        {
+            var declarations = _types.Where(t => t.TypeKind == kind && t.Name == typeName).ToList();
+            Assert.AreNotEqual(0, declarations.Count, typeName);
+            var element = declarations.SelectMany(t => t.OtherElements ?? new List<XmlElement>())
+                .FirstOrDefault(e => _references.TryGetValue(e.Name, out var name) && name == serviceClass);
+            var baseType = declarations.LastOrDefault(t => !string.IsNullOrEmpty(t.BaseType))?.BaseType;
+            return element ?? (baseType == null ? null : Service(kind, baseType, serviceClass));
+        }
+    }
+}
