@@ -79,7 +79,7 @@ namespace Controllers.Tests
         }
 
         [TestMethod]
-        public void RedundancySwitchesToTheReserveOnlyWhenItPassedTheProtectionCheckOrByHand()
+        public void RedundancyKeepsTheMainWhenTheReserveIsRefusedByTheProtectionCheckAndSwitchesByHand()
         {
             using (var main = new StandInController(0))
             using (var reserve = new StandInController(ReserveAddress, main.Port))

@@ -72,14 +72,16 @@ namespace SelbeLia.Controllers.RT.Tests
             var manager = controller.GetService<ControllerManagerService>();
             var projectManager = project.GetService<ProjectManagerService>();
 
-            // The IDE's start: the project goes to Start, then the node's start command runs StartDriver.
+            // The IDE's start with the editor's RT-log setting on: the project goes to Start, then the node's start
+            // command runs StartDriver, which builds and saves the configuration (with the tasks' XML dump under temp).
+            LoggingService.EnableRTLog = true;
             projectManager.ProjectMode = ProjectModes.Start;
             Assert.IsTrue(manager.CanExecuteCommand("StartControllerWithLoad", null));
-            Assert.IsTrue(manager.ConfigurationService.CreateConfig());
+            manager.StartDriver(projectManager.ProjectSession, false, true);
             var configFolder = Path.GetDirectoryName(manager.ConfigurationService.FolderPath);
-            manager.StartDriver(projectManager.ProjectSession, false, true, recreateConfig: false);
             var session = manager.Session;
             Assert.IsNotNull(session, string.Join("; ", manager.ConfigurationService.Errors.Select(e => e.Message)));
+            StringAssert.Contains(File.ReadAllText(Path.Combine(manager.ConfigurationService.FolderPath, "temp", "plc.xml")), "TaskConfig");
             Assert.IsTrue(projectManager.ProjectSession.HasActiveSessions());
 
             // The driver checks the connection at the instance's remote port on this machine; the stand-in's
@@ -101,6 +103,7 @@ namespace SelbeLia.Controllers.RT.Tests
                 Assert.IsNull(manager.Session);
                 Assert.IsFalse(projectManager.ProjectSession.HasActiveSessions());
             }
+            LoggingService.EnableRTLog = false;
             projectManager.ProjectMode = ProjectModes.Stop;
             project.Dispose();
             Directory.Delete(folder, true);

@@ -46,7 +46,8 @@ namespace SelbeLia.Controllers.Tests
         /// </summary>
         private static ItemInstance AddController(ProjectInstance project, string programName = null, ItemInstance program = null)
         {
-            var controller = project.RootItem.ManagementService.InsertChild(SelbeLiaTypes.Controller, "Node1", "Node1");
+            // Under the system root ("Система"), where the editor puts a node.
+            var controller = project.RootItem.FindChildByRefName(SelbeLiaRefNames.SystemRoot).ManagementService.InsertChild(SelbeLiaTypes.Controller, "Node1", "Node1");
             var tasks = controller.ManagementService.InsertChild(CommonItems.GroupItem, "Задачи", "Tasks");
             tasks.ManagementService.InsertChild(SchemeTypes.Task, "MainTask", "MainTask");
             if (programName != null)
@@ -96,6 +97,9 @@ namespace SelbeLia.Controllers.Tests
             var mainTask = service.Config.POUTaskConfigs.Values.Single(task => task.TaskItem.RefName == "MainTask");
             StringAssert.Contains(mainTask.ConfigCreator.TranslatedLUACode, "ticks");
             StringAssert.Contains(mainTask.ConfigCreator.TranslatedLUACode, "7");
+            // The tasks' Lua reaches cfg inside config.bin, written by SaveControllerConfig.
+            service.SaveControllerConfig();
+            StringAssert.Contains(File.ReadAllText(Path.Combine(service.FolderPath, "cfg", "config.bin")), "self._ticks+7");
             project.Dispose();
             Directory.Delete(folder, true);
             Directory.Delete(Path.GetDirectoryName(service.FolderPath), true);

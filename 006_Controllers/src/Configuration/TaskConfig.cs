@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Xml.Serialization;
+using Controllers.Configuration.OtherControllerConnections;
 using SelbeLia.Hlp;
 
 namespace Controllers.Configuration
@@ -9,6 +11,8 @@ namespace Controllers.Configuration
     /// Base of a task's configuration: its pins, which map to global variables, its items, and the
     /// binary record sent to the controller.
     /// </summary>
+    [XmlInclude(typeof(TaskFB)), XmlInclude(typeof(TaskController)), XmlInclude(typeof(TaskSerial)), XmlInclude(typeof(TaskEthernet)), XmlInclude(typeof(TaskUpLevelConnection)), XmlInclude(typeof(ModemUpLevelTask))]
+    [XmlInclude(typeof(ExtAccessTask)), XmlInclude(typeof(RedundancyTask)), XmlInclude(typeof(ResourceTask)), XmlInclude(typeof(HotRestartTask)), XmlInclude(typeof(ArchivTask)), XmlInclude(typeof(TaskOtherControllerConnection))]
     public class TaskConfig
     {
         protected readonly ControllerConfig _config;

@@ -117,8 +117,8 @@ namespace TranslatorST.Parser
                 var newCurrentNamespace = (NameSpace.NameSpace) newReadNamespace.GetPou<NameSpace.NameSpace>(lastName, false);
                 // Whatever was already declared in the old current namespace is merged into the
                 // resolved one before it takes over slot 0, so it is not lost.
-                newReadNamespace.ExtendNameSpace(CurrentNamespace);
-                CurrentNamespace = newReadNamespace;
+                newCurrentNamespace.ExtendNameSpace(CurrentNamespace);
+                CurrentNamespace = newCurrentNamespace;
             }
 
             public void AddError(ParserError parserError)
