@@ -64,6 +64,7 @@ namespace SelbeLia.View.Model.DataModel
         public Parameter Clone()
         {
             var cloned = (Parameter)MemberwiseClone();
+            cloned.ID = ID?.Clone();
             cloned.ChildValues = ChildValues?.Select(c => c.Clone()).ToArray();
             return cloned;
         }

@@ -19,8 +19,9 @@ using TranslatorST.Metadata;
 namespace SelbeLia.View.Tests
 {
     /// <summary>
-    /// HMI generation: a controller with two screens, a label element bound to a controller variable, an event
-    /// action opening the second screen -> TranslateHelper.BuildMnemoscheme -> the HTML5 generator writes its modules.
+    /// HMI generation in a project of the shipped template (its library holds the layout enumerations): a controller
+    /// with two variables and two screens, two label elements and a gauge bound to the variables, an event action
+    /// opening the second screen -> TranslateHelper.BuildMnemoscheme -> the HTML5 generator writes its modules.
     /// </summary>
     [TestClass]
     public class HmiGenerationTests : ViewTestBase
@@ -47,35 +48,41 @@ namespace SelbeLia.View.Tests
             return param;
         }
 
-        private static void AddEnum(ItemInstance library, string name, params string[] values)
+        /// <summary>
+        /// An element of the type on the screen, its parameter bound to the variable by the editor's drop
+        /// </summary>
+        private static ItemInstance AddElement(Hmi hmi, ItemInstance type, string name, string parameter, ItemInstance variable)
         {
-            var type = library.ManagementService.InsertChild(SchemeTypes.Enum, name);
-            foreach (var value in values)
-                type.ManagementService.InsertChild(TypesManager.Instance.GetItemType("SelbeLia.Types.EnumValue"), value, value);
+            var element = AddWindow(hmi.Screen1.GetService<ViewService>().ElementsNode, ViewTypes.ViewDeclarationUsage, name);
+            hmi.Project.AddLink(CommonLinks.Reference, element, type, false);
+            var param = AddParam(element, ViewTypes.ViewUsageParam, parameter, "REAL", "0");
+            Assert.IsTrue(param.GetService<CreateViewLinkService>().CreateLink(variable, param, true, null));
+            return param;
         }
 
         internal class Hmi
         {
             public ProjectInstance Project;
-            public ItemInstance Controller, Level, MainScreen, Screen1, Screen2, Label, LabelText, Event;
+            public ItemInstance Controller, Level, Pressure, MainScreen, Screen1, Screen2, Label, LabelText, Event;
         }
 
         internal static Hmi BuildProject()
         {
             var hmi = new Hmi();
-            hmi.Project = CreateProject(out _);
+            hmi.Project = CreateProject(out _, SelbeLiaTypes.GeneralProjectTemplate);
             var root = hmi.Project.RootItem;
-            hmi.Controller = root.ManagementService.InsertChild(SelbeLiaTypes.Controller, "PLC");
+            hmi.Controller = root.FindChildByRefName("SystemRoot").ManagementService.InsertChild(SelbeLiaTypes.Controller, "PLC");
             hmi.Controller.SetProperty(ViewProperties.CodegeneratorType, "HTML5");
             hmi.Level = hmi.Controller.ManagementService.InsertChild(SchemeTypes.Var, "Level");
             hmi.Level.SetProperty("SelbeLia.Var.Type", "REAL");
+            hmi.Pressure = hmi.Controller.ManagementService.InsertChild(SchemeTypes.Var, "Pressure");
+            hmi.Pressure.SetProperty("SelbeLia.Var.Type", "REAL");
 
             var library = root.ManagementService.InsertChild(Item, "Library", "Library");
-            // the HMI library's layout enumerations: every window's XType/YType/WidthType/HeightType and ProportionType
-            AddEnum(library, "SizeType", "Pixel", "Relative");
-            AddEnum(library, "ProportionType", "No", "Width", "Height", "Min", "Max");
             var labelType = AddWindow(library, ViewTypes.ViewType, "Label");
             AddParam(labelType, ViewTypes.ViewParam, "Text", "REAL", "0");
+            var gaugeType = AddWindow(library, ViewTypes.ViewType, "Gauge");
+            AddParam(gaugeType, ViewTypes.ViewParam, "Value", "REAL", "0");
 
             var group = hmi.Controller.ManagementService.InsertChild(Item, "HMI", ViewService.VisualizationGroupRefName);
             // the controller's loading screen, and its screens
@@ -85,11 +92,11 @@ namespace SelbeLia.View.Tests
             hmi.Screen1 = AddWindow(screens, ViewTypes.Screen, "Main");
             hmi.Screen2 = AddWindow(screens, ViewTypes.Screen, "Details");
 
-            hmi.Label = AddWindow(hmi.Screen1.GetService<ViewService>().ElementsNode, ViewTypes.ViewDeclarationUsage, "Label1");
-            hmi.Project.AddLink(CommonLinks.Reference, hmi.Label, labelType, false);
-            hmi.LabelText = AddParam(hmi.Label, ViewTypes.ViewUsageParam, "Text", "REAL", "0");
-            // the editor's drops: the variable onto the label's Text, the second screen onto the click event
-            Assert.IsTrue(hmi.LabelText.GetService<CreateViewLinkService>().CreateLink(hmi.Level, hmi.LabelText, true, null));
+            // the editor's drops: the variables onto the elements' parameters, the second screen onto the click event
+            hmi.LabelText = AddElement(hmi, labelType, "Label1", "Text", hmi.Level);
+            hmi.Label = hmi.LabelText.Parent.Parent;
+            AddElement(hmi, labelType, "Label2", "Text", hmi.Pressure);
+            AddElement(hmi, gaugeType, "Gauge1", "Value", hmi.Pressure);
             hmi.Event = hmi.Screen1.GetService<ViewService>().EventsNode.ManagementService.InsertChild(ViewTypes.Event, "OnClick");
             hmi.Event.SetProperty(CommonProperties.SubTypeName, "Click");
             hmi.Event.GetService<CreateEventLinkService>().CreateLink(hmi.Screen2, hmi.Event, true, "OpenWindow");
@@ -126,14 +133,18 @@ namespace SelbeLia.View.Tests
                 var open = (OpenWindowAction)main.Events.Single().Actions.Single();
                 Assert.AreEqual(hmi.Screen2.Id, open.WindowID.ItemID);
 
-                // the generator's modules: the label's Text reads the controller variable
+                // the generator's modules: the labels' Text and the gauge's Value read the controller variables
                 string Read(params string[] p) => File.ReadAllText(Path.Combine(path, Path.Combine(p)));
                 var variables = Read("scripts", "core", "connection", "ProjectServerVariables.js");
-                StringAssert.Contains(variables, "'itemId': " + hmi.Level.Id + ",");
-                StringAssert.Contains(variables, "'fbType': 'REAL'");
                 var connections = Read("scripts", "core", "connection", "ProjectConnections.js");
-                StringAssert.Contains(connections, "'typeVariable': '" + hmi.Level.Id + "'");
+                foreach (var variable in new[] { hmi.Level, hmi.Pressure })
+                {
+                    StringAssert.Contains(variables, "'itemId': " + variable.Id + ",");
+                    StringAssert.Contains(connections, "'typeVariable': '" + variable.Id + "'");
+                }
+                StringAssert.Contains(variables, "'fbType': 'REAL'");
                 StringAssert.Contains(connections, "'property': 'Text'");
+                StringAssert.Contains(connections, "'property': 'Value'");
                 Assert.AreEqual("// screen task", Read("scripts", "core", "functionBlocks", "ST", "tasks", "generatedTask.js"));
             }
             finally
@@ -155,7 +166,7 @@ namespace SelbeLia.View.Tests
             var message = messages.Single();
             Assert.AreEqual(connection, message.Source);
             StringAssert.Contains(message.Message, connection.FullName);
-            Assert.IsNull(helper.Root.Mnemoschemes.Single(m => m.Tag == hmi.Screen1.Id).Elements.Single().Elements.Single()
+            Assert.IsNull(helper.Root.Mnemoschemes.Single(m => m.Tag == hmi.Screen1.Id).Elements.Single(e => e.Tag == hmi.Label.Id).Elements.Single()
                 .Parameters.Single(p => p.Role == "Text").Connections?.FirstOrDefault());
         }
     }

@@ -152,7 +152,7 @@ namespace SelbeLia.View.Tests
             var service = connection.GetService<ItemConnectionService>();
             Assert.AreEqual(hmi.Level, service.Source);
             Assert.AreEqual(hmi.LabelText, service.Target);
-            var root = hmi.Project.RootItem.DisplayName;
+            var root = hmi.Controller.Parent.DisplayName;
             Assert.AreEqual(root + ".Level-Label1.Text", connection.DisplayName);
 
             // a renamed end renames the connection; a deleted one shows it broken
