@@ -162,8 +162,10 @@ namespace OpcHdaPipe
         {
             try
             {
-                // A new server is created only when there is none or the current one is not
-                // connected.
+                // A server connected at another address is left; a new server is created when
+                // there is none or the current one is not connected.
+                if (_server != null && _server.IsConnected && _server.Url.ToString() != new URL(endPoint).ToString())
+                    _server.Disconnect();
                 if (_server == null || !_server.IsConnected)
                 {
                     // The cast throws unless the URL scheme is "opchda", because the other schemes

@@ -7,6 +7,7 @@ using AlvaVio.Framework.Core.Services.Project.VersionConverter;
 using AlvaVio.Framework.SelbeLia.Common;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using TestSupport;
+using SelbeLia.Controllers.Adapters;
 using SelbeLia.Controllers.Services.ConfigurationService;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Services.ValueType;
@@ -96,6 +97,22 @@ namespace SelbeLia.Controllers.Tests
             var mainTask = service.Config.POUTaskConfigs.Values.Single(task => task.TaskItem.RefName == "MainTask");
             StringAssert.Contains(mainTask.ConfigCreator.TranslatedLUACode, "ticks");
             StringAssert.Contains(mainTask.ConfigCreator.TranslatedLUACode, "7");
+            project.Dispose();
+            Directory.Delete(folder, true);
+            Directory.Delete(Path.GetDirectoryName(service.FolderPath), true);
+        }
+
+        [TestMethod]
+        public void CreateConfig_GivesTheNodesAdapterTheWebPortOfItsSettings()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var node = AddController(project);
+            AdapterUtils.SetSettingValue(node, "WebPort", 8080, true);
+            var service = node.GetService<ControllerConfigurationService>();
+
+            Assert.IsTrue(service.CreateConfig());
+            Assert.AreEqual(8080, ((DebugControllerInstance)service.Config.Instance).EffectiveWebPort);
             project.Dispose();
             Directory.Delete(folder, true);
             Directory.Delete(Path.GetDirectoryName(service.FolderPath), true);

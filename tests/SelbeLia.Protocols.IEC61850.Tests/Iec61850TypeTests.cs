@@ -1,8 +1,11 @@
 using System;
 using AlvaVio.Framework.Core.DataModel.Types;
+using AlvaVio.Framework.Core.Services.Project.LongOperations;
 using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Framework.SelbeLia.Common;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using SelbeLia.Controllers.Adapters;
+using SelbeLia.Scheme.Services.ValueType;
 using TestSupport;
 using SelbeLia.Protocols.IEC61850.Client.Common;
 using SelbeLia.Protocols.IEC61850.Client.DT.Settings;
@@ -40,6 +43,32 @@ namespace SelbeLia.Protocols.IEC61850.Tests
             Assert.IsTrue(item.ItemType.Is(SelbeLiaTypes.Protocol));
             Assert.IsInstanceOfType(VisualContainerService.GetProgramEditor(item), typeof(Iec61850));
             Assert.IsInstanceOfType(project.GetService<IIec68850ProtocolUiService>(), typeof(Iec68850ProtocolUiService));
+            project.Dispose();
+        }
+
+        [TestMethod]
+        public void ProtocolOfShippedTypeAndItsChannels_KeepTheSettingsTheProtocolWrites()
+        {
+            string folder;
+            var project = TypesEnvironment.CreateProject("iec61850-tests-", out folder, SelbeLiaTypes.GeneralProjectTemplate);
+            var node = project.RootItem.FindChildByRefName("SystemRoot").ManagementService.InsertChild(SelbeLiaTypes.Controller);
+            var item = node.ManagementService.InsertChild(TypesManager.Instance.GetItemType("SelbeLia.Protocols.IEC61850"));
+            var protocol = (Iec61850)VisualContainerService.GetProgramEditor(item);
+            protocol.HostItem = item;
+
+            protocol.SetIpAddress("127.0.0.1");
+            protocol.SetPort(102);
+            // a channel as Apply inserts it (Apply's CheckedTreeData names WPF brushes, which don't load under Mono)
+            var channel = item.ManagementService.InsertChild(SelbeLiaTypes.Channel, "stVal", (ILongOperation)null);
+            AdapterUtils.SetSettingValue(channel, "NodeId", "StandInLD0/XCBR1.Pos.stVal", true);
+            AdapterUtils.SetSettingValue(channel, "FC", "ST", true);
+
+            Assert.AreEqual("127.0.0.1", new Iec61850 { HostItem = item }.GetIpAddress());
+            Assert.AreEqual(102, protocol.GetPort());
+            Assert.AreEqual("StandInLD0/XCBR1.Pos.stVal", AdapterUtils.GetSettingValue(channel, "NodeId", ""));
+            Assert.AreEqual("ST", AdapterUtils.GetSettingValue(channel, "FC", ""));
+            Assert.IsNotNull(channel.FindChildByRefName("Input").GetService<ValueTypeService>());
+            Assert.IsNotNull(channel.FindChildByRefName("Output").GetService<ValueTypeService>());
             project.Dispose();
         }
     }

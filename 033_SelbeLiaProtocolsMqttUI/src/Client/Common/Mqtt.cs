@@ -9,6 +9,7 @@ namespace SelbeLia.Protocols.Mqtt.Client.Common
     using AlvaVio.Framework.Core.Services.Visual;
 
     using SelbeLia.Protocols.Mqtt.Client.DT.Settings;
+    using SelbeLia.Scheme.Common;
 
     /// <summary>
     /// Протокол MQTT: адрес брокера; редактор даёт IMqttProtocolUiService.
@@ -18,9 +19,15 @@ namespace SelbeLia.Protocols.Mqtt.Client.Common
         public ItemInstance HostItem { get; set; }
 
         /// <summary>
-        /// Адрес брокера MQTT.
+        /// Адрес брокера MQTT: настройка EndPoint протокола (хранится в объекте проекта).
         /// </summary>
-        public string EndPoint { get; set; }
+        public string EndPoint
+        {
+            get { return this.EndPointSetting?.GetPropertyValue<string>(SchemeProperties.InitialValue) ?? string.Empty; }
+            set { this.EndPointSetting?.SetProperty(SchemeProperties.InitialValue, value); }
+        }
+
+        private ItemInstance EndPointSetting => this.HostItem?.FindChildByRefName("Settings")?.FindChildByRefName("EndPoint");
 
         #region IEditorAdapter
 

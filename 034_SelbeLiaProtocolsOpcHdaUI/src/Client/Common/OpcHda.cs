@@ -28,9 +28,15 @@ namespace SelbeLia.Protocols.OpcHda.Client.Common
         public ItemInstance HostItem { get; set; }
 
         /// <summary>
-        /// Адрес OPC HDA сервера (opchda://host/ProgId).
+        /// Адрес OPC HDA сервера (opchda://host/ProgId): настройка EndPoint протокола (хранится в объекте проекта).
         /// </summary>
-        public string EndPoint { get; set; }
+        public string EndPoint
+        {
+            get { return EndPointSetting?.GetPropertyValue<string>(SchemeProperties.InitialValue) ?? string.Empty; }
+            set { EndPointSetting?.SetProperty(SchemeProperties.InitialValue, value); }
+        }
+
+        private ItemInstance EndPointSetting => HostItem?.FindChildByRefName("Settings")?.FindChildByRefName("EndPoint");
 
         /// <summary>
         /// Сервис обзора OPC HDA (056), вызывается в процессе.
