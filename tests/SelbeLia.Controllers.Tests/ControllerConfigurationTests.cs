@@ -7,6 +7,7 @@ using AlvaVio.Framework.Core.Services.Project.VersionConverter;
 using AlvaVio.Framework.SelbeLia.Common;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using TestSupport;
+using SelbeLia.Controllers.Adapters;
 using SelbeLia.Controllers.Services.ConfigurationService;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Services.ValueType;
@@ -100,6 +101,22 @@ namespace SelbeLia.Controllers.Tests
             // The tasks' Lua reaches cfg inside config.bin, written by SaveControllerConfig.
             service.SaveControllerConfig();
             StringAssert.Contains(File.ReadAllText(Path.Combine(service.FolderPath, "cfg", "config.bin")), "self._ticks+7");
+            project.Dispose();
+            Directory.Delete(folder, true);
+            Directory.Delete(Path.GetDirectoryName(service.FolderPath), true);
+        }
+
+        [TestMethod]
+        public void CreateConfig_GivesTheNodesAdapterTheWebPortOfItsSettings()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var node = AddController(project);
+            AdapterUtils.SetSettingValue(node, "WebPort", 8080, true);
+            var service = node.GetService<ControllerConfigurationService>();
+
+            Assert.IsTrue(service.CreateConfig());
+            Assert.AreEqual(8080, ((DebugControllerInstance)service.Config.Instance).EffectiveWebPort);
             project.Dispose();
             Directory.Delete(folder, true);
             Directory.Delete(Path.GetDirectoryName(service.FolderPath), true);
