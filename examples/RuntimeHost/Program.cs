@@ -1,8 +1,8 @@
-// Example host for the runtime support layer (parts 025, 007, 030), which the native SCADA runtime
+// Example host for the runtime support layer (parts 025, 007, 030, 024), which the native SCADA runtime
 // loads. It does the runtime's part with the stand-in under stubs/RuntimeHost: SelbeLiaHlp.InitInstance,
-// the four initializers, a project with a small tree (a computer, a function block), the project's
-// services (InitServicesHolder), requests through IServicesHolder.Process, and a runtime session in
-// which a runtime cycle ticks the function block's input and the block calculates its output.
+// the five initializers, a project with a small tree (a computer, a function block), the project's
+// services (InitServicesHolder) with the archive servers, requests through IServicesHolder.Process, and a
+// runtime session in which a runtime cycle ticks the function block's input and the block calculates its output.
 // Usage: RuntimeHost [project folder] [run seconds]
 using System;
 using System.IO;
@@ -10,6 +10,10 @@ using System.Threading;
 using FB;
 using RuntimeHost.StandIn;
 using SelbeLia;
+using SelbeLia.Archive;
+using SelbeLia.Archive.Data;
+using SelbeLia.Archive.Data.Adapters;
+using SelbeLia.Archive.Events;
 using SelbeLia.Common;
 using SelbeLia.Cycles;
 using SelbeLia.DB;
@@ -34,6 +38,7 @@ namespace RuntimeHost
             Initialize("SelbeLiaCommon35Initializer", SelbeLiaCommon35Initializer.Initialize);
             Initialize("FBInitializer", FBInitializer.Initialize);
             Initialize("SelbeLiaDBInitializer", SelbeLiaDBInitializer.Initialize);
+            Initialize("SelbeLiaArchiveInitializer", SelbeLiaArchiveInitializer.Initialize);
 
             var project = application.OpenProject("Пример", folder);
             project.AddComputer("Компьютер1");
@@ -44,6 +49,9 @@ namespace RuntimeHost
             var holder = (IServicesHolder)project.ProjectHlp;
             holder.InitServicesHolder(project);
             Console.WriteLine("InitServicesHolder: done");
+            // the runtime finds the archive servers among the project's services by type name
+            foreach (var service in new[] { typeof(DataServer), typeof(EventServer), typeof(ComDataServerService) })
+                Console.WriteLine($"project service {service.FullName}: {holder.GetService(service.AssemblyQualifiedName)?.GetType().Name ?? "missing"}");
             Request(holder, "SelbeLia.Services.StartupInfoService, SelbeLia.Common", "");
             Request(holder, "SelbeLia.Config.ProgramFeatures, SelbeLia.Common", "ProgramMode");
             Request(holder, "SelbeLia.Config.ProgramFeatures, SelbeLia.Common", "IsProVersion");

@@ -64,7 +64,8 @@ namespace RuntimeHost.StandIn
 
         /// <summary>
         /// Inserts an item for a new object, as the runtime does when it creates a function block: the
-        /// object is initialised (IPersistStreamInit.InitNew) and told its tree item (IFBControl.put_TreeItem).
+        /// object is initialised (IPersistStreamInit.InitNew) and told its tree item (IFBControl.put_TreeItem,
+        /// IVavFolder.TreeItem).
         /// </summary>
         public HostTreeItem AddObject(string name, object obj, TreeItemType itemType = TreeItemType.FuncBlock, EObjectType objectType = EObjectType.otGenericFB)
         {
@@ -72,6 +73,8 @@ namespace RuntimeHost.StandIn
             child.Object = obj;
             (obj as IPersistStreamInit)?.InitNew();
             (obj as IFBControl)?.put_TreeItem(child);
+            if (obj is IVavFolder folder)
+                folder.TreeItem = child;
             return child;
         }
 
@@ -270,7 +273,7 @@ namespace RuntimeHost.StandIn
         bool ITreeItem.SetObjectContentPassword(string bstrCurrentPassword, string bstrNewPassword) => throw StandIn.NotCalled();
         int ITreeItem.get_ExternalLinksCount(EMSLinkType sType) => throw StandIn.NotCalled();
         string ITreeObject.FolderPath { get => throw StandIn.NotCalled(); }
-        ClassInfoObject ITreeObject.ClassInfoObject { get => throw StandIn.NotCalled(); }
+        ClassInfoObject ITreeObject.ClassInfoObject => new HostClassInfo(this);
         IStream ITreeObject.MasterLogicStream { get => throw StandIn.NotCalled(); }
         IRTPermissions ITreeObject.Permissions { get => throw StandIn.NotCalled(); }
         string ITreeObject.get_RelativeName(uint dwParentTypeMask) => throw StandIn.NotCalled();
@@ -324,5 +327,23 @@ namespace RuntimeHost.StandIn
         public void Reset() => _position = 0;
 
         public void Clone(out COM.IEnumUnknown ppenum) => ppenum = new HostEnumUnknown(_items) { _position = _position };
+    }
+
+    /// <summary>
+    /// The runtime's class information of an item's object: the object's class name and CLSID (empty for an
+    /// item without an object).
+    /// </summary>
+    internal class HostClassInfo : ClassInfoObject
+    {
+        private readonly HostTreeItem _item;
+
+        public HostClassInfo(HostTreeItem item)
+        {
+            _item = item;
+        }
+
+        public string Name => _item.Object?.GetType().Name ?? _item.ObjectType.ToString();
+        public string clsid => (_item.Object?.GetType().GUID ?? Guid.Empty).ToString("B");
+        public IStream GetImageStream(bool bActive) => throw StandIn.NotCalled();
     }
 }

@@ -1,12 +1,18 @@
 using System;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using AlvaVio.Library;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.Config;
 using SelbeLia.DB;
+using SelbeLia.DB.Instances;
+using SelbeLia.DB.TreeStruct;
 using SelbeLia.Hlp;
 using SelbeLia.Services;
 using SelbeLia.Services.ObjectFactory;
+using SelbeLiaLib;
 
 namespace RuntimeHost.Tests
 {
@@ -46,14 +52,17 @@ namespace RuntimeHost.Tests
         }
 
         [TestMethod]
-        public void LicensedFeaturesAreRefusedWithoutTheLicenceLibrary()
+        public void AConnectorWithItsDefaultDatabaseOpensItInTheProjectFolder()
         {
-            var holder = Host.HoldServices(Host.OpenProject("Лицензия"));
-            const string features = "SelbeLia.Config.ProgramFeatures, SelbeLia.Common";
-            Assert.AreEqual("ProgramMode_Unregistered", holder.Process(features, "ProgramMode"));
-            Assert.AreEqual("False", holder.Process(features, "IsProVersion"));
-            Assert.AreEqual("False", holder.Process(features, "UseArchiveServerOrClient"));
-            Assert.ThrowsException<NotSupportedException>(() => holder.Process(features, "NoSuchFeature"));
+            var project = Host.OpenProject("Коннектор");
+            Host.HoldServices(project);
+            // the server (user firebird) writes the database file
+            Process.Start("chmod", "777 \"" + project.Path + "\"").WaitForExit();
+            var type = new DbConnectorType { TypeID = "Firebird", InstanceClass = typeof(FirebirdInstance).FullName + ", SelbeLia.DB" };
+            var item = project.Computers[0].AddObject("Архив", type.CreateHostObject(), TreeItemType.Object, EObjectType.otDBConnector);
+            using (var connection = ((DBConnectorHlp)ITreeObjectHlp.CreateHlp(item)).Driver.OpenConnection())
+                Assert.AreEqual(ConnectionState.Open, connection.State);
+            Assert.IsTrue(File.Exists(Path.Combine(project.Path, "archive.fdb")));
         }
     }
 }

@@ -97,6 +97,40 @@ namespace SelbeLia.DB.Tests
 		}
 
 		[TestMethod]
+		public void FirebirdConnectorReadsFailsOverFromADeadServerAndRefusesAWrongPassword()
+		{
+			var database = Path.Combine(Path.GetTempPath(), "selbelia_db_" + Guid.NewGuid().ToString("N") + ".fdb");
+			try
+			{
+				// a read on a good server: the driver creates the database and opens its connection once
+				var good = AddConnector<FirebirdInstance>("FirebirdRead", instance => instance.Database = database);
+				using (var connection = (FbConnection)good.Driver.OpenConnection())
+					Assert.AreEqual(1, new FbCommand("SELECT 1 FROM RDB$DATABASE", connection).ExecuteScalar());
+
+				var failover = AddConnector<FirebirdInstance>("FirebirdFailover", instance =>
+				{
+					instance.Server = "deadhost,127.0.0.1";
+					instance.Database = database;
+				});
+				Assert.ThrowsException<DataException>(() => failover.Driver.OpenConnection());
+				using (var connection = (FbConnection)failover.Driver.OpenConnection())
+					Assert.AreEqual(ConnectionState.Open, connection.State);
+
+				var wrongPassword = AddConnector<FirebirdInstance>("FirebirdPassword", instance =>
+				{
+					instance.Database = database;
+					instance.UserPassword = "wrong";
+				});
+				var error = Assert.ThrowsException<DataException>(() => wrongPassword.Driver.OpenConnection());
+				StringAssert.StartsWith(error.Message, "Ошибка подключения");
+			}
+			finally
+			{
+				File.Delete(database);
+			}
+		}
+
+		[TestMethod]
 		public void FirebirdConnectorRefusesRelativeDatabaseOnRemoteServer()
 		{
 			var connector = AddConnector<FirebirdInstance>("FirebirdRemote", instance => instance.Server = "dbserver.invalid");

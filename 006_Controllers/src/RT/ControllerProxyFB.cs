@@ -12,7 +12,9 @@ using FB;
 using FB.VisualFB;
 using Controllers.Configuration;
 using Controllers.ControllerTypes;
+using Controllers.Modem;
 using Controllers.RT.Commands;
+using Controllers.RT.Modem;
 using SelbeLia.Archive.Data;
 
 namespace Controllers.RT
@@ -207,6 +209,15 @@ namespace Controllers.RT
                             treeItem.RuntimeArchive.SetItemWriteMode(EDataArchiveWriteMode.Automatic, 0, 0, 0);
                     }
                 }
+            }
+
+            // The runtime's modem manager, one per runtime, from the runtime computer's modem
+            // settings; its cycle stops with the runtime and releases the modems.
+            if (SelbeLia.RT.RTManager.HasInstance && SelbeLia.RT.RTManager.Instance.GetService(typeof(ModemManager)) == null)
+            {
+                var modemManager = new ModemManager(ModemsSettings.GetSettings(_project.CurrentComputer));
+                SelbeLia.RT.RTManager.Instance.AddService(modemManager);
+                modemManager.ToRuntime();
             }
 
             // A new manager is built on every call. Notify after the field changes so that

@@ -161,7 +161,7 @@ namespace SelbeLia.Archive.UI.Controls
 
         void LoadValues()
         {
-            _pin.Properties.GetInheritableProperty(CatID.SelbeLia, 6, Arhiving);
+            _pin.Properties.GetInheritableProperty(CatID.General, 6, Arhiving);
 
             // Bitmask of allowed object types, one bit per type; the default 0xFFFF allows types 0
             // to 15. For a type value of 3 the tested bit is 8. If the bit is clear, the inherited
@@ -187,7 +187,7 @@ namespace SelbeLia.Archive.UI.Controls
             // pin properties.
             _bindings.WriteValues();
 
-            _pin.Properties.SetInheritableProperty(CatID.SelbeLia, 6, Arhiving);
+            _pin.Properties.SetInheritableProperty(CatID.General, 6, Arhiving);
             _pin.Properties.SetInheritableProperty(CatID.Archive, 28, ArchiveTypeId);
             _pin.Properties.SetInheritableProperty(CatID.Archive, 32, WriteByChange);
             _pin.Properties.SetInheritableProperty(CatID.Archive, 27, Deadband);

@@ -780,7 +780,6 @@ namespace SelbeLia.DB.Drivers
 			{
 				FirebirdSql.Data.FirebirdClient.FbConnection.CreateDatabase(connectionString);
 			}
-			conn.Open();
 			return conn;
 		}
 
