@@ -76,11 +76,6 @@ namespace SolreVel.Prompt
                     version,
                     appDataPath);
                 InsertParams(
-                    execPath + "SoltaRio.WinService.exe.config",
-                    suffix,
-                    version,
-                    appDataPath);
-                InsertParams(
                     execPath + "SolreVel.Prompt.exe.config",
                     suffix,
                     version,
@@ -92,7 +87,6 @@ namespace SolreVel.Prompt
                 MarkCustomActionSuccessFiles(
                     execPath + "SolreVel.exe.config",
                     execPath + "SoltaRio.Topshelf.exe.config",
-                    execPath + "SoltaRio.WinService.exe.config",
                     execPath + "SolreVel.Prompt.exe.config");
 
                 return true;

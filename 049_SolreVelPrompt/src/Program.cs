@@ -14,7 +14,7 @@ namespace SolreVel.Prompt
     {
         public const string MonitorExe = "SolreVel.exe";
         public const string Monitor = "SolreVel";
-        public const string WinServiceExe = "SoltaRio.WinService.exe";
+        public const string WinServiceExe = "SoltaRio.Topshelf.exe";
 
         private static void Main(string[] args)
         {
@@ -50,11 +50,11 @@ namespace SolreVel.Prompt
                     case "i":
                         // The boolean result is discarded, so a failed install does not change the
                         // exit code.
-                        WinServiceInstaller.Install(LocationHelper.GetExecutablesPath(true) + @"\SoltaRio.WinService.exe");
+                        WinServiceInstaller.Install(LocationHelper.GetExecutablesPath(true) + @"\" + WinServiceExe);
                         break; 
                     case "uninstall":
                     case "u":
-                        WinServiceInstaller.Uninstall(LocationHelper.GetExecutablesPath(true) + @"\SoltaRio.WinService.exe");
+                        WinServiceInstaller.Uninstall(LocationHelper.GetExecutablesPath(true) + @"\" + WinServiceExe);
                         break;
                     case "startorrestartservice":
                         exitCode = WinServiceTool.StartOrRestartService(secondArg) ? 0 : 1;
@@ -201,7 +201,7 @@ namespace SolreVel.Prompt
             }
 
             // Tries the full path first, then the bare file name as a fallback.
-            sucessFlag = WinServiceTool.InstallStartService(managerPort, LocationHelper.GetExecutablesPath(true) + @"\SoltaRio.WinService.exe");
+            sucessFlag = WinServiceTool.InstallStartService(managerPort, LocationHelper.GetExecutablesPath(true) + @"\" + WinServiceExe);
             if (!sucessFlag)
             {
                 sucessFlag = WinServiceTool.InstallStartService(managerPort, WinServiceExe);
@@ -233,7 +233,7 @@ namespace SolreVel.Prompt
                 }
             }
 
-            sucessFlag = WinServiceTool.StopUninstallService(serviceName, LocationHelper.GetExecutablesPath(true) + @"\SoltaRio.WinService.exe");
+            sucessFlag = WinServiceTool.StopUninstallService(serviceName, LocationHelper.GetExecutablesPath(true) + @"\" + WinServiceExe);
             if (!sucessFlag)
             {
                 sucessFlag = WinServiceTool.StopUninstallService(serviceName, WinServiceExe);

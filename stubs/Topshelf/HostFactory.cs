@@ -1,6 +1,6 @@
 // Stand-in for Topshelf's HostFactory and configurators (Topshelf is not served by NuGet here).
 // Only the calls 053_SoltaRioTopshelf makes. The service runs in the console: Run builds it and calls
-// WhenStarted; WhenStopped runs once when the program ends (normal exit or Ctrl+C).
+// WhenStarted; WhenStopped runs once when the program ends (normal exit or Ctrl+C), and the process ends with it.
 using System;
 using System.Threading;
 
@@ -72,7 +72,10 @@ namespace Topshelf
                     Console.WriteLine($"The {ServiceName} service has stopped.");
                 }
             };
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => stopOnce();
+            // Stopping at the program's end kills the supervised processes while the runtime shuts down; Mono's
+            // shutdown then waits for the thread-pool worker that read their output to the end (up to a minute):
+            // the program ends with WhenStopped, with its exit code.
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { stopOnce(); Environment.Exit(Environment.ExitCode); };
             Console.CancelKeyPress += (s, e) => stopOnce();
             return TopshelfExitCode.Ok;
         }

@@ -16,7 +16,7 @@ namespace SolreVel.Prompt.Tests
     [TestClass]
     public class PromptTests
     {
-        private static readonly string[] Configs = { "SolreVel.exe.config", "SoltaRio.Topshelf.exe.config", "SoltaRio.WinService.exe.config", "SolreVel.Prompt.exe.config" };
+        private static readonly string[] Configs = { "SolreVel.exe.config", "SoltaRio.Topshelf.exe.config", "SolreVel.Prompt.exe.config" };
         private string _dir;
 
         [TestInitialize]
@@ -140,7 +140,7 @@ namespace SolreVel.Prompt.Tests
         [TestMethod]
         public void ServiceCommandsEndInTheirOwnErrorPathHere()
         {
-            File.Copy(Path.Combine(_dir, "SolreVel.Prompt.exe"), Path.Combine(_dir, "SoltaRio.WinService.exe"));
+            File.Copy(Path.Combine(_dir, "SolreVel.Prompt.exe"), Path.Combine(_dir, "SoltaRio.Topshelf.exe"));
             int exitCode;
             StringAssert.Contains(Run("install", out exitCode), "Install error:");
             Assert.AreEqual(1, exitCode);

@@ -59,7 +59,7 @@ namespace SoltaRio.Topshelf.Tests
                 Assert.IsNotNull(Process.GetProcesses().FirstOrDefault(x => x.Id == childId));
 
                 host.StandardInput.Close();
-                Assert.IsTrue(host.WaitForExit(30000), "host did not end");
+                Assert.IsTrue(host.WaitForExit(10000), "host did not end within 10 s of its input's end");
                 Assert.AreEqual(0, host.ExitCode);
                 Assert.IsNull(Process.GetProcesses().FirstOrDefault(x => x.Id == childId));
 

@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SoltaRio.Shared.WithWixSetupLibrary;
 
@@ -82,6 +84,35 @@ namespace WixSetupLibrary.Tests
             Monitor("OnUnInstall").Invoke(null, new[] { installDir, rt });
 
             CollectionAssert.AreEqual(new[] { "installstartservice", "stopuninstallservice" }, File.ReadAllLines(calls));
+        }
+
+        // OnInstall for RT over the programs the build stages (the prompt, the service program, their shipped
+        // configs): the prompt writes the .cryptxt values into every config and installs the service program
+        // that 053 builds. Under Mono the folder permissions (Windows ACL) throw before the configs are marked,
+        // and the install itself ends in the code's own error (ManagedInstallerClass).
+        [TestMethod]
+        public void OnInstallRT_PromptWritesEveryConfigAndInstallsTheBuiltServiceProgram()
+        {
+            var bin = AppDomain.CurrentDomain.BaseDirectory;
+            var configs = new[] { "SolreVel.exe.config", "SoltaRio.Topshelf.exe.config", "SolreVel.Prompt.exe.config" };
+            foreach (var file in configs.Concat(new[] { "SolreVel.Prompt.exe", "SoltaRio.Topshelf.exe", "SoltaRio.Shared.dll", "Newtonsoft.Json.dll" }))
+                File.Copy(Path.Combine(bin, file), Path.Combine(_dir, file));
+            var config = Path.Combine(_dir, "MasterPLC.config");
+            File.WriteAllText(config, "UserSettingsPath = \"%ApplicationData%\\SelbeLia4D[Suffix]_" + _id + "\"\n");
+            Monitor("SetServiceData").Invoke(null, new object[] { _dir, "S.7", "2.5", config, null });
+            var rt = Enum.Parse(typeof(WixCommon.BuildClass).Assembly.GetType("WixSetupLibrary.WixCommon.WixHlpCommon+SCADAVersion"), "RT");
+
+            Monitor("OnInstall").Invoke(null, new[] { _dir + Path.DirectorySeparatorChar, rt });
+
+            foreach (var name in configs)
+                StringAssert.Contains(File.ReadAllText(Path.Combine(_dir, name)), "<add key=\"Suffix\" value=\"S_7\" />", name);
+            var logs = Path.Combine(("%ApplicationData%\\SelbeLia4DRTS_7_" + _id).ToAppDataRoamingPath(), FolderNames.PromptLogs);
+            var log = string.Concat(Directory.GetFiles(logs).Select(File.ReadAllText));
+            // the install of the program in the prompt's folder (with the backslash the prompt appends) finds it
+            var service = Regex.Escape(_dir + Path.DirectorySeparatorChar + "\\SoltaRio.Topshelf.exe");
+            var install = Regex.Match(log, "Starting install: " + service + "(.*?)Install error: " + service, RegexOptions.Singleline);
+            Assert.IsTrue(install.Success, log);
+            Assert.IsFalse(install.Groups[1].Value.Contains("service file not exists"), log);
         }
     }
 }
