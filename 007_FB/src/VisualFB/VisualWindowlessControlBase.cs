@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
-using AlvaVio.Library.Gui.GDI;
+using AlvaVio.Library;
 using AlvaVio.Library.Gui.Windowless;
 using SelbeLia.Hlp;
 using SelbeLia.Common.Interfaces;
@@ -262,9 +262,9 @@ namespace FB.VisualFB
         int index = 0;
         foreach (PinDef root in FBConnector.Fb.VisualPins.Root.VisibleItems)
         {
-          if (root.Type == PinType.pOut)
+          if (root.Type == PinType.Pout)
           {
-            controller.SetPriorityToPin(new PinIDInItem(fbID, index, PinTypes.PT_POUT, ItemPinType.ipPin), priorityOfVPouts);
+            controller.SetPriorityToPin(new PinIDInItem(fbID, index, PinTypes.PT_POUT, ItemPinType.Visual), priorityOfVPouts);
           }
 
           index++;

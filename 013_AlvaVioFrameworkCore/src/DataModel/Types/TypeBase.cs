@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AlvaVio.Framework.Core.DataModel.Instances;
+using AlvaVio.Framework.Core.Services.Base;
 
 namespace AlvaVio.Framework.Core.DataModel.Types
 {
@@ -103,12 +104,19 @@ namespace AlvaVio.Framework.Core.DataModel.Types
 		}
 
 		/// <summary>
-		/// Новый объект первого сервиса типа, класс которого наследует baseType (конвертер, редактор ...); null, если такого нет
+		/// Новый объект первого сервиса типа, класс которого наследует baseType (конвертер, редактор ...), с конфигурацией,
+		/// описанной у типа; null, если такого нет
 		/// </summary>
 		public object CreateService(Type baseType)
 		{
 			var def = ServiceDefs.FirstOrDefault(d => baseType.IsAssignableFrom(d.ServiceType));
-			return def == null ? null : Activator.CreateInstance(def.ServiceType);
+			if (def == null)
+				return null;
+			var service = Activator.CreateInstance(def.ServiceType);
+			var serviceBase = service as ServiceBase;
+			if (serviceBase != null)
+				serviceBase.ServiceConfig = def.ServiceConfig as ServiceBaseConfig;
+			return service;
 		}
 
 		public T CreateService<T>() where T : class

@@ -46,7 +46,6 @@ namespace AlvaVio.Framework.Core.Services.Store
     /// </summary>
     public class ProjectInfo
     {
-        private StoreInstance _storeInstance;
         private PersistProjectInfo _info;
 
         public ProjectInfo()
@@ -115,24 +114,29 @@ namespace AlvaVio.Framework.Core.Services.Store
         }
 
         /// <summary>
-        /// Экземпляр хранилища, настроенный на проект (создается при первом обращении)
+        /// Новый экземпляр хранилища, настроенный на проект, при каждом обращении (его освобождает вызывающий, using)
         /// </summary>
         public StoreInstance StoreInstance
         {
             get
             {
-                if (_storeInstance == null && StoreType != null)
-                {
-                    _storeInstance = (StoreInstance)StoreType.CreateInstance();
-                    _storeInstance.StoreService.SetLocationByProjectName(ProjectLocation, ProjectName);
-                }
-                return _storeInstance;
+                if (StoreType == null)
+                    return null;
+                var storeInstance = (StoreInstance)StoreType.CreateInstance();
+                storeInstance.StoreService.SetLocationByProjectName(ProjectLocation, ProjectName);
+                return storeInstance;
             }
         }
 
         private PersistProjectInfo Info
         {
-            get { return _info ?? (_info = StoreInstance != null ? StoreInstance.StoreService.CreateProjectInfo() : new PersistProjectInfo()); }
+            get
+            {
+                if (_info == null)
+                    using (var store = StoreInstance)
+                        _info = store != null ? store.StoreService.CreateProjectInfo() : new PersistProjectInfo();
+                return _info;
+            }
         }
 
         public string TypeName
@@ -181,12 +185,10 @@ namespace AlvaVio.Framework.Core.Services.Store
         }
 
         /// <summary>
-        /// Забывает экземпляр хранилища и прочитанные из него сведения (не закрывая хранилище: им может
-        /// пользоваться открытый проект); при следующем обращении они создаются заново
+        /// Забывает прочитанные из хранилища сведения; при следующем обращении они читаются заново
         /// </summary>
         public void ResetCache()
         {
-            _storeInstance = null;
             _info = null;
         }
 
@@ -196,8 +198,9 @@ namespace AlvaVio.Framework.Core.Services.Store
         public void Fill()
         {
             ResetCache();
-            if (StoreInstance != null)
-                _info = StoreInstance.StoreService.CreateProjectInfo();
+            if (StoreType != null)
+                using (var store = StoreInstance)
+                    _info = store.StoreService.CreateProjectInfo();
         }
 
         public override string ToString()

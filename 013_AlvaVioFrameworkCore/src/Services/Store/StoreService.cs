@@ -57,8 +57,12 @@ namespace AlvaVio.Framework.Core.Services.Store
             }
         }
 
+        // Имя, под которым хранилище указано на проект (SetLocationByProjectName): его проверяет CheckProjectNameValid(null)
+        private string _locationProjectName;
+
         public void SetLocationByProjectName(string locationBase, string projectName)
         {
+            _locationProjectName = projectName;
             Location = Path.Combine(locationBase, projectName);
         }
 
@@ -175,10 +179,11 @@ namespace AlvaVio.Framework.Core.Services.Store
         }
 
         /// <summary>
-        /// Проверка имени проекта
+        /// Проверка имени проекта; null - имени, под которым хранилище указано на проект
         /// </summary>
         public virtual void CheckProjectNameValid(string projectName)
         {
+            projectName = projectName ?? _locationProjectName ?? ProjectName;
             if (string.IsNullOrEmpty(projectName) || projectName.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
                 throw new ArgumentException(string.Format(Resources.StoreService_CheckProjectNameValid_, projectName));
         }

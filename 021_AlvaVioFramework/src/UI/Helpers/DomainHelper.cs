@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using System.Threading;
 using System.Windows;
+using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Project.ProjectDialog;
@@ -93,7 +95,12 @@ namespace AlvaVio.Framework.UI.Helpers
             {
                 if (!string.IsNullOrEmpty(projectName))
                 {
-                    var info = new ProjectInfo(projectName, projectLocation);
+                    // тип хранилища - как в диалоге открытия: проект ищут в его каталоге хранилища всех типов
+                    ProjectInfo info = null;
+                    foreach (var storeType in TypesManager.Instance.StoreTypes)
+                        using (var store = (StoreInstance)storeType.CreateInstance())
+                            info = info ?? store.StoreService.ScanExistingProjects(projectLocation).FirstOrDefault(found => found.ProjectName == projectName);
+                    info = info ?? new ProjectInfo(projectName, projectLocation);
                     if (!string.IsNullOrEmpty(projectConfiguration))
                     {
                         info.ProjectConfiguration = projectConfiguration;

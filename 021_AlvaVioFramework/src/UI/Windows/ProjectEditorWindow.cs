@@ -1,5 +1,8 @@
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
 using AlvaVio.Framework.Core.DataModel.Instances;
+using AlvaVio.Framework.UI.Editors;
 
 namespace AlvaVio.Framework.UI.Windows
 {
@@ -9,6 +12,15 @@ namespace AlvaVio.Framework.UI.Windows
     /// </summary>
     public class ProjectEditorWindow : Window
     {
+        public ProjectEditorWindow()
+        {
+            // Редактор проекта в ContentControl (его там ищет UIService.ActivateLegendPanel), привязанный к Project окна
+            var editor = new ProjectEditorControl();
+            editor.SetBinding(ProjectEditorControl.ProjectProperty, new Binding("Project") { Source = this });
+            editor.SetBinding(ContentControl.ContentProperty, new Binding("Project") { Source = this });
+            Content = new ContentControl { Content = editor };
+        }
+
         public static readonly DependencyProperty ProjectProperty =
             DependencyProperty.Register("Project", typeof(ProjectInstance), typeof(ProjectEditorWindow), new PropertyMetadata(null));
 

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using AlvaVio.Library.Interop;
-using AlvaVio.Library.RemoteProps;
 
 namespace AlvaVio.Library.Gui.Windowless
 {
