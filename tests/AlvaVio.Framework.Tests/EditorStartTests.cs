@@ -63,11 +63,7 @@ namespace AlvaVio.Framework.Tests
             // Startup's `/o <folder>/Demo`, then DomainHelper.Run: the store types' scan of the folder names the store
             var path = Path.Combine(folder, "Demo");
             string projectName = Path.GetFileName(path), projectLocation = Path.GetDirectoryName(path);
-            ProjectInfo info = null;
-            foreach (var type in TypesManager.Instance.StoreTypes)
-                using (var scanning = (StoreInstance)type.CreateInstance())
-                    info = info ?? scanning.StoreService.ScanExistingProjects(projectLocation).FirstOrDefault(found => found.ProjectName == projectName);
-            Assert.IsNotNull(info);
+            var info = DomainHelper.FindProject(projectName, projectLocation);
             Assert.AreSame(CommonStores.XMLFileStore, info.StoreType);
             Assert.IsFalse(string.IsNullOrEmpty(info.ProjectConfiguration));
             // ProjectHelper.OpenProject's checks, then the open through the info's store

@@ -59,6 +59,19 @@ namespace AlvaVio.Framework.UI.Helpers
         }
 
         /// <summary>
+        /// Проект по имени и каталогу (ключ /o) с типом хранилища, как в диалоге открытия: каталог сканируют
+        /// хранилища всех типов
+        /// </summary>
+        public static ProjectInfo FindProject(string projectName, string projectLocation)
+        {
+            ProjectInfo info = null;
+            foreach (var storeType in TypesManager.Instance.StoreTypes)
+                using (var store = (StoreInstance)storeType.CreateInstance())
+                    info = info ?? store.StoreService.ScanExistingProjects(projectLocation).FirstOrDefault(found => found.ProjectName == projectName);
+            return info ?? new ProjectInfo(projectName, projectLocation);
+        }
+
+        /// <summary>
         /// Работа приложения в текущем домене: до закрытия главного окна
         /// </summary>
         private static void Run(string projectName, string projectLocation, string projectConfiguration, bool showSplash,
@@ -95,12 +108,7 @@ namespace AlvaVio.Framework.UI.Helpers
             {
                 if (!string.IsNullOrEmpty(projectName))
                 {
-                    // тип хранилища - как в диалоге открытия: проект ищут в его каталоге хранилища всех типов
-                    ProjectInfo info = null;
-                    foreach (var storeType in TypesManager.Instance.StoreTypes)
-                        using (var store = (StoreInstance)storeType.CreateInstance())
-                            info = info ?? store.StoreService.ScanExistingProjects(projectLocation).FirstOrDefault(found => found.ProjectName == projectName);
-                    info = info ?? new ProjectInfo(projectName, projectLocation);
+                    var info = FindProject(projectName, projectLocation);
                     if (!string.IsNullOrEmpty(projectConfiguration))
                     {
                         info.ProjectConfiguration = projectConfiguration;
