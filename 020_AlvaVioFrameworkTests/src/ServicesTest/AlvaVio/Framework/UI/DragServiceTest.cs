@@ -1,16 +1,11 @@
-using AlvaVio.Framework.Core.Automation;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.TestBase;
-using AlvaVio.Framework.UI.Designer;
 using AlvaVio.Framework.UI.Services.Visual;
-using AlvaVio.Library.Client;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using System.Windows;
 using System;
 using AlvaVio.Framework.Tests;
-using AlvaVio.Framework.Core.DataModel.Services;
-using AlvaVio.Framework.Core.DataModel.Integration;
 using AlvaVio.Framework.SelbeLia.Common;
 
 
