@@ -1,6 +1,8 @@
 // Stand-in for AvalonEdit's TextEditor control (not served): document, text area, options, highlighting name,
-// word wrap and select-all, as the code editor calls them.
+// word wrap and select-all, as the code editor calls them; it shows its text in a plain text box and takes typing.
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 using ICSharpCode.AvalonEdit.Document;
 using ICSharpCode.AvalonEdit.Editing;
 using ICSharpCode.AvalonEdit.Highlighting;
@@ -14,12 +16,28 @@ namespace ICSharpCode.AvalonEdit
         public bool ConvertTabsToSpaces { get; set; }
     }
 
-    /// <summary>The editor: a text area over a document.</summary>
-    public class TextEditor : Control
+    /// <summary>
+    /// The editor: a text area over a document, shown as a plain text box. Typing replaces the changed span of the
+    /// document (raising its Changed, which the code editor listens to); a document change shows in the box.
+    /// </summary>
+    public class TextEditor : ContentControl
     {
+        private readonly TextBox _box = new TextBox
+        {
+            AcceptsReturn = true,
+            AcceptsTab = true,
+            FontFamily = new FontFamily("Consolas, Courier New"),
+            HorizontalScrollBarVisibility = ScrollBarVisibility.Auto,
+            VerticalScrollBarVisibility = ScrollBarVisibility.Auto
+        };
+        private bool _sync;
+
         public TextEditor()
         {
-            TextArea = new TextArea { Document = new TextDocument() };
+            TextArea = new TextArea();
+            Document = new TextDocument();
+            Content = _box;
+            _box.TextChanged += Box_TextChanged;
         }
 
         public TextArea TextArea { get; }
@@ -27,7 +45,15 @@ namespace ICSharpCode.AvalonEdit
         public TextDocument Document
         {
             get { return TextArea.Document; }
-            set { TextArea.Document = value; }
+            set
+            {
+                if (TextArea.Document != null)
+                    TextArea.Document.Changed -= Document_Changed;
+                TextArea.Document = value;
+                if (value != null)
+                    value.Changed += Document_Changed;
+                ShowText();
+            }
         }
 
         public string Text
@@ -38,12 +64,52 @@ namespace ICSharpCode.AvalonEdit
 
         public TextEditorOptions Options { get; set; } = new TextEditorOptions();
         public IHighlightingDefinition SyntaxHighlighting { get; set; }
-        public bool WordWrap { get; set; }
+
+        public bool WordWrap
+        {
+            get { return _box.TextWrapping == TextWrapping.Wrap; }
+            set { _box.TextWrapping = value ? TextWrapping.Wrap : TextWrapping.NoWrap; }
+        }
 
         public void SelectAll()
         {
             TextArea.Selection = new Selection(0, Document.TextLength);
             TextArea.Caret.Offset = Document.TextLength;
+            _box.SelectAll();
+        }
+
+        private void Document_Changed(object sender, DocumentChangeEventArgs e)
+        {
+            ShowText();
+        }
+
+        private void ShowText()
+        {
+            if (_sync)
+                return;
+            _sync = true;
+            _box.Text = Text;
+            _sync = false;
+        }
+
+        /// <summary>The span between the common start and end of the old and new text is replaced.</summary>
+        private void Box_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (_sync || Document == null)
+                return;
+            var oldText = Document.Text;
+            var newText = _box.Text;
+            var start = 0;
+            while (start < oldText.Length && start < newText.Length && oldText[start] == newText[start])
+                start++;
+            var end = 0;
+            while (end < oldText.Length - start && end < newText.Length - start
+                   && oldText[oldText.Length - 1 - end] == newText[newText.Length - 1 - end])
+                end++;
+            _sync = true;
+            Document.Replace(start, oldText.Length - start - end, newText.Substring(start, newText.Length - start - end));
+            TextArea.Caret.Offset = _box.CaretIndex;
+            _sync = false;
         }
     }
 }

@@ -152,6 +152,12 @@ new PropertyMetadata(true));
             set { SetValue(UseScaleProperty, value); }
         }
 
+        static CodeEditor()
+        {
+            // The template with PART_EDITOR is the theme's style keyed on CodeEditor.
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(CodeEditor), new FrameworkPropertyMetadata(typeof(CodeEditor)));
+        }
+
         public CodeEditor()
         {
             this.DataContextChanged += CodeEditor_DataContextChanged;

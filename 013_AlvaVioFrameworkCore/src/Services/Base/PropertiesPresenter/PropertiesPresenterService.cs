@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
 using AlvaVio.Framework.Core.Services.Item;
 
@@ -9,8 +10,20 @@ namespace AlvaVio.Framework.Core.Services.Base.PropertiesPresenter
     /// которые их предоставляют (IPropertiesObjectProvider)
     /// </summary>
     [ServiceDefinition(typeof(ItemServiceConfig))]
-    public class PropertiesPresenterService : ItemService
+    public class PropertiesPresenterService : ItemService, INotifyPropertyChanged
     {
+        /// <summary>
+        /// Свойство элемента изменилось: привязки к индексатору (Properties[тип]) перечитывают значение
+        /// </summary>
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected override void OnInstanceAttached()
+        {
+            base.OnInstanceAttached();
+            if (Instance != null)
+                Instance.PropertyChanged += (s, e) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Item[]"));
+        }
+
         private PropertiesPresenterObject _presenterObject;
 
         /// <summary>

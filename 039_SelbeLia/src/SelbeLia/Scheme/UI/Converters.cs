@@ -571,4 +571,25 @@ namespace SelbeLia.Scheme.UI
             throw new NotImplementedException();
         }
     }
+    /// <summary>
+    /// The route of a connection (ItemConnectionService.PathInfo.Points) as the polyline geometry its Path draws.
+    /// </summary>
+    public class ConnectionPointsToGeometryConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            var points = value as AlvaVio.Framework.Designer.UI.Services.ConnectionPointCollection;
+            if (points == null || points.Count == 0)
+                return Geometry.Empty;
+            var figure = new PathFigure { StartPoint = points[0].Point };
+            foreach (var point in points.Skip(1))
+                figure.Segments.Add(new LineSegment(point.Point, true));
+            return new PathGeometry(new[] { figure });
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
 }
