@@ -59,7 +59,6 @@ namespace AlvaVio.Framework.UI.Tests
             var project = CreateProject(out folder);
             var visual = VisualInstance.CreateVisualInstanceByType(null, "AlvaVio.Tree.CommonTreeItem", null, project.RootItem, false, false, null);
             var editor = new RecordingTextEditor();
-            visual.Services.AddService(typeof(VisualCreatorService), new VisualCreatorService { Instance = visual });
             visual.VisualCreator.SetVisualElement(editor);
             var find = new TextFindService { Instance = visual };
 
