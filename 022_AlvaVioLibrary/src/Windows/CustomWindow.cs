@@ -46,6 +46,11 @@ namespace AlvaVio.Library.Windows
             if (CommonStyle != null)
                 Style = CommonStyle;
             Closing += OnClosing;
+            // Кнопки заголовка из шаблона окна (Themes/Generic.xaml)
+            CommandBindings.Add(new CommandBinding(SystemCommands.CloseWindowCommand, (s, e) => Close()));
+            CommandBindings.Add(new CommandBinding(SystemCommands.MinimizeWindowCommand, (s, e) => WindowState = WindowState.Minimized));
+            CommandBindings.Add(new CommandBinding(SystemCommands.MaximizeWindowCommand,
+                (s, e) => WindowState = WindowState == WindowState.Maximized ? WindowState.Normal : WindowState.Maximized));
             OnInit();
         }
 

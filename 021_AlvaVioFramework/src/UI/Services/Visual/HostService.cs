@@ -113,10 +113,21 @@ namespace AlvaVio.Framework.UI.Services.Visual
         /// </summary>
         public ObservableCollection<Branch> Branches { get; } = new ObservableCollection<Branch>();
 
+        private VisualInstance _mainTreeInstance;
+
         /// <summary>
-        /// Визуальный экземпляр главного дерева редактора
+        /// Визуальный экземпляр главного дерева редактора: при первом чтении - дерево проекта (AlvaVio.Tree.Editor)
+        /// над элементом редактора (корнем проекта), которое показывает шаблон HostControl
         /// </summary>
-        public VisualInstance MainTreeInstance { get; set; }
+        public VisualInstance MainTreeInstance
+        {
+            get
+            {
+                return _mainTreeInstance ?? (_mainTreeInstance = VisualInstance.CreateVisualInstanceByType(null, "AlvaVio.Tree.Editor",
+                    VisualInstance, VisualInstance.ItemInstance, false, false, null));
+            }
+            set { _mainTreeInstance = value; }
+        }
 
         /// <summary>
         /// Открывает ветвь: новое представление того же визуального типа для элемента visualInstance
