@@ -23,11 +23,15 @@ namespace AlvaVio.Framework.UI.Tests
         private readonly List<PersistTypeBase> _types = new List<PersistTypeBase>();
         private readonly Dictionary<string, string> _references = new Dictionary<string, string>();
 
-        [TestMethod]
-        public void AProgramAScreenAndAReportDeclareTheirEditors()
+        private const string VisualCreator = "AlvaVio.Framework.Core.Services.Visual.VisualCreatorService, AlvaVio.Framework.Core";
+
+        private static string EditorFolder => Path.Combine(PathUtils.GetAssemblyDirectory(typeof(EditorDeclarationsTests)), "Editor");
+
+        [TestInitialize]
+        public void LoadTypeFiles()
         {
             var serializer = new XmlSerializer(typeof(PersistTypesFile));
-            foreach (var path in Directory.GetFiles(Path.Combine(PathUtils.GetAssemblyDirectory(GetType()), "Editor", "Config", "Types"), "*.xml"))
+            foreach (var path in Directory.GetFiles(Path.Combine(EditorFolder, "Config", "Types"), "*.xml"))
                 using (var stream = File.OpenRead(path))
                 {
                     var file = (PersistTypesFile)serializer.Deserialize(stream);
@@ -35,7 +39,11 @@ namespace AlvaVio.Framework.UI.Tests
                     foreach (var reference in file.TypeReferences ?? new List<TypeReference>())
                         _references[reference.Alias] = reference.Type;
                 }
+        }
 
+        [TestMethod]
+        public void AProgramAScreenAndAReportDeclareTheirEditors()
+        {
             // The editor's host (the settings' EditorVisualType) opens an item in the visual type its DocumentService names.
             Assert.IsNotNull(Service(TypeKind.Visual, "AlvaVio.Project.Editor", typeof(HostService)));
             Assert.AreEqual("SelbeLia.Scheme.UI.Editors.FBDEditor, SelbeLia.Scheme.UI", EditorClass("SelbeLia.Program.ProgramFBD"));
@@ -53,12 +61,49 @@ namespace AlvaVio.Framework.UI.Tests
         }
 
         /// <summary>
+        /// The screen editor's template (043's Themes\Generic.xaml) shows the screen's Elements, each in the visual instance
+        /// of the visual type it names (VisualInstanceBorder), as that type's view; a drag moves the element it starts on, a
+        /// palette item dragged onto the canvas lands among the Elements at the drop point.
+        /// </summary>
+        [TestMethod]
+        public void TheScreenEditorShowsMovesAndTakesTheScreensElements()
+        {
+            var template = new XmlDocument();
+            template.Load(Path.Combine(EditorFolder, "Themes", "SelbeLia.View.UI.xaml"));
+            var border = (XmlElement)template.GetElementsByTagName("ui:VisualInstanceBorder")[0];
+            var elementType = border.GetAttribute("VisualType");
+            var view = border.ChildNodes.OfType<XmlElement>().First();
+            Assert.AreEqual(view.NamespaceURI.Replace("clr-namespace:", "") + "." + view.LocalName + ", SelbeLia.View.UI",
+                Service(TypeKind.Visual, elementType, VisualCreator)["VisualClass"].InnerText);
+
+            // The element moves, not the screen (the editor's own visual element)
+            foreach (var mover in new[] { "TransformService", "SelfDragService" })
+            {
+                var serviceClass = "AlvaVio.Framework.Designer.UI.Services." + mover + ", AlvaVio.Framework.Designer.UI";
+                Assert.IsNotNull(Service(TypeKind.Visual, elementType, serviceClass), mover);
+                Assert.IsNull(Service(TypeKind.Visual, "SelbeLia.View.Editor", serviceClass), mover);
+            }
+            // BaseEditor takes the mouse and keys through the editor's selection service, whose scrolling element leads the
+            // arrange service to the canvas (GetPanel)
+            Assert.IsNotNull(Service(TypeKind.Visual, "SelbeLia.View.Editor", "AlvaVio.Framework.UI.Services.ItemSelectionService, AlvaVio.Framework.UI"));
+
+            // The editor's drop target hands the dropped items to its arrange-canvas service, which places them among the
+            // node the template shows
+            Assert.IsNotNull(Service(TypeKind.Visual, "SelbeLia.View.Editor", "AlvaVio.Framework.UI.Services.Visual.DragDrop.DropTargetService, AlvaVio.Framework.UI"));
+            var elementsPath = Service(TypeKind.Visual, "SelbeLia.View.Editor", "AlvaVio.Framework.Designer.UI.Services.ArrangeCanvasService, AlvaVio.Framework.Designer.UI").GetAttribute("ElementsPath");
+            var designer = (XmlElement)template.GetElementsByTagName("l5:ViewDesigner")[0];
+            Assert.AreEqual("{Binding ItemInstance[" + elementsPath + "].OrderedChilds}", designer.GetAttribute("ItemsSource"));
+            // The palette's items are the drag source (DragService, issue 36's)
+            Assert.IsNotNull(Service(TypeKind.Visual, "PaletteItem", "AlvaVio.Framework.UI.Services.Visual.DragService, AlvaVio.Framework.UI"));
+        }
+
+        /// <summary>
         /// The editor class of the visual type that the item type's DocumentService names
         /// </summary>
         private string EditorClass(string itemType)
         {
             var visualType = Service(TypeKind.Item, itemType, typeof(DocumentService)).GetAttribute("VisualType");
-            return Service(TypeKind.Visual, visualType, "AlvaVio.Framework.Core.Services.Visual.VisualCreatorService, AlvaVio.Framework.Core")["VisualClass"].InnerText;
+            return Service(TypeKind.Visual, visualType, VisualCreator)["VisualClass"].InnerText;
         }
 
         private XmlElement Service(TypeKind kind, string typeName, System.Type serviceClass)

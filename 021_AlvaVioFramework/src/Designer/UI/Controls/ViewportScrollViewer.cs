@@ -63,6 +63,10 @@ namespace AlvaVio.Framework.Designer.UI.Controls
       {
         _viewport.PropertyChanged += ViewportPropertyChanged;
       }
+      // The editor's scrolling element, through which the designer services find its panel (ArrangeService.GetPanel)
+      var selection = (DataContext as VisualInstance)?.GetService<AlvaVio.Framework.UI.Services.ItemSelectionService>();
+      if (selection != null)
+        selection.Scroll = this;
 
       // Handlers are attached on load and removed on unload so the service keeps no reference to
       // an unloaded viewer.
