@@ -178,6 +178,9 @@ namespace SelbeLia.Protocols.IEC61850.Client.DT.ViewModels
 				_iec61850 = new Iec61850();
 			}
 			_synchronizationContext = SynchronizationContext.Current;
+			// The editor's boxes were bound before Init: they read the protocol's address and port again.
+			OnPropertyChanged(nameof(EndPoint));
+			OnPropertyChanged(nameof(Port));
 		}
 
 		public void ConnectToServerCommandHandler()
