@@ -46,16 +46,16 @@ namespace AlvaVio.Framework.UI.Services.Visual
             if (creator == null)
                 return;
             creator.VisualElementCreated += VisualCreator_VisualElementCreated;
-            if (creator.IsElementCreated)
+            if (creator.IsElementCreated && creator.VisualElement is DependencyObject)
                 Attach(creator.VisualElement);
         }
 
         void VisualCreator_VisualElementCreated(VisualInstance inst, VisualEventArgs e)
         {
-            // Методы, называющие типы WPF, вызываются только при наличии элемента
+            // Методы, называющие типы WPF (PresentationCore), вызываются только для элемента WPF
             if (_element != null)
                 Detach();
-            if (e.NewValue != null)
+            if (e.NewValue is DependencyObject)
                 Attach(e.NewValue);
         }
 
