@@ -54,7 +54,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
 		/// <summary>
 		/// Элемент, дочерние элементы которого огибаются
 		/// </summary>
-		protected ItemInstance ElementsInstance
+		protected virtual ItemInstance ElementsInstance
 		{
 			get { return VisualInstance != null ? VisualInstance.ItemInstance : null; }
 		}

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using AlvaVio.Framework.Core.DataModel.Instances;
+using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Framework.UI.Extensions;
 using AlvaVio.Library;
 using AlvaVio.Library.Property;
@@ -156,6 +157,14 @@ new UIPropertyMetadata(null));
                     if (!string.IsNullOrEmpty(VisualType))
                     {
                         vi.VisualCreator.SetVisualElement(Cont);
+                        // Where the parent visual has a container (the LD editor), the element's visual is kept
+                        // there under its item, as LDConnectionService and the context menu look it up.
+                        var container = vi.Parent?.VisualContainer;
+                        if (container != null && newInst != null)
+                        {
+                            container.Childs.Remove(VisualContainerService.GetKey(newInst));
+                            container.AddVisualInstance(vi);
+                        }
                     }
                 }
                 FirstInited = true;

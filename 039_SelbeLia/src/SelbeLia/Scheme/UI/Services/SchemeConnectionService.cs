@@ -58,6 +58,11 @@ namespace SelbeLia.Scheme.UI.Services
         private ItemInstance ConnectionsInstance;
 
         #region Overrides of VisualServiceBase
+        /// <summary>
+        /// The editor's program's scheme node (POUTypeService.AlgoritmInstance), whose parent is the program
+        /// </summary>
+        protected override ItemInstance ElementsInstance => VisualInstance?.ItemInstance?.GetService<POUTypeService>()?.AlgoritmInstance;
+
         private bool rtMode;
         dynamic projServ;
 
