@@ -37,6 +37,9 @@ namespace SelbeLia.Controllers.UI.OPCDA.Client.DT.Controls
 
       //Добавление обработчика на событие потери выделения чекбокса
       OpcDaEditorControlDc.CheckedTreeViewControl.GroupCheckBoxUnCheckedHandler += (sender, e) => Uncheked?.Invoke(sender, e);
+
+      //Адрес сервера перечитывается при возврате фокуса (после окна выбора сервера)
+      GotFocus += (sender, e) => OpcDaEditorControlDc.OnGotFocus();
     }
 
     /// <summary>

@@ -93,6 +93,14 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCDA.Client.DT.ViewModels
             OnPropertyChanged(nameof(EndPoint));
         }
 
+        /// <summary>
+        /// Окно выбора сервера немодальное: адрес, выбранный в нём, редактор перечитывает, когда снова получает фокус.
+        /// </summary>
+        public void OnGotFocus()
+        {
+            OnPropertyChanged(nameof(EndPoint));
+        }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
