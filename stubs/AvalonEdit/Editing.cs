@@ -96,6 +96,9 @@ namespace ICSharpCode.AvalonEdit.Editing
         public event TextCompositionEventHandler TextEntering;
         public event TextCompositionEventHandler TextEntered;
 
+        /// <summary>Text typed into the editor's box comes in here first: a handler may refuse it (the code editor's read-only block).</summary>
+        internal void RaiseTextEntering(TextCompositionEventArgs e) => TextEntering?.Invoke(this, e);
+
         public TextDocument Document { get; set; }
         public Caret Caret { get; }
         public Selection Selection { get; set; }

@@ -17,8 +17,9 @@ namespace ICSharpCode.AvalonEdit
     }
 
     /// <summary>
-    /// The editor: a text area over a document, shown as a plain text box. Typing replaces the changed span of the
-    /// document (raising its Changed, which the code editor listens to); a document change shows in the box.
+    /// The editor: a text area over a document, shown as a plain text box. Typed text passes the text area's
+    /// TextEntering first; typing replaces the changed span of the document (raising its Changed, which the code
+    /// editor listens to); a document change shows in the box.
     /// </summary>
     public class TextEditor : ContentControl
     {
@@ -38,6 +39,7 @@ namespace ICSharpCode.AvalonEdit
             Document = new TextDocument();
             Content = _box;
             _box.TextChanged += Box_TextChanged;
+            _box.PreviewTextInput += (s, e) => TextArea.RaiseTextEntering(e);
         }
 
         public TextArea TextArea { get; }
