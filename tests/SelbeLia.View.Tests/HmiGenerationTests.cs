@@ -29,13 +29,15 @@ namespace SelbeLia.View.Tests
         private static ItemType Item => CommonItems.Item;
 
         /// <summary>
-        /// A window (screen, element type or element) with its Parameters, Elements, Connections and Events nodes
+        /// A window (screen, element type or element) with its Parameters, Elements, Connections and Events nodes (a
+        /// screen's type creates its Elements)
         /// </summary>
         internal static ItemInstance AddWindow(ItemInstance parent, ItemType type, string name)
         {
             var window = parent.ManagementService.InsertChild(type, name);
             foreach (var node in new[] { ViewRefNames.Parameters, ViewRefNames.Elements, ViewRefNames.Connections, ViewRefNames.Events })
-                window.ManagementService.InsertChild(Item, node, node);
+                if (window.FindChildByRefName(node) == null)
+                    window.ManagementService.InsertChild(Item, node, node);
             return window;
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
@@ -114,7 +115,11 @@ namespace AlvaVio.Framework.UI.Services.Visual.DragDrop
                 e.Command = args.Commands.OrderBy(c => c.Command.Order).FirstOrDefault();
             if (e.Command == null)
                 return;
-            ItemCommandsPresenterService.ExecuteCommand(e.Command.Processor, e.Command.Command.CommandName, e.Command.Parameter);
+            var result = ItemCommandsPresenterService.ExecuteCommand(e.Command.Processor, e.Command.Command.CommandName, e.Command.Parameter);
+            // Обработчики Drop (размещение в точке сброса, доступ переменной, порядок) получают созданные командой элементы
+            var items = result as IEnumerable<ItemInstance> ?? (result is ItemInstance item ? new[] { item } : null);
+            if (items != null && items.Any())
+                e.Data = items.ToArray();
             Drop?.Invoke(Instance, e);
             VisualInstance.ItemInstance?.DropTargetService?.OnPostDrop(args);
         }
