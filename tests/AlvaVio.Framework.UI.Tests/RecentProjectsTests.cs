@@ -2,13 +2,15 @@ using System.IO;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.UI.Helpers;
+using AlvaVio.Library;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 namespace AlvaVio.Framework.UI.Tests
 {
     /// <summary>
     /// The editor's recent-projects list (ProjectHelper): the opened or saved project goes first
-    /// without duplicates, and projects that no longer exist are dropped when the list is checked.
+    /// without duplicates, the list is kept in the user settings, and projects that no longer exist are dropped when
+    /// the list is checked.
     /// </summary>
     [TestClass]
     public class RecentProjectsTests : UITestBase
@@ -32,10 +34,13 @@ namespace AlvaVio.Framework.UI.Tests
             Assert.AreEqual(2, recent.Count);
             Assert.AreSame(again, recent[0]);
 
+            // the user settings keep the list (SaveProjectEditorUserSettings, XmlSerializerCache) with each entry's store
+            recent = (ProjectInfoCollection)XmlSerializerCache.LoadFromString(typeof(ProjectInfoCollection), XmlSerializerCache.SaveToString(recent));
             ProjectHelper.CheckRecentProjects(recent);
 
             Assert.AreEqual(1, recent.Count);
             Assert.AreEqual(folder, recent[0].ProjectLocation);
+            Assert.AreSame(CommonStores.XMLFileStore, recent[0].StoreType);
         }
     }
 }

@@ -105,6 +105,7 @@ namespace AlvaVio.Framework.Core.Services.Store
             get { return Path.Combine(ProjectLocation ?? string.Empty, ProjectName ?? string.Empty); }
         }
 
+        [XmlIgnore]
         public StoreType StoreType { get; set; }
 
         public string StoreTypeName

@@ -182,9 +182,15 @@ namespace AlvaVio.Framework.UI.Dialogs
 				case "ProjectInfo":
 					if (projectDialog.ProjectInfo != null)
 					{
+						projectDialog.ProjectInfo.StoreType = projectDialog.ProjectStoreType;
 						projectDialog.ProjectInfo.TypeName = projectDialog.ProjectType.TypeName;
 						projectDialog.ProjectInfo.ProjectLocation = projectDialog.ProjectsCurrentLocation;
 					}
+					break;
+				// the store the dialog's checks (name, read-only, exists) ask through ProjectInfo.StoreInstance
+				case "ProjectStoreType":
+					if (projectDialog.ProjectInfo != null)
+						projectDialog.ProjectInfo.StoreType = projectDialog.ProjectStoreType;
 					break;
 				case "ProjectsCurrentLocation":
 					if (projectDialog.ProjectInfo != null)
@@ -517,8 +523,8 @@ namespace AlvaVio.Framework.UI.Dialogs
 
 			ProjectStoreType = TypesManager.Instance.StoreTypes.FirstOrDefault();
 			ProjectType = TypesManager.Instance.DefaultProjectTemplate;
-			// Setting ProjectInfo runs its callback, which copies TypeName from ProjectType and
-			// the location, still null at this point, over the initializer values.
+			// Setting ProjectInfo runs its callback, which gives it the store and copies TypeName from
+			// ProjectType and the location, still null at this point, over the initializer values.
 			ProjectInfo = new ProjectInfo
 				{
 					ProjectLocation = ProjectsCurrentLocation,

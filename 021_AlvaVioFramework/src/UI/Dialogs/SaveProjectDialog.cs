@@ -200,6 +200,16 @@ namespace AlvaVio.Framework.UI.Dialogs
 
                     break;
 
+                // the store the Save checks (read-only, exists) ask through ProjectInfo.StoreInstance
+                case "ProjectInfo":
+                case "ProjectStoreType":
+                    if (self.ProjectInfo != null)
+                    {
+                        self.ProjectInfo.StoreType = self.ProjectStoreType;
+                    }
+
+                    break;
+
                 default:
                     break;
             }

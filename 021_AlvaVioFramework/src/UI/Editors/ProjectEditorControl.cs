@@ -587,6 +587,8 @@ namespace AlvaVio.Framework.UI.Editors
         protected static void OnProjectChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ProjectEditorControl target = (ProjectEditorControl)d;
+            // the window keeps its editor when another project opens in it: the selection is the new project's
+            target._selectionService = null;
             ProjectInstance oldProj = e.OldValue as ProjectInstance;
             if (oldProj?.StoreInstance != null)
             {

@@ -104,6 +104,8 @@ namespace AlvaVio.Framework.UI.Helpers
                             storeType = TypesManager.Instance.StoreTypes.First();
                         }
 
+                        // the recent list opens the project from the store it is created in
+                        projInfo.StoreType = storeType;
                         var store =
                             storeType.CreateInstance().GetService
                                 <StoreService>();
@@ -299,6 +301,8 @@ namespace AlvaVio.Framework.UI.Helpers
                                 IsSelectFolderEnabled = AppStatic.Instance.Settings.IsSelectFolderEnabled
                             };
                             sw.ProjectInfo = new ProjectInfo { ProjectName = projectInstance.Name, ProjectLocation = basePath, ProjectConfiguration = AppStatic.Instance.SelectedConfiguration, TypeName = projectInstance.ProjectType.TypeName };
+                            // the project's own store: the dialog's checks and the recent list ask it
+                            sw.WindowContent.ProjectStoreType = (StoreType)projectInstance.StoreInstance.TypeBase;
                             sw.WindowContent.ProjectsCurrentLocation = path;
                             sw.WindowContent.ProjectsDefaultFolder = StoreProj.Stores.ToArray();
                             sw.DataContext = projectInstance;
