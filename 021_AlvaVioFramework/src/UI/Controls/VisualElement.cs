@@ -40,7 +40,12 @@ namespace AlvaVio.Framework.UI.Controls
         {
             var context = GetContext();
             if (context != null && !context.Disposed)
+            {
                 DataContext = context;
+                // Элемент на экране - элемент визуального экземпляра (его ищут сервисы визуала, например DragService)
+                if (InternalChildren.Count > 0 && context.VisualCreator != null && !context.VisualCreator.IsElementCreated)
+                    context.VisualCreator.SetVisualElement(InternalChildren[0]);
+            }
         }
 
         protected virtual void VisualElement_Unloaded(object sender, RoutedEventArgs e)
