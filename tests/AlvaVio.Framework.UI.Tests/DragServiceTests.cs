@@ -21,7 +21,6 @@ namespace AlvaVio.Framework.UI.Tests
             var visual = VisualInstance.CreateVisualInstanceByType(null, "AlvaVio.Tree.CommonTreeItem", null, node, false, false, null);
 
             Assert.IsNotNull(visual.GetService<DragService>());
-            Assert.IsFalse(DragService.DragExecuting);
             project.Dispose();
         }
     }

@@ -73,7 +73,7 @@ namespace AlvaVio.Framework.UI.Editors
         {
             get
             {
-                // Looked up from Project on first access and cached once a value is found.
+                // Looked up from Project on first access and cached once a value is found, until the project changes.
                 return _selectionService ??
                        (_selectionService = Project?.GetService<SelectionService>());
             }
