@@ -4,7 +4,8 @@ using SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels;
 namespace SelbeLia.Controllers.Tests
 {
     /// <summary>
-    /// OpcUaOtherSettingsValidate's three stages (empty, not a number, negative) as the settings view model runs them.
+    /// OpcUaOtherSettingsValidate's three stages (empty, not a number, negative) as the settings view model runs them;
+    /// the settings window's Apply (OpcUaSettingsControl's Close closes its window).
     /// </summary>
     [TestClass]
     public class OpcUaSettingsTests
@@ -25,6 +26,24 @@ namespace SelbeLia.Controllers.Tests
 
             settings.ReadPeriod = "500";
             Assert.IsFalse(settings.HasErrors);
+        }
+
+        [TestMethod]
+        public void Apply_ClosesTheSettingsWindowOnceTheSettingsAreValid()
+        {
+            var settings = new OpcUaSettingsControlViewModel();
+            settings.Init(null, null);
+            var closed = 0;
+            settings.Close += () => closed++;
+            // a reserve server's row as the connection settings control adds it, with an address that isn't OPC UA's
+            settings.ConnectionSettings.AddHost("Сервер 1", "localhost:55000");
+
+            settings.ApplyCommand.Execute(null);
+            Assert.AreEqual(0, closed);
+
+            settings.ConnectionSettings.HostChanged("Сервер 1", "opc.tcp://localhost:55000");
+            settings.ApplyCommand.Execute(null);
+            Assert.AreEqual(1, closed);
         }
     }
 }

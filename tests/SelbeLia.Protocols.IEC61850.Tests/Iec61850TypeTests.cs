@@ -69,6 +69,19 @@ namespace SelbeLia.Protocols.IEC61850.Tests
         }
 
         [TestMethod]
+        public void NewProtocolItemOfShippedType_ConnectsOnTheProtocolsPort()
+        {
+            string folder;
+            var project = TypesEnvironment.CreateProject("iec61850-tests-", out folder, SelbeLiaTypes.GeneralProjectTemplate);
+            var node = project.RootItem.FindChildByRefName("SystemRoot").ManagementService.InsertChild(SelbeLiaTypes.Controller);
+            var item = node.ManagementService.InsertChild(TypesManager.Instance.GetItemType("SelbeLia.Protocols.IEC61850"));
+
+            // the port the editor's Connect reads
+            Assert.AreEqual(102, new Iec61850 { HostItem = item }.GetPort());
+            project.Dispose();
+        }
+
+        [TestMethod]
         public void ProtocolOfShippedTypeAndItsChannels_KeepTheSettingsTheProtocolWrites()
         {
             string folder;

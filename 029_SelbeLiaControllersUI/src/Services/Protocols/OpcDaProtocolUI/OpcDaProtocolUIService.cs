@@ -55,6 +55,10 @@ namespace SelbeLia.Controllers.UI.Services.Protocols.OpcDaProtocolUI
             // The second argument is passed as null, so the editor is set up from the protocol
             // alone.
             opcDaEditorControlViewModel.Init(opcDaProtocol, null);
+            // A tick makes the ticked items' channels under the protocol (the flat TreeItems), an untick deletes
+            // those no longer ticked (walking the Trees).
+            opcDaClientControl.Checked += (sender, e) => opcDaProtocol.InsertIntoProject(opcDaEditorControlViewModel.CheckedTreeViewControl.TreeItems);
+            opcDaClientControl.Uncheked += (sender, e) => opcDaProtocol.DeleteFromProject(opcDaEditorControlViewModel.CheckedTreeViewControl.Trees);
             // This class is separate from the OpcShellControl in the OPC UA namespace, although
             // both do the same job.
             return new OpcShellControl() { Content = opcDaClientControl };

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Controls;
+using SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.DT.ViewModels;
 
 namespace SelbeLia.Controllers.UI.OPCUA.Client.DT.Controls
 {
@@ -14,6 +15,8 @@ namespace SelbeLia.Controllers.UI.OPCUA.Client.DT.Controls
         public OpcUaSettingsControl()
         {
             InitializeComponent();
+            // «Применить» с верными настройками закрывает окно, в котором размещён контрол.
+            ((OpcUaSettingsControlViewModel)DataContext).Close += () => Close();
         }
 
         /// <summary>

@@ -7,6 +7,8 @@ using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Visual;
 using AlvaVio.Library.CustomControls;
 using AlvaVio.Library;
+using AlvaVio.Framework.SelbeLia.Common;
+using OpcDaPipe.Data;
 using SelbeLia.Controllers.Adapters.Protocols.OPC.OPCDA.Client.DT;
 using SelbeLia.Controllers.Adapters.Protocols.OPC.OPCDA.Client.DT.Settings;
 using Opc;
@@ -67,6 +69,88 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCDA.Client.Common
 
         #endregion
 
+        #region InsertIntoProject
+
+        /// <summary>
+        /// Makes the ticked server items channels under the host item (their branches groups), as the editor's tick asks.
+        /// </summary>
+        public void InsertIntoProject(CheckedTreeDataCollection dataCollection)
+        {
+            using (var trn = HostItem.ActionManager.CreateTransaction("Вставка элемента"))
+            {
+                foreach (CheckedTreeData item in dataCollection.Where(c => c.Selected).ToList())
+                    InsertIntoProjectRec(item, HostItem);
+                trn.Commit();
+            }
+        }
+
+        /// <summary>
+        /// The parents first, so each branch's group exists before its item; an existing child of the same name is reused.
+        /// </summary>
+        private ItemInstance InsertIntoProjectRec(CheckedTreeData checkedTreeData, ItemInstance itemInst)
+        {
+            if (checkedTreeData == null)
+                return itemInst;
+            var parentNode = InsertIntoProjectRec(checkedTreeData.Parent, itemInst);
+            var node = parentNode.FindChildByDisplayName(NameOf(checkedTreeData));
+            if (node != null)
+                return node;
+            if (checkedTreeData.AllChilds.Count != 0)
+                return parentNode.ManagementService.InsertChild(CommonItems.GroupItem, NameOf(checkedTreeData));
+            node = parentNode.ManagementService.InsertChild(SelbeLiaTypes.Channel, NameOf(checkedTreeData));
+            AdapterUtils.SetSettingValue(node, "NodeId", ((ItemTreeNodeDaBrowseElementWcf)checkedTreeData.Data).ItemName);
+            return node;
+        }
+
+        /// <summary>
+        /// The item's name in the project: an item name's dots become underscores there.
+        /// </summary>
+        private static string NameOf(CheckedTreeData checkedTreeData)
+        {
+            return ItemInstance.CorrectDisplayName(checkedTreeData.Data.Name);
+        }
+
+        #endregion
+
+        #region DeleteFromProject
+
+        /// <summary>
+        /// Deletes the channels of the unticked server items; a group left empty goes too.
+        /// </summary>
+        public void DeleteFromProject(CheckedTreeDataCollection dataCollection)
+        {
+            using (var trn = HostItem.ActionManager.CreateTransaction("Удаление элемента"))
+            {
+                foreach (CheckedTreeData item in dataCollection.ToList())
+                {
+                    var node = HostItem.FindChildByDisplayName(NameOf(item));
+                    if (node != null)
+                        DeleteFromProjectRec(item, node);
+                }
+                trn.Commit();
+            }
+        }
+
+        private void DeleteFromProjectRec(CheckedTreeData itemData, ItemInstance itemInstance)
+        {
+            if (itemData.AllChilds.Count == 0)
+            {
+                if (!itemData.Selected)
+                    itemInstance.ManagementService.Delete(false);
+                return;
+            }
+            foreach (var item in itemData.AllChilds)
+            {
+                var node = itemInstance.FindChildByDisplayName(NameOf(item));
+                if (node != null)
+                    DeleteFromProjectRec(item, node);
+            }
+            if (!itemInstance.Childs.Any())
+                itemInstance.ManagementService.Delete(false);
+        }
+
+        #endregion
+
         #region UpdateServerFromProject
 
         /// <summary>
@@ -81,7 +165,7 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCDA.Client.Common
         {
             foreach (var itemInstance in itemInstanceItems)
             {
-                var trfd = checkedTreeItems.FirstOrDefault(x => ((ITreeViewElement)x.Data).Name == itemInstance.DisplayName);
+                var trfd = checkedTreeItems.FirstOrDefault(x => NameOf(x) == itemInstance.DisplayName);
                 if (trfd == null)
                     continue;
                 if (trfd.AllChilds != null && trfd.AllChilds.Count > 0 && itemInstance.Childs != null && itemInstance.Childs.Count > 0)
