@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using AlvaVio.Framework.Core.Common;
@@ -6,6 +7,7 @@ using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Project;
 using AlvaVio.Framework.Core.Services.Store;
+using AlvaVio.Framework.SelbeLia.Common;
 using AlvaVio.Framework.UI.Helpers;
 using AlvaVio.Framework.UI.Settings;
 using AlvaVio.Library;
@@ -16,8 +18,9 @@ namespace AlvaVio.Framework.Tests
 {
     /// <summary>
     /// The project editor's start (057's Startup, 021's DomainHelper and ProjectHelper) without its WPF window: the
-    /// editor's folder, a SelbeLia project created as the create dialog and CreateNewProject do, and reopened by
-    /// `/o path` as DomainHelper.Run resolves it.
+    /// editor's folder, the project folders the start fills, a SelbeLia project created as the create dialog (its type
+    /// chosen before its name) and CreateNewProject do, also in the new window of New with a project open, and reopened
+    /// by `/o path` as DomainHelper.Run resolves it.
     /// </summary>
     [TestClass]
     public class EditorStartTests
@@ -31,11 +34,31 @@ namespace AlvaVio.Framework.Tests
             Assert.IsTrue(File.Exists(Path.Combine(editor, "ProjectEditor.exe")));
             Assert.IsTrue(File.Exists(Path.Combine(editor, "Config", "Types", "SelbeLia.xml")));
 
-            // CreateProjectDialog.SaveCommand (its store type the first one): the store points at the entered name and checks it
+            // DomainHelper.Run fills the folders the dialogs list: the user's projects folder (the default) for projects, the
+            // libraries' folder (system, hidden from the open dialog's places) for libraries
+            AppStatic.InitStores();
+            var projects = StoreProj.Stores.First();
+            Assert.AreEqual(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "MasterPLC"), projects.Path);
+            Assert.AreEqual(StoreProj.DefaultFolder, AppStatic.Instance.GetDefaultFolder(new StorePath(projects.StoreName, null)));
+            Assert.IsTrue(StoreProj.Stores.Last() == StoreProj.LibraryStore && StoreProj.LibraryStore.IsSystem && !projects.IsSystem);
+            Assert.AreEqual(projects.StoreName, AppStatic.Instance.GetStoreForProject(SelbeLiaTypes.GeneralProject));
+            Assert.AreEqual(StoreProj.LibraryStore.StoreName, AppStatic.Instance.GetStoreForProject(SelbeLiaTypes.LibraryProject));
+
+            // CreateProjectDialog: its ProjectInfo takes the store (the first one) and the type, then the folder the user
+            // picks; the chosen type asks the store for a free name before the project has one (SetProjectType); the
+            // name box follows the name; SaveCommand points the store at it and checks it
             var folder = TypesEnvironment.NewFolder("editor-start-");
+            var entered = new ProjectInfo { TypeName = TypesManager.Instance.DefaultProjectType.TypeName };
+            entered.StoreType = TypesManager.Instance.StoreTypes.First();
+            entered.ProjectLocation = folder;
+            entered.TypeName = TypesManager.Instance.GetProjectTemplate("SelbeLia.GeneralProject").TypeName;
+            var changed = new List<string>();
+            entered.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
             foreach (var name in new[] { "Bad/Name", "Demo" })
             {
-                var entered = new ProjectInfo(name, folder, TypesManager.Instance.StoreTypes.First());
+                using (var storeInstance = entered.StoreInstance)
+                    Assert.IsFalse(ProjectHelper.CheckIfExist(folder, name, storeInstance.StoreService));
+                entered.ProjectName = name;
                 using (var storeInstance = entered.StoreInstance)
                 {
                     Assert.IsFalse(ProjectHelper.CheckIfReadOnly(entered));
@@ -46,15 +69,19 @@ namespace AlvaVio.Framework.Tests
                         Assert.ThrowsException<ArgumentException>(() => storeInstance.StoreService.CheckProjectNameValid(null));
                 }
             }
+            CollectionAssert.AreEqual(new[] { "ProjectName", "ProjectName" }, changed);
+
+            // New in a window with a project open: the new window (DomainHelper.Run) finds no such project and creates it
+            Assert.IsNull(DomainHelper.FindProject(entered.ProjectName, entered.ProjectLocation).StoreType);
 
             // ProjectHelper.CreateNewProject: the template's configured DefaultStore, listed in the editor's settings, creates
             // the project; the user saves it
-            var projtype = TypesManager.Instance.GetProjectTemplate("SelbeLia.GeneralProject");
+            var projtype = TypesManager.Instance.GetProjectTemplate(entered.TypeName);
             var storeType = projtype.ProjectType.CreateService<ProjectManagementService>().Config.DefaultStore;
             Assert.AreSame(CommonStores.XMLFileStore, storeType);
             Assert.IsTrue(AppStatic.LoadSettings(Path.Combine(editor, AppStatic.SettingsFile)).Stores.Contains(storeType.TypeName));
             var store = storeType.CreateInstance().GetService<StoreService>();
-            store.SetLocationByProjectName(folder, "Demo");
+            store.SetLocationByProjectName(entered.ProjectLocation, entered.ProjectName);
             var created = store.CreateProject(projtype);
             Assert.IsNotNull(created.RootItem.FindChildByRefName("ObjectRoot"));
             store.SaveProject();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
@@ -44,9 +45,13 @@ namespace AlvaVio.Framework.Core.Services.Store
     /// <summary>
     /// Проект в хранилище: имя, расположение, тип хранилища и тип проекта
     /// </summary>
-    public class ProjectInfo
+    public class ProjectInfo : INotifyPropertyChanged
     {
         private PersistProjectInfo _info;
+
+        private string _projectName;
+
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public ProjectInfo()
         {
@@ -93,7 +98,18 @@ namespace AlvaVio.Framework.Core.Services.Store
             return new ProjectInfo(Path.GetFileName(fullPath), Path.GetDirectoryName(fullPath));
         }
 
-        public string ProjectName { get; set; }
+        /// <summary>
+        /// Имя проекта (поле имени в диалогах создания и сохранения следует за ним)
+        /// </summary>
+        public string ProjectName
+        {
+            get { return _projectName; }
+            set
+            {
+                _projectName = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("ProjectName"));
+            }
+        }
 
         /// <summary>
         /// Каталог, в котором лежит проект
@@ -124,7 +140,8 @@ namespace AlvaVio.Framework.Core.Services.Store
                 if (StoreType == null)
                     return null;
                 var storeInstance = (StoreInstance)StoreType.CreateInstance();
-                storeInstance.StoreService.SetLocationByProjectName(ProjectLocation, ProjectName);
+                // тип проекта выбирают до имени (диалог создания): без имени хранилище указывает на каталог
+                storeInstance.StoreService.SetLocationByProjectName(ProjectLocation, ProjectName ?? string.Empty);
                 return storeInstance;
             }
         }

@@ -27,16 +27,18 @@ namespace AlvaVio.Framework.UI.Helpers
         /// <summary>
         /// Запускает редактор: журнал открывается, системные сервисы и реестр типов создаются, настройки редактора
         /// (Config\ProjectEditor.xml) и пользовательские настройки читаются, аргументы командной строки
-        /// и конфигурация передаются в AppStatic, при
+        /// и конфигурация передаются в AppStatic, места хранения проектов заполняются, при
         /// showSplash на время загрузки показывается заставка, затем открывается главное окно и, если
-        /// задан projInfo, в нём открывается проект. isDDMode передаётся ключом /DD в аргументах.
+        /// задан projInfo, в нём открывается проект, а ненайденный проект с типом (новый проект из окна с открытым
+        /// проектом) создаётся. isDDMode передаётся ключом /DD в аргументах.
         /// </summary>
         public static void NewApplication(ProjectInfo projInfo, bool showSplash, string[] proArgs, string configuration = null,
             bool defaultDomain = true, bool isDDMode = false)
         {
             if (defaultDomain)
             {
-                Run(projInfo?.ProjectName, projInfo?.ProjectLocation, projInfo?.ProjectConfiguration, showSplash, proArgs, configuration);
+                Run(projInfo?.ProjectName, projInfo?.ProjectLocation, projInfo?.ProjectConfiguration, projInfo?.TypeName, showSplash,
+                    proArgs, configuration);
                 return;
             }
 
@@ -47,7 +49,8 @@ namespace AlvaVio.Framework.UI.Helpers
             {
                 try
                 {
-                    starter.Start(projInfo?.ProjectName, projInfo?.ProjectLocation, projInfo?.ProjectConfiguration, showSplash, proArgs, configuration);
+                    starter.Start(projInfo?.ProjectName, projInfo?.ProjectLocation, projInfo?.ProjectConfiguration, projInfo?.TypeName, showSplash,
+                        proArgs, configuration);
                 }
                 finally
                 {
@@ -74,8 +77,8 @@ namespace AlvaVio.Framework.UI.Helpers
         /// <summary>
         /// Работа приложения в текущем домене: до закрытия главного окна
         /// </summary>
-        private static void Run(string projectName, string projectLocation, string projectConfiguration, bool showSplash,
-            string[] proArgs, string configuration)
+        private static void Run(string projectName, string projectLocation, string projectConfiguration, string typeName,
+            bool showSplash, string[] proArgs, string configuration)
         {
             // журнал редактора (sys_log), который копирует отчёт об ошибках
             ApplicationHlp.Initialize();
@@ -93,6 +96,7 @@ namespace AlvaVio.Framework.UI.Helpers
             {
                 AppStatic.Instance.SelectedConfig = configuration;
             }
+            AppStatic.InitStores();
             ProjectHelper.OpenProjectEditorUserSettings(AppStatic.Instance.UserSettingsFolder, TypesManager.Instance.ConfigName);
 
             SplashWindow splash = null;
@@ -113,7 +117,15 @@ namespace AlvaVio.Framework.UI.Helpers
                     {
                         info.ProjectConfiguration = projectConfiguration;
                     }
-                    ProjectHelper.OpenProject(window, info, false);
+                    if (info.StoreType == null && typeName != null)
+                    {
+                        // новый проект, заказанный окном с открытым проектом: создаётся в этом окне (в хранилище
+                        // своего шаблона, как в окне без проекта)
+                        info.TypeName = typeName;
+                        ProjectHelper.CreateNewProject(window, info, false);
+                    }
+                    else
+                        ProjectHelper.OpenProject(window, info, false);
                 }
             }
             catch (Exception ex)
@@ -132,10 +144,10 @@ namespace AlvaVio.Framework.UI.Helpers
         /// </summary>
         private class DomainStarter : MarshalByRefObject
         {
-            public void Start(string projectName, string projectLocation, string projectConfiguration, bool showSplash,
-                string[] proArgs, string configuration)
+            public void Start(string projectName, string projectLocation, string projectConfiguration, string typeName,
+                bool showSplash, string[] proArgs, string configuration)
             {
-                Run(projectName, projectLocation, projectConfiguration, showSplash, proArgs, configuration);
+                Run(projectName, projectLocation, projectConfiguration, typeName, showSplash, proArgs, configuration);
             }
         }
     }

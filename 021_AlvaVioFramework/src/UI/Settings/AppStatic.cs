@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Project.ProjectDialog;
 using AlvaVio.Framework.Core.Services.System;
@@ -128,6 +129,23 @@ namespace AlvaVio.Framework.UI.Settings
                     return Settings.ExpandedUserSettingsPath;
                 return EnvironmentHelper.GetProjectsPath(EnvironmentStorages.ApplicationData, Path.Combine("AlvaVio", "ProjectEditor"));
             }
+        }
+
+        /// <summary>
+        /// Места хранения проектов при запуске редактора, до чтения пользовательских настроек (их список папок строится
+        /// по местам хранения): папка проектов пользователя (по умолчанию) и папка библиотек (системное место)
+        /// </summary>
+        public static void InitStores()
+        {
+            StoreProj.DefaultFolder = TypesManager.ResolvePath(EnvironmentHelper.GetProjectsPath(EnvironmentStorages.MyDocuments, "MasterPLC"));
+            StoreProj.LibraryStore = new StoreProj("Библиотеки",
+                TypesManager.ResolvePath(EnvironmentHelper.GetProjectsPath(EnvironmentStorages.CommonDocuments, Path.Combine("MasterPLC", "Libraries"))), true)
+                { ProjectType = CommonProjects.BaseLibraryProject };
+            StoreProj.Stores = new List<StoreProj>
+            {
+                new StoreProj("Проекты", StoreProj.DefaultFolder) { ProjectType = CommonProjects.BaseProject },
+                StoreProj.LibraryStore
+            };
         }
 
         /// <summary>
