@@ -29,6 +29,7 @@ using AlvaVio.Library;
 using AlvaVio.Library.Property;
 using Alvavio.PropertyGrid.Props;
 using DragEventArgs = System.Windows.DragEventArgs;
+using DragDropEffects = System.Windows.DragDropEffects;
 using ItemDragEventArgs = AlvaVio.Framework.Core.Services.Item.DragDrop.DragEventArgs;
 using DropTargetService = AlvaVio.Framework.Core.Services.Item.DragDrop.DropTargetService;
 
@@ -372,11 +373,11 @@ namespace AlvaVio.Framework.UI.Controls
         {
             // Reacts only when an ArrayField gets its owner link outside a recorded action. It
             // then refreshes the complex items of the matching wrappers.
-            if (e.IsRecordedActionInScope())
+            if (e.IsRecordedActionInScope(e.Item))
                 return;
             if (e.LinkType != CommonLinks.Own)
                 return;
-            if (e.Action != NotifyItemLinkChangedAction.Add)
+            if (e.Action != NotifyItemLinkChangedAction.AddLink)
                 return;
             if (e.OtherItem.ItemType.TypeName != "SelbeLia.Var.ArrayField")
                 return;
@@ -428,13 +429,13 @@ namespace AlvaVio.Framework.UI.Controls
         }
 
         /// <summary>
-        /// On Remove, only the item carried in the event is unsubscribed.
+        /// On Deleted, only the item carried in the event is unsubscribed.
         /// </summary>
         private void StiProjectSettingsControl_ItemChanged(ItemInstance sender, NotifyItemChangedEventEventArgs e)
         {
             switch (e.Action)
             {
-                case NotifyItemChangedAction.Remove:
+                case NotifyItemChangedAction.Deleted:
                     Unsubcribe(e.Item);
                     return;
             }
@@ -654,17 +655,13 @@ namespace AlvaVio.Framework.UI.Controls
                     {
                         return;
                     }
-                    // With several commands, the left button takes the default context command.
-                    // The right button opens a menu and ends the drop; the chosen command then
-                    // runs from the menu click, after this method and its transaction have
-                    // finished.
+                    // With several commands, the left button keeps the command with the lowest
+                    // Order (the visual drop target's default). The right button opens a menu and
+                    // ends the drop; the chosen command then runs from the menu click, after this
+                    // method and its transaction have finished.
                     if (kvp.Value.Commands.Count > 1)
                     {
-                        if (Mouse.LeftButton == MouseButtonState.Pressed)
-                        {
-                            firstOrDefault = AlvaVio.Framework.UI.Services.Visual.DragDrop.DropTargetService.GetDefaultContextCommand(kvp.Value, null, kvp.Value.Item);
-                        }
-                        else if (Mouse.RightButton == MouseButtonState.Pressed)
+                        if (Mouse.LeftButton != MouseButtonState.Pressed && Mouse.RightButton == MouseButtonState.Pressed)
                         {
                             var contextMenu = new ContextMenu();
                             foreach (var dropCommand in kvp.Value.Commands.OrderBy(c => c.Command.Order))
@@ -758,9 +755,9 @@ namespace AlvaVio.Framework.UI.Controls
             {
                 if (e.PropertyType == CommonProperties.SiblingIndex)
                     return;
-                // Inside a recorded action, a change on an item that is currently selected is
-                // ignored. A change on any other item, or a change with action None, goes through.
-                if (e.IsRecordedActionInScope() && e.Action != NotifyItemPropertyChangedAction.None)
+                // Inside a recorded action, a property set on an item that is currently selected
+                // is ignored. A change on any other item goes through.
+                if (e.IsRecordedActionInScope(e.Item) && e.Action == NotifyItemPropertyChangedAction.SetProperty)
                 {
                     var selectionService = e.Item?.ProjectInstance.GetService<SelectionService>();
                     if (selectionService == null)

@@ -1,4 +1,3 @@
-using Ecyware.GridStudio;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Base.PropertiesPresenter;
@@ -16,20 +15,6 @@ using AlvaVio.Library;
 using AlvaVio.Library.Property;
 using Alvavio.PropertyGrid;
 using Alvavio.PropertyGrid.Props;
-using Stimulsoft.Base.Design;
-using Stimulsoft.Base.Localization;
-using Stimulsoft.Base.Serializing;
-using Stimulsoft.Controls;
-using Stimulsoft.Controls.Win;
-using Stimulsoft.Controls.Win.Design;
-using Stimulsoft.Design;
-using Stimulsoft.Design.MeasureUnit;
-using Stimulsoft.Design.Win32;
-using Stimulsoft.Report.Design;
-using Stimulsoft.Report.Events;
-using Stimulsoft.Report.Print;
-using Stimulsoft.Report.Quality;
-using Stimulsoft.Report.Units;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -399,7 +384,7 @@ namespace AlvaVio.Framework.UI.Controls
                         var conn = e.Parameter != null && e.Parameter.ToString() == "Backward" ? wrapper.GetSourceConnection(inst) : wrapper.GetTargetConnection(inst);
                         if (conn != null)
                         {
-                            e.CanExecute = VisualElementEditService.CanEditItemInDialog(conn);
+                            e.CanExecute = VisualElementEditService.CanEditItemInDialog(conn, null);
                         }
                         else
                         {
@@ -798,7 +783,7 @@ namespace AlvaVio.Framework.UI.Controls
         {
             get
             {
-                var instance = this.AnyVisualInstance();
+                var instance = EditorHelper.AnyVisualInstance(this);
                 if (instance != null)
                 {
                     var service = instance.ProjectInstance.GetService<SelectionService>();

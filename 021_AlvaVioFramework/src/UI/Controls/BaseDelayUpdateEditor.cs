@@ -41,7 +41,12 @@ namespace AlvaVio.Framework.UI.Controls
         /// <summary>
         /// Последнее выделение, ещё не переданное в SetSelection
         /// </summary>
-        protected object NewSel { get; private set; }
+        protected object NewSel { get; set; }
+
+        /// <summary>
+        /// Выделение, которое NewSel сменило
+        /// </summary>
+        protected object OldSel { get; set; }
 
         protected IUIService Serv
         {
@@ -88,6 +93,7 @@ namespace AlvaVio.Framework.UI.Controls
             if (editor.Disposed)
                 return;
             editor.NewSel = e.NewValue;
+            editor.OldSel = e.OldValue;
             editor.Serv?.LazyInvoke(editor.DelayedSetSelection, DelayUpdate, false);
         }
 
