@@ -655,13 +655,18 @@ namespace AlvaVio.Framework.UI.Controls
                     {
                         return;
                     }
-                    // With several commands, the left button keeps the command with the lowest
-                    // Order (the visual drop target's default). The right button opens a menu and
-                    // ends the drop; the chosen command then runs from the menu click, after this
-                    // method and its transaction have finished.
+                    // With several commands, the left button takes the default context command
+                    // (the visual drop target's: the lowest Order).
+                    // The right button opens a menu and ends the drop; the chosen command then
+                    // runs from the menu click, after this method and its transaction have
+                    // finished.
                     if (kvp.Value.Commands.Count > 1)
                     {
-                        if (Mouse.LeftButton != MouseButtonState.Pressed && Mouse.RightButton == MouseButtonState.Pressed)
+                        if (Mouse.LeftButton == MouseButtonState.Pressed)
+                        {
+                            firstOrDefault = kvp.Value.Commands.OrderBy(c => c.Command.Order).FirstOrDefault();
+                        }
+                        else if (Mouse.RightButton == MouseButtonState.Pressed)
                         {
                             var contextMenu = new ContextMenu();
                             foreach (var dropCommand in kvp.Value.Commands.OrderBy(c => c.Command.Order))
