@@ -30,7 +30,8 @@ namespace AlvaVio.Framework.UI.Tests
             var project = CreateProject(out folder);
             var root = project.RootItem;
             var pump = root.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
-            var spare = root.ManagementService.InsertChild(CommonItems.Item, "Spare", "Spare");
+            // a folder, which takes what the root takes
+            var spare = root.ManagementService.InsertChild(CommonItems.GroupItem, "Spare", "Spare");
             var clipboard = project.GetService<ClipboardService>();
 
             ItemCommandsPresenterService.ExecuteCommand(clipboard, "ApplicationCommands.Copy", new[] { pump });

@@ -41,8 +41,8 @@ namespace SelbeLia.Controllers.RT.Tests
             var store = TypesEnvironment.NewFirebirdStore(folder, "Plant");
             var project = store.CreateProject(SelbeLiaTypes.GeneralProjectTemplate);
             project.RootItem.SetProperty(CommonProperties.ProjectVersion, "1.53");
+            // a node is made with its Tasks and MainTask
             var controller = project.RootItem.ManagementService.InsertChild(SelbeLiaTypes.Controller, "Node1", "Node1");
-            controller.ManagementService.InsertChild(CommonItems.GroupItem, "Задачи", "Tasks").ManagementService.InsertChild(SchemeTypes.Task, "MainTask", "MainTask");
             store.SaveProject();
             // The store's thread writes the commit time of the last transaction, which the tab shows as the project's.
             Assert.IsTrue(Utils.WaitForCondition(() => store.GetLastModifyTime() != null, TimeSpan.FromSeconds(30)));

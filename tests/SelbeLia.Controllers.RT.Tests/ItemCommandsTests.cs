@@ -4,7 +4,6 @@ using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Base;
 using AlvaVio.Framework.Core.Services.Item.Commands;
-using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
 using AlvaVio.Framework.SelbeLia.Common;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.Scheme.Common;
@@ -39,16 +38,14 @@ namespace SelbeLia.Controllers.RT.Tests
             var project = TypesEnvironment.CreateProject("item-commands-tests-", out folder, SelbeLiaTypes.GeneralProjectTemplate);
             var objectRoot = project.RootItem.FindChildByRefName("ObjectRoot");
 
-            var add = ItemCommandsPresenterService.GetMergedCommands(new[] { objectRoot }).Single(c => c.CommandName == "AddItem");
-            var child = add.SubCommands.First(c => c.CommandType != CommandType.Menu);
-            var def = (ChildItemDef)child.CommandParameter;
-            Assert.IsTrue(ItemCommandsPresenterService.ExecSelected(new[] { objectRoot }, new ItemCommandWrap(null, child, child.CommandParameter, CommandExecuteType.Selection), null, null));
-            Assert.IsTrue(objectRoot.OrderedChilds.Any(c => c.ItemType.Is(def.ItemType)), def.RealDisplayName);
+            var obj = AddMenu.Add(objectRoot, "Объект");
+            Assert.AreEqual(SelbeLiaTypes.Object, obj.ItemType);
 
-            var program = project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramST, "Main", "Main");
+            var program = AddMenu.Add(AddMenu.Add(AddMenu.Add(obj, "Ресурсы"), "Программы"), "Программа ST");
+            Assert.AreEqual(SchemeTypes.ProgramST, program.ItemType);
             Assert.IsTrue(ItemCommandsPresenterService.GetMergedCommands(new[] { program }).Any(c => c.CommandName == "Compile"));
 
-            var node = project.RootItem.FindChildByRefName("SystemRoot").ManagementService.InsertChild(SelbeLiaTypes.Controller, "Node1", "Node1");
+            var node = AddMenu.Add(project.RootItem.FindChildByRefName("SystemRoot"), "Узел Стандартный");
             var nodeCommands = ItemCommandsPresenterService.GetMergedCommands(new[] { node }).Select(c => c.CommandName).ToList();
             CollectionAssert.Contains(nodeCommands, "StartControllerWithLoad");
             // the stop is declared, and offered while a session runs

@@ -21,8 +21,8 @@ namespace SelbeLia.Controllers.RT.Tests
 {
     /// <summary>
     /// The node's online session as the IDE starts it, against the controller stand-in (stubs/ControllerStandIn) on
-    /// this machine, which refuses the protection check. The node has no task: a task's Lua needs the controller
-    /// runtime's libraries (class, SUBSCRIPTION), which are not in the tree, so no value is subscribed or decoded.
+    /// this machine, which refuses the protection check. The node's Tasks (made with it) are deleted: a task's Lua needs
+    /// the controller runtime's libraries (class, SUBSCRIPTION), which are not in the tree, so no value is subscribed or decoded.
     /// The IDE's UI service does not load under Mono, so the system messages are not followed (the session's handlers
     /// of the driver state need it: without it the first reply's handling stops after the protection refusal).
     /// </summary>
@@ -64,6 +64,7 @@ namespace SelbeLia.Controllers.RT.Tests
             var project = store.CreateProject(SelbeLiaTypes.GeneralProjectTemplate);
             var controller = (project.RootItem.FindChildByRefName("SystemRoot") ?? project.RootItem).ManagementService.InsertChild(SelbeLiaTypes.Controller, "Node1", "Node1");
             controller.SetProperty(CommonProperties.SubTypeName, "WIN32");
+            controller.FindChildByRefName("Tasks").ManagementService.Delete();
             // the node's upper-level Ethernet protocol, whose period the built configuration takes as the read period
             var protocol = controller.ManagementService.InsertChild(CommonItems.GroupItem, "Протоколы", "Protocols").ManagementService.InsertChild(SelbeLiaTypes.Protocol, "EthernetUpperLevel", "EthernetUpperLevel");
             protocol.SetProperty(CommonProperties.InstanceTypeName, "SelbeLia.Controllers.Adapters.Protocols.ProtocolUpLevelEthernet, SelbeLia.Controllers");

@@ -43,17 +43,15 @@ namespace SelbeLia.Controllers.Tests
         }
 
         /// <summary>
-        /// A node with its main task; programName adds a declaration of a program to the node's programs.
+        /// A node (made with its main task); programName adds a declaration of a program to the node's programs.
         /// </summary>
         private static ItemInstance AddController(ProjectInstance project, string programName = null, ItemInstance program = null)
         {
             // Under the system root ("Система"), where the editor puts a node.
             var controller = project.RootItem.FindChildByRefName(SelbeLiaRefNames.SystemRoot).ManagementService.InsertChild(SelbeLiaTypes.Controller, "Node1", "Node1");
-            var tasks = controller.ManagementService.InsertChild(CommonItems.GroupItem, "Задачи", "Tasks");
-            tasks.ManagementService.InsertChild(SchemeTypes.Task, "MainTask", "MainTask");
             if (programName != null)
             {
-                var programs = controller.ManagementService.InsertChild(CommonItems.GroupItem, "Программы", "Programs");
+                var programs = controller.ManagementService.GetOrInsertChild("Programs");
                 var declaration = programs.ManagementService.InsertChild(SchemeTypes.POUDeclarationInObject, programName, programName);
                 if (program != null)
                     project.ManagementService.AddLink(CommonLinks.Reference, declaration, program);

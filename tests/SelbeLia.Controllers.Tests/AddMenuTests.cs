@@ -1,0 +1,53 @@
+using System.IO;
+using System.Linq;
+using AlvaVio.Framework.Core.DataModel.Instances;
+using AlvaVio.Framework.SelbeLia.Common;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using SelbeLia.Controllers.Services.ConfigurationService;
+using SelbeLia.Scheme.Common;
+using SelbeLia.Scheme.Services.ValueType;
+using TestSupport;
+
+namespace SelbeLia.Controllers.Tests
+{
+    /// <summary>
+    /// The tree's «Добавить» over the shipped type files: each item is made by the add menu's sub-command, run as a menu
+    /// item runs it (tests/Shared's AddMenu).
+    /// </summary>
+    public partial class ControllerConfigurationTests
+    {
+        [TestMethod]
+        public void TheAddMenuMakesANodeWithItsMainTaskAProgramInItAProtocolAndAnObjectsScreen()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+
+            var node = AddMenu.Add(project.RootItem.FindChildByRefName(SelbeLiaRefNames.SystemRoot), "Узел Стандартный");
+            Assert.AreEqual(SelbeLiaTypes.Controller, node.ItemType);
+            var mainTask = node.FindChildByRefName("Tasks").FindChildByRefName("MainTask");
+            Assert.AreEqual(SchemeTypes.Task, mainTask.ItemType);
+            var program = AddMenu.Add(AddMenu.Add(node, "Программы"), "Программа ST");
+            Assert.AreEqual("Программа ST 1", program.DisplayName);
+            var ticks = AddMenu.Add(program.FindChildByRefName("Declarations"), "Локальная переменная");
+            Assert.AreEqual(SchemeTypes.LocalVar, ticks.ItemType);
+            ticks.GetService<ValueTypeService>().ValueTypeString = "INT";
+
+            // the configuration registers the node's program with the main task: its variable is read from that task
+            var service = node.GetService<ControllerConfigurationService>();
+            Assert.IsTrue(service.CreateConfig(), string.Join("; ", service.Errors.Select(e => e.Message + " " + e.Description)));
+            var taskConfig = service.Config.POUTaskConfigs.Values.Single(task => task.TaskItem == mainTask);
+            Assert.AreEqual(taskConfig.TaskIndex, service.Config.GetItemDefForItem(ticks).TaskIndex);
+
+            var protocol = AddMenu.Add(AddMenu.Add(node, "Протоколы"), "OPC UA");
+            Assert.IsNotNull(protocol.FindChildByRefName("Settings").FindChildByRefName("URI"));
+
+            var obj = AddMenu.Add(project.RootItem.FindChildByRefName(SelbeLiaRefNames.ObjectRoot), "Объект");
+            var screen = AddMenu.Add(AddMenu.Add(AddMenu.Add(obj, "Ресурсы"), "Мнемосхемы"), "Экран");
+            Assert.AreEqual("Экран 1", screen.DisplayName);
+            Assert.IsNotNull(screen.FindChildByRefName("Elements"));
+            project.Dispose();
+            Directory.Delete(folder, true);
+            Directory.Delete(Path.GetDirectoryName(service.FolderPath), true);
+        }
+    }
+}
