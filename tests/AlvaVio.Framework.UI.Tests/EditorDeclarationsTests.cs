@@ -5,6 +5,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.DataModel.Types.Persist;
+using AlvaVio.Framework.UI.Services;
 using AlvaVio.Framework.UI.Services.Visual;
 using AlvaVio.Framework.UI.Services.Visual.Document;
 using AlvaVio.Library;
@@ -62,8 +63,9 @@ namespace AlvaVio.Framework.UI.Tests
 
         /// <summary>
         /// The screen editor's template (043's Themes\Generic.xaml) shows the screen's Elements, each in the visual instance
-        /// of the visual type it names (VisualInstanceBorder), as that type's view; a drag moves the element it starts on, a
-        /// palette item dragged onto the canvas lands among the Elements at the drop point.
+        /// of the visual type it names (VisualInstanceBorder), as that type's view of the element's size; a drag moves the
+        /// element it starts on and the editor's scale, a palette item dragged onto the canvas lands among the Elements at
+        /// the drop point.
         /// </summary>
         [TestMethod]
         public void TheScreenEditorShowsMovesAndTakesTheScreensElements()
@@ -83,6 +85,11 @@ namespace AlvaVio.Framework.UI.Tests
                 Assert.IsNotNull(Service(TypeKind.Visual, elementType, serviceClass), mover);
                 Assert.IsNull(Service(TypeKind.Visual, "SelbeLia.View.Editor", serviceClass), mover);
             }
+            // A move or resize of an element takes the scale from the editor (ArrangeService, ResizeThumb: from the
+            // element's visual instance up), and the element shows the size a resize writes
+            Assert.IsNotNull(Service(TypeKind.Visual, "SelbeLia.View.Editor", typeof(ScaleService)));
+            Assert.AreEqual("{Binding ItemInstance.Properties[Designer.Layout.Width]}", view.GetAttribute("Width"));
+            Assert.AreEqual("{Binding ItemInstance.Properties[Designer.Layout.Height]}", view.GetAttribute("Height"));
             // BaseEditor takes the mouse and keys through the editor's selection service, whose scrolling element leads the
             // arrange service to the canvas (GetPanel)
             Assert.IsNotNull(Service(TypeKind.Visual, "SelbeLia.View.Editor", "AlvaVio.Framework.UI.Services.ItemSelectionService, AlvaVio.Framework.UI"));

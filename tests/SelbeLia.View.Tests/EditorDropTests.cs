@@ -19,7 +19,7 @@ namespace SelbeLia.View.Tests
     [TestClass]
     public class EditorDropTests : ViewTestBase
     {
-        private static ItemInstance[] Drop(ItemInstance target, ItemInstance dragged)
+        internal static ItemInstance[] Drop(ItemInstance target, ItemInstance dragged)
         {
             var args = new DragEventArgs { Data = new[] { dragged }, Item = target };
             target.DropTargetService.OnDragOver(null, args);

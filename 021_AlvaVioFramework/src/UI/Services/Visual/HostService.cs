@@ -72,19 +72,23 @@ namespace AlvaVio.Framework.UI.Services.Visual
         /// <summary>
         /// Открывает документ элемента: уже открытый документ элемента (с тем же контекстом, если он задан)
         /// активируется, если не требуется новое окно; иначе создаётся визуальное представление, указанное
-        /// в DocumentService элемента, а без него - сопоставленное элементу или заданное его адаптером редактора
-        /// (SelbeLia.InstanceTypeName), и его контекстом становится contextItem.
+        /// в DocumentService элемента или его родителя (тогда открывается документ родителя), а без него -
+        /// сопоставленное элементу или заданное его адаптером редактора (SelbeLia.InstanceTypeName), и его контекстом
+        /// становится contextItem.
         /// Возвращает null, если у элемента нет документа.
         /// </summary>
         public VisualInstance OpenDocument(ItemInstance inst, bool activate = true, bool newWindow = false,
             string context = null, ItemInstance contextItem = null)
         {
             if (inst == null) return null;
+            var documentService = inst.FindService<DocumentService>(true);
+            // Элемент внутри документа (элемент экрана, узел Elements, блок схемы) открывается документом элемента,
+            // которому принадлежит DocumentService
+            if (documentService?.VisualType != null) inst = documentService.ItemInstance;
             var document = newWindow ? null : Documents.FirstOrDefault(d => d.ItemInstance == inst &&
                 (string.IsNullOrEmpty(context) || d.GetService<DocumentContextService>()?.ContextFullPath == context));
             if (document == null)
             {
-                var documentService = inst.FindService<DocumentService>(true);
                 IEditorAdapter editorAdapter = null;
                 var visualType = documentService?.VisualType ?? VisualContainerService.GetVisualType(inst, VisualInstance.VisualType, out editorAdapter);
                 if (visualType == null) return null;
