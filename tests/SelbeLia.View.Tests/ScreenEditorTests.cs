@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Item.Commands;
@@ -45,11 +44,9 @@ namespace SelbeLia.View.Tests
             Directory.Delete(_folder, true);
         }
 
-        private ItemInstance DropNewType(string name, string subTypeName = null)
+        private ItemInstance DropNewType(string name)
         {
             var type = _project.RootItem.ManagementService.InsertChild(ViewTypes.ViewType, name);
-            if (subTypeName != null)
-                type.SetProperty(CommonProperties.SubTypeName, subTypeName);
             return EditorDropTests.Drop(_screen, type).Single();
         }
 
@@ -93,9 +90,9 @@ namespace SelbeLia.View.Tests
         /// doesn't load under Mono): no line is edited.
         /// </summary>
         [TestMethod]
-        public void TheEditCommandOfALineReachesTheEditorsLineEditor()
+        public void TheEditCommandOfAnElementReachesTheEditorsLineEditor()
         {
-            var line = DropNewType("Line", "Line");
+            var line = DropNewType("Line");
             var editor = DocumentService.OpenDocument(_screen, _host, true, false);
 
             var usage = ElementVisual(editor, line).GetService<ViewUsageService>();
