@@ -19,7 +19,7 @@ namespace ICSharpCode.AvalonEdit
     /// <summary>
     /// The editor: a text area over a document, shown as a plain text box. Typed text passes the text area's
     /// TextEntering first; typing replaces the changed span of the document (raising its Changed, which the code
-    /// editor listens to); a document change shows in the box.
+    /// editor listens to); a document change shows in the box, and the editor's focus passes to the box.
     /// </summary>
     public class TextEditor : ContentControl
     {
@@ -78,6 +78,17 @@ namespace ICSharpCode.AvalonEdit
             TextArea.Selection = new Selection(0, Document.TextLength);
             TextArea.Caret.Offset = Document.TextLength;
             _box.SelectAll();
+        }
+
+        /// <summary>Focus given to the editor (the code editor focuses it after each edit) goes on to its text box.</summary>
+        protected override void OnGotKeyboardFocus(System.Windows.Input.KeyboardFocusChangedEventArgs e)
+        {
+            base.OnGotKeyboardFocus(e);
+            if (e.NewFocus == this)
+            {
+                e.Handled = true;
+                _box.Focus();
+            }
         }
 
         private void Document_Changed(object sender, DocumentChangeEventArgs e)

@@ -192,5 +192,26 @@ namespace SelbeLia.Scheme.Tests
             var lua = ToLua(st);
             StringAssert.Contains(lua, "FROM_Idle_TO_Run");
         }
+
+        [TestMethod]
+        public void AStepsActionIsCalledInItsStep()
+        {
+            var program = _project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramSFC, "Sequence", "Sequence");
+            var flow = AddElement(program.FindChildByRefName("Scheme"), SchemeTypes.Flow, "Flow");
+            AddElement(flow, SchemeTypes.Start, "Idle");
+            var run = AddElement(flow, SchemeTypes.Step, "Run");
+            // what the step's add-action button (Step.cs) does
+            var action = run.FindChildByRefName("Actions").ManagementService.InsertChild(SchemeTypes.ActionUsage);
+
+            var service = program.GetService<BaseCachedFormService>();
+            service.TranslateSync();
+            var st = service.STFullText;
+
+            StringAssert.Contains(st, "STEP Run:\r\nACTION_" + action.Id + "(N);");
+            StringAssert.Contains(st, "Action ACTION_" + action.Id + ":");
+            // the program's actions and conditions, which the SFC editor's legends list
+            Assert.IsNotNull(program.FindChildByRefName("Actions"));
+            Assert.IsNotNull(program.FindChildByRefName("Conditions"));
+        }
     }
 }

@@ -7,6 +7,9 @@ using AlvaVio.Framework.Core.Services.Item.Commands;
 using AlvaVio.Framework.Core.Services.Item.DragDrop;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.Scheme.Common;
+using SelbeLia.Scheme.Services;
+using SelbeLia.Scheme.Services.ValueType;
+using SelbeLia.Types;
 using SelbeLia.View.Common;
 
 namespace SelbeLia.View.Tests
@@ -14,7 +17,7 @@ namespace SelbeLia.View.Tests
     /// <summary>
     /// What the editors' drop target (021's visual DropTargetService, WPF) does with a drop on the editor's item: it asks
     /// the item's DropTargetService for the drop commands and runs the first by order; the items the command returns
-    /// are what ArrangeCanvasService places at the drop point.
+    /// are what ArrangeCanvasService places at the drop point. A block's pin is such a drop target too (039's SchemeUI).
     /// </summary>
     [TestClass]
     public class EditorDropTests : ViewTestBase
@@ -25,15 +28,31 @@ namespace SelbeLia.View.Tests
             target.DropTargetService.OnDragOver(null, args);
             var command = args.Commands.OrderBy(c => c.Command.Order).First();
             var result = ItemCommandsPresenterService.ExecuteCommand(command.Processor, command.Command.CommandName, command.Parameter);
-            return ((IEnumerable<ItemInstance>)result).ToArray();
+            return (result as IEnumerable<ItemInstance>)?.ToArray();
+        }
+
+        /// <summary>
+        /// A function block in ST whose input IN1 and output Q are added as the user adds them (Добавить on its Parameters)
+        /// </summary>
+        private static ItemInstance AddUnit(ProjectInstance project, string name, string body)
+        {
+            var unit = project.RootItem.ManagementService.InsertChild(SchemeTypes.FunctionBlockST, name, name);
+            foreach (var pin in new[] { "IN1", "Q" })
+            {
+                var param = unit.FindChildByRefName("Parameters").ManagementService.InsertChild(SchemeTypes.ProgramParam, pin, pin);
+                param.GetService<ValueTypeService>().ValueTypeString = "INT";
+                param.SetProperty(SchemeProperties.AccessType, pin == "Q" ? AccessTypes.Output : AccessTypes.Input);
+            }
+            unit.SetProperty("Designer.Font.Text", body);
+            return unit;
         }
 
         [TestMethod]
-        public void AUnitDroppedOnAnFbdProgramBecomesABlockOfItsScheme()
+        public void AUnitDroppedOnAnFbdProgramBecomesABlockOfItsSchemeWithItsPins()
         {
             string folder;
             var project = CreateProject(out folder);
-            var unit = project.RootItem.ManagementService.InsertChild(SchemeTypes.FunctionBlockST, "Blink", "Blink");
+            var unit = AddUnit(project, "Blink", "Q := IN1;");
             var program = project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramFBD, "Main", "Main");
 
             var block = Drop(program, unit).Single();
@@ -43,6 +62,36 @@ namespace SelbeLia.View.Tests
             var declaration = program.FindChildByRefName("Declarations").Childs.Single();
             Assert.AreEqual(declaration, block.FollowLink(CommonLinks.Reference).Single());
             Assert.AreEqual(unit, declaration.FollowLink(CommonLinks.Reference).Single());
+            // the block's pins: its usage's parameters, inherited from the unit's through its declaration
+            var usage = block.GetService<POUUsageService>();
+            Assert.AreEqual("IN1", usage.Inputs.Single().DisplayName);
+            Assert.AreEqual("Q", usage.Outputs.Single().DisplayName);
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
+        public void AnOutputPinDroppedOnAnInputPinLinksThemAndTheFbdCompileAssignsIt()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var unit = AddUnit(project, "Inc", "Q := IN1 + 1;");
+            var program = project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramFBD, "Main", "Main");
+            var first = Drop(program, unit).Single();
+            var second = Drop(program, unit).Single();
+            second.SetProperty("Designer.Layout.X", 200.0);
+            var output = first.GetService<POUUsageService>().Outputs.Single();
+            var input = second.GetService<POUUsageService>().Inputs.Single();
+
+            // the output pin dropped on the input pin: the pin's SetLink makes the program's connection
+            Drop(input, output);
+
+            var connection = program.FindChildByRefName("Connections").Childs.Single();
+            Assert.AreEqual(output, connection.FollowLink(SchemeLinks.InLink, LinkDirection.Backward).Single());
+            Assert.AreEqual(input, connection.FollowLink(SchemeLinks.OutLink).Single());
+            var compile = program.GetService<BaseCachedFormService>();
+            compile.TranslateSync();
+            StringAssert.Contains(compile.STFullText, "Inc_2(IN1 := Inc_1.Q);");
             project.Dispose();
             Directory.Delete(folder, true);
         }

@@ -96,8 +96,10 @@ namespace AlvaVio.Framework.Designer.UI.Services
         private void VisualElement_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             // Capture keeps MouseMove and MouseLeftButtonUp arriving while the cursor leaves the
-            // element during a drag.
-            this.VisualElement.CaptureMouse();
+            // element during a drag. Only the hovered item is moved (MouseMove): a press on a part
+            // hovered in its place (a block's pin) leaves the mouse to that part's own drag source.
+            if (VisualInstance.ItemInstance.IsHovered)
+                this.VisualElement.CaptureMouse();
         }
 
         /// <summary>

@@ -428,7 +428,11 @@ namespace AlvaVio.Framework.Core.Services.Item.Inheritance {
 			int valueWeight;
 			ItemInstance valueOwnerItem = null;
 			object[] valueOwnerPath = null;
-			object value = hostAncestorChild.GetDefaultPropertyValue(property, ref valueOwnerItem, ref valueOwnerPath, out valueWeight, e.PropertyDefAttribute);
+			// A value asks for the ancestor child's own value first (a unit's parameter stores its access type), the
+			// attributes for its defaults only.
+			object value = e.PropertyDefAttribute == PropertyDefAttribute.Value
+				? hostAncestorChild.GetPropertyValue(property, ref valueOwnerItem, ref valueOwnerPath, out valueWeight)
+				: hostAncestorChild.GetDefaultPropertyValue(property, ref valueOwnerItem, ref valueOwnerPath, out valueWeight, e.PropertyDefAttribute);
 			if ((valueWeight > 0)) {
 				// On an equal weight, only a value set earlier by this same service is replaced,
 				// so another service's value of equal weight stays.

@@ -99,6 +99,8 @@ namespace SelbeLia.Scheme.UI.Services
                 rtMode = projServ.ProjectMode.ToString() == "Start";
                 ((INotifyPropertyChanged)projServ).PropertyChanged += ProjectModeChanged;
             }
+            // the program's links are routed as it opens, not only on a later change
+            RefreshOnLayoutUpdated();
         }
 
         void UngroupedChilds_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
