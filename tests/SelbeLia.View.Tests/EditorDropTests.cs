@@ -34,7 +34,7 @@ namespace SelbeLia.View.Tests
         /// <summary>
         /// A function block in ST whose input IN1 and output Q are added as the user adds them (Добавить on its Parameters)
         /// </summary>
-        private static ItemInstance AddUnit(ProjectInstance project, string name, string body)
+        private static ItemInstance AddUnit(ProjectInstance project, string name)
         {
             var unit = project.RootItem.ManagementService.InsertChild(SchemeTypes.FunctionBlockST, name, name);
             foreach (var pin in new[] { "IN1", "Q" })
@@ -43,7 +43,6 @@ namespace SelbeLia.View.Tests
                 param.GetService<ValueTypeService>().ValueTypeString = "INT";
                 param.SetProperty(SchemeProperties.AccessType, pin == "Q" ? AccessTypes.Output : AccessTypes.Input);
             }
-            unit.SetProperty("Designer.Font.Text", body);
             return unit;
         }
 
@@ -52,7 +51,7 @@ namespace SelbeLia.View.Tests
         {
             string folder;
             var project = CreateProject(out folder);
-            var unit = AddUnit(project, "Blink", "Q := IN1;");
+            var unit = AddUnit(project, "Blink");
             var program = project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramFBD, "Main", "Main");
 
             var block = Drop(program, unit).Single();
@@ -75,7 +74,7 @@ namespace SelbeLia.View.Tests
         {
             string folder;
             var project = CreateProject(out folder);
-            var unit = AddUnit(project, "Inc", "Q := IN1 + 1;");
+            var unit = AddUnit(project, "Inc");
             var program = project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramFBD, "Main", "Main");
             var first = Drop(program, unit).Single();
             var second = Drop(program, unit).Single();
