@@ -88,6 +88,7 @@ namespace AlvaVio.Framework.UI.Tests
             // A move or resize of an element takes the scale from the editor (ArrangeService, ResizeThumb: from the
             // element's visual instance up), and the element shows the size a resize writes
             Assert.IsNotNull(Service(TypeKind.Visual, "SelbeLia.View.Editor", typeof(ScaleService)));
+            Assert.IsNotNull(Service(TypeKind.Visual, "SelbeLia.POUAlgoritm.Editor.FBD", typeof(ScaleService)));
             Assert.AreEqual("{Binding ItemInstance.Properties[Designer.Layout.Width]}", view.GetAttribute("Width"));
             Assert.AreEqual("{Binding ItemInstance.Properties[Designer.Layout.Height]}", view.GetAttribute("Height"));
             // BaseEditor takes the mouse and keys through the editor's selection service, whose scrolling element leads the
