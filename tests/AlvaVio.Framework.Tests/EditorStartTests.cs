@@ -43,6 +43,8 @@ namespace AlvaVio.Framework.Tests
             Assert.IsTrue(StoreProj.Stores.Last() == StoreProj.LibraryStore && StoreProj.LibraryStore.IsSystem && !projects.IsSystem);
             Assert.AreEqual(projects.StoreName, AppStatic.Instance.GetStoreForProject(SelbeLiaTypes.GeneralProject));
             Assert.AreEqual(StoreProj.LibraryStore.StoreName, AppStatic.Instance.GetStoreForProject(SelbeLiaTypes.LibraryProject));
+            // 026's version converters skip the library store's own projects by their type
+            Assert.AreEqual(SelbeLiaTypes.LibraryProject.TypeName, StoreProj.LibraryStore.ProjectType.TypeName);
 
             // CreateProjectDialog: its ProjectInfo takes the store (the first one) and the type, then the folder the user
             // picks; the chosen type asks the store for a free name before the project has one (SetProjectType); the
@@ -74,11 +76,11 @@ namespace AlvaVio.Framework.Tests
             // New in a window with a project open: the new window (DomainHelper.Run) finds no such project and creates it
             Assert.IsNull(DomainHelper.FindProject(entered.ProjectName, entered.ProjectLocation).StoreType);
 
-            // ProjectHelper.CreateNewProject: the template's configured DefaultStore, listed in the editor's settings, creates
-            // the project; the user saves it
+            // ProjectHelper.CreateNewProject: the store chosen in the dialog (its first one, the template's configured
+            // DefaultStore), listed in the editor's settings, creates the project; the user saves it
             var projtype = TypesManager.Instance.GetProjectTemplate(entered.TypeName);
-            var storeType = projtype.ProjectType.CreateService<ProjectManagementService>().Config.DefaultStore;
-            Assert.AreSame(CommonStores.XMLFileStore, storeType);
+            var storeType = entered.StoreType;
+            Assert.AreSame(projtype.ProjectType.CreateService<ProjectManagementService>().Config.DefaultStore, storeType);
             Assert.IsTrue(AppStatic.LoadSettings(Path.Combine(editor, AppStatic.SettingsFile)).Stores.Contains(storeType.TypeName));
             var store = storeType.CreateInstance().GetService<StoreService>();
             store.SetLocationByProjectName(entered.ProjectLocation, entered.ProjectName);

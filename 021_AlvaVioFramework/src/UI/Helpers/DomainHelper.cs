@@ -37,8 +37,8 @@ namespace AlvaVio.Framework.UI.Helpers
         {
             if (defaultDomain)
             {
-                Run(projInfo?.ProjectName, projInfo?.ProjectLocation, projInfo?.ProjectConfiguration, projInfo?.TypeName, showSplash,
-                    proArgs, configuration);
+                Run(projInfo?.ProjectName, projInfo?.ProjectLocation, projInfo?.ProjectConfiguration, projInfo?.TypeName,
+                    projInfo?.StoreTypeName, showSplash, proArgs, configuration);
                 return;
             }
 
@@ -49,8 +49,8 @@ namespace AlvaVio.Framework.UI.Helpers
             {
                 try
                 {
-                    starter.Start(projInfo?.ProjectName, projInfo?.ProjectLocation, projInfo?.ProjectConfiguration, projInfo?.TypeName, showSplash,
-                        proArgs, configuration);
+                    starter.Start(projInfo?.ProjectName, projInfo?.ProjectLocation, projInfo?.ProjectConfiguration, projInfo?.TypeName,
+                        projInfo?.StoreTypeName, showSplash, proArgs, configuration);
                 }
                 finally
                 {
@@ -78,7 +78,7 @@ namespace AlvaVio.Framework.UI.Helpers
         /// Работа приложения в текущем домене: до закрытия главного окна
         /// </summary>
         private static void Run(string projectName, string projectLocation, string projectConfiguration, string typeName,
-            bool showSplash, string[] proArgs, string configuration)
+            string storeTypeName, bool showSplash, string[] proArgs, string configuration)
         {
             // журнал редактора (sys_log), который копирует отчёт об ошибках
             ApplicationHlp.Initialize();
@@ -91,6 +91,8 @@ namespace AlvaVio.Framework.UI.Helpers
             {
                 AppStatic.Instance.Settings = AppStatic.LoadSettings(TypesManager.ResolvePath(AppStatic.SettingsFile));
             }
+            // хранилища редактора - перечисленные в его настройках (диалоги и поиск проектов спрашивают только их)
+            TypesManager.StoreTypesFilter = AppStatic.Instance.Settings.Stores;
             AppStatic.Args = proArgs;
             if (!string.IsNullOrEmpty(configuration))
             {
@@ -119,9 +121,10 @@ namespace AlvaVio.Framework.UI.Helpers
                     }
                     if (info.StoreType == null && typeName != null)
                     {
-                        // новый проект, заказанный окном с открытым проектом: создаётся в этом окне (в хранилище
-                        // своего шаблона, как в окне без проекта)
+                        // новый проект, заказанный окном с открытым проектом: создаётся в этом окне в выбранном
+                        // хранилище, как в окне без проекта
                         info.TypeName = typeName;
+                        info.StoreTypeName = storeTypeName;
                         ProjectHelper.CreateNewProject(window, info, false);
                     }
                     else
@@ -145,9 +148,9 @@ namespace AlvaVio.Framework.UI.Helpers
         private class DomainStarter : MarshalByRefObject
         {
             public void Start(string projectName, string projectLocation, string projectConfiguration, string typeName,
-                bool showSplash, string[] proArgs, string configuration)
+                string storeTypeName, bool showSplash, string[] proArgs, string configuration)
             {
-                Run(projectName, projectLocation, projectConfiguration, typeName, showSplash, proArgs, configuration);
+                Run(projectName, projectLocation, projectConfiguration, typeName, storeTypeName, showSplash, proArgs, configuration);
             }
         }
     }

@@ -94,11 +94,11 @@ namespace AlvaVio.Framework.UI.Helpers
                         AppStatic.Instance.SelectedConfig = configuration;
 
                         var projtype = TypesManager.Instance.GetProjectTemplate(projInfo.TypeName);
-                        var storeType = projtype.ProjectType.CreateService<ProjectManagementService>().Config.
+                        // the store chosen in the create dialog, else the template's default one
+                        var storeType = projInfo.StoreType ?? projtype.ProjectType.CreateService<ProjectManagementService>().Config.
                                 DefaultStore;
-                        // Falls back to the first registered store type when the template's
-                        // default store is not enabled in the settings. This throws if no store
-                        // types exist.
+                        // Falls back to the first registered store type when that store is not
+                        // enabled in the settings. This throws if no store types exist.
                         if (!AppStatic.Instance.Settings.Stores.Contains(storeType.TypeName))
                         {
                             storeType = TypesManager.Instance.StoreTypes.First();

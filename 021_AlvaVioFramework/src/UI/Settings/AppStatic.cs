@@ -133,14 +133,15 @@ namespace AlvaVio.Framework.UI.Settings
 
         /// <summary>
         /// Места хранения проектов при запуске редактора, до чтения пользовательских настроек (их список папок строится
-        /// по местам хранения): папка проектов пользователя (по умолчанию) и папка библиотек (системное место)
+        /// по местам хранения): папка проектов пользователя (по умолчанию) и папка библиотек (системное место; тип её
+        /// проектов - библиотека SelbeLia, собственные проекты которой конвертеры версий 026 не обходят)
         /// </summary>
         public static void InitStores()
         {
             StoreProj.DefaultFolder = TypesManager.ResolvePath(EnvironmentHelper.GetProjectsPath(EnvironmentStorages.MyDocuments, "MasterPLC"));
             StoreProj.LibraryStore = new StoreProj("Библиотеки",
                 TypesManager.ResolvePath(EnvironmentHelper.GetProjectsPath(EnvironmentStorages.CommonDocuments, Path.Combine("MasterPLC", "Libraries"))), true)
-                { ProjectType = CommonProjects.BaseLibraryProject };
+                { ProjectType = TypesManager.Instance.GetProjectType("SelbeLia.LibraryProject") };
             StoreProj.Stores = new List<StoreProj>
             {
                 new StoreProj("Проекты", StoreProj.DefaultFolder) { ProjectType = CommonProjects.BaseProject },
