@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using AlvaVio.Framework.Core.DataModel.Instances;
+using AlvaVio.Framework.Core.Services.Item.Commands;
 using AlvaVio.Framework.SelbeLia.Common;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.Controllers.Services.ConfigurationService;
@@ -17,7 +18,7 @@ namespace SelbeLia.Controllers.Tests
     public partial class ControllerConfigurationTests
     {
         [TestMethod]
-        public void TheAddMenuMakesANodeWithItsMainTaskAProgramInItAProtocolAndAnObjectsScreen()
+        public void TheAddMenuMakesANodeWithItsMainTaskAProgramInItAProtocolAnObjectsScreenAndALibraryBlock()
         {
             string folder;
             var project = CreateProject(out folder);
@@ -31,20 +32,30 @@ namespace SelbeLia.Controllers.Tests
             var ticks = AddMenu.Add(program.FindChildByRefName("Declarations"), "Локальная переменная");
             Assert.AreEqual(SchemeTypes.LocalVar, ticks.ItemType);
             ticks.GetService<ValueTypeService>().ValueTypeString = "INT";
+            // the text the ST editor edits
+            program.FindChildByRefName("Scheme").SetProperty("Designer.Font.Text", "Локальная_переменная_1 := Локальная_переменная_1 + 7;");
 
-            // the configuration registers the node's program with the main task: its variable is read from that task
+            // the configuration compiles the node's program into the main task's code
             var service = node.GetService<ControllerConfigurationService>();
             Assert.IsTrue(service.CreateConfig(), string.Join("; ", service.Errors.Select(e => e.Message + " " + e.Description)));
             var taskConfig = service.Config.POUTaskConfigs.Values.Single(task => task.TaskItem == mainTask);
-            Assert.AreEqual(taskConfig.TaskIndex, service.Config.GetItemDefForItem(ticks).TaskIndex);
+            StringAssert.Contains(taskConfig.ConfigCreator.TranslatedLUACode, "self._Lokalnaya_peremennaya_1+7");
 
+            // a protocol is made with its Settings, which its menu does not offer again
             var protocol = AddMenu.Add(AddMenu.Add(node, "Протоколы"), "OPC UA");
             Assert.IsNotNull(protocol.FindChildByRefName("Settings").FindChildByRefName("URI"));
+            var offers = ItemCommandsPresenterService.GetMergedCommands(new[] { protocol }).Single(c => c.CommandName == "AddItem").SubCommands;
+            Assert.IsFalse(offers.Any(c => c.DisplayName == "Настройки"));
 
             var obj = AddMenu.Add(project.RootItem.FindChildByRefName(SelbeLiaRefNames.ObjectRoot), "Объект");
             var screen = AddMenu.Add(AddMenu.Add(AddMenu.Add(obj, "Ресурсы"), "Мнемосхемы"), "Экран");
             Assert.AreEqual("Экран 1", screen.DisplayName);
             Assert.IsNotNull(screen.FindChildByRefName("Elements"));
+
+            // a block of the project library is made with its parameters and variables
+            var library = project.RootItem.FindChildByRefName("LibraryRoot").FindChildByRefName("ProjectLibrary");
+            var block = AddMenu.Add(AddMenu.Add(library, "Функциональные блоки"), "Функциональный блок ST");
+            Assert.IsNotNull(block.FindChildByRefName("Parameters"));
             project.Dispose();
             Directory.Delete(folder, true);
             Directory.Delete(Path.GetDirectoryName(service.FolderPath), true);
