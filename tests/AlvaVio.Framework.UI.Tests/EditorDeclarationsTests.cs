@@ -91,6 +91,11 @@ namespace AlvaVio.Framework.UI.Tests
             Assert.IsNotNull(Service(TypeKind.Visual, "SelbeLia.POUAlgoritm.Editor.FBD", typeof(ScaleService)));
             Assert.AreEqual("{Binding ItemInstance.Properties[Designer.Layout.Width]}", view.GetAttribute("Width"));
             Assert.AreEqual("{Binding ItemInstance.Properties[Designer.Layout.Height]}", view.GetAttribute("Height"));
+            // An edited line's point thumbs stand beside the element's view, in its visual instance: in the view, a press
+            // on them would reach the view's TransformService, which takes the mouse and moves the whole element
+            var points = (XmlElement)template.GetElementsByTagName("dt:ChangeCoordThumb")[0].ParentNode;
+            Assert.AreSame(border.ParentNode, points.ParentNode);
+            Assert.AreEqual("{Binding DataContext, ElementName=" + view.GetAttribute("x:Name") + "}", points.GetAttribute("DataContext"));
             // BaseEditor takes the mouse and keys through the editor's selection service, whose scrolling element leads the
             // arrange service to the canvas (GetPanel)
             Assert.IsNotNull(Service(TypeKind.Visual, "SelbeLia.View.Editor", "AlvaVio.Framework.UI.Services.ItemSelectionService, AlvaVio.Framework.UI"));

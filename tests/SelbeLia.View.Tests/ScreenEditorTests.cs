@@ -71,11 +71,11 @@ namespace SelbeLia.View.Tests
 
         /// <summary>
         /// A move's offset is multiplied by the element's Designer.Transform.ScaleX/Y (ArrangeCanvasService
-        /// .EndTransformPreview, Windows only): a dropped element reads them as 1, so it ends where it was dropped plus
-        /// the offset
+        /// .EndTransformPreview, Windows only: the move itself doesn't run under Mono): a dropped element reads them as 1,
+        /// so it ends where it was dropped plus the offset
         /// </summary>
         [TestMethod]
-        public void ADroppedElementMovesByTheUnscaledOffset()
+        public void ADroppedElementStartsUnscaled()
         {
             var element = DropNewType("Label");
 
