@@ -9,7 +9,9 @@ using AlvaVio.Framework.UI.Services.Visual;
 using AlvaVio.Framework.UI.Services.Visual.Document;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.View.Common;
+using SelbeLia.View.Services;
 using SelbeLia.View.UI.Services;
+using TestSupport;
 
 namespace SelbeLia.View.Tests
 {
@@ -104,15 +106,17 @@ namespace SelbeLia.View.Tests
         }
 
         /// <summary>
-        /// A resource has no document: the tree's edit of its node opens its dialog (EditResourceService)
+        /// A resource made from the screen's «Добавить» stands where the screen's services find it, and the tree's edit
+        /// of its node opens its dialog (EditResourceService)
         /// </summary>
         [TestMethod]
         public void AResourceIsEditedInItsDialog()
         {
-            var resource = _project.RootItem.ManagementService.InsertChild(ViewTypes.BinaryResource, "Logo");
+            var resources = AddMenu.Add(_screen, "Ресурсы");
+            var resource = AddMenu.Add(resources, "Изображение");
             var node = VisualInstance.CreateVisualInstanceByType(null, "AlvaVio.Tree.CommonTreeItem", _host.MainTreeInstance, resource, false, false, null);
 
-            Assert.IsNull(DocumentService.OpenDocument(resource, _host, true, false));
+            Assert.AreSame(resources, _screen.GetService<ViewService>().ResourcesNode);
             Assert.IsTrue(node.GetService<VisualElementEditService>().CanExecuteCommand("EditItem", null));
             Assert.IsInstanceOfType(resource.GetService<DialogService>(), typeof(EditResourceService));
         }
