@@ -194,7 +194,7 @@ namespace SelbeLia.Scheme.Tests
         }
 
         [TestMethod]
-        public void AStepsActionIsCalledInItsStep()
+        public void AStepsActionIsCalledInItsStepAndCompilesToLua()
         {
             var program = _project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramSFC, "Sequence", "Sequence");
             var flow = AddElement(program.FindChildByRefName("Scheme"), SchemeTypes.Flow, "Flow");
@@ -212,6 +212,10 @@ namespace SelbeLia.Scheme.Tests
             // the program's actions and conditions, which the SFC editor's legends list
             Assert.IsNotNull(program.FindChildByRefName("Actions"));
             Assert.IsNotNull(program.FindChildByRefName("Conditions"));
+            // the action's body and its call in the step reach Lua (a step without conditions is entered at once)
+            var lua = ToLua(st);
+            StringAssert.Contains(lua, "self.A_ACTION_" + action.Id + "= function ()");
+            StringAssert.Contains(lua, "self.A_ACTION_" + action.Id + "();");
         }
     }
 }

@@ -209,14 +209,14 @@ namespace SelbeLia.Scheme.Services
         /// <summary>
         /// Produces the assignment lines for the step's condition tree. With cut set, it appends
         /// the final ":=name;" clause that the transition merge later splits on. No Conditions
-        /// child gives "= true;". An empty child declares a BOOL set to true.
+        /// child gives ":= true;". An empty child declares a BOOL set to true.
         /// </summary>
         private string GetStepCondition(ItemInstance step, bool cut)
         {
             var childCon = step.FindChildByRefName("Conditions");
             if (childCon == null)
             {
-                return "= true;\r\n";
+                return ":= true;\r\n";
             }
             string name = "Условие_ID_" + childCon.Id;
             var childs = childCon.ManagementService.GetUngroupedChilds(true);

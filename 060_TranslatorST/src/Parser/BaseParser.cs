@@ -99,7 +99,7 @@ namespace TranslatorST.Parser
         }
 
 
-        /// <summary>Разбор sfc_network. Синтаксис: SFC initial_step {step | transition | subsequence_definition* | selection_definition* | simultaneous_sequence_definition* | connection_definition*} END_SFC</summary>
+        /// <summary>Разбор sfc_network. Синтаксис: SFC initial_step {step | transition | action | subsequence_definition* | selection_definition* | simultaneous_sequence_definition* | connection_definition*} END_SFC</summary>
         private SFCNetwork Sfc_network()
         {
             Step initialStep = null;
@@ -107,7 +107,7 @@ namespace TranslatorST.Parser
             if (Sequence(
                     CreateRule(() => initialStep = Initial_step()),
                     CreateRule(() => sfcStatements = NotEmptyList(
-                        () => Sfc_statement_decorator(Step, Transition))))
+                        () => Sfc_statement_decorator(Step, Transition, ActionDec))))
                 != null)
                 return new SFCNetwork(initialStep, sfcStatements ?? new List<SFCStatement>());
             return null;
