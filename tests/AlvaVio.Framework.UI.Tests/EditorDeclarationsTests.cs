@@ -52,6 +52,9 @@ namespace AlvaVio.Framework.UI.Tests
             Assert.AreEqual("SelbeLia.View.UI.Editors.ViewEditor, SelbeLia.View.UI", EditorClass("SelbeLia.View.Screen"));
             // An editor takes the mouse and keys through its selection service (BaseEditor): declared for Windows.
             Assert.IsNotNull(Service(TypeKind.Visual, "SelbeLia.POUAlgoritm.Editor.FBD", "AlvaVio.Framework.UI.Services.ItemSelectionService, AlvaVio.Framework.UI"));
+            // In the online session a block's pin shows its value through its visual instance's debug service (039's POU
+            // finds it by the alias SchemeTypes.VarContextDebugServiceType resolves).
+            Assert.IsNotNull(Service(TypeKind.Visual, "SelbeLia.POUAlgoritm.Editor.POUUsage.IO", _references["VarContextDebugService"]));
 
             // A report names its editor adapter (VisualContainerService.GetProgramEditor), the designer service of the
             // visual type ReportTypes.Designer names.
