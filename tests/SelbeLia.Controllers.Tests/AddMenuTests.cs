@@ -18,7 +18,7 @@ namespace SelbeLia.Controllers.Tests
     public partial class ControllerConfigurationTests
     {
         [TestMethod]
-        public void TheAddMenuMakesANodeWithItsMainTaskAProgramInItAProtocolAnObjectsScreenAndALibraryBlock()
+        public void TheAddMenuMakesANodeWithItsMainTaskAGlobalParameterAProgramInItAProtocolAnObjectsScreenAndALibraryBlock()
         {
             string folder;
             var project = CreateProject(out folder);
@@ -32,14 +32,20 @@ namespace SelbeLia.Controllers.Tests
             var ticks = AddMenu.Add(program.FindChildByRefName("Declarations"), "Локальная переменная");
             Assert.AreEqual(SchemeTypes.LocalVar, ticks.ItemType);
             ticks.GetService<ValueTypeService>().ValueTypeString = "INT";
+            // a global parameter of the node, typed as a variable is
+            var step = AddMenu.Add(AddMenu.Add(node, "Параметры"), "Параметр");
+            step.GetService<ValueTypeService>().ValueTypeString = "INT";
             // the text the ST editor edits
-            program.FindChildByRefName("Scheme").SetProperty("Designer.Font.Text", "Локальная_переменная_1 := Локальная_переменная_1 + 7;");
+            program.FindChildByRefName("Scheme").SetProperty("Designer.Font.Text", "Локальная_переменная_1 := Локальная_переменная_1 + Параметр_1 + 7;");
 
-            // the configuration compiles the node's program into the main task's code
+            // the configuration compiles the node's program, which reads the global, into the main task's code
             var service = node.GetService<ControllerConfigurationService>();
             Assert.IsTrue(service.CreateConfig(), string.Join("; ", service.Errors.Select(e => e.Message + " " + e.Description)));
             var taskConfig = service.Config.POUTaskConfigs.Values.Single(task => task.TaskItem == mainTask);
-            StringAssert.Contains(taskConfig.ConfigCreator.TranslatedLUACode, "self._Lokalnaya_peremennaya_1+7");
+            StringAssert.Contains(taskConfig.ConfigCreator.TranslatedLUACode, "self._Lokalnaya_peremennaya_1+GLOBAL._Parametr_1+7");
+            // the parameter is a global of the task, published under the node's parameters folder
+            Assert.IsNotNull(taskConfig.GetVarForItem(step));
+            StringAssert.Contains(File.ReadAllText(Path.Combine(service.FolderPath, "cfg", "VMInfo.json")), "\"Name\":\"Параметр 1\"");
 
             // a protocol is made with its Settings, which its menu does not offer again
             var protocol = AddMenu.Add(AddMenu.Add(node, "Протоколы"), "OPC UA");
