@@ -109,7 +109,7 @@ namespace AlvaVio.Framework.UI.Tests
             var elementsPath = Service(TypeKind.Visual, "SelbeLia.View.Editor", "AlvaVio.Framework.Designer.UI.Services.ArrangeCanvasService, AlvaVio.Framework.Designer.UI").GetAttribute("ElementsPath");
             var designer = (XmlElement)template.GetElementsByTagName("l5:ViewDesigner")[0];
             Assert.AreEqual("{Binding ItemInstance[" + elementsPath + "].OrderedChilds}", designer.GetAttribute("ItemsSource"));
-            // The palette's items are the drag source (DragService, issue 36's)
+            // The palette's items are the drag source (DragService)
             Assert.IsNotNull(Service(TypeKind.Visual, "PaletteItem", "AlvaVio.Framework.UI.Services.Visual.DragService, AlvaVio.Framework.UI"));
         }
 
