@@ -5,6 +5,7 @@ using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Item.Commands;
 using AlvaVio.Framework.Core.Services.Item.DragDrop;
+using AlvaVio.Framework.Designer.Common;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Services;
@@ -108,6 +109,9 @@ namespace SelbeLia.View.Tests
             Assert.AreEqual(screen.FindChildByRefName("Elements"), element.Parent);
             Assert.AreEqual(ViewTypes.ViewDeclarationUsage, element.ItemType);
             Assert.AreEqual(label, element.FollowLink(CommonLinks.Reference).Single());
+            // unscaled: a move's offset is multiplied by the element's scale (ArrangeCanvasService, Windows only)
+            Assert.AreEqual(1.0, element.GetPropertyValue<double>(DesignerProperties.ScaleX));
+            Assert.AreEqual(1.0, element.GetPropertyValue<double>(DesignerProperties.ScaleY));
             project.Dispose();
             Directory.Delete(folder, true);
         }

@@ -3,7 +3,6 @@ using System.Linq;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.Services.Item.Commands;
-using AlvaVio.Framework.Designer.Common;
 using AlvaVio.Framework.UI.Services;
 using AlvaVio.Framework.UI.Services.Visual;
 using AlvaVio.Framework.UI.Services.Visual.Document;
@@ -69,20 +68,6 @@ namespace SelbeLia.View.Tests
             Assert.AreSame(editor, DocumentService.OpenDocument(_screen.FindChildByRefName("Elements"), _host, true, false));
             Assert.AreEqual(1, _host.Documents.Count);
             Assert.AreSame(editor, _host.ActiveDocument);
-        }
-
-        /// <summary>
-        /// A move's offset is multiplied by the element's Designer.Transform.ScaleX/Y (ArrangeCanvasService
-        /// .EndTransformPreview, Windows only: the move itself doesn't run under Mono): a dropped element reads them as 1,
-        /// so it ends where it was dropped plus the offset
-        /// </summary>
-        [TestMethod]
-        public void ADroppedElementStartsUnscaled()
-        {
-            var element = DropNewType("Label");
-
-            Assert.AreEqual(1.0, element.GetPropertyValue<double>(DesignerProperties.ScaleX));
-            Assert.AreEqual(1.0, element.GetPropertyValue<double>(DesignerProperties.ScaleY));
         }
 
         /// <summary>
