@@ -96,9 +96,6 @@ namespace ICSharpCode.AvalonEdit.Editing
         public event TextCompositionEventHandler TextEntering;
         public event TextCompositionEventHandler TextEntered;
 
-        /// <summary>Text typed into the editor's box comes in here first: a handler may refuse it (the code editor's read-only block).</summary>
-        internal void RaiseTextEntering(TextCompositionEventArgs e) => TextEntering?.Invoke(this, e);
-
         public TextDocument Document { get; set; }
         public Caret Caret { get; }
         public Selection Selection { get; set; }
@@ -108,6 +105,12 @@ namespace ICSharpCode.AvalonEdit.Editing
         protected override void OnTextInput(TextCompositionEventArgs e)
         {
             base.OnTextInput(e);
+            EnterText(e);
+        }
+
+        /// <summary>Typed text (also the editor's box's): TextEntering may refuse it, else it replaces the selection at the caret, then TextEntered.</summary>
+        internal void EnterText(TextCompositionEventArgs e)
+        {
             if (Document == null || string.IsNullOrEmpty(e.Text)) return;
             TextEntering?.Invoke(this, e);
             if (e.Handled) return;

@@ -17,9 +17,10 @@ namespace ICSharpCode.AvalonEdit
     }
 
     /// <summary>
-    /// The editor: a text area over a document, shown as a plain text box. Typed text passes the text area's
-    /// TextEntering first; typing replaces the changed span of the document (raising its Changed, which the code
-    /// editor listens to); a document change shows in the box, and the editor's focus passes to the box.
+    /// The editor: a text area over a document, shown as a plain text box. Typed text goes through the text area
+    /// (TextEntering, the insert at the caret, TextEntered); other edits in the box replace the changed span of the
+    /// document (raising its Changed, which the code editor listens to); a document change shows in the box; the
+    /// box's caret and selection are the text area's, and the editor's focus passes to the box.
     /// </summary>
     public class TextEditor : ContentControl
     {
@@ -39,7 +40,17 @@ namespace ICSharpCode.AvalonEdit
             Document = new TextDocument();
             Content = _box;
             _box.TextChanged += Box_TextChanged;
-            _box.PreviewTextInput += (s, e) => TextArea.RaiseTextEntering(e);
+            _box.SelectionChanged += Box_SelectionChanged;
+            _box.PreviewTextInput += (s, e) =>
+            {
+                TextArea.EnterText(e);
+                e.Handled = true;
+            };
+            TextArea.Caret.PositionChanged += (s, e) =>
+            {
+                if (!_sync)
+                    _box.CaretIndex = TextArea.Caret.Offset;
+            };
         }
 
         public TextArea TextArea { get; }
@@ -102,6 +113,17 @@ namespace ICSharpCode.AvalonEdit
                 return;
             _sync = true;
             _box.Text = Text;
+            _box.CaretIndex = TextArea.Caret.Offset;
+            _sync = false;
+        }
+
+        private void Box_SelectionChanged(object sender, RoutedEventArgs e)
+        {
+            if (_sync)
+                return;
+            _sync = true;
+            TextArea.Selection = new Selection(_box.SelectionStart, _box.SelectionLength);
+            TextArea.Caret.Offset = _box.CaretIndex;
             _sync = false;
         }
 

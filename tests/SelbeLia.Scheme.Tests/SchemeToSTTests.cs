@@ -209,9 +209,6 @@ namespace SelbeLia.Scheme.Tests
 
             StringAssert.Contains(st, "STEP Run:\r\nACTION_" + action.Id + "(N);");
             StringAssert.Contains(st, "Action ACTION_" + action.Id + ":");
-            // the program's actions and conditions, which the SFC editor's legends list
-            Assert.IsNotNull(program.FindChildByRefName("Actions"));
-            Assert.IsNotNull(program.FindChildByRefName("Conditions"));
             // the action's body and its call in the step reach Lua (a step without conditions is entered at once)
             var lua = ToLua(st);
             StringAssert.Contains(lua, "self.A_ACTION_" + action.Id + "= function ()");

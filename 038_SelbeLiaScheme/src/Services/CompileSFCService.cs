@@ -874,8 +874,8 @@ namespace SelbeLia.Scheme.Services
                         foreach (var item2 in list2)
                         {
                             list.Add(item2);
-                            // Relies on every Body ending in a ":=expr;" clause. LastIndexOf
-                            // returns -1 when there is none, and Substring would then throw.
+                            // Every Body ends in a ":=expr;" clause (a step without conditions
+                            // gives ":= true;"), which is cut off here.
                             int tr1index = item.Body.LastIndexOf(":=");
                             string tr1 = item.Body.Substring(tr1index, item.Body.Length - tr1index);
                             // Replace removes every occurrence of the tail text, not only the last
