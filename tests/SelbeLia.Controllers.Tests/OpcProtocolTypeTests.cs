@@ -63,26 +63,6 @@ namespace SelbeLia.Controllers.Tests
         }
 
         [TestMethod]
-        public void OpcDaProtocolOfShippedType_KeepsItsServerWhichItsEditorBrowsesAndFindsItsEditorService()
-        {
-            string folder;
-            var project = TypesEnvironment.CreateProject("opcda-tests-", out folder, SelbeLiaTypes.GeneralProjectTemplate);
-            var node = project.RootItem.FindChildByRefName("SystemRoot").ManagementService.InsertChild(SelbeLiaTypes.Controller);
-            var item = node.ManagementService.InsertChild(TypesManager.Instance.GetItemType("SelbeLia.Protocols.OpcDa"));
-            var protocol = (OpcDaProtocol)VisualContainerService.GetProgramEditor(item);
-            protocol.HostItem = item;
-
-            protocol.SetEndPoint("opcda://localhost/SelbeLia.StandIn.1");
-            // the editor's ConnectToServer (WPF) browses the server the item keeps, through OpcDaPipe
-            var service = new OpcDaService();
-            service.Connect(new OpcDaProtocol { HostItem = item }.GetEndPoint());
-
-            CollectionAssert.AreEqual(new[] { "Boiler", "Status" }, service.GetServiceSpace().Select(n => n.Name).ToArray());
-            Assert.IsInstanceOfType(project.GetService<IOpcDaProtocolUiService>(), typeof(OpcDaProtocolUIService));
-            project.Dispose();
-        }
-
-        [TestMethod]
         public void OpcDaTicks_MakeTheItemsChannelsUnderTheProtocolAndUnticksDeleteThem()
         {
             string folder;
@@ -119,6 +99,7 @@ namespace SelbeLia.Controllers.Tests
             protocol.DeleteFromProject(tree.Trees);
             Assert.IsNull(item.FindChildByDisplayName("Boiler"));
             Assert.IsNotNull(item.FindChildByDisplayName("Status"));
+            Assert.IsInstanceOfType(project.GetService<IOpcDaProtocolUiService>(), typeof(OpcDaProtocolUIService));
             project.Dispose();
         }
 

@@ -69,19 +69,6 @@ namespace SelbeLia.Protocols.IEC61850.Tests
         }
 
         [TestMethod]
-        public void NewProtocolItemOfShippedType_ConnectsOnTheProtocolsPort()
-        {
-            string folder;
-            var project = TypesEnvironment.CreateProject("iec61850-tests-", out folder, SelbeLiaTypes.GeneralProjectTemplate);
-            var node = project.RootItem.FindChildByRefName("SystemRoot").ManagementService.InsertChild(SelbeLiaTypes.Controller);
-            var item = node.ManagementService.InsertChild(TypesManager.Instance.GetItemType("SelbeLia.Protocols.IEC61850"));
-
-            // the port the editor's Connect reads
-            Assert.AreEqual(102, new Iec61850 { HostItem = item }.GetPort());
-            project.Dispose();
-        }
-
-        [TestMethod]
         public void ProtocolOfShippedTypeAndItsChannels_KeepTheSettingsTheProtocolWrites()
         {
             string folder;
@@ -90,16 +77,18 @@ namespace SelbeLia.Protocols.IEC61850.Tests
             var item = node.ManagementService.InsertChild(TypesManager.Instance.GetItemType("SelbeLia.Protocols.IEC61850"));
             var protocol = (Iec61850)VisualContainerService.GetProgramEditor(item);
             protocol.HostItem = item;
+            // a new item's port, which the editor's Connect reads
+            Assert.AreEqual(102, protocol.GetPort());
 
             protocol.SetIpAddress("127.0.0.1");
-            protocol.SetPort(102);
+            protocol.SetPort(10102);
             // a channel as Apply inserts it (Apply's CheckedTreeData names WPF brushes, which don't load under Mono)
             var channel = item.ManagementService.InsertChild(SelbeLiaTypes.Channel, "stVal", (ILongOperation)null);
             AdapterUtils.SetSettingValue(channel, "NodeId", "StandInLD0/XCBR1.Pos.stVal", true);
             AdapterUtils.SetSettingValue(channel, "FC", "ST", true);
 
             Assert.AreEqual("127.0.0.1", new Iec61850 { HostItem = item }.GetIpAddress());
-            Assert.AreEqual(102, protocol.GetPort());
+            Assert.AreEqual(10102, protocol.GetPort());
             Assert.AreEqual("StandInLD0/XCBR1.Pos.stVal", AdapterUtils.GetSettingValue(channel, "NodeId", ""));
             Assert.AreEqual("ST", AdapterUtils.GetSettingValue(channel, "FC", ""));
             Assert.IsNotNull(channel.FindChildByRefName("Input").GetService<ValueTypeService>());
