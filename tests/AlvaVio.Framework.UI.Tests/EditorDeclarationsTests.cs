@@ -81,13 +81,12 @@ namespace AlvaVio.Framework.UI.Tests
             Assert.AreEqual(view.NamespaceURI.Replace("clr-namespace:", "") + "." + view.LocalName + ", SelbeLia.View.UI",
                 Service(TypeKind.Visual, elementType, VisualCreator)["VisualClass"].InnerText);
 
-            // The element moves, not the screen (the editor's own visual element)
-            foreach (var mover in new[] { "TransformService", "SelfDragService" })
-            {
-                var serviceClass = "AlvaVio.Framework.Designer.UI.Services." + mover + ", AlvaVio.Framework.Designer.UI";
-                Assert.IsNotNull(Service(TypeKind.Visual, elementType, serviceClass), mover);
-                Assert.IsNull(Service(TypeKind.Visual, "SelbeLia.View.Editor", serviceClass), mover);
-            }
+            // The element moves, not the screen (the editor's own visual element), by TransformService alone: beside it,
+            // SelfDragService would take the first small move, measured from (0,0), and jump the element by the grab offset
+            const string transform = "AlvaVio.Framework.Designer.UI.Services.TransformService, AlvaVio.Framework.Designer.UI";
+            Assert.IsNotNull(Service(TypeKind.Visual, elementType, transform));
+            Assert.IsNull(Service(TypeKind.Visual, "SelbeLia.View.Editor", transform));
+            Assert.IsNull(Service(TypeKind.Visual, elementType, "AlvaVio.Framework.Designer.UI.Services.SelfDragService, AlvaVio.Framework.Designer.UI"));
             // A move or resize of an element takes the scale from the editor (ArrangeService, ResizeThumb: from the
             // element's visual instance up), and the element shows the size a resize writes
             Assert.IsNotNull(Service(TypeKind.Visual, "SelbeLia.View.Editor", typeof(ScaleService)));
