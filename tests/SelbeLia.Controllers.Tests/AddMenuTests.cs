@@ -1,9 +1,14 @@
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using Alvavio.PropertyGrid.Props;
 using AlvaVio.Framework.Core.DataModel.Instances;
+using AlvaVio.Framework.Core.Services.Base.PropertiesPresenter;
 using AlvaVio.Framework.Core.Services.Item.Commands;
 using AlvaVio.Framework.SelbeLia.Common;
+using AlvaVio.Framework.UI.PropGrid.Stimulsoft;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using SelbeLia.Controllers.Adapters.Archives;
 using SelbeLia.Controllers.Services.ConfigurationService;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Services.ValueType;
@@ -18,7 +23,7 @@ namespace SelbeLia.Controllers.Tests
     public partial class ControllerConfigurationTests
     {
         [TestMethod]
-        public void TheAddMenuMakesANodeWithItsMainTaskAGlobalParameterAProgramInItAProtocolAnObjectsScreenAndALibraryBlock()
+        public void TheAddMenuMakesANodeWithItsMainTaskAGlobalParameterAProgramInItItsArchivesAProtocolAnObjectsScreenAndALibraryBlock()
         {
             string folder;
             var project = CreateProject(out folder);
@@ -38,6 +43,18 @@ namespace SelbeLia.Controllers.Tests
             // the text the ST editor edits
             program.FindChildByRefName("Scheme").SetProperty("Designer.Font.Text", "Локальная_переменная_1 := Локальная_переменная_1 + Параметр_1 + 7;");
 
+            // a data archive and an events archive, each made with its Settings, which the property panel shows as its own
+            var archive = AddMenu.Add(AddMenu.Add(node, "Архивы"), "Архив");
+            var events = AddMenu.Add(archive.Parent, "Журнал событий");
+            void TypeInPanel(ItemInstance item, string setting, string text)
+            {
+                var shown = new AlvavioPropertiesPresenterObject(item.GetService<PropertiesPresenterService>().PropertiesPresenterObject);
+                var row = TypeDescriptor.GetProperties(shown).Cast<PropertyDescriptor>().Single(p => p.DisplayName == setting);
+                ((AlvavioWrappedPropertyValue)row.GetValue(shown)).Value = text;
+            }
+            TypeInPanel(archive, "Deadband", "0.5");
+            TypeInPanel(events, "Location", "events.db");
+
             // the configuration compiles the node's program, which reads the global, into the main task's code
             var service = node.GetService<ControllerConfigurationService>();
             Assert.IsTrue(service.CreateConfig(), string.Join("; ", service.Errors.Select(e => e.Message + " " + e.Description)));
@@ -46,6 +63,13 @@ namespace SelbeLia.Controllers.Tests
             // the parameter is a global of the task, published under the node's parameters folder
             Assert.IsNotNull(taskConfig.GetVarForItem(step));
             StringAssert.Contains(File.ReadAllText(Path.Combine(service.FolderPath, "cfg", "VMInfo.json")), "\"Name\":\"Параметр 1\"");
+            // each archive is written into its block under its name, with the value typed for it
+            var data = (DataArchivesSettings)((ArchiveBlockConfig)service.Config.DataBlocks["DataArchive"]).archives.Single();
+            Assert.AreEqual("Архив 1", data.name);
+            Assert.AreEqual(0.5, data.filter.deadband);
+            var log = ((ArchiveBlockConfig)service.Config.DataBlocks["EventsArchive"]).archives.Single();
+            Assert.AreEqual("Журнал событий 1", log.name);
+            Assert.AreEqual("events.db", log.connection.location);
 
             // a protocol is made with its Settings, which its menu does not offer again
             var protocol = AddMenu.Add(AddMenu.Add(node, "Протоколы"), "OPC UA");
