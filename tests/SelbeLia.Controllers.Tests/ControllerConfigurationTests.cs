@@ -1,12 +1,13 @@
-using System;
 using System.IO;
 using System.Linq;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.Services.Project.VersionConverter;
+using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Framework.SelbeLia.Common;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using TestSupport;
+using Controllers.Configuration.ExtraBlockConfig;
 using SelbeLia.Controllers.Adapters;
 using SelbeLia.Controllers.Services.ConfigurationService;
 using SelbeLia.Scheme.Common;
@@ -36,10 +37,7 @@ namespace SelbeLia.Controllers.Tests
         private static ProjectInstance CreateProject(out string folder)
         {
             // The SelbeLia project template, which creates the libraries folder (LibraryRoot) and the object tree (ObjectRoot).
-            var project = TypesEnvironment.CreateProject("controllers-tests-", out folder, SelbeLiaTypes.GeneralProjectTemplate);
-            // The database store gives a project its id; the XML store leaves it unset (as 020's tests, the test sets it).
-            project.ProjectId = Guid.NewGuid().ToString();
-            return project;
+            return TypesEnvironment.CreateProject("controllers-tests-", out folder, SelbeLiaTypes.GeneralProjectTemplate);
         }
 
         /// <summary>
@@ -76,6 +74,32 @@ namespace SelbeLia.Controllers.Tests
             var mainTask = service.Config.POUTaskConfigs.Values.Single(task => task.TaskItem.RefName == "MainTask");
             StringAssert.Contains(mainTask.ConfigCreator.TranslatedLUACode, "MainTask");
             project.Dispose();
+            Directory.Delete(folder, true);
+            Directory.Delete(Path.GetDirectoryName(service.FolderPath), true);
+        }
+
+        [TestMethod]
+        public void CreateConfig_GivesTheProjectsIdWhichTheXmlStoreKeepsOnReopening()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var service = AddMenu.Add(project.RootItem.FindChildByRefName(SelbeLiaRefNames.SystemRoot), "Узел Стандартный").GetService<ControllerConfigurationService>();
+            Assert.IsTrue(service.CreateConfig());
+            var id = service.Config.ExtraBlockProps.GetProperty<string>(ExtraBlockProps.PropertyIDs.ProjectId);
+            Assert.IsFalse(string.IsNullOrEmpty(id));
+
+            // the editor's Save, then its Open of the project's file
+            var store = project.StoreProjectService;
+            store.SaveProject();
+            project.Dispose();
+            var reopened = CommonStores.XMLFileStore.CreateInstance().GetService<StoreService>();
+            reopened.Location = store.Location;
+            var loaded = reopened.OpenProject();
+            service = loaded.RootItem.FindChildByRefName(SelbeLiaRefNames.SystemRoot).Childs.Single().GetService<ControllerConfigurationService>();
+
+            Assert.IsTrue(service.CreateConfig());
+            Assert.AreEqual(id, service.Config.ExtraBlockProps.GetProperty<string>(ExtraBlockProps.PropertyIDs.ProjectId));
+            loaded.Dispose();
             Directory.Delete(folder, true);
             Directory.Delete(Path.GetDirectoryName(service.FolderPath), true);
         }

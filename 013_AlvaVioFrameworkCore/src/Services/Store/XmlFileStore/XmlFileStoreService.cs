@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using AlvaVio.Framework.Core.DataModel.Types;
@@ -39,6 +41,14 @@ namespace AlvaVio.Framework.Core.Services.Store.XmlFileStore
             get { return _lockFile == null && File.Exists(Path.Combine(Location, LockFileName)); }
         }
 
+        protected override bool CreateProjectCore(ProjectType projectType, Hashtable hashtable)
+        {
+            base.CreateProjectCore(projectType, hashtable);
+            // The project's id, as the database store gives it; the project file keeps it (PersistProjectFile.ProjectId).
+            ProjectInstance.ProjectId = Guid.NewGuid().ToString();
+            return true;
+        }
+
         protected override void OpenProjectCore(bool isNew, ProjectType newProjectType, Dictionary<string, object> parameters = null)
         {
             if (isNew)
@@ -49,6 +59,7 @@ namespace AlvaVio.Framework.Core.Services.Store.XmlFileStore
             var file = PersistProjectFile.Load(FileName);
             var project = CreateProjectInstance(newProjectType ?? TypesManager.Instance.GetProjectType(file.ProjectType));
             file.RestoreProject(project);
+            project.ProjectId = file.ProjectId;
             // Loading handlers check the restored tree (the root item's type), so it runs after the restore.
             project.OnProjectLoading();
         }

@@ -9,7 +9,7 @@ namespace AlvaVio.Framework.Core.Services.Store.XmlFileStore.Persistance {
     using global::System.Xml.Serialization;
 
     /// <summary>
-    /// XML shape of a saved project: its items and links, the root item's id, and the type
+    /// XML shape of a saved project: its items and links, the root item's id, the project's id, and the type
     /// configuration name that was active when it was written.
     /// </summary>
     [XmlRoot("Project")]
@@ -17,6 +17,7 @@ namespace AlvaVio.Framework.Core.Services.Store.XmlFileStore.Persistance {
         [XmlAttribute] public string ProjectType = null;
         [XmlAttribute] public string ConfigName = null;
         [XmlAttribute] public long RootItemId = 0;
+        [XmlAttribute] public string ProjectId = null;
 
         [XmlArray] [XmlArrayItem("Item")] public PersistItem[] Items = null;
         [XmlArray] [XmlArrayItem("Link")] public PersistLink[] Links = null;
@@ -27,6 +28,7 @@ namespace AlvaVio.Framework.Core.Services.Store.XmlFileStore.Persistance {
         public PersistProjectFile (ProjectInstance project) {
             this.ProjectType = project.ProjectType.TypeName;
             this.RootItemId = project.RootItem.Id;
+            this.ProjectId = project.ProjectId;
             this.ConfigName = AlvaVio.Framework.Core.DataModel.Types.TypesManager.Instance.ConfigName;
             this.Items = project.GetAllItems().Select((item) => new PersistItem(item)).ToArray();
             // Each link is listed under both of its items, so only the copy met on its source item
