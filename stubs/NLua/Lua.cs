@@ -1,7 +1,9 @@
 // Stand-in for NLua's Lua (the version the code was written for is not served; served NLua lacks StackPos,
 // CreateUserData and LuaUserData.GetRawValue<T>): one Lua state with only the members the code calls. The Lua
 // work is done by the served KeraLua. Numbers come back as double, tables, functions and userdata as
-// references that the caller disposes.
+// references that the caller disposes. The state also stands in for the controller runtime's Lua environment: it
+// starts with the globals that the translated task code (059) names when it loads, a plain `class`, an empty `init`
+// and an empty TYPES.Elementary.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -13,11 +15,42 @@ namespace NLua
     {
         private const int MultipleResults = -1;
 
+        /// <summary>
+        /// The controller runtime's globals as the task's Lua uses them: class.Name() makes a class, whose methods
+        /// follow; calling it with values makes an instance and runs its __init with them; calling an instance runs
+        /// __call; a name the instance doesn't hold is read through __get, and its assignment goes through __set,
+        /// which returns true when it took the value (else the instance keeps it). init holds the programs' initial values.
+        /// TYPES.Elementary holds the elementary types' descriptors, which the variables' metadata names; they serve the
+        /// runtime's SUBSCRIPTION library, which is not rebuilt, so here the table is empty.
+        /// </summary>
+        private const string RuntimeEnvironment = @"
+class = setmetatable({}, { __index = function()
+  return function()
+    local cls = {}
+    cls.__index = function(self, key)
+      local method = rawget(cls, key)
+      if method ~= nil or rawget(cls, '__get') == nil then return method end
+      return cls.__get(self, key)
+    end
+    cls.__newindex = function(self, key, value)
+      if rawget(cls, '__set') == nil or not cls.__set(self, key, value) then rawset(self, key, value) end
+    end
+    return setmetatable(cls, { __call = function(_, values)
+      local instance = setmetatable({}, cls)
+      if cls.__init ~= nil then instance:__init(values) end
+      return instance
+    end })
+  end
+end })
+init = {}
+TYPES = { Elementary = {} }";
+
         internal KeraLua.Lua State { get; private set; }
 
         public Lua()
         {
             State = new KeraLua.Lua(true);
+            DoString(RuntimeEnvironment, "environment");
         }
 
         /// <summary>

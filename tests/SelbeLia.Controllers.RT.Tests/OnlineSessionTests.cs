@@ -16,13 +16,15 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using TestSupport;
 using SelbeLia.Controllers.RT.Services.ControllerManager;
 using SelbeLia.Controllers.RT.Services.ProjectManager;
+using SelbeLia.Scheme.Services.ValueType;
 
 namespace SelbeLia.Controllers.RT.Tests
 {
     /// <summary>
     /// The node's online session as the IDE starts it, against the controller stand-in (stubs/ControllerStandIn) on
-    /// this machine, which refuses the protection check. The node's Tasks (made with it) are deleted: a task's Lua needs
-    /// the controller runtime's libraries (class, SUBSCRIPTION), which are not in the tree, so no value is subscribed or decoded.
+    /// this machine, which refuses the protection check. The node keeps its Tasks: its MainTask's Lua loads in the stand-in
+    /// Lua host (stubs/NLua), which gives the controller runtime's class and init; the runtime's SUBSCRIPTION library is
+    /// not in the tree, so no value is subscribed or decoded.
     /// The IDE's UI service does not load under Mono, so the system messages are not followed (the session's handlers
     /// of the driver state need it: without it the first reply's handling stops after the protection refusal).
     /// </summary>
@@ -62,9 +64,12 @@ namespace SelbeLia.Controllers.RT.Tests
             var folder = Path.Combine(Path.GetTempPath(), "online-session-tests-" + Path.GetRandomFileName());
             var store = TypesEnvironment.NewFirebirdStore(folder, "Plant");
             var project = store.CreateProject(SelbeLiaTypes.GeneralProjectTemplate);
-            var controller = (project.RootItem.FindChildByRefName("SystemRoot") ?? project.RootItem).ManagementService.InsertChild(SelbeLiaTypes.Controller, "Node1", "Node1");
+            // the node as the editor makes it, with its MainTask, which runs an ST program made in it
+            var controller = AddMenu.Add(project.RootItem.FindChildByRefName("SystemRoot"), "Узел Стандартный");
             controller.SetProperty(CommonProperties.SubTypeName, "WIN32");
-            controller.FindChildByRefName("Tasks").ManagementService.Delete();
+            var program = AddMenu.Add(AddMenu.Add(controller, "Программы"), "Программа ST");
+            AddMenu.Add(program.FindChildByRefName("Declarations"), "Локальная переменная").GetService<ValueTypeService>().ValueTypeString = "INT";
+            program.FindChildByRefName("Scheme").SetProperty("Designer.Font.Text", "Локальная_переменная_1 := Локальная_переменная_1 + 1;");
             // the node's upper-level Ethernet protocol, whose period the built configuration takes as the read period
             var protocol = controller.ManagementService.InsertChild(CommonItems.GroupItem, "Протоколы", "Protocols").ManagementService.InsertChild(SelbeLiaTypes.Protocol, "EthernetUpperLevel", "EthernetUpperLevel");
             protocol.SetProperty(CommonProperties.InstanceTypeName, "SelbeLia.Controllers.Adapters.Protocols.ProtocolUpLevelEthernet, SelbeLia.Controllers");
@@ -83,6 +88,8 @@ namespace SelbeLia.Controllers.RT.Tests
             var session = manager.Session;
             Assert.IsNotNull(session, string.Join("; ", manager.ConfigurationService.Errors.Select(e => e.Message)));
             StringAssert.Contains(File.ReadAllText(Path.Combine(manager.ConfigurationService.FolderPath, "temp", "plc.xml")), "TaskConfig");
+            // the session loaded the MainTask's Lua, which runs the program
+            StringAssert.Contains(manager.ConfigurationService.Config.POUTaskConfigs.Values.Single().ConfigCreator.TranslatedLUACode, "self._Lokalnaya_peremennaya_1+1");
             Assert.IsTrue(projectManager.ProjectSession.HasActiveSessions());
 
             // The driver checks the connection at the instance's remote port on this machine; the stand-in's
