@@ -10,6 +10,7 @@ using SelbeLia.Scheme.Services.ValueType;
 using SelbeLia.Types;
 using TranslatorST;
 using TranslatorST.Parser;
+using TestSupport;
 
 namespace SelbeLia.Scheme.Tests
 {
@@ -194,7 +195,7 @@ namespace SelbeLia.Scheme.Tests
         }
 
         [TestMethod]
-        public void AStepsActionIsCalledInItsStepAndCompilesToLua()
+        public void AStepsActionIsCalledInItsStepAMenuMadeProgramActionIsDeclaredAndBothCompileToLua()
         {
             var program = _project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramSFC, "Sequence", "Sequence");
             var flow = AddElement(program.FindChildByRefName("Scheme"), SchemeTypes.Flow, "Flow");
@@ -202,6 +203,9 @@ namespace SelbeLia.Scheme.Tests
             var run = AddElement(flow, SchemeTypes.Step, "Run");
             // what the step's add-action button (Step.cs) does
             var action = run.FindChildByRefName("Actions").ManagementService.InsertChild(SchemeTypes.ActionUsage);
+            // the program's ST action and ST condition, made from its folders' menus (the SFC legends list them)
+            Assert.AreEqual(SchemeTypes.ActionTypeST, AddMenu.Add(program.FindChildByRefName("Actions"), "Действие ST").ItemType);
+            Assert.AreEqual(SchemeTypes.ConditionTypeST, AddMenu.Add(program.FindChildByRefName("Conditions"), "Условие ST").ItemType);
 
             var service = program.GetService<BaseCachedFormService>();
             service.TranslateSync();
@@ -209,6 +213,7 @@ namespace SelbeLia.Scheme.Tests
 
             StringAssert.Contains(st, "STEP Run:\r\nACTION_" + action.Id + "(N);");
             StringAssert.Contains(st, "Action ACTION_" + action.Id + ":");
+            StringAssert.Contains(st, "Action Действие_ST_1:");
             // the action's body and its call in the step reach Lua (a step without conditions is entered at once)
             var lua = ToLua(st);
             StringAssert.Contains(lua, "self.A_ACTION_" + action.Id + "= function ()");

@@ -89,6 +89,9 @@ namespace SelbeLia.View.Tests
             var connection = program.FindChildByRefName("Connections").Childs.Single();
             Assert.AreEqual(output, connection.FollowLink(SchemeLinks.InLink, LinkDirection.Backward).Single());
             Assert.AreEqual(input, connection.FollowLink(SchemeLinks.OutLink).Single());
+            // its ends are found from its pins as the route's are (a pin's nearest VarContainer is its block)
+            var ends = connection.GetService<ItemConnectionService>();
+            Assert.AreEqual("Inc 1.Q-Inc 2.IN1", ends.SourceName + "-" + ends.TargetName);
             var compile = program.GetService<BaseCachedFormService>();
             compile.TranslateSync();
             StringAssert.Contains(compile.STFullText, "Inc_2(IN1 := Inc_1.Q);");

@@ -92,7 +92,7 @@ namespace SelbeLia.View.Tests
 
         /// <summary>
         /// A resource made from the screen's «Добавить» stands where the screen's services find it, and the tree's edit
-        /// of its node opens its dialog (EditResourceService)
+        /// (or open) of its node opens its dialog (EditResourceService), as a variable's legend opens the variable's
         /// </summary>
         [TestMethod]
         public void AResourceIsEditedInItsDialog()
@@ -104,6 +104,8 @@ namespace SelbeLia.View.Tests
             Assert.AreSame(resources, _screen.GetService<ViewService>().ResourcesNode);
             Assert.IsTrue(node.GetService<VisualElementEditService>().CanExecuteCommand("EditItem", null));
             Assert.IsInstanceOfType(resource.GetService<DialogService>(), typeof(EditResourceService));
+            // an item with a dialog of its own opens no document of its screen: the window's open shows the dialog
+            Assert.IsNull(DocumentService.OpenDocument(resource, _host, true, false));
         }
     }
 }

@@ -97,7 +97,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
 			{
 				return;
 			}
-			if (VisualInstance == null || VisualInstance.VisualCreator.VisualElement == null)
+			if (VisualInstance == null || !VisualInstance.VisualCreator.IsElementCreated)
 			{
 				ResetConnections();
 				return;

@@ -75,7 +75,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
         /// в DocumentService элемента или его родителя (тогда открывается документ родителя), а без него -
         /// сопоставленное элементу или заданное его адаптером редактора (SelbeLia.InstanceTypeName), и его контекстом
         /// становится contextItem.
-        /// Возвращает null, если у элемента нет документа.
+        /// Возвращает null, если у элемента нет документа (элемент со своим диалогом открывает диалог, ProjectEditorControl.OpenDoc).
         /// </summary>
         public VisualInstance OpenDocument(ItemInstance inst, bool activate = true, bool newWindow = false,
             string context = null, ItemInstance contextItem = null)
@@ -83,7 +83,8 @@ namespace AlvaVio.Framework.UI.Services.Visual
             if (inst == null) return null;
             var documentService = inst.FindService<DocumentService>(true);
             // Элемент внутри документа (элемент экрана, узел Elements, блок схемы) открывается документом элемента,
-            // которому принадлежит DocumentService
+            // которому принадлежит DocumentService; элемент со своим диалогом (переменная) документа не имеет
+            if (documentService?.VisualType != null && documentService.ItemInstance != inst && inst.GetService<DialogService>() != null) return null;
             if (documentService?.VisualType != null) inst = documentService.ItemInstance;
             var document = newWindow ? null : Documents.FirstOrDefault(d => d.ItemInstance == inst &&
                 (string.IsNullOrEmpty(context) || d.GetService<DocumentContextService>()?.ContextFullPath == context));
