@@ -12,6 +12,7 @@ using SelbeLia.Scheme.Services;
 using SelbeLia.Scheme.Services.ValueType;
 using SelbeLia.Types;
 using SelbeLia.View.Common;
+using TestSupport;
 
 namespace SelbeLia.View.Tests
 {
@@ -92,9 +93,15 @@ namespace SelbeLia.View.Tests
             // its ends are found from its pins as the route's are (a pin's nearest VarContainer is its block)
             var ends = connection.GetService<ItemConnectionService>();
             Assert.AreEqual("Inc 1.Q-Inc 2.IN1", ends.SourceName + "-" + ends.TargetName);
+            // the program's own parameter and variable, made from its folders' menus, dropped on the other pins (a variable
+            // without a VarContainer is the program's own, as CreateIOLinkService takes it)
+            Drop(first.GetService<POUUsageService>().Inputs.Single(), AddMenu.Add(program.FindChildByRefName("Parameters"), "Параметр"));
+            Drop(second.GetService<POUUsageService>().Outputs.Single(), AddMenu.Add(program.FindChildByRefName("Declarations"), "Локальная переменная"));
             var compile = program.GetService<BaseCachedFormService>();
             compile.TranslateSync();
             StringAssert.Contains(compile.STFullText, "Inc_2(IN1 := Inc_1.Q);");
+            StringAssert.Contains(compile.STFullText, "Inc_1(IN1 := Параметр_1);");
+            StringAssert.Contains(compile.STFullText, "Локальная_переменная_1 := Inc_2.Q;");
             project.Dispose();
             Directory.Delete(folder, true);
         }
