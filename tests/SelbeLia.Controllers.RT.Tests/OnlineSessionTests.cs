@@ -66,12 +66,14 @@ namespace SelbeLia.Controllers.RT.Tests
             var project = store.CreateProject(SelbeLiaTypes.GeneralProjectTemplate);
             // the node as the editor makes it, with its MainTask, which runs an ST program made in it
             var controller = AddMenu.Add(project.RootItem.FindChildByRefName("SystemRoot"), "Узел Стандартный");
+            // neither the menu nor the property panel gives the node's subtype (the driver reads it as its type id) or its
+            // upper-level protocol: a library's controller types do, which are not in the tree, so the test sets both, as 019's TestBase does
             controller.SetProperty(CommonProperties.SubTypeName, "WIN32");
             var program = AddMenu.Add(AddMenu.Add(controller, "Программы"), "Программа ST");
             AddMenu.Add(program.FindChildByRefName("Declarations"), "Локальная переменная").GetService<ValueTypeService>().ValueTypeString = "INT";
             program.FindChildByRefName("Scheme").SetProperty("Designer.Font.Text", "Локальная_переменная_1 := Локальная_переменная_1 + 1;");
-            // the node's upper-level Ethernet protocol, whose period the built configuration takes as the read period
-            var protocol = controller.ManagementService.InsertChild(CommonItems.GroupItem, "Протоколы", "Protocols").ManagementService.InsertChild(SelbeLiaTypes.Protocol, "EthernetUpperLevel", "EthernetUpperLevel");
+            // the node's upper-level Ethernet protocol, in its «Протоколы» made from the menu, whose period the built configuration takes as the read period
+            var protocol = AddMenu.Add(controller, "Протоколы").ManagementService.InsertChild(SelbeLiaTypes.Protocol, "EthernetUpperLevel", "EthernetUpperLevel");
             protocol.SetProperty(CommonProperties.InstanceTypeName, "SelbeLia.Controllers.Adapters.Protocols.ProtocolUpLevelEthernet, SelbeLia.Controllers");
             protocol.SetProperty(SelbeLiaProperties.ParentCategory, "System");
             protocol.SetProperty(TypesManager.Instance.GetPropertyType("SelbeLia.Task.Period"), 100);
