@@ -38,8 +38,8 @@ namespace SelbeLia.Controllers.Tests
             Assert.AreEqual(SchemeTypes.LocalVar, ticks.ItemType);
             ticks.GetService<ValueTypeService>().ValueTypeString = "INT";
             // a global parameter of the node, typed as a variable is
-            var step = AddMenu.Add(AddMenu.Add(node, "Параметры"), "Параметр");
-            step.GetService<ValueTypeService>().ValueTypeString = "INT";
+            var parameter = AddMenu.Add(AddMenu.Add(node, "Параметры"), "Параметр");
+            parameter.GetService<ValueTypeService>().ValueTypeString = "INT";
             // the text the ST editor edits
             program.FindChildByRefName("Scheme").SetProperty("Designer.Font.Text", "Локальная_переменная_1 := Локальная_переменная_1 + Параметр_1 + 7;");
 
@@ -61,7 +61,7 @@ namespace SelbeLia.Controllers.Tests
             var taskConfig = service.Config.POUTaskConfigs.Values.Single(task => task.TaskItem == mainTask);
             StringAssert.Contains(taskConfig.ConfigCreator.TranslatedLUACode, "self._Lokalnaya_peremennaya_1+GLOBAL._Parametr_1+7");
             // the parameter is a global of the task, published under the node's parameters folder
-            Assert.IsNotNull(taskConfig.GetVarForItem(step));
+            Assert.IsNotNull(taskConfig.GetVarForItem(parameter));
             StringAssert.Contains(File.ReadAllText(Path.Combine(service.FolderPath, "cfg", "VMInfo.json")), "\"Name\":\"Параметр 1\"");
             // each archive is written into its block under its name, with the value typed for it
             var data = (DataArchivesSettings)((ArchiveBlockConfig)service.Config.DataBlocks["DataArchive"]).archives.Single();
