@@ -59,8 +59,8 @@ namespace SelbeLia.View.Tests
             var block = Drop(program, unit).Single();
 
             Assert.AreEqual(program.FindChildByRefName("Scheme"), block.Parent);
-            // the scheme's add menu offers no plain item, its children being the blocks a drop makes (and their folders)
-            Assert.IsFalse(ItemCommandsPresenterService.GetMergedCommands(new[] { block.Parent }).Single(c => c.CommandName == "AddItem").SubCommands.Any(c => c.DisplayName == "Элемент"));
+            // the scheme's add menu offers its folder alone, no plain item: its children are the blocks a drop makes
+            CollectionAssert.AreEqual(new[] { "Папка" }, ItemCommandsPresenterService.GetMergedCommands(new[] { block.Parent }).Single(c => c.CommandName == "AddItem").SubCommands.Select(c => c.DisplayName).ToArray());
             Assert.IsTrue(block.ItemType.Is(SchemeTypes.POUUsage));
             var declaration = program.FindChildByRefName("Declarations").Childs.Single();
             Assert.AreEqual(declaration, block.FollowLink(CommonLinks.Reference).Single());
