@@ -78,7 +78,7 @@ namespace InternetClient
             {
                 Response.Expires = 0;
 
-                if (!IsPostBack)
+                if (!IsPostBack || Session[MyConsts.UserConfig] == null)
                     FirstPageOpening();
 
                 _config = (UserConfig)Session[MyConsts.UserConfig];
@@ -94,7 +94,7 @@ namespace InternetClient
                                                                                  _serverName.Visible = false;
 
                     _message.Visible = true;
-                    _message.Text = Server.UrlDecode(errorMessage);
+                    _message.Text = Server.HtmlEncode(Server.UrlDecode(errorMessage));
                 }
                 else
                 {

@@ -42,7 +42,7 @@ namespace InternetClient.Tests
             SiteResponse page = _browser.Get("/Login.aspx?Error=" + HttpUtility.UrlEncode("Нет связи & сети"));
 
             Assert.AreEqual(200, page.Status);
-            StringAssert.Contains(page.Body, ">Нет связи & сети</span>");
+            StringAssert.Contains(page.Body, ">Нет связи &amp; сети</span>");
             Assert.IsFalse(page.Body.Contains("id=\"_projectName\""), "project and server stay hidden");
         }
 
