@@ -818,7 +818,7 @@ namespace InternetClient
         {
             BusinessLogic.Documents.Document document = SelectedDocument;
             _config.LastOpenDocumentInfo = (document == null) ? null :
-                new BusinessLogic.KeyAndObjectItemID(document.ItemID, document.Name);
+                new BusinessLogic.KeyAndObjectItemID(document.ItemID, _documents.SelectedValue);
 
             _config.ShowTree = _showTree.Checked;
 
