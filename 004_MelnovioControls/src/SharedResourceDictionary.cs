@@ -13,7 +13,7 @@ namespace Melnovio.Controls
         // object that holds the URI of the source file of the resource dictionary
         // and a weak reference to the actual ResourceDictionary object.
         [ThreadStatic]
-        private static readonly Dictionary<Uri, WeakReference> SharedResources = new Dictionary<Uri, WeakReference>();
+        private static Dictionary<Uri, WeakReference> SharedResources = new Dictionary<Uri, WeakReference>();
 
         private Uri _Source;
 
@@ -30,6 +30,11 @@ namespace Melnovio.Controls
                 // The source file of the resource dictionary is the Uri
                 // that we use as a key into our shared resource dictionary.
                 WeakReference resourceDictionary = null;
+
+                if (SharedResources == null)
+                {
+                    SharedResources = new Dictionary<Uri, WeakReference>();
+                }
 
                 // A null Source throws here, because Dictionary keys cannot be null.
                 SharedResources.TryGetValue(_Source, out resourceDictionary);
