@@ -94,7 +94,7 @@ namespace Melnovio.Controls
                 // DialogResult triggers.
                 Content = null;
                 CurrentImplementor = null;
-                DialogResult = true;
+                Dispatcher.BeginInvoke(new Action(() => { DialogResult = true; }));
             }
         }
 
