@@ -116,7 +116,7 @@ namespace Controllers.Configuration
         {
             // Copies references, so the copy shares the data array with origin.
             _treeObject = origin.FB;
-            _itemID = origin.FB.ID;
+            _itemID = origin._itemID;
             _fbControl = origin.FbControl;
             _flags = origin.Flags;
             _code = origin.Code;
