@@ -77,7 +77,10 @@ namespace Controllers.Configuration.OtherControllerConnections
         /// </summary>
         private void AddIpAddresses(int controllerAddress)
         {
-            var otherController = OtherConfig().Instance;
+            var otherConfig = OtherConfig();
+            if (otherConfig == null)
+                throw new InvalidOperationException(string.Format("Конфигурация другого узла недоступна для опроса из {0}", this.Config.ControllerName));
+            var otherController = otherConfig.Instance;
 
             var portInstances = otherController.FindRawPortsByDriverID(ProtocolDrivers.UpperLevel,
                 typeof(EthernetInstance));
