@@ -188,7 +188,11 @@ namespace Controllers.Configuration
                 // On failure the half-built block is removed so _items does not keep a partial
                 // configuration. Pins already added to the global config are not rolled back.
                 if (fb != null)
+                {
                     _items.Remove(fb);
+                    if (fb.HasItemId && ReferenceEquals(_fbConfigByItemID[fb.ItemId], fb))
+                        _fbConfigByItemID.Remove(fb.ItemId);
+                }
             }
         }
 
@@ -274,7 +278,7 @@ namespace Controllers.Configuration
             FBConfig fb = null;
             // Walks the ring of items starting at fbNumber and wraps to 0 at the end. It stops at
             // the first item with HasFB, or after one full lap back to fbNumber.
-            for (int i = fbNumber; fb == null || !fb.HasFB && i != fbNumber; i++)
+            for (int i = fbNumber; fb == null || !fb.HasFB && i != fbNumber; i = (i + 1) % _items.Count)
             {
                 if (i == _items.Count)
                     i = 0;//reset
