@@ -85,7 +85,7 @@ namespace Controllers.ModuleTypes
             this._useFloatingParam.Size = new System.Drawing.Size(312, 24);
             this._useFloatingParam.TabIndex = 2;
             this._useFloatingParam.Text = "Использовать вещественные параметры";
-            this._useFloatingParam.Visible = false;
+            this._useFloatingParam.Visible = true;
             this._useFloatingParam.CheckedChanged += new System.EventHandler(OnChanged);
             
             this.Controls.Add(this._useFloatingParam);
