@@ -52,5 +52,29 @@ namespace Controllers.Tests
                 Assert.AreEqual(1, frame.IsPageDirty());
             }
         }
+
+        [TestMethod]
+        public void EthernetPageLeavesAnEmptyPortClean()
+        {
+            var port = new EthernetInstance("Ethernet") { MainIPAddress = IPAddress.Loopback, ProtocolInstances = new ProtocolInstance[0] };
+            var page = new EthernetPropPage();
+            var frame = (IPropertyPage)page;
+            using (var form = new Form())
+            {
+                frame.SetObjects(1, new object[] { new PortHostObject { Instance = port } });
+                frame.Activate(IntPtr.Zero, new COMRECT { right = 400, bottom = 300 }, 0);
+                form.Controls.Add(page);
+                form.Show();
+                var portBox = (TextBox)page.Controls.Find("textBoxIPPort", true)[0];
+
+                portBox.Text = "";
+                Assert.AreEqual(1, frame.IsPageDirty());
+
+                portBox.Text = "5001";
+                Assert.AreEqual(0, frame.IsPageDirty());
+                Assert.AreEqual(0, frame.Apply());
+                Assert.AreEqual(5001, port.UDPRemotePort);
+            }
+        }
     }
 }

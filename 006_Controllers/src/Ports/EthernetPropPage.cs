@@ -222,8 +222,8 @@ namespace Controllers.Ports
 			this.textBoxIPPort.Name = "textBoxIPPort";
 			this.textBoxIPPort.Size = new System.Drawing.Size(76, 20);
 			this.textBoxIPPort.TabIndex = 5;
-			this.textBoxIPPort.TextChanged += new System.EventHandler(this._timeout_TextChanged);
-			this.textBoxIPPort.Validated += new System.EventHandler(this._timeout_Validated);
+			this.textBoxIPPort.TextChanged += new System.EventHandler(this.textBoxIPPort_TextChanged);
+			this.textBoxIPPort.Validated += new System.EventHandler(this.textBoxIPPort_Validated);
 			// 
 			// EthernetPropPage
 			// 
@@ -367,6 +367,29 @@ namespace Controllers.Ports
 		private void _timeout_Validated(object sender, System.EventArgs e)
 		{
 			TimeoutValidate();
+		}
+
+		private bool PortValidate()
+		{
+			int port;
+			if(int.TryParse(textBoxIPPort.Text,out port))
+			{
+				_timeoutErrorProvider.SetError(textBoxIPPort,"");
+				return true;
+			}
+			_timeoutErrorProvider.SetError(textBoxIPPort,"Должно быть целое число");
+			return false;
+		}
+
+		private void textBoxIPPort_TextChanged(object sender, System.EventArgs e)
+		{
+			if(PortValidate())
+				SetDirtyIfInit();
+		}
+
+		private void textBoxIPPort_Validated(object sender, System.EventArgs e)
+		{
+			PortValidate();
 		}
 
 		private void ipAddressTextBox1_TextChanged(object sender, System.EventArgs e)
