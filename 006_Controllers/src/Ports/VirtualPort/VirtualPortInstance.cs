@@ -35,9 +35,12 @@ namespace Controllers.Ports.VirtualPort
         public VirtualPortInstance(string typeID, ProtocolInstance protocol)
             : base(typeID)
         {
-            // Stores the protocol without binding it to this port; the binding happens later in
-            // OnDeserialization or through the CurrentProtocol setter.
+            // Stores the protocol and binds it to this port; the protocol list is bound later in
+            // OnDeserialization or through the CurrentProtocol setter, as a port made in code (the
+            // OPC node's, with no type id) has no type to take it from.
             _protocolInstance = protocol;
+            if (protocol != null)
+                protocol.PortInstance = this;
         }
 
         [XmlIgnore]
