@@ -70,7 +70,8 @@ namespace Controllers.Ports.VirtualPort
                 // A fresh instance is created on every pick, even of the same protocol, so
                 // parameters edited for the previous one are discarded.
                 _protocolInstance = ((Protocol)comboBoxProtocol.SelectedItem).CreateInstance();
-                _instance.CurrentProtocol = _protocolInstance;
+                _protocolInstance.PortInstance = _instance;
+                _protocolInstance.ProtocolsCollection = _instance.ProtocolsCollection;
 
                 UpdateProtocolProperties();
 
