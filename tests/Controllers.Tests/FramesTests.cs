@@ -66,5 +66,12 @@ namespace Controllers.Tests
                 Assert.IsFalse(CheckConnectionCommand.IsReplyCorrect(damaged, 3));
             }
         }
+
+        [TestMethod]
+        public void ReplyCutShortIsRefusedByLengthWhenTheLengthVaries()
+        {
+            // a command of variable reply length expects length 0; the device sent only its first two bytes
+            Assert.AreEqual(ReplyStatus.WrongLength, ControllerCommand.IsReplyCorrect(new byte[] { 3, 0x41 }, 0, 3, 0x41));
+        }
     }
 }

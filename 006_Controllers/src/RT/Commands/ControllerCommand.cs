@@ -218,7 +218,7 @@ namespace Controllers.RT.Commands
             }
             // A zero expected length turns the length check off for commands whose replies vary in
             // size.
-            if (replyMesAdjustedLength != 0 && replyMessage.Length != replyMesAdjustedLength)
+            if ((replyMesAdjustedLength != 0 && replyMessage.Length != replyMesAdjustedLength) || replyMessage.Length < 3)
             {
                 return ReplyStatus.WrongLength;
             }
