@@ -173,7 +173,10 @@ namespace Controllers.RT.Commands
                 }
                 else                
                 {
-                    Value = DateTime.SpecifyKind(DateTime.FromOADate(ConversionUtils.Convert<double>(Value)), DateTimeKind.Utc).ToLocalTime().ToOADate();
+                    if (Value != null)
+                    {
+                        Value = DateTime.SpecifyKind(DateTime.FromOADate(ConversionUtils.Convert<double>(Value)), DateTimeKind.Utc).ToLocalTime().ToOADate();
+                    }
                 }
             }
         }
