@@ -192,5 +192,42 @@ namespace Controllers.Tests
                 manager.Dispose();
             }
         }
+
+        private static byte[] Reply(byte subCommand, params byte[] body)
+        {
+            var frame = new byte[] { 0, 0x41, subCommand }.Concat(body).ToArray();
+            return frame.Concat(BitConverter.GetBytes(CRC.Calculate(frame))).ToArray();
+        }
+
+        [TestMethod]
+        public void AnUploadedFileHoldsThePacketsPayload()
+        {
+            var instance = new LoopbackControllerInstance { ReadTimeout = 100 };
+            var manager = Join(instance, new ControllerConfig { Instance = instance });
+            Stream uploaded = null;
+            var command = new UploadCommand(manager.MainDriver, "user.txt", stream => uploaded = stream);
+
+            // open: the file is 3 bytes long
+            command.InitCommand();
+            var reply = Reply(0x37, new byte[] { 0 }.Concat(BitConverter.GetBytes(3)).ToArray());
+            command.SetReply(reply, reply.Length);
+            Assert.IsFalse(command.WorkUpCommand());
+
+            // one packet, the last: result, last flag, its size, position 0, data size 3, the data
+            command.InitCommand();
+            reply = Reply(0x37, new byte[] { 0, 1 }.Concat(BitConverter.GetBytes((short)3)).Concat(BitConverter.GetBytes(0))
+                .Concat(BitConverter.GetBytes(3)).Concat(new byte[] { 7, 8, 9 }).ToArray());
+            command.SetReply(reply, reply.Length);
+            Assert.IsFalse(command.WorkUpCommand());
+
+            // close
+            command.InitCommand();
+            reply = Reply(0x37, 0);
+            command.SetReply(reply, reply.Length);
+            Assert.IsTrue(command.WorkUpCommand());
+
+            CollectionAssert.AreEqual(new byte[] { 7, 8, 9 }, ((MemoryStream)uploaded).ToArray());
+            manager.Dispose();
+        }
     }
 }

@@ -68,8 +68,8 @@ namespace Controllers.RT.Commands
                         else
                         {
                             var size = BitConverter.ToInt32(ReplyMessage, 11);
-                            // Payload starts at the offset given by the reply's own size field.
-                            _stream.Write(ReplyMessage, replySize, size);
+                            // Payload starts right after the 15-byte packet header.
+                            _stream.Write(ReplyMessage, SendPacketHeaderSize, size);
                             _nextPos += size;
                         }
                     }
