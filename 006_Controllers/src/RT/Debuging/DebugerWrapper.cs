@@ -72,7 +72,7 @@ namespace Controllers.RT.Debuging
                 // FB 0 is used to reach the task-owner node, whose Stopped flag mirrors the run
                 // state.
                 ITreeObjectHlp parent = lp.GetParent(EParentType.TaskOwner);
-                SetStateFlag(parent, EStateFlags.Stopped, value);
+                SetStateFlag(parent, EStateFlags.Stopped, !value);
             }
             catch (Exception ex)
             {
@@ -289,9 +289,9 @@ namespace Controllers.RT.Debuging
             }
             set
             {
+                SetRunning(value);
                 _runningCommand = value;
                 _runningSet = DateTime.UtcNow;
-                SetRunning(value);
             }
         }
 
