@@ -306,6 +306,7 @@ namespace Controllers.RT.Modem
             }
             catch (ArgumentException)
             {
+                RemoveEvent(modem);
                 _modemManager.CancelRequestForConnection(this);
                 OnConnectingError(String.Format("Не корректный телефонный номер: {0}", Phone));
             }
@@ -343,7 +344,7 @@ namespace Controllers.RT.Modem
             RemoveEvent(modem);
             // A callback may have connected while this dial was in progress; the extra line is
             // then dropped.
-            if (Connected)
+            if (_connectedModem != null)
             {
                 if (modem.CanBreakCurrentConnection)
                     modem.BreakCurrentConnection();
