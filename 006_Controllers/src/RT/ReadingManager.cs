@@ -362,6 +362,7 @@ namespace Controllers.RT
             if (_readingLogger.CachedEnabled) 
                 _readingLogger.Trace("Start GetNextReadDataCommand", " _processingItemIndex={0}", _processingItemIndex);
 
+            var indexBefore = _processingItemIndex;
             var readingPins = GetReadingPins(forceReading);
             if (_readingLogger.CachedEnabled)
             { 
@@ -386,7 +387,7 @@ namespace Controllers.RT
             var readDataCommand = new ReadDataExCommand(readingPins.ToArray(), _manager.CurrentDriver, PinAddressType);
             // The batch that uses up the index is remembered, and its completion ends the data
             // cycle.
-            if (_processingItemIndex == _proxyFB.GlobalGroup.Count)
+            if (indexBefore < _proxyFB.GlobalGroup.Count && _processingItemIndex == _proxyFB.GlobalGroup.Count)
             {
                 _lastDataCycleCommand = readDataCommand;
             }
@@ -525,7 +526,7 @@ namespace Controllers.RT
             var isLast = _lastDataCycleCommand == command;
             if (isLast)
             {
-                if (_doArchiving)
+                if (_doArchiving && _archiveTasks.Count > 0)
                 {
                     var dataServer = _proxyFB.Project.GetService<IDataServer>();
                     if (dataServer == null || dataServer.ParametersInited) // если сервер данных вообще есть - подождём пока он проинициализируется
@@ -538,7 +539,7 @@ namespace Controllers.RT
 
                 // When archiving is on, completion is reported after the last archive task
                 // instead.
-                if (!_doArchiving)
+                if (!_doArchiving || _archiveTasks.Count == 0)
                     command.Driver.OnReadCycleCompleted();
             }
             if (_readingLogger.CachedEnabled)
