@@ -44,9 +44,10 @@ namespace Controllers.RT.Statistics
                 if (commandStatistics.Duration < _minTimeOfRequest || _firstSucceedCommand)
                     _minTimeOfRequest = commandStatistics.Duration;
 
-                // Averaged over all commands, failures included, e.g. success at 10 ms, failure,
-                // success at 20 ms gives 10, 5, then 10.
-                _aveTimeOfRequest = (_aveTimeOfRequest*(_commandsNum - 1) + commandStatistics.Duration)/_commandsNum;
+                // Averaged over successful commands only, e.g. success at 10 ms, failure,
+                // success at 20 ms gives 10, 10, then 15.
+                var succeedNum = _commandsNum - _errorsNum;
+                _aveTimeOfRequest = (_aveTimeOfRequest*(succeedNum - 1) + commandStatistics.Duration)/succeedNum;
 
                 _firstSucceedCommand = false;
             }
