@@ -160,6 +160,7 @@ namespace FB.TreeStruct
 				if(ConfigManager.Instance.GetItem(this.Kind, value) == null)
 					throw new ArgumentOutOfRangeException("Тип", value, "Недопустимый тип");
 				_typeID = value;
+				_type = null;
 			}
 		}
 
