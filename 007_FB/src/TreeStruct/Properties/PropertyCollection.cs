@@ -69,9 +69,9 @@ namespace FB.TreeStruct.Properties
     /// </remarks>
     public object FindValue(int propID, int pinID)
     {
-      if (Properties != null)
+      if (_properties != null)
       {
-        foreach (PropertyInstance pi in Properties)
+        foreach (PropertyInstance pi in _properties)
           if (pi.PropID == propID)
           {
             PinPropertyInstance pin = pi as PinPropertyInstance;
