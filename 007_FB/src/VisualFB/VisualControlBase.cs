@@ -119,9 +119,10 @@ namespace FB.VisualFB
 
         void VisualControlBase_HandleDestroyed(object sender, EventArgs e)
         {
-            // Losing the window handle disposes the whole control, so a control whose handle is
-            // recreated is disposed along with it.
-            Dispose(true);
+            // Losing the window handle disposes the whole control, unless the handle is being
+            // recreated or the control is already being disposed.
+            if (!RecreatingHandle && !Disposing && !IsDisposed)
+                Dispose(true);
         }
 
         void VisualControlBase_VisibleChanged(object sender, EventArgs e)
