@@ -213,6 +213,8 @@ namespace FB.VisualFB
 		{
 			//Разрешаем создавать ФБ
 			Connect();
+			if (_fb == null || _fbItem == null)
+				return;
 
 			//Получаем индекс атрибута в цикле для подключения к нему ФБ
 			_attrIndex = Attribute.IndexInCycle;
@@ -444,7 +446,7 @@ namespace FB.VisualFB
 			catch (Exception ex)
 			{
 				TimedTrace.WriteException(ex);
-                return true;
+                return false;
 			}
             string newComment = string.Format("{0}\n{1} ({2}) ({3})", comment, 
                                                     TreeItemHlp.GetKKSOrName(
