@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
+using System.Runtime.Serialization;
 using AlvaVio.Library;
 using AlvaVio.Library.Gui.Windowless;
 using SelbeLia.Hlp;
@@ -33,8 +34,8 @@ namespace FB.VisualFB
   public class VisualWindowlessControlBase : WindowlessControlBase, IVisualControl, IRTObject, INetVisualControl, IRedrawControl
   {
     /// <summary>
-    /// The connector is not serialized and is created in the constructor, so code elsewhere may
-    /// treat it as non-null.
+    /// The connector is not serialized and is created in the constructor or after deserialization,
+    /// so code elsewhere may treat it as non-null.
     /// </summary>
     [NonSerialized]
     [Browsable(false)]
@@ -43,6 +44,12 @@ namespace FB.VisualFB
     public VisualWindowlessControlBase()
     {
       FBConnector = new VisualFBConnector(this);
+    }
+
+    [OnDeserialized]
+    private void OnDeserializedCreateConnector(StreamingContext context)
+    {
+      typeof(VisualWindowlessControlBase).GetField("FBConnector").SetValue(this, new VisualFBConnector(this));
     }
 
 
