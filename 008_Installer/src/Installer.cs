@@ -78,10 +78,11 @@ namespace Installer
 			ServiceController iisAdmin = new ServiceController("IISADMIN");
 			ServiceController w3Svc = new ServiceController("W3SVC");
 			ServiceController was = new ServiceController("WAS");
+			bool hasIisAdmin = ServiceExists("IISADMIN");
 
 			// Only services that report they can stop are stopped; WAS is stopped here but not
 			// started again.
-			if(iisAdmin.CanStop)
+			if(hasIisAdmin && iisAdmin.CanStop)
 				iisAdmin.Stop();	
 			if(was.CanStop)
 				was.Stop();			
@@ -91,10 +92,27 @@ namespace Installer
 
 			// задержиа, чтобы службы успели остановиться!
 			Thread.Sleep(10000);
+			if (hasIisAdmin)
+				WaitWhileStopping(iisAdmin);
+			WaitWhileStopping(was);
+			WaitWhileStopping(w3Svc);
 			// Start throws if the service is already running, and that exception reaches the catch
 			// in Main.
-			iisAdmin.Start();
+			if (hasIisAdmin)
+				iisAdmin.Start();
 			w3Svc.Start();			
+		}
+
+		private static bool ServiceExists(string name)
+		{
+			return ServiceController.GetServices().Any(s => string.Equals(s.ServiceName, name, StringComparison.OrdinalIgnoreCase));
+		}
+
+		private static void WaitWhileStopping(ServiceController service)
+		{
+			service.Refresh();
+			if (service.Status == ServiceControllerStatus.StopPending)
+				service.WaitForStatus(ServiceControllerStatus.Stopped);
 		}
 
 		// изменение записи в реестре
