@@ -29,7 +29,7 @@ namespace SelbeLiaLib
       /// icons come back as IDispatch objects.
       /// </summary>
       [MethodImpl(MethodImplOptions.InternalCall), DispId(7)]
-      public virtual extern void GetObjectData([In, MarshalAs(UnmanagedType.BStr)] string bstrObjName, [MarshalAs(UnmanagedType.BStr)] out string pbstrObjString, [MarshalAs(UnmanagedType.IDispatch)] out object ppMainIcon, [MarshalAs(UnmanagedType.IDispatch)] out object ppSelectionIcon, [In, MarshalAs(UnmanagedType.BStr)] ref string bstrHelpFile);
+      public virtual extern void GetObjectData([In, MarshalAs(UnmanagedType.BStr)] string bstrObjName, [MarshalAs(UnmanagedType.BStr)] out string pbstrObjString, [MarshalAs(UnmanagedType.IDispatch)] out object ppMainIcon, [MarshalAs(UnmanagedType.IDispatch)] out object ppSelectionIcon, [In, Out, MarshalAs(UnmanagedType.BStr)] ref string bstrHelpFile);
       [MethodImpl(MethodImplOptions.InternalCall), DispId(8)]
       [return: MarshalAs(UnmanagedType.BStr)]
       public virtual extern string GetObjectHelp([In, MarshalAs(UnmanagedType.BStr)] string bstrObjName);
