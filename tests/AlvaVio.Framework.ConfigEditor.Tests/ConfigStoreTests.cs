@@ -4,6 +4,7 @@ using System.Linq;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
 using AlvaVio.Framework.Core.DataModel.Types.Persist;
+using AlvaVio.Framework.Core.Services.Item.ItemsManagement;
 using AlvaVio.Framework.Core.Services.Store;
 using AlvaVio.Library;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -128,6 +129,23 @@ namespace AlvaVio.Framework.ConfigEditor.Tests
 
             store.DeleteProject();
             Assert.IsFalse(Directory.Exists(Path.Combine(_folder, "Fresh")));
+        }
+
+        [TestMethod]
+        public void OpeningAgainAddsNoSecondServiceDefsToTheProjectAndVisualMetaTypes()
+        {
+            var store = SampleStore("Twice");
+            store.OpenProject();
+            store.ProjectDisposed();
+            Store("Twice").OpenProject();
+
+            foreach (var metaType in new[] { "Config.ProjectType", "Config.VisualType" })
+            {
+                var config = (ItemsManagementConfig)TypesManager.Instance.GetItemType(metaType).GetServiceDef(typeof(ItemsManagementService)).ServiceConfig;
+                var refNames = config.ChildItems.ChildItems.Select(def => def.RefName).ToList();
+                Assert.AreNotEqual(0, refNames.Count, metaType);
+                CollectionAssert.AllItemsAreUnique(refNames, metaType);
+            }
         }
 
         [TestMethod]

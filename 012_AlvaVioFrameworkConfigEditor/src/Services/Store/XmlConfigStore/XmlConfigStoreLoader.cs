@@ -99,6 +99,12 @@ namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
                 // service entries added by an earlier load, before RegisterTypesReference adds
                 // them again below.
                 itemsmanagementProject.ChildItems.ChildItems = itemsmanagementProject.ChildItems.ChildItems.Where(def => def.RefName == "ItemPropertiesSet" || def.RefName == "ItemsManagement").ToList();
+                foreach (var metaType in new[] { ConfigItems.ProjectType, ConfigItems.VisualType })
+                {
+                    var metaConfig = (ItemsManagementConfig)metaType.GetServiceDef(typeof(ItemsManagementService)).ServiceConfig;
+                    if (metaConfig.ChildItems != null)
+                        metaConfig.ChildItems.ChildItems = metaConfig.ChildItems.ChildItems.Where(def => def.RefName == "ItemPropertiesSet" || def.RefName == "ItemsManagement").ToList();
+                }
 
                 // Names already registered, so an alias that repeats a framework type reference is
                 // not added as a second service child def.
@@ -760,7 +766,7 @@ namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
                         foreach (var listObj in (IList)propValue)
                         {
                             var refItem = parentItem.ManagementService.InsertChild(type, null, null, null, insertComposition ? null : "{DisplayName} {Number}", 
-                                defId: num2);
+                                defId: (flatCollectionAttr != null && flatCollectionAttr.FlatCollection) ? num2 : 1);
 
                             if (refAttr != null)
                             {
