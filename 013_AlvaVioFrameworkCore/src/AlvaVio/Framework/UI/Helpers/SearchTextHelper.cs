@@ -45,7 +45,7 @@ namespace AlvaVio.Framework.UI.Helpers
 		{
 			var regExpression = GetRegExpression(find, options);
 			var m = regExpression.Match(text);
-			this.Find(false, text, find, options);
+			this.Find(regex == null || match == null, text, find, options);
 		}
 
 		public int Find(bool isFirstFind, string text, string find, SearchOptions options)
