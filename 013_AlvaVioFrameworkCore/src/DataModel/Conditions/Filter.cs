@@ -42,6 +42,9 @@ namespace AlvaVio.Framework.Core.DataModel.Conditions
         public void Unregister()
         {
             UseForProjects = null;
+            Filter registered;
+            if (ID != null && AllFilters.TryGetValue(ID, out registered) && registered == this)
+                AllFilters.Remove(ID);
         }
 
         public Filter()
@@ -56,7 +59,8 @@ namespace AlvaVio.Framework.Core.DataModel.Conditions
 			if (IsTemporary)
 				return;
 
-			if (oldval != null)
+			Filter registered;
+			if (oldval != null && AllFilters.TryGetValue(oldval, out registered) && registered == this)
 				AllFilters.Remove(oldval);
 
 			// The first filter registered under an Id wins; a later filter taking the same Id is
@@ -222,8 +226,8 @@ namespace AlvaVio.Framework.Core.DataModel.Conditions
 		#region Miscellanous
 
         /// <summary>
-        /// True only when this item and, unless NotCheckParents is set, every ancestor up to the
-        /// root match; null from any level is returned as null.
+        /// True when this item matches; unless NotCheckParents is set, a null from its ancestors
+        /// is returned as null (an ancestor that does not match does not hide the item).
         /// </summary>
         public bool? CheckInTree(ItemInstance contextItem)
         {
