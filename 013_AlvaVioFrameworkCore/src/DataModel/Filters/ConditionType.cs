@@ -60,7 +60,7 @@ namespace AlvaVio.Framework.Core.DataModel.Filters
           return true;
         }
         else
-          return cutWrongBranches;
+          return !cutWrongBranches;
       });
 
       return list.ToArray();
