@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.Services.Base;
+using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 namespace AlvaVio.Framework.Core.Tests
@@ -47,6 +48,24 @@ namespace AlvaVio.Framework.Core.Tests
             Assert.AreSame(pump, ItemXPath.Parse("parent::").FindOne(motor));
             CollectionAssert.AreEqual(new[] { valve }, ItemXPath.Parse("*[RefName.StartsWith(\"V\")]").FindMultiple(root).ToArray());
             Assert.IsNull(ItemXPath.Parse("Pump/Nothing").FindOne(root));
+
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
+        public void FullRefNameOfARootChildNamesTheItem()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var root = project.RootItem;
+            var pump = root.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
+            var motor = pump.ManagementService.InsertChild(CommonItems.Item, "Motor", "Motor");
+            var valve = root.ManagementService.InsertChild(CommonItems.Item, "Valve", "Valve");
+
+            Assert.AreEqual("/Valve", valve.FullRefName);
+            Assert.AreEqual("/Pump/Motor", motor.FullRefName);
+            Assert.AreSame(valve, ItemXPath.Parse(valve.FullRefName).FindOne(motor));
 
             project.Dispose();
             Directory.Delete(folder, true);

@@ -2941,10 +2941,9 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
 		{
 			get
 			{
-				// A direct child of the root is given just the delimiter as its FullRefName, not
-				// its own name.
+				// A direct child of the root is given the delimiter followed by its own name.
 				if (Parent == ProjectInstance.RootItem)
-					return RefPathDelimiter.ToString();
+					return RefPathDelimiter + RefName;
 
 				var cur = this;
 				var result = new StringBuilder();
