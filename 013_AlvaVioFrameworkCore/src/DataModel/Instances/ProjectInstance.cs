@@ -693,7 +693,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances {
       // Loading happens outside the lock so the store can fill the new placeholders while other
       // callers still reach the cache. Placeholders created here are first made visible
       // uninitialized and only then requested.
-      await AsyncWaitRequestItems(created.ToArray(), null);
+      await AsyncWaitRequestItems(rv.Where(item => !item.Inited).ToArray(), null);
       // Any requested id whose item is still not inited after the load is dropped from both the
       // cache and the result, so the returned array can be shorter than ids. Example: ids 5, 6, 7
       // where 6 fails to load return two items.
@@ -785,7 +785,9 @@ namespace AlvaVio.Framework.Core.DataModel.Instances {
     /// </summary>
     public IEnumerable<ItemInstance> GetItemsByType(ItemType type) {
       // The values are copied to an array before filtering.
-      return GetAllItems().ToArray().Where(c => c.ItemType == type).ToArray();
+      lock (_items) {
+        return GetAllItems().ToArray().Where(c => c.ItemType == type).ToArray();
+      }
     }
 
     /// <summary>
@@ -794,7 +796,9 @@ namespace AlvaVio.Framework.Core.DataModel.Instances {
     /// <param name="displayName"></param>
     /// <returns></returns>
     public IEnumerable<ItemInstance> GetItemsByDisplayName(string displayName) {
-      return GetAllItems().Where(c => c.DisplayName == displayName);
+      lock (_items) {
+        return GetAllItems().ToArray().Where(c => c.DisplayName == displayName);
+      }
     }
 
     /// <summary>
@@ -808,7 +812,9 @@ namespace AlvaVio.Framework.Core.DataModel.Instances {
       if (label == null) {
         label = "";
       }
-      return GetAllItems().Where(c => c.GetPropertyValue<string>(CommonProperties.Tag) != null && c.GetPropertyValue<string>(CommonProperties.Tag).Contains(label));
+      lock (_items) {
+        return GetAllItems().ToArray().Where(c => c.GetPropertyValue<string>(CommonProperties.Tag) != null && c.GetPropertyValue<string>(CommonProperties.Tag).Contains(label));
+      }
     }
 
     /// <summary>
