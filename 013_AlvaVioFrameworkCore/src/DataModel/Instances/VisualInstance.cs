@@ -322,10 +322,11 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
 
 			if (Parent != null)
 			{
-				// Returns the direct parent even when the service came from further up its chain.
+				// Returns the element up the parent chain that owns the service, or the direct
+				// parent when the service came from its item.
 				svc = Parent.FindService<T>(true);
 				if (svc != null)
-					return Parent;
+					return Parent.FindServiceElement<T>(true) ?? Parent;
 			}
 
 			return null;
@@ -340,7 +341,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
 				while (obj != null && obj.ItemInstance != null && !obj.ItemInstance.ItemType.Is(type))
 					obj = obj.Parent;
 
-			else while (obj != null && obj.ItemInstance.ItemType != type)
+			else while (obj != null && (obj.ItemInstance == null || obj.ItemInstance.ItemType != type))
 				obj = obj.Parent;
 
 			return obj;
