@@ -75,9 +75,12 @@ namespace AlvaVio.Framework.Core.DataModel.Types.Persist
 		{
 			// Creates a fresh template object each call and resolves its project type through the
 			// global TypesManager, not the loader.
+			var loadedType = CreatedType;
 			CreateType(Loader);
+			InitType();
 			
 			var projectTemplateType = CreatedType as ProjectTemplateType;
+			CreatedType = loadedType;
 			projectTemplateType.ProjectType = TypesManager.Instance.GetProjectType(ProjectType);
 
 			return projectTemplateType;
