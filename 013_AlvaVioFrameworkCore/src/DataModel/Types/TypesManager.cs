@@ -291,7 +291,10 @@ namespace AlvaVio.Framework.Core.DataModel.Types
         public TypeBase TryGetType(TypeKind kind, string typeName)
         {
             TypeBase type;
-            if (!_typeByName[(int)kind].TryGetValue(typeName, out type))
+            bool found;
+            lock (this)
+                found = _typeByName[(int)kind].TryGetValue(typeName, out type);
+            if (!found)
             {
                 // Localized property types are created lazily on first request. A name such as
                 // "Base@suffix" is split at the first '@'. The part before it is looked up
