@@ -195,9 +195,16 @@ namespace AlvaVio.Framework.Core.Services.Base
         {
             if (!(obj is Command))
                 return false;
-            // Two commands are equal when either the name or the display name matches; GetHashCode
-            // is not overridden to match.
-            return ((Command)obj).CommandName == CommandName || ((Command)obj).DisplayName == DisplayName;
+            // Two commands are equal when their names match; a command without a name is equal only
+            // to itself. GetHashCode is overridden to match.
+            if (CommandName == null)
+                return ReferenceEquals(this, obj);
+            return ((Command)obj).CommandName == CommandName;
+        }
+
+        public override int GetHashCode()
+        {
+            return CommandName == null ? base.GetHashCode() : CommandName.GetHashCode();
         }
 
 
