@@ -70,5 +70,20 @@ namespace AlvaVio.Framework.Core.Tests
             project.Dispose();
             Directory.Delete(folder, true);
         }
+
+        [TestMethod]
+        public void PaveTheWayStopsAtARootStep()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var root = project.RootItem;
+            var pump = root.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
+
+            ItemXPath.Parse("/Pump/Motor").PaveTheWay(pump);
+            Assert.IsNull(pump.FindChildByRefName("Motor"));
+
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
     }
 }

@@ -490,11 +490,11 @@ namespace AlvaVio.Framework.Core.Services.Base
             {
                 // The "@" marks are removed, so a step written as "@Payment" looks for the child
                 // named Payment.
-                string nextRefName = node.RefName.Replace("@", "");
+                string nextRefName = node.RefName?.Replace("@", "");
 
                 // Steps with a ":" or "*" cannot name one child to create, so the walk stops
                 // there.
-                if (nextRefName.Contains(":") || nextRefName.Contains("*"))
+                if (nextRefName == null || nextRefName.Contains(":") || nextRefName.Contains("*"))
                 {
                     return;
                 }
