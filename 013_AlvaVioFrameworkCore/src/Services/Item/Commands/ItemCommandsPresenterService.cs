@@ -45,7 +45,9 @@ namespace AlvaVio.Framework.Core.Services.Item.Commands
             {
                 foreach(MergedCommand command in Config.MergedCommands)
                 {
-                    var mergedTarget = command.Path.FindOne((ItemInstance)(object)Instance);
+                    var mergedTarget = Instance is VisualInstance
+                        ? (InstanceBase)command.Path.FindOne((VisualInstance)Instance)
+                        : command.Path.FindOne((ItemInstance)(object)Instance);
                     if(mergedTarget != null && mergedTarget.DropTargetService != null)
                     {
                         mergedTarget.DropTargetService.OnDragOver(sender, e);
@@ -221,7 +223,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Commands
                                 if((commandtomerge.SubCommands?.Length ?? 0) > 0 && mergeTo != null)
                                 {
                                     var mergedList = new List<Command>();
-                                    mergedList.AddRange(mergeTo.SubCommands);
+                                    mergedList.AddRange(mergeTo.SubCommands ?? new Command[0]);
                                     foreach(var command in commandtomerge.SubCommands)
                                     {
                                         if(!mergedList.Select(n => n.DisplayName).ToList().Contains(command.DisplayName))
@@ -390,7 +392,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Commands
                     {
                         if(Instance is VisualInstance)
                         {
-                            _hasDefaultAction = ((VisualInstance)Instance).ItemInstance.GetService<ItemCommandsPresenterService>()?.HasDefaultAction;
+                            _hasDefaultAction = ((VisualInstance)Instance).ItemInstance?.GetService<ItemCommandsPresenterService>()?.HasDefaultAction;
                         }
                         else
                         {
@@ -676,7 +678,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Commands
                 else
                 {
                     // This branch runs only when comp.Command is null.
-                    commandname = comp.Command.ToString();
+                    commandname = "";
                 }
 
                 param = comp.CommandParameter;
@@ -874,7 +876,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Commands
                         });
                         selected.OfType<VisualInstance>().Each(vis =>
                         {
-                            vis.ItemInstance.NavigateLoadedChilds(child =>
+                            vis.ItemInstance?.NavigateLoadedChilds(child =>
                             {
                                 child.OnBeforeDelete(false);
                             }, true);
