@@ -77,7 +77,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
         /// <summary>
         /// Правило определения принадлежности дочернего объекта к текущей конфигурации, если это свойство не задано, то то используется стандартное правило
         /// </summary>
-        [Persistent, XmlAttribute(AttributeName = "ItemType")]
+        [Persistent, XmlAttribute(AttributeName = "DefRule")]
         [ResourceHelper(Name = "DefRuleDisplayName", ResourceTag = "ChildItemDef")]
         [ResourceHelper(Name = "DefRuleDescription", ResourceTag = "ChildItemDef")]
         public DefRuleType DefRule;
