@@ -135,14 +135,14 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
 
 			if( e.Action == NotifyItemChangedAction.Create || e.Action == NotifyItemChangedAction.Load )
 			{
-				if( this.Config.ChildItems == null || this.Config.ChildItems.ChildItems.Count == 0
-					|| !this.NeedUpdateChilds() )
-					return;
-
-				if( e.Action == NotifyItemChangedAction.Create )
-					this.UpdateChilds( NotifyLoadItemReason.New );
-				else if( e.Action == NotifyItemChangedAction.Load )
-					this.UpdateChilds( ( (NotifyLoadItemChangedEventEventArgs) e ).Reason );
+				if( this.Config.ChildItems != null && this.Config.ChildItems.ChildItems.Count > 0
+					&& this.NeedUpdateChilds() )
+				{
+					if( e.Action == NotifyItemChangedAction.Create )
+						this.UpdateChilds( NotifyLoadItemReason.New );
+					else if( e.Action == NotifyItemChangedAction.Load )
+						this.UpdateChilds( ( (NotifyLoadItemChangedEventEventArgs) e ).Reason );
+				}
 			}
 			if( e.Action == NotifyItemChangedAction.Created || e.Action == NotifyItemChangedAction.Load )
 			{
