@@ -560,16 +560,17 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                 NEXT:
                 if ((null == insertedInst) && Config.RecursiveInsertChilds)
                 {
-                    if (null == originalParent)
+                    var descentParent = originalParent;
+                    if (null == descentParent)
                     {
                         // The first item descended into becomes the base for path rebuilding. It
-                        // is also kept for the later siblings in this loop, because the variable
-                        // is not reset.
-                        originalParent = inst;
+                        // applies only to that item's subtree, so later siblings in this loop
+                        // are not affected.
+                        descentParent = inst;
                     }
                     foreach (var child in inst.OrderedChilds)
                     {
-                        InsertByCondition(new[] { child }, inverse, condition, list, originalParent);
+                        InsertByCondition(new[] { child }, inverse, condition, list, descentParent);
                     }
                 }
             }
