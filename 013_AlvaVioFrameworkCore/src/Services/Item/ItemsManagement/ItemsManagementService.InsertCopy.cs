@@ -89,7 +89,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                     var newItem = result[i];
                     if (correctName)
                     {
-                        SetNewItemName(newItem, sources[i].DisplayName, NumberedDisplayNameFormat);
+                        serv.SetNewItemName(newItem, sources[i].DisplayName, NumberedDisplayNameFormat);
                     }
 
                     // Only the top copy gets the Inserted reason; its descendants are notified
