@@ -520,8 +520,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                                 // If that sibling is not in the flattened list, the mismatch is
                                 // logged and the child is put at the front.
                                 nextUngroupedId = 0;
-                            } else if (nextUngroupedId > 0)
-                                nextUngroupedId--;
+                            }
                             _ungroupedChilds.Insert(nextUngroupedId, child);
                         }
                         else
