@@ -85,5 +85,21 @@ namespace AlvaVio.Framework.Core.Tests
             project.Dispose();
             Directory.Delete(folder, true);
         }
+
+        [TestMethod]
+        public void AskingForComparesKeepsNotEqual()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var pump = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
+            var condition = new EqualsExpressionCondition { Value = "RefName == \"Pump\"", CompareLogic = CompareLogic.NotEqual };
+
+            CollectionAssert.Contains(condition.AvailableCompares, CompareLogic.NotEqual);
+            Assert.AreEqual(CompareLogic.NotEqual, condition.CompareLogic);
+            Assert.AreEqual(false, condition.CheckItem(pump));
+
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
     }
 }

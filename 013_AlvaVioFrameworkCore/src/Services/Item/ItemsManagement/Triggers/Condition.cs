@@ -284,8 +284,9 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
 
 		protected override CompareLogic[] GetAvailableCompares()
 		{
-			// Asking for the available compares also resets the current logic to Equal.
-			CompareLogic = CompareLogic.Equal;
+			// Asking for the available compares resets a logic not offered here to Equal.
+			if (_compareLogic != CompareLogic.Equal && _compareLogic != CompareLogic.NotEqual)
+				CompareLogic = CompareLogic.Equal;
 			return new CompareLogic[]
 			       	{
 				       	CompareLogic.Equal,
