@@ -12,12 +12,12 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
     {
         /// <summary>
         /// Copies the item as the base class does and then deletes the source. The source is
-        /// deleted even when no copy was made, because the base returns null.
+        /// kept when no copy was made, that is, when the base returns null.
         /// </summary>
         public override ItemInstance InsertItem(ItemInstance contextItem, ItemInstance parentItem, ItemInstance source, ChildItemDef childItemDef)
         {
             var item = base.InsertItem(contextItem, parentItem, source, childItemDef);
-             if (source != null)
+             if (source != null && item != null)
                 source.ManagementService.Delete(false);
             return item;
         }
