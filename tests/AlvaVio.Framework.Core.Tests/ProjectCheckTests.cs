@@ -54,6 +54,39 @@ namespace AlvaVio.Framework.Core.Tests
         }
 
         [TestMethod]
+        public void MatchingAndNotConditionRejectsItem()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var pump = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
+            var valve = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Valve", "Valve");
+            var condition = new MultiCondition();
+            condition.Conditions.Add(new EqualsRefNameCondition { Value = "Pump", CompareLogic = CompareLogic.Equal, CombineLogic = CombineLogic.AndNot });
+
+            Assert.AreEqual(false, condition.CheckItem(pump));
+            Assert.AreEqual(true, condition.CheckItem(valve));
+
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
+        public void AskingForComparesKeepsNotEqual()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var pump = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
+            var condition = new EqualsExpressionCondition { Value = "RefName == \"Pump\"", CompareLogic = CompareLogic.NotEqual };
+
+            CollectionAssert.Contains(condition.AvailableCompares, CompareLogic.NotEqual);
+            Assert.AreEqual(CompareLogic.NotEqual, condition.CompareLogic);
+            Assert.AreEqual(false, condition.CheckItem(pump));
+
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
         public void FullRefNameOfARootChildNamesTheItem()
         {
             string folder;
@@ -81,22 +114,6 @@ namespace AlvaVio.Framework.Core.Tests
 
             ItemXPath.Parse("/Pump/Motor").PaveTheWay(pump);
             Assert.IsNull(pump.FindChildByRefName("Motor"));
-
-            project.Dispose();
-            Directory.Delete(folder, true);
-        }
-
-        [TestMethod]
-        public void AskingForComparesKeepsNotEqual()
-        {
-            string folder;
-            var project = CreateProject(out folder);
-            var pump = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
-            var condition = new EqualsExpressionCondition { Value = "RefName == \"Pump\"", CompareLogic = CompareLogic.NotEqual };
-
-            CollectionAssert.Contains(condition.AvailableCompares, CompareLogic.NotEqual);
-            Assert.AreEqual(CompareLogic.NotEqual, condition.CompareLogic);
-            Assert.AreEqual(false, condition.CheckItem(pump));
 
             project.Dispose();
             Directory.Delete(folder, true);

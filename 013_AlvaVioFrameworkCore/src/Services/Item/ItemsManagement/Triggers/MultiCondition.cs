@@ -114,6 +114,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
         /// </summary>
         private void v_TypeChanged(ConditionBase oldValue, DataModel.Filters.ConditionType newValue)
         {
+            Conditions.CollectionChanged -= _conditions_CollectionChanged;
             Conditions.CollectionChanged += _conditions_CollectionChanged;
             var index = 0;
             if (oldValue != null)
@@ -194,14 +195,14 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
             if (contextItemInternal == null)
                 return false;
 
-            // A matching AndNot child makes the whole result undecided (null) rather than false.
+            // A matching AndNot child makes the whole result false.
             foreach (var orCondition in andNotConditions)
             {
                 var res = orCondition.CheckItem(contextItemInternal, otherItem);
                 if (!res.HasValue)
                     return null;
                 if (res.Value)
-                    return null;
+                    return false;
 
                 matches.Add(orCondition.LastMatch);
             }
@@ -298,8 +299,9 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
 
         protected override CompareLogic[] GetAvailableCompares()
         {
-            // Requesting the available compares also resets the current compare to Equal.
-            CompareLogic = CompareLogic.Equal;
+            // Requesting the available compares also resets a current compare other than NotEqual to Equal.
+            if (CompareLogic != CompareLogic.NotEqual)
+                CompareLogic = CompareLogic.Equal;
             return new[] { CompareLogic.Equal, CompareLogic.NotEqual };
         }
 
