@@ -465,10 +465,9 @@ namespace AlvaVio.Framework.Core.Services.Item.LinksManagement {
                         var managementService = pair.First.GetService<LinksManagementService>();
 
                         // SetLink's handler takes LinkDropCommandParam, a string or an
-                        // ItemInstance, so a list of pairs passed here ends in an
-                        // ArgumentException.
+                        // ItemInstance, so the pair is passed as a LinkDropCommandParam.
                         ItemCommandsPresenterService.ExecuteCommand(managementService, "LinksManagement.SetLink",
-                            new List<Pair<ItemInstance, LinkDef>> { new Pair<ItemInstance, LinkDef>(ItemInstance, pair.Second) });
+                            new LinkDropCommandParam { Items = new[] { ItemInstance }, LinkDef = pair.Second });
                     }
                     transaction.Commit();
                 }
@@ -540,9 +539,9 @@ namespace AlvaVio.Framework.Core.Services.Item.LinksManagement {
 
         private List<LinkDef> GetAvailableDropDefs(ItemInstance item, bool checkManualConnect, out List<LinkDef> allDefs)
         {
-            allDefs = null;
+            allDefs = new List<LinkDef>();
             if (Config.Links == null)
-                return null;
+                return new List<LinkDef>();
 
             allDefs = FindLinkDefs(item.ItemType).Where(def => !checkManualConnect || def.Type.ManualConnect).ToList();
             if (allDefs.Count == 0)
@@ -590,8 +589,8 @@ namespace AlvaVio.Framework.Core.Services.Item.LinksManagement {
             if (resultAll != null && resultAll.Count > 0)
                 isEmpty = false;
 
-            // The loop runs at least once here, so result is set; each call inside must return a
-            // list, which needs Config.Links to be non-null.
+            // The loop runs at least once here, so result is set; each call inside returns a
+            // list.
             return result.ToList();
         }
 
