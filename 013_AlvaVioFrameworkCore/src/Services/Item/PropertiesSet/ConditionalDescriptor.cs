@@ -362,8 +362,8 @@ namespace AlvaVio.Framework.Core.Services.Item.PropertiesSet
 
             using (var transaction = libParameter.ActionManager.CreateTransaction("Создание параметра '" + libParameter.DisplayName + "'"))
             {
-                // itemType is mapped to a usage type, but the insertion below uses
-                // libParameter.ItemType.
+                // itemType is mapped to a usage type, and the insertion below uses
+                // the mapped itemType.
                 var itemType = libParameter.ItemType;
                 if (itemType.Equals(TypesManager.Instance.GetItemType("SelbeLia.View.Param"))) {
                     itemType = TypesManager.Instance.GetItemType("SelbeLia.View.UsageParam");
@@ -372,7 +372,7 @@ namespace AlvaVio.Framework.Core.Services.Item.PropertiesSet
                     itemType = TypesManager.Instance.GetItemType("SelbeLia.View.ComplexParametersGroup.Usage");
                 }
 
-                localItem = parametersNode.ManagementService.InsertChild(libParameter.ItemType, null, null, libParameter.RefName, null);
+                localItem = parametersNode.ManagementService.InsertChild(itemType, null, null, libParameter.RefName, null);
                     if (localItem == null) {
                     return null;
                 }
