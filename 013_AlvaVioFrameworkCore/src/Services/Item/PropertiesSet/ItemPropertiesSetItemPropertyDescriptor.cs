@@ -64,14 +64,14 @@ namespace AlvaVio.Framework.Core.Services.Item.PropertiesSet
 		}
 
 		/// <summary>
-		/// The grid passes the merged properties object; asking it for the owner of the wrapped
+		/// The grid passes the merged properties object; asking it for the owner of this row
 		/// descriptor yields the related item the value actually belongs to.
 		/// </summary>
 		object UnwrapComponent(object component)
 		{
             if (component is ICustomTypeDescriptor)
             {
-                return ((ICustomTypeDescriptor)component).GetPropertyOwner( _propDesc );
+                return ((ICustomTypeDescriptor)component).GetPropertyOwner( this );
             }
             return component;
 		}
