@@ -174,6 +174,7 @@ namespace AlvaVio.Framework.Core.Services.Item.PropertiesSet
 					        if (prop == null)
 					        {
                                 prop = item.GetService< PropertiesPresenterService > ().PropertiesPresenterObject.FindPropertyDescriptor(group.ItemProperty.TypeName, out propDesc);
+                                readOnly = readOnly || (prop != null && prop.IsReadOnly);
 					        }
 					    }
 
