@@ -159,10 +159,17 @@ namespace AlvaVio.Framework.Core.Services.Item.PropertiesSet.Persistance
                         propTypeDef.Name = persistType.NameOrDisplayName + "." + propTypeDef.NameOrDisplayName;
                         // не регистрировать свойства более одного раза, т.к. типы загружаются перед каждым доступом.
                         var existType = TypesManager.Instance.TryGetType(TypeKind.Property, propTypeDef.Name);
-                        // When the type is already registered it is skipped, and no PropertyDef is
-                        // added for it on this load.
+                        // When the type is already registered it is not created again; its
+                        // PropertyDef is still added on this load.
                         if (existType != null)
                         {
+                            var registeredType = (PropertyType)existType;
+                            config.Properties.Add(new PropertyDef
+                            {
+                                PropertyType = registeredType,
+                                Browsable = registeredType.Browsable,
+                                IsComplex = registeredType.IsComplex
+                            });
                             continue;
                         }
 
