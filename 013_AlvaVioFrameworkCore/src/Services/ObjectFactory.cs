@@ -17,13 +17,13 @@ namespace AlvaVio.Framework.Core.Services
         private static CreateObject CreateObjectFactory<T>() where T : class
         {
             var t = typeof(T);
-            // The check-then-add pair is not atomic: two threads missing together both reach Add,
-            // and the second throws because the key already exists.
+            // The check-then-store pair is not atomic: two threads missing together both store a
+            // creator, and the later one simply replaces the earlier.
             var createObject = CreatorCache[t] as CreateObject;
             if (createObject == null)
             {
                 createObject = Activator.CreateInstance<T>;
-                CreatorCache.Add(t, createObject);
+                CreatorCache[t] = createObject;
             }
             return createObject;
         }
