@@ -61,7 +61,14 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard.WcfDataTransfer.Host
         {
             try
             {
-                m_ServiceHost?.Close();
+                if (m_ServiceHost?.State == CommunicationState.Faulted)
+                {
+                    m_ServiceHost.Abort();
+                }
+                else
+                {
+                    m_ServiceHost?.Close();
+                }
 
                 m_ServiceHost = new ServiceHost(m_Service, new Uri(BaseAddress));
 
