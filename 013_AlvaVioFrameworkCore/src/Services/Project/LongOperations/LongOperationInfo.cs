@@ -50,7 +50,7 @@ namespace AlvaVio.Framework.Core.Services.Project.LongOperations
         private bool m_UndoDoNotReportStartStop;
         private bool m_FirstTime;
         
-        Stack<ILongOperation> ILongOperationInfo.Stack { get; }
+        Stack<ILongOperation> ILongOperationInfo.Stack { get; } = new Stack<ILongOperation>();
 
         public void Reset()
         {
