@@ -116,5 +116,26 @@ namespace AlvaVio.Framework.Core.Tests
             project.Dispose();
             Directory.Delete(folder, true);
         }
+
+        [TestMethod]
+        public void RemovingLinkOfItemWithBracesInNameIsRecorded()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var pump = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Pump {1}", "Pump");
+            var valve = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Valve", "Valve");
+            project.AddLink(CommonLinks.Reference, pump, valve);
+            // the names are read, as the project tree does, so the items describe themselves by name
+            Assert.AreEqual("Pump {1}", pump.DisplayName);
+            Assert.AreEqual("Valve", valve.DisplayName);
+
+            // outside a transaction the removal action describes itself with both items' names
+            project.DeleteLink(CommonLinks.Reference, pump, valve);
+            StringAssert.StartsWith(project.ActionManager.History.NextUndoAction.Description, "Разрыв - ");
+            StringAssert.Contains(project.ActionManager.History.NextUndoAction.Description, "Pump {1}");
+
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
     }
 }

@@ -14,7 +14,7 @@ namespace AlvaVio.Framework.Core.Services.Project.UndoRedo.Action
       : base(linkType, source, target, inTransaction)
     {
       if (!inTransaction || LoggingService.Enable)
-        Description = string.Format("Разрыв - " + Description);
+        Description = "Разрыв - " + Description;
     }
 
     /// <summary>
