@@ -46,6 +46,7 @@ namespace AlvaVio.Framework.Core.Services.Visual
             if (VisualInstance != null && VisualInstance.ItemInstance != null && VisualInstance.ItemInstance.ProjectInstance != null)
             {
                 VisualInstance.ItemInstance.ProjectInstance.ProjectEvent -= ProjectInstance_ProjectEvent;
+                VisualInstance.ItemInstance.ProjectInstance.ProjectEvent += ProjectInstance_ProjectEvent;
             }
         }
 
@@ -542,16 +543,16 @@ namespace AlvaVio.Framework.Core.Services.Visual
             
             if (e.Action == NotifyItemChangedAction.Delete || e.Action == NotifyItemChangedAction.Unload)
             {
+                this.CorrectSelectionAfterRemove(e.Item);
+            }
+
+            // Selection is corrected before the cache is cleared, so the selection code still finds
+            // the cached view of the deleted item.
+            if (e.Action == NotifyItemChangedAction.Delete || e.Action == NotifyItemChangedAction.Unload)
+            {
                 var item = sender as ItemInstance;
                 if (item != null)
                     this.ClearCacheForItem(item);
-            }
-
-            // The cache is cleared before selection correction. The selection code then falls back
-            // to this container's view for the deleted item.
-            if (e.Action == NotifyItemChangedAction.Delete || e.Action == NotifyItemChangedAction.Unload)
-            {
-                this.CorrectSelectionAfterRemove(e.Item);
             }
         }
 
