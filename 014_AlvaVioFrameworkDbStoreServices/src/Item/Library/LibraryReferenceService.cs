@@ -251,6 +251,9 @@ namespace AlvaVio.Framework.DbStore.Services.Item.Library
             bool isLibraryProject;
             using (var libLocationInfo = this.FindStoreService(out isLibraryProject))
             {
+                if (libLocationInfo == null)
+                    throw new InvalidOperationException("Не найдена библиотека : " + ItemInstance.DisplayName);
+
                 // Seven progress ticks are planned for this save.
                 using (var globalOperation = topLongOperation.StartNestedOrStub(7))
                 {
