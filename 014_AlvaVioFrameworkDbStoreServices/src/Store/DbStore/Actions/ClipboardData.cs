@@ -16,6 +16,8 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore.Actions
         public List<long> DeletedLoadedItemsId;
 
         private ManualResetEvent _completedEvent;
+        private bool _completed;
+        private readonly object _eventSync = new object();
 
         /// <summary>
         /// Created lazily on first read, so a clipboard operation that never asks for the event
@@ -25,9 +27,12 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore.Actions
         {
             get
             {
-                if (_completedEvent == null)
-                    _completedEvent = new ManualResetEvent(false);
-                return _completedEvent;
+                lock (_eventSync)
+                {
+                    if (_completedEvent == null)
+                        _completedEvent = new ManualResetEvent(_completed);
+                    return _completedEvent;
+                }
             }
         }
 
@@ -47,16 +52,21 @@ namespace AlvaVio.Framework.DbStore.Services.Store.DbStore.Actions
 
         /// <summary>
         /// Signals waiters, detaches the event and only then disposes it; the short sleep gives
-        /// threads just released by Set a moment before the handle is closed. Does nothing when the
-        /// event was never created.
+        /// threads just released by Set a moment before the handle is closed. Only records completion
+        /// when the event was never created.
         /// </summary>
         public void SetCompletedEvent()
         {
-            if (_completedEvent == null) return;
+            ManualResetEvent completedEvent;
+            lock (_eventSync)
+            {
+                _completed = true;
+                if (_completedEvent == null) return;
 
-            _completedEvent.Set();
-            ManualResetEvent completedEvent = _completedEvent;
-            _completedEvent = null;
+                _completedEvent.Set();
+                completedEvent = _completedEvent;
+                _completedEvent = null;
+            }
             Thread.Sleep(10);
             completedEvent.Dispose();
         }
