@@ -981,7 +981,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
                         LoggingService.Log("!!!Remove from LOADED_ITEMS : {0}", unknownIdsString);
                     
                     Driver.ExecuteNewCommandNonQuery(
-                        string.Format(@"MERGE INTO LOADED_ITEMS LI USING T_READING_ITEMS RI ON LI.ITEMID=RI.ITEMID AND LI.SESSIONID={0} WHEN NOT MATCHED THEN INSERT(SESSIONID, ITEMID) VALUES({0}, RI.ITEMID)",
+                        string.Format(@"MERGE INTO LOADED_ITEMS LI USING (SELECT ITEMID FROM T_READING_ITEMS WHERE ITEMID NOT IN ({1})) RI ON LI.ITEMID=RI.ITEMID AND LI.SESSIONID={0} WHEN NOT MATCHED THEN INSERT(SESSIONID, ITEMID) VALUES({0}, RI.ITEMID)",
                             _storeService.SessionId, unknownIdsString));
                 }
                 else
