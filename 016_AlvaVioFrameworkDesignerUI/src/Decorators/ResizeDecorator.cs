@@ -59,10 +59,10 @@ namespace AlvaVio.Framework.Designer.UI.Decorators
                     // не указан или равен none
                     if (anchvalue == null || anchvalue.ToUpper() == "NONE")
                     {
-                        if (visual.ItemInstance.GetPropertyValue<string>(DockTypeParameterRefName).ToUpper() == "UP" || visual.ItemInstance.GetPropertyValue<string>(DockTypeParameterRefName).ToUpper() == "DOWN")
+                        if (visual.ItemInstance.GetPropertyValue<string>(DockTypeParameterRefName)?.ToUpper() == "UP" || visual.ItemInstance.GetPropertyValue<string>(DockTypeParameterRefName)?.ToUpper() == "DOWN")
                             return true;
                     }
-                    else if (anchvalue == "UP" || anchvalue == "DOWN") return true;
+                    else if (anchvalue.ToUpper() == "UP" || anchvalue.ToUpper() == "DOWN") return true;
                     // Any other dock or anchor value, such as left or right, blocks vertical
                     // resizing.
                     return false;
@@ -93,10 +93,10 @@ namespace AlvaVio.Framework.Designer.UI.Decorators
                     if (anchvalue == null || anchvalue.ToUpper() == "NONE")
                     {
                         // With no anchor or NONE, a Dock of UP or DOWN fixes the width.
-                        if (visual.ItemInstance.GetPropertyValue<string>(DockTypeParameterRefName).ToUpper() == "UP" || visual.ItemInstance.GetPropertyValue<string>(DockTypeParameterRefName).ToUpper() == "DOWN")
+                        if (visual.ItemInstance.GetPropertyValue<string>(DockTypeParameterRefName)?.ToUpper() == "UP" || visual.ItemInstance.GetPropertyValue<string>(DockTypeParameterRefName)?.ToUpper() == "DOWN")
                             return false;
                     }
-                    else if (anchvalue == "UP" || anchvalue == "DOWN") return false;
+                    else if (anchvalue.ToUpper() == "UP" || anchvalue.ToUpper() == "DOWN") return false;
                     // Dock or anchor values other than UP or DOWN leave horizontal resizing
                     // allowed.
                     return true;
