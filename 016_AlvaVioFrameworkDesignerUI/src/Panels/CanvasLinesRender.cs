@@ -132,8 +132,11 @@ namespace AlvaVio.Framework.Designer.UI.Panels
                 }
                 // Converts offsets to unscaled units. For example, an offset of 300 at scale 1.5
                 // gives 200.
-                this.Translate.X = ViewportServ.HorizontalOffset / ScaleServ.Scale;
-                this.Translate.Y = ViewportServ.VerticalOffset / ScaleServ.Scale;
+                if (ViewportServ != null)
+                {
+                    this.Translate.X = ViewportServ.HorizontalOffset / ScaleServ.Scale;
+                    this.Translate.Y = ViewportServ.VerticalOffset / ScaleServ.Scale;
+                }
                 needToUpdate = true;
                 this.updateGridTimer.Start();
             }
@@ -145,8 +148,11 @@ namespace AlvaVio.Framework.Designer.UI.Panels
                 {
                     Translate = new TranslateTransform();
                 }
-               this.Translate.X = ViewportServ.HorizontalOffset / ScaleServ.Scale;
-               this.Translate.Y = ViewportServ.VerticalOffset / ScaleServ.Scale;
+               if (ScaleServ != null)
+               {
+                   this.Translate.X = ViewportServ.HorizontalOffset / ScaleServ.Scale;
+                   this.Translate.Y = ViewportServ.VerticalOffset / ScaleServ.Scale;
+               }
 
                // Snaps the shift down to whole grid cells so the lines stay on the grid. For
                // example, 230 with a grid of 20 becomes 220.
