@@ -239,6 +239,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
         {
             _focusRenderer.parent = this;
             _gridLinesRenderer.parent = this;
+            AddVisualChild(_focusRenderer);
 
             // Default values do not invoke the changed callback, so the initial ten rows and ten
             // columns are created here.
@@ -294,6 +295,16 @@ namespace AlvaVio.Framework.Designer.UI.Panels
         {
             drawingContext.DrawDrawing(_gridLinesRenderer.Drawing);
             base.OnRender(drawingContext);
+        }
+
+        protected override int VisualChildrenCount
+        {
+            get { return base.VisualChildrenCount + 1; }
+        }
+
+        protected override Visual GetVisualChild(int index)
+        {
+            return index == base.VisualChildrenCount ? _focusRenderer : base.GetVisualChild(index);
         }
 
         protected override void OnKeyDown(KeyEventArgs e)
