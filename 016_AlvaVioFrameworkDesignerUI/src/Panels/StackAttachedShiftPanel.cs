@@ -12,8 +12,8 @@ namespace AlvaVio.Framework.Designer.UI.Panels
     public class StackAttachedShiftPanel : StackPanel
     {
         /// <summary>
-        /// Greatest horizontal offset seen so far. It is kept across measure passes and only raised
-        /// by Math.Max, so the extra width it adds never shrinks.
+        /// Greatest horizontal offset seen in the current measure pass. It is reset at the start of
+        /// each pass and raised by Math.Max.
         /// </summary>
         private double maxx = 0;
         /// <summary>
@@ -114,6 +114,9 @@ namespace AlvaVio.Framework.Designer.UI.Panels
             var size = base.MeasureOverride(constraint);
 
             constraint = size;
+
+            maxx = 0;
+            maxy = 0;
 
             var uiElementCollection = Children;
 
