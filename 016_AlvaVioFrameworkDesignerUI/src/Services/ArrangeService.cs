@@ -132,11 +132,11 @@ namespace AlvaVio.Framework.Designer.UI.Services {
 
 
         private void VisualCreatorVisualElementCreated(object sender, VisualEventArgs e) {
-            var oldVisualElement = e.OldValue as FrameworkElement;
+            var oldVisualElement = e != null ? e.OldValue as FrameworkElement : null;
             if (oldVisualElement != null) {
                 oldVisualElement.PreviewKeyDown -= VisualElementKeyDown;
             }
-            var newVisualElement = e.NewValue as FrameworkElement;
+            var newVisualElement = (e != null ? e.NewValue : (object)VisualInstance.VisualCreator.VisualElement) as FrameworkElement;
             if (newVisualElement != null) {
                 newVisualElement.PreviewKeyDown += VisualElementKeyDown;
             }
@@ -749,13 +749,13 @@ namespace AlvaVio.Framework.Designer.UI.Services {
                         double vy1_s = (va_cy + vay) - StartPoint.Y;
                         double StAngle;
                         if (vy1_s == 0) StAngle = 90 * Math.Sign(vy1_s);
-                        else StAngle = (Math.Atan(vy1_s / vx1_s) * 360) / (Math.PI);
+                        else StAngle = (Math.Atan(vy1_s / vx1_s) * 180) / (Math.PI);
 
                         double vx1_m = (va_cx + vax) - Pos.X;
                         double vy1_m = (va_cy + vay) - Pos.Y;
                         double angle;
                         if (vy1_m == 0) angle = 180 * Math.Sign(vy1_m);
-                        else angle = (Math.Atan(vy1_m / vx1_m) * 360) / (Math.PI);
+                        else angle = (Math.Atan(vy1_m / vx1_m) * 180) / (Math.PI);
 
 
                         double w1 = ((angle) - (StAngle));
