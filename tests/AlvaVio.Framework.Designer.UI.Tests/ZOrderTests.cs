@@ -35,5 +35,21 @@ namespace AlvaVio.Framework.Designer.UI.Tests
             project.RootItem.ActionManager.Undo(false);
             CollectionAssert.AreEqual(front, Z(a, b, c));
         }
+
+        [TestMethod]
+        public void BringToFrontPutsTheItemOnTopWhenSiblingZValuesHaveGaps()
+        {
+            var project = CreateProject();
+            var a = AddElement(project.RootItem, "A", 0, 0, 10, 10);
+            var b = AddElement(project.RootItem, "B", 0, 0, 10, 10);
+            var c = AddElement(project.RootItem, "C", 0, 0, 10, 10);
+            // sparse values, as a paste leaves them
+            a.SetProperty("Designer.Layout.Z", 0);
+            b.SetProperty("Designer.Layout.Z", 5);
+            c.SetProperty("Designer.Layout.Z", 9);
+
+            PasteHelper.BringToFront(b, "Designer.Layout.Z");
+            CollectionAssert.AreEqual(new[] { 0, 2, 1 }, Z(a, b, c));
+        }
     }
 }

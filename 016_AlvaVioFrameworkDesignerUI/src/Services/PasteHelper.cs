@@ -208,6 +208,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
 			CalcMoveAdd(minXelement, ref addedMinXdelta, ref addedMinYdelta, existBoundingAll, ClipboardActionType.PasteAtMouseCoords, AutoMoveStep, minX, minY);
 
 			var addedMinYdelta1 = 0;
+			addedMinYdelta -= (int)minY;
 			// Second pass reuses the Y delta from the first and writes its X result into a
 			// separate variable, so only the Y shift can grow further here.
 			CalcMoveAdd(minYelement, ref addedMinYdelta1, ref addedMinYdelta, existBoundingAll, ClipboardActionType.PasteAtMouseCoords, AutoMoveStep, minX, minY);
@@ -238,9 +239,9 @@ namespace AlvaVio.Framework.Designer.UI.Services
 				if (newpos.Y + h > maxY)
 					newpos.Y = maxY - h;
 
-				// Adding i on top of the old Z spreads items apart; OptimizeZOrder is not called,
-				// so values stay sparse.
-				ArrangeAt(redirect, o, newpos, z_max + i + 1 + o.GetPropertyValue<int>("Designer.Layout.Z"));
+				// The group's own Z offsets are kept above its old top; OptimizeZOrder is not called,
+				// so values may stay sparse.
+				ArrangeAt(redirect, o, newpos, z_max + 1 + o.GetPropertyValue<int>("Designer.Layout.Z") - z_min);
 			}
 
 			return true;
@@ -285,9 +286,9 @@ namespace AlvaVio.Framework.Designer.UI.Services
 			using (Transaction transaction = item.ActionManager.CreateTransaction(string.Format(Resources.ViewService_BringToFront_Переместить_на_передний_план__0_, item.DisplayName)))
 			{
 				item.SetProperty(property, curZ + 1);
-				// origList holds the Z values read before the change, so item stays last in the
+				// Renumbering reads the Z values after the change, so item stays last in the
 				// renumbering and ends on top.
-				OptimizeZOrder(item, property, origList);
+				OptimizeZOrder(item, property);
 				transaction.Commit();
 			}
 		}
