@@ -43,7 +43,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
 
             if (VisualInstance.VisualCreator.IsElementCreated)
             {
-                // Null event args here would make the handler throw on e.OldValue.
+                // Null event args mean the current visual is hooked with no previous one to unhook.
                 VisualCreator_VisualElementCreated(null, null);
             }
             VisualInstance.VisualCreator.VisualElementCreated += VisualCreator_VisualElementCreated;
@@ -56,7 +56,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
         /// </summary>
         private void VisualCreator_VisualElementCreated(object sender, VisualEventArgs e)
         {
-            var element = e.OldValue as FrameworkElement;
+            var element = e != null ? e.OldValue as FrameworkElement : null;
             if (element != null)
             {
                 element.MouseMove -= DragDroppableElement_MouseMove;
@@ -72,7 +72,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
                     win.Deactivated -= win_Deactivated;
                 }
             }
-            element = e.NewValue as FrameworkElement;
+            element = e != null ? e.NewValue as FrameworkElement : VisualElement as FrameworkElement;
             if (element != null)
             {
                 element.MouseMove += DragDroppableElement_MouseMove;
@@ -167,9 +167,10 @@ namespace AlvaVio.Framework.Designer.UI.Services
                         ReleaseDrag();
                     }
 					dragTransaction = VisualInstance.ItemInstance.ActionManager.CreateTransaction(string.Format("Перемещение: {0}", VisualInstance.ItemInstance.DisplayName));
-                    // Starting point for the deltas; on this first move the delta is measured from
-                    // the previous origin before being reset.
+                    // Starting point for the deltas; this first move itself does not shift the item.
                     originThumbPoint = currentPoint;
+                    deltaX = 0;
+                    deltaY = 0;
                 }
 
                 if (dragTransaction != null)
