@@ -42,7 +42,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
 
 		void VisualCreatorVisualElementCreated(object sender, VisualEventArgs e)
 		{
-			var element = e.OldValue as FrameworkElement;
+			var element = e != null ? e.OldValue as FrameworkElement : null;
 			if (element != null)
 			{
 				element.PreviewKeyDown -= VisualElementKeyDown;
@@ -50,7 +50,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
 				element.PreviewMouseLeftButtonUp -= DragDroppableElementMouseLeftButtonUp;
 				element.MouseLeftButtonDown -= DragDroppableElementMouseLeftButtonDown;
 			}
-			element = e.NewValue as FrameworkElement;
+			element = e != null ? e.NewValue as FrameworkElement : VisualInstance.VisualCreator.VisualElement as FrameworkElement;
 			if (element != null)
 			{
 				element.PreviewKeyDown += VisualElementKeyDown;
@@ -142,6 +142,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
 				pane = panelView;
 				var p = pane.VisualCreator.VisualElement as FrameworkElement;
 				var pos = Mouse.GetPosition(p);
+				_hitContext = null;
 				if (p != null)
 				{
 					// MyCallback sets _hitContext to the topmost hit element whose DataContext is
