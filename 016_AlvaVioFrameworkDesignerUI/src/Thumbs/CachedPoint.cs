@@ -55,8 +55,8 @@ namespace AlvaVio.Framework.Designer.UI.Thumbs
 				// from 120 to 130 passes old X 20 and new X 30.
 				Update(segment, figure, new Point(oldX - BasePoint.X, oldY - BasePoint.Y), new Point(newX - BasePoint.X,
 					newY - BasePoint.Y), null);
-				_x = newX - BasePoint.X;
-				_y = newY - BasePoint.Y;
+				_x = newX;
+				_y = newY;
 			}
 		}
 
