@@ -47,6 +47,8 @@ namespace AlvaVio.Framework.Designer.UI.Thumbs
 				if (_scaleserv == null)
 				{
 					var container = VisualHelper.FindAncestor<BaseEditor>(this);
+					if (container == null)
+						return null;
 					dynamic dataContext = container.DataContext;
 
 					_scaleserv = dataContext.GetService<ScaleService>();
@@ -117,7 +119,7 @@ namespace AlvaVio.Framework.Designer.UI.Thumbs
 			        OriginThumbPoint = mousePosition;
 
                 var scaleService = Scaleserv;
-				var scale = scaleService.Scale;
+				var scale = scaleService != null ? scaleService.Scale : 1;
 
 				// Converts the screen delta to diagram units: at Scale 2, a 20-pixel move shifts
 				// the point by 10.
