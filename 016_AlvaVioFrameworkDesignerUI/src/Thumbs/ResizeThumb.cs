@@ -210,9 +210,10 @@ namespace AlvaVio.Framework.Designer.UI.Thumbs
                 return;
             }
 
-            // _scaleserv is read directly here without the lazy getter, and deltas are divided by
+            // The scale service is read through the lazy getter, and deltas are divided by
             // Scale to convert them to model units.
-            double ScaleCoef = _scaleserv.Scale;
+            ScaleService scaleserv = Scaleserv;
+            double ScaleCoef = scaleserv != null ? scaleserv.Scale : 1.0;
             double HorisontalChange = e.HorizontalChange / ScaleCoef;
             double VerticalChange = e.VerticalChange / ScaleCoef;
             _dragService.ProcessTransform(_inst.ItemInstance, new TransformEvents(_operation, HorisontalChange, VerticalChange));
