@@ -206,7 +206,7 @@ namespace AlvaVio.Framework.SelbeLia
 			// top-level one falls back to the main controller.
 			if (controller == null && obj.Parent != null && obj.Parent.ItemType.Is(SelbeLiaTypes.Object))
 			{
-				return IsItemInTask(obj.Parent);
+				return IsInTask(obj.Parent);
 			}
 			if (controller == null)
 			{
