@@ -193,7 +193,8 @@ namespace AlvaVio.Framework.TestBase
                 configPaths = new string[2] { "", "MasterPLC" };
             }
 
-            // Only the first call takes effect, so configPaths passed in later calls are ignored.
+            // Only the first call since start or the last EndTests takes effect, so configPaths
+            // passed in later calls are ignored.
             if (_inited)
                 return;
             // The flag is set before initialization, so a failure below is not retried by a later
@@ -256,6 +257,7 @@ namespace AlvaVio.Framework.TestBase
         public static void EndTests()
         {
             SystemServices.DisposeInstance();
+            _inited = false;
         }
 
         public static EmulatorSession CreateNewSession(bool run = true)
