@@ -90,14 +90,22 @@ namespace AlvaVio.Framework.Tests.Scripts
                 // The update runs on its own STA thread because Windows Forms and COM-based code
                 // need a single-threaded apartment; Join keeps the callback synchronous, so
                 // "Result" is set only after the update has finished.
+                Exception threadError = null;
                 Thread thread = new Thread(() =>
                 {
-                    CreateProjectTools.UpdateProjectsAndTemplatesEx(TfsHomeDir, false, 1);
+                    try
+                    {
+                        CreateProjectTools.UpdateProjectsAndTemplatesEx(TfsHomeDir, false, 1);
+                    }
+                    catch (Exception threadEx)
+                    {
+                        threadError = threadEx;
+                    }
                 });
                 thread.SetApartmentState(ApartmentState.STA);
                 thread.Start();
                 thread.Join();
-                currentDomain.SetData("Result","");
+                currentDomain.SetData("Result", threadError == null ? "" : "Error: " + threadError);
             }
             catch (Exception ex)
             {
@@ -202,7 +210,7 @@ namespace AlvaVio.Framework.Tests.Scripts
 
             foreach (var info in projects)
             {
-                ExtractProjectResources(info);
+                MoveResourcesFromEnToRu(info);
             }
         }
 
