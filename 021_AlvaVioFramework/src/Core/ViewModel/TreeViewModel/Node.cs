@@ -116,6 +116,10 @@ namespace AlvaVio.Framework.Core.ViewModel.TreeViewModel
         //
         public virtual void Initialize(PresenterService presenter, ItemInstance instance)
         {
+            // A visible node being reinitialized drops the id of its previous item first.
+            if (_visibility && _instance != null && _presenter != null)
+                HideNode();
+
             _presenter = presenter;
             _instance = instance;
             // Removing the handler first keeps it from being attached twice when Initialize is
@@ -130,7 +134,10 @@ namespace AlvaVio.Framework.Core.ViewModel.TreeViewModel
             _presenter.NodeByItem[instance.Id] = this;
             // _visibility starts false on a new node, so only a visible result runs ShowNode. A
             // hidden result changes nothing.
-            Visibility = IsVisibleOnFilters(Instance);
+            bool visible = IsVisibleOnFilters(Instance);
+            if (visible && _visibility)
+                ShowNode();
+            Visibility = visible;
 
             //обход ошибки 
             if (Instance?.Parent != null)
