@@ -108,6 +108,7 @@ namespace AlvaVio.Framework.Core.ViewModel.TreeViewModel
             // Clearing _childsLoaded forces a rebuild. Passing false applies the user-page rule
             // again.
             _childsLoaded = false;
+            _childTreeShown = false;
             LoadChilds(false);
             NotifyHasLinks();
         }
@@ -146,6 +147,7 @@ namespace AlvaVio.Framework.Core.ViewModel.TreeViewModel
             // This is set before the first await, so a call made while loading returns at the
             // check above instead of loading twice.
             _childsLoaded = true;
+            DisposeChilds();
             Childs.Clear();
 
             bool isUserPage = !String.IsNullOrEmpty(Instance.GetPropertyValue<string>(CommonProperties.Password));
@@ -251,15 +253,18 @@ namespace AlvaVio.Framework.Core.ViewModel.TreeViewModel
                     }
                 case NotifyCollectionChangedAction.Remove:
 
-                    // Each pass removes at the same index because later nodes shift down. Removing
-                    // 2 items from index 1 takes the node at 1 twice.
+                    // Each removed item is matched to its node by instance, because skipped
+                    // children make the indexes of the two lists differ.
                     for (int i = 0; i < e.OldItems.Count; i++)
-                        if (e.OldStartingIndex >= 0 && e.OldStartingIndex <= Childs.Count - 1)
+                    {
+                        var oldItem = (ItemInstance)e.OldItems[i];
+                        TreeNode node = Childs.OfType<TreeNode>().FirstOrDefault(c => c.Instance == oldItem);
+                        if (node != null)
                         {
-                            TreeNode node = (TreeNode)Childs[e.OldStartingIndex];
                             _presenter.RemoveFromCache(node.Instance);
-                            Childs.RemoveAt(e.OldStartingIndex);
+                            Childs.Remove(node);
                         }
+                    }
                     NotifyHasLinks();
                     if (_presenter.FilterTableView)
                         _presenter.UpdatePresenterByConditionsLazy();
@@ -275,6 +280,7 @@ namespace AlvaVio.Framework.Core.ViewModel.TreeViewModel
 
                 case NotifyCollectionChangedAction.Reset:
                     // Перечитать всё!!!
+                    DisposeChilds();
                     Childs.Clear();
                     NotifyHasLinks();
                     // Without this reset, LoadChilds would return at once and the list would stay
@@ -289,6 +295,12 @@ namespace AlvaVio.Framework.Core.ViewModel.TreeViewModel
         internal TreeNode(PresenterService presenter, ItemInstance instance)
             : base(presenter, instance)
         {
+        }
+
+        private void DisposeChilds()
+        {
+            foreach (ITreeNode child in Childs)
+                ((IDisposable)child).Dispose();
         }
         //
         // Called when _instance add link or update link
