@@ -13,10 +13,11 @@ namespace AlvaVio.Framework.Designer.UI.Services.Persistance
     public bool ApplyEffect { get; set; }
 
     /// <summary>
-    /// base.RestoreObject is not called here, so only ApplyEffect reaches the runtime config.
+    /// Restores the base service settings and then ApplyEffect into the runtime config.
     /// </summary>
     public override void RestoreObject(object obj, object context)
     {
+      base.RestoreObject(obj, context);
       EffectManagerServiceConfig conf = (EffectManagerServiceConfig)obj;
       conf.ApplyEffect = ApplyEffect;
     }
