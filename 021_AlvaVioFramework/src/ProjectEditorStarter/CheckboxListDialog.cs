@@ -94,7 +94,7 @@ namespace AlvaVio.Framework.ProjectEditorStarter
                                 if (Owner != null)
                                     Owner.Activate();
                                 if (DialogResult == null)
-                                    SelectedElementsResult.ToList().ForEach(x => x = false);
+                                    System.Array.Clear(SelectedElementsResult, 0, SelectedElementsResult.Length);
                             };
             // Source keeps the order of checkBoxItems, so row i maps back to
             // SelectedElementsResult[i] when OK is pressed.
@@ -138,7 +138,7 @@ namespace AlvaVio.Framework.ProjectEditorStarter
 
         private void ButtonClick_Cancel(object sender, RoutedEventArgs e)
         {
-            SelectedElementsResult.ToList().ForEach(x=> x = false);
+            System.Array.Clear(SelectedElementsResult, 0, SelectedElementsResult.Length);
             this.DialogResult = false;
             Close();
         }
