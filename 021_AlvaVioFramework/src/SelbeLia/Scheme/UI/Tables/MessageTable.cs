@@ -122,6 +122,7 @@ namespace SelbeLia.Scheme.UI.Tables
 
             var msgTable = sender as MessageTable;
             var type = msgTable.WinType;
+            if (type == null) return;
             // The window is built only when the created object implements IToolDialog; it gets the
             // table's messages, a property path and the current selection.
             if (Activator.CreateInstance(type) is IToolDialog instance)
