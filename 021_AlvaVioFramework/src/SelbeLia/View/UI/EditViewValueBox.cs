@@ -89,7 +89,7 @@ namespace SelbeLia.View.UI
                               object o = Activator.CreateInstance(editorType);
                               if (o is UITypeEditor)
                               {
-                                object v = ((UITypeEditor)o).EditValue(new EditViewValueBoxContext(viewBox.DataContext as ItemInstance), null, viewBox.Value);
+                                object v = ((UITypeEditor)o).EditValue(new EditViewValueBoxContext(itemInst), null, viewBox.Value);
                                 // A null result is stored as an empty string, so Value is never
                                 // set to null here.
                                 if (v == null)
