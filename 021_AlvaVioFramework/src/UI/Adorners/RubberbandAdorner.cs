@@ -203,7 +203,7 @@ namespace AlvaVio.Framework.UI.Adorners
             }
             // The selection or scaling runs on the next background tick, after the capture is
             // released and the adorner is removed, so it works on the final rectangle.
-            UpdateTimer.Start();
+            UpdateTimer?.Start();
             if (adornerLayer != null)
             {
                 adornerLayer.Remove(this);
@@ -511,6 +511,11 @@ namespace AlvaVio.Framework.UI.Adorners
                                 continue;
                             }
 
+
+                            if (ItemsType != null && !(newSelectItem as ItemInstance).ItemType.Is(ItemsType))
+                            {
+                                continue;
+                            }
 
                             // Full mode takes only items whose bounds lie completely inside the
                             // frame.
