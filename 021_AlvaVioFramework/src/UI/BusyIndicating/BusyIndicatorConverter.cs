@@ -328,9 +328,9 @@ namespace AlvaVio.Framework.UI.BusyIndicating
             _progressBar = null;
             _presentationSource = null;
             _workerThread?.Abort();
-            _BusyIndicator.Visibility = Visibility.Hidden;
-            _Container.Visibility = Visibility.Hidden;
-            _TextBlock.Visibility = Visibility.Hidden;
+            if (_BusyIndicator != null) _BusyIndicator.Visibility = Visibility.Hidden;
+            if (_Container != null) _Container.Visibility = Visibility.Hidden;
+            if (_TextBlock != null) _TextBlock.Visibility = Visibility.Hidden;
             IsBusy = false;
             IsDisposed = true;
         }
@@ -349,7 +349,7 @@ namespace AlvaVio.Framework.UI.BusyIndicating
                 }
 
                 _Container.Visibility = Visibility.Visible;
-                _TextBlock.Text = actionName;
+                if (_TextBlock != null) _TextBlock.Text = actionName;
             }
         }
         public void Stop()
@@ -362,7 +362,7 @@ namespace AlvaVio.Framework.UI.BusyIndicating
                 }
 
                 _Container.Visibility = Visibility.Hidden;
-                _TextBlock.Text = "";
+                if (_TextBlock != null) _TextBlock.Text = "";
             }
         }
     }
