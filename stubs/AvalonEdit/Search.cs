@@ -1,5 +1,5 @@
-// Stand-in for AvalonEdit's search panel (not served): the pattern, replace mode, Open and FindNext that the code
-// editor calls; FindNext selects the next match after the caret, wrapping round to the start.
+// Stand-in for AvalonEdit's search panel (not served): the pattern, replace mode, Open, FindNext and FindPrevious that the
+// code editor calls; FindNext selects the next match after the caret, FindPrevious the one before the selection, wrapping round.
 using System;
 using ICSharpCode.AvalonEdit.Editing;
 
@@ -36,6 +36,22 @@ namespace ICSharpCode.AvalonEdit.Search
             if (index < 0) return false;
             _textArea.Selection = new Selection(index, SearchPattern.Length);
             _textArea.Caret.Offset = index + SearchPattern.Length;
+            return true;
+        }
+
+        /// <summary>Selects the previous match (case-insensitive) before the selection, wrapping round; false if none.</summary>
+        public bool FindPrevious()
+        {
+            var document = _textArea.Document;
+            if (document == null || string.IsNullOrEmpty(SearchPattern)) return false;
+            var text = document.Text;
+            int start = Math.Min(_textArea.Selection.IsEmpty ? _textArea.Caret.Offset : _textArea.Selection.Start, text.Length);
+            int index = start > 0 ? text.LastIndexOf(SearchPattern, start - 1, StringComparison.OrdinalIgnoreCase) : -1;
+            if (index >= 0 && index + SearchPattern.Length > start) index = -1;
+            if (index < 0) index = text.LastIndexOf(SearchPattern, StringComparison.OrdinalIgnoreCase);
+            if (index < 0) return false;
+            _textArea.Selection = new Selection(index, SearchPattern.Length);
+            _textArea.Caret.Offset = index;
             return true;
         }
     }

@@ -77,7 +77,7 @@ namespace AlvaVio.Framework.UI
         public void FindPrev(string text)
         {
             SearchPanel.Panel.SearchPattern = text;
-            SearchPanel.Panel.FindNext();
+            SearchPanel.Panel.FindPrevious();
         }
 
         public void Replace(string text)
@@ -392,7 +392,10 @@ new PropertyMetadata(true));
                 newItemInt.ItemPropertyChanged += ItemInstance_ItemPropertyChanged;
             }
 
-            UpdateTextFromProperty();
+            if (_mode == TextBindingModes.Property)
+            {
+                UpdateTextFromProperty();
+            }
         }
 
         protected virtual void ItemInstance_ItemPropertyChanged(ItemInstance sender, NotifyItemPropertyChangedEventEventArgs e)
@@ -419,7 +422,9 @@ new PropertyMetadata(true));
                 newtext = "";
             }
 
+            internalChange = true;
             textEditor.Document.Text = newtext;
+            internalChange = false;
         }
 
         readonly object ipclock = new object();
