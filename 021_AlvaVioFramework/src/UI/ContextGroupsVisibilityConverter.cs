@@ -65,9 +65,9 @@ namespace AlvaVio.Framework.UI
             List<string> collapsedContextGroups = context.GetService<HostService>().PanelSettings.CollapsedContextGroups;
             var groupName = (string) groupTag.Tag;
             if (newIsCollapsed)
-                collapsedContextGroups.Add(groupName);
+                collapsedContextGroups?.Add(groupName);
             else
-                collapsedContextGroups.Remove(groupName);
+                collapsedContextGroups?.Remove(groupName);
 
             // The list is changed in place, and nothing is written back to the source.
             return Binding.DoNothing;
