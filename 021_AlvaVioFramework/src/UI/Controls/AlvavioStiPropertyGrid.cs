@@ -309,7 +309,7 @@ namespace AlvaVio.Framework.UI.Controls
                                         // selected items.
                                         var candidates =
                                             ppgi.Values.OfType<AlvavioWrappedPropertyValue>().Where(c => c != wrapper);
-                                        foreach (var candidate in candidates)
+                                        foreach (var candidate in candidates.Where(c => c.Instance != null))
                                         {
                                             var conns = candidate.Instance.FollowLink(forwardType);
                                             foreach (var conn2 in conns)
@@ -339,7 +339,7 @@ namespace AlvaVio.Framework.UI.Controls
                                         var list = new List<ItemInstance>();
                                         var candidates =
                                             ppgi.Values.OfType<AlvavioWrappedPropertyValue>().Where(c => c != wrapper);
-                                        foreach (var candidate in candidates)
+                                        foreach (var candidate in candidates.Where(c => c.Instance != null))
                                         {
                                             var conns = candidate.Instance.FollowLink(backType, LinkDirection.Backward);
                                             foreach (var conn2 in conns)
@@ -433,15 +433,16 @@ namespace AlvaVio.Framework.UI.Controls
                                 // The else branch uses the target connection and follows InLink
                                 // backward.
                                 var typeName = TypesManager.Instance.GetLinkType("Scheme.OutLink");
-                                conn = link.FollowLink(typeName).FirstOrDefault();
+                                conn = link?.FollowLink(typeName).FirstOrDefault();
                             }
                             else
                             {
                                 var link = wrapper.GetTargetConnection(inst);
                                 var typeName = TypesManager.Instance.GetLinkType("Scheme.InLink");
-                                conn = link.FollowLink(typeName, LinkDirection.Backward).FirstOrDefault();
+                                conn = link?.FollowLink(typeName, LinkDirection.Backward).FirstOrDefault();
                             }
-                            inst.ProjectInstance.GotoInstance(conn);
+                            if (conn != null)
+                                inst.ProjectInstance.GotoInstance(conn);
                         }
                     }
                 }
