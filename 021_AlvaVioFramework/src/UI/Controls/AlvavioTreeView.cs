@@ -39,7 +39,7 @@ namespace AlvaVio.Framework.UI.Controls
             // runs.
             if (AlvaVio.Framework.UI.Settings.ProjectEditorSettings.Instance.SyncTrees)
                 return;
-            TreeViewItem item = (TreeViewItem)sender;
+            TreeViewItem item = e.TargetObject as TreeViewItem ?? (TreeViewItem)sender;
             ScrollViewer scrollViewer = Template.FindName("_tv_scrollviewer_", this) as ScrollViewer;
             if (scrollViewer != null)
             {
