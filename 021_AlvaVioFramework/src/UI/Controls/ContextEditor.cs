@@ -58,6 +58,7 @@ namespace AlvaVio.Framework.UI.Controls
          {
             return;
          }
+         DetachSource(Source as ItemInstance);
          Source = null;
          base.Dispose();
       }
