@@ -19,10 +19,10 @@ namespace AlvaVio.Framework.UI.Controls
             // Registers the geometry as a string with no default value; the control template
             // decides how that string is turned into a shape.
             GeometryProperty = DependencyProperty.Register("Geometry", typeof(string), typeof(FreeBorder), new UIPropertyMetadata(null));
-            BorderThicknessProperty = DependencyProperty.Register("BorderThickness", typeof(double), typeof(FreeBorder), new UIPropertyMetadata(null));
-            RadiusProperty = DependencyProperty.Register("Radius", typeof(double), typeof(FreeBorder), new UIPropertyMetadata(null));
+            BorderThicknessProperty = DependencyProperty.Register("BorderThickness", typeof(double), typeof(FreeBorder), new UIPropertyMetadata(0.0));
+            RadiusProperty = DependencyProperty.Register("Radius", typeof(double), typeof(FreeBorder), new UIPropertyMetadata(0.0));
             BorderStyleProperty = DependencyProperty.Register("BorderStyle", typeof(string), typeof(FreeBorder), new UIPropertyMetadata(null));
-            BorderPaddingProperty = DependencyProperty.Register("BorderPadding", typeof(bool), typeof(FreeBorder), new UIPropertyMetadata(null));
+            BorderPaddingProperty = DependencyProperty.Register("BorderPadding", typeof(bool), typeof(FreeBorder), new UIPropertyMetadata(false));
 
             // Pulls the look from the FreeBorder style in the theme dictionary, so a template
             // containing a part named PathData is expected.
