@@ -172,7 +172,8 @@ namespace AlvaVio.Framework.UI.Controls
                 {
                     var inst = (scroll.Content as FrameworkElement).DataContext as VisualInstance;
                     var scaleService = inst.FindService<ScaleService>(true);
-                    scaleService.Scale = 1;
+                    if (scaleService != null)
+                        scaleService.Scale = 1;
                 }
 
             }
@@ -273,11 +274,11 @@ namespace AlvaVio.Framework.UI.Controls
             var scale = 0.1 * e.Delta / 120;
             scaleService.Scale *= scale + 1;
 
-            // The frame's fraction of the control width is applied to the extent grown by the same
-            // factor. With WindowPosX 50, ActWidth 200, ExtentWidth 4000 and a factor of 1.1, this
+            // The frame's fraction of the preview width is applied to the extent grown by the same
+            // factor. With WindowPosX 50, BrushWidth 200, ExtentWidth 4000 and a factor of 1.1, this
             // gives 0.25 * 4000 * 1.1 = 1100.
-            var posx = (WindowPosX / ActWidth) * scroll.ExtentWidth * (scale + 1);
-            var posy = (WindowPosY / ActHeight) * scroll.ExtentHeight * (scale + 1);
+            var posx = (WindowPosX / BrushWidth) * scroll.ExtentWidth * (scale + 1);
+            var posy = (WindowPosY / BrushHeight) * scroll.ExtentHeight * (scale + 1);
             scroll.ScrollToHorizontalOffset(posx);
             scroll.ScrollToVerticalOffset(posy);
         }
