@@ -140,10 +140,14 @@ namespace AlvaVio.Framework.UI.Controls
                int idx = list.IndexOf(panel) - 2;
                tbText.Tag = new TextStruct(sld, idx);
                double tg;
-               // If the text does not parse, the remove button gets no ButStruct.
+               // If the text does not parse, the remove button gets a ButStruct with a value of 0.
                if (double.TryParse(panel.Tag.ToString(), out tg))
                {
                   but.Tag = new ButStruct(sld, tg);
+               }
+               else
+               {
+                  but.Tag = new ButStruct(sld, 0);
                }
             }
             return list;
