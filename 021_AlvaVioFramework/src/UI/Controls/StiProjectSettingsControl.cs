@@ -462,13 +462,13 @@ this.AllowDrop = true;
                             // Left button uses the default context command. Right button offers a
                             // menu of all commands ordered by Order. With neither pressed, the
                             // command with the lowest Order is used.
-                            if (LB == MouseButtonState.Pressed)
+                            if (DragService.LeftButtonDrag)
                             {
 
                                 selCommand = AlvaVio.Framework.UI.Services.Visual.DragDrop.DropTargetService.GetDefaultContextCommand(kvp_item.Value, null, kvp_item.Value.Item);
 
                             }
-                            else if (RB == MouseButtonState.Pressed)
+                            else if (DragService.RightButtonDrag)
                             {
                                 // The menu opens and the handler returns at once. The chosen
                                 // command runs on click, after any transaction here has been
@@ -589,7 +589,7 @@ this.AllowDrop = true;
         }
         void StiProjectSettingsControl_Loaded(object sender, RoutedEventArgs e)
         {
-            var wind = this.FindAncestor<Window>() ?? Window.GetWindow(this) ?? Application.Current.MainWindow;
+            var wind = this.FindAncestor<Window>() ?? Window.GetWindow(this) ?? Application.Current?.MainWindow;
 
             if (wind != null)
             {
@@ -755,10 +755,11 @@ this.AllowDrop = true;
                 return;
 
 
-            // Only the latest change is kept. A second change before SetSelection runs overwrites
-            // both fields, including the old value whose instances would be unsubscribed.
+            // Only the latest new value is kept. A second change before SetSelection runs keeps
+            // the earliest pending old value, whose instances are the ones to unsubscribe.
             _newSel = e.NewValue;
-            _oldSel = e.OldValue;
+            if (_oldSel == null)
+                _oldSel = e.OldValue;
             Serv.LazyInvoke(new Action(SetSelection), DelayUpdate, DispatcherPriority.Background, false);
 
 
