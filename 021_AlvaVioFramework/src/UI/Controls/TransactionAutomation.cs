@@ -41,8 +41,12 @@ namespace AlvaVio.Framework.UI.Controls
 
       // Нашли выполняемый элемент
       var target = (parent.CommandTarget as FrameworkElement);
+      if (target == null)
+        return;
 
       var instance = target.DataContext as VisualInstance;
+      if (instance == null)
+        return;
       // All invocations share one transaction, so they undo as a single step named by the menu
       // header and the count.
       using (var transaction = instance.FindService<ActionManager>(true)
