@@ -409,9 +409,10 @@ namespace AlvaVio.Framework.UI.Controls.TreeListView
                 }
                 //calculation of the number of nodes after the index of new rows
                 int cnt = 0;
-                // cnt is counted before the new node is added, over all of the parent's current
-                // children.
-                foreach (TreeListViewNode node in parent.Children)
+                // cnt is counted before the new node is added, over the parent's current
+                // children that will precede the new node.
+                int before = (index > 0 && index < parent.Children.Count) ? index : parent.Children.Count;
+                foreach (TreeListViewNode node in parent.Children.Take(before))
                 {
                     cnt += TreeList.GetExpandedChildCount(node);
                 }
