@@ -280,6 +280,7 @@ namespace AlvaVio.Framework.UI.Controls
                     dc.DrawRoundedRectangle(Brush, Pen, new Rect(r.X, r.Y, GetAutoWidth(), r.Height), Radius, Radius);
                     break;
                 case System.Windows.HorizontalAlignment.Right:
+                    dc.DrawRoundedRectangle(Brush, Pen, new Rect(r.Right - GetAutoWidth(), r.Y, GetAutoWidth(), r.Height), Radius, Radius);
                     break;
                 default:
                     dc.DrawRoundedRectangle(Brush, Pen, r, Radius, Radius);
@@ -382,7 +383,7 @@ namespace AlvaVio.Framework.UI.Controls
                 {
                     dc.PushOpacity(GaussianFilter(i, k));
                     dc.DrawRoundedRectangle(null, Pen,
-                        new Rect(i, i, rect.Right - i * 2, rect.Bottom - i * 2), Radius, Radius);
+                        new Rect(rect.X + i, rect.Y + i, Math.Max(0, rect.Width - i * 2), Math.Max(0, rect.Height - i * 2)), Radius, Radius);
                     dc.Pop();
                 }
                 dc.Close();
