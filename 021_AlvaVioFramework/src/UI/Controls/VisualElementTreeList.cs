@@ -21,7 +21,7 @@ namespace AlvaVio.Framework.UI.Controls
                 // The parent level is resolved with this node's own Tag as its item instance.
                 var parentInst = GetTreeVisualInstance(node.Parent, node.Tag as ItemInstance);
 
-                if (parentInst.VisualContainer == null)
+                if (parentInst == null || parentInst.VisualContainer == null)
                     return null;
 
 
