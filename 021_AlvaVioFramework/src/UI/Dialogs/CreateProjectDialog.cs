@@ -221,6 +221,7 @@ namespace AlvaVio.Framework.UI.Dialogs
 								projectDialog.ProjectsCurrentLocation = AppStatic.Instance.GetPathForProject(type.ProjectType);
 							}
 
+							if (type != null)
 							using (StoreInstance storeInstance = projectDialog.ProjectInfo.StoreInstance)
 							{
 								projectDialog.ProjectInfo.ProjectName = GenerateProjectName(type.DisplayName, storeInstance.StoreService, projectDialog.ProjectsCurrentLocation);
