@@ -257,18 +257,18 @@ namespace AlvaVio.Framework.UI.Dialogs.LinksRecovery.Navigation
                     itemsIndexes.Add(this._listview.Items.IndexOf(item));
             }
 
-            // Only the first match in each row is replaced. The first row with no text box, no
-            // text or no match ends the whole loop, so later rows stay unchanged.
+            // Only the first match in each row is replaced. A row with no text box, no text or no
+            // match is skipped, and the remaining rows are still processed.
             foreach (var index in itemsIndexes)
             {
-                if (index < 0) return;
+                if (index < 0) continue;
 
                 var targetTextBox = Get.SelectedTextBox(this._listview, index);
                 var text = targetTextBox?.Text;
-                if (text == null) return;
+                if (text == null) continue;
 
                 var baseStringIndex = text.IndexOf(searchText, StringComparison.InvariantCultureIgnoreCase);
-                if (baseStringIndex < 0) return;
+                if (baseStringIndex < 0) continue;
 
                 // Example: "C:\Old\a.txt" with search "old" and replacement "New" becomes
                 // "C:\New\a.txt".
