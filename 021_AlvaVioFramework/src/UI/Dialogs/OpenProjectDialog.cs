@@ -421,9 +421,10 @@ namespace AlvaVio.Framework.UI.Dialogs
                 case "SelectedRecentProject":
                     if (ctrl.SelectedRecentProject != null)
                     {
-                        // Selecting a project moves the filter to its configuration. The filter
-                        // change rebuilds both lists and selects their first items again. That
-                        // settles once the first item's configuration equals the filter.
+                        // Selecting a project moves the filter to its configuration. While the
+                        // filter is enabled, the filter change rebuilds both lists and selects
+                        // their first items again. That settles once the first item's
+                        // configuration equals the filter.
                         string filter = ctrl.SelectedRecentProject.ProjectConfiguration;
                         ctrl.SelectedRecentConfiguration = filter;
                         ctrl.ConfigurationFilter = filter;
@@ -440,9 +441,10 @@ namespace AlvaVio.Framework.UI.Dialogs
 
                     break;
                 case "IsConfigurationFilterEnabled":
-                // Both lists are rebuilt even when the filter is disabled. This also resets both
-                // selections to the first item.
+                // Both lists are rebuilt on a toggle even when the filter is disabled. This also
+                // resets both selections to the first item.
                 case "ConfigurationFilter":
+                    if (propName == "ConfigurationFilter" && !ctrl.IsConfigurationFilterEnabled) break;
                     ctrl.UpdateExistProjects();
                     ctrl.UpdateRecentProjects();
                     break;
@@ -801,9 +803,8 @@ namespace AlvaVio.Framework.UI.Dialogs
                 ProjectLocation = ProjectsCurrentLocation, TypeName = TypesManager.Instance.DefaultProjectType.TypeName
             };
 
-            // This is null when no configurations are defined. Setting the filter runs both
-            // updates, but they return early because the location is empty and RecentProjects is
-            // not yet set.
+            // This is null when no configurations are defined. The filter starts disabled, so
+            // setting it runs no update.
             string configFilter = ProjectConfigurations.FirstOrDefault();
             ConfigurationFilter = configFilter;
             SelectedExistConfiguration = configFilter;
