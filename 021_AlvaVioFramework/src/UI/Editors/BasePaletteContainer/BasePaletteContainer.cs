@@ -276,8 +276,9 @@ namespace AlvaVio.Framework.UI.Editors.BasePaletteContainer
 			else
 			{
 				// An existing node gathers every full ref path that leads to it.
-				if (!childNode.FullRefName.Contains(prefNode + "/" + nod))
-					childNode.FullRefName.Add(prefNode + "/" + nod);
+				prefNode += "/" + nod;
+				if (!childNode.FullRefName.Contains(prefNode))
+					childNode.FullRefName.Add(prefNode);
 			}
 			AddNode(folders, ++idx, childNode, collection, libraryPrefix, displayLibraryPrefix, prefNode, frn);
 		}
