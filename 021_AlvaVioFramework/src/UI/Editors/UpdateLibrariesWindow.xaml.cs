@@ -132,10 +132,8 @@ namespace AlvaVio.Framework.UI.Editors
                                                     ex.Message, null);
 
                                                 // After a failed refresh the error is shown and the
-                                                // method returns at once. Later rows are skipped,
-                                                // the window stays disabled and open, and the bitmap
-                                                // cache is not reset.
-                                                return;
+                                                // loop moves on to the next row.
+                                                continue;
                                             }
                                         }
                                     }
