@@ -43,7 +43,7 @@ namespace AlvaVio.Framework.UI.Extensions
                 {
                     // The templated parent's own DataContext is not a VisualInstance, so walk its
                     // visual ancestors and take the nearest one whose DataContext is.
-                    var par = TargetEl.TemplatedParent;
+                    DependencyObject par = templatedParent;
                     while (true)
                     {
                         var parForward = VisualTreeHelper.GetParent(par);
