@@ -270,6 +270,12 @@ namespace AlvaVio.Framework.UI.Helpers
 				if (needFirstLoad)
 				{
 					var loaded = LoadAssemblyTheme(path);
+					if (loaded == null)
+					{
+						_currentLoadedTheme = null;
+						_currentLoadedColor = null;
+						return;
+					}
 					// A theme is already merged: its colour values are copied into the live colour
 					// dictionary instead of merging a second dictionary, so existing
 					// DynamicResource references update in place.
