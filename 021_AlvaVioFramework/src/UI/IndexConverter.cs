@@ -15,6 +15,8 @@ namespace AlvaVio.Framework.UI
             // ListView.
             var p = (ListViewItem)value;
             var lstv = System.Windows.Controls.ItemsControl.ItemsControlFromItemContainer(p) as ListView;
+            if (lstv == null)
+                return Binding.DoNothing;
             return lstv.ItemContainerGenerator.IndexFromContainer(p).ToString();
         }
 
