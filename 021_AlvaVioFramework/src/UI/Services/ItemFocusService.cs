@@ -71,8 +71,9 @@ namespace AlvaVio.Framework.UI.Services
             if (_focusService != null)
             {
                 _focusService.PropertyChanged -= FocusService_PropertyChanged;
-                // Clears project-wide focus, whichever element currently holds it.
-                _focusService.ClearFocus();
+                // Clears project-wide focus only when this item currently holds it.
+                if (_focusService.FocusedElement == VisualInstance)
+                    _focusService.ClearFocus();
             }
 
             _focusService = null;
