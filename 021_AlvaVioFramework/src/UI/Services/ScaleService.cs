@@ -83,8 +83,12 @@ namespace AlvaVio.Framework.UI.Services
 
         protected override void OnInstanceAttached()
         {
-            if (VisualInstance.VisualCreator.IsElementCreated)
-                VisualCreator_VisualElementCreated(null, null);
+            if (VisualInstance.VisualCreator.IsElementCreated && VisualElement != null)
+            {
+                VisualElement.PreviewMouseDown += Parent_PreviewMouseDown;
+                VisualElement.PreviewMouseWheel += Parent_PreviewMouseWheel;
+                VisualElement.PreviewMouseRightButtonUp += parent_PreviewMouseRightButtonUp;
+            }
             VisualInstance.VisualCreator.VisualElementCreated += VisualCreator_VisualElementCreated;
         }
 
