@@ -70,5 +70,21 @@ namespace AlvaVio.Framework.UI.Tests
             CollectionAssert.AreEqual(new[] { "next a", "prev b", "replace c" }, editor.Calls);
             project.Dispose();
         }
+
+        [TestMethod]
+        public void TextFindAllSearchesAndLeavesTheTextAlone()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var visual = VisualInstance.CreateVisualInstanceByType(null, "AlvaVio.Tree.CommonTreeItem", null, project.RootItem, false, false, null);
+            var editor = new RecordingTextEditor();
+            visual.VisualCreator.SetVisualElement(editor);
+            var find = new TextFindService { Instance = visual };
+
+            ItemCommandsPresenterService.ExecuteCommand(find, "FindAll", "d");
+
+            CollectionAssert.AreEqual(new[] { "next d" }, editor.Calls);
+            project.Dispose();
+        }
     }
 }

@@ -63,6 +63,7 @@ namespace AlvaVio.Framework.UI.Services
                 case "FindReverse":
                     return FindText(commandParameter, true);
                 case "FindAll":
+                    return FindText(commandParameter, false);
                 case "Replace":
                     return ReplaceText(commandParameter);
                 default:
