@@ -128,12 +128,12 @@ namespace AlvaVio.Framework.UI.Services
                 // changing a dictionary that is being enumerated.
                 lock (_lazylock)
                 {
-                    acts = _actions.Where(c => c.Value == _invokeTimer).ToArray();
+                    acts = _actions.Where(c => c.Value == null || c.Value == _invokeTimer).ToArray();
                     foreach (KeyValuePair<Action, DispatcherTimer> action in acts)
                     {
                         _actions.Remove(action.Key);
                     }
-                    pacts = _paremeterActions.Where(c => c.Value.Item1 == _invokeTimer).ToArray();
+                    pacts = _paremeterActions.Where(c => c.Value.Item1 == null || c.Value.Item1 == _invokeTimer).ToArray();
                     foreach (KeyValuePair<Action<object>, Tuple<DispatcherTimer, object>> action in pacts)
                     {
                         _paremeterActions.Remove(action.Key);
@@ -749,7 +749,7 @@ namespace AlvaVio.Framework.UI.Services
                 {
                     if (!_lazyTimers.TryGetValue(interval, out tim))
                     {
-                        tim = new DispatcherTimer(DispatcherPriority.Background) { Interval = TimeSpan.FromMilliseconds(interval) };
+                        tim = new DispatcherTimer(DispatcherPriority.Background, MainVisualDispatcher ?? Dispatcher.CurrentDispatcher) { Interval = TimeSpan.FromMilliseconds(interval) };
                         tim.Tick += Tim_Tick;
                         _lazyTimers.Add(interval, tim);
                     }
