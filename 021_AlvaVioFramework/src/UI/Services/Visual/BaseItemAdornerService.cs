@@ -276,9 +276,8 @@ namespace AlvaVio.Framework.UI.Services.Visual
                         }
                         else
                         {
-                            // Calls CreateAdorner a second time for the same decorator, which
-                            // replaces the cache entry and adds a second adorner to the layer.
-                            CreateAdorner(adornedElement, decorator, ZOrder);
+                            // Shows the adorner built above right away.
+                            adorner.Visibility = Visibility.Visible;
                             adorner.Tag = true;
                         }
                     }
