@@ -216,8 +216,8 @@ namespace AlvaVio.Framework.UI.Services.Visual
                 scalefactor = 1000 / size.Width;
             if (size.Height * scalefactor > 1000)
                 scalefactor = 1000 / size.Height;
-            int w = (int)(size.Width * scalefactor);
-            int h = (int)(size.Height * scalefactor);
+            int w = Math.Max(1, (int)(size.Width * scalefactor));
+            int h = Math.Max(1, (int)(size.Height * scalefactor));
             // DPI comes from the truncated pixel size so the bitmap maps exactly onto the visual.
             // Example: width 200 at scale 0.5 gives 100 pixels and 48 dpi.
             dpix = 96.0 * (double)w / size.Width;
