@@ -131,8 +131,8 @@ namespace AlvaVio.Framework.UI.Services.Visual.DragDrop
                     String.Format(Resources.DropTargetMoveService_OnDrop_Перетаскивание__0__на__1_, 
                         ActionManager.GetElementsString(data), this.VisualInstance)))
                 {
-                    // base.OnDrop runs once per dropped item, so a drop of N items triggers the
-                    // base handling N times.
+                    // The first dropped item decides the branch, and base.OnDrop runs once for the
+                    // whole drop.
                     foreach (ItemInstance datum in data)
                     {
                         //при вставке дочернего элемента
@@ -164,6 +164,7 @@ namespace AlvaVio.Framework.UI.Services.Visual.DragDrop
                                 base.OnDrop(sender, e);
                             }
                         }
+                        break;
                     }
                     // The selection is replaced inside the transaction so that undo restores it
                     // together with the move.
@@ -186,7 +187,7 @@ namespace AlvaVio.Framework.UI.Services.Visual.DragDrop
                 if (data == null || data.Length == 0)
                     return;
                 // Candidates are the instance itself plus every target named by the merged command
-                // paths; FindOne may add null entries.
+                // paths that resolve to an item.
                 List<ItemInstance> visualInstances = new List<ItemInstance>() {VisualInstance.ItemInstance};
                 ItemCommandsPresenterService commandsService = VisualInstance.ItemInstance.GetService<ItemCommandsPresenterService>();
                 if (commandsService != null)
@@ -205,6 +206,7 @@ namespace AlvaVio.Framework.UI.Services.Visual.DragDrop
                     }
                 }
 
+                visualInstances.RemoveAll(v => v == null);
                 bool handled = true;
                 // Only the first item decides: any match returns at once, and an item with no
                 // match falls through to test the next one.
