@@ -915,7 +915,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
                 // Zoom acts on the editor that currently has focus, found through the
                 // FocusService, not on the element that raised the command.
                 var ser = vis.FindService<FocusService>(true);
-                var scaleService = ser.FocusedElement.FindService<ScaleService>(true);
+                var scaleService = ser?.FocusedElement?.FindService<ScaleService>(true);
                 if (scaleService != null)
                 {
                     ItemCommandsPresenterService.ExecuteCommand(scaleService, "ScaleMore", null);
@@ -932,7 +932,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
             if (vis != null)
             {
                 var ser = vis.FindService<FocusService>(true);
-                var scaleService = ser.FocusedElement.FindService<ScaleService>(true);
+                var scaleService = ser?.FocusedElement?.FindService<ScaleService>(true);
                 if (scaleService != null)
                 {
                     ItemCommandsPresenterService.ExecuteCommand(scaleService, "ScaleLess", null);
@@ -949,7 +949,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
             if (vi != null)
             {
                 var ser = vi.FindService<FocusService>(true);
-                var scaleService = ser.FocusedElement.FindService<ScaleService>(true);
+                var scaleService = ser?.FocusedElement?.FindService<ScaleService>(true);
                 if (scaleService != null)
                 {
                     ItemCommandsPresenterService.ExecuteCommand(scaleService, "Scale100", null);
@@ -966,7 +966,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
             if (vi != null)
             {
                 var ser = vi.FindService<FocusService>(true);
-                var scaleService = ser.FocusedElement.FindService<ScaleService>(true);
+                var scaleService = ser?.FocusedElement?.FindService<ScaleService>(true);
                 if (scaleService != null)
                 {
                     ItemCommandsPresenterService.ExecuteCommand(scaleService, "ScaleAll", null);
@@ -1089,14 +1089,14 @@ namespace AlvaVio.Framework.UI.Services.Visual
 
         /// <summary>
         /// Paste goes to the editor service of the focused element when a FocusService exists, so
-        /// pasting lands in the focused editor. Without a FocusService, the service for the sender
-        /// handles it.
+        /// pasting lands in the focused editor. Without a FocusService or a focused element, the
+        /// service for the sender handles it.
         /// </summary>
         static void Paste_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             var eds = GetThisService(sender);
             var focusService = eds.VisualInstance.FindService<FocusService>(true);
-            if (focusService != null)
+            if (focusService?.FocusedElement != null)
             {
                 var focusEds = focusService.FocusedElement.FindService<EditorCommandsPresenterService>(true);
                 if (focusEds != null)
@@ -1130,7 +1130,7 @@ namespace AlvaVio.Framework.UI.Services.Visual
                         if (cps != null)
                         {
                             Command c = item.ManagementService.FindCommand("ApplicationCommands.Paste");
-                            if (cps.Config.MergedCommands != null)
+                            if (c != null && cps.Config.MergedCommands != null)
                             {
                                 // The presenter's merged Paste command becomes the target, so the
                                 // selection runs the configured paste and not only the item's own
