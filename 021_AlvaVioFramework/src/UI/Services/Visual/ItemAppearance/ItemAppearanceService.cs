@@ -539,7 +539,7 @@ namespace AlvaVio.Framework.UI.Services.Visual.ItemAppearance
 						}
 					}
 
-					using (var stream = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.ReadWrite)) //open or create file
+					using (var stream = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite)) //create or overwrite file
 					{
 						var encoder = new PngBitmapEncoder() {Interlace = PngInterlaceOption.On};
 						var image = (BitmapFrame) img;
