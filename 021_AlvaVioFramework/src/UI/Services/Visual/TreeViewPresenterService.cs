@@ -357,9 +357,22 @@ namespace AlvaVio.Framework.UI.Services.Visual
         private static ItemInstance GetFirstSelected(IEnumerable<ItemInstance> sel)
         {
             if (sel == null) return null;
-            // Order is by SiblingIndex alone, so items with different parents are compared only by
-            // their place among their own siblings.
-            return sel.OrderBy(c => c.SiblingIndex).FirstOrDefault();
+            // Order is by place in the tree, so items with different parents are compared along
+            // their parent chains.
+            return sel.OrderBy(c => c, Comparer<ItemInstance>.Create(CompareTreeOrder)).FirstOrDefault();
+        }
+
+        private static int CompareTreeOrder(ItemInstance a, ItemInstance b)
+        {
+            var pa = new List<ItemInstance> { a };
+            for (var p = a.Parent; p != null; p = p.Parent) pa.Insert(0, p);
+            var pb = new List<ItemInstance> { b };
+            for (var p = b.Parent; p != null; p = p.Parent) pb.Insert(0, p);
+            for (int i = 0; i < pa.Count && i < pb.Count; i++)
+            {
+                if (pa[i] != pb[i]) return pa[i].SiblingIndex.CompareTo(pb[i].SiblingIndex);
+            }
+            return pa.Count.CompareTo(pb.Count);
         }
 
         /// <summary>
@@ -473,9 +486,9 @@ namespace AlvaVio.Framework.UI.Services.Visual
                 }
             }
 
-            // Add selections are handled here as a range and marked handled, so the default add
-            // step is skipped.
-            if (e.SelectType == SelectionTypes.Add)
+            // Add selections made while something is already selected are handled here as a range
+            // and marked handled, so the default add step is skipped.
+            if (e.SelectType == SelectionTypes.Add && SelectionService.CurrentSelection.Any())
             {
                 SelectOnShift(e.Selection);
                 e.Handled = true;
