@@ -88,7 +88,7 @@ namespace AlvaVio.Framework.UI.Services
                     // type exists.
                     if (selection.CurrentSelection.Count != 1)
                         return false;
-                    if (!selection.CurrentSelection.First().ManagementService.CanChangeAncestor())
+                    if (!(selection.CurrentSelection.First().ManagementService?.CanChangeAncestor() ?? false))
                         return false;
                     if (GetInheritors().FirstOrDefault() == null)
                         return false;
@@ -121,7 +121,7 @@ namespace AlvaVio.Framework.UI.Services
             {
                 var inheritorService2 = inheritorService.Ancestor.GetService<InheritorItemService>();
                     //у предка спрашиваем про АнцестаТайпы
-                if (inheritorService2!= null)
+                if (inheritorService2!= null && inheritorService2.AncestorTypes != null)
                 {
                     items2 = cacheService.GetItemsByName()
                         .Where(cc => inheritorService2.AncestorTypes.Any(type => cc.Second.ItemType.Is(type)))
