@@ -12,9 +12,11 @@ namespace AlvaVio.Library
 		public static void Compress(Stream source, Stream result, int count, bool gZip)
 		{
 			byte[] bytes = new byte[count];
-			source.Read(bytes, 0, bytes.Length);
+			int total = 0, n;
+			while (total < bytes.Length && (n = source.Read(bytes, total, bytes.Length - total)) > 0)
+				total += n;
 			using (var outStream = gZip ? (Stream)new GZipStream(result, CompressionMode.Compress, true) : new DeflateStream(result, CompressionMode.Compress, true))
-				outStream.Write(bytes, 0, bytes.Length);
+				outStream.Write(bytes, 0, total);
 		}
 
 		/// <summary>
