@@ -50,7 +50,7 @@ namespace AlvaVio.Library
                 (DefaultValueAttribute) Attributes[typeof (DefaultValueAttribute)];
             if (attribute == null)
                 return false;
-            return attribute.Value.Equals(GetValue(component));
+            return !object.Equals(attribute.Value, GetValue(component));
         }
 
         /// <summary>

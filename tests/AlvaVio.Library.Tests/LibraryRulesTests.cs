@@ -107,6 +107,24 @@ namespace AlvaVio.Library.Tests
             Assert.ThrowsException<FormatException>(() => IPAddressHlp.CheckAddresses("10.0.0.1, 300.1.1.1"));
         }
 
+        private class LevelDescriptor : BasePropertyDescriptor
+        {
+            public object Value;
+            public LevelDescriptor() : base(typeof(object), "Level", typeof(int), new System.ComponentModel.DefaultValueAttribute(5)) { }
+            public override object GetValue(object component) { return Value; }
+            public override void SetValue(object component, object value) { Value = value; }
+        }
+
+        [TestMethod]
+        public void BasePropertyDescriptor_CanResetOnlyAwayFromDefault()
+        {
+            var descriptor = new LevelDescriptor { Value = 7 };
+            Assert.IsTrue(descriptor.CanResetValue(null));
+            descriptor.ResetValue(null);
+            Assert.AreEqual(5, descriptor.Value);
+            Assert.IsFalse(descriptor.CanResetValue(null));
+        }
+
         [TestMethod]
         public void ServerEntry_SwitchesToNextEnabledAddress_AndStopsAfterFullCircle()
         {
