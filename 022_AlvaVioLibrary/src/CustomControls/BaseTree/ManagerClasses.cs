@@ -121,9 +121,9 @@ public class CheckManager : ITreeManager, IDisposable
         {
             foreach (CheckTreeNode i in node.Childs)
             {
-                node._internalChildChange = true;
+                i._internalChildChange = true;
                 i.IsChecked = false;
-                node._internalChildChange = false;
+                i._internalChildChange = false;
             }
         }
 
