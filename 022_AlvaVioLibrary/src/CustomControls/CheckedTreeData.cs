@@ -318,8 +318,7 @@ namespace AlvaVio.Library.CustomControls
                         {
 
                             // The element is added only if the filter check returns true. On false
-                            // or null, _selected is reset, but the upward recount above has
-                            // already run with true.
+                            // or null, _selected is reset and the upward recount is run again.
                             var result = Owner.ContainsInFilter(this, Owner.Filter);
                             if (result != null && result.Value)
                             {
@@ -331,6 +330,8 @@ namespace AlvaVio.Library.CustomControls
                             else
                             {
                                 _selected = false;
+                                if (!_updating)
+                                    UpdateGroupSelection();
                             }
                         }
 
