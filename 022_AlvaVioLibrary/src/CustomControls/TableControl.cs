@@ -473,8 +473,15 @@ namespace AlvaVio.Library.CustomControls
                             }
                             if (!val.ToString().ToUpper().Contains(filterColumn.Filter.ToUpper()))
                             {
-                                System.Text.RegularExpressions.Regex re =
-                                    new System.Text.RegularExpressions.Regex(filterColumn.Filter.ToUpper());
+                                System.Text.RegularExpressions.Regex re;
+                                try
+                                {
+                                    re = new System.Text.RegularExpressions.Regex(filterColumn.Filter.ToUpper());
+                                }
+                                catch (ArgumentException)
+                                {
+                                    return false;
+                                }
                                 System.Text.RegularExpressions.Match m = re.Match(val.ToString().ToUpper());
                                 if (m.Success)
                                 {
