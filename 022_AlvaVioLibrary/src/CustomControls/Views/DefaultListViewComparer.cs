@@ -84,12 +84,16 @@ namespace AlvaVio.Library.CustomControls.Views
                             return 0;
 
                         lastx = tmpPropInfo.GetValue(lastx, null);
+                        if (lastx == null)
+                            return 0;
 
                         tmpPropInfo = lasty.GetType().GetProperty(arrPropName[i]);
                         if (tmpPropInfo == null)
                             return 0;
 
                         lasty = tmpPropInfo.GetValue(lasty, null);
+                        if (lasty == null)
+                            return 0;
                     }
                     // The last property is looked up on x's type and read from y as well.
                     propInfo = lastx.GetType().GetProperty(arrPropName[arrPropName.Length - 1]);
