@@ -75,6 +75,7 @@ namespace AlvaVio.Library.Extensions
                 }
 
                 sb.Append(line);
+                System.Diagnostics.Debug.WriteLine(sb.ToString());
             }
         }
     }
