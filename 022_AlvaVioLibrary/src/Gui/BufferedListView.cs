@@ -101,7 +101,7 @@ namespace AlvaVio.Library.Gui
             // are tested, so exactly one row past the visible area is also painted.
             if (VirtualMode == true)
             {
-                for (int i = this.TopItem.Index; i < this.VirtualListSize; i++)
+                for (int i = (this.TopItem != null) ? this.TopItem.Index : this.VirtualListSize; i < this.VirtualListSize; i++)
                 {
 
                     RetrieveVirtualItemEventArgs rvi = new RetrieveVirtualItemEventArgs(i);
@@ -111,9 +111,9 @@ namespace AlvaVio.Library.Gui
                     // fill rvi.Item for every index.
                     this.OnRetrieveVirtualItem(rvi);
 
-                    // Rows are assumed to be 17 pixels high and 100 wide. For example, index 3
-                    // covers y 51 to 68. This rectangle only decides when to stop.
-                    Rectangle ItemBounds = new Rectangle(0, i * 17, 100, 17);
+                    // Rows are assumed to be 17 pixels high and 100 wide. For example, the fourth
+                    // visible row covers y 51 to 68. This rectangle only decides when to stop.
+                    Rectangle ItemBounds = new Rectangle(0, (i - this.TopItem.Index) * 17, 100, 17);
 
                     DrawBufferedItem(e, rvi.Item, ItemBounds);
                     if (ItemBounds.IntersectsWith(this.ClientRectangle) == false)
