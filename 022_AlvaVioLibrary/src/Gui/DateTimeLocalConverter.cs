@@ -89,7 +89,7 @@ namespace AlvaVio.Library.Gui
             }
             if ((destinationType == typeof(InstanceDescriptor)) && (value is DateTime))
             {
-                DateTime dt = ((DateTime)value).ToLocalTime();
+                DateTime dt = (DateTime)value;
                 // Zero ticks is emitted through the single-long constructor so it round-trips
                 // exactly.
                 if (dt.Ticks == 0)
@@ -111,7 +111,7 @@ namespace AlvaVio.Library.Gui
                                                             });
                 if (info != null)
                 {
-                    // Designer code rebuilds the local value down to milliseconds. Sub-millisecond
+                    // Designer code rebuilds the stored value down to milliseconds. Sub-millisecond
                     // ticks and the DateTimeKind are not kept.
                     return new InstanceDescriptor(info,
                         new object[] {
