@@ -291,11 +291,10 @@ namespace AlvaVio.Library.Gui
         public void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             Type type = this.GetType();
-            // Every field not marked NonSerialized is written, including designer controls unless
-            // marked.
+            // Every field not marked NonSerialized is written, except designer controls.
             foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
-                if (!field.IsNotSerialized)
+                if (!field.IsNotSerialized && !typeof(Control).IsAssignableFrom(field.FieldType))
                     info.AddValue(field.Name, field.GetValue(this));
             }
         }
@@ -305,8 +304,8 @@ namespace AlvaVio.Library.Gui
         /// </summary>
         public LocalizedEnumCheckedListBox(SerializationInfo info, StreamingContext context)
         {
-            // Runs without InitializeComponent, so the child list box is only present if it came
-            // from the stream.
+            // Runs without InitializeComponent, and child controls are not in the stream, so the
+            // child list box is not present.
             Type type = this.GetType();
             SerializationInfoEnumerator enumerator = info.GetEnumerator();
             while (enumerator.MoveNext())
