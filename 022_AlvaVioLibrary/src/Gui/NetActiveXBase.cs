@@ -49,6 +49,8 @@ namespace AlvaVio.Library.Gui
 
     void NetActiveXBase_HandleDestroyed(object sender, EventArgs e)
     {
+      if (RecreatingHandle)
+        return;
       Dispose();
     }
 
