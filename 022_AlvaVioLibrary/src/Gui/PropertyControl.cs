@@ -164,11 +164,21 @@ namespace AlvaVio.Library.Gui
 						break;
 					}
 				// An object not registered in the combo box is still shown in the grid, with its
-				// text put in the box.
+				// text put in the box where the box style allows it.
 				if (!f)
 				{
 					propertyGrid1.SelectedObject = pB;
-					comboBox1.Text = pB.ToString();
+					comboBox1.SelectedIndexChanged -= comboBox1_SelectedIndexChanged;
+					try
+					{
+						comboBox1.SelectedIndex = -1;
+						if (comboBox1.DropDownStyle != ComboBoxStyle.DropDownList)
+							comboBox1.Text = pB.ToString();
+					}
+					finally
+					{
+						comboBox1.SelectedIndexChanged += comboBox1_SelectedIndexChanged;
+					}
 				}
 			}
 		}
