@@ -339,10 +339,10 @@ namespace AlvaVio.Library.Helpers
                             brush.RadiusY = 1.0;
                         }
 
-                        // Example: "RADIALGRADIENT 0.5 0.5 1 1 Red Blue" has 4 colour words
-                        // starting at index 5. The step is 1/(7-5)=0.5, so the offsets are 0 and
-                        // 0.5.
-                        double offset1 = 1.0 / (strs.Length - inx);
+                        // Example: "RADIALGRADIENT 0.5 0.5 1 1 Red Blue" has 2 colour words
+                        // starting at index 5. The step is 1/(7-5-1)=1, so the offsets are 0 and
+                        // 1.
+                        double offset1 = 1.0 / Math.Max(1, strs.Length - inx - 1);
 
                         for (int i = inx; i < strs.Length; i++)
                         {
