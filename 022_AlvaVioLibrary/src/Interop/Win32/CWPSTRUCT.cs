@@ -9,7 +9,7 @@ namespace AlvaVio.Library.Interop.Win32
     public struct CWPSTRUCT
     {
         public IntPtr lParam;   // additional info about the message
-        public ushort wParam;     // first message parameter
+        public IntPtr wParam;     // first message parameter
         public uint message;    // the message
         public IntPtr hwnd;    // window handle
     };
