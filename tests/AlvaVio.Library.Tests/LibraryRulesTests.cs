@@ -126,6 +126,16 @@ namespace AlvaVio.Library.Tests
         }
 
         [TestMethod]
+        public void IPSubnetAddress_WrittenWithHostBits_ContainsItsMembers()
+        {
+            IPSubnetAddress subnet;
+            Assert.IsTrue(IPSubnetAddress.TryParse("192.168.1.5/24", out subnet));
+            Assert.IsTrue(subnet.ContainsIP("192.168.1.7"));
+            Assert.IsTrue(subnet.ContainsIP("192.168.1.5"));
+            Assert.IsFalse(subnet.ContainsIP("192.168.2.7"));
+        }
+
+        [TestMethod]
         public void ServerEntry_SwitchesToNextEnabledAddress_AndStopsAfterFullCircle()
         {
             var entry = new ServerEntry("srv", "10.0.0.1,10.0.0.2,10.0.0.3", 8085);

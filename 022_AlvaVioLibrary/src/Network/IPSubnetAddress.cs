@@ -190,7 +190,7 @@ namespace AlvaVio.Library.Network
         public bool ContainsIP(IPAddress ipAdress)
         {
             var network = GetNetworkAddress(ipAdress, this.Mask);
-            return network.Equals(this.Address);
+            return network.Equals(GetNetworkAddress(this.Address, this.Mask));
         }
     }
 }
