@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
+using System.IO;
 using System.Windows;
 using System.Windows.Data;
 using System.Xml;
@@ -372,12 +373,14 @@ namespace AlvaVio.Library.Property.Inheritance
 
 		private void ProcessNode(object obj, XmlReader reader)
 		{
+			bool isEmpty = reader.IsEmptyElement;
 			// Moves past the start element so the loop begins at the first child.
 			reader.Read();
+			if (isEmpty) return;
 			Type t = obj.GetType();
-			// The loop stops at the first node that is not an element, such as the closing tag of
-			// the parent.
-			while (reader.NodeType == XmlNodeType.Element)
+			// The loop skips whitespace and stops at the first other node that is not an element,
+			// such as the closing tag of the parent.
+			while (reader.MoveToContent() == XmlNodeType.Element)
 			{
 				string name = reader.Name;
 				// The element name must match a public property name exactly, including case.
@@ -386,40 +389,49 @@ namespace AlvaVio.Library.Property.Inheritance
 				{
 					// The reading method is chosen by the runtime type of the current value; a
 					// null value matches none of the simple types and goes to the last branch.
-					var v = pinfo.GetValue(this, null);
+					var v = pinfo.GetValue(obj, null);
 					if (v is bool)
-						pinfo.SetValue(this, reader.ReadElementContentAsBoolean(), null);
+						pinfo.SetValue(obj, reader.ReadElementContentAsBoolean(), null);
 					else if (v is DateTime)
-						pinfo.SetValue(this, reader.ReadElementContentAsDateTime(), null);
+						pinfo.SetValue(obj, reader.ReadElementContentAsDateTime(), null);
 					else if (v is decimal)
-						pinfo.SetValue(this, reader.ReadElementContentAsDecimal(), null);
+						pinfo.SetValue(obj, reader.ReadElementContentAsDecimal(), null);
 					else if (v is double)
-						pinfo.SetValue(this, reader.ReadElementContentAsDouble(), null);
+						pinfo.SetValue(obj, reader.ReadElementContentAsDouble(), null);
 					else if (v is float)
-						pinfo.SetValue(this, reader.ReadElementContentAsFloat(), null);
+						pinfo.SetValue(obj, reader.ReadElementContentAsFloat(), null);
 					else if (v is int)
-						pinfo.SetValue(this, reader.ReadElementContentAsInt(), null);
+						pinfo.SetValue(obj, reader.ReadElementContentAsInt(), null);
 					else if (v is long)
-						pinfo.SetValue(this, reader.ReadElementContentAsLong(), null);
+						pinfo.SetValue(obj, reader.ReadElementContentAsLong(), null);
 					else if (v is string)
-						pinfo.SetValue(this, reader.ReadElementContentAsString(), null);
+						pinfo.SetValue(obj, reader.ReadElementContentAsString(), null);
 					else
 					{
 						string o = reader.ReadOuterXml();
-						var xser = new XmlSerializer(pinfo.PropertyType);
-						object obj2 = xser.Deserialize(reader);
+						var xser = new XmlSerializer(pinfo.PropertyType, new XmlRootAttribute(name));
+						object obj2 = xser.Deserialize(new StringReader(o));
+						XmlReader sub = XmlReader.Create(new StringReader(o));
+						sub.MoveToContent();
 						if (!pinfo.PropertyType.IsValueType)
-							ProcessNode(pinfo.GetValue(obj, null), reader);
+						{
+							if (v != null)
+								ProcessNode(v, sub);
+							else
+								pinfo.SetValue(obj, obj2, null);
+						}
 						else if (pinfo.PropertyType.IsEnum)
 						{
-							var val = Enum.Parse(pinfo.PropertyType, reader.ReadElementContentAsString());
-							pinfo.SetValue(this, val, null);
+							var val = Enum.Parse(pinfo.PropertyType, sub.ReadElementContentAsString());
+							pinfo.SetValue(obj, val, null);
 						}
-						else reader.ReadElementContentAs(pinfo.PropertyType, null);
+						else pinfo.SetValue(obj, sub.ReadElementContentAs(pinfo.PropertyType, null), null);
 					}
 				}
 				else reader.ReadElementContentAsObject();       //Just skip it
 			}
+			if (reader.NodeType == XmlNodeType.EndElement)
+				reader.ReadEndElement();
 		}
 
 		public void WriteXml(XmlWriter writer)
