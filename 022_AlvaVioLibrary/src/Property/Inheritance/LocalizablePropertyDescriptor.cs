@@ -81,7 +81,7 @@ namespace AlvaVio.Library.Property.Inheritance
         {
             // If permission is refused, the value is dropped without an error. The request text
             // includes the current display name.
-            if (!this.Settings.CheckPermission("Изменение настройки " + this.DisplayName))
+            if (this.Settings != null && !this.Settings.CheckPermission("Изменение настройки " + this.DisplayName))
                 return;
             var component1 = UnwrapComponent(component);
             _propDesc.SetValue(component1, value);
