@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -157,13 +158,17 @@ namespace AlvaVio.Library
 		public void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
 			Type type = this.GetType();
-			// Gets every instance field of the runtime type, private ones included, and stores
-			// each by name, so two fields with the same name in the class hierarchy would collide.
-			foreach (FieldInfo fieldInfo in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			// Gets every instance field of the runtime type and its base classes, private ones included, and stores
+			// each by name; a base class field whose name is already taken by a derived field is skipped.
+			var names = new HashSet<string>();
+			for (Type t = type; t != null && (t == type || t != typeof(SerializableSettingsBase)); t = t.BaseType)
 			{
-				if (!(fieldInfo.IsNotSerialized))
+				foreach (FieldInfo fieldInfo in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					info.AddValue(fieldInfo.Name, fieldInfo.GetValue(this));
+					if (!(fieldInfo.IsNotSerialized) && names.Add(fieldInfo.Name))
+					{
+						info.AddValue(fieldInfo.Name, fieldInfo.GetValue(this));
+					}
 				}
 			}
 		}
@@ -183,7 +188,9 @@ namespace AlvaVio.Library
 			while (enumerator.MoveNext())
 			{
 				var current = enumerator.Current;
-				FieldInfo fieldInfo = type.GetField(current.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				FieldInfo fieldInfo = null;
+				for (Type t = type; fieldInfo == null && t != null && (t == type || t != typeof(SerializableSettingsBase)); t = t.BaseType)
+					fieldInfo = t.GetField(current.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 				if (fieldInfo != null && (!fieldInfo.IsNotSerialized))
 				{
 					fieldInfo.SetValue(obj, current.Value);
