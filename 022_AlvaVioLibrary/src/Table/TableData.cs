@@ -155,7 +155,7 @@ namespace AlvaVio.Library.Table
             
             // Adds one column per DataView entry. ChannelNames needs at least as many names as
             // there are values: 3 values need 3 names.
-            for (int i = 0; i < DataView.Length; i++)
+            for (int i = 0; DataView != null && i < DataView.Length; i++)
 			{
                 var tdpd = new TimedDataPropertyDescriptor(_table.ChannelNames[i], i);
 			    psCollection.Add(tdpd);
