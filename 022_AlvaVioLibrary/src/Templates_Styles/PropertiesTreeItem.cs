@@ -37,7 +37,11 @@ namespace AlvaVio.Library.Templates_Styles
         }
         public void AddChildren(PropertiesTreeItem item)
         {
-            // Throws when no list has been set, because neither constructor creates _children.
+            // Creates the list when none has been set, because neither constructor creates _children.
+            if (_children == null)
+            {
+                _children = new List<PropertiesTreeItem>();
+            }
             _children.Add(item);
         }
 
