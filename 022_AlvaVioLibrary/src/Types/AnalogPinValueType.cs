@@ -14,7 +14,7 @@ namespace AlvaVio.Library.Types
 
         public override object CreateNewValue()
         {
-            return 0;
+            return 0.0;
         }
 
         public override Type SystemType
