@@ -54,6 +54,9 @@ namespace AlvaVio.Library.Types
             // Check reentry situation
             if (_inColumnStartedEditing) return;
 
+            // A read-only cell is not edited
+            if (readOnly) return;
+
             // Set the "I'm in" flag
             _inColumnStartedEditing = true;
 
