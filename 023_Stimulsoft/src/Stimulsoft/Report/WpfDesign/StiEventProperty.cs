@@ -10,7 +10,19 @@ namespace Stimulsoft.Report.WpfDesign
 	{
 
 		#region Properties
-		public string Text { get; set; }
+		private string text;
+		public string Text
+		{
+			get
+			{
+				return text;
+			}
+			set
+			{
+				text = value;
+				OnPropertyChanged(this, new DependencyPropertyChangedEventArgs());
+			}
+		}
 		private Stimulsoft.Report.Wpf.PropertyGridButton button;
 		public Stimulsoft.Report.Wpf.PropertyGridButton Button
 		{
@@ -47,7 +59,7 @@ namespace Stimulsoft.Report.WpfDesign
 		protected override void OnValueChanged()
 		{
 			// Refreshes the shown text after every value assignment.
-			Text = Value.ToString();
+			text = Value == null ? string.Empty : ((StiEvent)Value).Script.ToString();
 		}
 
 		#endregion
