@@ -162,7 +162,7 @@ namespace Stimulsoft.Report.WpfDesign
 						if (prop.PropertyType == typeof(string) && value == null) value = string.Empty;
 
 						if (value is ICloneable)
-							prop.SetValue(values[index], ((ICloneable)value));
+							prop.SetValue(values[index], ((ICloneable)value).Clone());
 						else prop.SetValue(values[index], value);
 						index++;
 					}
