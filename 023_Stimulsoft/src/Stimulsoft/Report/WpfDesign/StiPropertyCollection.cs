@@ -77,15 +77,15 @@ namespace Stimulsoft.Report.WpfDesign
                 scValues[ind] = descriptor.GetValue(values[ind++]);
             }
 
-            // An expandable property is added as an expandable item, and a plain item for the same
-            // property is added after it as well.
+            // An expandable property is added as an expandable item; any other property is added
+            // as a plain item.
             if (StiExpandableProperty.IsExpandable(descriptors[0], main))
             {
                 StiExpandableProperty ep = new StiExpandableProperty(values, descriptors);
                 ep.PropertyGrid = this.PropertyGrid;
                 propertyCollection.Add(ep);
             }
-
+            else
             {
                 StiProperty prop = new StiProperty(values, descriptors);
                 prop.PropertyGrid = this.PropertyGrid;
