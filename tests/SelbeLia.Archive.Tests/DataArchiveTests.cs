@@ -9,6 +9,7 @@ using OpcRcw.Hda;
 using SelbeLia.Archive.Aggregates;
 using SelbeLia.Archive.Data;
 using SelbeLia.Archive.Data.Adapters;
+using SelbeLia.Archive.Data.Aggregates;
 using SelbeLia.Hlp;
 using SelbeLia.Hlp.Archive;
 using SelbeLia.Hlp.Pins;
@@ -89,6 +90,19 @@ namespace SelbeLia.Archive.Tests
             ((IOPCHDA_SyncRead)archive).ReadProcessed(ref start, ref end, new OPCHDA_FILETIME(), 1, server,
                 new[] { (int)OPCHDA_AGGREGATE.OPCHDA_AVERAGE }, out IntPtr processed, out errors);
             CollectionAssert.AreEqual(new object[] { 15.0 }, Values(processed));
+        }
+
+        [TestMethod]
+        public void FirstAndLastValueOfASingleValueOutsideTheIntervalIsThatValue()
+        {
+            // one value before the interval (first value) and one after it (last value), the bounds included
+            DateTime start = T0, end = T0.AddSeconds(10);
+            var first = (PinValue)new Algorithms().GetWorkUpHandler(AggregateType.FirstValue)
+                .Invoke(new[] { new PinValue(7.0, PinQuality.Good, T0.AddSeconds(-5)) }.ToList(), ref start, ref end, null, new ProcessingSettings());
+            Assert.AreEqual(7.0, first.Value);
+            var last = (PinValue)new Algorithms().GetWorkUpHandler(AggregateType.LastValue)
+                .Invoke(new[] { new PinValue(8.0, PinQuality.Good, T0.AddSeconds(15)) }.ToList(), ref start, ref end, null, new ProcessingSettings());
+            Assert.AreEqual(8.0, last.Value);
         }
 
         [TestMethod]

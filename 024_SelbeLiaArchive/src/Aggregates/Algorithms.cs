@@ -510,7 +510,7 @@ namespace SelbeLia.Archive.Aggregates
             if (index == -1)
                 return new PinValue(null, new PinQuality(OpcQualityBits.Uncertain), endCopy);
 
-            PinQuality quality = values[0].Time >= start ? 
+            PinQuality quality = values[0].Time >= start || values.Count == 1 ? 
                 GetPinQuality(values[0].Quality, settings) :
                 GetPinQuality(values[1].Quality, settings);
             if (settings.ConvertBadValuesToNull && (quality.IsBad || quality.IsUncertain))
@@ -534,7 +534,7 @@ namespace SelbeLia.Archive.Aggregates
             if (index == -1)
                 return new PinValue(null, new PinQuality(OpcQualityBits.Uncertain), endCopy);
 
-            PinQuality quality = values[values.Count - 1].Time <= endCopy ?
+            PinQuality quality = values[values.Count - 1].Time <= endCopy || values.Count == 1 ?
                 GetPinQuality(values[values.Count - 1].Quality, settings) :
                 GetPinQuality(values[values.Count - 2].Quality, settings);
             if (settings.ConvertBadValuesToNull && (quality.IsBad || quality.IsUncertain))
