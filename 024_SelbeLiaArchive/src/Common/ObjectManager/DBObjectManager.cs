@@ -224,9 +224,10 @@ namespace SelbeLia.Archive.Common.ObjectManager
                     }
                     catch (Exception e)
                     {
-                        // Script failures are traced and do not change the result, so a failed
-                        // creation still counts as success here.
+                        // Script failures are traced and fail the check, so a failed creation
+                        // does not count as success here.
                         TimedTrace.WriteException(false, e);
+                        result = false;
                     }
                 }
                 else
