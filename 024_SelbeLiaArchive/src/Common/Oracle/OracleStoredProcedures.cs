@@ -55,8 +55,7 @@ namespace SelbeLia.Archive.Common.Oracle
         /// </summary>
         public TableInfo GetTableSpaceUsed(string tableName, OracleConnection connection)
         {
-            OracleCommand analyzeTable = new OracleCommand("analyze table :tableName compute statistics", connection);
-            analyzeTable.Parameters.AddWithValue("tableName", tableName);
+            OracleCommand analyzeTable = new OracleCommand("analyze table " + tableName + " compute statistics", connection);
             analyzeTable.CommandTimeout = TimeoutSpaceUsed;
             analyzeTable.ExecuteNonQuery();
 
