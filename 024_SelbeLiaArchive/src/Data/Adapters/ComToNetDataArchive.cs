@@ -348,7 +348,7 @@ namespace SelbeLia.Archive.Data.Adapters
                 items[i] = GetItemHandle(phServer[i]);
 
             var resampling =
-                new TimeSpan(HDAInterop.FromOPCHDA_FILETIME(ftResampleInterval).FILETIMEToDateTimeUtc().Ticks);
+                new TimeSpan(((long)(uint)ftResampleInterval.dwHighDateTime << 32) | (uint)ftResampleInterval.dwLowDateTime);
 
             // A zero resample interval means one interval spanning the whole requested range.
             if (resampling == TimeSpan.Zero)
