@@ -153,8 +153,12 @@ namespace SelbeLia.Archive.Data.Aggregates
                                                     s.OpcQualityBits == OpcQualityBits.Uncertain);
             }
 
-            // The Good fallback reads only Default, never User, so a user setting for Good quality
-            // is not consulted here.
+            // For Good quality the user settings are consulted first, then the Good fallback
+            // reads Default.
+            if (settings == null && User.Count > 0)
+                settings = User.FindAll(s => s.LastSession == false &&
+                                             s.OpcQualityBits == OpcQualityBits.Good);
+
             if (settings == null || settings.Count == 0)
                 settings = Default.FindAll(s => s.LastSession == false &&
                                                 s.OpcQualityBits == OpcQualityBits.Good);
