@@ -25,7 +25,7 @@ namespace SelbeLiaLib
         /// of pair as IStream.
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(7)]
-        void GetObjectData([In, MarshalAs(UnmanagedType.BStr)] string bstrObjName, [MarshalAs(UnmanagedType.BStr)] out string pbstrObjString, [MarshalAs(UnmanagedType.IDispatch)] out object ppMainIcon, [MarshalAs(UnmanagedType.IDispatch)] out object ppSelectionIcon, [In, MarshalAs(UnmanagedType.BStr)] ref string bstrHelpFile);
+        void GetObjectData([In, MarshalAs(UnmanagedType.BStr)] string bstrObjName, [MarshalAs(UnmanagedType.BStr)] out string pbstrObjString, [MarshalAs(UnmanagedType.IDispatch)] out object ppMainIcon, [MarshalAs(UnmanagedType.IDispatch)] out object ppSelectionIcon, [In, Out, MarshalAs(UnmanagedType.BStr)] ref string bstrHelpFile);
         [return: MarshalAs(UnmanagedType.BStr)]
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(8)]
         string GetObjectHelp([In, MarshalAs(UnmanagedType.BStr)] string bstrObjName);
