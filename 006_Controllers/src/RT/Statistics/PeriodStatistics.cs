@@ -14,6 +14,7 @@ namespace Controllers.RT.Statistics
         private bool _firstSucceedCommand = true;
 
         protected int _commandsNum;
+        private int _succeedNum;
         private double _maxTimeOfRequest;
         private double _minTimeOfRequest;
         private double _aveTimeOfRequest;
@@ -41,10 +42,10 @@ namespace Controllers.RT.Statistics
                 {
                     _minTimeOfRequest = iterationStatistics.Duration;
                 }
-                // Running mean over _commandsNum, which includes failed periods, so a failure
-                // skews it. Example: a mean of 100 after 1 period, a failed period, then 130 gives
-                // (100*2+130)/3 = 110, not 115.
-                _aveTimeOfRequest = (_aveTimeOfRequest * (_commandsNum - 1) + iterationStatistics.Duration) / _commandsNum;
+                // Running mean over successful periods only. Example: a mean of 100 after 1 period,
+                // a failed period, then 130 gives (100*1+130)/2 = 115.
+                _succeedNum++;
+                _aveTimeOfRequest = (_aveTimeOfRequest * (_succeedNum - 1) + iterationStatistics.Duration) / _succeedNum;
                 _workDuration = iterationStatistics.WorkDuration;
                 _firstSucceedCommand = false;
             }
