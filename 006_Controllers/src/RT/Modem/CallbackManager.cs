@@ -176,7 +176,7 @@ namespace Controllers.RT.Modem
                     ModemConnectionManager connectionManager = _callbackManagerByID[controllerID];
 
                     // The controller already has a connection, so this second call is dropped.
-                    if (connectionManager.Connected)
+                    if (connectionManager.ConnectedModem != null)
                     {
                         _modem.TraceInfo("connectionManager.Connected");
                         BreakModemConnection();
