@@ -125,7 +125,8 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
 
         protected override CompareLogic[] GetAvailableCompares()
         {
-            this.CompareLogic = CompareLogic.Equal;
+            if (_compareLogic != CompareLogic.Equal && _compareLogic != CompareLogic.NotEqual)
+                this.CompareLogic = CompareLogic.Equal;
             return new CompareLogic[] { CompareLogic.Equal, CompareLogic.NotEqual };
         }
 
