@@ -63,8 +63,9 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers
 
         protected override CompareLogic[] GetAvailableCompares()
         {
-            // Calling this also resets the current logic to Equal.
-            this.CompareLogic = CompareLogic.Equal;
+            // Calling this resets a logic not offered here to Equal.
+            if (_compareLogic != CompareLogic.Equal && _compareLogic != CompareLogic.NotEqual)
+                this.CompareLogic = CompareLogic.Equal;
             return new CompareLogic[] { CompareLogic.Equal, CompareLogic.NotEqual };
         }
 
