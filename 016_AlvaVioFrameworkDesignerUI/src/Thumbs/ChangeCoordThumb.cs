@@ -226,7 +226,8 @@ namespace AlvaVio.Framework.Designer.UI.Thumbs
 				if (inst != null)
 				{
 					var zoomService = inst.FindService<ScaleService>(true);
-					scale = zoomService.Scale;
+					if (zoomService != null)
+						scale = zoomService.Scale;
 				}
 				// Converts the screen delta to diagram units, e.g. 20 pixels at Scale 2 becomes
 				// 10.
