@@ -807,9 +807,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
 								// and all other elements keep their height.
 								if (VisualInstance.ItemInstance.SubTypeName == "Panel.Dock")
 								{
-									// The value is expected to be non-null here, because ToUpper
-									// is called on it directly.
-									var dockType = instance.GetPropertyValue<string>("Designer.Layout.Dock").ToUpper();
+									var dockType = instance.GetPropertyValue<string>("Designer.Layout.Dock")?.ToUpper();
 									if (dockType == "UP" || dockType == "DOWN")
 									{
 										isDockPanel = true;
