@@ -110,10 +110,7 @@ namespace SelbeLia.View.UI
                                         var o = Activator.CreateInstance(editorType);
                                         if (o is UITypeEditor)
                                         {
-                                            // The context is built from DataContext, not from
-                                            // ValueInst, so it holds null when the instance was
-                                            // set only through ValueInst.
-                                            var result = ((UITypeEditor)o).EditValue(new EditViewValueBoxContext(edit.DataContext as ItemInstance), null, edit.Value);
+                                            var result = ((UITypeEditor)o).EditValue(new EditViewValueBoxContext(inst), null, edit.Value);
                                             if (result == null)
                                             {
                                                 // A null result is stored as an empty string; Value
