@@ -75,6 +75,8 @@ namespace SelbeLia.GUI
 
         private void VisualControlBase_HandleDestroyed(object sender, EventArgs e)
         {
+            if (RecreatingHandle)
+                return;
             Dispose(true);
         }
 
