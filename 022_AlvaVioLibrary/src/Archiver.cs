@@ -25,8 +25,10 @@ namespace AlvaVio.Library
 		public static void Decompress(Stream source, Stream result, int count, bool gZip)
 		{
 			byte[] bytes = new byte[count];
-			source.Read(bytes, 0, bytes.Length);
-			using (var input = gZip ? (Stream)new GZipStream(new MemoryStream(bytes), CompressionMode.Decompress, true) : new DeflateStream(new MemoryStream(bytes), CompressionMode.Decompress, true))
+			int total = 0, n;
+			while (total < bytes.Length && (n = source.Read(bytes, total, bytes.Length - total)) > 0)
+				total += n;
+			using (var input = gZip ? (Stream)new GZipStream(new MemoryStream(bytes, 0, total), CompressionMode.Decompress, true) : new DeflateStream(new MemoryStream(bytes, 0, total), CompressionMode.Decompress, true))
 			{
 				int rByte = input.ReadByte();
 				while (rByte != -1)
