@@ -3,6 +3,7 @@ namespace AlvaVio.Library.Gui
     /// <summary>
     /// Интерфейсный тип для описания перечислений.
     /// </summary>
+    [System.Serializable]
     public class LocalizedEnumStruct
     {
         /// <summary>
