@@ -1609,11 +1609,10 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
 
 			if (_parent != null)
 			{
-				// Returns the immediate parent even when the service was found higher up the
-				// chain.
+				// Returns the element up the chain (or the project) that owns the service.
 				var service = _parent.FindService<T>(true);
 				if (service != null)
-					return _parent;
+					return _parent.FindServiceElement<T>(true);
 			}
 
 			var service_1 = ProjectInstance.GetService<T>();
