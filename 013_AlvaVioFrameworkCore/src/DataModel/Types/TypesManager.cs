@@ -262,7 +262,10 @@ namespace AlvaVio.Framework.Core.DataModel.Types
         public TypeBase GetType(TypeKind kind, string typeName)
         {
             TypeBase type;
-            if (!_typeByName[(int)kind].TryGetValue(typeName, out type))
+            bool found;
+            lock (this)
+                found = _typeByName[(int)kind].TryGetValue(typeName, out type);
+            if (!found)
                 throw new ArgumentException(string.Format(Resources.TypesManager_GetType_Не_найден_тип___0______1_, SelbeLiaLocalizedResourcesEnumConverter.GetDisplayValue(kind), typeName));
             return type;
         }
