@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.Services.Base;
+using AlvaVio.Framework.Core.Services.Item.ItemsManagement.Triggers;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 namespace AlvaVio.Framework.Core.Tests
@@ -47,6 +48,72 @@ namespace AlvaVio.Framework.Core.Tests
             Assert.AreSame(pump, ItemXPath.Parse("parent::").FindOne(motor));
             CollectionAssert.AreEqual(new[] { valve }, ItemXPath.Parse("*[RefName.StartsWith(\"V\")]").FindMultiple(root).ToArray());
             Assert.IsNull(ItemXPath.Parse("Pump/Nothing").FindOne(root));
+
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
+        public void MatchingAndNotConditionRejectsItem()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var pump = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
+            var valve = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Valve", "Valve");
+            var condition = new MultiCondition();
+            condition.Conditions.Add(new EqualsRefNameCondition { Value = "Pump", CompareLogic = CompareLogic.Equal, CombineLogic = CombineLogic.AndNot });
+
+            Assert.AreEqual(false, condition.CheckItem(pump));
+            Assert.AreEqual(true, condition.CheckItem(valve));
+
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
+        public void AskingForComparesKeepsNotEqual()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var pump = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
+            var condition = new EqualsExpressionCondition { Value = "RefName == \"Pump\"", CompareLogic = CompareLogic.NotEqual };
+
+            CollectionAssert.Contains(condition.AvailableCompares, CompareLogic.NotEqual);
+            Assert.AreEqual(CompareLogic.NotEqual, condition.CompareLogic);
+            Assert.AreEqual(false, condition.CheckItem(pump));
+
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
+        public void FullRefNameOfARootChildNamesTheItem()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var root = project.RootItem;
+            var pump = root.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
+            var motor = pump.ManagementService.InsertChild(CommonItems.Item, "Motor", "Motor");
+            var valve = root.ManagementService.InsertChild(CommonItems.Item, "Valve", "Valve");
+
+            Assert.AreEqual("/Valve", valve.FullRefName);
+            Assert.AreEqual("/Pump/Motor", motor.FullRefName);
+            Assert.AreSame(valve, ItemXPath.Parse(valve.FullRefName).FindOne(motor));
+
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
+        public void PaveTheWayStopsAtARootStep()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var root = project.RootItem;
+            var pump = root.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
+
+            ItemXPath.Parse("/Pump/Motor").PaveTheWay(pump);
+            Assert.IsNull(pump.FindChildByRefName("Motor"));
 
             project.Dispose();
             Directory.Delete(folder, true);
