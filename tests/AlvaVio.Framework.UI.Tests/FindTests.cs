@@ -66,24 +66,10 @@ namespace AlvaVio.Framework.UI.Tests
             ItemCommandsPresenterService.ExecuteCommand(find, "Find", "a");
             ItemCommandsPresenterService.ExecuteCommand(find, "FindReverse", "b");
             ItemCommandsPresenterService.ExecuteCommand(find, "Replace", "c");
-
-            CollectionAssert.AreEqual(new[] { "next a", "prev b", "replace c" }, editor.Calls);
-            project.Dispose();
-        }
-
-        [TestMethod]
-        public void TextFindAllSearchesAndLeavesTheTextAlone()
-        {
-            string folder;
-            var project = CreateProject(out folder);
-            var visual = VisualInstance.CreateVisualInstanceByType(null, "AlvaVio.Tree.CommonTreeItem", null, project.RootItem, false, false, null);
-            var editor = new RecordingTextEditor();
-            visual.VisualCreator.SetVisualElement(editor);
-            var find = new TextFindService { Instance = visual };
-
+            // FindAll searches and leaves the text alone
             ItemCommandsPresenterService.ExecuteCommand(find, "FindAll", "d");
 
-            CollectionAssert.AreEqual(new[] { "next d" }, editor.Calls);
+            CollectionAssert.AreEqual(new[] { "next a", "prev b", "replace c", "next d" }, editor.Calls);
             project.Dispose();
         }
     }

@@ -90,27 +90,11 @@ namespace SelbeLia.Archive.Tests
             ((IOPCHDA_SyncRead)archive).ReadProcessed(ref start, ref end, new OPCHDA_FILETIME(), 1, server,
                 new[] { (int)OPCHDA_AGGREGATE.OPCHDA_AVERAGE }, out IntPtr processed, out errors);
             CollectionAssert.AreEqual(new object[] { 15.0 }, Values(processed));
-        }
 
-        [TestMethod]
-        public void OpcHdaAveragesAPinsValuesOverEachResampleInterval()
-        {
-            // the pin's 0, 10, 20, 30 at one-second steps (the cache skips values it holds already), read as
-            // averages over 1.5 s intervals: the first is (0 + 10) / 2
-            var archive = new ComToNetDataArchive();
-            ((IArchiveCommon)archive).ObjectItem = ArchiveHost.Object;
-            for (int i = 0; i < 4; i++)
-            {
-                object value = (double)(i * 10);
-                ((IDataArchive)archive).WriteValue(ArchiveHost.Flow.Id, SelbeLiaConversions.DateTimeUtcToFILETIME(T0.AddSeconds(i)), ref value, PinQuality.Good.Code, 0);
-            }
-
-            ((IOPCHDA_Server)archive).GetItemHandles(1, new[] { "Расход" }, new[] { 1 }, out IntPtr handles, out IntPtr errors);
-            int[] server = { Marshal.ReadInt32(handles) };
-            OPCHDA_TIME start = Time(T0), end = Time(T0.AddSeconds(3));
+            // a 1.5 s resample interval: the first interval's average is (0 + 10) / 2
             var interval = new OPCHDA_FILETIME { dwLowDateTime = (int)TimeSpan.FromSeconds(1.5).Ticks };
             ((IOPCHDA_SyncRead)archive).ReadProcessed(ref start, ref end, interval, 1, server,
-                new[] { (int)OPCHDA_AGGREGATE.OPCHDA_AVERAGE }, out IntPtr processed, out errors);
+                new[] { (int)OPCHDA_AGGREGATE.OPCHDA_AVERAGE }, out processed, out errors);
             CollectionAssert.AreEqual(new object[] { 5.0 }, Values(processed));
         }
 

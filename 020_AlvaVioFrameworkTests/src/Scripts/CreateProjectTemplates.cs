@@ -109,7 +109,7 @@ namespace AlvaVio.Framework.Tests.Scripts
             }
             catch (Exception ex)
             {
-                // An exception thrown on the STA thread is not caught here; only failures in
+                // An exception thrown on the STA thread is reported through threadError; only failures in
                 // starting or joining the thread reach this handler.
                 currentDomain.SetData("Result", "Error: " + ex);
             }
