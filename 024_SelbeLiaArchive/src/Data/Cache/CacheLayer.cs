@@ -666,9 +666,13 @@ namespace SelbeLia.Archive.Data.Cache
             }
             // Flushing forces out values the filter still holds, so they are written before
             // runtime stops.
-            _filter.Flush();
-            PinValue[] values = _filter.GetValuesToWrite(true);
-            WriteToEndRegion(values);
+            PinValue[] values;
+            lock (_regions)
+            {
+                _filter.Flush();
+                values = _filter.GetValuesToWrite(true);
+                WriteToEndRegion(values);
+            }
             if (values.Length > 0 && Cache.Provider != null)
             {
                 Cache.Provider.OnWrite(Cache, _layer);
