@@ -290,6 +290,10 @@ namespace SelbeLia.Archive.Data.Cache
         {
             lock (_values)
             {
+                if(_values.Count == 0)
+                {
+                    return 0;
+                }
                 Interval interval = new Interval(_values[0].Time, _values[_values.Count - 1].Time);
                 if(interval.Length.Ticks == 0)
                 {
