@@ -846,7 +846,7 @@ namespace SelbeLia.Archive.Data
 						newPinValues.Add(curVal);
 
 						// проверяем, интервал и качество
-						if (nextTime - curTime < PointWithoutDataTime || (curGoodQuality == nextGoodQuality && curLastSession == nextLastSession))
+						if (nextTime - curTime < PointWithoutDataTime && curGoodQuality == nextGoodQuality && curLastSession == nextLastSession)
 						{
 							tempIndex = i2;
 							state = CutStates.ОдинаковыеДанные;
