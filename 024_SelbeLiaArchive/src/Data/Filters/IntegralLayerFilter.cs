@@ -43,7 +43,7 @@ namespace SelbeLia.Archive.Data.Filters
                 // A value flagged as last-of-period closes finished periods immediately instead of
                 // waiting for the next value.
                 if ((value.Quality.MSQualityBits & MSQualityBits.LastSessionValue) != 0) // Это невозможно в АВС наборе, но может прийти с сервера
-                    ProcessValues(value.Time);
+                    ProcessValues(value.Time + _period);
             }
         }
 
