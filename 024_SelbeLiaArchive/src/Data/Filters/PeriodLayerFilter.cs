@@ -55,7 +55,7 @@ namespace SelbeLia.Archive.Data.Filters
                     {
                         RemoveWorking(i--);
                     }
-                    if (dValue >= maxValue && _workingDoubleValues[i] == maxValue)
+                    else if (dValue >= maxValue && _workingDoubleValues[i] == maxValue)
                     {
                         RemoveWorking(i--);
                     }
