@@ -105,11 +105,11 @@ namespace SelbeLia.Archive.Data.Persistence
         {
             try
             {
-                // Reads the folder's full path and not the ItemsConfig.xml file that SaveToStorage
+                // Reads the ItemsConfig.xml file that SaveToStorage
                 // writes.
                 if (!_storage.Exists) return;
                 // Any load or parse failure is swallowed, leaving the dictionary as it was.
-                PersistRTArchiveItemsConfig config = (PersistRTArchiveItemsConfig)XmlSerializerCache.Load(typeof(PersistRTArchiveItemsConfig), _storage.FullPath);
+                PersistRTArchiveItemsConfig config = (PersistRTArchiveItemsConfig)XmlSerializerCache.Load(typeof(PersistRTArchiveItemsConfig), _storage.GetFilePath(ItemsConfigFileName));
                 CreateDictionary(config);               
             }
             catch (Exception )
