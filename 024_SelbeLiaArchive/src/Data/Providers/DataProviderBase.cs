@@ -607,6 +607,10 @@ namespace SelbeLia.Archive.Data.Providers
                 catch (Exception e)
                 {
                     TimedTrace.WriteException(this, ConnectionStateCategory, e, cache, region);
+                    if (!ExistsActiveConnection)
+                    {
+                        throw;
+                    }
                 }
             }
             finally
