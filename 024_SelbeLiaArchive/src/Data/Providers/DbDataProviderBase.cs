@@ -40,7 +40,7 @@ namespace SelbeLia.Archive.Data.Providers
             _connector = connector;
             _id = _connector.ID;
             _errorTracer = _connector.Project.ErrorTracer;
-            MainCompForDb = _connector.TreeItemHlp.GetParent(EParentType.ptDirect); 
+            MainCompForDb = _connector.TreeItemHlp != null ? _connector.TreeItemHlp.GetParent(EParentType.ptDirect) : null; 
             // This is true only in runtime mode, and only when the connector's direct parent is
             // the project's runtime host.
             _mainArchiveComputer = _connector.TreeItemHlp != null && _server.RTMode && _server.Project != null && MainCompForDb == _server.Project.RTSystemHost;
