@@ -71,7 +71,7 @@ namespace SelbeLia.Archive.Data.Statistics
 
                         // Density per layer period is capped at 4 values; with a 60 s period and a
                         // 24 h retention that is at most 4 × 1440 = 5760 values.
-                        predictable += (int)(Math.Min(4, averageTimeSpan / layerPeriod.TotalSeconds) * layerIntervalCount);
+                        predictable += (int)(Math.Min(4, averageTimeSpan * layerPeriod.TotalSeconds) * layerIntervalCount);
                     }
                 }
 
