@@ -25,6 +25,8 @@ namespace SelbeLia.Archive.Events.Cleaning
 
         private bool _useSchedule;
         private DateTime _lastCleaningTime;
+        private DateTime _lastChangingScheduleTime = DateTime.MinValue;
+        private DateTime _lastDataScheduleTime = DateTime.MinValue;
         private TimeSpan _cleaningPeriod;
         private string _name;
 
@@ -213,17 +215,22 @@ namespace SelbeLia.Archive.Events.Cleaning
             if (_changingDepth != TimeSpan.Zero)
             {
                 DateTime dt = GetTodayTime(_hourOfChangingCleaning, _minuteOfChangingCleaning, now);
-                // After the scheduled time, cleaning runs on every tick for the rest of the local
-                // day, not just once.
-                if (now >= dt)
+                // After the scheduled time, cleaning runs once for the local day.
+                if (now >= dt && _lastChangingScheduleTime < dt)
+                {
+                    _lastChangingScheduleTime = now;
                     CleanChanging(_changingDepth);
+                }
             }
 
             if (_dataDepth != TimeSpan.Zero)
             {
                 DateTime dt = GetTodayTime(_hourOfDataCleaning, _minuteOfDataCleaning, now);
-                if (now >= dt)
+                if (now >= dt && _lastDataScheduleTime < dt)
+                {
+                    _lastDataScheduleTime = now;
                     CleanData(_dataDepth);
+                }
             }
         }
 
