@@ -44,8 +44,8 @@ namespace SelbeLia.Archive.Events
         }
 
         /// <summary>
-        /// Drops every staged request, not just the one with this ID, and raises the reset flag so
-        /// the current pass stops; the request with this ID is removed on the next Update.
+        /// Drops the staged requests with this ID and raises the reset flag so the current pass
+        /// stops; the request with this ID is removed on the next Update.
         /// </summary>
         public void ClearRequest(string ID)
         {
@@ -55,9 +55,9 @@ namespace SelbeLia.Archive.Events
                 {
                     RequestsToClear.Add(ID);
                 }
-                // Nothing staged will be started, so a request added just before a clear is
-                // dropped silently without a state change.
-                RequestToAdd.Clear();
+                // A staged request with this ID will not be started, so it is dropped silently
+                // without a state change.
+                RequestToAdd.RemoveAll(r => r.ID == ID);
             }
             _isResetting = true;
         }
@@ -73,8 +73,8 @@ namespace SelbeLia.Archive.Events
             {
                 lock (_clearobject)
                 {
-                    // Reads _requests from the caller thread while the cycle thread may be
-                    // changing it in Update; the two locks do not cover that list.
+                    // Reads _requests from the caller thread; the cycle thread only changes it
+                    // in Update while holding one of these two locks.
                     foreach (EventRequest req in _requests)
                     {
                         if (req.ID != null && req.ID.Contains(sender))
@@ -241,9 +241,12 @@ namespace SelbeLia.Archive.Events
 
             // Completed requests are taken out of the list before their state is set, so callbacks
             // from SetState never see them in _requests.
-            foreach (EventRequest req in completed)
+            lock (_addobject)
             {
-                _requests.Remove(req);
+                foreach (EventRequest req in completed)
+                {
+                    _requests.Remove(req);
+                }
             }
             foreach (EventRequest req in completed)
                 req.SetState(EventRequestState.Completed);
