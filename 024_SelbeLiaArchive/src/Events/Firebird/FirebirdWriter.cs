@@ -113,9 +113,8 @@ namespace SelbeLia.Archive.Events.Firebird
             DateTime timeChanged = DateTime.UtcNow;
             connection.AddParameter(command, 0, "ProjectID", FbDbType.Integer, _provider.ProjectID);
             connection.AddParameter(command, 1, "ActiveTimeFT", FbDbType.BigInt, data.EventID.TimeStamp.Convert<Int64>());
-            // RecID is converted to Int64 but bound as Integer here, while MASEventAck binds it as
-            // BigInt.
-            connection.AddParameter(command, 2, "RecID", FbDbType.Integer, data.EventID.RecID.Convert<Int64>());
+            // RecID is converted to Int64 and bound as BigInt, as MASEventAck binds it.
+            connection.AddParameter(command, 2, "RecID", FbDbType.BigInt, data.EventID.RecID.Convert<Int64>());
             connection.AddParameter(command, 3, "CompID", FbDbType.Integer, _currentCompID);
             connection.AddParameter(command, 4, "SourceID", FbDbType.Integer, data.SourceID);
             connection.AddParameter(command, 5, "ObjectID", FbDbType.Integer, data.ObjectID);
