@@ -101,19 +101,19 @@ namespace SelbeLia.Archive.Events.MSSQL
                                 EventData evRec = null;
                                 try
                                 {
-                                    evRec = ReadEvent(reader);
-                                    var recID = evRec.EventID.RecID;
-                                    var timeStamp = evRec.EventID.TimeStamp;
+                                    var timeStamp = ConversionUtils.Convert<ulong>(reader[@"TimeStamp"]);
+                                    var recID = ConversionUtils.Convert<ulong>(reader[@"RecID"]);
                                     // Keeps only the IDs that share the newest timestamp read so
                                     // far, since the next query starts again at that timestamp.
                                     if (lastEventIDs.Count > 0 && lastEventIDs[0].TimeStamp != timeStamp)
                                         lastEventIDs.Clear();
-                                    lastEventIDs.Add(evRec.EventID);
+                                    lastEventIDs.Add(new EventID(timeStamp, recID));
                                     // Skips rows already returned at the boundary timestamp. This
                                     // test must come after the ID is recorded, so skipped rows
                                     // still stay in the cursor.
                                     if (timeStamp == _lastTimeStamp && _lastRecIDs.ContainsKey(recID))
                                         continue;
+                                    evRec = ReadEvent(reader);
                                     if (_filter.Test(evRec))
                                         resultList.Add(EventRec.New(evRec, _provider.Project));
                                 }
@@ -136,12 +136,16 @@ namespace SelbeLia.Archive.Events.MSSQL
                     }
 
                     // The cursor advances only when this pass read a row. Otherwise the old
-                    // timestamp is kept, but the seen set is still cleared.
+                    // cursor is kept and reading stops.
                     if (lastEventIDs.Count > 0)
+                    {
                         _lastTimeStamp = lastEventIDs[0].TimeStamp;
-                    _lastRecIDs.Clear();
-                    foreach (var eventID in lastEventIDs)
-                        _lastRecIDs[eventID.RecID] = 1;
+                        _lastRecIDs.Clear();
+                        foreach (var eventID in lastEventIDs)
+                            _lastRecIDs[eventID.RecID] = 1;
+                    }
+                    else
+                        countGetFromArchiveTable = false;
                 }
             }
             return resultList;
