@@ -190,9 +190,10 @@ namespace SelbeLia.Archive.Events.Reading
 
 		public override void Reset()
 		{
-			// Reset does not clear the first-read flag, so sources are not primed again after a
-			// reset.
+			// Reset sets the first-read flag again, so sources are primed again on the next read
+			// after a reset.
 			foreach (var enumerator in _enumerators) enumerator.Reset();
+			_readFirstTime = true;
 		}
 	}
 }
