@@ -123,7 +123,7 @@ namespace SelbeLia.Archive.Events.Settings
 					{
 						var item = (ITreeItemHlp) treeObject;
 						if (item.IsValidForType(EParentType.ptArchive) && ((ITreeObjectHlp) item).EventArchiveProviderId == ID)
-							result += ((ITreeObjectHlp) item).Properties.GetProperty<int>((CatID) 12, 4, true, 0);
+							result += ((ITreeObjectHlp) item).Properties.GetProperty<double>((CatID) 12, 4, true, 0.0);
 						return true;
 					}, TreeItemMask.Object, (NavigateItemsFlags) 18);
 
