@@ -120,9 +120,8 @@ namespace SelbeLia.Common
                         }
                         // Instances above zero get their own subfolder, for example MainPath
                         // "D:\Scada" with instance 2 gives "D:\Scada\2". If no path was found,
-                        // Path.Combine("", "2") gives the relative "2", which is not empty and so
-                        // is returned as is.
-                        if (InstanceNumber > 0) result = Path.Combine(result, InstanceNumber.ToString());
+                        // no subfolder is added and the executable directory is used below.
+                        if (InstanceNumber > 0 && !string.IsNullOrEmpty(result)) result = Path.Combine(result, InstanceNumber.ToString());
                     }
                     catch (Exception e)
                     {
