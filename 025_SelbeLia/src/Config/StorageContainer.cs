@@ -45,7 +45,7 @@ namespace SelbeLia.Config
 
         public bool Exists
         {
-            get { return _dir.Exists; }
+            get { return Directory.Exists(_dir.FullName); }
         }
 
         /// <summary>
