@@ -34,8 +34,8 @@ namespace SelbeLia.Controls
             var result = ShowDialog();
             _viewModel.DataChanged -= ViewModel_DataChanged;
 
-            // Returns null when the user made no changes, so the caller keeps its own dictionary.
-            newSource = _isDataChanged ? DictionaryPairViewModel.GetDictionary(_viewModel.PairVMs) : null;
+            // Returns null when the user made no changes or did not apply them, so the caller keeps its own dictionary.
+            newSource = result == true && _isDataChanged ? DictionaryPairViewModel.GetDictionary(_viewModel.PairVMs) : null;
             return result;
         }
 
@@ -155,7 +155,7 @@ namespace SelbeLia.Controls
             foreach (var pair in pairs)
             {
                 // Dictionary.Add throws on a duplicate or null name. The dialog's Apply button
-                // checks names first, but a cancelled dialog with changes still reaches this line.
+                // checks names first, and only an applied dialog reaches this line.
                 dictionary.Add(pair.Name, pair.Value);
             }
 
