@@ -170,9 +170,15 @@ namespace SelbeLia.Controls
                 }
                 catch (Exception ex)
                 {
-                    // If the service throws, no result is posted, so _isCommandExecuting stays
-                    // true and the commands stay disabled.
+                    // If the service throws, the load is reported as failed and the commands are
+                    // enabled again.
                     TimedTrace.WriteException(false, ex);
+                    SelbeLiaHlp.Instance.ThreadHolder.BeginInvoke(new Action(() =>
+                    {
+                        _thread = null;
+                        SyncState = SyncStateType.LoadingFailed;
+                        _isCommandExecuting = false;
+                    }));
                 }
             });
             _thread.Start();
@@ -209,6 +215,12 @@ namespace SelbeLia.Controls
                 catch (Exception ex)
                 {
                     TimedTrace.WriteException(false, ex);
+                    SelbeLiaHlp.Instance.ThreadHolder.BeginInvoke(new Action(() =>
+                    {
+                        _thread = null;
+                        SyncState = SyncStateType.SavingFailed;
+                        _isCommandExecuting = false;
+                    }));
                 }
             });
             _thread.Start();
@@ -245,6 +257,12 @@ namespace SelbeLia.Controls
                 catch (Exception ex)
                 {
                     TimedTrace.WriteException(false, ex);
+                    SelbeLiaHlp.Instance.ThreadHolder.BeginInvoke(new Action(() =>
+                    {
+                        _thread = null;
+                        SyncState = SyncStateType.DeletingFailed;
+                        _isCommandExecuting = false;
+                    }));
                 }
             });
             _thread.Start();
@@ -313,9 +331,9 @@ namespace SelbeLia.Controls
                             SelbeLiaHlp.Instance.ThreadHolder.BeginInvoke(new Action(() =>
                             {
                                 _thread = null;
-                                // Reached on Cancel (None) or after a failed load, where Loaded is
-                                // still reported.
-                                SyncState = needDeleteSettings ? SyncStateType.Loaded : SyncStateType.None;
+                                // Reached on Cancel (None) or after a failed load, where the failure
+                                // is reported.
+                                SyncState = !needDeleteSettings ? SyncStateType.None : (resultLoad == false ? SyncStateType.LoadingFailed : SyncStateType.ConnectionFailed);
                                 _isCommandExecuting = false;
                             }));
                         }
@@ -336,6 +354,12 @@ namespace SelbeLia.Controls
                 catch (Exception ex)
                 {
                     TimedTrace.WriteException(false, ex);
+                    SelbeLiaHlp.Instance.ThreadHolder.BeginInvoke(new Action(() =>
+                    {
+                        _thread = null;
+                        SyncState = SyncStateType.None;
+                        _isCommandExecuting = false;
+                    }));
                 }
             });
             _thread.Start();
