@@ -334,6 +334,8 @@ namespace SelbeLia.Controls
                     SelbeLiaHlp.Instance.ThreadHolder.BeginInvoke(new Action(() =>
                     {
                         _thread = null;
+                        if (_settingsService == null)
+                            return;
                         SubscribeToEvents();
                         if (result == true)
                             VersionState = VersionStateType.Updated;
