@@ -16,7 +16,7 @@ namespace SelbeLia.Export
     {
         /// <summary>
         /// Returns at once; subscribe to OperationCompleted on the result, which fires on the
-        /// worker thread.
+        /// worker thread, or at once on the subscribing thread if the chain has already finished.
         /// </summary>
         public static ExportResult RunAsync(AsyncParam param)
         {
@@ -34,8 +34,8 @@ namespace SelbeLia.Export
         {
             ExportResult res = new ExportResult();
             param.Result = res;
-            // Runs inline; OperationCompleted fires before this returns, so handlers must already
-            // be attached.
+            // Runs inline; OperationCompleted fires before this returns, and handlers attached
+            // later run at once.
             WorkerThread(param);
             return res;
         }
@@ -133,17 +133,33 @@ namespace SelbeLia.Export
         /// once.
         /// </summary>
         readonly List<ExportCompletedDelegate> CompletedHandlers = new List<ExportCompletedDelegate>();
+        private ExportCompletedArgs completedArgs;
         public bool Completed { get; set; }
 
         public event ExportCompletedDelegate OperationCompleted
         {
-            add { CompletedHandlers.Add(value); }
-            remove { CompletedHandlers.Remove(value); }
+            add
+            {
+                ExportCompletedArgs done;
+                lock (CompletedHandlers)
+                {
+                    CompletedHandlers.Add(value);
+                    done = completedArgs;
+                }
+                if (done != null && value != null) value(done);
+            }
+            remove { lock (CompletedHandlers) { CompletedHandlers.Remove(value); } }
         }
 
         public virtual void OnOperationCompleted(ExportCompletedArgs e)
         {
-            foreach (var handler in CompletedHandlers)
+            List<ExportCompletedDelegate> handlers;
+            lock (CompletedHandlers)
+            {
+                completedArgs = e;
+                handlers = new List<ExportCompletedDelegate>(CompletedHandlers);
+            }
+            foreach (var handler in handlers)
             {
                 handler(e);
             }
