@@ -24,7 +24,7 @@ namespace FB
         /// </summary>
         public static PropertyDescriptorCollection FilterProperties(PropertyDescriptor[] propertyDescriptors, object component)
         {
-            PropertyDescriptorCollection collection = new PropertyDescriptorCollection(propertyDescriptors);
+            PropertyDescriptorCollection collection = new PropertyDescriptorCollection((PropertyDescriptor[])propertyDescriptors.Clone());
             foreach (PropertyDescriptor dp in propertyDescriptors)
             {
                 if(dp != null) {
