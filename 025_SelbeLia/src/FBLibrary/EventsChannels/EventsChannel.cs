@@ -155,13 +155,17 @@ namespace FBLibrary.EventsChannels
         }
 
         /// <summary>
-        /// After Stop, _filters is null. Any AddFilter, RemoveFilter or locked event filtering
-        /// before the next Start fails on the null lock target.
+        /// After Stop, _filters is an empty dictionary and filtering is off until a filter is
+        /// added or the next Start installs one.
         /// </summary>
         protected virtual void Stop()
         {
-            _filters.Clear();
-            _filters = null;
+            lock (_filters)
+            {
+                _useFilters = false;
+                _filters.Clear();
+            }
+            _filters = new Dictionary<string, Filtration>();
 
           
         }
