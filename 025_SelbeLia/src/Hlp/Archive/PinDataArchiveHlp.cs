@@ -278,7 +278,7 @@ namespace SelbeLia.Hlp.Archive
             //к переполнению архива, так как вместо внутреннего Id канала в архиве записывается 0
             var serverItem = _serverItem[0];
             // The handle is swapped for the channel id only for the duration of Insert. If Insert
-            // throws, the id stays in the handle because there is no finally block.
+            // throws, the original handle is still restored in the finally block.
             var serverHandle = serverItem.ServerHandle;
             serverItem.ServerHandle = _id;
 
@@ -296,9 +296,14 @@ namespace SelbeLia.Hlp.Archive
 
             //внутрь метода грузятся только значения с типом записи WrCyclic и со значением, не равным 0
             //для остальных типов записи кидаем исключение, но проверку его наличия можно не делать
-            this.Archive.HdaServer.Insert(new [] {coll}, false);
-
-            serverItem.ServerHandle = serverHandle;
+            try
+            {
+                this.Archive.HdaServer.Insert(new [] {coll}, false);
+            }
+            finally
+            {
+                serverItem.ServerHandle = serverHandle;
+            }
 
             #endregion [DEV-17925] Ошибка при сохранении Hda-данных (архива аналоговых сигналов) в случае переполнения, не описанного в конфигураторе проекта
         }
