@@ -54,20 +54,39 @@ namespace SelbeLia.Hlp
             }
         }
         /// <summary>
-        /// Passes the Bitmap straight through, so a null Image makes the conversion throw.
+        /// Gives null when Image is null.
         /// </summary>
-        public BitmapSource ImageSource => BitmapToBitmapSource(this.Image);
+        public BitmapSource ImageSource
+        {
+            get
+            {
+                Bitmap image = this.Image;
+                return image == null ? null : BitmapToBitmapSource(image);
+            }
+        }
+
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         /// <summary>
-        /// GetHbitmap creates a GDI handle that is never released here.
+        /// GetHbitmap creates a GDI handle that is released once the copy is made.
         /// </summary>
         public static BitmapSource BitmapToBitmapSource(Bitmap source)
         {
-            return Imaging.CreateBitmapSourceFromHBitmap(
-                   source.GetHbitmap(),
-                   IntPtr.Zero,
-                   System.Windows.Int32Rect.Empty,
-                   BitmapSizeOptions.FromEmptyOptions());
+            IntPtr hBitmap = source.GetHbitmap();
+            try
+            {
+                return Imaging.CreateBitmapSourceFromHBitmap(
+                       hBitmap,
+                       IntPtr.Zero,
+                       System.Windows.Int32Rect.Empty,
+                       BitmapSizeOptions.FromEmptyOptions());
+            }
+            finally
+            {
+                DeleteObject(hBitmap);
+            }
         }
     }
 }
