@@ -96,11 +96,11 @@ namespace SelbeLia.Hlp.Events
         }
 
         /// <summary>
-        /// Mask 1 selects the lock flag bit, and flags 1 is passed regardless of isLock.
+        /// Mask 1 selects the lock flag bit, and flags is 1 when isLock is set and 0 otherwise.
         /// </summary>
         public void ChangeEventLock(EventID eventID, bool isLock)
         {
-            _server.SetEventFlags(eventID, (uint)(isLock ? 1 : 0), 1u);
+            _server.SetEventFlags(eventID, 1u, (uint)(isLock ? 1 : 0));
         }
 
         public EAddEventsInternalFlags GetEventCacheFlags(EventID eventID, uint flags = 0)
