@@ -1319,9 +1319,9 @@ namespace SelbeLia.Hlp.Events
                 {
                     // Turning this off while there are no sources or custom sources starts a
                     // System.Windows.Forms.Timer. Every 100 ms it checks the same condition again
-                    // and switches the flag back on. The timer stops and is disposed only when
-                    // that happens. Adding a source before the tick keeps it ticking, so the flag
-                    // stays off. Tick runs through the message loop of the creating thread.
+                    // and switches the flag back on. The timer stops and is disposed on its first
+                    // tick. Adding a source before the tick leaves the flag off. Tick runs through
+                    // the message loop of the creating thread.
                     if (value == false)
                     {
                         if (SourceList == null || SourceList.Count == 0)
@@ -1338,6 +1338,8 @@ namespace SelbeLia.Hlp.Events
                                     // Until then the timer keeps this filter reachable.
                                     tim.Tick += (a, b) =>
                                     {
+                                        tim.Stop();
+                                        tim.Dispose();
                                         if (SourceList == null || SourceList.Count == 0)
                                         {
                                             if (FullObjectSources == null || FullObjectSources.Count == 0)
@@ -1345,8 +1347,6 @@ namespace SelbeLia.Hlp.Events
                                                 if (!UseCustomSources)
                                                 {
                                                     AlwaysIncludeCurrentObject = true;
-                                                    tim.Stop();
-                                                    tim.Dispose();
                                                 }
                                             }
                                         }
@@ -1461,6 +1461,7 @@ namespace SelbeLia.Hlp.Events
             this.AlwaysIncludeCurrentSubObjects = true;
             this.AllProject = false;
             this.UseCustomSources = false;
+            UpdateSourceFieldMask();
         }
 
         public void ResetFlagsFilter()
