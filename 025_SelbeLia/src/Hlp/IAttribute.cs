@@ -278,8 +278,8 @@ namespace SelbeLia.Hlp
 		{
 			get
 			{
-				// MnemoInfo may be null, which throws here.
-				var docData = MnemoInfo.StringDocData;
+				// MnemoInfo may be null, in which case the default name is built below.
+				var docData = MnemoInfo?.StringDocData;
 				if (!String.IsNullOrEmpty(docData))
 					return docData;
 
@@ -494,7 +494,7 @@ namespace SelbeLia.Hlp
 			}
 
 			// Works on a clone so the stored call settings are left unchanged.
-			var info = MnemoInfo.Clone();
+			var info = MnemoInfo?.Clone() ?? new IMnemoInfoHlp((MnemoInfo)new MnemoInfoClass());
 
 			if (!String.IsNullOrEmpty(screenId))
 				info.ScreenID = screenId;
@@ -862,7 +862,7 @@ namespace SelbeLia.Hlp
 				{
 					// A script is created only for a plain add, not for an import.
 					bool createScript = importAction == null;
-					attrubute.Open(true, createScript, ECallType.ctAny);
+					attrubute.Open(createScript, true, ECallType.ctAny);
 				}
 			}
 			catch (Exception)
