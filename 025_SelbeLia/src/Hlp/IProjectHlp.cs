@@ -71,6 +71,7 @@ namespace SelbeLia.Hlp {
         }
 
         private IProjectHlp(IProject project) {
+            Services = new DefaultServiceContainer();
             Project = project;
             _attachedProject = false;
         }
