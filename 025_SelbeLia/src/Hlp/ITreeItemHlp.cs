@@ -478,12 +478,13 @@ namespace SelbeLia.Hlp
 							var nulllock = parent.Childs;
 						}
 						if (_childs == null) {
-							_childs = new List<ITreeObjectHlp>();
+							var childs = new List<ITreeObjectHlp>();
 							// UInt16.MaxValue as the mask takes children of every kind; per-kind
 							// filtering is done afterwards on ItemMask.
 							foreach (SelbeLiaLib.ITreeObject treeObject in COM.EnumUnknown2Array(_treeItem.EnumChilds(UInt16.MaxValue))) {
-								_childs.Add(CreateHlp(treeObject));
+								childs.Add(CreateHlp(treeObject));
 							}
+							_childs = childs;
 						}
 					}
 				}
