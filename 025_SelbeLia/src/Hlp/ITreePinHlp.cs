@@ -1611,11 +1611,11 @@ namespace SelbeLia.Hlp
                 // The container's controller gives the RT pin directly, without going through the
                 // task queue.
                 RTPinHlp _pin = new RTPinHlp(sfb.GetRTPin(ID, 1, PinTypes.PT_POUT, EItemPinType.iptDirect), this, false);
-                _pin.SetValue(new PinValue(nextValue));
+                _pin.SetValue(new PinValue(value));
 
                 if (nextValue != null) {
                     RTPinHlp _pin2 = new RTPinHlp(sfb.GetRTPin(ID, 2, PinTypes.PT_POUT, EItemPinType.iptDirect), this, false);
-					_pin2.SetValue(new PinValue(value));
+					_pin2.SetValue(new PinValue(nextValue));
 				}
 			}
             else
