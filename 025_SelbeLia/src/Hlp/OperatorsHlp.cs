@@ -187,6 +187,10 @@ namespace SelbeLia.Hlp
                 IsResetPassword = user.IsResetPassword;
                 IsLocked = user.IsLocked;
                 UserInfo = user.UserInfo;
+                TimeChangedPassword = user.TimeChangedPassword;
+                TimeUnlock = user.TimeUnlock;
+                WorkingDaysInterval = user.WorkingDaysInterval;
+                SettingsByName = user.SettingsByName;
             }
             public OperatorHlp(OperatorsHlp usersHlp, int id, string name, int postID)
             {
