@@ -405,7 +405,7 @@ namespace SelbeLia.Hlp
         {
             get
             {
-                return IPoutControl.MinError;
+                return ConvertFromPoutControlObject(IPoutControl.MinError);
             }
 
             set
