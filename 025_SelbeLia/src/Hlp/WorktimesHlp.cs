@@ -215,6 +215,12 @@ namespace SelbeLia.Hlp
                 set
                 {
                     if (_name == value) return;
+                    WorktimeHlp current;
+                    if (Worktimes._worktimesByName.TryGetValue(_name, out current) && current == this)
+                    {
+                        Worktimes._worktimesByName.Remove(_name);
+                        Worktimes._worktimesByName[value] = this;
+                    }
                     _name = value;
                     Inherated = false;
                 }
