@@ -338,11 +338,11 @@ namespace SelbeLia.Interfaces
     public interface IEnumEvents
     {
         /// <summary>
-        /// Returns the HRESULT as Int64 and does not throw; pCeltFetched may be less than celt at
+        /// Returns the HRESULT as Int32 and does not throw; pCeltFetched may be less than celt at
         /// the end.
         /// </summary>
         [PreserveSig]
-        Int64 Next(Int32 celt, IntPtr pEvents, out Int32 pCeltFetched);
+        Int32 Next(Int32 celt, IntPtr pEvents, out Int32 pCeltFetched);
 
         /// <summary>
         /// Moves the position forward by celt events without reading them.

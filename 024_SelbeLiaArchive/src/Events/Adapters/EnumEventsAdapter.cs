@@ -28,7 +28,7 @@ namespace SelbeLia.Archive.Events.Adapters
 			_enumerator = enumerator;
 		}
 
-		public Int64 Next(int celt, IntPtr pEvents, out int pCeltFetched)
+		public Int32 Next(int celt, IntPtr pEvents, out int pCeltFetched)
 		{
 			try
 			{
