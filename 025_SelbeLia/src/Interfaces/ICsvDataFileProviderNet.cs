@@ -15,7 +15,7 @@ namespace SelbeLia.Interfaces
         /// <param name="pnCount"></param>
         /// <param name="ppColumns"></param>
         void Columns(out int pnCount, 
-          [MarshalAs(UnmanagedType.LPArray)]
+          [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 0)]
       out ICsvDataFileColumn[] ppColumns);
     }
 }
