@@ -35,12 +35,12 @@ namespace SelbeLia.Interfaces
             [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 3)] int[] pnIDs);
 
         /// <summary>
-        /// The out array prgValues has no size parameter, so the marshaller cannot know its length
-        /// from this signature.
+        /// The out array prgValues takes its length from dwCount through SizeParamIndex = 0, so the
+        /// marshaller knows its length from this signature.
         /// </summary>
         void GetFBData(uint dwCount,
             [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 0)] int[] pnFBIDs,
-            [MarshalAs(UnmanagedType.LPArray)] out TARGET_PIN_DEF[] prgValues);
+            [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 0)] out TARGET_PIN_DEF[] prgValues);
 
         void CalcConnections(int lMethod, out int plCount);
 
