@@ -59,7 +59,7 @@ namespace SelbeLia.PropPage
 			_siteForPage = new SiteForNetPropPage(SetDirty);
 			_propPage.SetPageSite(_siteForPage);
 			_propPage.SetObjects(1, new [] {_obj});
-			_propPage.Activate(panelPages.Handle, Conversions.RectangleToCOMRECT(Bounds), 0);
+			_propPage.Activate(panelPages.Handle, Conversions.RectangleToCOMRECT(panelPages.ClientRectangle), 0);
 
 			ResumeLayout(false);
 
@@ -206,7 +206,7 @@ namespace SelbeLia.PropPage
 		private void
 			MSPropPageWrapperForNetControl_SizeChanged(object sender, EventArgs e)
 		{
-			_propPage?.Move(Conversions.RectangleToCOMRECT(Bounds));
+			_propPage?.Move(Conversions.RectangleToCOMRECT(panelPages.ClientRectangle));
 		}
 
 		private void buttonSave_Click(object sender, EventArgs e)
