@@ -74,6 +74,9 @@ namespace SelbeLia.RT
         /// <summary>Объект для анализа фронта переключения состояния Working</summary>
         private readonly Edge _workingEdge = new Edge();
 
+        /// <summary>Синхронизирует переход в состояния Stoping и Done</summary>
+        private readonly object _stateLock = new object();
+
 
         /// <summary>Внутренний прогресс выполнения. Используется при обработке одной операции в несколько потоков</summary>
         private double _progressInternal;
@@ -286,10 +289,13 @@ namespace SelbeLia.RT
         /// <summary>Сообяет внутреннему потоку, что работа должна быть прекращена</summary>
         public void Stop()
         {
-            if (!Working)
-                return;
-            // Stoping is set before OnStop runs, so NeedToStop is already true inside OnStop.
-            SetNewState(State.Stoping);
+            lock (_stateLock)
+            {
+                if (!Working)
+                    return;
+                // Stoping is set before OnStop runs, so NeedToStop is already true inside OnStop.
+                SetNewState(State.Stoping);
+            }
             try
             {
                 OnStop();
@@ -400,7 +406,8 @@ namespace SelbeLia.RT
 
                 // Done is set before unregistering, so the cycle manager never holds a worker that
                 // has already been removed while still running.
-                SetNewState(State.Done);
+                lock (_stateLock)
+                    SetNewState(State.Done);
 
                 var rtManager = RTManager.DirectInstance;
                 // DirectInstance may be null, and then unregistration is skipped.
