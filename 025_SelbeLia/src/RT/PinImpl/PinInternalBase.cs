@@ -263,10 +263,13 @@ namespace SelbeLia.RT.PinImpl
         /// change flag is set in any case.
         /// </summary>
         public virtual void SetValidity(uint dwValidity) {
-            PinValue newValue = new PinValue(_value.Value, dwValidity, _value.Time);
-            bool valueUpdated = !_value.Equals(newValue);
-            _value = newValue;
-            _dataChanged = true;
+            bool valueUpdated;
+            lock (this) {
+                PinValue newValue = new PinValue(_value.Value, dwValidity, _value.Time);
+                valueUpdated = !_value.Equals(newValue);
+                _value = newValue;
+                _dataChanged = true;
+            }
             if (valueUpdated) {
                 Notify();
             }
