@@ -543,6 +543,7 @@ namespace SelbeLia.Services.WindowService
             if (state != ERollbackRuntimeState.rrsStopRuntime)
                 return;
             Design = true;
+            _keepInMemoryOnClose = false;
 
             // Design is set first so windows loading during the close are checked against design
             // mode.
