@@ -277,13 +277,16 @@ namespace SelbeLia.Standalone
         public void RemoveAll()
         {
             StopAll();
-            // This loop runs without taking the lock on the cycle dictionary.
-            foreach (var cycle in _cycles.Values)
+            // This loop runs under the lock on the cycle dictionary.
+            lock (_cycles)
             {
-                cycle.Dispose();
-            }
+                foreach (var cycle in _cycles.Values)
+                {
+                    cycle.Dispose();
+                }
 
-            _cycles.Clear();
+                _cycles.Clear();
+            }
         }
 
         /// <summary>
