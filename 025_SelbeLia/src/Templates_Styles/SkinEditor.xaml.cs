@@ -418,13 +418,15 @@ namespace SelbeLia.Templates_Styles
                     foreach (var r in it)
                     {
                         // Resource names are expected as "Type_Property": "Button_Text" files Text
-                        // under Properties["Button"]. A name without an underscore makes s[1]
-                        // throw, and the same pair met twice in the tree makes Add throw.
+                        // under Properties["Button"]. A name without an underscore is skipped,
+                        // and the same pair met again in the tree takes the later value.
                         var s = r.Name.Split('_');
+                        if (s.Length < 2)
+                            continue;
                         if (!Properties.ContainsKey(s[0]))
                             Properties.Add(s[0], new Dictionary<string, bool>());
 
-                        Properties[s[0]].Add(s[1], r.Visible);
+                        Properties[s[0]][s[1]] = r.Visible;
                     }
                 }
             }
