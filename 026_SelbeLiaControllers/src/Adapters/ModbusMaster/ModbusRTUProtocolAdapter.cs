@@ -87,8 +87,8 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
         }
 
         /// <summary>
-        /// Maps the access type to the Russian direction text; any other value throws, which aborts
-        /// the whole export.
+        /// Maps the access type to the Russian direction text; any other value is written by its
+        /// enum name.
         /// </summary>
         protected static string GetDirectionName(AccessTypes accessType)
         {
@@ -101,7 +101,7 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
                 case AccessTypes.ReadWrite:
                     return "Чтение/Запись";
                 default:
-                    throw new ArgumentOutOfRangeException();
+                    return accessType.ToString();
             }
         }
 
