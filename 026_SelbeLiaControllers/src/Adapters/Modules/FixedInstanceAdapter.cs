@@ -202,11 +202,14 @@ namespace SelbeLia.Controllers.Adapters.Modules
             var ioItem = output ? groupItem.FindChildByRefName("Output") : groupItem.FindChildByRefName("Input");
             ioItem.GetService<LinksManagementService>().SetLink(SchemeLinks.LinkHasType, typeName);
 
-            // The Reset attribute is inserted on every call for CI, including when the template
-            // already existed.
+            // The Reset attribute is inserted for CI only when the template does not have one yet.
             if (groupName == "CI")
             {
-                var resetItem = groupItem.ManagementService.InsertChild(SchemeTypes.Attribute, "Сброс", "Reset");
+                var resetItem = groupItem.FindChildByRefName("Reset");
+                if (resetItem == null)
+                {
+                    resetItem = groupItem.ManagementService.InsertChild(SchemeTypes.Attribute, "Сброс", "Reset");
+                }
                 resetItem.SetProperty(SchemeProperties.RWAccessType, RWAccessTypes.Read);
                 resetItem.GetService<ValueTypeService>().ValueTypeString = "BOOL";
             }
