@@ -515,8 +515,16 @@ namespace Opc.Ua
     {
     }
 
+    public enum DataChangeTrigger
+    {
+        Status = 0,
+        StatusValue = 1,
+        StatusValueTimestamp = 2
+    }
+
     public class DataChangeFilter : MonitoringFilter
     {
+        public DataChangeTrigger Trigger { get; set; }
         public uint DeadbandType { get; set; }
         public double DeadbandValue { get; set; }
     }

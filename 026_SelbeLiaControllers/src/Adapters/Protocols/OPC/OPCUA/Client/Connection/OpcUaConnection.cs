@@ -85,6 +85,8 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.Connection
             _configuredEndpoint.Configuration.MaxBufferSize = _opcUaApplication.ApplicationConfiguration.TransportQuotas.MaxBufferSize;
             _configuredEndpoint.Configuration.MaxMessageSize = _opcUaApplication.ApplicationConfiguration.TransportQuotas.MaxMessageSize;
 
+            IsConnected = false;
+            _browser = null;
             CreateSession();
             OpenConnection();
             
@@ -183,17 +185,19 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.Connection
 
 
 
-            // A deadband is applied only when a DataChangeFilter is already present on the item; a
-            // zero value leaves the item unfiltered.
+            // A nonzero deadband is applied through a DataChangeFilter, created when the item has
+            // none; a zero value leaves the item unfiltered.
             if (Math.Abs(deadBandValue) > 0)
             {
-                var filter = monitoredItem.Filter as Opc.Ua.DataChangeFilter;
+                var filter = monitoredItem.Filter as Opc.Ua.DataChangeFilter
+                    ?? new Opc.Ua.DataChangeFilter { Trigger = DataChangeTrigger.StatusValue };
                 if(filter != null)
                 {
                     filter.DeadbandType = (uint)deadbandType;
                     filter.DeadbandValue = deadBandValue;
 
-                    monitoredItem.AttributeId = 12u;
+                    monitoredItem.Filter = filter;
+                    monitoredItem.AttributeId = 13u;
 
                 }
                 
