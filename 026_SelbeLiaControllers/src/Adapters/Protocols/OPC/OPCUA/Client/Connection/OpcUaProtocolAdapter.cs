@@ -135,9 +135,14 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.Connection
                 catch (Exception)
                 {
                     // Each node is probed on its own and failing ones are collected. The call then
-                    // recurses with the smaller list. If no node fails, this returns null and the
-                    // recursive call repeats the full read with no exclusions.
-                    badReferenceDescription = ExcludeNodeWithBadAttribute(nodes, attriures, badReferenceDescription);
+                    // recurses with the smaller list. If no further node fails, the batch read error
+                    // is raised again.
+                    var excludedBefore = badReferenceDescription?.Count ?? 0;
+                    badReferenceDescription = ExcludeNodeWithBadAttribute(nodes, attriures, badReferenceDescription ?? new List<ReferenceDescription>());
+                    if (badReferenceDescription == null || badReferenceDescription.Count == excludedBefore)
+                    {
+                        throw;
+                    }
                     results = GetAttributes(nodes, attriures, badReferenceDescription);
                 }
             }
@@ -249,6 +254,10 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.Connection
                 out var diagnosticInfos);
             ClientBase.ValidateResponse(results, nodesToWrite);
             ClientBase.ValidateDiagnosticInfos(diagnosticInfos, nodesToWrite);
+            if (StatusCode.IsBad(results[0]))
+            {
+                throw new ServiceResultException(results[0]);
+            }
         }
 
         /// <summary>
@@ -328,7 +337,7 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.Connection
 
             var historyData = ExtensionObject.ToEncodeable(results[0].HistoryData) as HistoryData;
 
-            var dt = historyData.DataValues[0].SourceTimestamp;
+            var dt = historyData?.DataValues.Count > 0 ? historyData.DataValues[0].SourceTimestamp : DateTime.MinValue;
 
             // The second call passes true as its fourth argument, to release the server's
             // continuation point. Its result is not used.
