@@ -998,6 +998,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
 					// The resolver and translation settings are restored in finally, so the Lua
 					// settings set in CreateConfig apply again after the JS translation.
 					internalForm.SetResolver(this);
+					Settings.GetTranslationSettings = STtoJS.JSSettings.GetTranslationSettings;
 
 					screenTask.CodeGenerator = STtoJS.JSSettings.GetTranslationSettings.CreateCodeGenerator();
 					STtoJS.JSTask programm = (STtoJS.JSTask)internalForm.Translate();
