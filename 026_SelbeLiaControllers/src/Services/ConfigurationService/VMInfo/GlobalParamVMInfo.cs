@@ -27,15 +27,18 @@ namespace SelbeLia.Controllers.Services.ConfigurationService.VMInfo {
 			AddFolderParams(vmInfo, paramsFolder);
 		}
 
-		private void AddFolderParams(VMInformation vmInfo, ItemInstance paramsNode) {
+		private void AddFolderParams(VMInformation vmInfo, ItemInstance paramsNode, VMFolderInfo parentFolder = null) {
 			var vmFolder = new VMFolderInfo {
 				Name = paramsNode.DisplayName,
 				ID = paramsNode.Id,
 				Type = "Folder"
 			};
-			// The folder is placed by the controller's ancestry, then children are attached
-			// directly beneath it.
-			vmInfo.InsertVMInfo(_controller, 0, vmFolder);
+			// The top-level folder is placed by the controller's ancestry, a nested one under its
+			// parent folder, then children are attached directly beneath it.
+			if (parentFolder == null)
+				vmInfo.InsertVMInfo(_controller, 0, vmFolder);
+			else
+				vmInfo.AddChildVMInfo(parentFolder, vmFolder);
 			foreach (var item in paramsNode.OrderedChilds) {
 				bool isFolder = item.ItemType.Is(CommonItems.GroupItem);
 				if (!isFolder) {
@@ -62,7 +65,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService.VMInfo {
 				else
 				{
 					// Group items become nested folders through recursion, keeping their order.
-					AddFolderParams(vmInfo, item);
+					AddFolderParams(vmInfo, item, vmFolder);
 				}
 			}
 		}
