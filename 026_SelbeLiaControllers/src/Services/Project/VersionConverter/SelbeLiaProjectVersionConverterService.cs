@@ -2183,6 +2183,8 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
 
         private void AddArchJournals(ItemInstance root, List<ItemInstance> list, ItemInstance hmiLib)
         {
+            if (root == null)
+                return;
             // Only journal usages that reference the HMI library item "Журнал" are candidates.
             // Usages whose Parameters/UseArchive is explicitly false are skipped. A missing
             // parameter counts as a candidate.
