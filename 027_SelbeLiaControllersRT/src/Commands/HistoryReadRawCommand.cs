@@ -46,10 +46,14 @@ namespace SelbeLia.Controllers.RT.Commands
         {
             var stream = new MemoryStream(ReplyMessage);
             var br = new BinaryReader(stream);
-            // The status byte sits at offset 3 and is read but not checked; the 32-bit status code
-            // follows it.
+            // The status byte sits at offset 3 and a non-zero value means the controller reported an error;
+            // the 32-bit status code follows it.
             br.BaseStream.Seek(3, SeekOrigin.Begin);
             var status = br.ReadByte();
+            if (status != 0)
+            {
+                return ProcessError($"Ошибка {status}");
+            }
             var statusCode = br.ReadUInt32();
             foreach (var data in _datas)
             {
