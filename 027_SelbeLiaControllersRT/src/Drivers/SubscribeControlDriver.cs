@@ -365,13 +365,14 @@ namespace SelbeLia.Controllers.RT.Drivers
 				{
 					if (value.SubscribtionEntry != null)
 					{
-						foreach (var receiver in value.SubscribtionEntry.Receivers)
+						var receivers = Snapshot(value.SubscribtionEntry, value.SubscribtionEntry.Receivers);
+						foreach (var receiver in receivers)
 						{
 							receiver.OnValueReceived(_session, value.ItemDef, value.Value, value.IsBlocked);
 						}
-						if (trace.CachedEnabled && value.SubscribtionEntry.Receivers.Count > 0)
+						if (trace.CachedEnabled && receivers.Length > 0)
 						{
-							trace.Trace("\n\t {0} - {1}{2}", value.ItemDef, value.IsBlocked ? "*" : "", value.SubscribtionEntry.Receivers[0].FormattedValue);
+							trace.Trace("\n\t {0} - {1}{2}", value.ItemDef, value.IsBlocked ? "*" : "", receivers[0].FormattedValue);
 						}
 					}
 				}
@@ -436,11 +437,20 @@ namespace SelbeLia.Controllers.RT.Drivers
 		public void Resubscribe()
 		{
 			_subscribeId = null;
+			var knownEntries = Snapshot(_itemSubscribtionEntries, _itemSubscribtionEntries.Values);
 			lock (_itemsToSubscribe)
 			{
-				_itemsToSubscribe.AddRange(_itemSubscribtionEntries.Values);
+				_itemsToSubscribe.AddRange(knownEntries);
 			}
 			_needSubscribe = true;
+		}
+
+		private static T[] Snapshot<T>(object gate, IEnumerable<T> items)
+		{
+			lock (gate)
+			{
+				return items.ToArray();
+			}
 		}
 
 		public void AddExternalCommand(int priority, ControllerCommand command)
