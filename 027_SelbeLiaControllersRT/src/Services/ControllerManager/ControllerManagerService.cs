@@ -474,6 +474,17 @@ namespace SelbeLia.Controllers.RT.Services.ControllerManager
             catch (Exception ex)
             {
                 ConfigurationService.Errors.AddError(ex, ItemInstance);
+                if (_session != null)
+                {
+                    try
+                    {
+                        StopDriver();
+                    }
+                    catch (Exception stopEx)
+                    {
+                        ConfigurationService.Errors.AddError(stopEx, ItemInstance);
+                    }
+                }
                 _session = null;
             }
         }
