@@ -293,14 +293,15 @@ namespace SelbeLia.Controllers.RT.Services.ControllerManager
         /// </summary>
         private byte[] WriteComplexData(object value, SubscribeItemDef itemDef)
         {
-            var size = Convert.ToInt32(_funcGetVarInfo.Call(itemDef.ItemId, itemDef.PathInItem)[0]);
+            var pathInItem = ComplexDataExchangeProtocol.TranslitePath(itemDef.PathInItem);
+            var size = Convert.ToInt32(_funcGetVarInfo.Call(itemDef.ItemId, pathInItem)[0]);
             if (size == 0) return new byte[0];
             var luaValue = ConvertToLuaValue(value);
             var ptr = Marshal.AllocCoTaskMem(size);
             var localData = Lua.CreateUserData(ptr);
             try
             {
-                _funcWriteVarValue.Call(itemDef.ItemId, itemDef.PathInItem, localData, luaValue);
+                _funcWriteVarValue.Call(itemDef.ItemId, pathInItem, localData, luaValue);
                 int p = Lua.StackPos;
                 var data = new byte[size];
                 Marshal.Copy(ptr, data, 0, size);
@@ -424,7 +425,9 @@ namespace SelbeLia.Controllers.RT.Services.ControllerManager
                 }
                 writer.Write((byte)0);
                 writer.Write(_manager.GetItemDefCommandBytes(value.ItemDef, hash));
+                var countPos = writer.Seek(0, SeekOrigin.Current);
                 writer.Write((short)(value.Params == null ? 0 : value.Params.Count));
+                short writtenParams = 0;
                 if (value.Params != null)
                 {
                     foreach (var param in value.Params)
@@ -438,8 +441,8 @@ namespace SelbeLia.Controllers.RT.Services.ControllerManager
                         catch (Exception ex)
                         {
                             TimedTrace.WriteTimedAndShow("Ошибка записи значения {0} (Параметр={1}) : {2}", param.Value, param.Name, ex.Message);
-                            // A failed parameter is skipped, but the parameter count already
-                            // written still includes it.
+                            // A failed parameter is skipped; the parameter count is corrected
+                            // after the loop.
                             writtenDatas.Add(value);
                             continue;
                         }
@@ -447,6 +450,14 @@ namespace SelbeLia.Controllers.RT.Services.ControllerManager
                         writer.Write(paramHash);
                         writer.Write(data.Length);
                         writer.Write(data);
+                        writtenParams++;
+                    }
+                    if (writtenParams != value.Params.Count)
+                    {
+                        var endPos = writer.Seek(0, SeekOrigin.Current);
+                        writer.Seek((int)countPos, SeekOrigin.Begin);
+                        writer.Write(writtenParams);
+                        writer.Seek((int)endPos, SeekOrigin.Begin);
                     }
                 }
                 cnt++;
