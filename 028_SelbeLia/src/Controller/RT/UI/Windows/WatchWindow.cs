@@ -47,6 +47,7 @@ namespace SelbeLia.Controller.RT.UI.Windows
 			{
 				// Clearing the data context before Close drops the bindings to the project being
 				// unloaded.
+				Instance.trueclose = true;
 				Instance.DataContext = null;
 				Instance.Close();
 				Instance = null;
