@@ -233,6 +233,8 @@ namespace SelbeLia.Controllers.RT.Services.ProjectManager
             try
             {
                 ExpressionParameters.Clear();
+                OriginalPars.Clear();
+                _compiledExpr = null;
 
                 if (string.IsNullOrEmpty(expression))
                     return;
