@@ -178,8 +178,8 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
         }
         /// <summary>
         /// Hooks handlers in code and hides the per-node indicators and redundancy-only controls
-        /// until InitPage and the polling show what applies. Only Checked events are hooked, so
-        /// unchecking a switch does not call its handler.
+        /// until InitPage and the polling show what applies. The manual, failure and ignore
+        /// switches call their handlers on both check and uncheck.
         /// </summary>
         void InitControls()
         {
@@ -198,19 +198,25 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.View
             _resetConfigReserv.Click += (s, e) => _resetConfigReserv_Click(s, new EventArgs());
             checkBoxReservDisableSync.Checked += (s, e) => _programReservFailure_CheckedChanged(s, new EventArgs());
             checkBoxReservIgnore.Checked += (s, e) => ignoreFailure_CheckedChanged(s, new EventArgs());
+            checkBoxReservIgnore.Unchecked += (s, e) => ignoreFailure_CheckedChanged(s, new EventArgs());
             _programReservFailure.Checked += (s, e) => _programReservFailure_CheckedChanged(s, new EventArgs());
+            _programReservFailure.Unchecked += (s, e) => _programReservFailure_CheckedChanged(s, new EventArgs());
             labelValuesReserv.MouseDown += (s, e) => label1_Click(s, new EventArgs());
             _reservManual.Checked += (s, e) => _reservManual_CheckedChanged(s, new EventArgs());
+            _reservManual.Unchecked += (s, e) => _reservManual_CheckedChanged(s, new EventArgs());
             _reservHasError.MouseDown += (s, e) => _reservHasError_Click(s, new EventArgs());
             _revertProgramMain.Click += (s, e) => _revertProgramMain_Click(s, new EventArgs());
             _loadProgramMain.Click += (s, e) => _loadProgramMain_Click(s, new EventArgs());
             _loadValuesMain.Click += (s, e) => _loadValuesMain_Click(s, new EventArgs());
             _revertConfigMain.Click += (s, e) => _revertConfigMain_Click(s, new EventArgs());
             _resetConfigMain.Click += (s, e) => _resetConfigMain_Click(s, new EventArgs());
-            checkBoxMainDisableSync.Checked += (s, e) => _programReservFailure_CheckedChanged(s, new EventArgs());
+            checkBoxMainDisableSync.Checked += (s, e) => _programMainFailure_CheckedChanged(s, new EventArgs());
             checkBoxMainIgnore.Checked += (s, e) => ignoreFailure_CheckedChanged(s, new EventArgs());
+            checkBoxMainIgnore.Unchecked += (s, e) => ignoreFailure_CheckedChanged(s, new EventArgs());
             _programMainFailure.Checked += (s, e) => _programMainFailure_CheckedChanged(s, new EventArgs());
+            _programMainFailure.Unchecked += (s, e) => _programMainFailure_CheckedChanged(s, new EventArgs());
             _mainManual.Checked += (s, e) => _mainManual_CheckedChanged(s, new EventArgs());
+            _mainManual.Unchecked += (s, e) => _mainManual_CheckedChanged(s, new EventArgs());
             labelValuesMain.MouseDown += (s, e) => labelValuesMain_Click(s, new EventArgs());
             _mainFailure.Visibility = Visibility.Collapsed;
             _mainHasError.Visibility = Visibility.Collapsed;
