@@ -445,7 +445,7 @@ namespace SelbeLia.Controllers.RT.UI.Services.ControllerPageService.Vm
             }
             catch (Exception ex)
             {
-
+                System.Windows.Forms.MessageBox.Show(ex.Message, "Экспорт", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
