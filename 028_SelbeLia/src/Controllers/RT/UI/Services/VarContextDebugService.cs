@@ -528,8 +528,6 @@ namespace SelbeLia.Controllers.RT.UI.Services
                         itemStcPath = pItem.DisplayName + "." + itemStcPath;
                         pItem = pItem.Parent;
                     }
-
-                    itemStcPath += ".";
                 }
             }
 
