@@ -776,7 +776,7 @@ namespace SelbeLia.DB.Drivers
 			//initial catalog - путь к файлу
 			//client library - путь к embedded .dll
 			var conn = new FirebirdSql.Data.FirebirdClient.FbConnection(connectionString);
-			if (!File.Exists(conn.Database))
+			if ((string.IsNullOrEmpty(conn.DataSource) || AlvaVio.Library.Network.IPAddressHlp.IsLocalAddress(conn.DataSource)) && !File.Exists(conn.Database))
 			{
 				FirebirdSql.Data.FirebirdClient.FbConnection.CreateDatabase(connectionString);
 			}
