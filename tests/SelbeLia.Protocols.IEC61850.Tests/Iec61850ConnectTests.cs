@@ -66,7 +66,7 @@ namespace SelbeLia.Protocols.IEC61850.Tests
             Assert.AreEqual(typeof(string), map(scsm_MMS_TypeEnum.Unsigned));
             Assert.AreEqual(typeof(string), map(scsm_MMS_TypeEnum.BitStr));
             Assert.AreEqual(typeof(DateTime), map(scsm_MMS_TypeEnum.TimeOfDay));
-            Assert.AreEqual(typeof(ulong), map(scsm_MMS_TypeEnum.Integer64));
+            Assert.AreEqual(typeof(long), map(scsm_MMS_TypeEnum.Integer64));
             Assert.AreEqual(typeof(long), map(scsm_MMS_TypeEnum.Integer32));
             Assert.AreEqual(typeof(long), map(scsm_MMS_TypeEnum.Integer16));
             Assert.IsNull(map(scsm_MMS_TypeEnum.Float));

@@ -299,7 +299,7 @@ namespace SelbeLia.Protocols.IEC61850.Client.Common
 
         /// <summary>
         /// Maps the MMS type to the channel value type; the argument must be a NodeData or the cast
-        /// throws. Unsigned and bit strings become strings, and 16 and 32 bit integers become long.
+        /// throws. Unsigned and bit strings become strings, and 16, 32 and 64 bit integers become long.
         /// </summary>
         public Type GetSystemType(NodeBase nodeId)
         {
@@ -315,7 +315,7 @@ namespace SelbeLia.Protocols.IEC61850.Client.Common
                 case scsm_MMS_TypeEnum.TimeOfDay:
                     return typeof(DateTime);
                 case scsm_MMS_TypeEnum.Integer64:
-                    return typeof(ulong);
+                    return typeof(long);
                 case scsm_MMS_TypeEnum.Integer32:
                     return typeof(long);
                 case scsm_MMS_TypeEnum.Integer16:
