@@ -528,6 +528,8 @@ namespace SelbeLia.Report.UI.Controls
 
 			_designerControl.InvokeRefreshDictionary();
 			_designerControl.InvokeRefreshDesigner();
+
+			IsModified = true;
 		}
 
 		public void Reconnect(ItemInstance item, StiDataColumn column)
