@@ -201,16 +201,16 @@ namespace SelbeLia.Resources.Localization
                     }
                     else
                     {
-                        // A field whose Display culture differs from the current UI culture ends
-                        // the whole search with null, so fields after it are never compared.
-                        // ConvertFrom then falls back to Enum.Parse.
+                        // A field whose Display culture differs from the current UI culture is
+                        // skipped, and the search goes on with the fields after it.
+                        // Its member name is left to the Enum.Parse fallback in ConvertFrom.
                         if (System.Threading.Thread.CurrentThread.CurrentUICulture.Name == propertys[0])
                         {
                             tmp = propertys[1];
                         }
                         else
                         {
-                            return null;
+                            continue;
                         }
                     }
                     if (tmp == name)
