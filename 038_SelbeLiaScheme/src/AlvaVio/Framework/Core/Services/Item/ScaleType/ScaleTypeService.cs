@@ -61,9 +61,9 @@ namespace AlvaVio.Framework.Core.Services.Item.ScaleType
 
                 // Setting null only clears the existing links. If CanChangeLink refuses the new
                 // value, the item is also left with no scale link.
-                if (value != null && this.ProjectInstance.CanChangeLink(this.ItemInstance, value))
+                if (value != null && this.ProjectInstance.CanChangeLink(prop_holder, value))
                 {
-                    this.ProjectInstance.ManagementService.AddLink(SchemeLinks.HasScale, this.ItemInstance, value);
+                    this.ProjectInstance.ManagementService.AddLink(SchemeLinks.HasScale, prop_holder, value);
                 }
             }
         }
