@@ -21,7 +21,7 @@ namespace SelbeLia.Scheme.Helper
             {
                 // A system instance that is not a system declaration ends the search with null
                 // rather than continuing to a higher owner.
-                if (!IsSystemDeclaration(result))
+                if (!IsSystemDeclaration(result) && !item.ItemType.Is(SchemeTypes.ScaleVar))
                 {
                     return null;
                 }
