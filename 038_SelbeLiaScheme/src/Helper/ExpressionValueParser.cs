@@ -106,8 +106,8 @@ public class ExpressionValueParser : ExpressionParserBase
     private object ParseStatusCode(TokenId[] endTokens, string prefix = "")
     {
         var text = TextToToken(endTokens);
-        int res;
-        if (int.TryParse(text, out res))
+        long res;
+        if (long.TryParse(text, out res))
         {
             return (decimal)res;
         }
