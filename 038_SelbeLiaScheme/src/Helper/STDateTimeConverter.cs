@@ -28,22 +28,22 @@ namespace SelbeLia.Scheme.Helper
                 // as 2020-01-05-10:30.
                 if (time.TimeOfDay.TotalSeconds == 0)
                 {
-                    return time.ToString("yyyy-MM-dd", culture);
+                    return time.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                 }
 
                 if (time.TimeOfDay.Milliseconds != 0)
                 {
                     // Four fraction digits are printed, so any set milliseconds give the long
                     // form.
-                    return time.ToString("yyyy-MM-dd-HH:mm:ss.ffff", culture);
+                    return time.ToString("yyyy-MM-dd-HH:mm:ss.ffff", CultureInfo.InvariantCulture);
                 }
 
                 if (time.TimeOfDay.Seconds != 0)
                 {
-                    return time.ToString("yyyy-MM-dd-HH:mm:ss", culture);
+                    return time.ToString("yyyy-MM-dd-HH:mm:ss", CultureInfo.InvariantCulture);
                 }
 
-                return time.ToString("yyyy-MM-dd-HH:mm", culture);
+                return time.ToString("yyyy-MM-dd-HH:mm", CultureInfo.InvariantCulture);
             }
 
             return base.ConvertTo(context, culture, value, destinationType);
