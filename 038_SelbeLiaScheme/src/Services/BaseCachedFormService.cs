@@ -276,8 +276,8 @@ namespace SelbeLia.Scheme.Services
                 var arrayType = dataType as ArrayType;
                 if (arrayType != null)
                 {
-                    // Passes each subrange as the pair (Begin, Length).
-                    SyncArrayTypeByString(item, arrayType.subranges.Select(c => new KeyValuePair<long, long>(c.Begin, c.Length)).ToList());
+                    // Passes each subrange as the pair (Begin, Begin + Length).
+                    SyncArrayTypeByString(item, arrayType.subranges.Select(c => new KeyValuePair<long, long>(c.Begin, c.Begin + c.Length)).ToList());
                     item.SetProperty(CommonProperties.SubTypeName, arrayType.TypeOfElementsName);
                 }
                 else
@@ -880,7 +880,8 @@ namespace SelbeLia.Scheme.Services
             {
                 try
                 {
-                    var fileName = @"c:\work\MasterPLC\CPB904\000\VFBinstanses.XSY";
+                    var uiService = SystemServices.Instance.GetService<IUIService>();
+                    var fileName = uiService.ChooseFile("Unity Pro XSY (.XSY)|*.XSY");
 
                     if (string.IsNullOrEmpty(fileName))
                         return;
@@ -1084,9 +1085,16 @@ namespace SelbeLia.Scheme.Services
                             // The callee acts as its own resolver. The caller's resolver is passed
                             // as the one to restore. isMain is false and entryPoint is false, so
                             // the shared Resolved cache is not cleared mid-run.
-                            var parserInternalForm = serv.GetCachedForm(serv, resolver, false);
-                            serv.NeedToWrap = false;
-                            GenerateIDName = wasGenerateIDName;
+                            ParserInternalForm parserInternalForm;
+                            try
+                            {
+                                parserInternalForm = serv.GetCachedForm(serv, resolver, false);
+                            }
+                            finally
+                            {
+                                serv.NeedToWrap = false;
+                                GenerateIDName = wasGenerateIDName;
+                            }
 
                             // The callee's errors are merged into the caller's collection. While a
                             // background compile thread exists, this is routed through the UI
