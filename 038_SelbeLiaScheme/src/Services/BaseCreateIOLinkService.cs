@@ -215,11 +215,12 @@ namespace SelbeLia.Scheme.Services
                 desc = string.Format(Properties.Resources.BaseCreateIOLinkService_CreateAndSetLink_Создание_декларации_в__0__и_связывание_с__1_, ItemInstance.FullName, ActionManager.GetElementsString(((ConditionCommand)commandParameter).Source));
                 using (var transaction = ItemInstance.ActionManager.CreateTransaction(desc))
                 {
-                    foreach (var param in ((ConditionCommand)commandParameter).Source)
+                    var condition = (ConditionCommand)commandParameter;
+                    foreach (var param in condition.Source)
                     {
-                        // The whole ConditionCommand is inserted again for each source item, and
-                        // each result is linked to the current source item.
-                        var result = ItemInstance.ManagementService.ExecuteCommand<IEnumerable<ItemInstance>>("ItemsManagement.InsertCondition", commandParameter, true);
+                        // Each source item is inserted on its own, and its result is linked to
+                        // it.
+                        var result = ItemInstance.ManagementService.ExecuteCommand<IEnumerable<ItemInstance>>("ItemsManagement.InsertCondition", new ConditionCommand { Command = condition.Command, Condition = condition.Condition, Source = new[] { param }, Inverse = condition.Inverse, ItemDef = condition.ItemDef }, true);
                         if (result != null)
                         {
                             foreach (var r in result)
@@ -251,7 +252,7 @@ namespace SelbeLia.Scheme.Services
                 // nothing was inserted, it stays false.
                 Command.ExecCommand<ItemInstance, bool>(commandParameter, param =>
                 {
-                    var result = ItemInstance.ManagementService.ExecuteCommand<IEnumerable<ItemInstance>>("InsertCopy", commandParameter, true);
+                    var result = ItemInstance.ManagementService.ExecuteCommand<IEnumerable<ItemInstance>>("InsertCopy", new[] { param }, true);
                     if (result != null)
                     {
                         foreach (var r in result)
