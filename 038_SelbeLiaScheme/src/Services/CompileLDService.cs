@@ -262,6 +262,7 @@ namespace SelbeLia.Scheme.Services
             {
                 string resElText = _elText;
                 string resText = _text;
+                _elText = "";
                 string res = "";
                 foreach (var branch in el.ManagementService.GetUngroupedChilds(true))
                 {
