@@ -88,7 +88,7 @@ namespace SelbeLia.Scheme.Services
                             this.TriggersDeclarations.Add(var.Key, var.Value);
                         }
                     }
-                    var result = POUServ.ParametersInstance.FindChildByRefName("Result");
+                    var result = serv.POUServ.ParametersInstance.FindChildByRefName("Result");
                     if (result != null && !AddedDeclarations.Contains(name))
                     {
                         AddedDeclarations.Add(new Decl(name, result.GetService<ValueTypeService>().ValueTypeStringST, null, LocalAccessTypes.Temp, ModifierTypes.NONE));
@@ -383,10 +383,10 @@ namespace SelbeLia.Scheme.Services
             {
                 return "";
             }
-            // A target that sits directly inside an OR branch gets a priority guard. Its condition
+            // A target that starts an alternative of an OR branch gets a priority guard. Its condition
             // is ANDed with not(...) of the conditions of the sibling flows placed before it, so
             // only the first true branch fires.
-            if(el.Parent.Parent.ItemType.Is(SchemeTypes.FlowBranchOR))
+            if(el.Parent.Parent.ItemType.Is(SchemeTypes.FlowBranchOR) && el.Parent.UngroupedChilds.FirstOrDefault() == el)
             {
                 Dictionary<string, string> list = new Dictionary<string, string>();
                 FillOrList(el, el.Parent, list);
