@@ -128,7 +128,7 @@ namespace SelbeLia.Scheme.Services
                 var newObjName = CompilePOUHlp.GetAtrVar(ItemInstance);
                 var soptions = new SearchOptions() { MatchWholeWord = true };
                 var sreplacer = new SearchTextHelper();
-                sreplacer.ReplaceAll(AlgoritmText, currentObjName, newObjName, soptions);
+                AlgoritmText = sreplacer.ReplaceAll(AlgoritmText, currentObjName, newObjName, soptions);
             }
 
             return AlgoritmText;
