@@ -703,7 +703,7 @@ namespace SelbeLia.Scheme.Services.CompileService
                 if (intype == null && outtype == null)
                 {
                     var instanceRead = FindElementByName(typeinstr, instance, AdaptST) ?? FindElementByName(instance.Parent, instance, typeinstr, AdaptST, null);
-                    var instanceWrite = FindElementByName(typeinstr, instance, AdaptST) ?? FindElementByName(instance.Parent, instance, typeinstr, AdaptST, null);
+                    var instanceWrite = FindElementByName(typeoutstr, instance, AdaptST) ?? FindElementByName(instance.Parent, instance, typeoutstr, AdaptST, null);
                     if (instanceRead == instanceWrite)
                         return name;
                 }
@@ -775,7 +775,7 @@ namespace SelbeLia.Scheme.Services.CompileService
                 if (intype == null && outtype == null)
                 {
                     var instanceRead = FindElementByName(typeinstr, instance, AdaptST) ?? FindElementByName(instance.Parent, instance, typeinstr, AdaptST, null);
-                    var instanceWrite = FindElementByName(typeinstr, instance, AdaptST) ?? FindElementByName(instance.Parent, instance, typeinstr, AdaptST, null);
+                    var instanceWrite = FindElementByName(typeoutstr, instance, AdaptST) ?? FindElementByName(instance.Parent, instance, typeoutstr, AdaptST, null);
                     if (instanceRead == instanceWrite)
                         return name;
                 }
