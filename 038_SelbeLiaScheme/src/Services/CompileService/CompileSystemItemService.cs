@@ -213,7 +213,7 @@ namespace SelbeLia.Scheme.Services.CompileService
             {
               if (items.Length > 0)
                 items.Append(", ");
-              items.Append(tagVar.DisplayName.ToST() + " := " + strVal);
+              items.Append(tagVar.UngroupedName.ToST() + " := " + strVal);
             }
           }
         }
