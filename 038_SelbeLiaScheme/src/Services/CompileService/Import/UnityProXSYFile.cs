@@ -72,8 +72,9 @@ namespace SelbeLia.Scheme.Services.CompileService.Import
                 var declarationFolder = service.ItemInstance.ManagementService.GetOrInsertChild("Declarations", true);
                 foreach (var fncSrc in DataBlocks)
                 {
-                    // A data block with no variables elements leaves variables null, which this
-                    // loop does not guard against.
+                    // A data block with no variables elements leaves variables null and is
+                    // skipped.
+                    if (fncSrc.variables != null)
                     foreach (var variablesExchangeFileDataBlockVariables in fncSrc.variables)
                     {
                         variablesExchangeFileDataBlockVariables.Import(declarationFolder);
@@ -401,8 +402,8 @@ namespace SelbeLia.Scheme.Services.CompileService.Import
             {
                 foreach (var param in inputParameters)
                 {
-                    // Each group is expected to hold variables; an empty group leaves the array
-                    // null.
+                    // An empty group leaves the array null and is skipped.
+                    if (param.variables != null)
                     foreach (var variablesExchangeFileFBSourceInputParametersVariables in param.variables)
                     {
                         ImportVar(params1, variablesExchangeFileFBSourceInputParametersVariables.name,
@@ -414,6 +415,7 @@ namespace SelbeLia.Scheme.Services.CompileService.Import
             {
                 foreach (var param in outputParameters)
                 {
+                    if (param.variables != null)
                     foreach (var variablesExchangeFileFBSourceOutputParametersVariables in param.variables)
                     {
                         ImportVar(params1, variablesExchangeFileFBSourceOutputParametersVariables.name,
@@ -425,6 +427,7 @@ namespace SelbeLia.Scheme.Services.CompileService.Import
             {
                 foreach (var param in inOutParameters)
                 {
+                    if (param.variables != null)
                     foreach (var variablesExchangeFileFBSourceInOutParametersVariables in param.variables)
                     {
                         ImportVar(params1, variablesExchangeFileFBSourceInOutParametersVariables.name,
@@ -437,6 +440,7 @@ namespace SelbeLia.Scheme.Services.CompileService.Import
                 var declarations = pou.ManagementService.GetOrInsertChild("Declarations", true);
                 foreach (var privateLocalVariablese in privateLocalVariables)
                 {
+                    if (privateLocalVariablese.variables != null)
                     foreach (var privateLocalVariablesVariable in privateLocalVariablese.variables)
                     {
                         ImportDeclaration(declarations, privateLocalVariablesVariable.name,
