@@ -106,7 +106,10 @@ namespace SelbeLia.Scheme.Services
 						// попробуем найти POU, которому принадлежит данный IO
 						var ipp = ioicon2.FindParent(SchemeTypes.POUUsage, false);
 						if (pous.Contains(ipp))
+						{
+							pous.Remove(ItemInstance);
 							continue;
+						}
 
 						if (ipp != null)
 						{
@@ -131,6 +134,7 @@ namespace SelbeLia.Scheme.Services
 						typesdict.Add(ioi, itype);
 						ilist.Add(itype);
 						inputs.Add(ioi);
+						break;
 					}
 				}
 
@@ -402,7 +406,8 @@ namespace SelbeLia.Scheme.Services
 			// Only parameters that have at least one in or out link are kept.
 			var iiost = collection.SelectMany(inop => inop.Links, (inop, link) => new { inop, link })
 								  .Where(c => c.link.LinkType == SchemeLinks.InLink || c.link.LinkType == SchemeLinks.OutLink)
-								  .Select(c => c.inop);
+								  .Select(c => c.inop)
+								  .Distinct();
 
 			return iiost;
 		}
