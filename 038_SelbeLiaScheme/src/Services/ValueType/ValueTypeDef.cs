@@ -102,6 +102,18 @@ namespace SelbeLia.Scheme.Services.ValueType
             return val;
         }
 
+        private object StringToValueOrDefault(string value)
+        {
+            try
+            {
+                return StringToValue(value);
+            }
+            catch (Exception)
+            {
+                return ConversionUtils.Convert((object)null, NetValueType);
+            }
+        }
+
         public object InitialValue
         {
             get
@@ -190,7 +202,7 @@ namespace SelbeLia.Scheme.Services.ValueType
             if (netType == typeof(float) || netType == typeof(double))
             {
                 var converter = TypeDescriptor.GetConverter(netType);
-                vs = converter.ConvertToInvariantString(InitialValue);
+                vs = converter.ConvertToInvariantString(StringToValueOrDefault(vs));
             }
             if (dt != null && dt.IsDerivedFrom(ElementaryType.ANY_STRING)) // если строковый тип, то добавляем одинарные кавычки
             {
@@ -217,13 +229,13 @@ namespace SelbeLia.Scheme.Services.ValueType
             {
                 if (dt == ElementaryType.DATE_AND_TIME)
                     // если дата и время, то добавлем "DT#"
-                    vs = (addQuotOrType ? "DT#" : "") + Value.FormatSTDateTime((DateTime)InitialValue);
+                    vs = (addQuotOrType ? "DT#" : "") + Value.FormatSTDateTime((DateTime)StringToValueOrDefault(vs));
                 else if (dt == ElementaryType.DATE)
                     // если дата, то добавлем "D#"
-                    vs = (addQuotOrType ? "D#" : "") + Value.FormatSTDate((DateTime)InitialValue);
+                    vs = (addQuotOrType ? "D#" : "") + Value.FormatSTDate((DateTime)StringToValueOrDefault(vs));
                 else if (dt == ElementaryType.TIME_OF_DAY)
                     // если время суток, то добавлем "TOD#"
-                    vs = (addQuotOrType ? "TOD#" : "") + Value.FormatSTTimeOfDay((TimeSpan)InitialValue);
+                    vs = (addQuotOrType ? "TOD#" : "") + Value.FormatSTTimeOfDay((TimeSpan)StringToValueOrDefault(vs));
             }
             else if (ComplexTypeItem != null && ComplexTypeItem.ItemType.Is(SchemeTypes.Enum))
             {
@@ -377,7 +389,7 @@ namespace SelbeLia.Scheme.Services.ValueType
             if (value is double && netType == typeof(ulong))
             {
                 var decimalValue = value.Convert<decimal>();
-                if (decimalValue == ulong.MaxValue)
+                if (decimalValue >= ulong.MaxValue)
                 {
                     return ulong.MaxValue.ToString();
                 }
@@ -459,7 +471,7 @@ namespace SelbeLia.Scheme.Services.ValueType
             get
             {
                 var cpx = ComplexTypeItem;
-                return cpx.ItemType != SchemeTypes.Enum
+                return cpx == null || cpx.ItemType != SchemeTypes.Enum
                     ? new ObservableCollection<string>()
                     : new ObservableCollection<string>(cpx.UngroupedChilds.Select(c => c.RefName));
             }
