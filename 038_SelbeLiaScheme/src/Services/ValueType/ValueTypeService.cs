@@ -1026,6 +1026,8 @@ namespace SelbeLia.Scheme.Services.ValueType
                     {
                         if (ret == null)
                             ret = new TypeConverterDef();
+                        else
+                            ret = new TypeConverterDef { Name = ret.Name, ConverterType = ret.ConverterType };
 
                         ret.EditorDefs = new List<EditorDef>(new[] { new EditorDef { BaseType = typeof(UITypeEditor), Type = editor } });
                     }
