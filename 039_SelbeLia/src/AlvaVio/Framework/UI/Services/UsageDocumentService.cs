@@ -153,13 +153,12 @@ namespace AlvaVio.Framework.UI.Services
         /// </summary>
         public virtual object OpenUsageType(VisualInstance visualInstance)
         {
-            // This may be null when the item has no link. Some later branches read its name
-            // without checking it.
+            // This may be null when the item has no link; the path then takes the top type's name.
             var linkInstance = visualInstance.ItemInstance.FollowLink(Config.TypeLink).FirstOrDefault();
 
-            // The top type is resolved from this service's own instance, not the visualInstance
-            // argument. For child commands the two can differ.
-            var topType = GetTopType(Config.TypeLink, VisualInstance.ItemInstance);
+            // The top type is resolved from the visualInstance argument, so child commands open
+            // the child's own type.
+            var topType = GetTopType(Config.TypeLink, visualInstance.ItemInstance);
             if (topType != null)
             {
                 var serv = visualInstance.FindService<HostService>(true);
@@ -212,14 +211,14 @@ namespace AlvaVio.Framework.UI.Services
                                 {
                                     // The source already has a context item but no path, so the
                                     // path starts at the linked entity's name.
-                                    initialPath = linkInstance.UngroupedName;
+                                    initialPath = (linkInstance ?? topType).UngroupedName;
                                 }
                             }
                             else
                             {
                                 // This extends the source's context path by one level, for example
                                 // "Main.Fb1" and "Timer" give "Main.Fb1.Timer".
-                                initialPath = dcs.Path + "." + linkInstance.UngroupedName;
+                                initialPath = dcs.Path + "." + (linkInstance ?? topType).UngroupedName;
                             }
                         }
                     }
