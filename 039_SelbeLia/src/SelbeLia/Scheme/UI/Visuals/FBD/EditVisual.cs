@@ -36,7 +36,7 @@ namespace SelbeLia.Scheme.UI.Visuals.FBD
                 return;
             }
             // Blocks a second editor while one is already open.
-            if (!IsEdited)
+            if (!IsEdited && CurrentServiceType != null)
             {
                 IsEdited = true;
                 editBox = new EditViewValueBox()
@@ -54,7 +54,7 @@ namespace SelbeLia.Scheme.UI.Visuals.FBD
                 };
 
                 // Picks the bound property by the service's type name. Any other type gets an
-                // editor with no value binding. A null service throws here.
+                // editor with no value binding. A null service opens no editor.
                 switch (CurrentServiceType.Name)
                 {
                     case "ValueTypeService":
