@@ -187,6 +187,13 @@ namespace SelbeLia.Scheme.UI.Visuals.FBD
                     ClearIO(inOut);
                 }
             }
+            if (_inOutsRight != null)
+            {
+                foreach (var inOut in _inOutsRight)
+                {
+                    ClearIO(inOut);
+                }
+            }
 
             if (_inputsInitial != null)
             {
