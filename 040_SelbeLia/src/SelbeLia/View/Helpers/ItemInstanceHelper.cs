@@ -24,9 +24,12 @@ namespace SelbeLia.View.Helpers
 
             if (parent != null)
             {
-                // Replace strips every occurrence of the parent prefix, not just the leading one;
+                // Only the leading parent prefix is stripped;
                 // e.g. "Plant.Pump1.Speed" under "Plant" gives "Pump1.Speed".
-                name = source.FullName.Replace(parent.FullName + ".", "");
+                var prefix = parent.FullName + ".";
+                name = source.FullName.StartsWith(prefix, StringComparison.Ordinal)
+                    ? source.FullName.Substring(prefix.Length)
+                    : source.FullName;
             }
            
             return name;
