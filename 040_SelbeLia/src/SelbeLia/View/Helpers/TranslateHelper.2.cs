@@ -61,10 +61,9 @@ namespace SelbeLia.View.Helpers
                         // declaration is rejected for a screen outside the library.
                         if (libObj?.IsChild(link1) != true)
                         {
-                            // The break ends the scan of this screen's connections after the first
-                            // rejected link. Later invalid connections of the same screen are not
-                            // logged or ignored on this pass.
-                            if (_discheme.ContainsKey(link1.Id)) { break; }
+                            // Each rejected connection is ignored and the scan goes on with the next
+                            // connection of this screen. A target already rejected is not logged again.
+                            if (_discheme.ContainsKey(link1.Id)) { _connectionsToIgnore.Add(conn.Id, conn); continue; }
                             _discheme.Add(link1.Id, link1);
                             WriteCodeGeneratorLog(new ModelBridgeMessageEventArgs($"Ссылка на библиотечный объект {link1.FullNameWithIdType} некорректна и будет проигнорирована", ModelBridgeMessageTypes.Error, conn.Id));
                             // The rejected target is removed from listMnemo and recorded in
@@ -74,19 +73,19 @@ namespace SelbeLia.View.Helpers
                             // _connectionsToIgnore is keyed by connection Id, and Add throws if
                             // this connection was ignored earlier in the same helper.
                             _connectionsToIgnore.Add(conn.Id, conn);
-                            break;
+                            continue;
                         }
                     }
 
                     if (link2 != null && IsDeclarationInObject(link2) && link2.HasParent(scheme, false))
                     {
                         if (libObj?.IsChild(link2) == true) continue;
-                        if (_discheme.ContainsKey(link2.Id)) { break; }
+                        if (_discheme.ContainsKey(link2.Id)) { _connectionsToIgnore.Add(conn.Id, conn); continue; }
                         WriteCodeGeneratorLog(new ModelBridgeMessageEventArgs($"Ссылка на библиотечный объект {link2.FullNameWithIdType} некорректна и будет проигнорирована", ModelBridgeMessageTypes.Error, conn.Id));
                         listMnemo.Remove(link2);
                         _discheme.Add(link2.Id, link2);
                         _connectionsToIgnore.Add(conn.Id, conn);
-                        break;
+                        continue;
                     }
                 }
 
