@@ -258,11 +258,11 @@ namespace SelbeLia.View.Helpers
                 {
                             if (valueTyService.Value is string)
                             {
-                                value = DateTimeToUnixTime((DateTime)vType.ValueTypeDef.StringToValue((string)valueTyService.Value));
+                                value = TimeSpanToUnixTime((TimeSpan)vType.ValueTypeDef.StringToValue((string)valueTyService.Value));
                     }
                     else
                     {
-                                value = DateTimeToUnixTime(valueTyService.Value.Convert<DateTime>());
+                                value = TimeSpanToUnixTime(valueTyService.Value.Convert<TimeSpan>());
                             }
                         }
                     }
@@ -273,7 +273,7 @@ namespace SelbeLia.View.Helpers
                     }
                     else if (valueTyService.Value is string)
                     {
-                        value = DateTimeToUnixTime((DateTime)vType.ValueTypeDef.StringToValue((string)valueTyService.Value));
+                        value = TimeSpanToUnixTime((TimeSpan)vType.ValueTypeDef.StringToValue((string)valueTyService.Value));
                     }
                     else
                     {
@@ -469,7 +469,7 @@ namespace SelbeLia.View.Helpers
                 
                 foreach (ItemInstance paramChild in parametrInst.OrderedChilds)
                 {
-                    DataModel.Parameter childParam = TranslateParameter<DataModel.Parameter>(ownerControl, ancestorControl, paramChild, parentMnemo, param,null, parentEl, skipOptimization, resources, name);
+                    DataModel.Parameter childParam = TranslateParameter<DataModel.Parameter>(ownerControl, ancestorControl, paramChild, parentMnemo, param,null, parentEl, skipOptimization, resources, null);
                     if (childParam != null)
                     {
                         childParams.Add(childParam);
