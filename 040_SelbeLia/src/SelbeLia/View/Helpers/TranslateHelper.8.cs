@@ -141,7 +141,7 @@ namespace SelbeLia.View.Helpers
             // маппим пути изображений в имена элементов в ст коде
             if (item.Target != null && item.Target.Path.Contains("svg:"))
             {
-                item.Target.Path = TransliteIdent(target.DisplayName);
+                item.Target.Path = TransliteIdent(remoteParam.DisplayName);
             }
 
             var conv = connectionInstance.Childs.FirstOrDefault();
