@@ -41,7 +41,8 @@ namespace SelbeLia.View.Services
 
         public bool HasReferenceRefName(AlvaVio.Framework.Core.DataModel.Instances.ItemInstance inst)
         {
-            return inst.RefName.ToUpper() == ReferenceRefName.ToUpper() || inst.RefName.ToUpper() == ObjectUIDRefName.ToUpper();
+            string refName = (inst.RefName ?? "").ToUpper();
+            return refName == ReferenceRefName.ToUpper() || refName == ObjectUIDRefName.ToUpper();
         }
 
         public CreateViewLinkService()
@@ -270,7 +271,7 @@ namespace SelbeLia.View.Services
             {
                 // Windows from the library root may only be referenced from view declarations in
                 // an object or a declaration usage.
-                if (target.ParentsList.Contains(ItemInstance.ProjectInstance.RootItem["LibraryRoot"]) && !sourceParent.ItemType.Is(ViewTypes.ViewDeclarationInObject) && !sourceParent.ItemType.Is(ViewTypes.ViewDeclarationUsage))
+                if (target.ParentsList.Contains(ItemInstance.ProjectInstance.RootItem["LibraryRoot"]) && (sourceParent == null || (!sourceParent.ItemType.Is(ViewTypes.ViewDeclarationInObject) && !sourceParent.ItemType.Is(ViewTypes.ViewDeclarationUsage))))
                 {
                     res = false;
                 }
