@@ -42,8 +42,11 @@ namespace SelbeLia.View.Services
 
                     var valueSrcSrv = mnemo.GetService<ValueTypeService>();
                     var valueDstSrv = win.GetService<ValueTypeService>();
-                    valueDstSrv.ValueTypeString = valueSrcSrv.ValueTypeString; // Must be filled earlier
-                    valueDstSrv.Value = valueSrcSrv.Value;
+                    if (valueSrcSrv != null)
+                    {
+                        valueDstSrv.ValueTypeString = valueSrcSrv.ValueTypeString; // Must be filled earlier
+                        valueDstSrv.Value = valueSrcSrv.Value;
+                    }
 				}
 			}
 
@@ -67,13 +70,13 @@ namespace SelbeLia.View.Services
 		{
 			var result = new List<Command>();
 
-			// Expects a child named "WindowID"; if it is missing, windowId is null before
-			// FollowLink is called.
+			// Expects a child named "WindowID"; if it is missing, no link is followed and
+			// no subcommands are offered.
 			var windowId = this.ItemInstance.OrderedChilds.FirstOrDefault(c => c.SubTypeName == "WindowID");
 
 			// The linked window is followed back through its input link to the screen whose
 			// parameters are offered.
-			var win = windowId.FollowLink(SelbeLia.Scheme.Common.SchemeLinks.OutLink).FirstOrDefault();
+			var win = windowId != null ? windowId.FollowLink(SelbeLia.Scheme.Common.SchemeLinks.OutLink).FirstOrDefault() : null;
 			if (win != null)
 			{
 				var mnemo = win.FollowLink(SelbeLia.Scheme.Common.SchemeLinks.InLink).FirstOrDefault();
