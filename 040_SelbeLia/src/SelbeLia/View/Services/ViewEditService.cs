@@ -75,11 +75,9 @@ namespace SelbeLia.View.Services
                                     // unparsable value, unlike the TryParse used for Width and
                                     // Height below.
                                     var newvalue = double.Parse(e.NewValue.ToString());
-                                    if ((newvalue < 0 || newvalue > width) && !_suspendCheck)
+                                    if (newvalue < 0 || newvalue > width)
                                     {
-                                        // The !_suspendCheck test here is always false because the
-                                        // flag was set just above, so as written this call never
-                                        // runs; LazyInvoke would defer it until the current
+                                        // LazyInvoke defers this call until the current
                                         // property change has finished.
                                         Serv.LazyInvoke(UngroupMove);
                                     }
@@ -99,7 +97,7 @@ namespace SelbeLia.View.Services
                                 if (e.NewValue != null)
                                 {
                                     var newvalue = double.Parse(e.NewValue.ToString());
-                                    if ((newvalue < 0 || newvalue > height) && !_suspendCheck)
+                                    if (newvalue < 0 || newvalue > height)
                                     {
                                         Serv.LazyInvoke(UngroupMove);
                                     }
