@@ -135,7 +135,7 @@ namespace SelbeLia.View.Services
             string fromPython = binder.Name.Replace('-', '.');
             string fromLua = fromPython.Replace('_', ' ');
 
-            var parameter = _serv.ParametersNode.FindChildByRefName(fromLua);
+            var parameter = _serv.ParametersNode.FindChildByRefName(fromLua) ?? _serv.ParametersNode.FindChildByRefName(fromPython);
             if (parameter == null)
             {
                 // Returning false makes the dynamic binder report the assignment as failed.
