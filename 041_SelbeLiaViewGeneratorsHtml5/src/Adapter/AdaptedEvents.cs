@@ -50,8 +50,8 @@ namespace SelbeLia.View.Generators.Html5.Adapter
 				List<AdaptedEvent> holder = new List<AdaptedEvent>();
 				foreach (var evt in element.Events)
 				{
-					// Actions is assumed non-null here, unlike in AdaptedElement.
-					if (evt.Actions.Length > 0)
+					// Actions may be null here, as in AdaptedElement.
+					if (evt.Actions != null && evt.Actions.Length > 0)
 					{
 						foreach (var action in evt.Actions)
 						{
