@@ -256,12 +256,12 @@ namespace SelbeLia.View.Generators.Html5.Bridge
 
         /// <summary>
         /// The backslash must be doubled before the other replacements. Otherwise the backslashes
-        /// added for quotes and line ends would be doubled too. A backslash before each newline
-        /// continues a single-quoted JS string across lines.
+        /// added for quotes and line ends would be doubled too. CR and LF characters become \r and
+        /// \n escapes, so a single-quoted JS string stays on one line.
         /// </summary>
         internal static string JsifyString(this string value)
         {
-          return value.Replace("\\", "\\\\").Replace("'", "\\'").Replace(Environment.NewLine, "\\" + Environment.NewLine);
+          return value.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
         }
 
         /// <summary>
