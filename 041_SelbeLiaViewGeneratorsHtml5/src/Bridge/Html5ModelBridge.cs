@@ -274,7 +274,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge
    rootNode.StartScreen = new ComplexValue()
    {
     Value = BridgeConverter.ConvertUID(root.StartScreen),
-    STType = "BOOL"
+    STType = "STRING"
    };
    if (root.Permissions != null)
    {
