@@ -42,7 +42,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge
                 IElement value;
                 var wrappedBy = type.Children.First();
                 if (BaseTypes.TryGetValue(wrappedBy.TypeId, out value)) {
-                    foreach (var children in wrappedBy.Children) {
+                    foreach (var children in value.Children) {
                         // Rendered here because BuildViewInstances skips children whose CssClass
                         // is already set.
                         children.CssClass = CreateHTMLBlock(children);
