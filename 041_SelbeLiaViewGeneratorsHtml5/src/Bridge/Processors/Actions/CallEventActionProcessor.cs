@@ -40,12 +40,11 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors.Actions
 
 			if (eventAction.EventID != null) 
 			{
-				// The first entry whose Path or ItemID matches is taken, so a match on ItemID
-				// alone can pick another element. The result depends on dictionary enumeration
-				// order. If nothing matches, EventContainer stays unset.
+				// The entry whose ItemID matches is taken; the Path is the event's role, not the
+				// element's. If nothing matches, EventContainer stays unset.
 				foreach (var charElement in ctx.Elements) 
 				{
-					if (charElement.Key.Path == eventAction.EventID.Path || charElement.Key.ItemID == eventAction.EventID.ItemID) 
+					if (charElement.Key.ItemID == eventAction.EventID.ItemID) 
 					{
 						result.EventContainer = charElement.Value;
 						break;
