@@ -52,7 +52,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
                 // make lookup ambiguous, so the whole usage is dropped. Linked (non-static)
                 // sources map to null and are excluded from the check.
                 if (customUsage.Points
-                    .Select((x) => x.Source.Source.DataSource as BelvaLia.Interpreters.Core.Elements.StaticValue)
+                    .Select((x) => x.Source?.Source.DataSource as BelvaLia.Interpreters.Core.Elements.StaticValue)
                     .GroupBy((x) => x)
                     .Where((g) => g.Key != null)
                     .Where((g) => g.Count() > 1)
