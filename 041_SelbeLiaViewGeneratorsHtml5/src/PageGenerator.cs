@@ -565,11 +565,10 @@ namespace SelbeLia.View.Generators.Html5
             // instance.
             int tagStart = svgData.IndexOf("<defs");
 
-            if (tagStart != -1)
+            if (tagStart != -1 && svgData.IndexOf("<style") != -1)
             {
                 int tagFinish = svgData.LastIndexOf("</defs>");
-                // This assumes a style element exists whenever defs does. Without it, Substring
-                // throws.
+                // Ids are only prefixed when a style element exists alongside defs.
                 int styleStart = svgData.IndexOf("<style");
                 int styleFinish = svgData.LastIndexOf("</style>");
 
@@ -629,9 +628,11 @@ namespace SelbeLia.View.Generators.Html5
             StringBuilder wc = new StringBuilder();
 
             // Role comes first from the element's type, then from its own Role. An element with
-            // neither type nor role throws: TryGetValue with a null key, or a null role, both
-            // fail.
-            rolesId.TryGetValue(element.TypeId, out role);
+            // neither type nor role throws, because a null role fails.
+            if (element.TypeId != null)
+                rolesId.TryGetValue(element.TypeId, out role);
+            else
+                role = null;
 
             if (role == null)
                 role = element.Role;
@@ -774,7 +775,7 @@ namespace SelbeLia.View.Generators.Html5
             return cb;
         }
             /// <summary>
-            /// Attributes are emitted only when they have text; the values are not escaped.
+            /// Attributes are emitted only when they have text; a single quote is written as &#39;.
             /// </summary>
             private StringBuilder GetComboboxStrings(AdaptedElement element)
         {
@@ -783,11 +784,11 @@ namespace SelbeLia.View.Generators.Html5
             string selectedItem = TryGetParameterValue(element, "SelectedItem", "").ToString();
             if (!String.IsNullOrEmpty(itemsSource))
             {
-                strings.AppendFormat(" itemssource='{0}'", itemsSource);
+                strings.AppendFormat(" itemssource='{0}'", itemsSource.Replace("'", "&#39;"));
             }
             if (!String.IsNullOrEmpty(selectedItem))
             {
-                strings.AppendFormat(" selecteditem='{0}'", selectedItem);
+                strings.AppendFormat(" selecteditem='{0}'", selectedItem.Replace("'", "&#39;"));
             }
 
             return strings;
@@ -822,8 +823,8 @@ namespace SelbeLia.View.Generators.Html5
 
         /// <summary>
         /// Each known parameter becomes a lowercase HTML attribute with its raw value, for example
-        /// BackgroundColor becomes backgroundcolor='...'. A single quote in a value ends the
-        /// attribute early.
+        /// BackgroundColor becomes backgroundcolor='...'. A single quote in a value is written as
+        /// &#39;.
         /// </summary>
         StringBuilder CreateComputedMSStyle(AdaptedElement element)
         {
@@ -833,7 +834,7 @@ namespace SelbeLia.View.Generators.Html5
                 if (attributesHolder.TryGetValue(parameter.Key, out getAttribute funcResult))
                 {
                     if (!String.IsNullOrEmpty(parameter.Value.Value))
-                        msstyle.AppendFormat(" {0}='{1}'", parameter.Key.ToLower(), funcResult(parameter.Value.Value));
+                        msstyle.AppendFormat(" {0}='{1}'", parameter.Key.ToLower(), funcResult(parameter.Value.Value).Replace("'", "&#39;"));
                 }
             }
             return msstyle;
