@@ -380,7 +380,7 @@ namespace SelbeLia.View.Generators.Html5
             {
                 string typeId = null;
                 AdaptedElement tmp = AdaptedRoot.GetElementById(parameter.Parent?.Owner?.ItemID.ToString());
-                AdaptedElement pTmp = AdaptedRoot.GetElementById(tmp?.Role);
+                AdaptedElement pTmp = AdaptedRoot.GetElementById(tmp?.Parent?.Id);
                 if (pTmp?.Role == "Window" && pTmp.TypeId == null)
                 {
                     typeId = tmp.TypeId;
