@@ -385,10 +385,11 @@ namespace AlvaVio.Framework.ProjectEditorStarter
                     List<XmlAttribute> st = (from m in item.Value.Attributes.OfType<XmlAttribute>() select m).ToList();
                     foreach (XmlAttribute attr in st)
                     {
-                        // An element is processed once for each matching attribute.
+                        // An element is processed once, on its first matching attribute.
                         if (attr.Value.Contains(idAtr.Value))
                         {
                             ProcessElement(item.Value, originalElement, clearPath);
+                            break;
                         }
                     }
                     }
