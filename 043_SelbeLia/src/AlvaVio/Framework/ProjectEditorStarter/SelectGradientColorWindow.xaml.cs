@@ -188,6 +188,7 @@ namespace AlvaVio.Framework.ProjectEditorStarter
                     var col = ColorHelper.StringToColor(colstops[0]);
                     GrStop Stop = new GrStop() { Color = col };
                     GradientStops.Add(Stop);
+                    CurrentStop = Stop;
                 }
                 ComboBoxType.SelectedItem = GradientType;
             }
@@ -204,10 +205,11 @@ namespace AlvaVio.Framework.ProjectEditorStarter
             var Stop = new GrStop() { Color = Colors.Black };
             GradientStops.Add(Stop);
             CurrentStop = Stop;
-            UpdateVisuals(null, null);
-            // Adding a second stop to a solid brush switches it to TopGradient. That happens after
-            // UpdateVisuals, so the string is rebuilt on the next change.
+            // Adding a second stop to a solid brush switches it to TopGradient. That happens before
+            // UpdateVisuals, so the string is rebuilt with the new type.
             if (GradientType == GradientType.Solid) GradientType = GradientType.TopGradient;
+            ComboBoxType.SelectedItem = GradientType;
+            UpdateVisuals(null, null);
         }
 
         private void Button_Click_1(object sender, RoutedEventArgs e)
