@@ -33,8 +33,8 @@ namespace SelbeLia.View.UI.Controls
 
         public void InitializeCommands()
         {
-            CommandBindings.Add(new CommandBinding(ApplicationCommands.New, NewCommand_Executed));
-            CommandBindings.Add(new CommandBinding(ApplicationCommands.Delete, DeleteCommand_Executed));
+            CommandBindings.Insert(0, new CommandBinding(ApplicationCommands.New, NewCommand_Executed));
+            CommandBindings.Insert(0, new CommandBinding(ApplicationCommands.Delete, DeleteCommand_Executed));
         }
 
         private static void NewCommand_Executed(object sender, ExecutedRoutedEventArgs e)
