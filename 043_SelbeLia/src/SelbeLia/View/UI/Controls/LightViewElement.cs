@@ -66,6 +66,8 @@ namespace SelbeLia.View.UI.Controls
                 double.TryParse(thisServ.Properties.GetPropValue("Designer.Layout.Width", out pi).ToString(), out wid);
                 thisWidth = wid;
                 CalcWidth();
+                InvalidateMeasure();
+                InvalidateVisual();
             }
             else if (e.PropertyName == "Designer-Layout-Height")
             {
@@ -74,6 +76,8 @@ namespace SelbeLia.View.UI.Controls
                 double.TryParse(thisServ.Properties.GetPropValue("Designer.Layout.Height", out pi).ToString(), out hei);
                 thisHeight = hei;
                 CalcHeight();
+                InvalidateMeasure();
+                InvalidateVisual();
             }
 
         }
