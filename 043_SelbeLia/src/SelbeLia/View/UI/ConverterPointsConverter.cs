@@ -19,6 +19,10 @@ namespace SelbeLia.View.UI
             if ( ( points != null ) )
             {
                 // The list must hold at least two items or indexing throws.
+                if ( points.Count < 2 )
+                {
+                    return Enumerable.Empty<ItemInstance>();
+                }
                 var first = points[0];
                 var sec = points[1];
 
