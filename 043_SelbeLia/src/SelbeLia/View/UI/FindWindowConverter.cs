@@ -18,6 +18,8 @@ namespace SelbeLia.View.UI
         public object Convert( object value, Type targetType, object parameter, CultureInfo culture )
         {
             var visual = value as VisualInstance;
+            if ( visual == null )
+                return Binding.DoNothing;
             IEnumerable<VisualInstance> list = visual.ParentsList;
             // If no such parent exists, vi is null and the binding below has a null source.
             VisualInstance vi = list.FirstOrDefault( c => ( c.ItemInstance.ItemType.Is( ViewTypes.ExecMnemoType ) ) );
