@@ -115,6 +115,7 @@ namespace SelbeLia.View.UI.Services
         private ItemsControl ic;
         private PaletteCacheItemCollection plist;
         private Window wintemp;
+        private Window prevMainWindow;
 
         /// <summary>
         /// Функция для поиска всех дочерних элементов заданного типа.
@@ -158,7 +159,8 @@ namespace SelbeLia.View.UI.Services
             CustomWindow.CommonStyle = null;
             if (Application.Current != null)
             {
-                // The temporary window replaces the application's main window.
+                // The temporary window replaces the application's main window until it has rendered.
+                prevMainWindow = Application.Current.MainWindow;
                 Application.Current.MainWindow = wintemp;
             }
 
@@ -265,6 +267,10 @@ namespace SelbeLia.View.UI.Services
 
         private void SaveAll()
         {
+            if (Application.Current != null && Application.Current.MainWindow == wintemp)
+            {
+                Application.Current.MainWindow = prevMainWindow;
+            }
             // The order of visual items is assumed to match plist, since images are assigned by
             // index.
             var palitemlist = FindVisualChildren<ViewPaletteItem>(ic).ToList();
