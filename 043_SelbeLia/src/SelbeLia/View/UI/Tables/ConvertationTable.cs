@@ -409,10 +409,9 @@ namespace SelbeLia.View.UI.Tables
 
             using (var action = ((ItemInstance)table._dg.Items[0]).ActionManager.CreateTransaction(global::SelbeLia.View.UI.Properties.Resources.ConvertationTable_SortCommand_Executed_Сортировать_опорные_точки))
             {
-                // Each point in ascending order is placed before the current first row. This
-                // reverses the list, so the last placed, the largest, ends on top: the result is
-                // descending in Source value.
-                foreach (var item in list.ToArray())
+                // Each point in descending order is placed before the current first row, so the
+                // last placed, the smallest, ends on top: the result is ascending in Source value.
+                foreach (var item in Enumerable.Reverse(list))
                 {
                     item.ManagementService.ChangeItemOrder(table._dg.Items[0] as ItemInstance, true);
                 }
