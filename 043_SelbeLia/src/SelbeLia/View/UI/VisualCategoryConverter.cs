@@ -53,11 +53,11 @@ namespace SelbeLia.View.UI
                     return "fb";
                 }
 
-                // An ST function block has already matched the "fb" rule above, so only the FBD
-                // and LD function types reach "function" here.
+                // Function blocks have already matched the "fb" rule above, so only the FBD, LD
+                // and ST function types reach "function" here.
                 if (type.Is(SchemeTypes.FunctionFBD) ||
                     type.Is(SchemeTypes.FunctionLD) ||
-                    type.Is(SchemeTypes.FunctionBlockST))
+                    type.Is(SchemeTypes.FunctionST))
                 {
                     return "function";
                 }
