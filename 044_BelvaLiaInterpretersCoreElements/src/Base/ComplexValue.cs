@@ -22,6 +22,7 @@ namespace BelvaLia.Interpreters.Core.Elements.Base
         {
             STType = ((BaseIDElement)param).ID.STType;
             Value = value;
+            Connections = new List<int>();
         }
 
         [JsonProperty("typeName")]
