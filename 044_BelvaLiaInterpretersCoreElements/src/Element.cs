@@ -142,7 +142,7 @@ namespace BelvaLia.Interpreters.Core.Elements
         {
             // A Document never returns itself, even when its Id matches. Only its descendants can
             // match.
-            if (Id.Equals(id) && !(this is BelvaLia.Interpreters.Core.Elements.Document))
+            if (id.Equals(Id) && !(this is BelvaLia.Interpreters.Core.Elements.Document))
                 return this;
             foreach (IElement element in Children)
             {
