@@ -71,6 +71,8 @@ namespace BelvaLia.Interpreters.Core.Elements
         public void Insert(int index, ElementAttribute item)
         {
             var oldAttr = GetByName(item.Name);
+            if (oldAttr != null && items.IndexOf(oldAttr) < index)
+                index--;
             if (oldAttr != null)
                 Remove(oldAttr);
 
