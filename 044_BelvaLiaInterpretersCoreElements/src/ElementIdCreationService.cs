@@ -14,19 +14,23 @@ namespace BelvaLia.Interpreters.Core.Elements
             int index = 1;
             // For a TextBoxElement type the first candidate is "TextBoxElement1".
             string name = string.Format("{0}{1}", dataType.Name, index);
-            while (!IsValidName(name))
+            bool taken = true;
+            while (taken)
             {
-
+                taken = !IsValidName(name);
                 foreach (var item in container)
                 {
                     if (((IRenderable)item).Id.Equals(name))
                     {
-                        name = string.Format("{0}{1}", dataType.Name, index);
-                        index++;
+                        taken = true;
                         break;
                     }
                 }
-                break;
+                if (taken)
+                {
+                    index++;
+                    name = string.Format("{0}{1}", dataType.Name, index);
+                }
             }
             return name;
         }
