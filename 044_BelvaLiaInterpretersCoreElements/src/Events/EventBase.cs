@@ -42,6 +42,7 @@ namespace BelvaLia.Interpreters.Core.Elements.Events
             // Parent is always null during construction, so this collection gets a null owner.
             actions = new ActionCollection(this.Parent);
             Parameters = new Dictionary<string, ComplexValue>();
+            Connections = new RenderableCollection<IConnection>();
             IsTriggerEvent = false;
         }
 
@@ -155,7 +156,7 @@ namespace BelvaLia.Interpreters.Core.Elements.Events
         public bool Equals(EventBase other)
         {
             if (this == other)
-                return false;
+                return true;
             else if (other == null)
                 return false;
 
