@@ -101,6 +101,11 @@ namespace BelvaLia.Interpreters.Core.Elements
                     || x.Type == PathSyntaxCommandElementType.Height).Select(x => Math.Abs(Convert.ToDouble(x.Value))));
             }
 
+            if (values.Count == 0)
+            {
+                return "";
+            }
+
             var maxHeightElement = values.Max();
 
             // A zero maximum would divide by zero in Normalize, so such paths pass through
@@ -185,7 +190,7 @@ namespace BelvaLia.Interpreters.Core.Elements
                 var halfHeight = Height / 2;
                 // For example, Width 100, Height 60 and BorderLeftWidth 2 give m1,31 a 50,30 0 1,
                 // 0, 100, 0 a 50,30 0 1, 0, -100, 0 z.
-                geometryPath = string.Format(this.KnownGeometries["OVAL"], BorderLeftWidth / 2, (BorderLeftWidth / 2) + halfHeight, halfWidth, halfHeight, 2 * Math.Max(halfWidth, halfHeight));
+                geometryPath = string.Format(this.KnownGeometries["OVAL"], BorderLeftWidth / 2, (BorderLeftWidth / 2) + halfHeight, halfWidth, halfHeight, 2 * halfWidth);
             }
             else if (geometryPath.ToUpper().CompareTo("RECT") == 0)
             {
