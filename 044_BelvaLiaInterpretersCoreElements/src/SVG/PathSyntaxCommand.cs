@@ -55,11 +55,11 @@ namespace BelvaLia.Interpreters.Core.Elements.SVG
             {
                 if (item.Type == PathSyntaxCommandElementType.Width || item.Type == PathSyntaxCommandElementType.X)
                 {
-                    item.Value = (width * Convert.ToDouble(item.Value) / maxWidthElement).ToString("0.00", CultureInfo.InvariantCulture);
+                    item.Value = (width * Convert.ToDouble(item.Value, CultureInfo.InvariantCulture) / maxWidthElement).ToString("0.00", CultureInfo.InvariantCulture);
                 }
                 else if (item.Type == PathSyntaxCommandElementType.Height || item.Type == PathSyntaxCommandElementType.Y)
                 {
-                    item.Value = (height * Convert.ToDouble(item.Value) / maxHeightElement).ToString("0.00", CultureInfo.InvariantCulture);
+                    item.Value = (height * Convert.ToDouble(item.Value, CultureInfo.InvariantCulture) / maxHeightElement).ToString("0.00", CultureInfo.InvariantCulture);
                 }
             }
         }
