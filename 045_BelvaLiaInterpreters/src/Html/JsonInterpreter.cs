@@ -196,9 +196,9 @@ namespace BelvaLia.Interpreters.Html
             // Replace type placeholder with actual type name
             buf = buf.Replace(Placeholders.TypeFileDependencyPlaceholder, newTypeSettings.TypeDependency);
 
-            // FileMode.CreateNew throws if the controls file already exists, so two types with the
-            // same Id, or an Id matching a built-in control folder, stop the run here.
-            using (var controlFileStream = new FileStream(Path.Combine(folder, newTypeSettings.ControlsFile + JsFileExtension), FileMode.CreateNew, FileAccess.Write))
+            // FileMode.Create overwrites a controls file left from an earlier run into the same
+            // output directory.
+            using (var controlFileStream = new FileStream(Path.Combine(folder, newTypeSettings.ControlsFile + JsFileExtension), FileMode.Create, FileAccess.Write))
             using (var controlStreamWriter = new StreamWriter(controlFileStream))
             {
                 controlStreamWriter.Write(buf);
