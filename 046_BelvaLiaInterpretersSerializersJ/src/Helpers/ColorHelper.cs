@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Globalization;
 using System.Linq;
 
 namespace BelvaLia.Interpreters.Serializers.Json.Helpers
@@ -25,7 +26,7 @@ namespace BelvaLia.Interpreters.Serializers.Json.Helpers
             {
                 return System.Drawing.ColorTranslator.ToHtml(Color);
             }
-            return string.Format("rgba({0},{1},{2},{3:F3})", (int)Color.R, (int)Color.G, (int)Color.B, (Color.A / 255.0f));
+            return string.Format(CultureInfo.InvariantCulture, "rgba({0},{1},{2},{3:F3})", (int)Color.R, (int)Color.G, (int)Color.B, (Color.A / 255.0f));
         }
 
         /// <summary>
@@ -84,7 +85,7 @@ namespace BelvaLia.Interpreters.Serializers.Json.Helpers
                 return System.Drawing.ColorTranslator.ToHtml(c);
             }
 
-            return string.Format("rgba({0},{1},{2},{3:F3})", (int)c.R, (int)c.G, (int)c.B, (c.A / 255.0f));
+            return string.Format(CultureInfo.InvariantCulture, "rgba({0},{1},{2},{3:F3})", (int)c.R, (int)c.G, (int)c.B, (c.A / 255.0f));
         }
     }
 }
