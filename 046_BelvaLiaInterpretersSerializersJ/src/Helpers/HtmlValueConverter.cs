@@ -107,7 +107,7 @@ namespace BelvaLia.Interpreters.Serializers.Json.Helpers
                     string result = string.Empty;
                     if (transforms[0] != 0)
                     {
-                        result += String.Format("rotate({0}deg) ", transforms[0]);                        
+                        result += String.Format(nfi, "rotate({0}deg) ", transforms[0]);                        
                     }
 
                     return result;
@@ -149,7 +149,7 @@ namespace BelvaLia.Interpreters.Serializers.Json.Helpers
                 {
                     var viewBox = (ViewBox)value;
 
-                    return string.Format("{0} {1} {2} {3}", viewBox.Location.X, viewBox.Location.Y, viewBox.Width, viewBox.Height);
+                    return string.Format(nfi, "{0} {1} {2} {3}", viewBox.Location.X, viewBox.Location.Y, viewBox.Width, viewBox.Height);
                 }
 
                 return value.ToString();
