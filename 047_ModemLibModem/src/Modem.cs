@@ -35,7 +35,8 @@ namespace ModemLib.Modem
       modemwork.Trace_ModemState("DTR to ON");
       modemwork.stream.DTR = true;
       // For a direct link this setter throws, so the constructor only succeeds with a modem type.
-      ModemInitCommand = initmodemcommand;
+      try { ModemInitCommand = initmodemcommand; }
+      catch { Dispose(); throw; }
     }
     #endregion
 
