@@ -314,7 +314,7 @@ namespace ModemLib.ComPort
       {
         var asyncState = ar.AsyncState;
         TraceInfo("OnRead state=[{0}] isComplete=[{1}] completedSynchrously=[{2}]", asyncState, ar.IsCompleted, ar.CompletedSynchronously);
-        Int32? size = null;
+        Int32? size = 0;
         try
         {
           size = _serialPort.BaseStream.EndRead(ar);
