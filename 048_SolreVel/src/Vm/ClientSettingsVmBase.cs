@@ -21,6 +21,7 @@ namespace SolreVel.Vm
         string _clientUrl_cache;
         bool _clientAutostart_cache;
         bool _clientFullScreen_cache;
+        string _clientArgs_cache;
 
         public virtual ICommand CancelCommand { get; protected set; }
 
@@ -133,7 +134,7 @@ namespace SolreVel.Vm
             OpenHmiCommand = AutostartService.OpenHmiCommand;
 
             // The values at construction time are the ones a later restore returns to. Autostart,
-            // full-screen and address are kept; ClientArgs is not.
+            // full-screen, address and ClientArgs are kept.
             CacheInitailClientSettings();
         }
 
@@ -150,6 +151,7 @@ namespace SolreVel.Vm
             _clientUrl_cache = ClientSettingsService.Instance.Url;
             _clientAutostart_cache = ClientSettingsService.Instance.Autostart;
             _clientFullScreen_cache = ClientSettingsService.Instance.FullScreen;
+            _clientArgs_cache = ClientSettingsService.Instance.ClientArgs;
         }
 
         protected void RestoreInitialClientSettings()
@@ -163,6 +165,7 @@ namespace SolreVel.Vm
             ClientSettingsService.Instance.Url = _clientUrl_cache;
             ClientSettingsService.Instance.Autostart = _clientAutostart_cache;
             ClientSettingsService.Instance.FullScreen = _clientFullScreen_cache;
+            ClientSettingsService.Instance.ClientArgs = _clientArgs_cache;
         }
 
         protected virtual void OkCommandRaiseCanExecuteChanged() { }
