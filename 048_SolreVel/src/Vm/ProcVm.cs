@@ -395,6 +395,11 @@ namespace SolreVel.Vm
                 logger.Add("-------------");
                 logger.Add("Импорт проекта");
 
+                if (Directory.Exists(tmpTargetFolder))
+                {
+                    Directory.Delete(tmpTargetFolder, true);
+                }
+
                 if (!Directory.Exists(tmpTargetFolder))
                 {
                     Directory.CreateDirectory(tmpTargetFolder);
