@@ -80,7 +80,7 @@ namespace SolreVel.Tests
                 Assert.IsFalse(vm.OkAndResetCommand.CanExecute(null));
 
                 vm.WorkFolder = "D:\\Папка1*<a>|\"/";
-                Assert.AreEqual(@"D:\1a", vm.WorkFolder);
+                Assert.AreEqual(@"D:\Папка1a", vm.WorkFolder);
                 vm.Dispose();
             }
         }

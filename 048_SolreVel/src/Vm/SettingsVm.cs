@@ -96,10 +96,6 @@ namespace SolreVel.Vm
                 // Null or empty values skip sanitizing and are stored as given.
                 if (!string.IsNullOrEmpty(value))
                 {
-                    // The ASCII round trip turns every non-ASCII character into "?", which the
-                    // replacements below remove; "D:\Папка1" becomes "D:\1".
-                    value = System.Text.Encoding.ASCII.GetString(System.Text.Encoding.ASCII.GetBytes(value));
-
                     // Backslash and colon are kept, so drive paths survive: "C:/x*y" becomes
                     // "C:xy", while "C:\x" stays intact.
                     value = value.Replace("/", string.Empty);
@@ -275,13 +271,13 @@ namespace SolreVel.Vm
                         if (result == DialogResult.OK)
                         {
                             // Write permission for the chosen path is checked against the current
-                            // AppDomain's permission set; when it is not covered, WorkFolder keeps
-                            // its old value.
+                            // AppDomain's permission set and by creating a temporary file there;
+                            // when either fails, WorkFolder keeps its old value.
                             var permSet = new PermissionSet(PermissionState.None);
                             var writePermission = new FileIOPermission(FileIOPermissionAccess.Write, folderDialog.SelectedPath);
                             permSet.AddPermission(writePermission);
 
-                            if (permSet.IsSubsetOf(AppDomain.CurrentDomain.PermissionSet))
+                            if (permSet.IsSubsetOf(AppDomain.CurrentDomain.PermissionSet) && CanWriteToFolder(folderDialog.SelectedPath))
                             {
                                 this.WorkFolder = folderDialog.SelectedPath;
                             }
@@ -297,6 +293,23 @@ namespace SolreVel.Vm
                         }
                     }
                 });
+        }
+
+        private static bool CanWriteToFolder(string path)
+        {
+            try
+            {
+                var probe = System.IO.Path.Combine(path, System.IO.Path.GetRandomFileName());
+                using (System.IO.File.Create(probe, 1, System.IO.FileOptions.DeleteOnClose))
+                {
+                }
+
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         private void LoadData()
