@@ -56,15 +56,16 @@ namespace SoltaRio.Managers.Processes
             // Without this, Process does not raise Exited.
             _p.EnableRaisingEvents = true;
             _startTime = DateTime.Now;
-            // Runs with the real exit code, not the substituted one. Exit codes 0, 100 and -203
-            // clear the error count, and -203 also stops further restarts.
+            // Runs with the reported exit code, the substituted one after a kill or UDP stop.
+            // Exit codes 0, 100, -999 and -203 clear the error count, and -203 also stops
+            // further restarts.
             _onExitDelegate = (exitCode, exitTime) =>
             {
                 if (exitCode == 0)
                 {
                     procKernel.ResetErrors();
                 }
-                else if (exitCode == UdpStoppedCode)
+                else if (exitCode == UdpStoppedCode || exitCode == ForcedShutdownCode)
                 {
                     procKernel.ResetErrors();
                 }
@@ -455,7 +456,7 @@ namespace SoltaRio.Managers.Processes
             SingletonBase<WinServiceBus, ILocalBus>.Instance.HandleLocalEvent((eEvent));
             // Detaches the handler so this notifier is not kept alive by the Process.
             _p.Exited -= OnExit;
-            _onExitDelegate(_p.ExitCode, stopTime);
+            _onExitDelegate(code, stopTime);
         }
     }
 }
