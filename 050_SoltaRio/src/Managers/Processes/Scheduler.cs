@@ -41,6 +41,7 @@ namespace SoltaRio.Managers.Processes
                 Timer = new Timer
                 {
                     Interval = timeoutMs,
+                    AutoReset = false,
                 };
                 Timer.Elapsed += TimerElapsed;
             }
