@@ -150,9 +150,9 @@ namespace SoltaRio
             }
             catch
             {
-                // Path is the settings file path with "..\" appended, which resolves to its
+                // Path is the file of the same name in the folder above the settings file's
                 // containing folder.
-                var oldUserSetsPath = Path.GetFullPath(Path.Combine(userSettingsFullPath.TrimEnd('\\'), @"..\"));
+                var oldUserSetsPath = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(userSettingsFullPath), @"..\", Path.GetFileName(userSettingsFullPath)));
                 try
                 {
                     UserSettingsHelper.ReadUserSettings(oldUserSetsPath);
