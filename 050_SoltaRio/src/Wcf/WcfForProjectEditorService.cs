@@ -46,8 +46,8 @@ namespace SoltaRio.Wcf
         #region утилиты
 
         /// <summary>
-        /// Any bus exception is written to the console and swallowed, so the caller gets null
-        /// instead of a fault.
+        /// Any bus exception is written to the console and rethrown, so the caller gets a fault
+        /// instead of null.
         /// </summary>
         protected TResponse HandleRequestResponse<TRequest, TResponse>(TRequest request)
              where TRequest : IWcfRequest
@@ -62,6 +62,7 @@ namespace SoltaRio.Wcf
                 catch (Exception ex)
                 {
                     Console.WriteLine("error: " + ex.Message);
+                    throw;
                 }
                 return default(TResponse);
             }
