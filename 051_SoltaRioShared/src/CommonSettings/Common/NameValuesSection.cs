@@ -23,8 +23,9 @@ namespace SoltaRio.Shared.CommonSettings.Common
             NameValuesCollection dict  = new NameValuesCollection();
             foreach (XmlNode node in section.ChildNodes)
             {
-                // Comments and whitespace nodes are also child nodes and would hit the default
-                // branch and throw.
+                // Comments and whitespace nodes are also child nodes; they are skipped here.
+                if (node.NodeType != XmlNodeType.Element)
+                    continue;
                 switch (node.Name)
                 {
                     case "add":
