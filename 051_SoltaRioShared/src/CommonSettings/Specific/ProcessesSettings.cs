@@ -98,8 +98,7 @@ namespace SoltaRio.Shared.CommonSettings.Specific
         {
             get
             {
-                // MplcArgs is never seeded by the constructor, so its setter does nothing until
-                // the entry exists in the file.
+                // MplcArgs is seeded empty by the constructor, so a missing entry reads as empty.
                 var setting = _generalProcessesSection.FirstOrDefault(x => x.Name == UserSettingsNames.MplcArgs);
                 if (setting == null)
                     return "";
@@ -136,6 +135,8 @@ namespace SoltaRio.Shared.CommonSettings.Specific
             _generalProcessesSection.SetIfNew(new UserSetting{Name = UserSettingsNames.InstanceCount, Value = "1"});
 
             _generalProcessesSection.SetIfNew(new UserSetting{Name = UserSettingsNames.WorkFolder, Value = GlobalSettings.AppDataPath});
+
+            _generalProcessesSection.SetIfNew(new UserSetting{Name = UserSettingsNames.MplcArgs, Value = ""});
 
             // Saves unconditionally, so constructing this object always rewrites the settings
             // file; a null callback throws here.
