@@ -64,7 +64,7 @@ namespace AlvaVio.Library
         public static void CheckFileDirectory(string fileName)
         {
             if (!String.IsNullOrEmpty(fileName))
-                if (!Directory.Exists(Path.GetDirectoryName(fileName)))
+                if (!String.IsNullOrEmpty(Path.GetDirectoryName(fileName)) && !Directory.Exists(Path.GetDirectoryName(fileName)))
                     Directory.CreateDirectory(Path.GetDirectoryName(fileName));
         }
 
@@ -94,7 +94,7 @@ namespace AlvaVio.Library
         {
             parent = parent.Trim().ToUpper().Replace('/', '\\');
             child = child.Trim().ToUpper().Replace('/', '\\');
-            return child.StartsWith(parent);
+            return child == parent || child.StartsWith(parent.TrimEnd('\\') + "\\");
         }
 
         #endregion
