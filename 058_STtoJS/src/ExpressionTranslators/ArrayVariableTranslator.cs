@@ -38,13 +38,13 @@ namespace STtoJS.ExpressionTranslators
         {
             var sb = new StringBuilder(asExprOrTarget());
             // Each dimension shifts by its declared lower bound. For ARRAY[1..5], a[i] becomes
-            // a[i+1-1], and for ARRAY[0..5] it becomes a[i+1-0], so the JavaScript arrays are
+            // a[i+1-(1)], and for ARRAY[0..5] it becomes a[i+1-(0)], so the JavaScript arrays are
             // expected to keep a leading slot when the lower bound is 0.
             for (int i = 0; i < arrayVariable.IntExpList.Count; i++)
             {
                 sb.Append("[");
-                sb.Append(arrayVariable.IntExpList[i].ExpressionTranslator.Translate() + "+1-"
-                          + ((ArrayType)((IExpression)arrayVariable.Variable).CheckOp()).subranges[i].BeginCnst);
+                sb.Append(arrayVariable.IntExpList[i].ExpressionTranslator.Translate() + "+1-("
+                          + ((ArrayType)((IExpression)arrayVariable.Variable).CheckOp()).subranges[i].BeginCnst + ")");
                 sb.Append("]");
             }
             return sb.ToString();
