@@ -52,6 +52,7 @@ namespace STtoJS.ExpressionTranslators
             {
                 var resEN = new StringBuilder();
                 resEN.AppendFormat("var {0}, {1}; \r\n", varResult, varResult1);
+                resEN.AppendFormat("{0} = false; \r\n", varFlag);
                 // если флаг EN установлен, то выполняем
                 resEN.AppendFormat("if ({0}) {{ \r\n", Invocation.EN.ParameterTranslator.AsFuncArgument());
                 // With no declared parameters the leading comma is omitted, giving pcall(f) rather
@@ -77,8 +78,8 @@ namespace STtoJS.ExpressionTranslators
                 resWithoutEN.AppendFormat("{0} = {1}[1]; \r\n", varResult, varResult1);
                 FileStructure.Append(resWithoutEN.ToString());
             }
-            // When EN is false, pcall never runs and the flag keeps whatever value an earlier call
-            // left, so the else branch depends on the previous call's outcome.
+            // When EN is false, pcall never runs and the flag stays false, so the else branch
+            // runs.
             var returnInvoke = new StringBuilder("if (" + varFlag + ") { " + Environment.NewLine);
             
 
@@ -251,7 +252,7 @@ namespace STtoJS.ExpressionTranslators
                             paramForReturnTypeAdjustment = invParam;
                         // If an argument for this parameter is not supplied, invParam is null
                         // here.
-                        if (genericType && returnedType == ((IExpression)funParam).CheckOp())
+                        if (genericType && invParam != null && returnedType == ((IExpression)funParam).CheckOp())
                         {
                             var paramRetType = invParam.CheckExpressionType();
                             // Narrowing ANY_REAL to an integer argument type is refused, so a real
@@ -299,6 +300,7 @@ namespace STtoJS.ExpressionTranslators
             if (FormalUserFunctionInvocation.EN != null)
             {
                 FileStructure.AppendFormat("var {0}; \r\n", outParamsRes);
+                FileStructure.AppendFormat("{0} = false; \r\n", varFlag);
                 FileStructure.AppendFormat("if ({0}) {{ \r\n", FormalUserFunctionInvocation.EN.ParameterTranslator.AsFuncArgument());
                 FileStructure.AppendFormat("{0} = pcall( {1}{2}); \r\n", varResult1, funcName,
                     FormalUserFunctionInvocation.Function.Params.Count == 0 ? string.Empty : ", " + invPar);
