@@ -46,10 +46,11 @@ namespace STtoJS.ExpressionTranslators
             string resultres = StatementManager.CurrentManager.GetTempVar();
             string resultresArrName = StatementManager.CurrentManager.GetTempVar() + "ResultArray";
             string resulttemp = resultres + "Result";
-            // The success flag of every multiplexer call shares this one name, so it is
-            // overwritten by each later call.
-            string ENOtemp = "__TempValueEnO";
+            // Each multiplexer call gets its own success flag, so a later call never reads an
+            // earlier one.
+            string ENOtemp = resultres + "EnO";
 
+            FileStructure.Append(string.Format("var {0} = false; \r\n", ENOtemp));
             FileStructure.Append(string.Format("var {0}; \r\n", resulttemp));
             FileStructure.Append(string.Format("var {0}; \r\n", resultresArrName));
             // With an enable input the call runs only when enabled; otherwise the temps stay
