@@ -34,8 +34,8 @@ namespace STtoJS.ExpressionTranslators
                 // operators keep their lexeme text.
                 if (fixedLexeme == FixedLexeme.Mod)
                     oper = "%";
-                if (fixedLexeme == FixedLexeme.Power)
-                    return "math.pow(" + first + "," + second + ")";
+                if (fixedLexeme == FixedLexeme.Power || fixedLexeme == FixedLexeme.Caret)
+                    return "Math.pow(" + first + "," + second + ")";
 
                 return first + oper + second;
             }
