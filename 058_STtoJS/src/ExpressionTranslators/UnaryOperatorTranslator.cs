@@ -24,7 +24,7 @@ namespace STtoJS.ExpressionTranslators
                 {
                     Value value = (Value) UnaryOperator.Expression;
                     if (value.AsBool() != null)
-                        return "not " + value.AsBool().ExpressionTranslator.Translate();
+                        return "!" + value.AsBool().ExpressionTranslator.Translate();
                 }
                 return UnaryOperator.UnaryFuncInvocation.ExpressionTranslator.Translate();
             }
