@@ -210,8 +210,8 @@ namespace STtoJS.FunctionBlocks
 
         public string TranslateValue(FunctionBlock functionBlock, object o)
         {
-            // Builds a constructor call with an object literal of initial values, e.g. "Name({a=1,
-            // b=2, }) ". Only inputs and in-outs may be set this way.
+            // Builds a constructor call with an object literal of initial values, e.g. "Name({a:1,
+            // b:2, }) ". Only inputs and in-outs may be set this way.
             StringBuilder Init = new StringBuilder(NewFB(functionBlock));
             Init.Append("({");
             foreach (var member in ((IDictionary<string, Value>)(o)))
@@ -223,7 +223,7 @@ namespace STtoJS.FunctionBlocks
                     // cannot be initialised from the outside.
                     throw new SemanticErrorMessage(null, null, "Не найдено поле {0} у {1}", member.Key, functionBlock.Name);
                     }
-                Init.Append(TransliteField(member.Key) + "=" + ((IExpression)varInit).CheckOp().TypePrinter.CastExpression(member.Value) + ", ");
+                Init.Append(TransliteField(member.Key) + ":" + ((IExpression)varInit).CheckOp().TypePrinter.CastExpression(member.Value) + ", ");
             }
             Init.Append("}) ");
             return Init.ToString();
