@@ -88,7 +88,7 @@ namespace STtoJS.JSTypePrinters
         /// </summary>
         public string CastExpression(ArrayType arrayType, IExpression expression)
         {
-            return "StandardFunctions.CopyTable(" + expression.ExpressionTranslator.Translate() + ")";
+            return "StandartFunctions.CopyTable(" + expression.ExpressionTranslator.Translate() + ")";
         }
     }
 }
