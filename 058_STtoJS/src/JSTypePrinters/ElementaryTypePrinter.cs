@@ -56,7 +56,7 @@ namespace STtoJS.JSTypePrinters
 
             if (obj is string)
             {
-                return "\"" + obj + "\"";
+                return "\"" + ((string)obj).Replace("\r", "\\r").Replace("\n", "\\n") + "\"";
             }
 
             if (obj is double)
