@@ -16,7 +16,7 @@ namespace STtoJS.JSTypePrinters
 
         public string TranslateValue(StringType type, object o)
         {
-            return "\"" + o.ToString() + "\"";
+            return "\"" + o.ToString().Replace("\r", "\\r").Replace("\n", "\\n") + "\"";
         }
 
         public string TranslatedType(StringType stringType)
@@ -47,7 +47,7 @@ namespace STtoJS.JSTypePrinters
 
             if (castedToType is StringType)
             {
-                argLen = ((StringType) castedToType).Length;
+                argLen = ((StringType) castedToType).Length > 0 ? ((StringType) castedToType).Length : DefaultSize;
             }
             else if(castedToType.IsDerivedFrom(ElementaryType.ANY_STRING))
             {
