@@ -197,7 +197,7 @@ namespace STtoJS.StatementTranslators
         }
             catch
             {
-                return string.Empty;
+                throw;
             }
             return string.Empty;
         }
