@@ -42,8 +42,8 @@ namespace STtoJS.StatementTranslators
             // The condition translator's return value is ignored, so it must append its text to
             // FileStructure itself.
             RepeatStatement.Expression.ExpressionTranslator.Translate();
-            // The loop continues while the stored value is truthy.
-            FileStructure.AppendFormat("; \r\n }} while ({0});", loopVar);
+            // The loop continues until the stored value is truthy.
+            FileStructure.AppendFormat("; \r\n }} while (!{0});", loopVar);
             StatementManager.CurrentManager.DecLoopVarIndex();
             return string.Empty;
         }
