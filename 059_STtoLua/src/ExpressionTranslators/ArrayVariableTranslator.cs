@@ -32,7 +32,7 @@ namespace STtoLua.ExpressionTranslators
 
 		/// <summary>
 		/// Appends one bracket per index. For a fixed subrange ARRAY[5..9], index i prints as
-		/// "i+1-5", so 5 maps to 1. Dynamic subranges keep the index as is.
+		/// "i+1-(5)", so 5 maps to 1. Dynamic subranges keep the index as is.
 		/// </summary>
 		private static string AsString(ArrayVariable arrayVariable, System.Func<string> asExprOrTarget)
 		{
@@ -43,7 +43,7 @@ namespace STtoLua.ExpressionTranslators
 				var subrange = ((TranslatorST.DataTypes.ArrayType)arrayVariable.Variable.CheckOp()).subranges[i];
 				string index = arrayVariable.IntExpList[i].ExpressionTranslator.Translate();
 				if(subrange.IsDynamic) result.Append(index);
-				else result.Append(index + "+1-" +subrange.BeginCnst);
+				else result.Append(index + "+1-(" +subrange.BeginCnst + ")");
 				result.Append("]");
 			}
 			return result.ToString();
