@@ -39,8 +39,8 @@ namespace STtoLua.ExpressionTranslators
       // Every call assigns pcall's success flag to this same name, so each new call overwrites the
       // flag from the one before.
       string potentialError = "__TempValueEnO";
-      // With EN, the call runs only when EN is true. Otherwise the flag keeps its previous value,
-      // so the else branch below depends on what was set before.
+      // With EN, the call runs only when EN is true. Otherwise the flag is set to false, so the
+      // else branch below is taken.
       if (Invocation.EN != null)
       {
         StringBuilder sb = new StringBuilder();
@@ -50,7 +50,7 @@ namespace STtoLua.ExpressionTranslators
         // pcall(f, args...) returns success, value. The args are omitted when the function has no
         // parameters.
         sb.AppendFormat("pcall( {0}{1})", funcName, Invocation.Function.Params.Count == 0 ? string.Empty : (", " + invocation));
-        sb.AppendFormat("end ");
+        sb.AppendFormat("else {0} = false end ", potentialError);
 
         FileStructure.Append(sb.ToString());
       }
