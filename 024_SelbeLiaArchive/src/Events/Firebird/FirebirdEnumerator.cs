@@ -94,7 +94,7 @@ namespace SelbeLia.Archive.Events.Firebird
 
           FbCommand command = CreateCommand(connection, requestCount);
 
-          List<EventData> lastTSData = new List<EventData>();
+          List<EventID> lastTSData = new List<EventID>();
 
           using (FbDataReader fbReader = command.ExecuteReader())
           {
@@ -108,22 +108,22 @@ namespace SelbeLia.Archive.Events.Firebird
 
                 try
                 {
-                  data = ReadEvent(fbReader);
-
-                  var recID = data.EventID.RecID;
+                  var eventID = new EventID(fbReader["ActiveTimeFT"].Convert<ulong>(), fbReader["RecID"].Convert<ulong>());
+                  var recID = eventID.RecID;
 
                   // Only rows that share the newest timestamp are kept in this list, since the
                   // next query restarts at that timestamp.
-                  if (lastTSData.Count > 0 && lastTSData[0].ActiveTime != data.ActiveTime)
+                  if (lastTSData.Count > 0 && lastTSData[0].ActiveTime != eventID.ActiveTime)
                     lastTSData.Clear();
 
-                  lastTSData.Add(data);
+                  lastTSData.Add(eventID);
 
                   // The row is still added to lastTSData before it is skipped, so it stays known
                   // for the next page.
-                  if (data.ActiveTime == _lastTimeStamp && _lastRecIDs.ContainsKey(recID))
+                  if (eventID.ActiveTime == _lastTimeStamp && _lastRecIDs.ContainsKey(recID))
                     continue;
 
+                  data = ReadEvent(fbReader);
                   if (_filter.Test(data))
                     clearData.Add(EventRec.New(data, _provider.Project));
                 }
@@ -144,15 +144,19 @@ namespace SelbeLia.Archive.Events.Firebird
             firstIteration = index == requestCount && requestCount > 0;
           }
 
+          // The cursor advances only when this pass read a row. Otherwise the old cursor is kept
+          // and reading stops.
           if (lastTSData.Count > 0)
-            _lastTimeStamp = lastTSData[0].ActiveTime;
-          // The remembered IDs are replaced even when the page was empty; in that case the
-          // timestamp stays as it was.
-          _lastRecIDs.Clear();
-          foreach (var evData in lastTSData)
           {
-            _lastRecIDs[evData.EventID.RecID] = 1;
+            _lastTimeStamp = lastTSData[0].ActiveTime;
+            _lastRecIDs.Clear();
+            foreach (var eventID in lastTSData)
+            {
+              _lastRecIDs[eventID.RecID] = 1;
+            }
           }
+          else
+            firstIteration = false;
         }
       }
       return clearData;
