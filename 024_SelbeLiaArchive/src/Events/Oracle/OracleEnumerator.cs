@@ -104,7 +104,7 @@ namespace SelbeLia.Archive.Events.Oracle
                     );
 
                     // последние события с последнего времени
-                    List<EventData> datas = new List<EventData>();
+                    List<EventID> datas = new List<EventID>();
                     using (OracleDataReader cursor = command.ExecuteReader())
                     {
                         int rowsReadCount = 0;
@@ -118,24 +118,23 @@ namespace SelbeLia.Archive.Events.Oracle
                                 EventData data = null;
                                 try
                                 {
-                                    data = this.ReadEvent(cursor);
-
-                                    ulong recID = data.EventID.RecID;
+                                    DateTime activeTime = DBConverter.ConvertDBTime(cursor["ActiveTime"]).Value;
+                                    ulong recID = ConversionUtils.Convert<ulong>(cursor["RecID"]);
                                     // The group is cleared when the time changes, so only rows at
                                     // the newest timestamp are remembered.
                                     if (datas.Count > 0)
                                     {
-                                        if (datas[0].ActiveTime != data.ActiveTime)
+                                        if (datas[0].ActiveTime != activeTime)
                                         {
                                             datas.Clear();
                                         }
                                     }
-                                    datas.Add(data);
+                                    datas.Add(new EventID((ulong)activeTime.ToFileTimeUtc(), recID));
 
                                     // Rows already returned at the cursor time are skipped. They
                                     // are still added to datas above so the skip set carries over.
                                     if (
-                                        (data.ActiveTime == _lastTimeStamp) &&
+                                        (activeTime == _lastTimeStamp) &&
                                         _lastRecIDs.ContainsKey(recID)
                                     )
                                     {
@@ -145,6 +144,7 @@ namespace SelbeLia.Archive.Events.Oracle
                                         continue;
                                     }
 
+                                    data = this.ReadEvent(cursor);
                                     if (_filter.Test(data))
                                     {
                                         result.Add(
@@ -176,15 +176,18 @@ namespace SelbeLia.Archive.Events.Oracle
                     }
 
                     // The cursor moves to the newest timestamp read. If no rows were read, it
-                    // stays where it was.
+                    // stays where it was and reading stops.
                     if (datas.Count > 0)
+                    {
                         _lastTimeStamp = datas[0].ActiveTime;
 
-                    // The skip set is rebuilt on every pass. If datas is empty, the set becomes
-                    // empty too.
-                    _lastRecIDs.Clear();
-                    foreach (EventData data in datas)
-                        _lastRecIDs[data.EventID.RecID] = 1;
+                        // The skip set is rebuilt on every pass that read a row.
+                        _lastRecIDs.Clear();
+                        foreach (EventID eventID in datas)
+                            _lastRecIDs[eventID.RecID] = 1;
+                    }
+                    else
+                        continueReading = false;
                 }
             }
 
