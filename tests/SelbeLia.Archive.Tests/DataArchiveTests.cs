@@ -10,6 +10,8 @@ using SelbeLia.Archive.Aggregates;
 using SelbeLia.Archive.Data;
 using SelbeLia.Archive.Data.Adapters;
 using SelbeLia.Archive.Data.Aggregates;
+using SelbeLia.Archive.Data.Filters;
+using SelbeLia.Archive.Data.Persistence;
 using SelbeLia.Hlp;
 using SelbeLia.Hlp.Archive;
 using SelbeLia.Hlp.Pins;
@@ -109,6 +111,42 @@ namespace SelbeLia.Archive.Tests
             var last = (PinValue)new Algorithms().GetWorkUpHandler(AggregateType.LastValue)
                 .Invoke(new[] { new PinValue(8.0, PinQuality.Good, T0.AddSeconds(15)) }.ToList(), ref start, ref end, null, new ProcessingSettings());
             Assert.AreEqual(8.0, last.Value);
+        }
+
+        [TestMethod]
+        public void ARuntimeArchiveConfigSavedToStorageIsLoadedBack()
+        {
+            var computer = (ITreeItemHlp)ITreeObjectHlp.CreateHlp(ArchiveHost.Computer);
+            var config = new RTArchiveConfig(computer);
+            config.SetItemConfig(ArchiveHost.Flow.Id, new RTArchiveItemConfig { ItemID = ArchiveHost.Flow.Id, Deadband = 0.5 });
+            config.SaveToStorage();
+
+            var loaded = (RTArchiveConfig)ArchiveHost.ProjectHlp.GetService<DataServer>().LoadRTArchiveConfig(computer);
+            Assert.AreEqual(0.5, loaded.GetItemConfig(ArchiveHost.Flow.Id)?.Deadband);
+        }
+
+        [TestMethod]
+        public void AResamplingLayerKeepsThePeriodsFirstValueWhenTheValueDoesNotChange()
+        {
+            // a level-2 resampling filter over one minute gets the same value three times
+            var filter = new PeriodLayerFilter(TimeSpan.FromMinutes(1));
+            filter.Write(Enumerable.Range(0, 3).Select(i => new PinValue(5.0, PinQuality.Good, T0.AddSeconds(i * 10))).ToArray(), 0);
+            filter.Flush();
+            CollectionAssert.AreEqual(new[] { T0, T0.AddSeconds(20) }, filter.GetValuesToWrite(true).Select(v => v.Time).ToArray());
+        }
+
+        [TestMethod]
+        public void AnIntegralLayerWritesThePeriodsAverageWhenTheLastSessionValueArrives()
+        {
+            // the runtime stops: the cache layer writes the last value again, flagged as the last session's
+            var filter = new IntegralLayerFilter(TimeSpan.FromMinutes(1));
+            filter.Write(new[] { new PinValue(10.0, PinQuality.Good, T0),
+                new PinValue(10.0, PinQuality.Good.Code | (uint)MSQualityBits.LastSessionValue, T0.AddSeconds(30)) }, 0);
+            filter.Flush();
+            PinValue[] written = filter.GetValuesToWrite(true);
+            Assert.AreEqual(1, written.Length);
+            Assert.AreEqual(T0.AddMinutes(1), written[0].Time);
+            Assert.AreEqual(10.0, Convert.ToDouble(written[0].Value), 1e-6);
         }
 
         [TestMethod]
