@@ -94,12 +94,15 @@ namespace SolreVel.Tests
 
             vm.ClientAddress = "http://127.0.0.1:8043/2/index.html";
             vm.ClientFullScreen = !vm.ClientFullScreen;
+            var clientArgs = vm.ClientArgs;
+            vm.ClientArgs = "-kiosk";
             Assert.AreEqual("http://127.0.0.1:8043/2/index.html", _monitorSection.Single(x => x.Name == "ClientUrl").Value);
 
             vm.CancelCommand.Execute(null);
             Assert.AreEqual(false, closedWith);
             Assert.AreEqual("http://127.0.0.1:8043/1/index.html", _monitorSection.Single(x => x.Name == "ClientUrl").Value);
             Assert.AreEqual(true, ClientSettingsService.Instance.FullScreen);
+            Assert.AreEqual(clientArgs, _monitorSection.Single(x => x.Name == "ClientArgs").Value);
         }
     }
 }
