@@ -8,6 +8,7 @@ using AlvaVio.Framework.Core.Services.Item.Commands;
 using AlvaVio.Framework.SelbeLia.Common;
 using AlvaVio.Framework.UI.PropGrid.Stimulsoft;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using Newtonsoft.Json.Linq;
 using SelbeLia.Controllers.Adapters.Archives;
 using SelbeLia.Controllers.Services.ConfigurationService;
 using SelbeLia.Scheme.Common;
@@ -86,6 +87,25 @@ namespace SelbeLia.Controllers.Tests
             var library = project.RootItem.FindChildByRefName("LibraryRoot").FindChildByRefName("ProjectLibrary");
             var block = AddMenu.Add(AddMenu.Add(library, "Функциональные блоки"), "Функциональный блок ST");
             Assert.IsNotNull(block.FindChildByRefName("Parameters"));
+            project.Dispose();
+            Directory.Delete(folder, true);
+            Directory.Delete(Path.GetDirectoryName(service.FolderPath), true);
+        }
+
+        [TestMethod]
+        public void AFolderInTheNodesParametersIsPublishedInVMInfoUnderTheParametersFolder()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var node = AddMenu.Add(project.RootItem.FindChildByRefName(SelbeLiaRefNames.SystemRoot), "Узел Стандартный");
+            var parameters = AddMenu.Add(node, "Параметры");
+            var group = AddMenu.Add(parameters, "Папка");
+
+            var service = node.GetService<ControllerConfigurationService>();
+            Assert.IsTrue(service.CreateConfig(), string.Join("; ", service.Errors.Select(e => e.Message + " " + e.Description)));
+            var tree = JObject.Parse(File.ReadAllText(Path.Combine(service.FolderPath, "cfg", "VMInfo.json")));
+            var published = tree.SelectTokens("$..Childs[?(@.ID == " + group.Id + ")]").Single();
+            Assert.AreEqual(parameters.Id, (long)published["ParentID"]);
             project.Dispose();
             Directory.Delete(folder, true);
             Directory.Delete(Path.GetDirectoryName(service.FolderPath), true);
