@@ -58,6 +58,17 @@ namespace SelbeLia.Controllers.Tests
         }
 
         [TestMethod]
+        public void WriteValue_ToAReadOnlyNode_IsRefused()
+        {
+            var connection = Connect(OpcUaMessageSecurityMode.SignAndEncrypt);
+            var serial = connection.GetServerSpace(connection.GetServerSpace(ObjectIds.ObjectsFolder).Single().NodeId)
+                .Single(v => v.DisplayName.Text == "Serial");
+
+            Assert.ThrowsException<ServiceResultException>(() => connection.WriteValue(serial, new DataValue { Value = "B-002" }));
+            connection.Close();
+        }
+
+        [TestMethod]
         public void Open_ModeTheServerDoesNotOffer_IsRefused()
         {
             var e = Assert.ThrowsException<Exception>(() => Connect(OpcUaMessageSecurityMode.Sign));
