@@ -169,6 +169,30 @@ namespace SelbeLia.Scheme.Tests
         }
 
         [TestMethod]
+        public void AnLdEdgeBeforeAParallelBranchIsCalledOnce()
+        {
+            var program = _project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramLD, "Rung", "Rung");
+            var declarations = program.FindChildByRefName("Declarations");
+            var line = AddElement(program.FindChildByRefName("Scheme"), SchemeTypes.PowerLine, "Line");
+            var edge = AddElement(line, SchemeTypes.Contact, "C1");
+            edge.SetProperty(SchemeProperties.ContactTypeProperty, SelbeLia.Scheme.Types.ContactType.Rising);
+            _project.ManagementService.AddLink(CommonLinks.Reference, edge, AddVar(declarations, SchemeTypes.LocalVar, "start", "BOOL"));
+            // start, then (a or b), drives the coil
+            var branch = AddElement(line, SchemeTypes.PowerBranch, "B");
+            foreach (var name in new[] { "a", "b" })
+                _project.ManagementService.AddLink(CommonLinks.Reference, AddElement(AddElement(branch, SchemeTypes.PowerLine, "L" + name), SchemeTypes.Contact, "C" + name),
+                    AddVar(declarations, SchemeTypes.LocalVar, name, "BOOL"));
+            _project.ManagementService.AddLink(CommonLinks.Reference, AddElement(line, SchemeTypes.Coil, "M"), AddVar(declarations, SchemeTypes.LocalVar, "motor", "BOOL"));
+
+            var service = program.GetService<BaseCachedFormService>();
+            service.TranslateSync();
+            var st = service.STFullText.Replace(" ", "");
+
+            Assert.AreEqual(1, st.Split(new[] { "(clk:=start)" }, System.StringSplitOptions.None).Length - 1, st);
+            StringAssert.Contains(st, "motor:=");
+        }
+
+        [TestMethod]
         public void SfcTwoStepsAndATransitionTranslateToSTAndLua()
         {
             var program = _project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramSFC, "Sequence", "Sequence");
@@ -192,6 +216,37 @@ namespace SelbeLia.Scheme.Tests
             StringAssert.Contains(transition, "END_TRANSITION");
             var lua = ToLua(st);
             StringAssert.Contains(lua, "FROM_Idle_TO_Run");
+        }
+
+        [TestMethod]
+        public void AStepAfterTheFirstInAnOrAlternativeIsNotGuardedByEarlierAlternatives()
+        {
+            var program = _project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramSFC, "Sequence", "Sequence");
+            var declarations = program.FindChildByRefName("Declarations");
+            var flow = AddElement(program.FindChildByRefName("Scheme"), SchemeTypes.Flow, "Flow");
+            AddElement(flow, SchemeTypes.Start, "Idle");
+            var or = AddElement(flow, SchemeTypes.FlowBranchOR, "Or");
+            // Idle goes on to A when a, else to B when b; B goes on to C when c
+            var alternatives = new[] { new[] { "A" }, new[] { "B", "C" } };
+            foreach (var steps in alternatives)
+            {
+                var alternative = AddElement(or, SchemeTypes.Flow, "Flow" + steps[0]);
+                foreach (var name in steps)
+                {
+                    AddVar(declarations, SchemeTypes.LocalVar, name.ToLower(), "BOOL");
+                    var step = AddElement(alternative, SchemeTypes.Step, name);
+                    AddElement(AddElement(step, SchemeTypes.ConditionsAnd, "Conditions"), SchemeTypes.ConditionUsage, "Go").SetProperty("Designer.Font.Text", name.ToLower());
+                }
+            }
+
+            var service = program.GetService<BaseCachedFormService>();
+            service.TranslateSync();
+            var st = service.STFullText;
+
+            var transition = st.Substring(st.IndexOf("TRANSITION FROM (B) TO (C):"));
+            transition = transition.Substring(0, transition.IndexOf("END_TRANSITION"));
+            StringAssert.Contains(transition, " := c;");
+            Assert.IsFalse(transition.Contains("not("), transition);
         }
 
         [TestMethod]
