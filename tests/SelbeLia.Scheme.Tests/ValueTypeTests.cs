@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq.Dynamic.Core.Exceptions;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -45,6 +46,33 @@ namespace SelbeLia.Scheme.Tests
             StringAssert.Contains(error.Message, "Y");
             project.Dispose();
             Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
+        public void AWatchedRealShowsTheValueReadNotItsInitialValue()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var program = project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramST, "Main", "Main");
+            var level = program.FindChildByRefName("Declarations").ManagementService.InsertChild(SchemeTypes.LocalVar, "Level", "Level").GetService<ValueTypeService>();
+            level.ValueTypeString = "REAL";
+            level.ValueString = "1.5";
+
+            // as the online session's watch formats a value read from the controller (ItemDebugSubscription.FormattedValue)
+            Assert.AreEqual("2.5", level.ConvertValue(2.5));
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
+        public void ADateShownUnderAThaiCultureReadsBackAsTheSameDate()
+        {
+            var date = new DateTime(2024, 3, 5, 14, 7, 0);
+            var thai = new CultureInfo("th-TH");
+
+            // the property grid shows a date value through its converter and reads the edited text back through it
+            var text = STDateTimeConverter.Instance.ConvertToString(null, thai, date);
+            Assert.AreEqual(date, STDateTimeConverter.Instance.ConvertFrom(null, thai, text));
         }
 
         [TestMethod]
