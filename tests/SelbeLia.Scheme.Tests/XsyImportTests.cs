@@ -1,7 +1,11 @@
 using System.IO;
 using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Types;
+using AlvaVio.Framework.Core.Services.Project;
+using AlvaVio.Framework.Core.Services.System;
 using AlvaVio.Library;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.Scheme.Common;
@@ -13,9 +17,8 @@ using SelbeLia.Types;
 namespace SelbeLia.Scheme.Tests
 {
     /// <summary>
-    /// The import command (SelbeLia.Program.Import) reads a fixed developer path; the test follows
-    /// the same path through the code: the XSY file it writes is loaded and imported into the
-    /// program the command runs on.
+    /// The import command (SelbeLia.Program.Import) asks for an XSY file and imports it into the
+    /// program it runs on; the tests write the file, load it and import it as the command does.
     /// </summary>
     [TestClass]
     public class XsyImportTests : SchemeTestBase
@@ -49,6 +52,50 @@ namespace SelbeLia.Scheme.Tests
   </dataBlock>
 </VariablesExchangeFile>";
 
+        /// <summary>
+        /// The IDE's UI service, whose file choice gives the file. A class can't implement IUIService under
+        /// Mono (a WPF type in a signature), so the calls come through a proxy.
+        /// </summary>
+        private class ChoosingUI : RealProxy
+        {
+            private readonly string _file;
+
+            public ChoosingUI(string file) : base(typeof(IUIService)) { _file = file; }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                return new ReturnMessage(call.MethodName == "ChooseFile" ? _file : null, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        [TestMethod]
+        public void TheImportCommandImportsTheChosenFile()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var libraryRoot = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "LibraryRoot", "LibraryRoot");
+            libraryRoot.ManagementService.InsertChild(TypesManager.Instance.GetItemType("SelbeLia.ProjectLibrary"), "ProjectLibrary", "ProjectLibrary");
+            var program = project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramST, "Main", "Main");
+            var file = Path.Combine(folder, "Plant.XSY");
+            File.WriteAllText(file, Xsy);
+
+            SystemServices.Instance.AddService(typeof(IUIService), new ChoosingUI(file).GetTransparentProxy());
+            try
+            {
+                program.GetService<BaseCachedFormService>().ExecuteCommand("SelbeLia.Program.Import", null);
+            }
+            finally
+            {
+                SystemServices.Instance.RemoveService(typeof(IUIService));
+            }
+
+            Assert.IsNotNull(project.RootItem.FindChildByRefName("LibraryRoot/ProjectLibrary/UserTypes").FindChildByDisplayName("Motor"));
+            Assert.IsNotNull(program.FindChildByRefName("Declarations").FindChildByDisplayName("Level"));
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+
         [TestMethod]
         public void XsyImportCreatesTypesBlocksAndVariables()
         {
@@ -80,6 +127,28 @@ namespace SelbeLia.Scheme.Tests
             var compile = blinker.GetService<BaseCachedFormService>();
             compile.ExecuteCommand("Compile", null);
             Assert.AreEqual(0, compile.Errors.Count, string.Join("; ", compile.Errors.Select(e => e.Message)));
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
+        public void ABlockWithAnEmptyInputGroupIsImported()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var libraryRoot = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "LibraryRoot", "LibraryRoot");
+            libraryRoot.ManagementService.InsertChild(TypesManager.Instance.GetItemType("SelbeLia.ProjectLibrary"), "ProjectLibrary", "ProjectLibrary");
+            var program = project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramST, "Main", "Main");
+            var file = Path.Combine(folder, "VFBinstanses.XSY");
+            // a block with no inputs: its input group is written empty
+            File.WriteAllText(file, Xsy.Replace(@"<variables name=""Enable"" typeName=""BOOL"" />", ""));
+
+            XmlSerializerCache.Load<UnityProXSYFile>(file).Import(program.GetService<BaseCachedFormService>());
+
+            var blinker = project.RootItem.FindChildByRefName("LibraryRoot/ProjectLibrary/FunctionBlocks").FindChildByDisplayName("Blinker").GetService<POUTypeService>();
+            Assert.AreEqual(0, blinker.Inputs.Count());
+            Assert.AreEqual("Lamp", blinker.Outputs.Single().DisplayName);
+            Assert.IsNotNull(program.FindChildByRefName("Declarations").FindChildByDisplayName("Level"));
             project.Dispose();
             Directory.Delete(folder, true);
         }
