@@ -156,6 +156,19 @@ namespace SelbeLia.View.Tests
         }
 
         [TestMethod]
+        public void DurationParameterIsWrittenInMilliseconds()
+        {
+            var hmi = BuildProject();
+            AddParam(hmi.Screen1, ViewTypes.ViewParam, "Delay", "TIME", "T#1m30s");
+
+            Generate(hmi, out var path, out var helper);
+            Directory.Delete(path, true);
+
+            var main = helper.Root.Mnemoschemes.Single(m => m.Tag == hmi.Screen1.Id);
+            Assert.AreEqual("90000", main.Parameters.Single(p => p.Role == "Delay").Value);
+        }
+
+        [TestMethod]
         public void ElementBoundToMissingVariableComesBackAsMessage()
         {
             var hmi = BuildProject();
