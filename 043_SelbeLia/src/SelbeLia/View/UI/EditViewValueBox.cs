@@ -142,6 +142,11 @@ namespace SelbeLia.View.UI
         bool hasEditor;
 
         /// <summary>
+        /// DataContext from which ValueInst was last resolved lazily; null when not resolved here.
+        /// </summary>
+        object valueInstContext;
+
+        /// <summary>
         /// Only boxes that actually switched to an editor (standard values or a dialog editor)
         /// apply the edit and return to display mode.
         /// </summary>
@@ -168,8 +173,9 @@ namespace SelbeLia.View.UI
             // hasEditor.
             get
             {
-                if (ValueInst == null)
+                if (ValueInst == null || (valueInstContext != null && valueInstContext != this.DataContext))
                 {
+                    valueInstContext = this.DataContext;
                     ValueInst = this.DataContext as ItemInstance;
 
                     if (ValueInst == null)
@@ -198,7 +204,7 @@ namespace SelbeLia.View.UI
                                 // Color editors are recognised by type name only, compared without
                                 // case; such an editor does not set hasEditor, so the color
                                 // template wins.
-                                if (editor.Type.Name.ToUpper().Contains("COLORUIEDITOR"))
+                                if (editor.Type != null && editor.Type.Name.ToUpper().Contains("COLORUIEDITOR"))
                                 {
                                     return true;
                                 }
@@ -226,8 +232,9 @@ namespace SelbeLia.View.UI
             // active.
             hasEditor = false;
 
-            if (ValueInst == null)
+            if (ValueInst == null || (valueInstContext != null && valueInstContext != this.DataContext))
             {
+                valueInstContext = this.DataContext;
                 ValueInst = this.DataContext as ItemInstance;
 
                 if (ValueInst == null)
