@@ -121,6 +121,11 @@ namespace SelbeLia.View.UI
         private bool hasEditor = false;
 
         /// <summary>
+        /// DataContext from which ValueInst was last resolved lazily; null when not resolved here.
+        /// </summary>
+        private object valueInstContext;
+
+        /// <summary>
         /// Applies and closes only under the same condition ShowEditor uses to open, so plain text
         /// values are left alone.
         /// </summary>
@@ -148,8 +153,11 @@ namespace SelbeLia.View.UI
         {
             get
             {
-                if (ValueInst == null)
+                if (ValueInst == null || (valueInstContext != null && valueInstContext != DataContext))
+                {
+                    valueInstContext = DataContext;
                     ValueInst = DataContext as ItemInstance;
+                }
                 if (ValueInst == null)
                 {
                     VisualInstance vis = DataContext as VisualInstance;
@@ -169,7 +177,7 @@ namespace SelbeLia.View.UI
                             {
                                 // A color editor returns before hasEditor is set, so that flag
                                 // keeps its previous value.
-                                if (edef.Type.Name.ToUpper().Contains("COLORUIEDITOR"))
+                                if (edef.Type != null && edef.Type.Name.ToUpper().Contains("COLORUIEDITOR"))
                                     return true;
 
                                 hasEditor = true;
@@ -194,8 +202,11 @@ namespace SelbeLia.View.UI
             if (DenyEdit) return;
 
             hasEditor = false;
-            if (ValueInst == null)
+            if (ValueInst == null || (valueInstContext != null && valueInstContext != DataContext))
+            {
+                valueInstContext = DataContext;
                 ValueInst = DataContext as ItemInstance;
+            }
 
             if (ValueInst == null)
             {
