@@ -1,6 +1,7 @@
 using BelvaLia.Interpreters.Core.Elements.SVG;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace BelvaLia.Interpreters.Core.Elements
@@ -84,7 +85,7 @@ namespace BelvaLia.Interpreters.Core.Elements
                 // Magnitudes are used so negative relative offsets also count. For example, X
                 // values -40 and 30 give a maximum of 40.
                 values.AddRange(item.Elements.Where(x => x.Type == PathSyntaxCommandElementType.X ||
-                    x.Type == PathSyntaxCommandElementType.Width).Select(x => Math.Abs(Convert.ToDouble(x.Value))));
+                    x.Type == PathSyntaxCommandElementType.Width).Select(x => Math.Abs(Convert.ToDouble(x.Value, CultureInfo.InvariantCulture))));
             }
 
             if (values.Count == 0)
@@ -98,7 +99,7 @@ namespace BelvaLia.Interpreters.Core.Elements
             foreach (var item in commands)
             {
                 values.AddRange(item.Elements.Where(x => x.Type == PathSyntaxCommandElementType.Y
-                    || x.Type == PathSyntaxCommandElementType.Height).Select(x => Math.Abs(Convert.ToDouble(x.Value))));
+                    || x.Type == PathSyntaxCommandElementType.Height).Select(x => Math.Abs(Convert.ToDouble(x.Value, CultureInfo.InvariantCulture))));
             }
 
             if (values.Count == 0)
