@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using BelvaLia.Interpreters.Core.Elements;
 using BelvaLia.Interpreters.Core.Elements.Actions;
 using BelvaLia.Interpreters.Core.Elements.Events;
@@ -37,6 +39,24 @@ namespace BelvaLia.Interpreters.Core.Elements.Tests
 
             Assert.AreEqual(1, button.Events.Count);
             CollectionAssert.AreEqual(new[] { "10_11_a1", "10_11_a2" }, new[] { first.Actions[0].ClientId, first.Actions[1].ClientId });
+        }
+
+        [TestMethod]
+        public void CustomGeometryWithDecimalsNormalizesUnderRussianCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("ru-RU");
+            try
+            {
+                // A path as the editor writes it (decimal points), scaled to the shape's size.
+                var shape = new GeometryElement { Width = 100, Height = 50, BorderGeometry = "M 0,0 L 12.5,25 L 25,12.5 Z" };
+                shape.NormalizeGeometry();
+                Assert.AreEqual("M  0.00,0.00  L  50.00,50.00  L  100.00,25.00  Z", shape.ChangedProperties["BorderGeometry"].Value);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
