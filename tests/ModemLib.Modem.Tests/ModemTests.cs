@@ -126,6 +126,19 @@ namespace ModemLib.Modem.Tests
       }
     }
 
+    [TestMethod]
+    public void RefusedInitLineLeavesThePortFree()
+    {
+      // The runtime builds the modem again from its settings after a refused init line.
+      var user = new ModemUser();
+      Assert.ThrowsException<Exception>(() => new Modem(user, user, "COM2", ModemType.Telephone, "Z", 9600, Parity.None, 8, StopBits.One));
+      using (var modem = new Modem(user, user, "COM2", ModemType.Telephone, ModemInitCommand.Telephone, 9600, Parity.None, 8, StopBits.One))
+      {
+        modem.InitModem();
+        Assert.AreEqual(FaultCode.ModemOk, user.Next(user.Faults));
+      }
+    }
+
     private static Modem Open(ModemUser user, string init = ModemInitCommand.Telephone, ModemType type = ModemType.Telephone)
     {
       return new Modem(user, user, "COM1", type, init, 9600, Parity.None, 8, StopBits.One);

@@ -14,6 +14,11 @@ namespace ModemLib.ComPort
 {
   public class SerialStream : IDisposable
   {
+    /// <summary>
+    /// The ports open in this process: a port is opened once until it is disposed, as a COM port is.
+    /// </summary>
+    private static readonly HashSet<string> OpenPorts = new HashSet<string>();
+    private readonly string _portName;
     private readonly IData _iData;
     private readonly IModemSignals _iModemSignals;
     private readonly StandInModem _modem;
@@ -25,6 +30,9 @@ namespace ModemLib.ComPort
                         int dataBits, StopBits stopBits, IData iData,
                         IModemSignals iModemSignals)
     {
+      lock (OpenPorts)
+        if (!OpenPorts.Add(portName)) throw new UnauthorizedAccessException("Access to the port '" + portName + "' is denied.");
+      _portName = portName;
       _iData = iData;
       _iModemSignals = iModemSignals;
       _modem = new StandInModem(bytes => { lock (_rx) { _rx.AddRange(bytes); Monitor.PulseAll(_rx); } },
@@ -97,7 +105,11 @@ namespace ModemLib.ComPort
     /// </summary>
     public bool DSR { get { return true; } }
 
-    public void Dispose() { CancelRead(); }
+    public void Dispose()
+    {
+      CancelRead();
+      lock (OpenPorts) OpenPorts.Remove(_portName);
+    }
 
     public void ClearTxBuf() { }
 
