@@ -59,7 +59,7 @@ namespace STtoLua.ExpressionTranslators
                             ? funParam.Init.ExpressionTranslator.Translate()
                             : invocationParaeter.ParameterTranslator.AsFuncArgument());
                         if (i == paramIndexOnError) parameterOnError = invocationParaeter;
-                        if (isGenericType && returnedType == ((IExpression)funParam).CheckOp())
+                        if (isGenericType && invocationParaeter != null && returnedType == ((IExpression)funParam).CheckOp())
                         {
                             IType invocationPareameterReturnedType = invocationParaeter.CheckExpressionType();
                             if (invocationPareameterReturnedType.IsDerivedFrom(returnedType))
