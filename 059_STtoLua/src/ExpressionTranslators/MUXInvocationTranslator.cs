@@ -47,7 +47,7 @@ namespace STtoLua.ExpressionTranslators
                 enoContent.AppendFormat("if {0} then ", muxInvocation.EN.ParameterTranslator.AsFuncArgument());
                 enoContent.AppendFormat("{0}, {1} = ", "__TempValueEnO", tempVariableName.Result);
                 enoContent.AppendFormat("pcall( {0}, {1})", functionName, paramsString);
-                enoContent.AppendFormat($"end ");
+                enoContent.AppendFormat($"else __TempValueEnO = false end ");
 
                 FileStructure.Append(enoContent.ToString());
 
