@@ -17,7 +17,7 @@ namespace STtoLua.LuaTypePrinters
 
         public string TranslateValue(StringType type, object o)
         {
-            return "\"" + o + "\"";
+            return "\"" + o.ToString().Replace("\r", "\\r").Replace("\n", "\\n") + "\"";
         }
 
         public string TranslatedType(StringType stringType)
@@ -49,7 +49,7 @@ namespace STtoLua.LuaTypePrinters
             // always trimmed.
             if (type is StringType)
             {
-                length = ((StringType)type).Length;
+                length = ((StringType)type).Length > 0 ? ((StringType)type).Length : DefaultSize;
             }
             else if (type.IsDerivedFrom(ElementaryType.ANY_STRING))
             {
