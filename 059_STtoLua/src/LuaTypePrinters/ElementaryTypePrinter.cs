@@ -89,7 +89,7 @@ namespace STtoLua.LuaTypePrinters
                     return "FILETIME.NewTimeFromST(" + PrintDT(LuaSettings.TranslateDateTime(time)) + ")";
 
                 case string _:
-                    return "\"" + obj + "\"";
+                    return "\"" + ((string)obj).Replace("\r", "\\r").Replace("\n", "\\n") + "\"";
 
                 case double d:
                     return WriteDouble(d);
