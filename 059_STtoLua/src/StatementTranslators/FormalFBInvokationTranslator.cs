@@ -170,7 +170,7 @@ namespace STtoLua.StatementTranslators
 			}
 			catch
 			{
-				return string.Empty;
+				throw;
 			}
 			return string.Empty;
 		}
