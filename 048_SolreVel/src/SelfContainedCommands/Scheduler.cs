@@ -38,7 +38,7 @@ namespace SolreVel.SelfContainedCommands
       public ScheduledTask(Action action, int timeoutMs)
       {
         Action = action;
-        Timer = new Timer {Interval = timeoutMs};
+        Timer = new Timer {Interval = timeoutMs, AutoReset = false};
         Timer.Elapsed += TimerElapsed;
       }
 
