@@ -91,6 +91,70 @@ END_PROGRAM");
         }
 
         [TestMethod]
+        public void RepeatLoop_RunsUntilItsConditionHolds()
+        {
+            var task = (JSTask)Translate(@"
+PROGRAM Main
+VAR
+  I : INT;
+END_VAR
+REPEAT
+  I := I + 1;
+UNTIL I > 5
+END_REPEAT;
+END_PROGRAM");
+
+            StringAssert.Contains(task.JSCode, "} while (!__LoopVar1);");
+        }
+
+        [TestMethod]
+        public void Power_CallsMathPow()
+        {
+            var task = (JSTask)Translate(@"
+PROGRAM Main
+VAR
+  F : REAL;
+  G : REAL;
+END_VAR
+F := G ** 2.0;
+END_PROGRAM");
+
+            StringAssert.Contains(task.JSCode, "this.F = Math.pow(this.G,2);");
+        }
+
+        [TestMethod]
+        public void ArrayWithNegativeLowerBound_IndexIsValidJavaScript()
+        {
+            var task = (JSTask)Translate(@"
+PROGRAM Main
+VAR
+  A : ARRAY[-2..3] OF INT;
+  I : INT;
+END_VAR
+A[I] := 1;
+END_PROGRAM");
+
+            StringAssert.Contains(task.JSCode, "this.A[this.I+1-(-2)]");
+        }
+
+        [TestMethod]
+        public void FunctionWithFalseEN_TakesTheFallbackBranch()
+        {
+            var task = (JSTask)Translate(@"
+PROGRAM Main
+VAR
+  E : BOOL;
+  O : BOOL;
+  R : INT;
+END_VAR
+R := ADD(1, 2);
+R := ADD(EN := E, IN1 := 1, IN2 := 2, ENO => O);
+END_PROGRAM");
+
+            StringAssert.Contains(task.JSCode, "__TempValueEnO = false; \r\nif (this.E) {");
+        }
+
+        [TestMethod]
         public void SfcProgram_IsRefused()
         {
             Assert.ThrowsException<NotFiniteNumberException>(() => Translate(@"

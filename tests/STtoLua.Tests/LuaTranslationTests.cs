@@ -93,5 +93,72 @@ END_PROGRAM";
             StringAssert.Contains(lua, "self._Done = self._Cnt.Q");
             StringAssert.Contains(lua, "self._Acc._Inc = self._Mode;");
         }
+
+        private static string TranslateToLua(string text)
+        {
+            lock (BaseParser.ParserSyncObject)
+            {
+                Settings.GetTranslationSettings = LuaSettings.GetTranslationSettings;
+                var parser = new BaseParser(text);
+                parser.Parse();
+                parser.CheckDeclare();
+                Assert.AreEqual(0, parser.ParserErrors.Count);
+                return (string)parser.ParserState.Translate(LuaSettings.GetTranslationSettings.CreateCodeGenerator());
+            }
+        }
+
+        [TestMethod]
+        public void ArrayWithNegativeLowerBound_IndexIsNotAComment()
+        {
+            var lua = TranslateToLua(@"
+PROGRAM Main
+VAR
+  A : ARRAY[-2..3] OF INT;
+  I : INT;
+END_VAR
+A[I] := 1;
+END_PROGRAM");
+
+            StringAssert.Contains(lua, "self._A[self._I+1-(-2)]");
+        }
+
+        [TestMethod]
+        public void GenericFunctionCalledWithoutAnInput_Translates()
+        {
+            var lua = TranslateToLua(@"
+FUNCTION Pick : ANY_NUM
+VAR_INPUT
+  A : ANY_NUM := 1;
+  C : ANY_NUM := 1;
+END_VAR
+Pick := A;
+END_FUNCTION
+PROGRAM Main
+VAR
+  Z : BOOL;
+END_VAR
+Z := Pick(C := 3) > 0;
+END_PROGRAM");
+
+            StringAssert.Contains(lua, "pcall( _Pick, 1,3)");
+        }
+
+        [TestMethod]
+        public void FunctionWithFalseEN_TakesTheFallbackBranch()
+        {
+            var lua = TranslateToLua(@"
+PROGRAM Main
+VAR
+  E : BOOL;
+  O : BOOL;
+  R : INT;
+END_VAR
+R := ADD(1, 2);
+R := ADD(EN := E, IN1 := 1, IN2 := 2, ENO => O);
+R := MUX(EN := E, K := 1, IN1 := 10, IN2 := 20, ENO => O);
+END_PROGRAM");
+
+            Assert.AreEqual(2, lua.Split(new[] { "else __TempValueEnO = false end" }, System.StringSplitOptions.None).Length - 1);
+        }
     }
 }
