@@ -89,6 +89,18 @@ namespace SelbeLia.Archive.Tests
         }
 
         [TestMethod]
+        public void ResettingTheSourceFilterShowsTheObjectsEventsAgain()
+        {
+            // ten minutes back: before the other tests' recent events, after their old ones
+            Server.AppendEvent(ArchiveHost.Connector.Id, NewEvent(-600, "Задвижка открыта", 100));
+            // a journal filter that names a source, then reset by the user
+            var filter = new EventFilterData { StartTime = T0.AddMinutes(-11) };
+            filter.Sources = new List<ITreeObjectHlp> { ITreeObjectHlp.CreateHlp(ArchiveHost.Object) };
+            filter.ResetSourceFilter();
+            ArchiveHost.WaitFor(() => Read(filter).Any(e => e.Message == "Задвижка открыта"), "the object's event after the reset");
+        }
+
+        [TestMethod]
         public void OneCleanerTickRemovesEventsOlderThanTheDepthThenTheOldestOverTheSizeLimit()
         {
             // older than every other test's events: three hours (beyond the two-hour depth), then 100, 95, 90 minutes
