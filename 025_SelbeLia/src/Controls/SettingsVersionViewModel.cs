@@ -262,8 +262,8 @@ namespace SelbeLia.Controls
         #region CheckVersion
 
         /// <summary>
-        /// The result is applied on ThreadHolder, which also clears _thread. An exception is only
-        /// traced, and VersionState then stays at Checking.
+        /// The result is applied on ThreadHolder, which also clears _thread. An exception is traced
+        /// and reported as ConnectionFailed, so Check is enabled again.
         /// </summary>
         void CheckVersion_Executed()
         {
@@ -288,6 +288,11 @@ namespace SelbeLia.Controls
                 catch (Exception ex)
                 {
                     TimedTrace.WriteException(false, ex);
+                    SelbeLiaHlp.Instance.ThreadHolder.BeginInvoke(new Action(() =>
+                    {
+                        _thread = null;
+                        VersionState = VersionStateType.ConnectionFailed;
+                    }));
                 }
             });
 
@@ -349,6 +354,14 @@ namespace SelbeLia.Controls
                 catch (Exception ex)
                 {
                     TimedTrace.WriteException(false, ex);
+                    SelbeLiaHlp.Instance.ThreadHolder.BeginInvoke(new Action(() =>
+                    {
+                        _thread = null;
+                        if (_settingsService == null)
+                            return;
+                        SubscribeToEvents();
+                        VersionState = VersionStateType.UpdatingFailed;
+                    }));
                 }
             });
 
