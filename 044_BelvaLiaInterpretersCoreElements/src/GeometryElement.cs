@@ -1,6 +1,7 @@
 using BelvaLia.Interpreters.Core.Elements.SVG;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace BelvaLia.Interpreters.Core.Elements
@@ -84,7 +85,7 @@ namespace BelvaLia.Interpreters.Core.Elements
                 // Magnitudes are used so negative relative offsets also count. For example, X
                 // values -40 and 30 give a maximum of 40.
                 values.AddRange(item.Elements.Where(x => x.Type == PathSyntaxCommandElementType.X ||
-                    x.Type == PathSyntaxCommandElementType.Width).Select(x => Math.Abs(Convert.ToDouble(x.Value))));
+                    x.Type == PathSyntaxCommandElementType.Width).Select(x => Math.Abs(Convert.ToDouble(x.Value, CultureInfo.InvariantCulture))));
             }
 
             if (values.Count == 0)
@@ -98,7 +99,12 @@ namespace BelvaLia.Interpreters.Core.Elements
             foreach (var item in commands)
             {
                 values.AddRange(item.Elements.Where(x => x.Type == PathSyntaxCommandElementType.Y
-                    || x.Type == PathSyntaxCommandElementType.Height).Select(x => Math.Abs(Convert.ToDouble(x.Value))));
+                    || x.Type == PathSyntaxCommandElementType.Height).Select(x => Math.Abs(Convert.ToDouble(x.Value, CultureInfo.InvariantCulture))));
+            }
+
+            if (values.Count == 0)
+            {
+                return "";
             }
 
             var maxHeightElement = values.Max();
@@ -185,7 +191,7 @@ namespace BelvaLia.Interpreters.Core.Elements
                 var halfHeight = Height / 2;
                 // For example, Width 100, Height 60 and BorderLeftWidth 2 give m1,31 a 50,30 0 1,
                 // 0, 100, 0 a 50,30 0 1, 0, -100, 0 z.
-                geometryPath = string.Format(this.KnownGeometries["OVAL"], BorderLeftWidth / 2, (BorderLeftWidth / 2) + halfHeight, halfWidth, halfHeight, 2 * Math.Max(halfWidth, halfHeight));
+                geometryPath = string.Format(this.KnownGeometries["OVAL"], BorderLeftWidth / 2, (BorderLeftWidth / 2) + halfHeight, halfWidth, halfHeight, 2 * halfWidth);
             }
             else if (geometryPath.ToUpper().CompareTo("RECT") == 0)
             {
