@@ -18,7 +18,7 @@ namespace SelbeLia.View.UI
             var points = (( value ) as IList<ItemInstance>);
             if ( ( points != null ) )
             {
-                // The list must hold at least two items or indexing throws.
+                // A list with fewer than two items gives no points.
                 if ( points.Count < 2 )
                 {
                     return Enumerable.Empty<ItemInstance>();
