@@ -32,6 +32,10 @@ namespace STtoLua.ExpressionTranslators
                 if (token == FixedLexeme.Mod) op = "%";
                 // Power is emitted as a math.pow call rather than an infix operator.
                 if (token == FixedLexeme.Power) return "math.pow("+left+ ","+ right + ")";
+                // The check has turned ** into ^, which in Lua groups from the right and binds
+                // tighter than a unary minus, so its left operand is bracketed to keep the tree's
+                // grouping (X ** 3.0 ** 2.0, -X ** 2.0). Bracketed source parts keep their brackets.
+                if (token == FixedLexeme.Caret) return "(" + left + ")" + op + right;
                 return left + op + right;
             }
             throw new TranslateTimeError(node, "Node");
