@@ -103,7 +103,7 @@ namespace STtoLua.FunctionBlocks
             o.Append("function " + fbName + ":__set(name,value) ");
                 // A set reports success only for a name that already exists in __VarValues;
                 // unknown names return false.
-                o.Append("if name ~= '__VarValues' and self.__VarValues[name] ~= nil then return true else return false end ");
+                o.Append("if name ~= '__VarValues' and self.__VarValues[name] ~= nil then self.__VarValues[name] = value; return true else return false end ");
             o.Append("end;\n\n");
 
             FileStructure.Append(o.ToString());
@@ -198,8 +198,8 @@ namespace STtoLua.FunctionBlocks
                 metadata.AppendFormat("{0} = {{", Transliter.Translite(step.Name));
                 metadata.AppendFormat("Hash = {0}, ", step.Name.GetHashCode());
                 metadata.Append("Type = TYPES.StandardStruct.SFCStep, ");
-                // Boolean formatting prints "True", capitalised, into the Lua text.
-                metadata.AppendFormat("Retain = {0}, ", true);
+                // Steps are always retained; the value is printed as lowercase Lua text.
+                metadata.AppendFormat("Retain = {0}, ", true.ToString().ToLower());
                 metadata.AppendLine("}, ");
             }
 
