@@ -68,6 +68,10 @@ namespace TranslatorST.DataTypes
             {
                 DefaultValue = new Value(this, parent.DefaultValue.Obj);
             }
+            else
+            {
+                DefaultValue = defaultValue;
+            }
             ElementaryParent = GetElementaryParent();
 
             _PropertiesDefined = false;
