@@ -56,11 +56,11 @@ namespace TranslatorST.DataTypes.Specification
         }
 
         /// <summary>
-        /// The declared length is ignored here: the result is the base type with its default value.
+        /// The result is the type with the declared length, if any, and the base type's default value.
         /// </summary>
         KeyValuePair<IType, Value> ISpecInit.TryGetTypeAndInit()
         {
-            return new KeyValuePair<IType, Value>(Parent, Parent.DefaultValue);
+            return new KeyValuePair<IType, Value>(TryGetType(), Parent.DefaultValue);
         }
     }
 }
