@@ -35,7 +35,7 @@ namespace TranslatorST.DataTypes.Specification
             var valdic = new IgnoreKeyCaseDictionary<Value>();
             var typedic = new IgnoreKeyCaseDictionary<DataType>();
             // Duplicate field names are rejected up front, before any field type is resolved.
-            if (Fields.ConvertAll(structureElement => structureElement.FieldName).Distinct().Count() != Fields.Count)
+            if (Fields.ConvertAll(structureElement => structureElement.FieldName).Distinct(StringComparer.OrdinalIgnoreCase).Count() != Fields.Count)
                 throw new SemanticErrorMessage(LanguageService.GetString("ST.Common.Declaration.StructureDeclaration"), null, LanguageService.GetString("ST.SemanticError.IncorectSetOfStructureValues"));
 
             foreach (var structureElementDeclaration in Fields)
