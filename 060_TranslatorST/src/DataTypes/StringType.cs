@@ -87,8 +87,8 @@ namespace TranslatorST.DataTypes
         }
 
         /// <summary>
-        /// Not symmetric: two unnamed strings of the same base are equal only when this one is
-        /// shorter, so STRING[10] equals STRING[20] but STRING[20] does not equal STRING[10].
+        /// Two unnamed strings of the same base are equal only when their lengths are equal, so
+        /// STRING[10] equals STRING[10] but not STRING[20].
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -110,7 +110,7 @@ namespace TranslatorST.DataTypes
 
             var castedStr = (StringType)castedObj;
             if (castedStr.Name == null && Name == null &&
-                Parent == castedStr.Parent && Length < castedStr.Length)
+                Parent == castedStr.Parent && Length == castedStr.Length)
             {
                 return true;
             }
