@@ -117,12 +117,13 @@ namespace TranslatorST.DataTypes
 
 
         /// <summary>
-        /// Only values stored as long are range-checked; other representations are returned
-        /// unchecked.
+        /// A value typed as a subrange derived from this one is returned as it is. Otherwise only
+        /// values stored as long are range-checked, whatever their integer type; other
+        /// representations are returned unchecked.
         /// </summary>
         public override Value CheckValue(Value value)
         {
-            if (value.Type != null && value.Type.IsAssignableFrom(this))
+            if (value.Type != null && value.Type.Is<SubrangeType>() && value.Type.IsDerivedFrom(this))
             {
                 return value;
             }
