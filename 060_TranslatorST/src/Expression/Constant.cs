@@ -45,7 +45,7 @@ namespace TranslatorST.Expression
             var value = Value.CheckOp();
             if (ExpectedType != null && !ExpectedType.IsAssignableFrom(value))
                 throw new SemanticErrorMessage(null, null, "ST.SemanticError.ExpectedExpressionOfType",
-                    Expression.ToString(), ExpectedType.ToString());
+                    Expression?.ToString() ?? Value.ToString(), ExpectedType.ToString());
             return value;
         }
 
