@@ -23,6 +23,7 @@ namespace TranslatorST.Expression
         /// Tree node: obj is either an operand expression with unused children, or an operator
         /// lexeme with exactly two children, left then right.
         /// </summary>
+        [Serializable]
         public class Node
         {
             public object              obj;
@@ -344,10 +345,12 @@ namespace TranslatorST.Expression
 
         /// <summary>
         /// Rebuilds infix text from the stored postfix list, not from the tree, so it shows the
-        /// source form even after CheckOp has replaced operators with calls.
+        /// source form even after CheckOp has replaced operators with calls; a wrapped subtree
+        /// has no list and is printed from its tree.
         /// </summary>
         public override string ToString()
         {
+            if (ExpressionList == null) return ExpressionRoot.ToString();
             var s = new Stack<string>();
             foreach (var item in ExpressionList)
             {
