@@ -62,6 +62,8 @@ namespace TranslatorST.Expression
                             throw sem;
                         ExpressionList[i] = value;
                     }
+                    else if (!ElementaryType.BOOL.IsAssignableFrom(nextType) && !ElementaryType.ANY_BIT.IsAssignableFrom(nextType))
+                        throw sem;
                 }
                 else if (ElementaryType.ANY_BIT.IsAssignableFrom(firstType))
                 {
@@ -73,6 +75,8 @@ namespace TranslatorST.Expression
                         if (value!=null)
                             ExpressionList[i] = value;
                     }
+                    else if (!ElementaryType.BOOL.IsAssignableFrom(nextType) && !ElementaryType.ANY_BIT.IsAssignableFrom(nextType))
+                        throw sem;
                 }
                 else if (firstType.IsDerivedFrom(ElementaryType.ANY_INT))
                 {
