@@ -308,13 +308,15 @@ namespace TranslatorST.Expression
 
         public override string GetValueStringST(bool addQuotOrType = true)
         {
-            // Both the ST text and the translation are the name, so the stored value is never
-            // printed; the constructor without a name prints nothing.
+            // The ST text is the name, so the stored value is never printed here; the
+            // constructor without a name prints nothing.
             return _constName;
         }
 
         public override string Translate()
         {
+            if (_constName.Length == 0)
+                return base.Translate();
             return _constName;
         }
     }
