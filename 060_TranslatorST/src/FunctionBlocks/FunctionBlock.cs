@@ -177,9 +177,8 @@ namespace TranslatorST.FunctionBlocks
                 return false;
             }
 
-            // Another function block never counts as derived. Only a non-block type whose Name
-            // matches exactly, with case, does.
-            return !type.Is<FunctionBlock>()
+            // Only a function block whose Name matches exactly, with case, counts as derived.
+            return type.Is<FunctionBlock>()
                 && type.Name == Name;
         }
 
