@@ -89,7 +89,7 @@ namespace TranslatorST.FunctionBlocks
             if (!OutputVariable.CheckOp().IsAssignableFrom(outputType))
                 return new SemanticErrorMessage("ST.SemanticError.IncorretTypeOfAssigment", null, "{0} {1} {2}",
                     OutputVariable.CheckOp().ToString(), FixedLexeme.AssignmentOperator.FixedWord,
-                    PreExpression.CheckOp().ToString());
+                    outputType.ToString());
             if (!OutputVariable.Updatable()) return new SemanticErrorMessage(null, null, "ST.SemanticError.VarIsReadonly", OutputVariable.ToString());
             // Only parameters declared with Output access may appear on the left of an output
             // assignment.
