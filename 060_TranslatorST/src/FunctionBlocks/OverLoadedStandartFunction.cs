@@ -125,7 +125,7 @@ namespace TranslatorST.FunctionBlocks
                             return null;
                         }
                     })
-                    .Where(function => function.Exception == null)
+                    .Where(function => function != null && function.Exception == null)
                     .OrderBy(f => f.Weight)
                     .FirstOrDefault();
         }
