@@ -77,7 +77,7 @@ namespace TranslatorST.FunctionBlocks
             {
                 // The first element seeds the result so that later comparisons never see a null
                 // common type.
-                if (ReferenceEquals(type, types[0]))
+                if (ReferenceEquals(commonType, null))
                 {
                     commonType = type;
                     continue;
