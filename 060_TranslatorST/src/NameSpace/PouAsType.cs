@@ -67,7 +67,7 @@ namespace TranslatorST.NameSpace
 
 		public bool IsAssignableFrom(IType type)
 		{
-			return Type.IsDerivedFrom(type);
+			return Type.IsAssignableFrom(type);
 		}
 		public Value CheckValue(Value value)
 		{
