@@ -19,7 +19,11 @@ namespace TranslatorST.Parser
 		{
 			// If the end lexeme comes first, the body is an empty statement instead of a parse
 			// failure, so "PROGRAM p END_PROGRAM" is accepted.
-			if (this.CurLex.Lexeme != endLexeme)
+			int itemAtBuf = this.ItemAtBuf;
+			this.GetLex();
+			bool notEnd = this.CurLex.Lexeme != endLexeme;
+			this.ItemAtBuf = itemAtBuf;
+			if (notEnd)
 			{
 				return this.Or<Statement>(new Func<Statement>[]
 				{
