@@ -299,8 +299,15 @@ namespace TranslatorST.Scanner
                             }
                             else if (Char.IsWhiteSpace(c) || FixedLexeme.IsFixedLex(c) != null || FixedLexeme.IsOp(c))
                             {
+                                if (bt != BuiltinTypes.INDEFINITE)
+                                {
+                                    ulong hv;
+                                    if (!UInt64.TryParse(s, NumberStyles.AllowHexSpecifier, null, out hv))
+                                        throw Panic;
+                                    return CompositeLex(DecimalFormatter(hv.ToString(CultureInfo.InvariantCulture), bt));
+                                }
                                 byte v8;
-                                // A hex literal gets the smallest unsigned type that holds it,
+                                // An untyped hex literal gets the smallest unsigned type that holds it,
                                 // tried in order: byte, ushort, uint, ulong. More than 16 hex
                                 // digits is an error.
                                 if (Byte.TryParse(s, NumberStyles.AllowHexSpecifier, null, out v8))
@@ -874,7 +881,7 @@ namespace TranslatorST.Scanner
                             {
                                 // A line comment runs up to the '\n', which stays in c and is then
                                 // skipped as whitespace.
-                                if ('\n' == c)
+                                if ('\n' == c || c == FixedLexeme.EOF)
                                     break;
                                 s += c;
                                 c = GetC();
@@ -902,11 +909,15 @@ namespace TranslatorST.Scanner
                 // again with a fresh token.
                 do
                 {
+                    if (c == FixedLexeme.EOF) break;
                     s += c;
                     c = GetC();
                 } while (!(char.IsWhiteSpace(c) || FixedLexeme.IsPunctuation(c)));
-                s += c;
-                c = GetC();
+                if (c != FixedLexeme.EOF)
+                {
+                    s += c;
+                    c = GetC();
+                }
 
                 AddParserError(s);
                 // The recursive call returns a queued token if there is one, or else scans on.
@@ -994,7 +1005,9 @@ namespace TranslatorST.Scanner
                             return ElementaryType.BYTE.MakeInstance((byte)res);
                         throw Panic;
                     case BuiltinTypes.WORD:
-                        return ElementaryType.WORD.MakeInstance((ushort)res);
+                        if (res <= UInt16.MaxValue)
+                            return ElementaryType.WORD.MakeInstance((ushort)res);
+                        throw Panic;
                     case BuiltinTypes.DWORD:
                         if (res <= UInt32.MaxValue)
                             return ElementaryType.DWORD.MakeInstance((uint)res);
