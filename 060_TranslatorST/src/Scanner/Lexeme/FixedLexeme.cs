@@ -203,6 +203,7 @@ namespace TranslatorST.Scanner.Lexeme
 			// property below throws KeyNotFoundException, even if a group array lists it.
 			var ar = new string[]{
 				_True, _False, _Dot, _Comma, _Semi, _Colon, _Sharp, _DoubleDot, _Caret,
+				_OpenBrace, _CloseBrace,
 				_OpenParenthesis, _CloseParenthesis, _OpenSquareBrackets, _CloseSquareBrackets, _AssignmentOperator,
 				_Plus, _Minus, _Gear, _Power, _Slash, _SlashDouble, _Percent, _Mod,
 				_EQ, _NE, _GE, _LE, _GT, _LT, _Set, 
