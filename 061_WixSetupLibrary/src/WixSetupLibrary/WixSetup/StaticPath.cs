@@ -188,6 +188,7 @@ namespace WixSetupLibrary.WixSetup
         {
             var result = string.Empty;
             var finResult = string.Empty;
+            var found = false;
             // Split always returns at least one element, so the else branch below is never
             // reached.
             var ds = dynFolder.Split('\\');
@@ -201,6 +202,7 @@ namespace WixSetupLibrary.WixSetup
                     if (_Dict(item, out result))
                     {
                         finResult = result;
+                        found = true;
                     }
                     else
                     {
@@ -210,7 +212,7 @@ namespace WixSetupLibrary.WixSetup
                     }
                 }
 
-                return finResult;
+                return found ? finResult : dynFolder;
             }
             else
             {
