@@ -87,7 +87,9 @@ namespace STtoLua.ExpressionTranslators
                     case AccessEnum.InputOutput:
                         invocationParaeter = FormalUserFunctionInvocation.Parameters
                             .Find(par => par.VarName == funParam.Name);
-                        invocationParams.Append(funParam.Init.ExpressionTranslator.Translate());
+                        invocationParams.Append(invocationParaeter == null
+                            ? funParam.Init.ExpressionTranslator.Translate()
+                            : invocationParaeter.ParameterTranslator.AsRefArgument());
                         outVariables.Add(invocationParaeter);
                         break;
                     default:
