@@ -772,7 +772,9 @@ namespace TranslatorST.Scanner
                             }
                             else
                             {
-                                s += c;
+                                // A backslash is stored doubled, as the escapes above are stored
+                                // in their escaped form.
+                                s += c == '\\' ? "\\\\" : c.ToString();
                                 c = GetC();
                             }
                             break;
@@ -825,7 +827,7 @@ namespace TranslatorST.Scanner
 
                             else
                             {
-                                s += c;
+                                s += c == '\\' ? "\\\\" : c.ToString();
                                 c = GetC();
                             }
                             break;
