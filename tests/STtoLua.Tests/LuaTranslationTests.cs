@@ -160,5 +160,26 @@ END_PROGRAM");
 
             Assert.AreEqual(2, lua.Split(new[] { "else __TempValueEnO = false end" }, System.StringSplitOptions.None).Length - 1);
         }
+
+        [TestMethod]
+        public void FormalCallWithInOutParameter_PassesTheCallersVariable()
+        {
+            var lua = TranslateToLua(@"
+FUNCTION Bump : INT
+VAR_IN_OUT
+  C : INT;
+END_VAR
+Bump := C + 1;
+END_FUNCTION
+PROGRAM Main
+VAR
+  N : INT := 5;
+  R : INT;
+END_VAR
+R := Bump(C := N);
+END_PROGRAM");
+
+            StringAssert.Contains(lua, "pcall( _Bump, self._N)");
+        }
     }
 }
