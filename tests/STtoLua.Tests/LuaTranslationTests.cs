@@ -181,5 +181,22 @@ END_PROGRAM");
 
             StringAssert.Contains(lua, "pcall( _Bump, self._N)");
         }
+
+        [TestMethod]
+        public void PowerChainAndNegatedBase_KeepTheSourceGrouping()
+        {
+            var lua = TranslateToLua(@"
+PROGRAM Main
+VAR
+  X : REAL;
+  R : REAL;
+END_VAR
+R := X ** 3.0 ** 2.0;
+R := -X ** 2.0;
+END_PROGRAM");
+
+            StringAssert.Contains(lua, "self._R = ((self._X)^3.0)^2.0");
+            StringAssert.Contains(lua, "self._R = (-self._X)^2.0");
+        }
     }
 }
