@@ -198,5 +198,19 @@ END_PROGRAM");
             StringAssert.Contains(lua, "self._R = ((self._X)^3.0)^2.0");
             StringAssert.Contains(lua, "self._R = (-self._X)^2.0");
         }
+
+        [TestMethod]
+        public void StringWithBackslash_IsAValidLuaLiteral()
+        {
+            var lua = TranslateToLua(@"
+PROGRAM Main
+VAR
+  S : STRING;
+END_VAR
+S := 'C:\dir\';
+END_PROGRAM");
+
+            StringAssert.Contains(lua, @"self._S = ""C:\\dir\\""");
+        }
     }
 }
