@@ -106,5 +106,51 @@ END_PROGRAM");
                 new[] { "Неизвестная переменная Y", "Несовместимые типы в присваивании: INT := BOOL" },
                 errors.Select(e => e.ErrorMessage).ToArray());
         }
+
+        [TestMethod]
+        public void OutOfRangeSubrangeInitAndFieldsDifferingInCase_AreErrors()
+        {
+            // Both an untyped and an INT-typed initial value are checked against the bounds.
+            foreach (var init in new[] { "20", "INT#20" })
+            {
+                var errors = ParseAndCheck(@"PROGRAM P
+VAR
+  X : INT(0..10) := " + init + @";
+END_VAR
+X := 1;
+END_PROGRAM");
+                Assert.IsTrue(errors.Any(e => e.ErrorMessage.StartsWith("Значение 20 недопустимо")), init);
+            }
+
+            var structErrors = ParseAndCheck(@"TYPE
+  S : STRUCT
+    a : INT;
+    A : INT;
+  END_STRUCT;
+END_TYPE
+PROGRAM P
+VAR
+  X : S;
+END_VAR
+X.a := 1;
+END_PROGRAM");
+            Assert.IsTrue(structErrors.Any(e => e.ErrorMessage.Contains("Неверный набор значений структуры")));
+        }
+
+        [TestMethod]
+        public void ExternalStringOfTheGlobalsLength_IsAccepted()
+        {
+            var errors = ParseAndCheck(@"VAR_GLOBAL
+  G : STRING[10];
+END_VAR
+PROGRAM P
+VAR_EXTERNAL
+  G : STRING[10];
+END_VAR
+G := 'abc';
+END_PROGRAM");
+
+            Assert.AreEqual(0, errors.Count, string.Join("\n", errors.Select(e => e.ErrorMessage)));
+        }
     }
 }
