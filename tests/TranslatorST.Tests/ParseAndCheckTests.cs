@@ -152,5 +152,24 @@ END_PROGRAM");
 
             Assert.AreEqual(0, errors.Count, string.Join("\n", errors.Select(e => e.ErrorMessage)));
         }
+
+        [TestMethod]
+        public void BoolOrBitOperandFollowedByRealOrTime_IsRefused()
+        {
+            var errors = ParseAndCheck(@"PROGRAM P
+VAR
+  B : BOOL;
+  W : WORD;
+  R : REAL;
+  T : TIME;
+END_VAR
+B := B AND R;
+W := W OR T;
+END_PROGRAM");
+
+            CollectionAssert.AreEqual(
+                new[] { "Неверный тип операнда: BOOL AND REAL", "Неверный тип операнда: WORD OR TIME" },
+                errors.Select(e => e.ErrorMessage).ToArray());
+        }
     }
 }
