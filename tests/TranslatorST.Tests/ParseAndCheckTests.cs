@@ -171,5 +171,24 @@ END_PROGRAM");
                 new[] { "Неверный тип операнда: BOOL AND REAL", "Неверный тип операнда: WORD OR TIME" },
                 errors.Select(e => e.ErrorMessage).ToArray());
         }
+
+        [TestMethod]
+        public void BlockInstancePassedToParameterOfItsType_IsAccepted()
+        {
+            Assert.AreEqual(0, ParseAndCheck(@"FUNCTION_BLOCK Wrap
+VAR_IN_OUT
+  T : TON;
+END_VAR
+T(IN := TRUE, PT := T#1s);
+END_FUNCTION_BLOCK
+PROGRAM P
+VAR
+  T1 : TON;
+  W : Wrap;
+END_VAR
+W(T := T1);
+END_PROGRAM").Count);
+        }
+
     }
 }
