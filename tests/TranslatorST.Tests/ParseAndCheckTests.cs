@@ -190,5 +190,23 @@ W(T := T1);
 END_PROGRAM").Count);
         }
 
+        [TestMethod]
+        public void StandardFunctionArguments_GiveTheirMessages()
+        {
+            // The widest argument type (REAL) decides MAX's result wherever it stands; an unknown
+            // name in a formal call of an overloaded function rejects the call.
+            var errors = ParseAndCheck(@"PROGRAM P
+VAR
+  I : INT;
+  R : REAL;
+END_VAR
+I := MAX(I, R, I);
+I := ABS(IN := Y);
+END_PROGRAM");
+
+            CollectionAssert.AreEqual(
+                new[] { "Несовместимые типы в присваивании: INT := REAL", "Неверный формальный вызов функции ABS" },
+                errors.Select(e => e.ErrorMessage).ToArray());
+        }
     }
 }
