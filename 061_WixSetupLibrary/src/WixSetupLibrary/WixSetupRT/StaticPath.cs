@@ -145,6 +145,7 @@ namespace WixSetupLibrary.WixSetupRT
        {
            string res = String.Empty;
            string str = String.Empty;
+           bool found = false;
 
 
            string[] subPath = dynFolder.Split('\\');
@@ -156,13 +157,14 @@ namespace WixSetupLibrary.WixSetupRT
                    if (_Dict(s, out res))
                    {
                        str = res;
+                       found = true;
                    }
                    else
                    {
                        str = str + "\\" + s;
                    }
                }
-               return str;
+               return found ? str : dynFolder;
            }
            else
            {
