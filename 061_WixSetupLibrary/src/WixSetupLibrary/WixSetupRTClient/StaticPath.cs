@@ -296,6 +296,7 @@ namespace WixSetupLibrary.WixSetupRTClient
         {
             string path = string.Empty;
             string result = string.Empty;
+            bool found = false;
 
             // Splits on backslash, so a value such as "PATH_TO_HMI_FILES\Bin" yields the tokens
             // PATH_TO_HMI_FILES and Bin.
@@ -306,22 +307,23 @@ namespace WixSetupLibrary.WixSetupRTClient
             {
                 // Tokens are handled left to right, and any token that names a known folder
                 // replaces everything built so far. "PATH_TO_DEPLOY\Tools" becomes the Deploy path
-                // plus "\Tools", while "X\INSTALLDIR" drops X entirely.
+                // plus "\Tools", while "X\INSTALLDIR" drops X entirely. A path with no known
+                // folder, such as "Tools\a", is returned as it is.
                 foreach (string folderStr in folderArray)
                 {
                     if (_Dict(folderStr, out path))
                     {
                         result = path;
+                        found = true;
                     }
                     else
                     {
-                        // An unknown first token still gets a leading backslash, so "Tools\a"
-                        // yields "\Tools\a". An empty token from a doubled or trailing backslash
-                        // adds a lone backslash.
+                        // An empty token from a doubled or trailing backslash adds a lone
+                        // backslash.
                         result = result + @"\" + folderStr;
                     }
                 }
-                return result;
+                return found ? result : dynFolder;
             }
             else
             {
