@@ -208,5 +208,17 @@ END_PROGRAM");
                 new[] { "Несовместимые типы в присваивании: INT := REAL", "Неверный формальный вызов функции ABS" },
                 errors.Select(e => e.ErrorMessage).ToArray());
         }
+
+        [TestMethod]
+        public void EmptyActionBody_IsAccepted()
+        {
+            var errors = ParseAndCheck(@"PROGRAM P
+INITIAL_STEP S1: A1(); END_STEP
+ACTION A1: END_ACTION
+END_PROGRAM");
+
+            Assert.AreEqual(0, errors.Count, string.Join("\n", errors.Select(e => e.ErrorMessage)));
+        }
+
     }
 }
