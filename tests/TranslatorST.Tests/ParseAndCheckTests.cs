@@ -220,5 +220,26 @@ END_PROGRAM");
             Assert.AreEqual(0, errors.Count, string.Join("\n", errors.Select(e => e.ErrorMessage)));
         }
 
+        [TestMethod]
+        public void LineCommentAtEndOfTextWithoutNewline_IsAccepted()
+        {
+            var errors = ParseAndCheck("PROGRAM P ; END_PROGRAM\n// end");
+
+            Assert.AreEqual(0, errors.Count, string.Join("\n", errors.Select(e => e.ErrorMessage)));
+        }
+
+        [TestMethod]
+        public void TypedHexLiteralOutOfTypeRange_IsRejected()
+        {
+            var errors = ParseAndCheck(@"PROGRAM P
+VAR
+  B : BYTE;
+END_VAR
+B := BYTE#16#100;
+END_PROGRAM");
+
+            Assert.IsTrue(errors.Any(e => e.ErrorMessage.StartsWith("Недопустимая лексема")),
+                string.Join("\n", errors.Select(e => e.ErrorMessage)));
+        }
     }
 }
