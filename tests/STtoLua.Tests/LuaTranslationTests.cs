@@ -160,5 +160,57 @@ END_PROGRAM");
 
             Assert.AreEqual(2, lua.Split(new[] { "else __TempValueEnO = false end" }, System.StringSplitOptions.None).Length - 1);
         }
+
+        [TestMethod]
+        public void FormalCallWithInOutParameter_PassesTheCallersVariable()
+        {
+            var lua = TranslateToLua(@"
+FUNCTION Bump : INT
+VAR_IN_OUT
+  C : INT;
+END_VAR
+Bump := C + 1;
+END_FUNCTION
+PROGRAM Main
+VAR
+  N : INT := 5;
+  R : INT;
+END_VAR
+R := Bump(C := N);
+END_PROGRAM");
+
+            StringAssert.Contains(lua, "pcall( _Bump, self._N)");
+        }
+
+        [TestMethod]
+        public void PowerChainAndNegatedBase_KeepTheSourceGrouping()
+        {
+            var lua = TranslateToLua(@"
+PROGRAM Main
+VAR
+  X : REAL;
+  R : REAL;
+END_VAR
+R := X ** 3.0 ** 2.0;
+R := -X ** 2.0;
+END_PROGRAM");
+
+            StringAssert.Contains(lua, "self._R = ((self._X)^3.0)^2.0");
+            StringAssert.Contains(lua, "self._R = (-self._X)^2.0");
+        }
+
+        [TestMethod]
+        public void StringWithBackslash_IsAValidLuaLiteral()
+        {
+            var lua = TranslateToLua(@"
+PROGRAM Main
+VAR
+  S : STRING;
+END_VAR
+S := 'C:\dir\';
+END_PROGRAM");
+
+            StringAssert.Contains(lua, @"self._S = ""C:\\dir\\""");
+        }
     }
 }

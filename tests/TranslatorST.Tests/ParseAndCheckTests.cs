@@ -106,5 +106,140 @@ END_PROGRAM");
                 new[] { "Неизвестная переменная Y", "Несовместимые типы в присваивании: INT := BOOL" },
                 errors.Select(e => e.ErrorMessage).ToArray());
         }
+
+        [TestMethod]
+        public void OutOfRangeSubrangeInitAndFieldsDifferingInCase_AreErrors()
+        {
+            // Both an untyped and an INT-typed initial value are checked against the bounds.
+            foreach (var init in new[] { "20", "INT#20" })
+            {
+                var errors = ParseAndCheck(@"PROGRAM P
+VAR
+  X : INT(0..10) := " + init + @";
+END_VAR
+X := 1;
+END_PROGRAM");
+                Assert.IsTrue(errors.Any(e => e.ErrorMessage.StartsWith("Значение 20 недопустимо")), init);
+            }
+
+            var structErrors = ParseAndCheck(@"TYPE
+  S : STRUCT
+    a : INT;
+    A : INT;
+  END_STRUCT;
+END_TYPE
+PROGRAM P
+VAR
+  X : S;
+END_VAR
+X.a := 1;
+END_PROGRAM");
+            Assert.IsTrue(structErrors.Any(e => e.ErrorMessage.Contains("Неверный набор значений структуры")));
+        }
+
+        [TestMethod]
+        public void ExternalStringOfTheGlobalsLength_IsAccepted()
+        {
+            var errors = ParseAndCheck(@"VAR_GLOBAL
+  G : STRING[10];
+END_VAR
+PROGRAM P
+VAR_EXTERNAL
+  G : STRING[10];
+END_VAR
+G := 'abc';
+END_PROGRAM");
+
+            Assert.AreEqual(0, errors.Count, string.Join("\n", errors.Select(e => e.ErrorMessage)));
+        }
+
+        [TestMethod]
+        public void BoolOrBitOperandFollowedByRealOrTime_IsRefused()
+        {
+            var errors = ParseAndCheck(@"PROGRAM P
+VAR
+  B : BOOL;
+  W : WORD;
+  R : REAL;
+  T : TIME;
+END_VAR
+B := B AND R;
+W := W OR T;
+END_PROGRAM");
+
+            CollectionAssert.AreEqual(
+                new[] { "Неверный тип операнда: BOOL AND REAL", "Неверный тип операнда: WORD OR TIME" },
+                errors.Select(e => e.ErrorMessage).ToArray());
+        }
+
+        [TestMethod]
+        public void BlockInstancePassedToParameterOfItsType_IsAccepted()
+        {
+            Assert.AreEqual(0, ParseAndCheck(@"FUNCTION_BLOCK Wrap
+VAR_IN_OUT
+  T : TON;
+END_VAR
+T(IN := TRUE, PT := T#1s);
+END_FUNCTION_BLOCK
+PROGRAM P
+VAR
+  T1 : TON;
+  W : Wrap;
+END_VAR
+W(T := T1);
+END_PROGRAM").Count);
+        }
+
+        [TestMethod]
+        public void StandardFunctionArguments_GiveTheirMessages()
+        {
+            // The widest argument type (REAL) decides MAX's result wherever it stands; an unknown
+            // name in a formal call of an overloaded function rejects the call.
+            var errors = ParseAndCheck(@"PROGRAM P
+VAR
+  I : INT;
+  R : REAL;
+END_VAR
+I := MAX(I, R, I);
+I := ABS(IN := Y);
+END_PROGRAM");
+
+            CollectionAssert.AreEqual(
+                new[] { "Несовместимые типы в присваивании: INT := REAL", "Неверный формальный вызов функции ABS" },
+                errors.Select(e => e.ErrorMessage).ToArray());
+        }
+
+        [TestMethod]
+        public void EmptyActionBody_IsAccepted()
+        {
+            var errors = ParseAndCheck(@"PROGRAM P
+INITIAL_STEP S1: A1(); END_STEP
+ACTION A1: END_ACTION
+END_PROGRAM");
+
+            Assert.AreEqual(0, errors.Count, string.Join("\n", errors.Select(e => e.ErrorMessage)));
+        }
+
+        [TestMethod]
+        public void LineCommentAtEndOfTextWithoutNewline_IsAccepted()
+        {
+            var errors = ParseAndCheck("PROGRAM P ; END_PROGRAM\n// end");
+
+            Assert.AreEqual(0, errors.Count, string.Join("\n", errors.Select(e => e.ErrorMessage)));
+        }
+
+        [TestMethod]
+        public void TypedHexLiteralOutOfTypeRange_IsRejected()
+        {
+            var errors = ParseAndCheck(@"PROGRAM P
+VAR
+  B : BYTE;
+END_VAR
+B := BYTE#16#100;
+END_PROGRAM");
+
+            Assert.IsTrue(errors.Any(e => e.ErrorMessage.StartsWith("Недопустимая лексема")),
+                string.Join("\n", errors.Select(e => e.ErrorMessage)));
+        }
     }
 }
