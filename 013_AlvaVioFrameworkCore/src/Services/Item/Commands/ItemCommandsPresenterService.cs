@@ -45,9 +45,7 @@ namespace AlvaVio.Framework.Core.Services.Item.Commands
             {
                 foreach(MergedCommand command in Config.MergedCommands)
                 {
-                    var mergedTarget = Instance is VisualInstance
-                        ? (InstanceBase)command.Path.FindOne((VisualInstance)Instance)
-                        : command.Path.FindOne((ItemInstance)(object)Instance);
+                    var mergedTarget = FindInstanceByRefname(Instance, command);
                     if(mergedTarget != null && mergedTarget.DropTargetService != null)
                     {
                         mergedTarget.DropTargetService.OnDragOver(sender, e);
