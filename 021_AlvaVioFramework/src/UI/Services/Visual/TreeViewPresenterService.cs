@@ -364,10 +364,8 @@ namespace AlvaVio.Framework.UI.Services.Visual
 
         private static int CompareTreeOrder(ItemInstance a, ItemInstance b)
         {
-            var pa = new List<ItemInstance> { a };
-            for (var p = a.Parent; p != null; p = p.Parent) pa.Insert(0, p);
-            var pb = new List<ItemInstance> { b };
-            for (var p = b.Parent; p != null; p = p.Parent) pb.Insert(0, p);
+            var pa = a.ParentsListWithSelf.Reverse().ToList();
+            var pb = b.ParentsListWithSelf.Reverse().ToList();
             for (int i = 0; i < pa.Count && i < pb.Count; i++)
             {
                 if (pa[i] != pb[i]) return pa[i].SiblingIndex.CompareTo(pb[i].SiblingIndex);
