@@ -348,7 +348,7 @@ namespace SelbeLia.Archive.Data.Adapters
                 items[i] = GetItemHandle(phServer[i]);
 
             var resampling =
-                new TimeSpan(((long)(uint)ftResampleInterval.dwHighDateTime << 32) | (uint)ftResampleInterval.dwLowDateTime);
+                new TimeSpan(HDAInterop.FromOPCHDA_FILETIME(ftResampleInterval).ToInt64());
 
             // A zero resample interval means one interval spanning the whole requested range.
             if (resampling == TimeSpan.Zero)
