@@ -158,8 +158,9 @@ namespace AlvaVio.Library
 		public void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
 			Type type = this.GetType();
-			// Gets every instance field of the runtime type and its base classes, private ones included, and stores
-			// each by name; a base class field whose name is already taken by a derived field is skipped.
+			// Gets every instance field, private ones included, of the runtime type and of its base classes
+			// below SerializableSettingsBase (whose own fields are left out), and stores each by name; a base
+			// class field whose name is already taken by a derived field is skipped.
 			var names = new HashSet<string>();
 			for (Type t = type; t != null && (t == type || t != typeof(SerializableSettingsBase)); t = t.BaseType)
 			{
