@@ -1318,7 +1318,7 @@ namespace SelbeLia.Hlp.Events
                 if (_alwaysIncludeCurrentObject != value)
                 {
                     // Turning this off while there are no sources or custom sources starts a
-                    // System.Windows.Forms.Timer. Every 100 ms it checks the same condition again
+                    // System.Windows.Forms.Timer. After 100 ms it checks the same condition again
                     // and switches the flag back on. The timer stops and is disposed on its first
                     // tick. Adding a source before the tick leaves the flag off. Tick runs through
                     // the message loop of the creating thread.
