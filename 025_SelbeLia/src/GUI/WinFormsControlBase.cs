@@ -60,7 +60,7 @@ namespace SelbeLia.GUI
             }
 
             // Destroying the window handle disposes the control, so it cannot be reused after its
-            // handle is gone.
+            // handle is gone; a handle destroyed only to be recreated leaves it alive.
             this.HandleDestroyed += VisualControlBase_HandleDestroyed;
         }
 
