@@ -122,7 +122,7 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.Connection
 
         /// <summary>
         /// The browser is built on first use and reused, so maxReferencesReturned is only honoured
-        /// on that first call until Close resets it.
+        /// on that first call until Open or Close resets it.
         /// </summary>
         public ReferenceDescriptionCollection GetServerSpace(NodeId nodeId, uint maxReferencesReturned = 0)
         {
