@@ -80,8 +80,8 @@ namespace SelbeLia.Controller.RT.UI.Windows
 
 		}
 		/// <summary>
-		/// Unless CloseDialog set trueclose, closing is cancelled and turned into a hide, so the
-		/// window and its bindings can be shown again.
+		/// Unless CloseDialog or the type unload set trueclose, closing is cancelled and turned
+		/// into a hide, so the window and its bindings can be shown again.
 		/// </summary>
 		protected override void CustomWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
