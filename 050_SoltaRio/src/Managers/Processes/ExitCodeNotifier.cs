@@ -425,7 +425,7 @@ namespace SoltaRio.Managers.Processes
         {
             DateTime stopTime = DateTime.Now;
             var code = _p.ExitCode;
-            // Substitutes the forced or UDP stop code for reporting only.
+            // Substitutes the forced or UDP stop code for reporting and for the error count.
             if (_isKilled)
             {
                 code = ForcedShutdownCode;
