@@ -44,7 +44,7 @@ namespace SolreVel.SelfContainedCommands
 
       private void TimerElapsed(object sender, ElapsedEventArgs e)
       {
-        // Stopping first keeps the action from running again on a later interval.
+        // The timer fires only once (AutoReset is off); here it is stopped and released.
         Timer.Stop();
         Timer.Elapsed -= TimerElapsed;
         Timer = null;

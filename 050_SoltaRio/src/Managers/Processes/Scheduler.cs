@@ -47,8 +47,8 @@ namespace SoltaRio.Managers.Processes
             }
 
             /// <summary>
-            /// Runs on a thread pool thread. The timer is stopped first so the action runs only
-            /// once.
+            /// Runs on a thread pool thread. The timer fires only once (AutoReset is off), so the
+            /// action runs only once.
             /// </summary>
             private void TimerElapsed(object sender, ElapsedEventArgs e)
             {
