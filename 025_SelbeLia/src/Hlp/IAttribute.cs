@@ -494,7 +494,7 @@ namespace SelbeLia.Hlp
 			}
 
 			// Works on a clone so the stored call settings are left unchanged.
-			var info = MnemoInfo?.Clone() ?? new IMnemoInfoHlp((MnemoInfo)new MnemoInfoClass());
+			var info = MnemoInfo?.Clone() ?? IMnemoInfoHlp.New();
 
 			if (!String.IsNullOrEmpty(screenId))
 				info.ScreenID = screenId;
