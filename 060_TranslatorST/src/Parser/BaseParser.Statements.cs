@@ -50,7 +50,7 @@ namespace TranslatorST.Parser
 			string name = null;
 			Statement body = null;
 			List<IVar> vars = null;
-			object[] array = this.Sequence(new BaseParser.Rule[]
+			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(FixedLexeme.Program),
 				this.CreateRule(delegate
@@ -75,7 +75,7 @@ namespace TranslatorST.Parser
 			});
 			// Any required part that fails makes the whole declaration fail. No Program is created
 			// then.
-			if (array == null)
+			if (res == null)
 			{
 				return null;
 			}
@@ -221,28 +221,28 @@ namespace TranslatorST.Parser
 
 		protected internal Statement Assigment_statement()
 		{
-			object[] array = this.Sequence(new BaseParser.Rule[]
+			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(delegate
 				{
 					return this.NotEmptyList<IVariable>(delegate
 					{
-						object[] array2 = this.Sequence(new BaseParser.Rule[]
+						object[] targetRes = this.Sequence(new BaseParser.Rule[]
 						{
 							this.CreateRule(new Func<object>(this.Assigment_variable)),
 							this.CreateRule(FixedLexeme.AssignmentOperator)
 						});
-						return (IVariable)((array2 != null) ? array2[0] : null);
+						return (IVariable)((targetRes != null) ? targetRes[0] : null);
 					});
 				}),
 				this.CreateRule(new Func<object>(this.Expression), LanguageService.GetString("ST.Common.Statement.Assigment"), TranslatorST.Errors.ST.For.Expression, FixedLexeme.AssignmentOperator.GetFixedWordInComas())
 			});
-			if (array != null)
+			if (res != null)
 			{
 				// Lexeme-only rules add nothing to the Sequence result, so index 0 is the target
 				// list and index 1 is the expression. Several "x :=" prefixes are collected, so "a
 				// := b := 5" assigns 5 to both a and b.
-				return Assigment.CreateMultiAssigment((List<IVariable>)array[0], (IExpression)array[1]);
+				return Assigment.CreateMultiAssigment((List<IVariable>)res[0], (IExpression)res[1]);
 			}
 			return null;
 		}
@@ -372,7 +372,7 @@ namespace TranslatorST.Parser
 
 		protected internal ArrayVariable Array_variable(IVariable variable)
 		{
-			object[] array = this.Sequence(new BaseParser.Rule[]
+			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(FixedLexeme.OpenSquareBrackets),
 				this.CreateRule(delegate
@@ -381,41 +381,41 @@ namespace TranslatorST.Parser
 				}, LanguageService.GetString("ST.Common.ArrayVariable"), LanguageService.GetString("ST.For.UnsignedInteger"), FixedLexeme.OpenSquareBrackets.GetFixedWordInComas()),
 				this.CreateRule(FixedLexeme.CloseSquareBrackets)
 			});
-			if (array != null)
+			if (res != null)
 			{
 				// At least one subscript expression is required, separated by commas, as in "a[i,
 				// j]".
-				return new ArrayVariable(variable, (List<IExpression>)array[0]);
+				return new ArrayVariable(variable, (List<IExpression>)res[0]);
 			}
 			return null;
 		}
 
 		protected internal MultiElementVar Structure_variable(IVariable symbolicVar)
 		{
-			object[] array = this.Sequence(new BaseParser.Rule[]
+			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(FixedLexeme.Dot),
 				this.CreateRule(new Func<object>(this.IsName))
 			});
-			if (array != null)
+			if (res != null)
 			{
-				return new MultiElementVar(symbolicVar, (string)array[0]);
+				return new MultiElementVar(symbolicVar, (string)res[0]);
 			}
 			return null;
 		}
 
 		protected internal BitVariable Bit_variable(IVariable variable)
 		{
-			object[] array = this.Sequence(new BaseParser.Rule[]
+			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(FixedLexeme.Dot),
 				this.CreateRule(new Func<object>(this.Unsigned_integer))
 			});
-			if (array != null)
+			if (res != null)
 			{
 				// Unsigned_integer yields a Value whose Obj is unboxed as long, so that rule has
 				// to keep producing a long.
-				return new BitVariable(variable, (long)((Value)array[0]).Obj);
+				return new BitVariable(variable, (long)((Value)res[0]).Obj);
 			}
 			return null;
 		}
@@ -454,15 +454,15 @@ namespace TranslatorST.Parser
 
 		protected internal Statement Empty_fb_invokation()
 		{
-			object[] array = this.Sequence(new BaseParser.Rule[]
+			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(new Func<object>(this.Fb_name)),
 				this.CreateRule(FixedLexeme.OpenParenthesis),
 				this.CreateRule(FixedLexeme.CloseParenthesis)
 			});
-			if (array != null)
+			if (res != null)
 			{
-				return new FormalFBInvokation(new PouAsFBVar((PouName)array[0]), new List<IParameter>());
+				return new FormalFBInvokation(new PouAsFBVar((PouName)res[0]), new List<IParameter>());
 			}
 			return null;
 		}
@@ -470,7 +470,7 @@ namespace TranslatorST.Parser
 		protected internal Statement Formal_fb_invokation()
 		{
 			PouName pouName = null;
-			object[] array = this.Sequence(new BaseParser.Rule[]
+			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(delegate
 				{
@@ -487,11 +487,11 @@ namespace TranslatorST.Parser
 				}),
 				this.CreateRule(FixedLexeme.CloseParenthesis)
 			});
-			if (array != null)
+			if (res != null)
 			{
-				// array[0] is the name and array[1] the parameter list, because the parentheses
+				// res[0] is the name and res[1] the parameter list, because the parentheses
 				// add no entries to the Sequence result.
-				return new FormalFBInvokation(new PouAsFBVar(pouName), (List<IParameter>)array[1]);
+				return new FormalFBInvokation(new PouAsFBVar(pouName), (List<IParameter>)res[1]);
 			}
 			return null;
 		}
@@ -499,7 +499,7 @@ namespace TranslatorST.Parser
 		protected internal Statement Informal_fb_invokation()
 		{
 			PouName pouName = null;
-			object[] array = this.Sequence(new BaseParser.Rule[]
+			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(delegate
 				{
@@ -516,9 +516,9 @@ namespace TranslatorST.Parser
 				}),
 				this.CreateRule(FixedLexeme.CloseParenthesis)
 			});
-			if (array != null)
+			if (res != null)
 			{
-				return new InformalFBInvocation(new PouAsFBVar(pouName), (List<IExpression>)array[1]);
+				return new InformalFBInvocation(new PouAsFBVar(pouName), (List<IExpression>)res[1]);
 			}
 			return null;
 		}
@@ -539,15 +539,15 @@ namespace TranslatorST.Parser
 
 		protected internal InputParameter Param_assigment_input()
 		{
-			object[] array = this.Sequence(new BaseParser.Rule[]
+			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(new Func<object>(this.IsName)),
 				this.CreateRule(FixedLexeme.AssignmentOperator),
 				this.CreateRule(new Func<object>(this.Expression))
 			});
-			if (array != null)
+			if (res != null)
 			{
-				return new InputParameter((string)array[0], (IExpression)array[1]);
+				return new InputParameter((string)res[0], (IExpression)res[1]);
 			}
 			return null;
 		}
@@ -558,7 +558,7 @@ namespace TranslatorST.Parser
 			// closures rather than read from the Sequence result.
 			IExpression expression = null;
 			IVariable variable = null;
-			object[] array = this.Sequence(new BaseParser.Rule[]
+			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(delegate
 				{
@@ -572,7 +572,7 @@ namespace TranslatorST.Parser
 					return variable;
 				}, LanguageService.GetString("ST.Other.OutputParameter"), LanguageService.GetString("ST.For.Variable"), FixedLexeme.Set.GetFixedWordInComas())
 			});
-			if (array != null)
+			if (res != null)
 			{
 				return new OutputParameter(expression, variable, this._parserState);
 			}
@@ -591,7 +591,7 @@ namespace TranslatorST.Parser
 		protected internal IfStatemnet If_statement()
 		{
 			string @string = LanguageService.GetString("ST.Common.Statement.If");
-			object[] array = this.Sequence(new BaseParser.Rule[]
+			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(new Func<object>(this.IfThen)),
 				this.CreateRule(delegate
@@ -607,7 +607,7 @@ namespace TranslatorST.Parser
 				{
 					return this.MayBe(delegate
 					{
-						object[] array2 = this.Sequence(new BaseParser.Rule[]
+						object[] elseRes = this.Sequence(new BaseParser.Rule[]
 						{
 							this.CreateRule(FixedLexeme.Else),
 							this.CreateRule(delegate
@@ -618,20 +618,20 @@ namespace TranslatorST.Parser
 								});
 							}, @string, TranslatorST.Errors.ST.For.Statement, FixedLexeme.Else.GetFixedWordInComas())
 						});
-						if (array2 == null)
+						if (elseRes == null)
 						{
 							return null;
 						}
-						return array2[0];
+						return elseRes[0];
 					});
 				}),
 				this.CreateRule(FixedLexeme.EndIf, @string, FixedLexeme.EndIf.GetFixedWordInComas(), null)
 			});
-			if (array != null)
+			if (res != null)
 			{
 				// The IF, ELSIF and ELSE parts are at indexes 0, 1 and 2. ELSIF and ELSE come from
 				// MayBe rules and can be null when absent.
-				return new IfStatemnet((Statement)array[0], (List<Statement>)array[1], (Statement)array[2]);
+				return new IfStatemnet((Statement)res[0], (List<Statement>)res[1], (Statement)res[2]);
 			}
 			return null;
 		}
@@ -656,7 +656,7 @@ namespace TranslatorST.Parser
 			IExpression boolExpression = null;
 			Statement statement = null;
 			string @string = LanguageService.GetString("ST.Common.Statement.If");
-			object[] array = this.Sequence(new BaseParser.Rule[]
+			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(ifLexeme),
 				this.CreateRule(delegate
@@ -679,7 +679,7 @@ namespace TranslatorST.Parser
 					return statement;
 				}, @string, TranslatorST.Errors.ST.For.Statement, FixedLexeme.Then.GetFixedWordInComas())
 			});
-			if (array != null)
+			if (res != null)
 			{
 				return new StatementDecorator
 				{
@@ -702,7 +702,7 @@ namespace TranslatorST.Parser
 			// matches that push. The pop runs whether or not the rest of the CASE parsed, so a
 			// failed CASE never leaves the selector on the stack.
 			bool addLeftSideExpressionContextStack = false;
-			object[] array = this.Sequence(new BaseParser.Rule[]
+			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(FixedLexeme.Case),
 				this.CreateRule(delegate
@@ -726,7 +726,7 @@ namespace TranslatorST.Parser
 				{
 					return this.MayBe(delegate
 					{
-						object[] array2 = this.Sequence(new BaseParser.Rule[]
+						object[] elseRes = this.Sequence(new BaseParser.Rule[]
 						{
 							this.CreateRule(FixedLexeme.Else),
 							this.CreateRule(delegate
@@ -737,11 +737,11 @@ namespace TranslatorST.Parser
 								});
 							}, @string, TranslatorST.Errors.ST.For.Statement, FixedLexeme.Else.GetFixedWordInComas())
 						});
-						if (array2 == null)
+						if (elseRes == null)
 						{
 							return null;
 						}
-						return array2[0];
+						return elseRes[0];
 					});
 				}),
 				this.CreateRule(FixedLexeme.EndCase, @string, FixedLexeme.EndCase.GetFixedWordInComas(), null)
@@ -752,11 +752,11 @@ namespace TranslatorST.Parser
 			{
 				this.ParserState.LeftSideExpressionContextStack.Pop();
 			}
-			if (array != null)
+			if (res != null)
 			{
 				// The selector, the element list and the optional ELSE are at indexes 0, 1 and 2.
 				// The keyword rules add no entries.
-				return new CaseStatement((IExpression)array[0], (List<Statement>)array[1], (Statement)array[2]);
+				return new CaseStatement((IExpression)res[0], (List<Statement>)res[1], (Statement)res[2]);
 			}
 			return null;
 		}
@@ -766,7 +766,7 @@ namespace TranslatorST.Parser
 			Region curLexRegion = null;
 			List<object> caseList = null;
 			Statement statement = null;
-			object[] array = this.Sequence(new BaseParser.Rule[]
+			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(delegate
 				{
@@ -786,7 +786,7 @@ namespace TranslatorST.Parser
 					return statement;
 				}, LanguageService.GetString("ST.Other.CaseElement"), TranslatorST.Errors.ST.For.Statement, FixedLexeme.Colon.GetFixedWordInComas())
 			});
-			if (array != null)
+			if (res != null)
 			{
 				return new StatementDecorator
 				{
@@ -807,12 +807,12 @@ namespace TranslatorST.Parser
 		/// <summary>Разбор by_iteration_clause. Синтаксис: BY expression</summary>
 		protected internal IExpression By_iteration_clause()
 		{
-			object[] array = this.Sequence(new BaseParser.Rule[]
+			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(FixedLexeme.By),
 				this.CreateRule(new Func<object>(this.Expression), LanguageService.GetString("ST.Common.Statement.For"), TranslatorST.Errors.ST.For.Expression, FixedLexeme.By.GetFixedWordInComas())
 			});
-			return (IExpression)array?[0];
+			return (IExpression)res?[0];
 		}
 
 		protected internal Statement Iterator_statement()
@@ -836,7 +836,7 @@ namespace TranslatorST.Parser
 			// Each keyword is matched by reading a lexeme and comparing it directly. The
 			// control-variable assignment reuses Assigment_statement, so a chained assignment is
 			// accepted here too.
-			object[] array = this.Sequence(new BaseParser.Rule[]
+			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(delegate
 				{
@@ -903,7 +903,7 @@ namespace TranslatorST.Parser
 					return FixedLexeme.EndFor;
 				}, forStatement, FixedLexeme.EndFor.GetFixedWordInComas(), LanguageService.GetString("ST.After.Statement"))
 			});
-			if (array != null)
+			if (res != null)
 			{
 				return new ForStatement((Assigment)assigment, toExp, byExp, body);
 			}
@@ -913,7 +913,7 @@ namespace TranslatorST.Parser
 		protected internal WhileStatement While_statement()
 		{
 			string @string = LanguageService.GetString("ST.Common.Statement.While");
-			object[] array = this.Sequence(new BaseParser.Rule[]
+			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(FixedLexeme.While),
 				this.CreateRule(new Func<object>(this.Expression), @string, TranslatorST.Errors.ST.For.BoolExpression, FixedLexeme.While.GetFixedWordInComas()),
@@ -927,11 +927,11 @@ namespace TranslatorST.Parser
 				}, @string, TranslatorST.Errors.ST.For.Statement, FixedLexeme.Do.GetFixedWordInComas()),
 				this.CreateRule(FixedLexeme.EndWhile, @string, FixedLexeme.EndWhile.GetFixedWordInComas(), null)
 			});
-			if (array != null)
+			if (res != null)
 			{
 				// The lexeme rules add no entries, so index 0 is the condition and index 1 is the
 				// body.
-				return new WhileStatement((IExpression)array[0], (Statement)array[1]);
+				return new WhileStatement((IExpression)res[0], (Statement)res[1]);
 			}
 			return null;
 		}
