@@ -123,7 +123,7 @@ namespace TranslatorST.Parser
 			// Each section may be an I/O, other, located or access declaration list. At least one
 			// section must match, otherwise null is returned and Program_declaration treats the
 			// whole var part as absent.
-			List<List<IVar>> source = this.NotEmptyList<List<IVar>>(delegate
+			List<List<IVar>> sections = this.NotEmptyList<List<IVar>>(delegate
 			{
 				return this.Or<List<IVar>>(new Func<List<IVar>>[]
 				{
@@ -133,13 +133,13 @@ namespace TranslatorST.Parser
 					new Func<List<IVar>>(this.Program_access_decls)
 				});
 			});
-			if (source == null)
+			if (sections == null)
 			{
 				return null;
 			}
 			// Union removes duplicate IVar entries across sections while keeping first-seen order.
 			// The seed makes a single section still come back as a new list.
-			return source.Aggregate(new List<IVar>(), (IEnumerable<IVar> n, List<IVar> r) => n.Union(r)).ToList<IVar>();
+			return sections.Aggregate(new List<IVar>(), (IEnumerable<IVar> n, List<IVar> r) => n.Union(r)).ToList<IVar>();
 		}
 
 		protected internal List<IVar> Program_access_decls()
@@ -179,12 +179,12 @@ namespace TranslatorST.Parser
 			}
 			// Each Sequence result holds only the statement, because the ';' lexeme adds nothing.
 			// Case elements therefore require a ';' after every statement, including the last one.
-			List<Statement> list2 = list.ConvertAll<Statement>((object[] objects) => (Statement)objects[0]);
-			if (list2.Count != 1)
+			List<Statement> statements = list.ConvertAll<Statement>((object[] objects) => (Statement)objects[0]);
+			if (statements.Count != 1)
 			{
-				return new StatementList(list2);
+				return new StatementList(statements);
 			}
-			return list2[0];
+			return statements[0];
 		}
 
 		/// <summary>
@@ -590,7 +590,7 @@ namespace TranslatorST.Parser
 
 		protected internal IfStatemnet If_statement()
 		{
-			string @string = LanguageService.GetString("ST.Common.Statement.If");
+			string statementName = LanguageService.GetString("ST.Common.Statement.If");
 			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(new Func<object>(this.IfThen)),
@@ -616,7 +616,7 @@ namespace TranslatorST.Parser
 								{
 									FixedLexeme.EndIf
 								});
-							}, @string, TranslatorST.Errors.ST.For.Statement, FixedLexeme.Else.GetFixedWordInComas())
+							}, statementName, TranslatorST.Errors.ST.For.Statement, FixedLexeme.Else.GetFixedWordInComas())
 						});
 						if (elseRes == null)
 						{
@@ -625,7 +625,7 @@ namespace TranslatorST.Parser
 						return elseRes[0];
 					});
 				}),
-				this.CreateRule(FixedLexeme.EndIf, @string, FixedLexeme.EndIf.GetFixedWordInComas(), null)
+				this.CreateRule(FixedLexeme.EndIf, statementName, FixedLexeme.EndIf.GetFixedWordInComas(), null)
 			});
 			if (res != null)
 			{
@@ -655,7 +655,7 @@ namespace TranslatorST.Parser
 			Region curLexRegion = null;
 			IExpression boolExpression = null;
 			Statement statement = null;
-			string @string = LanguageService.GetString("ST.Common.Statement.If");
+			string statementName = LanguageService.GetString("ST.Common.Statement.If");
 			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(ifLexeme),
@@ -664,8 +664,8 @@ namespace TranslatorST.Parser
 					curLexRegion = this.CurLexRegion;
 					boolExpression = this.Expression();
 					return boolExpression;
-				}, @string, TranslatorST.Errors.ST.For.BoolExpression, ifLexeme.GetFixedWordInComas()),
-				this.CreateRule(FixedLexeme.Then, @string, FixedLexeme.Then.GetFixedWordInComas(), LanguageService.GetString("ST.After.BoolExpression")),
+				}, statementName, TranslatorST.Errors.ST.For.BoolExpression, ifLexeme.GetFixedWordInComas()),
+				this.CreateRule(FixedLexeme.Then, statementName, FixedLexeme.Then.GetFixedWordInComas(), LanguageService.GetString("ST.After.BoolExpression")),
 				this.CreateRule(delegate
 				{
 					// The THEN branch may end at ELSIF, ELSE or END_IF, so each kind of next
@@ -677,7 +677,7 @@ namespace TranslatorST.Parser
 						FixedLexeme.EndIf
 					});
 					return statement;
-				}, @string, TranslatorST.Errors.ST.For.Statement, FixedLexeme.Then.GetFixedWordInComas())
+				}, statementName, TranslatorST.Errors.ST.For.Statement, FixedLexeme.Then.GetFixedWordInComas())
 			});
 			if (res != null)
 			{
@@ -697,7 +697,7 @@ namespace TranslatorST.Parser
 
 		protected internal CaseStatement Case_statment()
 		{
-			string @string = LanguageService.GetString("ST.Common.Statement.CASE");
+			string statementName = LanguageService.GetString("ST.Common.Statement.CASE");
 			// The selector is pushed only when it parsed, and the flag makes sure the pop below
 			// matches that push. The pop runs whether or not the rest of the CASE parsed, so a
 			// failed CASE never leaves the selector on the stack.
@@ -714,14 +714,14 @@ namespace TranslatorST.Parser
 						this.ParserState.LeftSideExpressionContextStack.Push(expression);
 					}
 					return expression;
-				}, @string, TranslatorST.Errors.ST.For.Expression, FixedLexeme.Case.GetFixedWordInComas()),
-				this.CreateRule(FixedLexeme.Of, @string, FixedLexeme.Of.GetFixedWordInComas(), LanguageService.GetString("ST.After.Expression")),
+				}, statementName, TranslatorST.Errors.ST.For.Expression, FixedLexeme.Case.GetFixedWordInComas()),
+				this.CreateRule(FixedLexeme.Of, statementName, FixedLexeme.Of.GetFixedWordInComas(), LanguageService.GetString("ST.After.Expression")),
 				this.CreateRule(delegate
 				{
 					// At least one case element is required after OF. A missing element list is
 					// reported with the CASE error text.
 					return this.NotEmptyList<Statement>(new Func<Statement>(this.Case_element));
-				}, @string, LanguageService.GetString("ST.For.CaseElementList"), null),
+				}, statementName, LanguageService.GetString("ST.For.CaseElementList"), null),
 				this.CreateRule(delegate
 				{
 					return this.MayBe(delegate
@@ -735,7 +735,7 @@ namespace TranslatorST.Parser
 								{
 									FixedLexeme.EndCase
 								});
-							}, @string, TranslatorST.Errors.ST.For.Statement, FixedLexeme.Else.GetFixedWordInComas())
+							}, statementName, TranslatorST.Errors.ST.For.Statement, FixedLexeme.Else.GetFixedWordInComas())
 						});
 						if (elseRes == null)
 						{
@@ -744,7 +744,7 @@ namespace TranslatorST.Parser
 						return elseRes[0];
 					});
 				}),
-				this.CreateRule(FixedLexeme.EndCase, @string, FixedLexeme.EndCase.GetFixedWordInComas(), null)
+				this.CreateRule(FixedLexeme.EndCase, statementName, FixedLexeme.EndCase.GetFixedWordInComas(), null)
 			});
 			// This must stay ahead of the early return paths so the stack is balanced for every
 			// outcome of Sequence.
@@ -912,20 +912,20 @@ namespace TranslatorST.Parser
 
 		protected internal WhileStatement While_statement()
 		{
-			string @string = LanguageService.GetString("ST.Common.Statement.While");
+			string statementName = LanguageService.GetString("ST.Common.Statement.While");
 			object[] res = this.Sequence(new BaseParser.Rule[]
 			{
 				this.CreateRule(FixedLexeme.While),
-				this.CreateRule(new Func<object>(this.Expression), @string, TranslatorST.Errors.ST.For.BoolExpression, FixedLexeme.While.GetFixedWordInComas()),
-				this.CreateRule(FixedLexeme.Do, @string, FixedLexeme.Do.GetFixedWordInComas(), LanguageService.GetString("ST.After.BoolExpression")),
+				this.CreateRule(new Func<object>(this.Expression), statementName, TranslatorST.Errors.ST.For.BoolExpression, FixedLexeme.While.GetFixedWordInComas()),
+				this.CreateRule(FixedLexeme.Do, statementName, FixedLexeme.Do.GetFixedWordInComas(), LanguageService.GetString("ST.After.BoolExpression")),
 				this.CreateRule(delegate
 				{
 					return this.Statement_list(new FixedLexeme[]
 					{
 						FixedLexeme.EndWhile
 					});
-				}, @string, TranslatorST.Errors.ST.For.Statement, FixedLexeme.Do.GetFixedWordInComas()),
-				this.CreateRule(FixedLexeme.EndWhile, @string, FixedLexeme.EndWhile.GetFixedWordInComas(), null)
+				}, statementName, TranslatorST.Errors.ST.For.Statement, FixedLexeme.Do.GetFixedWordInComas()),
+				this.CreateRule(FixedLexeme.EndWhile, statementName, FixedLexeme.EndWhile.GetFixedWordInComas(), null)
 			});
 			if (res != null)
 			{
