@@ -468,7 +468,7 @@ namespace TranslatorST.Parser
 
 		protected internal Specification.StructureElementDeclaration Structure_element_declaration()
 		{
-			object[] aggregatedResult = (object[])this.Sequence(
+			object[] aggregatedResult = this.Sequence(
 				this.CreateRule(this.IsName),
 				this.CreateRule(FixedLexeme.Colon),
 				this.CreateRule(this.Common_spec_init));
@@ -504,7 +504,7 @@ namespace TranslatorST.Parser
 
 		protected internal Specification.StructureElementInit Structure_element_initialization()
 		{
-			object[] aggregatedResult = (object[])this.Sequence(
+			object[] aggregatedResult = this.Sequence(
 				this.CreateRule(() => this.IsName()),
 				this.CreateRule(FixedLexeme.AssignmentOperator, LanguageService.GetString("ST.Common.Declaration.StructureElementInitialization"), FixedLexeme.AssignmentOperator.GetFixedWordInComas(), LanguageService.GetString("ST.After.Name")),
 				this.CreateRule(this.Array_initial_element, LanguageService.GetString("ST.Common.Declaration.StructureElementInitialization"), LanguageService.GetString("ST.For.Value"), FixedLexeme.AssignmentOperator.GetFixedWordInComas()));
@@ -531,7 +531,7 @@ namespace TranslatorST.Parser
 		{
 			ElementaryType stringType = null;
 			Constant lenght = null;
-			object[] aggregatedResult = (object[])this.Sequence(
+			object[] aggregatedResult = this.Sequence(
 				this.CreateRule(() =>
 				{
 					// Only STRING and WSTRING start a string specification; any other type name
@@ -604,7 +604,7 @@ namespace TranslatorST.Parser
 
 		protected internal Value IsSimpleConstant()
 		{
-			object[] aggregatedResult = (object[])this.Sequence(
+			object[] aggregatedResult = this.Sequence(
 				this.CreateRule(() =>
 				{
 					return this.MayBe(() => this.Or(FixedLexeme.Plus, FixedLexeme.Minus));
