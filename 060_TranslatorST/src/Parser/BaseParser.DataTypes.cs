@@ -148,8 +148,7 @@ namespace TranslatorST.Parser
 
 			if (type != null)
 			{
-				Specification.SimpleSpecification res = new TranslatorST.DataTypes.Specification.SimpleSpecification(type);
-				return res;
+				return new TranslatorST.DataTypes.Specification.SimpleSpecification(type);
 			}
 			else
 				return null;
@@ -319,8 +318,7 @@ namespace TranslatorST.Parser
 				));
 			if (_array != null)
 			{
-				ArraySpecification res= new DataTypes.Specification.ArraySpecification(_array);
-                return res;
+				return new DataTypes.Specification.ArraySpecification(_array);
 			}
 			else
 				return null;
@@ -727,13 +725,11 @@ namespace TranslatorST.Parser
 			// recorded.
 			if (list.Count != 1)
 			{
-				IExpression exp = new MultiOperator()
+				return new MultiOperator()
 				{
 					ExpressionList = list,
 					Op = @operator[0]
 				};
-
-				return exp;
 			}
 			else
 				return list[0];
