@@ -26,9 +26,9 @@ namespace TranslatorST.Parser
         {
             // Set once the first operand parses, so that only that operand is pushed and the stack
             // is popped exactly once after the whole chain, even when the sequence fails.
-            var flag = false;
+            var contextPushed = false;
 
-            var b = Sequence(
+            var res = Sequence(
                 CreateRule(() => MayBe(
                     () => NotEmptyList(
                         () => Sequence(
@@ -38,9 +38,9 @@ namespace TranslatorST.Parser
                                     // flag keeps repeated calls from pushing more than one entry.
                                     var exp = func();
 
-                                    if (!flag && exp != null)
+                                    if (!contextPushed && exp != null)
                                     {
-                                        flag = true;
+                                        contextPushed = true;
                                         // The first left operand stays on the context stack while
                                         // the rest of the chain is parsed, letting nested rules
                                         // see what stands on the left side.
@@ -59,22 +59,22 @@ namespace TranslatorST.Parser
 
             // Must run before any return below, or a failed or partial parse would leave a stale
             // entry on the shared stack.
-            if (flag) ParserState.LeftSideExpressionContextStack.Pop();
+            if (contextPushed) ParserState.LeftSideExpressionContextStack.Pop();
 
-            if (b == null) return null;
+            if (res == null) return null;
 
             // The optional operator list matched nothing, so there is a single operand and no
             // comparison node is built.
-            if (b[0] == null) return (IExpression)b[1];
+            if (res[0] == null) return (IExpression)res[1];
 
             // Each entry is an [operand, operator] pair from the inner Sequence; the last operand
-            // of the chain sits apart in b[1].
-            var left = (List<object[]>)b[0];
+            // of the chain sits apart in res[1].
+            var left = (List<object[]>)res[0];
 
             var list = new List<IExpression>();
 
             // For n pairs this builds n comparisons: each pair uses the next pair's operand as its
-            // right side, and the last one uses b[1]. With a = b < c the pairs are [a,=] and
+            // right side, and the last one uses res[1]. With a = b < c the pairs are [a,=] and
             // [b,<], giving a = b and b < c.
             for (var index = 0; index < left.Count; index++)
                 if (index != left.Count - 1)
@@ -88,7 +88,7 @@ namespace TranslatorST.Parser
                     list.Add(new BoolBiOperator
                     {
                         FirstExpression = (IExpression)left[index][0],
-                        SecondExpression = (IExpression)b[1],
+                        SecondExpression = (IExpression)res[1],
                         Op = (FixedLexeme)left[index][1]
                     });
 
