@@ -97,14 +97,11 @@ namespace TranslatorST.Parser
             // to hold.
             if (list.Count != 1)
             {
-                IExpression exp = new MultiOperator
+                return new MultiOperator
                 {
                     ExpressionList = list,
                     Op = FixedLexeme.Ampersand
                 };
-
-
-                return exp;
             }
 
             return list[0];
