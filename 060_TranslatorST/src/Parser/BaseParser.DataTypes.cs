@@ -585,9 +585,9 @@ namespace TranslatorST.Parser
 			if (!(signed_int.Obj is long))
 				return null;
 
-			long obj = (long)signed_int.Obj;
+			long number = (long)signed_int.Obj;
 			// Zero is accepted, so "0(...)" is a valid repeat count.
-			if (obj >= 0)
+			if (number >= 0)
 				return signed_int;
 			else
 				return null;
