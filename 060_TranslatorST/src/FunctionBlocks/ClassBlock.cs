@@ -84,8 +84,7 @@ namespace TranslatorST.FunctionBlocks
                         .OfType<Program>();
                 // With no program declarations an empty sequence is returned, so callers never see
                 // null.
-                var list = new List<Program>();
-                return list;
+                return new List<Program>();
             }
         }
         

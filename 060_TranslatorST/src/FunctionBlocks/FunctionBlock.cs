@@ -384,8 +384,7 @@ namespace TranslatorST.FunctionBlocks
         /// <typeparam name="T">Класс, к которому нужно привести тип</typeparam>
         public virtual T As<T>() where T : class
         {
-            var fb = this as T;
-            return fb;
+            return this as T;
         }
 
         /// <summary>

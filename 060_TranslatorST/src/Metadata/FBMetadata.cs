@@ -153,8 +153,7 @@ namespace TranslatorST.Metadata
         public UID Clone()
         {
             // Shallow copy: DataType and Owner stay shared with the original.
-            UID retVal = (UID)this.MemberwiseClone();
-            return retVal;
+            return (UID)this.MemberwiseClone();
         }
         #endregion
 
