@@ -87,14 +87,12 @@ namespace STtoLua.SFCStatmentTranslators
 
         private static string ActivateStep(Step step)
         {
-            var result = StepTranslator.TranslateName(step) + ":Activate();";
-            return result;
+            return StepTranslator.TranslateName(step) + ":Activate();";
         }
 
         private static string DeactivateStep(Step step)
         {
-            var result = StepTranslator.TranslateName(step) + ":Deactivate();";
-            return result;
+            return StepTranslator.TranslateName(step) + ":Deactivate();";
         }
     }
 }

@@ -41,8 +41,7 @@ namespace STtoLua.StatementTranslators {
         }
 
         public static string SimpleAssign(string variable, string castExpression) {
-            var translate = variable + " = " + castExpression;
-            return translate;
+            return variable + " = " + castExpression;
         }
     }
 }
