@@ -59,33 +59,33 @@ namespace AlvaVio.Framework.UI.Tables
             object valY = BindingEvaluator.Calc(bg, null);
             x = valX;
             y = valY;
-            int num = 1;
-            int num2;
+            int nullOrder = 1;
+            int result;
             if (x == null && y == null)
             {
-                num2 = 0;
+                result = 0;
             }
             else if (x == null)
             {
-                num2 = num;
+                result = nullOrder;
             }
             else
             {
                 if (y == null)
                 {
-                    num2 = -num;
+                    result = -nullOrder;
                 }
                 else
                 {
                     var iComparer = x as System.Collections.IComparer;
                     if (iComparer != null)
                     {
-                        num2 = iComparer.Compare(x, y);
+                        result = iComparer.Compare(x, y);
                     }
                     else
                     {
-                        var icomparabl = x as IComparable;
-                        num2 = icomparabl?.CompareTo(y) ?? 0;
+                        var comparable = x as IComparable;
+                        result = comparable?.CompareTo(y) ?? 0;
                     }
                 }
             }
@@ -93,10 +93,10 @@ namespace AlvaVio.Framework.UI.Tables
             // If sorting is descending, reverse   value of comparison result
             if (direction == ListSortDirection.Descending)
             {
-                return -1 * num2;
+                return -1 * result;
             }
 
-            return num2;
+            return result;
         }
     }
 }
