@@ -16,8 +16,8 @@ namespace AlvaVio.Framework.Designer.UI.Panels
   public class CanvasLinesRender : System.Windows.Controls.Canvas, INotifyPropertyChanged
   {
     public static DependencyProperty ShowGridProperty = DependencyProperty.Register("ShowGrid", typeof (bool), typeof (CanvasLinesRender), new PropertyMetadata(new PropertyChangedCallback(CanvasLinesRender.OnCanvasPropertyChanged)));
-    public static DependencyProperty GridBrushProperty = DependencyProperty.Register("GridBrush", typeof (Brush), typeof (CanvasLinesRender), new PropertyMetadata((object) Brushes.Black, new PropertyChangedCallback(CanvasLinesRender.OnCanvasPropertyChanged)));
-    public static DependencyProperty CurrentScaleProperty = DependencyProperty.Register("CurrentScale", typeof (double), typeof (CanvasLinesRender), new PropertyMetadata((object) 1.0, new PropertyChangedCallback(CanvasLinesRender.OnCanvasPropertyChanged)));
+    public static DependencyProperty GridBrushProperty = DependencyProperty.Register("GridBrush", typeof (Brush), typeof (CanvasLinesRender), new PropertyMetadata(Brushes.Black, new PropertyChangedCallback(CanvasLinesRender.OnCanvasPropertyChanged)));
+    public static DependencyProperty CurrentScaleProperty = DependencyProperty.Register("CurrentScale", typeof (double), typeof (CanvasLinesRender), new PropertyMetadata(1.0, new PropertyChangedCallback(CanvasLinesRender.OnCanvasPropertyChanged)));
     public static DependencyProperty GridSizeProperty = DependencyProperty.Register("GridSize", typeof (double), typeof (CanvasLinesRender), new PropertyMetadata(new PropertyChangedCallback(CanvasLinesRender.OnCanvasPropertyChanged)));
     public static DependencyProperty ViewportWidthProperty = DependencyProperty.Register(nameof (ViewportWidth), typeof (double), typeof (CanvasLinesRender), new PropertyMetadata(new PropertyChangedCallback(CanvasLinesRender.OnCanvasPropertyChanged)));
     public static DependencyProperty ViewportHeightProperty = DependencyProperty.Register(nameof (ViewportHeight), typeof (double), typeof (CanvasLinesRender), new PropertyMetadata(new PropertyChangedCallback(CanvasLinesRender.OnCanvasPropertyChanged)));
@@ -86,7 +86,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
       this._needToUpdate = false;
       // The same TranslateTransform instance is kept, so later changes to _translate move the grid
       // without reassigning it.
-      this.RenderTransform = (Transform) this._translate;
+      this.RenderTransform = this._translate;
       this.InvalidateVisual();
     }
 
@@ -98,7 +98,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
       }
       set
       {
-        this.SetValue(CanvasLinesRender.ShowGridProperty, (object) value);
+        this.SetValue(CanvasLinesRender.ShowGridProperty, value);
       }
     }
 
@@ -110,7 +110,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
       }
       set
       {
-        this.SetValue(CanvasLinesRender.GridBrushProperty, (object) value);
+        this.SetValue(CanvasLinesRender.GridBrushProperty, value);
       }
     }
 
@@ -122,7 +122,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
       }
       set
       {
-        this.SetValue(CanvasLinesRender.CurrentScaleProperty, (object) value);
+        this.SetValue(CanvasLinesRender.CurrentScaleProperty, value);
       }
     }
 
@@ -134,7 +134,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
       }
       set
       {
-        this.SetValue(CanvasLinesRender.GridSizeProperty, (object) value);
+        this.SetValue(CanvasLinesRender.GridSizeProperty, value);
       }
     }
 
@@ -146,7 +146,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
       }
       set
       {
-        this.SetValue(CanvasLinesRender.ViewportWidthProperty, (object) value);
+        this.SetValue(CanvasLinesRender.ViewportWidthProperty, value);
       }
     }
 
@@ -158,7 +158,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
       }
       set
       {
-        this.SetValue(CanvasLinesRender.ViewportHeightProperty, (object) value);
+        this.SetValue(CanvasLinesRender.ViewportHeightProperty, value);
       }
     }
 
@@ -170,7 +170,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
       }
       set
       {
-        this.SetValue(CanvasLinesRender.HorizontalOffsetProperty, (object) value);
+        this.SetValue(CanvasLinesRender.HorizontalOffsetProperty, value);
       }
     }
 
@@ -182,7 +182,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
       }
       set
       {
-        this.SetValue(CanvasLinesRender.VerticalOffsetProperty, (object) value);
+        this.SetValue(CanvasLinesRender.VerticalOffsetProperty, value);
       }
     }
 
@@ -242,7 +242,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
     protected override void OnRender(DrawingContext drawingContext)
     {
       base.OnRender(drawingContext);
-      drawingContext.DrawDrawing((Drawing) this.CanvasLinesRenderer.Drawing);
+      drawingContext.DrawDrawing(this.CanvasLinesRenderer.Drawing);
     }
 
     public event PropertyChangedEventHandler PropertyChanged;
@@ -251,7 +251,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
     {
       if (this.PropertyChanged == null)
         return;
-      this.PropertyChanged((object) this, new PropertyChangedEventArgs(s));
+      this.PropertyChanged(this, new PropertyChangedEventArgs(s));
     }
   }
 }
