@@ -80,9 +80,9 @@ namespace AlvaVio.Framework.Designer.UI.Panels
       // Snaps the translation down to a whole number of cells. With GridSize 10 and scale 2, one
       // cell is 20. VerticalOffset 130 gives 130/2/20 = 3.25, truncated to 3, so Y = 60. The int
       // cast truncates toward zero.
-      double num = this.GridSize * this.CurrentScale;
-      this._translate.Y = (double) (int) (this.VerticalOffset / this.CurrentScale / num) * num;
-      this._translate.X = (double) (int) (this.HorizontalOffset / this.CurrentScale / num) * num;
+      double cellSize = this.GridSize * this.CurrentScale;
+      this._translate.Y = (double) (int) (this.VerticalOffset / this.CurrentScale / cellSize) * cellSize;
+      this._translate.X = (double) (int) (this.HorizontalOffset / this.CurrentScale / cellSize) * cellSize;
       this._needToUpdate = false;
       // The same TranslateTransform instance is kept, so later changes to _translate move the grid
       // without reassigning it.
@@ -192,18 +192,18 @@ namespace AlvaVio.Framework.Designer.UI.Panels
     {
       CanvasLinesRender canvasLinesRender = (CanvasLinesRender) d;
       string name = e.Property.Name;
-      double num;
+      double cellSize;
       switch (name)
       {
         // Scroll offsets update the translation at once instead of waiting for the timer. After
         // OnUpdateGrid has set _translate as the RenderTransform, this moves the grid immediately.
         case "VerticalOffset":
-          num = canvasLinesRender.GridSize * canvasLinesRender.CurrentScale;
-          canvasLinesRender._translate.Y = (double) (int) ((double) e.NewValue / canvasLinesRender.CurrentScale / num) * num;
+          cellSize = canvasLinesRender.GridSize * canvasLinesRender.CurrentScale;
+          canvasLinesRender._translate.Y = (double) (int) ((double) e.NewValue / canvasLinesRender.CurrentScale / cellSize) * cellSize;
           break;
         case "HorizontalOffset":
-          num = canvasLinesRender.GridSize * canvasLinesRender.CurrentScale;
-          canvasLinesRender._translate.X = (double) (int) ((double) e.NewValue / canvasLinesRender.CurrentScale / num) * num;
+          cellSize = canvasLinesRender.GridSize * canvasLinesRender.CurrentScale;
+          canvasLinesRender._translate.X = (double) (int) ((double) e.NewValue / canvasLinesRender.CurrentScale / cellSize) * cellSize;
           break;
         case "ShowGrid":
           canvasLinesRender._needToUpdate = true;
