@@ -67,8 +67,8 @@ namespace AlvaVio.Framework.Designer.UI.Panels
           double over = pen.Thickness / 5 * 30;
           double step = size;
           // Snaps the start down to a whole step; X 250 at scale 1 with step 20 gives 240.
-          double sleft = (double)Math.Truncate(point.X / scale / step) * step;
-          double stop = (double)Math.Truncate(point.Y / scale / step) * step;
+          double sleft = Math.Truncate(point.X / scale / step) * step;
+          double stop = Math.Truncate(point.Y / scale / step) * step;
 
           double xx = point.X / scale;
           double yy = point.Y / scale;
