@@ -58,26 +58,26 @@ namespace AlvaVio.Framework.Designer.UI.Panels
 
           }
 
-          Brush brush2 = ParentVisual.GridBrush.Clone();
+          Brush brush = ParentVisual.GridBrush.Clone();
           // Thickness is divided by scale so lines stay about 0.8 pixels wide on screen.
-          Pen pen = new Pen(brush2, 0.8 / scale);
+          Pen pen = new Pen(brush, 0.8 / scale);
           // Dash lengths are in pen thicknesses: dash plus gap equals exactly one grid step, so
           // the pattern repeats every cell.
           pen.DashStyle = new DashStyle(new double[] { 0.8, (size * scale) / 0.8 - 0.8 }, 0);
           double over = pen.Thickness / 5 * 30;
           double step = size;
           // Snaps the start down to a whole step; X 250 at scale 1 with step 20 gives 240.
-          double sleft = Math.Truncate(point.X / scale / step) * step;
-          double stop = Math.Truncate(point.Y / scale / step) * step;
+          double startLeft = Math.Truncate(point.X / scale / step) * step;
+          double startTop = Math.Truncate(point.Y / scale / step) * step;
 
           double xx = point.X / scale;
           double yy = point.Y / scale;
 
 
-          double left = sleft;
-          double top = stop;
-          double right = asize.Width + sleft;
-          double bottom = asize.Height + stop;
+          double left = startLeft;
+          double top = startTop;
+          double right = asize.Width + startLeft;
+          double bottom = asize.Height + startTop;
 
           dc.DrawRectangle(Brushes.Transparent, TransparentPen, new Rect(0, 0, right, bottom));
 
