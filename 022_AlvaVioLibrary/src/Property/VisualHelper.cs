@@ -259,18 +259,18 @@ namespace AlvaVio.Library.Property
         }
         public static bool IsDescendant(Visual reference, Visual node)
         {
-            bool flag = false;
+            bool found = false;
             // Each step prefers the FrameworkElement logical Parent and falls back to the visual
             // parent, so elements placed in popups can still reach reference.
             for (Visual visual = node; visual != null; visual = (Visual)((visual as FrameworkElement) != null ? ((FrameworkElement)visual).Parent as Visual : (Visual)null) ?? VisualTreeHelper.GetParent((DependencyObject)visual) as Visual)
             {
                 if (visual == reference)
                 {
-                    flag = true;
+                    found = true;
                     break;
                 }
             }
-            return flag;
+            return found;
         }
 
         /// <summary>
