@@ -40,8 +40,8 @@ namespace AlvaVio.Library
         /// </summary>
         public static bool IsDoubleFiniteOrNaN(object o)
         {
-            var num = (double) o;
-            return !Double.IsInfinity(num);
+            var value = (double) o;
+            return !Double.IsInfinity(value);
         }
     }
 }
