@@ -52,7 +52,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
       // With no subscribers the event field is null, so invoking it directly would throw.
       if (this.PropertyChanged == null)
         return;
-      this.PropertyChanged((object) this, new PropertyChangedEventArgs(name));
+      this.PropertyChanged(this, new PropertyChangedEventArgs(name));
     }
   }
 }
