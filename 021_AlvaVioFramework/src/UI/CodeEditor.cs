@@ -582,8 +582,7 @@ new PropertyMetadata(true));
 
         protected virtual VisualInstance GetPropInstance()
         {
-            var result = DataContext as VisualInstance;
-            return result;
+            return DataContext as VisualInstance;
         }
         /// <summary>
         /// Document edits are pushed into the bound property. The internalChange flag stops the
