@@ -299,8 +299,7 @@ namespace AlvaVio.Framework.UI.Services
         /// <returns></returns>
         VisualInstance GetEditorInstance()
         {
-            var visual = VisualInstance;
-            return visual;
+            return VisualInstance;
            
         }
          
