@@ -71,8 +71,7 @@ namespace AlvaVio.Framework.UI.Services.Visual.ItemAppearance
 			{
 				var vi = Instance as VisualInstance;
 				if (vi != null) return vi.ItemInstance;
-				var ii = Instance as ItemInstance;
-				return ii;
+				return Instance as ItemInstance;
 			}
 		}
 
