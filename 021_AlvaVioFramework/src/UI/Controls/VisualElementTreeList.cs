@@ -29,8 +29,7 @@ namespace AlvaVio.Framework.UI.Controls
             }
             else
             {
-                var v = inst.GetVisualInstance(this);
-                return v;
+                return inst.GetVisualInstance(this);
             }
         }
 
