@@ -787,8 +787,7 @@ namespace AlvaVio.Framework.UI.Controls
                 var instance = EditorHelper.AnyVisualInstance(this);
                 if (instance != null)
                 {
-                    var service = instance.ProjectInstance.GetService<SelectionService>();
-                    return service;
+                    return instance.ProjectInstance.GetService<SelectionService>();
                 }
                 return null;
             }
