@@ -948,8 +948,8 @@ new PropertyMetadata(true));
             // no space is inserted.
             if (e.Text == " " && Keyboard.IsKeyDown(Key.LeftCtrl))
             {
-                var b1 = ShowDotWindow();
-                if (!b1)
+                var dotWindowShown = ShowDotWindow();
+                if (!dotWindowShown)
                 {
                     ShowLexWindow(true);
                 }
