@@ -37,8 +37,7 @@ namespace Controllers.ControllerTypes.ChangingPP
             get 
             {
                 // Returns a copy, so callers cannot change the internal list.
-                ITreeElement[] array=_childs.ToArray();
-                return array; 
+                return _childs.ToArray(); 
             }
         }
 
