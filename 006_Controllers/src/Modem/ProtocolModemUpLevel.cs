@@ -70,8 +70,7 @@ namespace Controllers.Modem
             get
             {
                 var rs = _port.HostObject;
-                var settings=ModemsSettings.GetSettings(rs.HostTreeItem.HostComputer);
-                return settings;
+                return ModemsSettings.GetSettings(rs.HostTreeItem.HostComputer);
             }
         }
         #region Свойства
@@ -448,8 +447,7 @@ namespace Controllers.Modem
                 properties.Add(new GridModemCheck(ms.Name,ms.ID));
             }
             var res=properties.ToArray();
-            var pdc = new PropertyDescriptorCollection(res);
-            return pdc;
+            return new PropertyDescriptorCollection(res);
         }
         #endregion
     }
