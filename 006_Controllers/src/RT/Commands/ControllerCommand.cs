@@ -398,8 +398,7 @@ namespace Controllers.RT.Commands
         public static string GetErrorDescription(int errorCode)
         {
             ErrorsDescriptions errorsDescriptions = ErrorsDescriptions;
-            string description = errorsDescriptions.GetDescriptionByCode(errorCode);
-            return description;
+            return errorsDescriptions.GetDescriptionByCode(errorCode);
         }
 
         protected void SetCustomError(int errorCode)
