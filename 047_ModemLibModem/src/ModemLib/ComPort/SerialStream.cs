@@ -439,8 +439,7 @@ namespace ModemLib.ComPort
     {
       COMSTAT comStat = new COMSTAT();
       Int32 errors = 0;
-      Boolean result = ClearCommError(_hFile, ref errors, ref comStat);
-      return result;
+      return ClearCommError(_hFile, ref errors, ref comStat);
     }
 
     /// <summary>
