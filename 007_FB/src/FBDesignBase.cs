@@ -515,18 +515,18 @@ namespace FB
                     if (!(item is FBGroup))
                         throw new ArgumentException();
 
-                    bool flag = false;
+                    bool found = false;
                     foreach (ItemDef item_child in group)
                     {
                         // Only the first child with a matching name is taken.
                         if (item_child.Name == name_part)
                         {
                             item = item_child;
-                            flag = true;
+                            found = true;
                             break;
                         }
                     }
-                    if (!flag)
+                    if (!found)
                         throw new ArgumentException();
                 }
 
@@ -1017,12 +1017,12 @@ namespace FB
             foreach (ItemDef def in this._mapIDtoItem.Values)
             {
                 FBItemOptions options = def.Options;
-                bool flag = false;
+                bool changed = false;
                 if ((options & FBItemOptions.Archiving) != FBItemOptions.None)
                 {
                     def.TreeObject.Properties.SetProperty(
                         SelbeLia.Common.CatID.idDataArchiveCategory, 6, true);
-                    flag = true;
+                    changed = true;
                 }
                 if ((options & FBItemOptions.DisableArchivingByChange) != FBItemOptions.None)
                 {
@@ -1032,15 +1032,15 @@ namespace FB
                         SelbeLia.Common.CatID.idDataArchiveBlockingCategory, 34, true);
                     def.TreeObject.Properties.SetProperty(
                         SelbeLia.Common.CatID.idDataArchiveBlockingCategory, 35, 0);
-                    flag = true;
+                    changed = true;
                 }
                 if ((options & FBItemOptions.SetStoreHotRestart) != FBItemOptions.None)
                 {
                     def.TreeObject.Properties.SetProperty(
                         SelbeLia.Common.CatID.idCommonCategory, 17, true);
-                    flag = true;
+                    changed = true;
                 }
-                if (flag)
+                if (changed)
                     def.TreeObject.ApplyChange();
             }
         }
