@@ -461,10 +461,10 @@ namespace Controllers.ModuleTypes
         {
             base.ApplyChangesEx();
 
-            ITreeObject temp = (ITreeObject)_object;
-            string modName = temp.get_RelativeName(Utils.Mask((int)EParentType.ptFB));
+            ITreeObject treeObject = (ITreeObject)_object;
+            string modName = treeObject.get_RelativeName(Utils.Mask((int)EParentType.ptFB));
             string title = string.Format("Изменение настроек {0}\nИзменение настроек {1}",
-                temp.get_RelativeName(Utils.Mask((int)EParentType.ptController)), temp.DisplayName);
+                treeObject.get_RelativeName(Utils.Mask((int)EParentType.ptController)), treeObject.DisplayName);
 
             ITreeItem item = HostTreeItem.get_Parent(EParentType.ptDirect);
 
@@ -744,10 +744,10 @@ namespace Controllers.ModuleTypes
                 return true;
             }
 
-            ITreeObject temp = (ITreeObject)_object;
-            string modName = temp.get_RelativeName(Utils.Mask((int)EParentType.ptFB));
+            ITreeObject treeObject = (ITreeObject)_object;
+            string modName = treeObject.get_RelativeName(Utils.Mask((int)EParentType.ptFB));
             string title = string.Format("Изменение настроек {0}\nИзменение настроек {1}", 
-                temp.get_RelativeName(Utils.Mask((int)EParentType.ptController)), temp.DisplayName);
+                treeObject.get_RelativeName(Utils.Mask((int)EParentType.ptController)), treeObject.DisplayName);
 
             ITreeItem item = HostTreeItem.get_Parent(EParentType.ptDirect);
             if (_inherit)
