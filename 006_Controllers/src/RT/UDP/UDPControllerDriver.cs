@@ -453,13 +453,13 @@ namespace Controllers.RT.UDP
         /// </summary>
         public byte[] EndReceive()
         {
-            var temp = _receivedPacket;
+            var packet = _receivedPacket;
             _receivedPacket = null;
 
-            if (temp == null)
+            if (packet == null)
                 return new byte[0];
 
-            return temp;
+            return packet;
         }
 
         /// <summary>
