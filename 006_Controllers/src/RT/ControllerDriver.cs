@@ -49,10 +49,10 @@ namespace Controllers.RT
             public const int ReadArchiveCommand = 790;
         }
 
-        private const LogCategories DriverLogCategory = (LogCategories)8;
+        private const LogCategories DriverLogCategory = LogCategories.ControllerDriver;
 
-        private const EventStatus EventActive = (EventStatus)0;
-        private const EventStatus EventInactive = (EventStatus)1;
+        private const EventStatus EventActive = EventStatus.EventOn;
+        private const EventStatus EventInactive = EventStatus.EventOff;
 
         private const ESysConditions NoConnectionCondition = (ESysConditions)16;
         private const ESysConditions StartErrorCondition = (ESysConditions)50;
