@@ -262,7 +262,7 @@ namespace Controllers.Configuration
 
         public GlobalPinDef AddGlobalPin(PinIDInItem idMS, Type type, bool externalReference, ITreeObjectHlp treeObject)
         {
-            return AddGlobalPin(idMS, type, externalReference, treeObject, (ControllerArchiveType)0, true);
+            return AddGlobalPin(idMS, type, externalReference, treeObject, ControllerArchiveType.None, true);
         }
 
         public GlobalPinDef AddGlobalPin(PinIDInItem idMS, Type type, bool externalReference, ITreeObjectHlp treeObject, ControllerArchiveType archiveType)
