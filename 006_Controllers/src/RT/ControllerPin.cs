@@ -169,12 +169,12 @@ namespace Controllers.RT
             // The mode is read as bit flags. The checks for 8, 16 and 32 return early, so those
             // flags override any subscribe bit set with them.
             int m = (int)mode;
-            bool subscribe = (m & 1) != 0;
-            bool inDebug = (m & 2) != 0;
-            bool temporary = (m & 4) != 0;
-            bool required = (m & 32) != 0;
-            bool disablePriority = (m & 16) != 0;
-            bool setDefaultPriority = (m & 8) != 0;
+            bool subscribe = (m & (int)EPinDataMode.pdmRequired) != 0;
+            bool inDebug = (m & (int)EPinDataMode.pdmDebug) != 0;
+            bool temporary = (m & (int)EPinDataMode.pdmTemporary) != 0;
+            bool required = (m & (int)EPinDataMode.pdmRequiredOnce) != 0;
+            bool disablePriority = (m & (int)EPinDataMode.pdmRemovePriorityFromParametor) != 0;
+            bool setDefaultPriority = (m & (int)EPinDataMode.pdmSetPriorityToParametor) != 0;
             if (setDefaultPriority)
             {
                 Priority = _proxyFB.Insatance.DefaultPriorityOfVisualControl;
