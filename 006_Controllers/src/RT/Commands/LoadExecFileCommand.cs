@@ -69,9 +69,9 @@ namespace Controllers.RT.Commands
             if(!Path.IsPathRooted(pathToDir))
             {
                 var plDir = pathToDir;
-                var dir2 = Path.Combine(Path.Combine(global::SelbeLia.Common.Locations.ProgramConfigPath, @"MasterPLC\PLC"), plDir);
-                if (Directory.Exists(dir2))
-                    pathToDir = dir2;
+                var plcConfigDir = Path.Combine(Path.Combine(global::SelbeLia.Common.Locations.ProgramConfigPath, @"MasterPLC\PLC"), plDir);
+                if (Directory.Exists(plcConfigDir))
+                    pathToDir = plcConfigDir;
 
                 // pathToDir was already checked non-empty above, so this branch is not reached
                 // from the shown code.
@@ -180,8 +180,8 @@ namespace Controllers.RT.Commands
             if (!Path.IsPathRooted(pathToDir))
             {
                 var plDir = pathToDir;
-                var dir2 = Path.Combine(Path.Combine(Locations.ProgramConfigPath, @"MasterPLC\PLC"), plDir);
-                if (!Directory.Exists(dir2))
+                var plcConfigDir = Path.Combine(Path.Combine(Locations.ProgramConfigPath, @"MasterPLC\PLC"), plDir);
+                if (!Directory.Exists(plcConfigDir))
                     return false;
             }
             else
