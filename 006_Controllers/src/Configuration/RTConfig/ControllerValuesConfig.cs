@@ -91,8 +91,8 @@ namespace Controllers.Configuration.RTConfig
                 }
     
                 globPin.IdMS.WriteBinaryConfig(w); //Идентификатор параметра
-                object value0 = ConversionUtils.Convert(value.Second.Value, ((global::FB.ItemBase)value.First).ValueType); //"Троичное значение"
-                var cmdValue = new RT.Commands.NativeValue(value0, _manager.Instance.SizeParamValue);
+                object convertedValue = ConversionUtils.Convert(value.Second.Value, ((global::FB.ItemBase)value.First).ValueType); //"Троичное значение"
+                var cmdValue = new RT.Commands.NativeValue(convertedValue, _manager.Instance.SizeParamValue);
                 cmdValue.WriteBinaryConfig(w, true);
                 // The id is truncated to 16 bits.
                 w.Write((ushort) globPin.IdGlobal); //Глобальный идентификатор - такого производить не надо т.к. здесь IdMS
