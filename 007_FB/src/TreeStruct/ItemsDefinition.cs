@@ -44,8 +44,7 @@ namespace FB.TreeStruct
 					{
 						var dynamicObject = new DynamicObject(itemTypeElement);
 						//... создаем
-						object obj = dynamicObject.CreateObject();
-						theTypes.Add(obj);
+						theTypes.Add(dynamicObject.CreateObject());
 					}
 					catch (Exception ex)
 					{
