@@ -34,7 +34,7 @@ namespace Controllers.Configuration
         public override void WriteTaskSettings(BinaryWriter w)
         {
             base.WriteTaskSettings(w);
-            ((ItemInstance)InterfaceOptions).WriteBinaryConfig(w);
+            InterfaceOptions.WriteBinaryConfig(w);
         }
 
         public override void WriteTaskExtendedSettings(BinaryWriter w)
@@ -88,7 +88,7 @@ namespace Controllers.Configuration
             InterfaceOptions.BitCount = RSInstance.BitCountEnum.v8;
             InterfaceOptions.StopBits = RSInstance.StopBitsEnum.v1;  
 
-            ((ItemInstance)InterfaceOptions).WriteBinaryConfig(w);			
+            InterfaceOptions.WriteBinaryConfig(w);			
             // A zero int is written in place of the module options.
             w.Write(0); // место для опций модуля
         }
