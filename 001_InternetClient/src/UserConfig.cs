@@ -48,7 +48,7 @@ namespace InternetClient
                 {
                     // Values that do not parse are ignored, and the previous period is kept.
                     double seconds = double.Parse(value);
-                    long ticks = (long)(seconds * 10000000L);//TimeSpan.TicksPerSecond;
+                    long ticks = (long)(seconds * TimeSpan.TicksPerSecond);
                     _synchronizationPeriod = new TimeSpan(ticks);
                 }
                 catch
