@@ -19,7 +19,7 @@ namespace Melnovio.Controls
 
         public object Watermark
         {
-            get { return (object)GetValue(WatermarkProperty); }
+            get { return GetValue(WatermarkProperty); }
             set { SetValue(WatermarkProperty, value); }
         }
 
