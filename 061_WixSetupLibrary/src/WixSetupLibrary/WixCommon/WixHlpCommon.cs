@@ -104,8 +104,7 @@ namespace WixSetupLibrary.WixCommon
 		public static long SizeInByte(string path)
 		{
 			var dir = new DirectoryInfo(path);
-			var res = DirSize(dir);
-			return res;
+			return DirSize(dir);
 		}
 
 		/// <summary>
