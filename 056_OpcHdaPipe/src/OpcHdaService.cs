@@ -184,8 +184,7 @@ namespace OpcHdaPipe
 
         private Opc.Server CreateServer(string endPoint)
         {
-            var server = GetServerForUrl(new URL(endPoint));
-            return server;
+            return GetServerForUrl(new URL(endPoint));
         }
 
        private static Opc.Server GetServerForUrl(URL url)
