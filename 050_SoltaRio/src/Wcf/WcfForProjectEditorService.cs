@@ -32,8 +32,7 @@ namespace SoltaRio.Wcf
         
         public ErrorReportWorkFolderResponse GetWorkFolderForErrorReport(ErrorReportWorkFolderRequest workFolderRequest)
         {
-            var response = HandleRequestResponse<ErrorReportWorkFolderRequest, ErrorReportWorkFolderResponse>(workFolderRequest);
-            return response;
+            return HandleRequestResponse<ErrorReportWorkFolderRequest, ErrorReportWorkFolderResponse>(workFolderRequest);
         }
 
         public GetSuffixResponse GetSuffix(GetSuffixRequest request)
