@@ -21,8 +21,7 @@ namespace SolreVel.Prompt
                 // controller, because constructing one for a missing service only fails later,
                 // when it is used. The match is an exact, case-sensitive comparison on
                 // ServiceName, so a display name will not match.
-                var controller = ServiceController.GetServices(Environment.MachineName).FirstOrDefault(s => s.ServiceName == serviceName);
-                return controller;
+                return ServiceController.GetServices(Environment.MachineName).FirstOrDefault(s => s.ServiceName == serviceName);
             }
             catch (Exception)
             {
