@@ -182,9 +182,7 @@ namespace SoltaRio.Shared.CommonSettings.Specific
         public IUserProcessSetting[] GetUserSettings()
         {
             // Copies to an array so callers do not enumerate the live list while it changes.
-            var toRet = _runningProcessesSection.GetSettings(FixedSettingsNames.Process).ToArray();
-
-            return toRet;
+            return _runningProcessesSection.GetSettings(FixedSettingsNames.Process).ToArray();
         }
 
         private UserSettingsSection<UserSetting> _generalProcessesSection;
