@@ -145,10 +145,10 @@ namespace SoltaRio.Managers.Processes
                 .Replace("[base_path]", bPath);
             // Instance 0 gets no suffix and no /ea switch, so its arguments match a
             // single-instance launch; e.g. instance 2 gets " 2" and " /ea:2".
-            Func<string, int, string> funcMplc = (x, num) => x?
-                .Replace("[space_num]", num == 0 ? "" : $" {num}")?
-                .Replace("[slash_ea_num]", num == 0 ? "" : $" /ea:{num}")?
-                .Replace("[num]", num.ToString())?
+            Func<string, int, string> funcMplc = (x, instanceNumber) => x?
+                .Replace("[space_num]", instanceNumber == 0 ? "" : $" {instanceNumber}")?
+                .Replace("[slash_ea_num]", instanceNumber == 0 ? "" : $" /ea:{instanceNumber}")?
+                .Replace("[num]", instanceNumber.ToString())?
                 .Replace("[curdate]", DateTime.Now.ToString("yyyy_MM_dd"));
 
             #region Basic constants retrieval
