@@ -27,14 +27,14 @@ namespace SoltaRio.Managers.Processes
 
         private string _name;
         private int _instNum;
-        private Process _p;
-        private string _suffixx;
+        private Process _process;
+        private string _suffix;
         private Action<int, DateTime> _onExitDelegate;
         private DateTime _startTime;
         public int Id { get; set; }
         private bool _isKilled;
         private bool _isUdpStopped;
-        private DateTime _stopTime1;
+        private DateTime _stopRequestTime;
         private Scheduler _scheduler;
         private Process _pendingUdpStopProcess;
 
@@ -51,10 +51,10 @@ namespace SoltaRio.Managers.Processes
 
         private ExitCodeNotifier(ProcKernel procKernel, Process proc, string suffix)
         {
-            _p = proc;
-            _p.Exited += OnExit;
+            _process = proc;
+            _process.Exited += OnExit;
             // Without this, Process does not raise Exited.
-            _p.EnableRaisingEvents = true;
+            _process.EnableRaisingEvents = true;
             _startTime = DateTime.Now;
             // Runs with the reported exit code, the substituted one after a kill or UDP stop.
             // Exit codes 0, 100, -999 and -203 clear the error count, and -203 also stops
@@ -89,7 +89,7 @@ namespace SoltaRio.Managers.Processes
                     procKernel.ResetErrors();
                 }
             };
-            _suffixx = suffix;
+            _suffix = suffix;
             _name = procKernel.Name;
             _instNum = procKernel.InstanceNumber;
             Id = procKernel.CurrentId;
@@ -104,20 +104,20 @@ namespace SoltaRio.Managers.Processes
         {
             try
             {
-                if (_p == null)
+                if (_process == null)
                 {
-                    _stopTime1 = DateTime.Now;
+                    _stopRequestTime = DateTime.Now;
                     otherProcess.Kill();
                 }
-                else if (_p.Id == otherProcess.Id)
+                else if (_process.Id == otherProcess.Id)
                 {
-                    _stopTime1 = DateTime.Now;
+                    _stopRequestTime = DateTime.Now;
                     _isKilled = true;
-                    _p.Kill();
+                    _process.Kill();
                 }
                 else
                 {
-                    _stopTime1 = DateTime.Now;
+                    _stopRequestTime = DateTime.Now;
                     otherProcess.Kill();
                 }
 
@@ -139,11 +139,11 @@ namespace SoltaRio.Managers.Processes
         /// </summary>
         public void StopOtherProcess(Process otherProcess)
         {
-            if (_name == "mplc" && _p != null && _p.Id == otherProcess.Id)
+            if (_name == "mplc" && _process != null && _process.Id == otherProcess.Id)
             {
-                if (_p.Id == otherProcess.Id)
+                if (_process.Id == otherProcess.Id)
                 {
-                    _stopTime1 = DateTime.Now;
+                    _stopRequestTime = DateTime.Now;
                     _pendingUdpStopProcess = otherProcess;
                     // The timeout is armed before the UDP stop is sent, so the kill still happens
                     // if the stop request gets no response.
@@ -424,7 +424,7 @@ namespace SoltaRio.Managers.Processes
         private void OnExit(object sender, EventArgs e)
         {
             DateTime stopTime = DateTime.Now;
-            var code = _p.ExitCode;
+            var code = _process.ExitCode;
             // Substitutes the forced or UDP stop code for reporting and for the error count.
             if (_isKilled)
             {
@@ -447,15 +447,15 @@ namespace SoltaRio.Managers.Processes
                     ReturnCode = code,
                     ReturnCodeDescription = descr,
                     StartTime = _startTime,
-                    TimeToStop = stopTime - _stopTime1,
+                    TimeToStop = stopTime - _stopRequestTime,
                     StopTime = stopTime,
-                    Suffix = _suffixx
+                    Suffix = _suffix
                 }
             };
 
             SingletonBase<WinServiceBus, ILocalBus>.Instance.HandleLocalEvent((eEvent));
             // Detaches the handler so this notifier is not kept alive by the Process.
-            _p.Exited -= OnExit;
+            _process.Exited -= OnExit;
             _onExitDelegate(code, stopTime);
         }
     }
