@@ -12,9 +12,9 @@ namespace SoltaRio.Shared.WithWixSetupLibrary
         {
             // BaseDirectory normally ends with a backslash; TrimEnd() with no arguments strips
             // only whitespace, not that backslash.
-            var rmp = AppDomain.CurrentDomain.BaseDirectory;
+            var baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
 
-            return (trimEnd) ? rmp.TrimEnd() : rmp;
+            return (trimEnd) ? baseDirectory.TrimEnd() : baseDirectory;
         }
 
         public static string GetAndCreate_CustomActionsLogFolder_Trimmed(string installDir)
