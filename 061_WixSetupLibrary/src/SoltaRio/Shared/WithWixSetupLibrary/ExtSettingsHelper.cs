@@ -15,13 +15,13 @@ namespace SoltaRio.Shared.WithWixSetupLibrary
         {
             // Per-machine ProgramData by default; the client version uses the per-user roaming
             // folder instead.
-            var andata = (!isClientVersion)
+            var appDataFolder = (!isClientVersion)
                 ? Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)
                 : Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
 
             // Only the exact token "%ApplicationData%" is substituted, and trailing backslashes
             // are removed so callers can append "\\name".
-            return path.Replace("%ApplicationData%", andata).TrimEnd(new[] { '\\' });
+            return path.Replace("%ApplicationData%", appDataFolder).TrimEnd(new[] { '\\' });
         }
 
         public static string ToProgramDataPath(this string path)
