@@ -137,10 +137,10 @@ namespace SolreVel.Vm
             // The token is stored before raising the request, so the matching response passes the
             // check in HandleResponse. A second click replaces the token, and only the newest
             // response is handled.
-            var wid = Guid.NewGuid().ToString("N");
-            _exportToken = wid;
+            var token = Guid.NewGuid().ToString("N");
+            _exportToken = token;
             var req = new ProjectExportFolderRequest();
-            req.Token = wid;
+            req.Token = token;
             req.InstanceNumber = this.InstanceNumber;
             TrayBus.Instance.Raise(req);
         }
@@ -148,10 +148,10 @@ namespace SolreVel.Vm
         private void Import(object x)
         {
             if (!this.IsMplc) return;
-            var wid = Guid.NewGuid().ToString("N");
-            _importToken = wid;
+            var token = Guid.NewGuid().ToString("N");
+            _importToken = token;
             var req = new ProjectImportFolderRequest();
-            req.Token = wid;
+            req.Token = token;
             req.InstanceNumber = this.InstanceNumber;
             TrayBus.Instance.Raise(req);
         }
@@ -159,10 +159,10 @@ namespace SolreVel.Vm
         private void Delete(object x)
         {
             if (!this.IsMplc) return;
-            var wid = Guid.NewGuid().ToString("N");
-            _deleteToken = wid;
+            var token = Guid.NewGuid().ToString("N");
+            _deleteToken = token;
             var req = new ProjectDeleteFolderRequest();
-            req.Token = wid;
+            req.Token = token;
             req.InstanceNumber = this.InstanceNumber;
             TrayBus.Instance.Raise(req);
         }
@@ -589,9 +589,9 @@ namespace SolreVel.Vm
                     var newPath in Directory.GetFiles(path, "*.*", System.IO.SearchOption.AllDirectories))
                 {
 
-                    var ss = newPath.Replace(path, subFoldePath + subpath);
+                    var destFile = newPath.Replace(path, subFoldePath + subpath);
 
-                    File.Copy(newPath, ss, true);
+                    File.Copy(newPath, destFile, true);
                 }
             }
         }
