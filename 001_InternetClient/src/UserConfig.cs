@@ -117,8 +117,7 @@ namespace InternetClient
 
 				BinaryFormatter bf = new BinaryFormatter();
 				bf.Binder = new CookieTypeBinder();
-				UserConfig thisUserConfig = (UserConfig)bf.Deserialize(mem1);
-				return thisUserConfig;
+				return (UserConfig)bf.Deserialize(mem1);
 			}
 			catch (Exception)
 			{
