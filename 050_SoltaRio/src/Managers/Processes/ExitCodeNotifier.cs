@@ -83,7 +83,7 @@ namespace SoltaRio.Managers.Processes
                 }
 
                 // Ten repeated failures disable the process and clear the counter.
-                if (procKernel.RepeatingErrorCount >= 10)
+                if (procKernel.RepeatingErrorCount >= ProcKernel.MaxTryCount)
                 {
                     procKernel.ShouldBeRunning = false;
                     procKernel.ResetErrors();
