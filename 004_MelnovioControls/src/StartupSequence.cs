@@ -34,7 +34,7 @@ namespace Melnovio.Controls
 
         public void RegisterView<T>() where T : FrameworkElement, new()
         {
-            _viewFabric.Enqueue(() => (FrameworkElement)Activator.CreateInstance<T>());
+            _viewFabric.Enqueue(() => Activator.CreateInstance<T>());
         }
 
         public bool Run(bool shutdownIfFaild = true)
