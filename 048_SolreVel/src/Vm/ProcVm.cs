@@ -179,7 +179,7 @@ namespace SolreVel.Vm
                 _dialogService = _dialogService ?? new DialogService();
                 var view = new JsonView(this.JsonString, "Информация о проекте");
 
-                _dialogService.ShowDialog<bool>(view, (flag, x1) =>
+                _dialogService.ShowDialog<bool>(view, (dialogResult, parameter) =>
                 {
                 }, false, new Uri("pack://application:,,,/Red.ico", UriKind.RelativeOrAbsolute));
             }
