@@ -28,13 +28,13 @@ namespace SelbeLia.Scheme.UI.Visuals.FBD
                 // Unsubscribes from the old service first, so a replaced service no longer updates
                 // this visual. Any service assigned here must implement INotifyPropertyChanged or
                 // the cast throws.
-                if ((object)_currentService != null)
+                if (_currentService != null)
                 {
                     ((INotifyPropertyChanged)_currentService).PropertyChanged -= value_PropertyChanged;
                 }
                 _currentService = value;
 
-                if ((object)_currentService != null)
+                if (_currentService != null)
                 {
                     CurrentServiceType = _currentService.GetType();
                     // Captures the foreground and size only on the first non-null service, so
