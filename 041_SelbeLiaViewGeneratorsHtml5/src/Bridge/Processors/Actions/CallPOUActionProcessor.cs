@@ -43,7 +43,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors.Actions
 				return callProgramResult;
 			}
 
-			bridge.OnMessage(string.Format(Resources.Html5ModelBridge_Process_Не_задана_программа_у_действия_запуска_программы__0___1____Действие_будет_проигнорировано, action.Tag, ((object)action).GetType().Name), ModelBridgeMessageTypes.Error, action.Tag);
+			bridge.OnMessage(string.Format(Resources.Html5ModelBridge_Process_Не_задана_программа_у_действия_запуска_программы__0___1____Действие_будет_проигнорировано, action.Tag, action.GetType().Name), ModelBridgeMessageTypes.Error, action.Tag);
 			return null;
 		}
 	}
