@@ -39,8 +39,7 @@ namespace SelbeLia.Scheme.Services
         /// </summary>
         private static ItemInstance GetRef(ItemInstance inst)
         {
-            var lvr = inst?.FollowLink(CommonLinks.Reference).FirstOrDefault();
-            return lvr;
+            return inst?.FollowLink(CommonLinks.Reference).FirstOrDefault();
         }
 
         /// <summary>
