@@ -359,11 +359,11 @@ namespace SelbeLia.Scheme.Services
         {
             // EN takes the rung expression at the call, or "true" straight from the rail. It is
             // stored in a temporary that is assigned before the call text.
-            string text2 = (_text == "" ? "true" : _text);
+            string enValue = (_text == "" ? "true" : _text);
             string enName1 = CompilePOUHlp.GetTempVarName(pou, en);
             if (!AddedDeclarations.Contains(enName1))
                 AddedDeclarations.Add(new Decl(enName1, "BOOL", null, LocalAccessTypes.Temp, ModifierTypes.NONE));
-            textBeforeCall = enName1 + " := " + text2 + ";\r\n" + textBeforeCall;
+            textBeforeCall = enName1 + " := " + enValue + ";\r\n" + textBeforeCall;
             return enName1;
         }
 
