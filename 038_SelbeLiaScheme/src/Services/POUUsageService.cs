@@ -104,23 +104,23 @@ namespace SelbeLia.Scheme.Services
 						// recursing forever. It is taken out again after the lookup.
 						pous.Add(ItemInstance);
 						// попробуем найти POU, которому принадлежит данный IO
-						var ipp = ioicon2.FindParent(SchemeTypes.POUUsage, false);
-						if (pous.Contains(ipp))
+						var ownerUsage = ioicon2.FindParent(SchemeTypes.POUUsage, false);
+						if (pous.Contains(ownerUsage))
 						{
 							pous.Remove(ItemInstance);
 							continue;
 						}
 
-						if (ipp != null)
+						if (ownerUsage != null)
 						{
 							// получаем его сервис
-							var sou = ipp.GetService<POUUsageService>();
-							if (sou != null)
+							var ownerService = ownerUsage.GetService<POUUsageService>();
+							if (ownerService != null)
 							{
 								// получаем его переопределяющий тип
 								Dictionary<ItemInstance, string> castd;
 								var typesd = new Dictionary<ItemInstance, IType>();
-								itype = ElementaryType.GetITypeByName(sou.GetOverloadType(ref pous, out castd, out typesd));
+								itype = ElementaryType.GetITypeByName(ownerService.GetOverloadType(ref pous, out castd, out typesd));
 							}
 						}
 						pous.Remove(ItemInstance);
