@@ -404,12 +404,10 @@ namespace SelbeLia.Scheme.Services
 				return toret;
 
 			// Only parameters that have at least one in or out link are kept.
-			var iiost = collection.SelectMany(inop => inop.Links, (inop, link) => new { inop, link })
+			return collection.SelectMany(inop => inop.Links, (inop, link) => new { inop, link })
 								  .Where(c => c.link.LinkType == SchemeLinks.InLink || c.link.LinkType == SchemeLinks.OutLink)
 								  .Select(c => c.inop)
 								  .Distinct();
-
-			return iiost;
 		}
 
 		/// <summary>
