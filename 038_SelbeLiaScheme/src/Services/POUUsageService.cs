@@ -674,12 +674,10 @@ namespace SelbeLia.Scheme.Services
 			get
 			{
 				// по X и по Y отсортируем
-				var iilist = ItemInstance.UngroupedParent.UngroupedChilds.OrderBy(c => c.GetPropertyValue<double>("Designer.Layout.Y")).OrderBy(c => c.GetPropertyValue<double>("Designer.Layout.X"));
+				var orderedSiblings = ItemInstance.UngroupedParent.UngroupedChilds.OrderBy(c => c.GetPropertyValue<double>("Designer.Layout.Y")).OrderBy(c => c.GetPropertyValue<double>("Designer.Layout.X"));
 
 				// Returns -1 if this instance is not among the parent's ungrouped children.
-				var nd = iilist.IndexOf(ItemInstance);
-
-				return nd;
+				return orderedSiblings.IndexOf(ItemInstance);
 			}
 		}
 
