@@ -171,18 +171,18 @@ namespace AlvaVio.Framework.SelbeLia.Dialogs
 				c.oldtype = c.SelectedType;
 
 				var vts = c.Var?.GetService<ValueTypeService>();
-				bool boo = false;
+				bool varTypeIsArray = false;
 				if (vts != null)
 				{
 					string vt = vts.ValueTypeString;
 					if (vt.Contains("ARRAY"))
 					{
 						c.SelectedType = vt;
-						boo = true;
+						varTypeIsArray = true;
 					}
 				}
 
-				if (!boo)
+				if (!varTypeIsArray)
 				{
 					var st = "REAL";
 					c.SelectedType = string.Format(@"ARRAY [1..5] OF {0}", st);
