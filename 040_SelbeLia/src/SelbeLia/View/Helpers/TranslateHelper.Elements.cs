@@ -296,12 +296,12 @@ namespace SelbeLia.View.Helpers
           foreach (var g in item.OrderedChilds)
             if (g.ItemType.Is(ViewTypes.ComplexParameter))
             {
-              var arp = new List<Parameter>();
+              var groupParameters = new List<Parameter>();
               foreach (var s in g.OrderedChilds)
               {
                 var prm = TranslateParameter<Parameter>(inst, null, s, parentMnemo, result, null, null, false, resources);
                 if (prm != null)
-                  arp.Add(prm);
+                  groupParameters.Add(prm);
               }
               if (createGroup)
               {
@@ -310,11 +310,11 @@ namespace SelbeLia.View.Helpers
                 element.Elements = new Element[0];
                 element.Events = new Event[0];
                 element.Triggers = new Trigger[0];
-                element.Parameters = arp.ToArray();
+                element.Parameters = groupParameters.ToArray();
                 childs.Add(element);
               }
               else
-                pars.AddRange(arp);
+                pars.AddRange(groupParameters);
             }
         }
 
