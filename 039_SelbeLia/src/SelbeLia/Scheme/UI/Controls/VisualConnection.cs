@@ -78,10 +78,10 @@ namespace SelbeLia.Scheme.UI.Controls
                     var vi = DataContext as VisualInstance;
                     if (vi != null)
                     {
-                        var vim = SelectionService.FindVisualInstancesForItemInstance(vi, pi, true);
-                        var selServ = vim.ProjectInstance.GetService<SelectionService>();
+                        var pointVisual = SelectionService.FindVisualInstancesForItemInstance(vi, pi, true);
+                        var selServ = pointVisual.ProjectInstance.GetService<SelectionService>();
                         selServ.SetHover(new[] { pi });
-                        var el = vim.VisualCreator.VisualElement as FrameworkElement;
+                        var el = pointVisual.VisualCreator.VisualElement as FrameworkElement;
                         if (el != null)
                         {
                             // Holds capture on this subtree until the new point's element loads.
