@@ -24,15 +24,15 @@ namespace BelvaLia.Interpreters.Core.Elements.Events
         /// </summary>
         public override void Add(IEvent item)
         {
-            var evn = this.GetByType(item.Type);
+            var existing = this.GetByType(item.Type);
 
-            if (evn == null)
+            if (existing == null)
             {
                 base.Add(item);
             }
             else
             {
-                var index = this.IndexOf(evn);
+                var index = this.IndexOf(existing);
                 foreach (var action in item.Actions)
                 {
                     // Merged actions still pass through ActionCollection's duplicate ClientId
