@@ -264,12 +264,12 @@ public class ExpressionValueParser : ExpressionParserBase
                 throw ParseError(textPos, "Ожидается выражение типа '{0}'", valueTypeDef);
             // "16#FF" splits into base 16 and digits "FF"; the base must be one Convert.ToInt64
             // accepts (2, 8, 10 or 16).
-            var spli = token.text.Split('#');
-            int baseInt = int.Parse(spli[0]);
+            var baseAndDigits = token.text.Split('#');
+            int baseInt = int.Parse(baseAndDigits[0]);
             if (prefix == "-")
-                value = -(decimal)Convert.ToInt64(spli[1], baseInt);
+                value = -(decimal)Convert.ToInt64(baseAndDigits[1], baseInt);
             else
-                value = (decimal)Convert.ToUInt64(spli[1], baseInt);
+                value = (decimal)Convert.ToUInt64(baseAndDigits[1], baseInt);
             // Remembers the base so a display can format the value back the same way, e.g.
             // "16#{0:B16}".
             _formatString = $"{baseInt}#{{0:B{baseInt}}}";
