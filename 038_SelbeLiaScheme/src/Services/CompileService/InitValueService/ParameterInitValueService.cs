@@ -146,9 +146,9 @@ namespace SelbeLia.Scheme.Services.CompileService.InitValueService
             }
             // After conversion, the target's type decides quoting, since the value now has that
             // type.
-            var termserv = converterNeeded ? targeTypeService : currentserv;
+            var quotingTypeService = converterNeeded ? targeTypeService : currentserv;
             // Only plain string values are quoted; arrays and structs are not.
-            return (termserv.NetValueType == typeof(string) && (!termserv.IsArray) && (termserv.ComplexType == null || !termserv.ComplexType.ItemType.Is(SchemeTypes.Struct)));
+            return (quotingTypeService.NetValueType == typeof(string) && (!quotingTypeService.IsArray) && (quotingTypeService.ComplexType == null || !quotingTypeService.ComplexType.ItemType.Is(SchemeTypes.Struct)));
         }
 
         /// <summary>
