@@ -84,9 +84,9 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors
                     resultElement = new ComboBoxElement();
                     break;
                 case "PasswordBox":
-                    var pbel = new TextBoxElement();
-                    pbel.InputType = TextBoxElementTypes.Password;
-                    resultElement = pbel;
+                    var passwordBox = new TextBoxElement();
+                    passwordBox.InputType = TextBoxElementTypes.Password;
+                    resultElement = passwordBox;
                     break;
                 case "ToggleButton":
                     resultElement = new ToggleButtonElement();
