@@ -71,8 +71,7 @@ namespace SelbeLia.View.UI
             }
 
             if ( values[0] is null ) return Binding.DoNothing;
-            string str2 = values[0].ToString();
-            return Convert( str2, targetType, parameter, culture );
+            return Convert( values[0].ToString(), targetType, parameter, culture );
 
         }
 
