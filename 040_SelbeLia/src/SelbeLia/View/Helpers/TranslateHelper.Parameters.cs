@@ -621,7 +621,7 @@ namespace SelbeLia.View.Helpers
 
         public static double PointsToPixels(double points, double dpi)
         {
-            return points * (dpi / 72.0);
+            return points * (dpi / BuildOptions.DefaultDPI);
         }
 
         private static List<KeyValuePair<ItemInstance, IEnumerable<ItemInstance>>> GetParamConnections(ItemInstance param, ItemInstance ancestorControl, ItemInstance paramControl)
