@@ -424,7 +424,7 @@ namespace SelbeLia.Scheme.Services
             {
                 Errors.AddError(
                     string.Format(Resources.CompileLDService_TranslatePowerLines_Число_вызовов_на_схеме_ограничено__0___Для_расширения_обратитесь_к_разработчику,
-                        (object) MaxPOUCount), ItemInstance, MessageType.Error,
+                        MaxPOUCount), ItemInstance, MessageType.Error,
                     "SelbeLia.Program.POUType");
             }
             return text;
