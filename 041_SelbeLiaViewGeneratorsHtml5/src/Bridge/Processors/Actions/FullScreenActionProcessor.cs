@@ -24,7 +24,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge.Processors.Actions
 			result.Id = BridgeConverter.ConvertUID(action.ID);
 			// An exact type match is required, so any subclass of EnterFullScreenAction maps to
 			// Exit.
-			result.Direction = ((object) action).GetType() == typeof (EnterFullScreenAction) ? FullScreenDirection.Enter : FullScreenDirection.Exit;
+			result.Direction = action.GetType() == typeof (EnterFullScreenAction) ? FullScreenDirection.Enter : FullScreenDirection.Exit;
 			result.Parent = parent;
 
 			return result;
