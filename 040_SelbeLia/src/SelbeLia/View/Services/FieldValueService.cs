@@ -78,7 +78,7 @@ namespace SelbeLia.View.Services
             // A null PropertyType is treated as a change to any property. The old-style property
             // is matched by reference and the message field by name, and all four dependent
             // properties are refreshed in each case.
-            if ((object)e.PropertyType == null || (object)e.PropertyType == (object)OldValueProperty || e.PropertyType.TypeName == ValueProperty)
+            if (e.PropertyType == null || e.PropertyType == OldValueProperty || e.PropertyType.TypeName == ValueProperty)
             {
                 NotifyPropertyChanged(nameof(Value));
                 NotifyPropertyChanged(nameof(ValueString));
