@@ -10,7 +10,7 @@ namespace BelvaLia.Interpreters.Core.Elements.Actions.Convertations
                 return false;
 
             BaseConvertationPoint other = obj as BaseConvertationPoint;
-            if ((object) other == (object) this)
+            if (other == this)
                 return true;
 
             // The case-insensitive compare uses the current thread culture, so the result can vary
