@@ -291,7 +291,7 @@ namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
 			var rtypeobj = Activator.CreateInstance(persistType);
 			// Shared DefId counter for the children of this type. LoadItemCustomService counts in
 			// the same property order, so it can insert children under the matching defs.
-			var num = 1;
+			var nextDefId = 1;
             foreach (var prop in TypeDescriptor.GetProperties(persistType))
             {
                 var propDescriptor = ((PropertyDescriptor)prop);
@@ -300,7 +300,7 @@ namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
                 if (propDescriptor.IsBrowsable && 
                     typeof(IList).IsAssignableFrom(propDescriptor.PropertyType) && propDescriptor.PropertyType.IsGenericType)
                 {
-                    var itemType2 = propDescriptor.PropertyType.GetGenericArguments().First();
+                    var elementType = propDescriptor.PropertyType.GetGenericArguments().First();
 
                     // Lists of references point at the ref item type for the kind. Other lists get
                     // a generated type named after the element class's full name, which
@@ -308,7 +308,7 @@ namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
                     var type = refAttr != null 
                         ? GetRefItemTypeForKind(refAttr.TypeKind)
                         : RegisterItemTypeForPersistType(
-                            itemType2, "Config.Service." + itemType2.FullName, DisplayNameAttributeHlp.GetName(itemType2), CommonItems.IndependentItem.TypeName);
+                            elementType, "Config.Service." + elementType.FullName, DisplayNameAttributeHlp.GetName(elementType), CommonItems.IndependentItem.TypeName);
 
                     var childItemDef = new ChildItemDef
                         {
@@ -324,7 +324,7 @@ namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
                     // the inner def keeps DefId 1.
                     if (flatCollectionAttr != null && flatCollectionAttr.FlatCollection)
                     {
-                        childItemDef.DefId = num++;
+                        childItemDef.DefId = nextDefId++;
                         itemsManagementConfig.ChildItems.ChildItems.Add(childItemDef);
                     }
                     else
@@ -332,7 +332,7 @@ namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
                         itemsManagementConfig.ChildItems.ChildItems.Add(new ChildItemDef
                             {
                                 ItemType = CommonItems.Item,
-                                DefId = num++,
+                                DefId = nextDefId++,
                                 MinCount = ItemValueProvider.One,
                                 MaxCount = ItemValueProvider.One,
 
@@ -371,7 +371,7 @@ namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
                             new ChildItemDef
                             {
                                 ItemType = type, 
-                                DefId = num++, 
+                                DefId = nextDefId++, 
                                 MinCount = ItemValueProvider.One, 
                                 MaxCount = ItemValueProvider.One, 
                                 RefName = propDescriptor.Name, 
@@ -741,7 +741,7 @@ namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
 		/// </summary>
 		private void LoadItemCustomService(ItemInstance item, object config)
 		{
-			var num = 1;
+			var nextDefId = 1;
             foreach (PropertyDescriptor prop in TypeDescriptor.GetProperties(config))
 			{
                 var propValue = prop.GetValue(config);
@@ -749,13 +749,13 @@ namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
                 if (prop.IsBrowsable && 
                     typeof(IList).IsAssignableFrom(prop.PropertyType) && prop.PropertyType.IsGenericType)
                 {
-                    var num2 = num++;
+                    var listDefId = nextDefId++;
                     if (propValue != null)
                     {
-                        var itemType2 = prop.PropertyType.GetGenericArguments().First();
+                        var elementType = prop.PropertyType.GetGenericArguments().First();
 
                         var type = refAttr != null ? GetRefItemTypeForKind(refAttr.TypeKind) :
-                            TypesManager.Instance.GetItemType("Config.Service." + itemType2.FullName);
+                            TypesManager.Instance.GetItemType("Config.Service." + elementType.FullName);
                         var flatCollectionAttr = (CollectionPropertyAttribute)prop.Attributes[typeof(CollectionPropertyAttribute)];
                         var parentItem = (flatCollectionAttr != null && flatCollectionAttr.FlatCollection) 
                             ? item : item.FindChildByRefName(prop.Name);
@@ -766,7 +766,7 @@ namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
                         foreach (var listObj in (IList)propValue)
                         {
                             var refItem = parentItem.ManagementService.InsertChild(type, null, null, null, insertComposition ? null : "{DisplayName} {Number}", 
-                                defId: (flatCollectionAttr != null && flatCollectionAttr.FlatCollection) ? num2 : 1);
+                                defId: (flatCollectionAttr != null && flatCollectionAttr.FlatCollection) ? listDefId : 1);
 
                             if (refAttr != null)
                             {
@@ -795,7 +795,7 @@ namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
                     }
                     if (!refAttr.MainProperty)
                     {
-                        num++;
+                        nextDefId++;
                     }
                 }
                 else if (propValue != null)
@@ -895,7 +895,7 @@ namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
 				// DefIds given in the file are kept. The counter jumps past them, and zero ids get
 				// the next free number. For example, ids 0, 5, 0 become 1, 5, 6. An explicit id
 				// below the counter can still repeat an assigned one.
-				var num = 1;
+				var nextDefId = 1;
 				foreach (var persistChild in persistItem.ChildItems)
 				{
 				    var itemsManagement = InsertItem(item, ConfigItems.ItemsManagementServiceChildItem, persistChild.DisplayName, persistChild.RefName);
@@ -925,22 +925,22 @@ namespace AlvaVio.Framework.ConfigEditor.Services.Store.XmlConfigStore
 
 				    if (persistChild.DefId == 0)
 				    {
-					    persistChild.DefId = num++;
+					    persistChild.DefId = nextDefId++;
 				    }
-				    else if (persistChild.DefId >= num)
+				    else if (persistChild.DefId >= nextDefId)
 				    {
-				        num = persistChild.DefId + 1;
+				        nextDefId = persistChild.DefId + 1;
 				    }
 
                     itemsManagement.SetProperty("ChildDefId", persistChild.DefId);
 
                     if (persistChild.PropertyDefs != null && persistChild.PropertyDefs.Length > 0)
                     {
-                        var propertiesSet2 = InsertItem(itemsManagement, CommonItems.Item, null, "ItemPropertiesSet");
+                        var propertiesSet = InsertItem(itemsManagement, CommonItems.Item, null, "ItemPropertiesSet");
                         
                         foreach (var propDef in persistChild.PropertyDefs)
                         {
-                            var refitem = InsertItem(propertiesSet2, ConfigItems.PropertyTypeRefValue, null, null);
+                            var refitem = InsertItem(propertiesSet, ConfigItems.PropertyTypeRefValue, null, null);
                             if (!string.IsNullOrEmpty(propDef.Value))
                                 refitem.SetProperty(ConfigProperties.PropertyRefValue, propDef.Value);
                             refitem.GetService<LinksManagementService>().SetLink(ConfigTypes.Reference, FindItem(ConfigItems.PropertyType, propDef.TypeName));
