@@ -48,13 +48,13 @@ namespace AlvaVio.Framework.Designer.UI.Services
                 {
                     return false;
                 }
-                bool flag = false;
+                bool onlyEditorSelected = false;
                 ItemSelectionService serviceManager = ((InstanceBase)VisualInstance).FindService<ItemSelectionService>(true);
                 if (serviceManager != null)
                 {
-                    flag = serviceManager.IsOnlyEditorSelected();
+                    onlyEditorSelected = serviceManager.IsOnlyEditorSelected();
                 }
-                return !flag;
+                return !onlyEditorSelected;
             }
             return base.CanExecuteCommand(command, commandParameter);
         }
@@ -80,11 +80,11 @@ namespace AlvaVio.Framework.Designer.UI.Services
             if (selectionService == null)
                 return;
             SelectionCollection currentSelection = selectionService.CurrentSelection;
-            int num = currentSelection.Count<ItemInstance>();
+            int selectedCount = currentSelection.Count<ItemInstance>();
             // An empty selection changes nothing and opens no transaction.
-            if (num == 0)
+            if (selectedCount == 0)
                 return;
-            if (num == 1)
+            if (selectedCount == 1)
                 AlignPosition(currentSelection.First<ItemInstance>());
             else
             {
@@ -122,10 +122,10 @@ namespace AlvaVio.Framework.Designer.UI.Services
                 return;
 
             SelectionCollection currentSelection = selectionService.CurrentSelection;
-            int num = currentSelection.Count<ItemInstance>();
-            if (num == 0)
+            int selectedCount = currentSelection.Count<ItemInstance>();
+            if (selectedCount == 0)
                 return;
-            if (num == 1)
+            if (selectedCount == 1)
                 AlignSize(currentSelection.First<ItemInstance>());
             else
             {
