@@ -373,25 +373,25 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
             }
         }
 
-        private void GroupAvailableDef(Command vv, SortedDictionary<AvailableDefsName, GroupDef> list)
+        private void GroupAvailableDef(Command command, SortedDictionary<AvailableDefsName, GroupDef> list)
         {
             // The result is used without a null check, so every command reaching this point must
             // carry a ChildItemDef or an InsertCommand.
-            ChildItemDef src = GetFromCommand(vv);
+            ChildItemDef src = GetFromCommand(command);
             // пропускаем группы, они никогда не нужны
             if (src.ItemType.Is(CommonItems.GroupItem))
             {
                 return;
             }
-            ChildItemDef src2;
-            ItemInstance defInstance = GetOrCreateParent(src, out src2, true);
+            ChildItemDef parentDef;
+            ItemInstance defInstance = GetOrCreateParent(src, out parentDef, true);
             // The group name comes from the first non-null of: the menu group name, the display
             // name of the resolved definition when no instance exists, the instance name when it
             // is not this item, the type name, and finally the command name.
             string grName = src.MenuGroupDisplayName;
-            if (defInstance == null && src2 != null)
+            if (defInstance == null && parentDef != null)
             {
-                grName = src2.DisplayNameOrTypeName;
+                grName = parentDef.DisplayNameOrTypeName;
             }
             if (grName == null && defInstance != null && defInstance != ItemInstance)
             {
@@ -403,7 +403,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
             }
             if (grName == null)
             {
-                grName = vv.DisplayName;
+                grName = command.DisplayName;
             }
             GroupDef group = list.Where(c => c.Key.Name == grName).Select(c => c.Value).FirstOrDefault();
             if (group == null)
@@ -415,8 +415,8 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                 }
                 list.Add(new AvailableDefsName(grName), group);
             }
-            group.AddCommands.Add(vv);
-            AddGroupDefChilds(vv, src, grName, list);
+            group.AddCommands.Add(command);
+            AddGroupDefChilds(command, src, grName, list);
         }
 
         public Command[] GetAddSubcommands()
