@@ -79,7 +79,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
 		{
 			return items.Aggregate(new List<ItemInstance>(), (list, item) =>
 			{
-				if (item.ItemType.Is((TypeBase)CommonItems.GroupItem))
+				if (item.ItemType.Is(CommonItems.GroupItem))
 				{
 					list.AddRange(item.UngroupedChilds);
 				}
