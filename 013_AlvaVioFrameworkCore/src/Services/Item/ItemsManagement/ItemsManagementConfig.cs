@@ -153,16 +153,16 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                 // Set when at least one child can be added by the user, meaning it is not
                 // controlled by the parent. A level whose children are all parent-controlled gets
                 // no folder entry.
-                bool flag = false;
+                bool hasUserAddableChild = false;
                 foreach (ChildItemDef defChild in defs.ChildItems)
                 {
                     if (!defChild.ControlledByParent)
-                        flag = true;
+                        hasUserAddableChild = true;
 
                     AddGroupItem(defChild);
                 }
 
-                if (flag)
+                if (hasUserAddableChild)
                 {
                     // Matches by Is, so a child whose type derives from the group item also
                     // counts, and no second folder entry is added.
