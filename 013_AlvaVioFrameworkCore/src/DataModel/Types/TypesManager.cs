@@ -317,11 +317,11 @@ namespace AlvaVio.Framework.Core.DataModel.Types
                             var src = (PropertyType)TryGetType(kind, typeName.Substring(0, index));
                             if (src != null)
                             {
-                                var type2 = src.CreateLocalizedProperty(false, typeName.Substring(index));
-                                AddType(type2);
+                                var localizedType = src.CreateLocalizedProperty(false, typeName.Substring(index));
+                                AddType(localizedType);
                                 if (LoggingService.Enable)
-                                    LoggingService.Log("Added locilized property {0}", type2);
-                                return type2;
+                                    LoggingService.Log("Added locilized property {0}", localizedType);
+                                return localizedType;
                             }
                             // Null is returned when the base property is unknown. This matches the
                             // non-throwing contract of TryGetType.
