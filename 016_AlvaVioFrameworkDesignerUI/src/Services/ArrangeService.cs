@@ -759,8 +759,7 @@ namespace AlvaVio.Framework.Designer.UI.Services {
 
 
                         double w1 = ((angle) - (StAngle));
-                        bool flag = IsSnaped(VisualInstance);
-                        if (flag) {
+                        if (IsSnaped(VisualInstance)) {
                             w1 = (int)(w1 / 5) * 5;
                         }
 
