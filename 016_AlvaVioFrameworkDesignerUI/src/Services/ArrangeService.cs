@@ -144,14 +144,12 @@ namespace AlvaVio.Framework.Designer.UI.Services {
 
         internal double GetEditorHeight() {
             var panel = (FrameworkElement)GetPanel();
-            double height = panel.ActualHeight;
-            return height;
+            return panel.ActualHeight;
         }
 
         internal double GetEditorWidth() {
             var panel = (FrameworkElement)GetPanel();
-            double width = panel.ActualWidth;
-            return width;
+            return panel.ActualWidth;
         }
 
         private void VisualElementKeyDown(object sender, KeyEventArgs e) {
