@@ -689,8 +689,7 @@ namespace AlvaVio.Framework.DbStore.Services.Store.FirebirdStore
                         return value;
                     if (value is DateTime)
                     {
-                        string valueString = ((DateTime)value).ToString("o");
-                        return valueString;
+                        return ((DateTime)value).ToString("o");
                     }
 
                     TypeConverter tc = TypeDescriptor.GetConverter(value);
