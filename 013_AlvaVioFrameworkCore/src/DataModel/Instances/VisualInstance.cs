@@ -302,8 +302,7 @@ namespace AlvaVio.Framework.Core.DataModel.Instances
 				if (function == "FindService")
 				{
 					Type t = TypesManager.Instance.ResolveType(parametr1);
-					ServiceBase serviceBase = FindService(t, true) as ServiceBase;
-					return serviceBase;
+					return FindService(t, true) as ServiceBase;
 				}
 				return null;
 			}
