@@ -529,11 +529,9 @@ namespace AlvaVio.Framework.Core.Services.Visual
                 {
                     return parent;
                 }
-                var child = children.OrderByDescending(c => c.SiblingIndex).First();
-                return child;
+                return children.OrderByDescending(c => c.SiblingIndex).First();
             }
-            var child1 = children.OrderBy(c => c.SiblingIndex).First();
-            return child1;
+            return children.OrderBy(c => c.SiblingIndex).First();
         }
 
         void dataContext_ItemChanged(object sender, NotifyItemChangedEventEventArgs e)
