@@ -35,7 +35,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
 
         private void VisualInstance_ItemInstanceChanged(object sender, NotifyItemInstanceChangedEventArgs e)
         {
-            selectionService = ((InstanceBase)VisualInstance.ProjectInstance).GetService<SelectionService>();
+            selectionService = VisualInstance.ProjectInstance.GetService<SelectionService>();
         }
 
         public override bool CanExecuteCommand(string command, object commandParameter)
@@ -49,7 +49,7 @@ namespace AlvaVio.Framework.Designer.UI.Services
                     return false;
                 }
                 bool onlyEditorSelected = false;
-                ItemSelectionService serviceManager = ((InstanceBase)VisualInstance).FindService<ItemSelectionService>(true);
+                ItemSelectionService serviceManager = VisualInstance.FindService<ItemSelectionService>(true);
                 if (serviceManager != null)
                 {
                     onlyEditorSelected = serviceManager.IsOnlyEditorSelected();
