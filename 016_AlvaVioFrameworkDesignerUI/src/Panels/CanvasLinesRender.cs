@@ -108,12 +108,12 @@ namespace AlvaVio.Framework.Designer.UI.Panels
             {
                 return;
             }
-            ScaleServ = ((InstanceBase)((VisualInstance)DataContext)).FindService<AlvaVio.Framework.UI.Services.ScaleService>(true);
+            ScaleServ = ((VisualInstance)DataContext).FindService<AlvaVio.Framework.UI.Services.ScaleService>(true);
             if (ScaleServ != null)
             {
                 ScaleServ.PropertyChanged += ScaleServ_PropertyChanged;
             }
-            ViewportServ = ((InstanceBase)((VisualInstance)DataContext)).FindService<ViewportService>(true);
+            ViewportServ = ((VisualInstance)DataContext).FindService<ViewportService>(true);
 
             if (ViewportServ != null)
             {
