@@ -151,7 +151,7 @@ namespace AlvaVio.Framework.Tests
                 // body
                 (info, state, session) =>
                 {
-                    var storeService = (DbStoreService)((InstanceBase)info.StoreInstance).GetService<StoreService>();
+                    var storeService = (DbStoreService)info.StoreInstance.GetService<StoreService>();
                     // A project that the store reports as missing is skipped without an error. The
                     // session is still returned so the next project on this thread can use it.
                     if (!storeService.IsProjectExists) return session;
@@ -203,7 +203,7 @@ namespace AlvaVio.Framework.Tests
 				        // child without a LibraryReferenceService is skipped.
 				        foreach (var libChild in project.RootItem.FindChildByRefName("LibraryRoot").Childs)
 				        {
-					        var libService = ((InstanceBase) libChild).GetService<LibraryReferenceService>();
+					        var libService = libChild.GetService<LibraryReferenceService>();
 					        string libPath;
 					        if (libService!=null&&libService.NeedRefresh(out libPath))
 					        {
