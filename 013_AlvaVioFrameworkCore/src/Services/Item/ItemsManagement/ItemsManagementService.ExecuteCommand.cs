@@ -53,7 +53,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
             if (loadResult == WcfDataTransfer.WcfResult.WcfManagerNotInitialized || loadResult == WcfDataTransfer.WcfResult.Failure || // для этих случаев
                 loadResult == WcfDataTransfer.WcfResult.LocalData)
             {
-                itemSnapshots = clipboard.GetSourceItems(1);
+                itemSnapshots = clipboard.GetSourceItems(ClipboardService.UserClipboardId);
             }
             else
             {
@@ -96,7 +96,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                     i++;
                 }
 
-                list = clipboard.PasteFromClipboard(out isError, insertProfiles, 1, count, ClipboardActionType.Paste, null, false, true, restorePathID);
+                list = clipboard.PasteFromClipboard(out isError, insertProfiles, ClipboardService.UserClipboardId, count, ClipboardActionType.Paste, null, false, true, restorePathID);
                 if (!isError)
                 {
                     transaction.Commit(string.Format(Resources.ClipboardService_PasteFromClipboard_Вставить___0___из_буфера_в___1__, ActionManager.GetElementsString(list), inst.FullName));
@@ -338,7 +338,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
                         // Only local clipboard snapshots are used here, never data from another
                         // project. Each one is resolved to a live item in this project by its id
                         // and inherited count times.
-                        var items = clipboard.GetSourceItems(1);
+                        var items = clipboard.GetSourceItems(ClipboardService.UserClipboardId);
                         foreach (var item in items)
                         {
                             for (int i = 0; i < count; i++)
