@@ -219,9 +219,9 @@ namespace AlvaVio.Framework.Core.Services.Item.LibraryManagement
                     ClipboardService clipboardService = ProjectInstance.GetService<ClipboardService>();
                     // Slot 2 is used both to copy and to paste; the snapshot roots line up with
                     // items by index.
-                    clipboardService.CopyToClipboard(items, 2);
+                    clipboardService.CopyToClipboard(items, ClipboardService.TempClipboardId);
 
-                    ItemsSnapshot snap = clipboardService.GetClipboardSnapshot(2);
+                    ItemsSnapshot snap = clipboardService.GetClipboardSnapshot(ClipboardService.TempClipboardId);
                     var aTargetParents = new ItemInstance[items.Length];
                     var aReplacements = new LibraryManagementServiceConfig.Replacement[items.Length];
 
@@ -252,7 +252,7 @@ namespace AlvaVio.Framework.Core.Services.Item.LibraryManagement
 
                     longOperation.Tick("Вставка элементов из буфера обмена");
                     // results[i] is assumed to match items[i]; the loops below rely on that order.
-                    ItemInstance[] results = clipboardService.PasteFromClipboard(aTargetParents, 2, 1, actionType: ClipboardActionType.Paste);
+                    ItemInstance[] results = clipboardService.PasteFromClipboard(aTargetParents, ClipboardService.TempClipboardId, 1, actionType: ClipboardActionType.Paste);
 
                     //заменяем связи заменяемых, прочищаем
                     longOperation.Tick("Проход по связям");
