@@ -279,10 +279,10 @@ namespace SelbeLia.Hlp
             string s = _scale.FormatValue(value, (uint)(_index << 16));
             if (value is float || value is double)
             {
-                string str1 = System.Threading.Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator;
-                string str2 = str1 == "." ? "," : ".";
-                if (str2 != System.Threading.Thread.CurrentThread.CurrentCulture.NumberFormat.NumberGroupSeparator)
-                    s = s.Replace(str2, str1);
+                string decimalSeparator = System.Threading.Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                string otherSeparator = decimalSeparator == "." ? "," : ".";
+                if (otherSeparator != System.Threading.Thread.CurrentThread.CurrentCulture.NumberFormat.NumberGroupSeparator)
+                    s = s.Replace(otherSeparator, decimalSeparator);
             }
             return s;
         }
