@@ -354,10 +354,10 @@ namespace SelbeLia.Controllers.Services.ConfigurationService.VMInfo
 			if (!String.IsNullOrEmpty(typeName) && !this._dataTypes.ContainsKey(typeName))
 			{
 				this._dataTypes.Add(typeName, type);
-				var type1 = type as DataTypes.ArrayType;
-				if (type1 != null)
+				var arrayType = type as DataTypes.ArrayType;
+				if (arrayType != null)
 				{
-					this.AddType(type1.TypeOfElements);
+					this.AddType(arrayType.TypeOfElements);
 					return;
 				}
 				var fields = (type as DataTypes.StructureType)?.Fields;
