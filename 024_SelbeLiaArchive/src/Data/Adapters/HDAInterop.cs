@@ -25,22 +25,22 @@ namespace SelbeLia.Archive.Data.Adapters
 
         public static void MarshalItemResults(ItemResult[] results, out IntPtr values, out IntPtr errors)
         {
-            int num;
+            int i;
             // Both buffers come from the COM task allocator so the HDA caller can release them
             // with CoTaskMemFree; this method never frees them.
             values = Marshal.AllocCoTaskMem(results.Length * SizeOPCHDA_ITEM);
             // One 4-byte HRESULT per item, so 3 results take 12 bytes.
             errors = Marshal.AllocCoTaskMem(results.Length * 4);
-            for (num = 0; num < results.Length; num++)
+            for (i = 0; i < results.Length; i++)
             {
-                ItemResult result = results[num];
+                ItemResult result = results[i];
                 // Item address is the base plus stride times index.
-                IntPtr ptr = values + (SizeOPCHDA_ITEM * num);
+                IntPtr ptr = values + (SizeOPCHDA_ITEM * i);
                 // Every item is marshalled with client handle 0, and fDeleteOld is false because
                 // the fresh buffer holds no prior structure to release.
                 Marshal.StructureToPtr(MarshalItemResult(result, 0), ptr, false);
                 // Every item is reported as succeeded (S_OK) regardless of its contents.
-                Marshal.WriteInt32(errors, 4 * num, 0);
+                Marshal.WriteInt32(errors, 4 * i, 0);
             }
         }
 
