@@ -25,9 +25,9 @@ namespace SelbeLia.Archive.Events.Firebird
 
         public static FirebirdWriter New(FirebirdEventProvider provider, int currentCompID)
         {
-            var obj = new FirebirdWriter();
-            obj.Init(provider, currentCompID);
-            return obj;
+            var writer = new FirebirdWriter();
+            writer.Init(provider, currentCompID);
+            return writer;
         }
 
         private void Init(FirebirdEventProvider provider, int currentCompID)
