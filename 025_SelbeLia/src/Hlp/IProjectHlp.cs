@@ -535,8 +535,8 @@ namespace SelbeLia.Hlp {
 
         public CustomDataArchive CreateSysArchiveManager() {
             string path = System.IO.Path.Combine(this.Path, "_System\\");
-            SystemRootHlp tmp = SystemTreeRootItem;
-            return new CustomDataArchive("Системный архив", path, tmp.SysDataSize, TimeSpan.FromDays(tmp.SysDataTime));
+            SystemRootHlp systemRoot = SystemTreeRootItem;
+            return new CustomDataArchive("Системный архив", path, systemRoot.SysDataSize, TimeSpan.FromDays(systemRoot.SysDataTime));
         }
 
         public DataArchiveHlp GetSysDataArchive() {
