@@ -37,18 +37,18 @@ namespace SelbeLia
             if (compEventArgs.Text.Length != 1)
                 return;
 
-            int num = (int) compEventArgs.Text[0];
+            int charCode = (int) compEventArgs.Text[0];
 
-            if (num < 128 || num > 0xff) // valid range 0x80-0xff.
+            if (charCode < 128 || charCode > 0xff) // valid range 0x80-0xff.
                 return;
 
             // A character in 128..255 is taken as a code page 1251 byte and decoded into the
             // Cyrillic character it stands for.
-            string str = new string(Encoding.GetEncoding(1251).GetChars(new[] { (byte)num }));
+            string decodedText = new string(Encoding.GetEncoding(1251).GetChars(new[] { (byte)charCode }));
             // The text setter is not public, so it is set through reflection before the input
             // reaches any element.
             compEventArgs.TextComposition.GetType().GetProperty("Text").GetSetMethod(true).Invoke(
-              compEventArgs.TextComposition, new object[] { str });
+              compEventArgs.TextComposition, new object[] { decodedText });
         }
     }
 }
