@@ -37,7 +37,7 @@ namespace SelbeLia
             if (compEventArgs.Text.Length != 1)
                 return;
 
-            int charCode = (int) compEventArgs.Text[0];
+            int charCode = compEventArgs.Text[0];
 
             if (charCode < 128 || charCode > 0xff) // valid range 0x80-0xff.
                 return;
