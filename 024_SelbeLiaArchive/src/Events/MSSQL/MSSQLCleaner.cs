@@ -61,8 +61,7 @@ namespace SelbeLia.Archive.Events.MSSQL
 
                 // A procedure that ends without RETURN still yields an int, so the 0 fallback
                 // covers only a null or non-int value.
-                var result = command.Second.Value is int ? (int)command.Second.Value : 0;
-                return result;
+                return command.Second.Value is int ? (int)command.Second.Value : 0;
             }
         }
 
