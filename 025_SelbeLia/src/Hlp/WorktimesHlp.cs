@@ -265,8 +265,7 @@ namespace SelbeLia.Hlp
                 get
                 {
                     var now = DateTime.Now;
-                    var result = new DateTime(now.Year, now.Month, now.Day, _beginTime.Hour, _beginTime.Minute, _beginTime.Second, DateTimeKind.Local);
-                    return result;
+                    return new DateTime(now.Year, now.Month, now.Day, _beginTime.Hour, _beginTime.Minute, _beginTime.Second, DateTimeKind.Local);
                 }
             }
             public DateTime NowEndTime
@@ -274,8 +273,7 @@ namespace SelbeLia.Hlp
                 get
                 {
                     var now = DateTime.Now;
-                    var result = new DateTime(now.Year, now.Month, now.Day, _endTime.Hour, _endTime.Minute, _endTime.Second, DateTimeKind.Local);
-                    return result;
+                    return new DateTime(now.Year, now.Month, now.Day, _endTime.Hour, _endTime.Minute, _endTime.Second, DateTimeKind.Local);
                 }
             }
             /// <summary>
