@@ -148,8 +148,7 @@ namespace SelbeLia.Controllers.Services.CompileUsageService
             }
 
             var initString = CompileHelper.AggregateStatementList(initList, ", ");
-            var retval = " := (" + initString + ")";
-            return retval;
+            return " := (" + initString + ")";
         }
 
         private void AddParamInit(ItemInstance param, List<string> initList, ErrorCollection errors)
