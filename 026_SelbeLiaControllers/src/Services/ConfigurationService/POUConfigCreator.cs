@@ -253,8 +253,7 @@ namespace SelbeLia.Controllers.Services.ConfigurationService
             var quality = varQuality == null ? string.Empty : VarInitAssig.Assign(varQuality.VariableTranslator, GetAssignStatementValue(varQuality, "StatusCode"));
             var sourceTime = varTime == null ? string.Empty : VarInitAssig.Assign(varTime.VariableTranslator, GetAssignStatementValue(varTime, "SourceTime"));
 
-            var temp = $"function {MainProgramVar}:Set{id}(value, quality, time) {dataToSetTarget} {quality} {sourceTime} end";
-            return temp;
+            return $"function {MainProgramVar}:Set{id}(value, quality, time) {dataToSetTarget} {quality} {sourceTime} end";
         }
 
         /// <summary>
