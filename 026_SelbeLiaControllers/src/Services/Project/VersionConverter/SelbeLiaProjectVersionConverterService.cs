@@ -137,14 +137,12 @@ namespace SelbeLia.Controllers.Services.Project.VersionConverter
 
         ILongOperation OneStepLongOperation(string updateName)
         {
-            var result = StepsLongOperation(updateName, 1);
-            return result;
+            return StepsLongOperation(updateName, 1);
         }
 
         ILongOperation TreeLongOperation(string updateName)
         {
-            var result = StepsLongOperation(updateName, _treeCount.Value);
-            return result;
+            return StepsLongOperation(updateName, _treeCount.Value);
         }
 
         ILongOperation StepsLongOperation(string updateName, int stepsCount)
