@@ -515,8 +515,7 @@ namespace SelbeLia.Common
 
             public override string[] GetUrlsForUri(string objectUri)
             {
-                var urls = base.GetUrlsForUri(objectUri);
-                return urls;
+                return base.GetUrlsForUri(objectUri);
             }
         }
     }
