@@ -52,8 +52,7 @@ namespace SelbeLia.ChannelChanger
                 return null;
             }
 
-            var tcpSmartSink = new TcpSmartSink(messageSink);
-            return tcpSmartSink;      
+            return new TcpSmartSink(messageSink);
         }
 
       
