@@ -161,12 +161,12 @@ namespace SelbeLia.Archive.UI.Controls
 
         void LoadValues()
         {
-            _pin.Properties.GetInheritableProperty(CatID.General, 6, Arhiving);
+            _pin.Properties.GetInheritableProperty(CatID.General, (int)PropID.General.WriteArchive, Arhiving);
 
             // Bitmask of allowed object types, one bit per type; the default 0xFFFF allows types 0
             // to 15. For a type value of 3 the tested bit is 8. If the bit is clear, the inherited
             // value becomes "not archived".
-            var propertyAffinity = _pin.Properties.GetProperty<uint>(CatID.Archive, 24, true, 0xFFFFu);
+            var propertyAffinity = _pin.Properties.GetProperty<uint>(CatID.Archive, (int)PropID.Archives.ArchiveObjectTypesMask, true, 0xFFFFu);
             if (((1 << (int) _pin.ObjectType) & propertyAffinity) == 0)
                 Arhiving.ParentValue = false;
 
@@ -187,14 +187,14 @@ namespace SelbeLia.Archive.UI.Controls
             // pin properties.
             _bindings.WriteValues();
 
-            _pin.Properties.SetInheritableProperty(CatID.General, 6, Arhiving);
-            _pin.Properties.SetInheritableProperty(CatID.Archive, 28, ArchiveTypeId);
-            _pin.Properties.SetInheritableProperty(CatID.Archive, 32, WriteByChange);
-            _pin.Properties.SetInheritableProperty(CatID.Archive, 27, Deadband);
-            _pin.Properties.SetInheritableProperty(CatID.Archive, 33,
+            _pin.Properties.SetInheritableProperty(CatID.General, (int)PropID.General.WriteArchive, Arhiving);
+            _pin.Properties.SetInheritableProperty(CatID.Archive, (int)PropID.Archives.ArchiveTypeId, ArchiveTypeId);
+            _pin.Properties.SetInheritableProperty(CatID.Archive, (int)PropID.Archives.ArchiveWriteByChange, WriteByChange);
+            _pin.Properties.SetInheritableProperty(CatID.Archive, (int)PropID.Archives.ArchiveDeadband, Deadband);
+            _pin.Properties.SetInheritableProperty(CatID.Archive, (int)PropID.Archives.ArchiveWritePrePeriodValue,
                 WritePrePeriodValue);
-            _pin.Properties.SetInheritableProperty(CatID.Archive, 34, WriteByTime);
-            _pin.Properties.SetInheritableProperty(CatID.Archive, 35, PeriodForceWrite);
+            _pin.Properties.SetInheritableProperty(CatID.Archive, (int)PropID.Archives.ArchiveWriteByTime, WriteByTime);
+            _pin.Properties.SetInheritableProperty(CatID.Archive, (int)PropID.Archives.ArchivePeriodForceWrite, PeriodForceWrite);
         }
 
         void buttonRestore_Click(object sender, EventArgs e)
