@@ -39,11 +39,11 @@ namespace SelbeLia.Archive.Events.Settings
 			{
 				// Stored in megabytes under category 12, property 4; 30 is returned when the
 				// property is absent.
-				return ((ITreeObjectHlp) ObjectItem).Properties.GetProperty<double>((CatID) 12, 4, true, 30.0);
+				return ((ITreeObjectHlp) ObjectItem).Properties.GetProperty<double>(CatID.Archives, (int)PropID.Archives.AlarmSize, true, 30.0);
 			}
 			set
 			{
-				((ITreeObjectHlp) ObjectItem).Properties.SetProperty((CatID) 12, 4, value);
+				((ITreeObjectHlp) ObjectItem).Properties.SetProperty(CatID.Archives, (int)PropID.Archives.AlarmSize, value);
 			}
 		}
 
@@ -55,11 +55,11 @@ namespace SelbeLia.Archive.Events.Settings
 			{
 				// Stored as a double count of days under property 3, so sub-day precision survives
 				// the round trip; defaults to 30 days.
-				return TimeSpan.FromDays(((ITreeObjectHlp) ObjectItem).Properties.GetProperty<double>((CatID) 12, 3, true, 30.0));
+				return TimeSpan.FromDays(((ITreeObjectHlp) ObjectItem).Properties.GetProperty<double>(CatID.Archives, (int)PropID.Archives.AlarmsTime, true, 30.0));
 			}
 			set
 			{
-				((ITreeObjectHlp) ObjectItem).Properties.SetProperty((CatID) 12, 3, value.TotalDays);
+				((ITreeObjectHlp) ObjectItem).Properties.SetProperty(CatID.Archives, (int)PropID.Archives.AlarmsTime, value.TotalDays);
 			}
 		}
 
@@ -123,7 +123,7 @@ namespace SelbeLia.Archive.Events.Settings
 					{
 						var item = (ITreeItemHlp) treeObject;
 						if (item.IsValidForType(EParentType.ptArchive) && ((ITreeObjectHlp) item).EventArchiveProviderId == ID)
-							result += ((ITreeObjectHlp) item).Properties.GetProperty<double>((CatID) 12, 4, true, 0.0);
+							result += ((ITreeObjectHlp) item).Properties.GetProperty<double>(CatID.Archives, (int)PropID.Archives.AlarmSize, true, 0.0);
 						return true;
 					}, TreeItemMask.Object, (NavigateItemsFlags) 18);
 
