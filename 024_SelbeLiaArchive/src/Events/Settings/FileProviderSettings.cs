@@ -86,7 +86,7 @@ namespace SelbeLia.Archive.Events.Settings
 						}
 
 						return true;
-					}, TreeItemMask.Object, (NavigateItemsFlags) 18);
+					}, TreeItemMask.Object, NavigateItemsFlags.FollowHostComputer | NavigateItemsFlags.FollowAllComputersObjects);
 				return result;
 			}
 		}
@@ -106,7 +106,7 @@ namespace SelbeLia.Archive.Events.Settings
 						if (item.IsValidForType(EParentType.ptArchive) && ((ITreeObjectHlp) item).EventArchiveProviderId == ID)
 							result += ((IArchiveCommon) item.Archive).RealSize;
 						return true;
-					}, TreeItemMask.Object, (NavigateItemsFlags) 18);
+					}, TreeItemMask.Object, NavigateItemsFlags.FollowHostComputer | NavigateItemsFlags.FollowAllComputersObjects);
 				return result;
 			}
 		}
@@ -125,7 +125,7 @@ namespace SelbeLia.Archive.Events.Settings
 						if (item.IsValidForType(EParentType.ptArchive) && ((ITreeObjectHlp) item).EventArchiveProviderId == ID)
 							result += ((ITreeObjectHlp) item).Properties.GetProperty<double>(CatID.Archives, (int)PropID.Archives.AlarmSize, true, 0.0);
 						return true;
-					}, TreeItemMask.Object, (NavigateItemsFlags) 18);
+					}, TreeItemMask.Object, NavigateItemsFlags.FollowHostComputer | NavigateItemsFlags.FollowAllComputersObjects);
 
 				return result;
 			}
