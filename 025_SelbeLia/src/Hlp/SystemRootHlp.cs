@@ -40,7 +40,7 @@ namespace SelbeLia.Hlp
 			get
 			{
 				// Archive property 13 is read as an int defaulting to 30.
-				return _numProperties.GetIntProperty(CatID.Archives, 13, false, 30);
+				return _numProperties.GetIntProperty(CatID.Archives, (int)PropID.Archives.SysDataTime, false, 30);
 			}
 		}
 
@@ -49,7 +49,7 @@ namespace SelbeLia.Hlp
 			get
 			{
 				// Archive property 14 is read as a double defaulting to 3.
-				return _numProperties.GetDoubleProperty(CatID.Archives, 14, false, 3);
+				return _numProperties.GetDoubleProperty(CatID.Archives, (int)PropID.Archives.SysDataSize, false, 3);
 			}
 		}
 
