@@ -48,8 +48,8 @@ namespace SelbeLia.Hlp
             return currentName.Split(new string[] { " \\ " }, StringSplitOptions.None)[0];
         }
 
-        public bool UseReserv => _numProperties.GetBoolProperty(CatID.Computer, 3, defaultValue: false);
-        public bool IsNotShowCrosses => _numProperties.GetBoolProperty(CatID.Mnemo, 29, defaultValue: true);
+        public bool UseReserv => _numProperties.GetBoolProperty(CatID.Computer, (int)PropID.Computer.EnableCompReserve, defaultValue: false);
+        public bool IsNotShowCrosses => _numProperties.GetBoolProperty(CatID.Mnemo, (int)PropID.Mnemo.NotShowCrosses, defaultValue: true);
         /// <summary>
         /// The persisted users are cached and reused, but each call builds a new OperatorsHlp
         /// wrapper over them.
@@ -103,14 +103,14 @@ namespace SelbeLia.Hlp
             {
                 // An ID of 0 means no startup mimic diagram has been set, and the computer itself
                 // is used instead.
-                var startMnemoID = Properties.GetProperty<int>(CatID.Computer, 4, false);
+                var startMnemoID = Properties.GetProperty<int>(CatID.Computer, (int)PropID.Computer.StartupObjectID, false);
                 if (startMnemoID == 0)
                     return this;
                 return (ITreeItemHlp)Project.SafeItemByID(startMnemoID);
             }
             set
             {
-                Properties.SetProperty(CatID.Computer, 4, value.ID);
+                Properties.SetProperty(CatID.Computer, (int)PropID.Computer.StartupObjectID, value.ID);
                 ApplyChange("Установка стартовой мнемосхемы");
             }
         }
