@@ -53,10 +53,10 @@ namespace SelbeLia.Hlp
 		public int EventCategoryId
 		{
 			// Category is stored under scale property 3; when unset it reads as 0.
-			get { return Properties.GetIntProperty(CatID.Scale, 3, false, 0); }
+			get { return Properties.GetIntProperty(CatID.Scale, (int)PropID.Scale.EventCategory, false, 0); }
 			set
 			{
-				Properties.SetProperty(CatID.Scale, 3, value);
+				Properties.SetProperty(CatID.Scale, (int)PropID.Scale.EventCategory, value);
 				ApplyChange("Задание категории для " + DisplayName);
 			}
 		}
@@ -64,10 +64,10 @@ namespace SelbeLia.Hlp
 		public int EventSeverityId
 		{
 			// Severity is stored under scale property 4; when unset it reads as 800.
-			get { return Properties.GetIntProperty(CatID.Scale, 4, false, 800); }
+			get { return Properties.GetIntProperty(CatID.Scale, (int)PropID.Scale.EventSeverity, false, 800); }
 			set
 			{
-				Properties.SetProperty(CatID.Scale, 4, value);
+				Properties.SetProperty(CatID.Scale, (int)PropID.Scale.EventSeverity, value);
 				ApplyChange("Задание приоритета для " + DisplayName);
 			}
 		}
@@ -75,30 +75,30 @@ namespace SelbeLia.Hlp
 		public bool EventAckRequired
 		{
 			// When unset, acknowledgement is treated as required.
-			get { return Properties.GetBoolProperty(CatID.Scale, 6, false, true); }
+			get { return Properties.GetBoolProperty(CatID.Scale, (int)PropID.Scale.EventAckRequired, false, true); }
 			set
 			{
-				Properties.SetProperty(CatID.Scale, 6, value);
+				Properties.SetProperty(CatID.Scale, (int)PropID.Scale.EventAckRequired, value);
 				ApplyChange("Необходимость квитирования для " + DisplayName);
 			}
 		}
 
 		public bool EventMergeSoundCategory
 		{
-			get { return Properties.GetBoolProperty(CatID.Scale, 8, false, false); }
+			get { return Properties.GetBoolProperty(CatID.Scale, (int)PropID.Scale.EventMergeSoundCategory, false, false); }
 			set
 			{
-				Properties.SetProperty(CatID.Scale, 8, value);
+				Properties.SetProperty(CatID.Scale, (int)PropID.Scale.EventMergeSoundCategory, value);
 				ApplyChange("Объединить со звуком категории " + DisplayName);
 			}
 		}
 
 		public string EventSoundFile
 		{
-			get { return Properties.GetStringProperty(CatID.Scale, 7, false, null); }
+			get { return Properties.GetStringProperty(CatID.Scale, (int)PropID.Scale.EventSoundFile, false, null); }
 			set
 			{
-				Properties.SetProperty(CatID.Scale, 7, value);
+				Properties.SetProperty(CatID.Scale, (int)PropID.Scale.EventSoundFile, value);
 				ApplyChange("Объединить со звуком категории " + DisplayName);
 			}
 		}
