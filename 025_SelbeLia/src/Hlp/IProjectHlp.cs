@@ -305,7 +305,7 @@ namespace SelbeLia.Hlp {
 
         public ProjectSaveInfo LastSaveInfo {
             get {
-                return SystemTreeRootItem.Properties.GetObjectProperty<ProjectSaveInfo>(CatID.Objects, 21);
+                return SystemTreeRootItem.Properties.GetObjectProperty<ProjectSaveInfo>(CatID.Objects, (int)PropID.Objects.ProjectSaveInfo);
             }
         }
 
@@ -804,7 +804,7 @@ namespace SelbeLia.Hlp {
         /// </summary>
         public void OnBeforeSaveProject() {
             // 36898 Неправильно формируется комбинированный файл, если открытый проект сохранить с другим именем
-            SystemTreeRootItem.Properties.SetObjectProperty(CatID.Objects, 21, new ProjectSaveInfo());
+            SystemTreeRootItem.Properties.SetObjectProperty(CatID.Objects, (int)PropID.Objects.ProjectSaveInfo, new ProjectSaveInfo());
             SystemTreeRootItem.ApplyChange(String.Empty);
             FireEvent(BeforeSaveProject, false);
         }
