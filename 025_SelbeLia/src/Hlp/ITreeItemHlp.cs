@@ -298,7 +298,7 @@ namespace SelbeLia.Hlp
 		/// Настроенный для объекта цикл сканирования.
 		/// Время в миллисекундах
 		/// </summary>
-		public int CyclePeriod { get { return Properties.GetIntProperty(CatID.Scans, 3, true, 1000); } }
+		public int CyclePeriod { get { return Properties.GetIntProperty(CatID.Scans, (int)PropID.Scans.Period, true, 1000); } }
 
 		/// <summary>
 		/// Переустанавливает FB объект в рантаймовом дереве
@@ -785,10 +785,10 @@ namespace SelbeLia.Hlp
 		/// </summary>
 		public ScheduleActionsHlp ScheduleActions {
 			get {
-				var items = (ISchedule)Properties.GetProperty(CatID.Schedule, 0, false);
+				var items = (ISchedule)Properties.GetProperty(CatID.Schedule, (int)PropID.Schedule.ScheduleObject, false);
 				if (items == null) {
 					items = (ISchedule)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("D5A62B71-FD13-47C8-B899-85ABDE0B101C")));
-					Properties.SetProperty(CatID.Schedule, 0, items);
+					Properties.SetProperty(CatID.Schedule, (int)PropID.Schedule.ScheduleObject, items);
 				}
 				return new ScheduleActionsHlp(items);
 			}
@@ -825,7 +825,7 @@ namespace SelbeLia.Hlp
 
 		public bool ScanInSlave {
 			get {
-				return _numProperties.GetBoolProperty(CatID.Scans, 46, true);
+				return _numProperties.GetBoolProperty(CatID.Scans, (int)PropID.Scans.ScanInSlave, true);
 			}
 		}
 
@@ -836,7 +836,7 @@ namespace SelbeLia.Hlp
 		protected override bool GetShowInTrend()
 		{
 			// параметр, по умолчанию берет свое значение из родительских элементов.
-			if (!_numProperties.GetBoolProperty(CatID.General, 18, true)) {
+			if (!_numProperties.GetBoolProperty(CatID.General, (int)PropID.General.ShowInTrend, true)) {
 				return Childs.Any(v => v.ShowInTrend);
 			}
 			return true;
@@ -845,7 +845,7 @@ namespace SelbeLia.Hlp
 		protected override bool GetShowInJournal()
 		{
 			// параметр, по умолчанию берет свое значение из родительских элементов.
-			if (!_numProperties.GetBoolProperty(CatID.General, 36, true)) {
+			if (!_numProperties.GetBoolProperty(CatID.General, (int)PropID.General.ShowInJournal, true)) {
 				return Childs.Any(v => v.ShowInJournal);
 			}
 			return true;
@@ -854,7 +854,7 @@ namespace SelbeLia.Hlp
 		protected override bool GetShowInInternetClient()
 		{
 			// параметр, по умолчанию берет свое значение из родительских элементов.
-			if (!_numProperties.GetBoolProperty(CatID.General, 35, true)) {
+			if (!_numProperties.GetBoolProperty(CatID.General, (int)PropID.General.ShowInInternetClient, true)) {
 				return Childs.Any(v => v.ShowInInternetClient);
 			}
 			return true;
@@ -863,7 +863,7 @@ namespace SelbeLia.Hlp
 		protected override bool GetShowInWindow()
 		{
 			// параметр, по умолчанию берет свое значение из родительских элементов.
-			if (!_numProperties.GetBoolProperty(CatID.General, 37, true)) {
+			if (!_numProperties.GetBoolProperty(CatID.General, (int)PropID.General.ShowInWindow, true)) {
 				return Childs.Any(v => v.ShowInWindow);
 			}
 			return true;
