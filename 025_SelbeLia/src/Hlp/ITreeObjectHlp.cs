@@ -105,16 +105,16 @@ namespace SelbeLia.Hlp
 
         public int ExternalID
         {
-            get { return _numProperties.GetIntProperty(CatID.General, 16, false, 0); }
-            set { _numProperties.SetProperty(CatID.General, 16, value); }
+            get { return _numProperties.GetIntProperty(CatID.General, (int)PropID.General.ExternalID, false, 0); }
+            set { _numProperties.SetProperty(CatID.General, (int)PropID.General.ExternalID, value); }
         }
 
         public String Description
         {
-            get { return _numProperties.GetProperty<string>(CatID.General, 24, false, ""); }
+            get { return _numProperties.GetProperty<string>(CatID.General, (int)PropID.General.Description, false, ""); }
             set
             {
-                _numProperties.SetProperty(CatID.General, 24, value);
+                _numProperties.SetProperty(CatID.General, (int)PropID.General.Description, value);
                 ApplyChange("Изменение описания");
             }
         }
@@ -197,10 +197,10 @@ namespace SelbeLia.Hlp
 
         public string Comment
         {
-            get { return _numProperties.GetProperty<string>(CatID.General, 0, false, ""); }
+            get { return _numProperties.GetProperty<string>(CatID.General, (int)PropID.General.Comment, false, ""); }
             set
             {
-                _numProperties.SetProperty(CatID.General, 0, value);
+                _numProperties.SetProperty(CatID.General, (int)PropID.General.Comment, value);
                 ApplyChange("Изменение комментария");
             }
         }
@@ -472,17 +472,17 @@ namespace SelbeLia.Hlp
                 // on and factor 5 gives 500 ms.
                 if (GetParent(EParentType.eptStateStorageDir).ObjectType == EObjectType.otFlowSheet)
                 {
-                    if (Properties.GetBoolProperty(CatID.Scans, 11, true, true))
+                    if (Properties.GetBoolProperty(CatID.Scans, (int)PropID.Scans.OpcScan, true, true))
                     {
-                        updatePeriodMs = Properties.GetIntProperty(CatID.Scans, 12, true, 0);
+                        updatePeriodMs = Properties.GetIntProperty(CatID.Scans, (int)PropID.Scans.OpcPeriod, true, 0);
                     }
                 }
                 else
                 {
-                    updatePeriodMs = Properties.GetIntProperty(CatID.Scans, 3, true, 0);
-                    if (Properties.GetBoolProperty(CatID.Scans, 0, true, false))
+                    updatePeriodMs = Properties.GetIntProperty(CatID.Scans, (int)PropID.Scans.Period, true, 0);
+                    if (Properties.GetBoolProperty(CatID.Scans, (int)PropID.Scans.ByTime, true, false))
                         updatePeriodMs *=
-                            Properties.GetIntProperty(CatID.Scans, 8, true, 1);
+                            Properties.GetIntProperty(CatID.Scans, (int)PropID.Scans.Interleaving, true, 1);
                 }
                 return TimeSpan.FromMilliseconds(updatePeriodMs);
             }
@@ -493,13 +493,13 @@ namespace SelbeLia.Hlp
             get
             {
                 var inheritableEventArchiveProviderId = new Inheritable<int>();
-                Properties.GetInheritableProperty(CatID.Archives, 29,
+                Properties.GetInheritableProperty(CatID.Archives, (int)PropID.Archives.EventArchiveProviderId,
                     inheritableEventArchiveProviderId);
                 return inheritableEventArchiveProviderId;
             }
             set
             {
-                Properties.SetInheritableProperty(CatID.Archives, 29, value);
+                Properties.SetInheritableProperty(CatID.Archives, (int)PropID.Archives.EventArchiveProviderId, value);
             }
         }
 
@@ -532,7 +532,7 @@ namespace SelbeLia.Hlp
 
         public virtual bool DoArchiving
         {
-            get { return _numProperties.GetBoolProperty(CatID.General, 6, true, false); }
+            get { return _numProperties.GetBoolProperty(CatID.General, (int)PropID.General.WriteArchive, true, false); }
         }
 
         public HotRestartSettings HotRestartSettings
@@ -558,13 +558,13 @@ namespace SelbeLia.Hlp
             {
                 // A locally set flag wins; otherwise the inherited flag must be on and the host's
                 // hot restart settings for this object type must allow storing.
-                if (Properties.GetBoolProperty(CatID.Scans, 17, false, false))
+                if (Properties.GetBoolProperty(CatID.Scans, (int)PropID.Scans.SaveRestart, false, false))
                     return true;
 
-                return Properties.GetBoolProperty(CatID.Scans, 17, true, false) &&
+                return Properties.GetBoolProperty(CatID.Scans, (int)PropID.Scans.SaveRestart, true, false) &&
                        HotRestartElementSettings.Store;
             }
-            set { Properties.SetProperty(CatID.Scans, 17, value); }
+            set { Properties.SetProperty(CatID.Scans, (int)PropID.Scans.SaveRestart, value); }
         }
 
         public RTPermissionsHlp RTPermissions
@@ -625,7 +625,7 @@ namespace SelbeLia.Hlp
                     {
                         // Outside the system tree the computer id comes from the inherited
                         // Computer property, -1 if absent.
-                        _hostComputerID = Properties.GetIntProperty(CatID.Computer, 0, true, InvalidComputerIndex);
+                        _hostComputerID = Properties.GetIntProperty(CatID.Computer, (int)PropID.Computer.ID, true, InvalidComputerIndex);
                     }
                 }
 
@@ -639,7 +639,7 @@ namespace SelbeLia.Hlp
             {
                 // Unlike HostComputerID this reads only the local, non-inherited value.
                 return _hostComputerIDLocal ??
-                       (_hostComputerIDLocal = Properties.GetIntProperty(CatID.Computer, 0, false, InvalidComputerIndex))
+                       (_hostComputerIDLocal = Properties.GetIntProperty(CatID.Computer, (int)PropID.Computer.ID, false, InvalidComputerIndex))
                        .Value;
             }
         }
@@ -725,7 +725,7 @@ namespace SelbeLia.Hlp
 
                 return _showInWindow.Value;
             }
-            set { _numProperties.SetProperty(CatID.General, 37, value); }
+            set { _numProperties.SetProperty(CatID.General, (int)PropID.General.ShowInWindow, value); }
         }
 
 
@@ -739,7 +739,7 @@ namespace SelbeLia.Hlp
                 }
                 return _showInInternetClient.Value;
             }
-            set { _numProperties.SetProperty(CatID.General, 35, value); }
+            set { _numProperties.SetProperty(CatID.General, (int)PropID.General.ShowInInternetClient, value); }
         }
 
         public bool Deleted { get; set; }
@@ -1026,11 +1026,11 @@ namespace SelbeLia.Hlp
                         ObjectType != EObjectType.otReceptorIO)
                         return Parent;
 
-                    int storeComp = Properties.GetIntProperty(CatID.Computer, 0, false, InvalidComputerIndex);
+                    int storeComp = Properties.GetIntProperty(CatID.Computer, (int)PropID.Computer.ID, false, InvalidComputerIndex);
                     // A computer equal to the parent's is treated as unset, so the parent stays
                     // the storage holder.
                     if (storeComp > 0 && Parent != null &&
-                        storeComp == Parent.Properties.GetIntProperty(CatID.Computer, 0, false, InvalidComputerIndex))
+                        storeComp == Parent.Properties.GetIntProperty(CatID.Computer, (int)PropID.Computer.ID, false, InvalidComputerIndex))
                         storeComp = InvalidComputerIndex;
 
                     if (storeComp > 0)
@@ -1405,7 +1405,7 @@ namespace SelbeLia.Hlp
 
         protected virtual bool GetShowInTrend()
         {
-            return _numProperties.GetBoolProperty(CatID.General, 18, true, false);
+            return _numProperties.GetBoolProperty(CatID.General, (int)PropID.General.ShowInTrend, true, false);
         }
 
         public bool ShowInTrend
@@ -1420,16 +1420,16 @@ namespace SelbeLia.Hlp
                 return _showInTrend.Value;
             }
 
-            set { _numProperties.SetProperty(CatID.General, 18, value); }
+            set { _numProperties.SetProperty(CatID.General, (int)PropID.General.ShowInTrend, value); }
         }
 
-        public bool ShowInOPCUA => _numProperties.GetBoolProperty(CatID.General, 46, true, false);
+        public bool ShowInOPCUA => _numProperties.GetBoolProperty(CatID.General, (int)PropID.General.ShowInOPCUA, true, false);
 
-        public bool AllowWriteInOPCUA => _numProperties.GetBoolProperty(CatID.General, 47, true, false);
+        public bool AllowWriteInOPCUA => _numProperties.GetBoolProperty(CatID.General, (int)PropID.General.AllowWriteInOPCUA, true, false);
 
         protected virtual bool GetShowInJournal()
         {
-            return _numProperties.GetBoolProperty(CatID.General, 36, true, false);
+            return _numProperties.GetBoolProperty(CatID.General, (int)PropID.General.ShowInJournal, true, false);
         }
 
         public bool ShowInJournal
@@ -1444,17 +1444,17 @@ namespace SelbeLia.Hlp
                 return _showInJournal.Value;
             }
 
-            set { _numProperties.SetProperty(CatID.General, 36, value); }
+            set { _numProperties.SetProperty(CatID.General, (int)PropID.General.ShowInJournal, value); }
         }
 
         protected virtual bool GetShowInInternetClient()
         {
-            return _numProperties.GetBoolProperty(CatID.General, 35, true, false);
+            return _numProperties.GetBoolProperty(CatID.General, (int)PropID.General.ShowInInternetClient, true, false);
         }
 
         protected virtual bool GetShowInWindow()
         {
-            return _numProperties.GetBoolProperty(CatID.General, 37, true, false);
+            return _numProperties.GetBoolProperty(CatID.General, (int)PropID.General.ShowInWindow, true, false);
         }
         #endregion
 
