@@ -151,7 +151,7 @@ namespace SelbeLia.Hlp
                 // The setter writes only the project property and leaves the cached _designType
                 // alone. The cache is reset when itUpdated or itEditUpdated arrives through
                 // OnItemNotify.
-                Properties.SetProperty(CatID.General, 1, VarTypeToIndex(value));
+                Properties.SetProperty(CatID.General, (int)PropID.General.Type, VarTypeToIndex(value));
             }
         }
 
@@ -218,7 +218,7 @@ namespace SelbeLia.Hlp
 
                 // Values 0 to 2 map to Scan, Constant and Imitation. Any other stored value
                 // throws.
-                switch (Properties.GetIntProperty(CatID.General, 3, false))
+                switch (Properties.GetIntProperty(CatID.General, (int)PropID.General.Imitation, false))
                 {
                     case 0: return PinScanType.Scan;
                     case 1: return PinScanType.Constant;
@@ -431,8 +431,8 @@ namespace SelbeLia.Hlp
         /// </summary>
         public bool UsePreValue
         {
-            get { return Properties.GetBoolProperty(CatID.General, 9, false); }
-            set { Properties.SetProperty(CatID.General, 9, value); }
+            get { return Properties.GetBoolProperty(CatID.General, (int)PropID.General.UsePreValue, false); }
+            set { Properties.SetProperty(CatID.General, (int)PropID.General.UsePreValue, value); }
         }
 
         /// <summary>
@@ -443,14 +443,14 @@ namespace SelbeLia.Hlp
             get
             {
                 return UsePreValue
-                    ? ConvertToDesignType(Properties.GetProperty(CatID.General, 8, false))
+                    ? ConvertToDesignType(Properties.GetProperty(CatID.General, (int)PropID.General.PreValue, false))
                     : null;
             }
             set
             {
                 if (!UsePreValue) 
                     UsePreValue = true;
-                Properties.SetProperty(CatID.General, 8, value);
+                Properties.SetProperty(CatID.General, (int)PropID.General.PreValue, value);
             }
         }
 
@@ -461,7 +461,7 @@ namespace SelbeLia.Hlp
         {
             get
             {
-                object val = Properties.GetProperty(CatID.General, 4, false);
+                object val = Properties.GetProperty(CatID.General, (int)PropID.General.RedefConst, false);
                 // If the stored constant cannot be converted to DesignType, the error is traced
                 // and property 5 is used instead. A failure converting property 5 is not caught.
                 if (val != null)
@@ -473,12 +473,12 @@ namespace SelbeLia.Hlp
                     {
                         TimedTrace.WriteException(false, ex);
                     }
-                object defVal = Properties.GetProperty(CatID.General, 5, false);
+                object defVal = Properties.GetProperty(CatID.General, (int)PropID.General.Const, false);
                 return ConvertToDesignType(defVal);
             }
             set
             {
-                Properties.SetProperty(CatID.General, 4, value);
+                Properties.SetProperty(CatID.General, (int)PropID.General.RedefConst, value);
             }
         }
 
@@ -530,15 +530,15 @@ namespace SelbeLia.Hlp
                 // An explicit true in the first lookup wins outright. The second lookup differs
                 // only in its third argument, and when it gives false, the type mask below is
                 // never consulted.
-                if (_numProperties.GetBoolProperty(CatID.General, 6, false, false))
+                if (_numProperties.GetBoolProperty(CatID.General, (int)PropID.General.WriteArchive, false, false))
                     return true;
 
-                if (_numProperties.GetBoolProperty(CatID.General, 6, true, false) == false)
+                if (_numProperties.GetBoolProperty(CatID.General, (int)PropID.General.WriteArchive, true, false) == false)
                     return false;
 
                 // The mask is read from the Archives category, so one project-level setting
                 // decides default archiving for each object type.
-                uint defaultTypeMask = Properties.GetProperty<uint>(CatID.Archives, 24, true, 0xFFFF);
+                uint defaultTypeMask = Properties.GetProperty<uint>(CatID.Archives, (int)PropID.Archives.ArchiveObjectTypesMask, true, 0xFFFF);
 
                 // ObjectType picks one bit of the mask. For example, ObjectType 3 tests bit value
                 // 8. The default 0xFFFF enables types 0 to 15, and any type number of 16 or above
@@ -774,7 +774,7 @@ namespace SelbeLia.Hlp
         /// <returns>Обложка для действия, вызываемого по расписанию</returns>
         public override Hlp.Actions.ActionsHlp GetActions()
         {
-            IEventActions action = (IEventActions)Properties.GetProperty(CatID.Schedule, 0, false);
+            IEventActions action = (IEventActions)Properties.GetProperty(CatID.Schedule, (int)PropID.Schedule.ScheduleObject, false);
 
             if (action == null)
             {
@@ -782,7 +782,7 @@ namespace SelbeLia.Hlp
                 // Schedule property, so later calls reuse it.
                 Type type = Type.GetTypeFromCLSID(new Guid("8E2B7D26-B474-4F03-9557-E38644A4B49A"));
                 action = (IEventActions)Activator.CreateInstance(type);
-                Properties.SetProperty(CatID.Schedule, 0, action);
+                Properties.SetProperty(CatID.Schedule, (int)PropID.Schedule.ScheduleObject, action);
             }
 
             return new Hlp.Actions.ActionsHlp(action);
@@ -1221,17 +1221,17 @@ namespace SelbeLia.Hlp
                 // the method returns null at once and skips the type default below.
                 if (ScanType == PinScanType.Scan)
                 {
-                    if (Properties.GetBoolProperty(CatID.General, 9, false))
-                        initialValue = Properties.GetProperty(CatID.General, 8, false);
+                    if (Properties.GetBoolProperty(CatID.General, (int)PropID.General.UsePreValue, false))
+                        initialValue = Properties.GetProperty(CatID.General, (int)PropID.General.PreValue, false);
                     else
                         return null;
                 }
                 else
-                    initialValue = Properties.GetProperty(CatID.General, 4, false);
+                    initialValue = Properties.GetProperty(CatID.General, (int)PropID.General.RedefConst, false);
                 // Property 5 is the fallback whenever the constant (4) or the pre-value (8) is
                 // null.
                 if (initialValue == null)
-                    initialValue = Properties.GetProperty(CatID.General, 5, false);
+                    initialValue = Properties.GetProperty(CatID.General, (int)PropID.General.Const, false);
             }
 
             try
@@ -1786,7 +1786,7 @@ namespace SelbeLia.Hlp
         public string ArchiveName
         {
             // Falls back to DisplayName when no export name is set.
-            get { return Properties.GetStringProperty(CatID.ArchiveExport, 3, true, DisplayName); }
+            get { return Properties.GetStringProperty(CatID.ArchiveExport, (int)PropID.ArchiveExport.DbName, true, DisplayName); }
         }
 
         #endregion
