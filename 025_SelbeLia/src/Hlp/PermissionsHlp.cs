@@ -27,7 +27,7 @@ namespace SelbeLia.Hlp
 			// RightsList is filled before the stored rights are read, since LoadFromSystem and
 			// Save walk this list.
 			Load();
-			_permissions = (IPermissions) Parent.Properties.GetProperty(CatID.Objects, 4, false, null);
+			_permissions = (IPermissions) Parent.Properties.GetProperty(CatID.Objects, (int)PropID.Objects.PermissionsObject, false, null);
 
 			if (_permissions != null)
 			{
@@ -39,7 +39,7 @@ namespace SelbeLia.Hlp
 					((ITreeObjectAttachedProperty) _permissions).TreeObject = null;
 			}
 
-			Comment = Parent.Properties.GetProperty<string>(CatID.General, 17, false, string.Empty);
+			Comment = Parent.Properties.GetProperty<string>(CatID.General, (int)PropID.General.RedefinedPermissionComment, false, string.Empty);
 		}
 
 		public ITreeObjectHlp Parent { get; }
@@ -217,9 +217,9 @@ namespace SelbeLia.Hlp
 		{
 			// Storing null drops the property, so objects without their own rights fall back to
 			// the defaults. An empty comment is also stored as null.
-			Parent.Properties.SetProperty(CatID.Objects, 4,
+			Parent.Properties.SetProperty(CatID.Objects, (int)PropID.Objects.PermissionsObject,
 				HasRedefined ? _permissions : null);
-			Parent.Properties.SetProperty(CatID.General, 17,
+			Parent.Properties.SetProperty(CatID.General, (int)PropID.General.RedefinedPermissionComment,
 				!string.IsNullOrEmpty(Comment) ? Comment : null);
 
 			if (Parent is SystemRootHlp)
