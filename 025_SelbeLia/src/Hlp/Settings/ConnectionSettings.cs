@@ -889,9 +889,9 @@ namespace SelbeLia.Hlp.Settings
         /// </summary>
         public static ConnectionSettings Load(ComputerHlp item)
         {
-            var settings = (ConnectionSettings)Load(item, new ConnectionSettings(), CatID.Computer, 5);
+            var settings = (ConnectionSettings)Load(item, new ConnectionSettings(), CatID.Computer, (int)PropID.Computer.ConnectionSettings);
             settings.HostItem = item;
-            settings.UseReserv = item.Properties.GetBoolProperty(CatID.Computer, 3, false, false);
+            settings.UseReserv = item.Properties.GetBoolProperty(CatID.Computer, (int)PropID.Computer.EnableCompReserve, false, false);
             return settings;
         }
 
@@ -938,7 +938,7 @@ namespace SelbeLia.Hlp.Settings
         /// </summary>
         public override void Save()
         {
-            HostItem.Properties.SetProperty(CatID.Computer, 3, UseReserv);
+            HostItem.Properties.SetProperty(CatID.Computer, (int)PropID.Computer.EnableCompReserve, UseReserv);
 
             base.Save();
         }
