@@ -10,7 +10,7 @@ namespace SelbeLia.Hlp.Settings
     {
         public static DBConnectorSettings Load(DBConnectorHlp dbConnector)
         {
-            return (DBConnectorSettings)Load(dbConnector, new DBConnectorSettings(), CatID.Objects, 10);
+            return (DBConnectorSettings)Load(dbConnector, new DBConnectorSettings(), CatID.Objects, (int)PropID.Objects.DBConnectorSettings);
         }
 
 
