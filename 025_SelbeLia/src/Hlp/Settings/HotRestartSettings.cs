@@ -41,29 +41,29 @@ namespace SelbeLia.Hlp.Settings
 
         public static HotRestartSettings Load(ITreeObjectHlp item)
         {
-            var hotRestart = item.Properties.GetObjectProperty<HotRestartSettings>(CatID.Objects, 13, true, true);
+            var hotRestart = item.Properties.GetObjectProperty<HotRestartSettings>(CatID.Objects, (int)PropID.Objects.HotRestartSettings, true, true);
             return hotRestart;
         }
 
         public void Save(ITreeObjectHlp item)
         {
-			item.Properties.SetObjectProperty(CatID.Objects, 13, this);
+			item.Properties.SetObjectProperty(CatID.Objects, (int)PropID.Objects.HotRestartSettings, this);
         }
 
         public void Clear(ITreeObjectHlp item)
         {
             // Writing null removes the stored settings from the item.
-            item.Properties.SetProperty(CatID.Objects, 13, null);
+            item.Properties.SetProperty(CatID.Objects, (int)PropID.Objects.HotRestartSettings, null);
         }
 
         public static void LoadInherated(ITreeObjectHlp item, Inheritable<HotRestartSettings> settings)
         {
-            item.Properties.GetInheritableObjectProperty(CatID.Objects, 13, settings, true);
+            item.Properties.GetInheritableObjectProperty(CatID.Objects, (int)PropID.Objects.HotRestartSettings, settings, true);
         }
 
         public static void SaveInherated(ITreeObjectHlp item, Inheritable<HotRestartSettings> settings)
         {
-            item.Properties.SetInheritableObjectProperty(CatID.Objects, 13, settings);
+            item.Properties.SetInheritableObjectProperty(CatID.Objects, (int)PropID.Objects.HotRestartSettings, settings);
 
         }
 
