@@ -16,7 +16,7 @@ namespace SelbeLia.Hlp.Settings
         #region Сохранение/загрузка
         public static JournalFiltersSettings Load(SystemRootHlp root)
         {
-            var settings = (JournalFiltersSettings)Load(root, new JournalFiltersSettings(), CatID.Objects, 18);
+            var settings = (JournalFiltersSettings)Load(root, new JournalFiltersSettings(), CatID.Objects, (int)PropID.Objects.JournalFiltersSettings);
             settings.Parent = root;
             // Subscriptions are lost in serialization, so they are attached again after loading.
             settings.AddChangeNotify(settings.Filters);
