@@ -12,7 +12,7 @@ namespace SelbeLia.Hlp.Settings
 
         public static ProjectSettings Load(ITreeItemHlp item)
         {
-            return (ProjectSettings)Load(item, new ProjectSettings(), CatID.Objects, 8);
+            return (ProjectSettings)Load(item, new ProjectSettings(), CatID.Objects, (int)PropID.Objects.ProjectSettings);
         }
 
         public ProjectSettings()
