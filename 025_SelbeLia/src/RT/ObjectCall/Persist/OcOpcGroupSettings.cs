@@ -13,7 +13,7 @@ namespace SelbeLia.RT.ObjectCall.Persist
 
             while (groupItem.ObjectType == EObjectType.OT_OPC_GROUP)
             {
-                if (groupItem.Properties.GetClassProperty(CatID.General, 41,
+                if (groupItem.Properties.GetClassProperty(CatID.General, (int)PropID.General.ObjectCallSettings,
                     typeof(OcOpcGroupSettings)) != null)
                 {
                     upCallableOpcGroup = (OcOpcGroupSettings)Load(groupItem);
