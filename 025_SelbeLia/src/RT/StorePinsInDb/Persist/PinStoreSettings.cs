@@ -33,7 +33,7 @@ namespace SelbeLia.RT.StorePinsInDb.Persist
             // Property 42 in the General category holds these settings; Save writes the same slot,
             // so the two numbers must stay equal.
             var v = (PinStoreSettings)treeItem.Properties.GetClassProperty(CatID.General,
-                                                                           42,
+                                                                           (int)PropID.General.StorePinInDbSettings,
                                                                            typeof(PinStoreSettings));
             PinStoreSettings ret = v;
             // With nothing stored, a fresh default is returned with the pin's full name as the
@@ -69,7 +69,7 @@ namespace SelbeLia.RT.StorePinsInDb.Persist
 
         public void Save(ITreeObjectHlp treeItem)
         {
-            treeItem.Properties.SetClassProperty(CatID.General, 42, this);
+            treeItem.Properties.SetClassProperty(CatID.General, (int)PropID.General.StorePinInDbSettings, this);
         }
 
     }    
