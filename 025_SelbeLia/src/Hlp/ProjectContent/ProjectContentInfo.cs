@@ -542,10 +542,10 @@ namespace SelbeLia.Hlp.ProjectContent
                 return;
             }
 
-            var info1 = new DirectoryInfo(path);
-            foreach (FileInfo info2 in info1.EnumerateFiles())
+            var dirInfo = new DirectoryInfo(path);
+            foreach (FileInfo info in dirInfo.EnumerateFiles())
             {
-                AddInfo(info2.Name, info2, FileTypes.Client, false);
+                AddInfo(info.Name, info, FileTypes.Client, false);
             }
         }
 
