@@ -216,8 +216,8 @@ namespace Controllers.RT.Commands
             {               
                 return ReplyStatus.ZeroLength;
             }
-            // A zero expected length turns the length check off for commands whose replies vary in
-            // size.
+            // A zero expected length turns the exact length check off for commands whose replies
+            // vary in size; a reply shorter than its three header bytes is refused either way.
             if ((replyMesAdjustedLength != 0 && replyMessage.Length != replyMesAdjustedLength) || replyMessage.Length < 3)
             {
                 return ReplyStatus.WrongLength;
