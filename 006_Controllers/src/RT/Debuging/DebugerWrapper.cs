@@ -69,8 +69,8 @@ namespace Controllers.RT.Debuging
                 {
                     return;
                 }
-                // FB 0 is used to reach the task-owner node, whose Stopped flag mirrors the run
-                // state.
+                // FB 0 is used to reach the task-owner node, whose Stopped flag is set while the
+                // task is not running.
                 ITreeObjectHlp parent = lp.GetParent(EParentType.TaskOwner);
                 SetStateFlag(parent, EStateFlags.Stopped, !value);
             }
