@@ -537,8 +537,8 @@ namespace Controllers.RT
                 
                 _manager.OnDriverStageChanged(command.Driver, EControllerDriverStage.EndReadingCycle);
 
-                // When archiving is on, completion is reported after the last archive task
-                // instead.
+                // When archiving is on and there are archive tasks, completion is reported after
+                // the last archive task instead.
                 if (!_doArchiving || _archiveTasks.Count == 0)
                     command.Driver.OnReadCycleCompleted();
             }
