@@ -134,9 +134,7 @@ namespace AlvaVio.Framework.ConfigEditor.Tests
         [TestMethod]
         public void OpeningAgainAddsNoSecondServiceDefsToTheProjectAndVisualMetaTypes()
         {
-            var store = SampleStore("Twice");
-            store.OpenProject();
-            store.ProjectDisposed();
+            SampleStore("Twice").OpenProject().Dispose();
             Store("Twice").OpenProject();
 
             foreach (var metaType in new[] { "Config.ProjectType", "Config.VisualType" })
