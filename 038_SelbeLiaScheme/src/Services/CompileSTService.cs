@@ -121,7 +121,7 @@ namespace SelbeLia.Scheme.Services
             var AlgoritmText = POUServ.AlgoritmInstance.GetPropertyValue<string>("Designer.Font.Text");
 
             // When generated identifier names are enabled, whole-word matches of the item's own
-            // name are meant to be replaced by its generated attribute variable.
+            // name are replaced by its generated attribute variable.
             if (BaseCachedFormService.GenerateIDName)
             {
                 var currentObjName = ItemInstance.UngroupedName.ToST();
