@@ -16,13 +16,14 @@ namespace SelbeLia.Controllers.Tests
     {
         private const string EndPoint = "opc.tcp://localhost:4840/SelbeLia.StandIn";
 
-        private static OpcUaConnection Connect(OpcUaMessageSecurityMode mode)
+        private static OpcUaConnection Connect(OpcUaMessageSecurityMode mode, OpcUaSecutityPolicy policy = OpcUaSecutityPolicy.None)
         {
             var connection = new OpcUaConnection(new OpcUaApplication("SelbeLia.Controllers.Tests"));
             connection.SetAutenticationCredentials(new OpcUaAutenticationCredentials
             {
                 EndPoint = EndPoint,
                 MessageSecurityMode = mode,
+                SecutityPolicy = policy,
                 SessionName = "Session 1",
                 UserName = "operator",
                 Password = "operator1"
@@ -73,6 +74,14 @@ namespace SelbeLia.Controllers.Tests
         {
             var e = Assert.ThrowsException<Exception>(() => Connect(OpcUaMessageSecurityMode.Sign));
             StringAssert.Contains(e.Message, "'Sign'");
+        }
+
+        [TestMethod]
+        public void Open_PolicyTheServerDoesNotOffer_IsRefused()
+        {
+            // The server signs and encrypts with Basic256Sha256 only.
+            var e = Assert.ThrowsException<Exception>(() => Connect(OpcUaMessageSecurityMode.SignAndEncrypt, OpcUaSecutityPolicy.Basic128Rsa15));
+            StringAssert.Contains(e.Message, "'Basic128Rsa15'");
         }
     }
 }

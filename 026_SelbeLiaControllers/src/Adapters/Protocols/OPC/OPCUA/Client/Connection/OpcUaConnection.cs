@@ -72,10 +72,9 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.Connection
 
             if (endpointDescription == null)
                 throw new Exception("Строка подключения с режимом безопасности сообщений " + 
-                    $"'{AutenticationCredentials.MessageSecurityMode}' не найдена");
+                    $"'{AutenticationCredentials.MessageSecurityMode}' и политикой безопасности " +
+                    $"'{AutenticationCredentials.SecutityPolicy}' не найдена");
 
-            // Only the message security mode is matched; the chosen security policy is not used to
-            // pick the description.
             SetEndpointDescription(endpointDescription);
                      
             // Copies the application's transport quotas over those of the endpoint, so the channel
@@ -294,9 +293,11 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.Connection
             var endpointCollection = _opcUaServerAdapter.GetEndpointDescriptionCollection(_configuredEndpoint,
                                  _opcUaApplication.ApplicationConfiguration, OperationTimeout);
 
-            // Returns the first server description whose mode matches, or null when none does,
-            // which Open turns into an exception.
-            return endpointCollection.FirstOrDefault(x => ConvertToOpcUaMessageSecurityMode(x.SecurityMode) == mode);
+            // Returns the first server description whose mode and chosen policy match, or null when
+            // none does, which Open turns into an exception. None chooses no policy: it matches any
+            // policy of the mode (a signing mode never goes with policy None).
+            return endpointCollection.FirstOrDefault(x => ConvertToOpcUaMessageSecurityMode(x.SecurityMode) == mode
+                && (secutityPolicy == OpcUaSecutityPolicy.None || x.SecurityPolicyUri == "http://opcfoundation.org/UA/SecurityPolicy#" + secutityPolicy));
         }
 
         /// <summary>
