@@ -57,13 +57,9 @@ namespace AlvaVio.Framework.UI.Controls.AutoCompleteTextBox
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            // Enumeration starts at the current item, not the first, and leaves the view
-            // after-last.
-            do
-            {
-                yield return this.CurrentItem;
-            }
-            while (this.MoveCurrentToNext());
+            // Walks the visible items from the first, without moving the current position.
+            for (int i = 0; i < this.Count; i++)
+                yield return this.GetItemAt(i);
         }
     }
 }

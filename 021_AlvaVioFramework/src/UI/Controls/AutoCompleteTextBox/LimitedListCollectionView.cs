@@ -56,12 +56,9 @@ namespace AlvaVio.Framework.UI.Controls.AutoCompleteTextBox
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            // This walks from the current item and moves the current position, ending after-last.
-            do
-            {
-                yield return this.CurrentItem;
-            }
-            while (this.MoveCurrentToNext());
+            // Walks the visible items from the first, without moving the current position.
+            for (int i = 0; i < this.Count; i++)
+                yield return this.GetItemAt(i);
         }
     }
 }
