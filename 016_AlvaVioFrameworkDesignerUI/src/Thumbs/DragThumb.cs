@@ -256,6 +256,8 @@ namespace AlvaVio.Framework.Designer.UI.Thumbs
                     {
                         DragService.EndTransform(HitContext.ItemInstance, new TransformEvents(TransformOperations.Move, 0, 0) { Canceled = true });
                         TransformStarted = false;
+                        // The drag is cancelled, so releasing capture must not finish it again.
+                        Mouse.RemoveLostMouseCaptureHandler(this, MouseEventHandler);
                         Mouse.Capture(null);
                     }
                     break;
