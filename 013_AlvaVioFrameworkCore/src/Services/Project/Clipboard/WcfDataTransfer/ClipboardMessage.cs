@@ -1,4 +1,9 @@
 using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows;
 using System.Xml.Serialization;
 
@@ -16,6 +21,8 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard.WcfDataTransfer
         protected const char Semicolon = ';';
         protected const bool MethodIsText = false;
         protected const string ObjectDataFormat = "ms4_msg_copypaste_format";
+        // The clipboard writes this many bytes of its serialized-object marker before the formatter's data.
+        protected const int SerializedObjectMarkerLength = 16;
 
         #endregion
 
@@ -207,7 +214,9 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard.WcfDataTransfer
                     return false;
                 }
                 
-                var dto = global::System.Windows.Clipboard.GetData(ObjectDataFormat) as ClipboardMessageDto;
+                // Read as raw bytes and deserialized here, so a foreign payload naming any type but
+                // the DTO is refused before an object of it is made.
+                var dto = ReadDtoFromClipboard();
                 
                 // Revalidates both identifiers, so a malformed DTO ends up in the catch and yields
                 // false.
@@ -221,6 +230,59 @@ namespace AlvaVio.Framework.Core.Services.Project.Clipboard.WcfDataTransfer
                 return false;
             }
         }
+
+        private static ClipboardMessageDto ReadDtoFromClipboard()
+        {
+            var dataObject = (global::System.Runtime.InteropServices.ComTypes.IDataObject)global::System.Windows.Clipboard.GetDataObject();
+            var format = new FORMATETC
+            {
+                cfFormat = (short)DataFormats.GetDataFormat(ObjectDataFormat).Id,
+                dwAspect = DVASPECT.DVASPECT_CONTENT,
+                lindex = -1,
+                tymed = TYMED.TYMED_HGLOBAL
+            };
+            dataObject.GetData(ref format, out var medium);
+            try
+            {
+                var data = new byte[(int)GlobalSize(medium.unionmember)];
+                Marshal.Copy(GlobalLock(medium.unionmember), data, 0, data.Length);
+                GlobalUnlock(medium.unionmember);
+
+                using (var stream = new MemoryStream(data, SerializedObjectMarkerLength, data.Length - SerializedObjectMarkerLength))
+                {
+                    return (ClipboardMessageDto)new BinaryFormatter { Binder = new DtoBinder() }.Deserialize(stream);
+                }
+            }
+            finally
+            {
+                ReleaseStgMedium(ref medium);
+            }
+        }
+
+        /// <summary>
+        /// Binds only the DTO's own type; any other type ends the deserialization with an exception.
+        /// </summary>
+        private sealed class DtoBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                if (typeName != typeof(ClipboardMessageDto).FullName)
+                    throw new SerializationException("Type is not allowed in a clipboard message.");
+                return typeof(ClipboardMessageDto);
+            }
+        }
+
+        [DllImport("kernel32.dll")]
+        private static extern UIntPtr GlobalSize(IntPtr hMem);
+
+        [DllImport("kernel32.dll")]
+        private static extern IntPtr GlobalLock(IntPtr hMem);
+
+        [DllImport("kernel32.dll")]
+        private static extern bool GlobalUnlock(IntPtr hMem);
+
+        [DllImport("ole32.dll")]
+        private static extern void ReleaseStgMedium(ref STGMEDIUM pmedium);
 
         #endregion
     }
