@@ -1,13 +1,13 @@
 namespace AlvaVio.Framework.Core.Services.Project.ProjectDialog
 {
     /// <summary>
-    /// Options of the dialog shown when projects change folder; None means nothing was chosen.
+    /// Options of the dialog shown when projects change folder; None, the default value, means nothing was chosen.
     /// </summary>
     public enum MoveProjectsDialogOption
     {
-        Move,
+        Move = 1,
         DontMove,
         Cancel,
-        None,
+        None = 0,
     }
 }
