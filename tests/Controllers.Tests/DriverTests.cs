@@ -11,8 +11,11 @@ using Controllers.Ports;
 using Controllers.RT;
 using Controllers.RT.Commands;
 using ControllerStandIn;
+using RuntimeHost.StandIn;
 using AlvaVio.Library;
+using SelbeLia.Common.Events;
 using SelbeLia.Hlp;
+using SelbeLia.Hlp.Events;
 using SelbeLiaLib;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
@@ -189,6 +192,27 @@ namespace Controllers.Tests
                 Tick(500, driver);
                 Assert.AreEqual(frames, device.FramesReceived);
                 Assert.AreEqual(TimeSpan.Zero, driver.CacheAndFlags.SysTimeDifference);
+                manager.Dispose();
+            }
+        }
+
+        [TestMethod]
+        public void AHealthyControllerRaisesNoFaultCondition()
+        {
+            using (var device = new StandInController(0))
+            {
+                var instance = new LoopbackControllerInstance { UDPRemotePort = device.Port, ReadTimeout = 100 };
+                var manager = Join(instance, new ControllerConfig { Instance = instance });
+                var alarms = new HostAlarmManager();
+                manager.AlarmManager = new AlarmManagerHlp(alarms);
+                Func<List<short>> internalFault = () => alarms.SystemConditions
+                    .Where(c => c.Condition == (int)ESysConditions.scInternalModuleFault).Select(c => c.Status).ToList();
+
+                // the stand-in reports no fault flag in its check-connection reply
+                Tick(10000, () => internalFault().Count == 0, manager.MainDriver);
+
+                Assert.IsTrue(manager.MainDriver.State.ConnectionAlive);
+                CollectionAssert.AreEqual(new[] { (short)EventStatus.EventOff }, internalFault().Distinct().ToArray());
                 manager.Dispose();
             }
         }

@@ -344,8 +344,8 @@ namespace Controllers.RT.Commands
 
             string message = attribute.Message;
             ESysConditions state =attribute.Condition;
-            // A set flag raises no event: a set bit gives Ok and a cleared bit gives Raising.
-            EventStatus eventState = ((stateFlags & flagsForCheck) != 0) ? EventStatus.EventOff: EventStatus.EventOn;
+            // A set fault flag raises the event; a cleared one ends it.
+            EventStatus eventState = ((stateFlags & flagsForCheck) != 0) ? EventStatus.EventOn: EventStatus.EventOff;
             _driver.SetEventState(state, message, eventState);
         }
 
