@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Text;
 using Controllers.Configuration;
 using Controllers.ControllerTypes;
 using Controllers.Ports;
@@ -42,6 +44,24 @@ namespace Controllers.Tests
             Assert.IsTrue(binary.ConfigVersionID.Any(b => b != 0));
             CollectionAssert.AreNotEqual(main, reserve);
             Assert.IsTrue(binary.Config.RedundancyTask.MainControllerConfigTask);
+        }
+
+        [TestMethod]
+        public void EachImageNamesThePeerAddressesOfBothEthernetPorts()
+        {
+            var config = new ControllerConfig { Instance = new WindowsControllerInstance("Windows") };
+            var ports = new List<PortInstance>
+            {
+                new EthernetInstance("Ethernet") { MainIPAddress = IPAddress.Parse("10.0.0.1"), RedundancyIPAddress = IPAddress.Parse("10.0.1.1") },
+                new EthernetInstance("Ethernet") { MainIPAddress = IPAddress.Parse("10.0.0.2"), RedundancyIPAddress = IPAddress.Parse("10.0.1.2") },
+            };
+            config.AddTask(new RedundancyTask(config, ports));
+
+            var binary = new BinaryConfig(null, config, true);
+
+            // the main controller is given the reserve one's addresses, the reserve controller the main one's
+            StringAssert.Contains(Encoding.ASCII.GetString(binary.MainConfig), "10.0.1.1,10.0.1.2");
+            StringAssert.Contains(Encoding.ASCII.GetString(binary.ReservConfig), "10.0.0.1,10.0.0.2");
         }
 
         [TestMethod]

@@ -33,14 +33,14 @@ namespace Controllers.Configuration
             _flags = BackupTaskFlags.Main;
             if (instances != null)
             {
-                // Each Ethernet port overwrites the addresses, so the last port in the list wins.
+                // Each Ethernet port adds its addresses to the comma-separated lists.
                 // With two or more ports the Use2Adresses flag is set as well.
                 foreach (PortInstance instance in instances)
                 {
                     // The cast throws if any port instance is not Ethernet.
                     EthernetInstance eth = (EthernetInstance)instance;
-                    _mainControllerAddresses = eth.MainIPAddressString;
-                    _reserveControllerAddresses = eth.RedundancyIPAddress.ToString();
+                    _mainControllerAddresses = _mainControllerAddresses == null ? eth.MainIPAddressString : _mainControllerAddresses + "," + eth.MainIPAddressString;
+                    _reserveControllerAddresses = _reserveControllerAddresses == null ? eth.RedundancyIPAddress.ToString() : _reserveControllerAddresses + "," + eth.RedundancyIPAddress;
                 }
                 if (instances.Count > 1)
                     _flags |= BackupTaskFlags.Use2Adresses;

@@ -90,6 +90,7 @@ namespace Controllers.Configuration.OtherControllerConnections
 
             bool isLoopBackAddress = false;
             IPAddresses.Clear();
+            _ipAddressString = null;
             foreach (EthernetInstance eth in portInstances)
             {
                 // When there are several ports, the timeout of the last one wins.
@@ -98,9 +99,8 @@ namespace Controllers.Configuration.OtherControllerConnections
                     isLoopBackAddress = true;
                 if (IPAddressHlp.IsNormalAddress(eth.MainIPAddress))
                     IPAddresses.Add(eth.MainIPAddress);
-                // Each port overwrites the text form, so only the last port's main and redundancy
-                // addresses reach the address string.
-                _ipAddressString = eth.MainIPAddressString;
+                // Each port adds its main and redundancy addresses to the address string.
+                _ipAddressString = string.IsNullOrEmpty(_ipAddressString) ? eth.MainIPAddressString : _ipAddressString + "," + eth.MainIPAddressString;
                 if (!string.IsNullOrEmpty(eth.RedundancyIpAddressString))
                 {
                     if (IPAddressHlp.IsNormalAddress(eth.RedundancyIPAddress))
