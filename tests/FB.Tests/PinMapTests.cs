@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using AlvaVio.Library.Interop.WinAPI;
 using FB.Persist;
+using FB.TreeStruct.Properties;
+using FB.TreeStruct.Properties.View;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.Hlp;
 using SelbeLiaLib;
@@ -84,6 +86,19 @@ namespace FB.Tests
             Assert.IsNull(fb.GetEvents());
             Assert.AreEqual(0, fb.GetRights().Length);
             Assert.ThrowsException<ArgumentException>(() => fb.GetRawRightByID(Guid.NewGuid().ToString()));
+        }
+
+        [TestMethod]
+        public void PinPropertyMarkedRefresh_IsAppliedToItsPin()
+        {
+            var type = new PropertyType { PropID = 30, Name = "Адрес", Type = "int", Scope = PropertyScope.Pin, Refresh = true };
+            var property = (PinPropertyInstance)PropertyInstance.CreatePropertyInstance(type);
+            var props = new ObjectWithPinProps(new[] { property }, 1);
+
+            props.GetProperties(null)[0].SetValue(props, 16);
+            props.ApplyChanges();
+
+            Assert.AreEqual(16, property[1]);
         }
 
         [TestMethod]

@@ -14,8 +14,8 @@ namespace FB.TreeStruct.Properties.View
 		/// <param name="pinID">Идентификатор пина.</param>
 		public ObjectWithPinProps(IEnumerable<PropertyInstance> properties, int pinID) : base(properties, null)
 		{
-			// The base is given no host instance, so ApplyChanges on this object cannot rebuild a
-			// pin map when a refreshing property changes.
+			// The base is given no host instance, so ApplyChanges on this object applies the values
+			// without rebuilding a pin map when a refreshing property changes.
 			_pinID = pinID;
 			_propertyDescriptors = new PropertyDescriptorCollection(null);
 

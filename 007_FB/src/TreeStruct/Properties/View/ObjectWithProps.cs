@@ -50,10 +50,10 @@ namespace FB.TreeStruct.Properties.View
 					}
 				}
 
-				if (needToRecreatePinMap)
+				if (needToRecreatePinMap && _hostInstance != null)
 				{
-					// A pin map rebuild happens only when the value really changed and the
-					// property is marked Refresh.
+					// A pin map rebuild happens only when the value really changed, the
+					// property is marked Refresh and there is a host instance to rebuild.
 					_hostInstance.HostObject.RecreatePinMap();
 				}
 			}
