@@ -471,8 +471,8 @@ namespace FB
         {
             foreach (ItemDef def in group)
             {
-                // Recursion goes into every group, so a changed item inside a changed group is
-                // stored both as part of the group and on its own.
+                // Recursion goes into every group; a changed group is stored without its items,
+                // so a changed item inside it is stored once, on its own.
                 if (def.IsChanged)
                     _changedItems.Add(PersistItemBase.FromItemDef(def, false, false));
                 
