@@ -65,7 +65,7 @@ namespace SelbeLia.Common
         {
             try
             {
-                var provider = new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full };
+                var provider = new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Low };
 
                 IDictionary properties = new Hashtable();
                 properties["name"] = GetChannelName(ip);
