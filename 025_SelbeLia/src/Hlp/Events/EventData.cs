@@ -216,8 +216,8 @@ namespace SelbeLia.Hlp.Events
 
         public uint Channels
 	    {
-	        // Clamped to int.MaxValue, so a stored 0x80000000 reads back as 0x7FFFFFFF; ToCom
-	        // writes this clamped value, so the top bit never reaches the native structure.
+	        // Clamped to int.MaxValue (the archives write it to an integer column), so a stored
+	        // 0x80000000 reads back as 0x7FFFFFFF; ToCom passes the stored mask to the native structure.
 	        get { return (_channels > int.MaxValue) ? int.MaxValue : _channels; }
 	        set { _channels = value; }
 	    }
@@ -324,7 +324,7 @@ namespace SelbeLia.Hlp.Events
 				bAckRequired = (uint) (AckRequired ? 1 : 0),  
 			    nCategory = Category,
 				dwSeverity = Severity, 
-				dwChannels = Channels,
+				dwChannels = _channels,
 			    szComment = Comment,
 			    szFields = Fields
 			};
