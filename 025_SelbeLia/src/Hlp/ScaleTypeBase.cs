@@ -109,11 +109,7 @@ namespace SelbeLia.Hlp
         public double[] End;
         public string[] Names;
 
-        /// <summary>
-        /// Interval enumerations report the same enum kind as ScaleEnumType, so ScaleType alone
-        /// cannot tell the two apart.
-        /// </summary>
-        public override EScaleType ScaleType { get { return EScaleType.ST_ENUM; } }
+        public override EScaleType ScaleType { get { return EScaleType.ST_INTERVALENUM; } }
 
         public override string ToString()
         {
