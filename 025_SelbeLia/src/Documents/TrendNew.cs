@@ -7,8 +7,8 @@ namespace SelbeLia.Documents
     internal class TrendNew : IAttributeHlp
     {       
         /// <summary>
-        /// Prepended to the name, and again to the file name, which is built from the already
-        /// prefixed Name: name "A" gives Name "Тренды~A" and DocFile "Тренды~Тренды~A.mtc".
+        /// Prepended to the name; the file name is built from the prefixed Name: name "A" gives
+        /// Name "Тренды~A" and DocFile "Тренды~A.mtc".
         /// </summary>
         private const string _prefix = "Тренды~";
 
@@ -19,7 +19,7 @@ namespace SelbeLia.Documents
             Attribute.EditorName = TrendRightParam;
             Attribute.DocType = 0;
             Attribute.DocClass = "{923A0984-DC92-11D4-BF15-F4EADDA13766}";
-            Attribute.DocFile = _prefix + Attribute.Name + ".mtc";
+            Attribute.DocFile = Attribute.Name + ".mtc";
             ((IMnemoInfo)Attribute.MnemoInfo).AllowResize = true;
         }
 
