@@ -6,6 +6,7 @@ using AlvaVio.Library.Interop.WinAPI;
 using AlvaVio.Library.Types;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using OpcRcw.Hda;
+using RuntimeHost.StandIn;
 using SelbeLia.Archive.Aggregates;
 using SelbeLia.Archive.Data;
 using SelbeLia.Archive.Data.Adapters;
@@ -98,6 +99,23 @@ namespace SelbeLia.Archive.Tests
             ((IOPCHDA_SyncRead)archive).ReadProcessed(ref start, ref end, interval, 1, server,
                 new[] { (int)OPCHDA_AGGREGATE.OPCHDA_AVERAGE }, out processed, out errors);
             CollectionAssert.AreEqual(new object[] { 5.0 }, Values(processed));
+        }
+
+        [TestMethod]
+        public void ADateValueOfAPinIsArchivedAsItsOleAutomationNumber()
+        {
+            // the runtime writes a date pin's value into the object's data archive
+            HostTreeItem pin = ArchiveHost.Object.AddPin("Время пуска", 7);
+            pin.SetProperty((int)SelbeLia.Common.CatID.General, 6, true);
+            var archive = new ComToNetDataArchive();
+            ((IArchiveCommon)archive).ObjectItem = ArchiveHost.Object;
+            object value = new DateTime(2024, 5, 1, 8, 30, 0);
+            ((IDataArchive)archive).WriteValue(pin.Id, SelbeLiaConversions.DateTimeUtcToFILETIME(T0.AddMinutes(10)), ref value, PinQuality.Good.Code, 0);
+
+            ((IOPCHDA_Server)archive).GetItemHandles(1, new[] { "Время пуска" }, new[] { 1 }, out IntPtr handles, out IntPtr errors);
+            OPCHDA_TIME start = Time(T0.AddMinutes(10)), end = Time(T0.AddMinutes(11));
+            ((IOPCHDA_SyncRead)archive).ReadRaw(ref start, ref end, 0, 0, 1, new[] { Marshal.ReadInt32(handles) }, out IntPtr raw, out errors);
+            CollectionAssert.AreEqual(new object[] { new DateTime(2024, 5, 1, 8, 30, 0).ToOADate() }, Values(raw));
         }
 
         [TestMethod]

@@ -128,7 +128,7 @@ namespace SelbeLia.Archive.Data.Adapters
             object value = pvarValue;
             // A DateTime is stored as its OLE Automation date number, not as a date value.
             if (value is DateTime)
-                value = ConversionUtils.Convert<DateTime>(((DateTime)value).ToOADate());
+                value = ((DateTime)value).ToOADate();
 
             PinValue pv = new PinValue(value, dwQuality, time);
             Server.Write(archiveItem, pv);
