@@ -446,11 +446,7 @@ namespace SelbeLia.Archive.Data.Adapters
             for(int i = 0; i < dwNumItems; i++)
             {
                 IArchiveItemHandle item = GetItemHandle(phServer[i]);
-                // Write already stores the value through Server.Write, and the next two lines
-                // store it once more.
                 Write(vDataValues[i], (uint)pdwQualities[i], HDAInterop.FromOPCHDA_FILETIME(ftTimeStamps[i]).FILETIMEToDateTimeUtc(), item);
-                PinValue value = new PinValue(vDataValues[i], (uint)pdwQualities[i], HDAInterop.FromOPCHDA_FILETIME(ftTimeStamps[i]).FILETIMEToDateTimeUtc());
-                Server.Write(item,value);
                 Marshal.WriteInt32(ppErrors, 4*i, 0);
             }
         }
