@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using AlvaVio.Library.Interop.OPCHDA;
@@ -129,6 +130,19 @@ namespace SelbeLia.Archive.Tests
             var last = (PinValue)new Algorithms().GetWorkUpHandler(AggregateType.LastValue)
                 .Invoke(new[] { new PinValue(8.0, PinQuality.Good, T0.AddSeconds(15)) }.ToList(), ref start, ref end, null, new ProcessingSettings());
             Assert.AreEqual(8.0, last.Value);
+        }
+
+        [TestMethod]
+        public void AnAverageWithUserSettingsForBadValuesOnlyTakesTheDefaultsForGoodValues()
+        {
+            // the user ignores bad values and sets nothing for good ones
+            DateTime start = T0, end = T0.AddSeconds(2);
+            var settings = new ProcessingSettings(AggregateType.Average, false,
+                new List<ProcessingSetting> { new ProcessingSetting(0x0000, IgnoreValues.Yes, ResultQualityType.Good) });
+            var average = (PinValue)new Algorithms().GetWorkUpHandler(AggregateType.Average)
+                .Invoke(new[] { new PinValue(10.0, PinQuality.Good, T0), new PinValue(20.0, PinQuality.Good, T0.AddSeconds(2)) }.ToList(),
+                    ref start, ref end, null, settings);
+            Assert.AreEqual(15.0, Convert.ToDouble(average.Value), 1e-6);
         }
 
         [TestMethod]

@@ -50,8 +50,8 @@ namespace SelbeLia.Archive.Data.Aggregates
         public List<ProcessingSetting> User { get; set; }
         
         /// <summary>
-        /// The parameterless constructor fills both default lists; the other constructor leaves
-        /// them empty, so Default is then empty and a lookup that finds no user setting throws.
+        /// The parameterless constructor fills both default lists; the other constructor starts
+        /// from it, so a lookup that finds no user setting falls back to Default.
         /// </summary>
         public ProcessingSettings()
         {
@@ -81,6 +81,7 @@ namespace SelbeLia.Archive.Data.Aggregates
         /// Конструктор сохраняющий пользовательские настройки.
         /// </summary>
         public ProcessingSettings(AggregateType aggregateType, bool convertBadValuesToNull, List<ProcessingSetting> userSettings)
+            : this()
         {
             AggregateType = aggregateType;
             ConvertBadValuesToNull = convertBadValuesToNull;
