@@ -182,6 +182,24 @@ namespace SelbeLia.Archive.Tests
         }
 
         [TestMethod]
+        public void TheFileArchivesTotalLimitWithSubobjectsLeavesOutASubobjectWithoutArchiving()
+        {
+            // an object in the file archive (10 MB) and a subobject (5 MB) whose archiving is turned off
+            HostTreeItem store = ArchiveHost.Computer.AddChild("Склад", TreeItemType.Object, EObjectType.otFolder);
+            store.SetProperty((int)SelbeLia.Common.CatID.Archives, (int)SelbeLia.Common.PropID.Archives.ArchiveProviderId, -1);
+            store.SetProperty((int)SelbeLia.Common.CatID.DATA_ARCHIVE_CB, (int)DataArchiveCBProperties.MaxSize, 10);
+            HostTreeItem reserve = store.AddChild("Резерв", TreeItemType.Object, EObjectType.otFolder);
+            reserve.SetProperty((int)SelbeLia.Common.CatID.Archives, (int)SelbeLia.Common.PropID.Archives.ArchiveProviderId, 0);
+            reserve.SetProperty((int)SelbeLia.Common.CatID.DATA_ARCHIVE_CB, (int)DataArchiveCBProperties.MaxSize, 5);
+
+            // the object's archive page with the file archive chosen and its subobjects included
+            var file = (COMFileDataProviderObjectSettings)DataArchiveSystemSettings.FromProject(ArchiveHost.ProjectHlp).Providers
+                .Single(p => p.Id == -1).CreateObjectSettings((ITreeItemHlp)ITreeObjectHlp.CreateHlp(store));
+            file.IncludeSubItems = true;
+            Assert.AreEqual(10.0, file.MaxObjectTotalSize);
+        }
+
+        [TestMethod]
         public void TheRuntimeGetsThePinsArchiveSourceFromTheDataServerServiceByName()
         {
             // the runtime asks the project's services holder for the service by name and queries IDataServerService

@@ -425,10 +425,7 @@ namespace SelbeLia.Archive.Data
 		/// </summary>
 		public int GetObjectProviderID(ITreeItemHlp objectItem)
 		{
-			// A stored 0 is turned into -1, so callers receive only -1 or a positive ID.
 			int res = ((ITreeObjectHlp)objectItem).Properties.GetProperty<int>(CATID.Default, PROPID.Default.ARC_PROVIDER, true, -1);
-			if (res == 0)
-				res = -1;
 
 			// A positive ID is replaced by -1 when the leading computer is the system root or the
 			// object is local.
