@@ -89,6 +89,31 @@ namespace SelbeLia.Archive.Tests
         }
 
         [TestMethod]
+        public void TheArchivesInternalReadGivesEventsInTheInternalLayout()
+        {
+            // five minutes back: after the reset test's event, before the recent ones
+            var archive = new ComToNetEventArchive();
+            ((IArchiveCommon)archive).ObjectItem = ArchiveHost.Object;
+            IEventArchive events = archive;
+            events.Append(NewEvent(-300, "Клапан закрыт", 300).ToCom(), out _);
+            events.Append(NewEvent(-299, "Клапан открыт", 400).ToCom(), out _);
+            var filter = new EventFilterData { StartTime = T0.AddSeconds(-301) };
+            ArchiveHost.WaitFor(() => Read(events, filter).Count(e => e.szMessage.StartsWith("Клапан")) == 2, "two events in the archive");
+
+            // the runtime's side of IEnumEvents.NextInternal: a buffer of EVENT_INTERNALs, read and freed
+            IEnumEvents enumEvents;
+            using (EVENT_FILTER com = filter.ToCom())
+                events.EnumEvents(com, 0, out enumEvents);
+            int size = Marshal.SizeOf(typeof(EVENT_INTERNAL));
+            IntPtr buffer = Marshal.AllocCoTaskMem(size * 10);
+            enumEvents.NextInternal(10, buffer, out int fetched);
+            EVENT_INTERNAL[] read = Enumerable.Range(0, fetched).Select(i => EVENT_INTERNAL.Unmarshall(buffer + i * size, true)).ToArray();
+            Marshal.FreeCoTaskMem(buffer);
+            CollectionAssert.AreEqual(new[] { "Клапан закрыт", "Клапан открыт" }, read.Take(2).Select(e => e.szMessage).ToArray());
+            CollectionAssert.AreEqual(new uint[] { 300, 400 }, read.Take(2).Select(e => e.dwSeverity).ToArray());
+        }
+
+        [TestMethod]
         public void ResettingTheSourceFilterShowsTheObjectsEventsAgain()
         {
             // ten minutes back: before the other tests' recent events, after their old ones

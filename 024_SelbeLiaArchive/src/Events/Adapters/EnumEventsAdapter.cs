@@ -7,6 +7,7 @@ using SelbeLia.Hlp.Events;
 using SelbeLia.Hlp.Archive;
 using SelbeLia.Hlp;
 using AlvaVio.Library;
+using AlvaVio.Library.Interop.WinAPI;
 using SelbeLia.Interfaces;
 using SelbeLia.Archive.Events.Reading;
 
@@ -57,7 +58,46 @@ namespace SelbeLia.Archive.Events.Adapters
 
 		public void NextInternal(int celt, IntPtr pEvents, out int pCeltFetched)
 		{
-			this.Next(celt, pEvents, out pCeltFetched);
+			try
+			{
+				List<EventRec> events = _enumerator.Next(celt);
+				pCeltFetched = events.Count;
+				// The internal layout and stride (EVENT_INTERNAL), as NetToComEnumerator reads them. A
+				// record carries what EventRec holds: its last update time stands for the inactive and
+				// ack times, which the reader takes only where the state says they apply.
+				int sizeOfEventInternal = Marshal.SizeOf(typeof(EVENT_INTERNAL));
+				for (int i = 0; i < events.Count; i++)
+				{
+					EventRec e = events[i];
+					var lastUpdateTime = e.LastUpdateTime.DateTimeUtcToFILETIME();
+					Marshal.StructureToPtr(new EVENT_INTERNAL
+					{
+						eventID = e.EventID,
+						nSourceID = e.SourceID,
+						nObjectID = e.ObjectID,
+						nCondition = e.Condition,
+						nSubcondition = e.Subcondition,
+						nEventSourceType = (short)e.EventSourceType,
+						wNewState = (ushort)e.NewState,
+						wQuality = e.Quality,
+						ftActiveTime = e.ActiveTime.DateTimeUtcToFILETIME(),
+						ftInactiveTime = lastUpdateTime,
+						ftAckTime = lastUpdateTime,
+						nActorID = e.ActorID,
+						dwEventType = (uint)e.EventType,
+						bAckRequired = (uint)(e.AckRequired ? 1 : 0),
+						nCategory = e.EventCategory,
+						dwSeverity = e.Severity,
+						szMessage = e.Message,
+						szComment = e.Comment,
+					}, IntPtr.Add(pEvents, sizeOfEventInternal * i), false);
+				}
+			}
+			catch (Exception x)
+			{
+				TimedTrace.WriteException(false, x);
+				throw;
+			}
 		}
 
 		public void Skip(int celt)
