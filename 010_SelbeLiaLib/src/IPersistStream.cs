@@ -19,11 +19,12 @@ namespace SelbeLiaLib {
         void GetClassID(out System.Guid pClassID);
         
         /// <summary>
-        /// IsDirty reports through its HRESULT, with S_FALSE meaning clean, so a void signature
-        /// loses that distinction.
+        /// IsDirty reports through its HRESULT, S_OK (0) for dirty and S_FALSE (1) for clean, so
+        /// the HRESULT comes back as it is.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        void IsDirty();
+        [PreserveSig]
+        int IsDirty();
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         void Load([In] [MarshalAs(UnmanagedType.Interface)] IStream pstm);

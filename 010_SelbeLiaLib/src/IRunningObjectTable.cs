@@ -27,11 +27,12 @@ namespace SelbeLiaLib
         void Revoke([In, MarshalAs(UnmanagedType.U4)] uint dwRegister);
 
         /// <summary>
-        /// The HRESULT is turned into an exception, so a "not running" result that is a failure
-        /// code throws rather than returning false.
+        /// The HRESULT comes back as it is: S_OK (0) when the object is running, S_FALSE (1) when
+        /// it is not.
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall)]
-        void IsRunning([In, MarshalAs(UnmanagedType.Interface)] IMoniker pmkObjectName);
+        [PreserveSig]
+        int IsRunning([In, MarshalAs(UnmanagedType.Interface)] IMoniker pmkObjectName);
 
         [MethodImpl(MethodImplOptions.InternalCall)]
         void GetObject([In, MarshalAs(UnmanagedType.Interface)] IMoniker pmkObjectName, [MarshalAs(UnmanagedType.IUnknown)] out object ppunkObject);
