@@ -8,64 +8,182 @@ namespace SelbeLiaLib
 {
 	/// <summary>
 	/// The tree entry of a pin or pout (the default interface of the Pin and Pout coclasses). It repeats
-	/// the ITreeObject members it shares, with the same DispIds, as ITreeItem does; then its connections,
-	/// its runtime pins and block, its value type, host and pin type.
+	/// all of ITreeObject's members first, in its order and with the same DispIds, as ITreeItem does (a
+	/// ComImport interface's slots follow its own declaration order); then its connections, its runtime
+	/// pins and block, its value type, host and pin type.
 	/// </summary>
 	[ComImport]
 	[Guid("8E8E8B25-4EED-4199-BE79-D69C5A909EA0")]
 	[TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
 	public interface ITreePin : ITreeObject
 	{
+		[DispId(1000)]
+		new int Id
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[DispId(1000)]
+			get;
+		}
+
+		[DispId(1001)]
+		new string Name
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[DispId(1001)]
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+		}
+
+		[DispId(1002)]
+		new string FullName
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[DispId(1002)]
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+		}
+
+		[DispId(1003)]
+		new string DisplayName
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[DispId(1003)]
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+		}
+
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1004)]
 		[return: MarshalAs(UnmanagedType.BStr)]
-		string get_RelativeName([MarshalAs(UnmanagedType.U4), In] uint dwParentTypeMask);
+		new string get_RelativeName([MarshalAs(UnmanagedType.U4), In] uint dwParentTypeMask);
+
+		[DispId(1005)]
+		new string FolderPath
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[DispId(1005)]
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+		}
+
+		[DispId(1006)]
+		new short ItemType
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[DispId(1006)]
+			get;
+		}
+
+		[DispId(1007)]
+		new EObjectType ObjectType
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[DispId(1007)]
+			get;
+		}
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1008)]
-		void SetModifiedFlag();
+		new void SetModifiedFlag();
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1009)]
-		void ChangeVersion([MarshalAs(UnmanagedType.I4), In] int iDelta);
+		new void ChangeVersion([MarshalAs(UnmanagedType.I4), In] int iDelta);
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1010)]
-		void ApplyChange([MarshalAs(UnmanagedType.BStr), In] string bstrCapture);
+		new void ApplyChange([MarshalAs(UnmanagedType.BStr), In] string bstrCapture);
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1011)]
 		[return: MarshalAs(UnmanagedType.Interface)]
-		TreeItem get_Parent([MarshalAs(UnmanagedType.U4), In] EParentType ptType);
+		new TreeItem get_Parent([MarshalAs(UnmanagedType.U4), In] EParentType ptType);
+
+		[DispId(1012)]
+		new ClassInfoObject ClassInfoObject
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[DispId(1012)]
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+
+		[DispId(1013)]
+		new object Project
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[DispId(1013)]
+			[return: MarshalAs(UnmanagedType.IUnknown)]
+			get;
+		}
+
+		[DispId(1014)]
+		new IStream MasterLogicStream
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[DispId(1014)]
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1015)]
-		void Rename([MarshalAs(UnmanagedType.BStr), In] string bstrNewName, [MarshalAs(UnmanagedType.I4), In] int bCreateScript);
+		new void Rename([MarshalAs(UnmanagedType.BStr), In] string bstrNewName, [MarshalAs(UnmanagedType.I4), In] int bCreateScript);
+
+		[DispId(1016)]
+		new IRTPermissions Permissions
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[DispId(1016)]
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+		}
+
+		[DispId(1017)]
+		new int CompIndex
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[DispId(1017)]
+			get;
+		}
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1018)]
-		void ShowPassportWnd([MarshalAs(UnmanagedType.U4), In] int hWndMnemo);
+		new void ShowPassportWnd([MarshalAs(UnmanagedType.U4), In] int hWndMnemo);
+
+		[DispId(1019)]
+		new object ItemWrapper
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[DispId(1019)]
+			[return: MarshalAs(UnmanagedType.IUnknown)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[DispId(1019)]
+			[param: MarshalAs(UnmanagedType.IUnknown), In]
+			set;
+		}
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1020)]
 		[return: MarshalAs(UnmanagedType.BStr)]
-		string get_KKSOrName([MarshalAs(UnmanagedType.U4), In] EKKSUsing kksUsing, [MarshalAs(UnmanagedType.U4), In] EItemNameFormat format);
+		new string get_KKSOrName([MarshalAs(UnmanagedType.U4), In] EKKSUsing kksUsing, [MarshalAs(UnmanagedType.U4), In] EItemNameFormat format);
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1021)]
-		int get_IDByType([MarshalAs(UnmanagedType.U4), In] EIDType idType);
+		new int get_IDByType([MarshalAs(UnmanagedType.U4), In] EIDType idType);
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1023)]
-		bool HasParent([MarshalAs(UnmanagedType.I4), In] int nParentID);
+		new bool HasParent([MarshalAs(UnmanagedType.I4), In] int nParentID);
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1024)]
-		void Reserved5();
+		new void Reserved5();
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1025)]
-		void Reserved6();
+		new void Reserved6();
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(2)]

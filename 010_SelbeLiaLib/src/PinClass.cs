@@ -161,6 +161,88 @@ namespace SelbeLiaLib
     public virtual extern void SetPinDataMode(EPinDataMode dataMode);
 
     /// <summary>
+    /// The ITreeObject members that ITreePin repeats and no public member above covers, reached
+    /// through an ITreePin reference.
+    /// </summary>
+    extern string ITreePin.FullName
+    {
+      [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+      [return: MarshalAs(UnmanagedType.BStr)]
+      get;
+    }
+
+    extern string ITreePin.DisplayName
+    {
+      [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+      [return: MarshalAs(UnmanagedType.BStr)]
+      get;
+    }
+
+    extern string ITreePin.FolderPath
+    {
+      [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+      [return: MarshalAs(UnmanagedType.BStr)]
+      get;
+    }
+
+    extern short ITreePin.ItemType
+    {
+      [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+      get;
+    }
+
+    extern EObjectType ITreePin.ObjectType
+    {
+      [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+      get;
+    }
+
+    extern ClassInfoObject ITreePin.ClassInfoObject
+    {
+      [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+      [return: MarshalAs(UnmanagedType.Interface)]
+      get;
+    }
+
+    extern object ITreePin.Project
+    {
+      [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+      [return: MarshalAs(UnmanagedType.IUnknown)]
+      get;
+    }
+
+    extern IStream ITreePin.MasterLogicStream
+    {
+      [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+      [return: MarshalAs(UnmanagedType.Interface)]
+      get;
+    }
+
+    extern IRTPermissions ITreePin.Permissions
+    {
+      [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+      [return: MarshalAs(UnmanagedType.Interface)]
+      get;
+    }
+
+    extern int ITreePin.CompIndex
+    {
+      [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+      get;
+    }
+
+    extern object ITreePin.ItemWrapper
+    {
+      [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+      [return: MarshalAs(UnmanagedType.IUnknown)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+      [param: In]
+      [param: MarshalAs(UnmanagedType.IUnknown)]
+      set;
+    }
+
+    /// <summary>
     /// The explicit ITreeObject members below are reached only through an ITreeObject reference;
     /// some duplicate the public virtual methods above.
     /// </summary>

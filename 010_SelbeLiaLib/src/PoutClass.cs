@@ -157,6 +157,88 @@ namespace SelbeLiaLib
         public virtual extern void SetPinDataMode(global::SelbeLiaLib.EPinDataMode dataMode);
 
         /// <summary>
+        /// The ITreeObject members that ITreePin repeats and no public member above covers, reached
+        /// through an ITreePin reference.
+        /// </summary>
+        extern global::System.String global::SelbeLiaLib.ITreePin.FullName
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.BStr)]
+            get;
+        }
+
+        extern global::System.String global::SelbeLiaLib.ITreePin.DisplayName
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.BStr)]
+            get;
+        }
+
+        extern global::System.String global::SelbeLiaLib.ITreePin.FolderPath
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.BStr)]
+            get;
+        }
+
+        extern global::System.Int16 global::SelbeLiaLib.ITreePin.ItemType
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        extern global::SelbeLiaLib.EObjectType global::SelbeLiaLib.ITreePin.ObjectType
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        extern global::SelbeLiaLib.ClassInfoObject global::SelbeLiaLib.ITreePin.ClassInfoObject
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.Interface)]
+            get;
+        }
+
+        extern global::System.Object global::SelbeLiaLib.ITreePin.Project
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.IUnknown)]
+            get;
+        }
+
+        extern global::SelbeLiaLib.IStream global::SelbeLiaLib.ITreePin.MasterLogicStream
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.Interface)]
+            get;
+        }
+
+        extern global::SelbeLiaLib.IRTPermissions global::SelbeLiaLib.ITreePin.Permissions
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.Interface)]
+            get;
+        }
+
+        extern global::System.Int32 global::SelbeLiaLib.ITreePin.CompIndex
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        extern global::System.Object global::SelbeLiaLib.ITreePin.ItemWrapper
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.IUnknown)]
+            get;
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [param: global::System.Runtime.InteropServices.In()]
+            [param: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.IUnknown)]
+            set;
+        }
+
+        /// <summary>
         /// From here on, ITreeObject members are implemented explicitly. Calls made through an
         /// ITreeObject reference are bound to these declarations, while the public virtual ones
         /// above with the same signatures serve the other interfaces. Removing either set changes

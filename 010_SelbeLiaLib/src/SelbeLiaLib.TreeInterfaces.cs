@@ -6,10 +6,10 @@ namespace SelbeLiaLib
 {
     #region ITreeItem
     /// <summary>
-    /// Members repeated from ITreeObject keep the same DispIds, so late-bound calls through either
-    /// interface reach the same dispatch member. For early-bound calls, a ComImport interface's
-    /// slots follow declaration order, so members must not be reordered, removed or inserted in
-    /// between.
+    /// All of ITreeObject's members are repeated first, in its order and with the same DispIds, so
+    /// late-bound calls through either interface reach the same dispatch member. For early-bound
+    /// calls, a ComImport interface's slots follow its own declaration order, so members must not
+    /// be reordered, removed or inserted in between.
     /// </summary>
     [ComImport]
     [Guid("DC72FE33-D585-11D2-95C4-000000000000")]
@@ -17,6 +17,41 @@ namespace SelbeLiaLib
     [InterfaceType(ComInterfaceType.InterfaceIsDual)]
     public interface ITreeItem : ITreeObject
     {
+        [DispId(1000)]
+        new int Id
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [DispId(1000)]
+            get;
+        }
+
+        [DispId(1001)]
+        new string Name
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [DispId(1001)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+        }
+
+        [DispId(1002)]
+        new string FullName
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [DispId(1002)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+        }
+
+        [DispId(1003)]
+        new string DisplayName
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [DispId(1003)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+        }
+
         /// <summary>
         /// InternalCall on every member means the runtime dispatches the call to the COM object. No
         /// managed body exists.
@@ -24,38 +59,107 @@ namespace SelbeLiaLib
         [DispId(1004)]
         [return: MarshalAs(UnmanagedType.BStr)]
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
-        string get_RelativeName([In] uint dwParentTypeMask);
+        new string get_RelativeName([In] uint dwParentTypeMask);
+
+        [DispId(1005)]
+        new string FolderPath
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [DispId(1005)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+        }
+
+        [DispId(1006)]
+        new short ItemType
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [DispId(1006)]
+            get;
+        }
+
+        [DispId(1007)]
+        new EObjectType ObjectType
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [DispId(1007)]
+            get;
+        }
 
         [DispId(1008)]
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
-        void SetModifiedFlag();
+        new void SetModifiedFlag();
 
         [DispId(1009)]
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
-        void ChangeVersion([In] int iDelta);
+        new void ChangeVersion([In] int iDelta);
 
         [DispId(1010)]
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
-        void ApplyChange([In, MarshalAs(UnmanagedType.BStr)] string bstrCapture);
+        new void ApplyChange([In, MarshalAs(UnmanagedType.BStr)] string bstrCapture);
 
         [DispId(1011)]
         [return: MarshalAs(UnmanagedType.Interface)]
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
-        TreeItem get_Parent([In, ComAliasName("SelbeLiaLib.EParentType")] EParentType ptType);
+        new TreeItem get_Parent([In, ComAliasName("SelbeLiaLib.EParentType")] EParentType ptType);
+
+        [DispId(1012)]
+        new ClassInfoObject ClassInfoObject
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [DispId(1012)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+        }
+
+        [DispId(1013)]
+        new object Project
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [DispId(1013)]
+            [return: MarshalAs(UnmanagedType.IUnknown)]
+            get;
+        }
+
+        [DispId(1014)]
+        new IStream MasterLogicStream
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [DispId(1014)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+        }
 
         [DispId(1015)]
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
-        void Rename([In, MarshalAs(UnmanagedType.BStr)] string bstrNewName, [In] int bCreateScript);
+        new void Rename([In, MarshalAs(UnmanagedType.BStr)] string bstrNewName, [In] int bCreateScript);
+
+        [DispId(1016)]
+        new IRTPermissions Permissions
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [DispId(1016)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+        }
+
+        [DispId(1017)]
+        new int CompIndex
+        {
+            [MethodImplAttribute(MethodImplOptions.InternalCall)]
+            [DispId(1017)]
+            get;
+        }
 
         /// <summary>
         /// OLE_HANDLE is declared as a 32-bit int here, so the window handle is passed in 32 bits.
         /// </summary>
         [DispId(1018)]
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
-        void ShowPassportWnd([In, ComAliasName("stdole.OLE_HANDLE")] int hWndMnemo);
+        new void ShowPassportWnd([In, ComAliasName("stdole.OLE_HANDLE")] int hWndMnemo);
 
         [DispId(1019)]
-        object ItemWrapper
+        new object ItemWrapper
         {
             [DispId(1019)]
             [return: MarshalAs(UnmanagedType.IUnknown)]
@@ -72,25 +176,25 @@ namespace SelbeLiaLib
         [DispId(1020)]
         [return: MarshalAs(UnmanagedType.BStr)]
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
-        string get_KKSOrName(
+        new string get_KKSOrName(
             [In] EKKSUsing kksUsing,
             [In] EItemNameFormat format);
 
         [DispId(1021)]
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
-        int get_IDByType([In] EIDType idType);
+        new int get_IDByType([In] EIDType idType);
 
         [DispId(1023)]
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
-        bool HasParent([In] int nParentID);
+        new bool HasParent([In] int nParentID);
 
         [DispId(1024)]
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
-        void Reserved5();
+        new void Reserved5();
 
         [DispId(1025)]
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
-        void Reserved6();
+        new void Reserved6();
 
         [DispId(1)]
         string ShortName

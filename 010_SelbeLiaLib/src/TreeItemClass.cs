@@ -275,6 +275,77 @@ public class TreeItemClass : ITreeItem, TreeItem, ITreeObject, IFunkBlock, IProp
     public virtual extern int get_ExternalLinksCount([In] EMSLinkType sType);
 
     /// <summary>
+    /// The ITreeObject properties that ITreeItem repeats, reached through an ITreeItem reference.
+    /// </summary>
+    extern int ITreeItem.Id
+    {
+        get;
+    }
+
+    extern string ITreeItem.Name
+    {
+        [return: MarshalAs(UnmanagedType.BStr)]
+        get;
+    }
+
+    extern string ITreeItem.FullName
+    {
+        [return: MarshalAs(UnmanagedType.BStr)]
+        get;
+    }
+
+    extern string ITreeItem.DisplayName
+    {
+        [return: MarshalAs(UnmanagedType.BStr)]
+        get;
+    }
+
+    extern string ITreeItem.FolderPath
+    {
+        [return: MarshalAs(UnmanagedType.BStr)]
+        get;
+    }
+
+    extern short ITreeItem.ItemType
+    {
+        get;
+    }
+
+    extern EObjectType ITreeItem.ObjectType
+    {
+        get;
+    }
+
+    extern ClassInfoObject ITreeItem.ClassInfoObject
+    {
+        [return: MarshalAs(UnmanagedType.Interface)]
+        get;
+    }
+
+    extern object ITreeItem.Project
+    {
+        [return: MarshalAs(UnmanagedType.IUnknown)]
+        get;
+    }
+
+    extern IStream ITreeItem.MasterLogicStream
+    {
+        [return: MarshalAs(UnmanagedType.Interface)]
+        get;
+    }
+
+    extern IRTPermissions ITreeItem.Permissions
+    {
+        [return: MarshalAs(UnmanagedType.Interface)]
+        get;
+    }
+
+    extern int ITreeItem.CompIndex
+    {
+        get;
+    }
+
+    /// <summary>
     /// ITreeObject members are implemented explicitly, so they are reachable only through an
     /// ITreeObject reference. Several of them repeat the public DispId methods above, and both
     /// forms call the same COM object.

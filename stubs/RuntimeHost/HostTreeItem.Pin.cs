@@ -25,6 +25,11 @@ namespace RuntimeHost.StandIn
         void ITreePin.ApplyChange(string bstrCapture) => ApplyChange(bstrCapture);
         void ITreePin.SetModifiedFlag() => Project.SetModified();
         bool ITreePin.HasParent(int nParentID) => HasParent(nParentID);
+        string ITreePin.DisplayName => Name;
+        short ITreePin.ItemType => (short)ItemType;
+        object ITreePin.Project => Project;
+        int ITreePin.CompIndex => CompIndex;
+        ClassInfoObject ITreePin.ClassInfoObject => new HostClassInfo(this);
 
         int ITreePin.ValueType => ValueType;
 
@@ -36,6 +41,9 @@ namespace RuntimeHost.StandIn
 
         #region Not called on the host's paths
         string ITreePin.get_RelativeName(uint dwParentTypeMask) => throw StandIn.NotCalled();
+        string ITreePin.FolderPath => throw StandIn.NotCalled();
+        IStream ITreePin.MasterLogicStream => throw StandIn.NotCalled();
+        IRTPermissions ITreePin.Permissions => throw StandIn.NotCalled();
         void ITreePin.ChangeVersion(int iDelta) => throw StandIn.NotCalled();
         void ITreePin.Rename(string bstrNewName, int bCreateScript) => throw StandIn.NotCalled();
         void ITreePin.ShowPassportWnd(int hWndMnemo) => throw StandIn.NotCalled();

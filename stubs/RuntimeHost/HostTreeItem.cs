@@ -171,6 +171,11 @@ namespace RuntimeHost.StandIn
                 return computer == null || computer == Project.Computers.FirstOrDefault() ? -2 : Project.Computers.IndexOf(computer);
             }
         }
+        string ITreeItem.DisplayName => Name;
+        short ITreeItem.ItemType => (short)ItemType;
+        object ITreeItem.Project => Project;
+        int ITreeItem.CompIndex => CompIndex;
+        ClassInfoObject ITreeItem.ClassInfoObject => new HostClassInfo(this);
         object ITreeObject.ItemWrapper { get => ItemWrapper; set => ItemWrapper = value; }
         object ITreeItem.ItemWrapper { get => ItemWrapper; set => ItemWrapper = value; }
         string ITreeItem.ShortName { get => Name; set => Name = value; }
@@ -273,6 +278,9 @@ namespace RuntimeHost.StandIn
         bool ITreeItem.SetObjectContentPassword(string bstrCurrentPassword, string bstrNewPassword) => throw StandIn.NotCalled();
         int ITreeItem.get_ExternalLinksCount(EMSLinkType sType) => throw StandIn.NotCalled();
         string ITreeObject.FolderPath { get => throw StandIn.NotCalled(); }
+        string ITreeItem.FolderPath { get => throw StandIn.NotCalled(); }
+        IStream ITreeItem.MasterLogicStream { get => throw StandIn.NotCalled(); }
+        IRTPermissions ITreeItem.Permissions { get => throw StandIn.NotCalled(); }
         ClassInfoObject ITreeObject.ClassInfoObject => new HostClassInfo(this);
         IStream ITreeObject.MasterLogicStream { get => throw StandIn.NotCalled(); }
         IRTPermissions ITreeObject.Permissions { get => throw StandIn.NotCalled(); }
