@@ -165,10 +165,10 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
                 return true;
             });
 
-            // Starts at the last existing pin index and is incremented after each add, so the
-            // system-parameter IDs begin one lower than their actual pin indexes (e.g. with 4 pins
-            // they get 3, 4, ... instead of 4, 5, ...).
-            int idx = config.Pins.Count - 1;
+            // Starts at the index the first system parameter pin gets and is incremented after
+            // each add, so the system-parameter IDs match their pin indexes (e.g. with 4 pins
+            // they get 4, 5, ...).
+            int idx = config.Pins.Count;
             ItemInstance[] sysParamItems = AdapterUtils.AddModuleSystemParams(_hostItem, config, true);
             for (int i = 0; i < sysParamItems.Length; i++)
             {
