@@ -6,11 +6,12 @@ using AlvaVio.Library;
 namespace SelbeLia.Controllers.Adapters.ModbusMaster
 {
     /// <summary>
-    /// TCP protocol node that reuses the serial adapter, so its export has no IP or port columns.
+    /// TCP protocol node that takes its behaviour from ModbusTCPProtocolAdapter, so its export
+    /// carries the IP address and TCP port of each device.
     /// </summary>
     [Serializable]
     [TypeConverter(typeof(PropDispNameTypeConverter))]
-    public class ModbusTCPProtocol : ModbusRTUProtocolAdapter
+    public class ModbusTCPProtocol : ModbusTCPProtocolAdapter
     {
         public ModbusTCPProtocol()
         { }
