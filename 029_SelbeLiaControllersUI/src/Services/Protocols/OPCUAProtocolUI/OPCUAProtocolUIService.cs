@@ -45,8 +45,12 @@ namespace SelbeLia.Controllers.UI.Services.Protocols.OPCUAProtocolUI
         public void GetSettings(OpcUaProtocol opcUaProtocol)
         {
             var settingsControl = new OpcUaSettingsControl();
+            var settingsViewModel = (OpcUaSettingsControlViewModel)settingsControl.DataContext;
 
-            ((OpcUaSettingsControlViewModel)settingsControl.DataContext).Init(null, null);
+            // The window shows the protocol's server address; Apply with valid settings writes it
+            // back through the protocol's editor, which stores it in the protocol and shows it.
+            settingsViewModel.Init(new OpcUaConnectionSettingsViewModel { EndPoint = opcUaProtocol.GetEndPoint() }, null);
+            settingsViewModel.Close += () => opcUaProtocol.ClientInstance.OpcClientControlSettings.EndPoint = settingsViewModel.ConnectionSettings.EndPoint;
 
             // ProjectInstance has to be available here, since the window is opened through the
             // project's UI service.
