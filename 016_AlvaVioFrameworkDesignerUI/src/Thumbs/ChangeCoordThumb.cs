@@ -121,9 +121,8 @@ namespace AlvaVio.Framework.Designer.UI.Thumbs
 						if (_scaleserv != null)
 						{
 							_scaleserv.PropertyChanged += ScaleservPropertyChanged;
+							UpdateScaleTransform();
 						}
-
-						UpdateScaleTransform();
 					}
 					else
 					{
