@@ -118,5 +118,23 @@ namespace AlvaVio.Framework.Core.Tests
             project.Dispose();
             Directory.Delete(folder, true);
         }
+
+        [TestMethod]
+        public void ChildListsNotRequestedBeforeTheyAreOrderedAreEmptyAndKeepNothing()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var pump = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
+            var motor = pump.ManagementService.InsertChild(CommonItems.Item, "Motor", "Motor");
+
+            // Pump's ordered list is not built yet: without requestChilds there is nothing to give
+            Assert.AreEqual(0, pump.ManagementService.GetUngroupedChilds(false).Count);
+            Assert.AreEqual(0, pump.ManagementService.GetLinearChilds(false).Count);
+            // and the empty answer is not kept for the next request
+            CollectionAssert.AreEqual(new[] { motor }, pump.UngroupedChilds.ToArray());
+
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
     }
 }

@@ -104,7 +104,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
         public ItemInstanceCollection GetLinearChilds(bool requestChilds, ItemType type, bool strict)
         {
             var childsList = new ItemInstanceCollection();
-            foreach (ItemInstance item in GetOrderedChilds(requestChilds))
+            foreach (ItemInstance item in GetOrderedChilds(requestChilds) ?? new ItemInstanceCollection())
             {
                 if (strict)
                 {
@@ -130,7 +130,7 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
         public ItemInstanceCollection GetLinearChilds(bool requestChilds)
         {
             var childsList = new ItemInstanceCollection();
-            foreach (ItemInstance item in GetOrderedChilds(requestChilds))
+            foreach (ItemInstance item in GetOrderedChilds(requestChilds) ?? new ItemInstanceCollection())
             {
                 childsList.Add(item);
 
@@ -189,6 +189,10 @@ namespace AlvaVio.Framework.Core.Services.Item.ItemsManagement
             // exactly once.
             if (_ungroupedChilds == null)
             {
+                // Without requestChilds and before the ordered list exists there is nothing to
+                // flatten: an empty list is given and nothing is cached for the next request.
+                if (GetOrderedChilds(requestChilds) == null)
+                    return new ItemInstanceCollection();
                 _groupFolders = new ItemInstanceCollection();
                 var list = new ItemInstanceCollection();
                 FillUngroupedChilds(list, requestChilds, GroupType);
