@@ -649,12 +649,13 @@ namespace AlvaVio.Framework.UI.Services
                             if (!groupedMenu.ContainsKey(miParent))
                             {
                                 groupedMenu.Add(miParent, new List<MenuItem>());
-                            }
-                            // The parent's current children are copied into its list before
-                            // ItemsSource is replaced below; otherwise they would be lost.
-                            if (miParent.Items != null)
-                            {
-                                groupedMenu[miParent].AddRange((miParent).Items.OfType<MenuItem>());
+                                // The parent's current children are copied into its list once, when
+                                // it joins the map, before ItemsSource is replaced below; otherwise
+                                // they would be lost.
+                                if (miParent.Items != null)
+                                {
+                                    groupedMenu[miParent].AddRange((miParent).Items.OfType<MenuItem>());
+                                }
                             }
                             
                             menu2.Remove(item);
