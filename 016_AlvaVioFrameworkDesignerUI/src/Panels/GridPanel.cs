@@ -345,16 +345,16 @@ namespace AlvaVio.Framework.Designer.UI.Panels
         }
 
         /// <summary>
-        /// Returns the last column whose offset is not greater than x. When x is past the last
-        /// column's offset, a column is appended and its index returned. Example: offsets 0, 50,
-        /// 100 and x 70 give 1; x 120 grows the grid to four columns and gives 3.
+        /// Returns the first column whose right edge is past x. When x is past the last column's
+        /// right edge, a column is appended and its index returned. Example: three columns 50 wide
+        /// and x 70 give 1; x 120 gives 2; x 160 grows the grid to four columns and gives 3.
         /// </summary>
         public Int32 GetCol(Double x)
         {
-            for (var i = 1; i < ColumnDefinitions.Count; i++)
+            for (var i = 0; i < ColumnDefinitions.Count; i++)
             {
-                if (ColumnDefinitions[i].Offset > x)
-                    return i - 1;
+                if (ColumnDefinitions[i].Offset + ColumnDefinitions[i].ActualWidth > x)
+                    return i;
             }
             // Setting ColCount adds the definition at once through the change callback, so Count -
             // 1 is the new column.
@@ -363,10 +363,10 @@ namespace AlvaVio.Framework.Designer.UI.Panels
         }
         public Int32 GetRow(Double y)
         {
-            for (var i = 1; i < RowDefinitions.Count; i++)
+            for (var i = 0; i < RowDefinitions.Count; i++)
             {
-                if (RowDefinitions[i].Offset > y)
-                    return i - 1;
+                if (RowDefinitions[i].Offset + RowDefinitions[i].ActualHeight > y)
+                    return i;
             }
             RowCount = RowCount + 1;
             return RowDefinitions.Count - 1;
@@ -405,7 +405,7 @@ namespace AlvaVio.Framework.Designer.UI.Panels
         {
             var pos = e.GetPosition(this);
 
-            // Calls GetCol, so moving past the last column's offset appends a column on every
+            // Calls GetCol, so moving past the last column's right edge appends a column on every
             // event.
             HighlightCol = GetCol(pos.X);
             HighlightRow = GetRow(pos.Y);
