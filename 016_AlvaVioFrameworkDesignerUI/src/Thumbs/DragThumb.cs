@@ -195,6 +195,7 @@ namespace AlvaVio.Framework.Designer.UI.Thumbs
             // The transform is ended on the drop target's item, not on the dragged one, and the
             // delta is zero.
             DragService.EndTransform(HitContext.ItemInstance, new TransformEvents(TransformOperations.Move, 0, 0));
+            TransformStarted = false;
             e.Handled = true;
             OnDragCompleted();
         }
@@ -252,9 +253,10 @@ namespace AlvaVio.Framework.Designer.UI.Thumbs
             switch (e.Key)
             {
                 case Key.Escape:
-                    if (HitContext != null)
+                    // Only a running drag is cancelled, on the dragged item that started it.
+                    if (TransformStarted)
                     {
-                        DragService.EndTransform(HitContext.ItemInstance, new TransformEvents(TransformOperations.Move, 0, 0) { Canceled = true });
+                        DragService.EndTransform(Inst.ItemInstance, new TransformEvents(TransformOperations.Move, 0, 0) { Canceled = true });
                         TransformStarted = false;
                         // The drag is cancelled, so releasing capture must not finish it again.
                         Mouse.RemoveLostMouseCaptureHandler(this, MouseEventHandler);
