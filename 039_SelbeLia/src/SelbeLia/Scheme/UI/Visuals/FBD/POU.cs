@@ -690,9 +690,8 @@ namespace SelbeLia.Scheme.UI.Visuals.FBD
 				if (_width == 0)
 					_width = 80;
 			}
-			// Throws when the block has no parent POU type, because _parentPouType is used here
-			// without a null check.
-			if (_parentPouType.GetPropertyValue<bool>("SelbeLia.Program.ShowOnlyConnected"))
+			// A block with no parent POU type shows all its pins, as IsVis does.
+			if (_parentPouType?.GetPropertyValue<bool>("SelbeLia.Program.ShowOnlyConnected") == true)
 			{
 				// Inputs and outputs share rows, so the taller column sets the height. Example: 3
 				// inputs and 2 outputs with 1 in/out give 3*22 + 1*22 + 30 = 118.
@@ -721,7 +720,7 @@ namespace SelbeLia.Scheme.UI.Visuals.FBD
 			var pouserv = pou.GetService<POUUsageService>();
 			var _parentPouType = pou.FindParent(SchemeTypes.POUType, false);
 			double totalHeight;
-			if (_parentPouType.GetPropertyValue<bool>("SelbeLia.Program.ShowOnlyConnected"))
+			if (_parentPouType?.GetPropertyValue<bool>("SelbeLia.Program.ShowOnlyConnected") == true)
 			{
 				var max1 = Math.Max(
 					pouserv.Inputs.Count(c => IsVis(c, _parentPouType)),
@@ -835,7 +834,7 @@ namespace SelbeLia.Scheme.UI.Visuals.FBD
 			_inputsInitial.Clear();
 
 			//создаем новые порты
-			var allowVarConnection = _parentPouType.GetPropertyValue<bool>(SchemeProperties.AllowVarConnection);
+			var allowVarConnection = _parentPouType?.GetPropertyValue<bool>(SchemeProperties.AllowVarConnection) == true;
 
 			var i = 0;
 			foreach (var io in _pouserv.Inputs.Where(io => !io.Disposed))
@@ -990,7 +989,7 @@ namespace SelbeLia.Scheme.UI.Visuals.FBD
 			_outputsInitial.Clear();
 
 			//создаем новые порты
-			var allowVarConnection = _parentPouType.GetPropertyValue<bool>(SchemeProperties.AllowVarConnection);
+			var allowVarConnection = _parentPouType?.GetPropertyValue<bool>(SchemeProperties.AllowVarConnection) == true;
 
 			var i = 0;
 			foreach (var io in _pouserv.Outputs.Where(io => !io.Disposed))
@@ -1109,7 +1108,7 @@ namespace SelbeLia.Scheme.UI.Visuals.FBD
 			//создаем новые порты 
 
 			var i = 0;
-			var allowVarConnection = _parentPouType.GetPropertyValue<bool>(SchemeProperties.AllowVarConnection);
+			var allowVarConnection = _parentPouType?.GetPropertyValue<bool>(SchemeProperties.AllowVarConnection) == true;
 
 			var j = 0;
 			foreach (var io in _pouserv.InputOutputs.Where(io => !io.Disposed))
