@@ -539,9 +539,9 @@ namespace SelbeLia.Scheme.UI.Services
             var conns = pointCollection.ToArray();
 
             int insertcopunt = 0;
-            // The cursor skips the break points inserted for earlier segments, so i always lands
-            // on a segment of the original path. For example, one crossing inserts two points, and
-            // the next pass resumes after them.
+            // i walks the snapshot conns, so every segment of the original path is tested and
+            // inserted points are never tested again. insertcopunt counts the break points inserted
+            // so far, so i + insertcopunt is where the segment ends in pointCollection.
             for (int i = 1; i < conns.Length; i++)
             {
                 var a = conns[i - 1].Point;
@@ -688,10 +688,6 @@ namespace SelbeLia.Scheme.UI.Services
                         }
                     }
                 }
-                // After Insert, pointCollection is longer than the snapshot conns. The loop index
-                // advances by the same count so the snapshot and insertcopunt stay in step.
-                // Inserted points are never tested again for crossings.
-                i += adds.Count;
             }
             return intersection;
         }
