@@ -32,9 +32,10 @@ namespace SolreVel
             Title = TitleService.GetTitleForProcsWindow(false);
 
             SingletonBase<LogService>.Instance.WriteLine("Test_win_not_opens - 10");
+            // Initialized is raised during InitializeComponent, so the handler is attached before it.
+            Initialized += ProcsInfoWindow_Initialized;
             InitializeComponent();
             SingletonBase<LogService>.Instance.WriteLine("Test_win_not_opens - 10+");
-            Initialized += ProcsInfoWindow_Initialized;
             SingletonBase<LogService>.Instance.WriteLine("Test_win_not_opens - 11");
             Closing += ProcsInfoWindow_Closing;
             SingletonBase<LogService>.Instance.WriteLine("Test_win_not_opens - 12");
