@@ -5,6 +5,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Services;
 using SelbeLia.Scheme.Services.ValueType;
+using SelbeLia.Types;
 
 namespace SelbeLia.Scheme.Tests
 {
@@ -50,6 +51,30 @@ namespace SelbeLia.Scheme.Tests
 
             Assert.AreEqual(1, service.Errors.Count);
             StringAssert.Contains(service.Errors[0].Message, "missing");
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
+        public void AConstantParameterBeforeAnInputIsDeclaredWithTheInputs()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var program = project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramST, "Main", "Main");
+            foreach (var name in new[] { "limit", "level" })
+            {
+                var parameter = program.FindChildByRefName("Parameters").ManagementService.InsertChild(SchemeTypes.ProgramParam, name, name);
+                parameter.GetService<ValueTypeService>().ValueTypeString = "INT";
+                parameter.SetProperty(SchemeProperties.AccessType, name == "limit" ? AccessTypes.Constant : AccessTypes.Input);
+            }
+            program.FindChildByRefName("Scheme").SetProperty("Designer.Font.Text", "level := limit;");
+
+            var service = program.GetService<BaseCachedFormService>();
+            service.ExecuteCommand("Compile", null);
+
+            StringAssert.Contains(service.STFullText, "VAR_INPUT");
+            Assert.IsFalse(service.STFullText.Contains("VAR_IN_OUT"), service.STFullText);
+            Assert.AreEqual(0, service.Errors.Count, string.Join("; ", service.Errors.Select(e => e.Message)));
             project.Dispose();
             Directory.Delete(folder, true);
         }

@@ -161,13 +161,14 @@ namespace SelbeLia.Scheme.Services.CompileService.DeclarationServices
 
             switch (paramAccess)
             {
-                case AccessTypes.Input:
-                    return "VAR_INPUT";
+                case AccessTypes.InOut:
+                    return "VAR_IN_OUT";
                 case AccessTypes.Output:
                     return "VAR_OUTPUT";
-                // Every access other than Input or Output is written as an in-out section.
+                // Every access other than InOut or Output is written as an input section, as
+                // Decl.GroupKey groups it with the inputs.
                 default:
-                    return "VAR_IN_OUT";
+                    return "VAR_INPUT";
             }
         }
     }
