@@ -3,6 +3,8 @@ using System.Linq;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
 using AlvaVio.Framework.Core.DataModel.Types;
+using AlvaVio.Framework.Core.Services.Item.Commands;
+using AlvaVio.Framework.Core.Services.Item.DragDrop;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SelbeLia.Scheme.Common;
 using SelbeLia.Scheme.Services;
@@ -140,6 +142,25 @@ namespace SelbeLia.Scheme.Tests
         private ItemInstance AddElement(ItemInstance parent, ItemType type, string name)
         {
             return parent.ManagementService.InsertChild(type, name, name);
+        }
+
+        [TestMethod]
+        public void ThePinLinkOfferedOnADragOverCanExecuteUntilTheLinkExists()
+        {
+            var add = AddStandardFunction("ADD", "IN1", "IN2", "Q");
+            var program = _project.RootItem.ManagementService.InsertChild(SchemeTypes.ProgramFBD, "Main", "Main");
+            var output = Pin(AddUsage(program, add, 0), "Q");
+            var input = Pin(AddUsage(program, add, 100), "IN1");
+
+            // the output pin dragged over the input pin: the pin's drop target offers its SetLink
+            var args = new DragEventArgs { Data = new[] { output }, Item = input };
+            input.DropTargetService.OnDragOver(null, args);
+            var setLink = args.Commands.First(c => c.Command.CommandName == LinkCommands.IOSetLink);
+
+            Assert.IsTrue(setLink.Processor.CanExecuteCommand(setLink.Command.CommandName, setLink.Parameter));
+            ItemCommandsPresenterService.ExecuteCommand(setLink.Processor, setLink.Command.CommandName, setLink.Parameter);
+            Assert.AreEqual(1, program.FindChildByRefName("Connections").Childs.Count());
+            Assert.IsFalse(setLink.Processor.CanExecuteCommand(setLink.Command.CommandName, setLink.Parameter));
         }
 
         [TestMethod]

@@ -275,11 +275,11 @@ namespace SelbeLia.Scheme.Services
                 case "CreateIOLinkService.SetLink":
                     {
                         // Dry run: CreateLink is called with createLink false to check the link,
-                        // and its result is ignored. The case then breaks to return false, so
-                        // SetLink is never reported as executable here.
-                        var res = Command.ExecCommand<IOSetLinkParams, bool>(commandParameter, param => { if (param == null) return true; CreateLink(param.Item, ItemInstance, false, param.SetModifier); return true; }, ItemInstance.ActionManager, Properties.Resources.BaseCreateIOLinkService_ExecuteCommand_Установка_связи);
+                        // and SetLink can execute when it accepts every parameter. A parameter of
+                        // another type gives a null result and is refused.
+                        var res = Command.ExecCommand<IOSetLinkParams, bool>(commandParameter, param => { if (param == null) return true; return CreateLink(param.Item, ItemInstance, false, param.SetModifier); }, ItemInstance.ActionManager, Properties.Resources.BaseCreateIOLinkService_ExecuteCommand_Установка_связи);
+                        return res != null && !res.Any(c => c == false);
                     }
-                    break;
                 case "CreateIOLinkService.CreateInOutAndSetLink":
                 case "CreateIOLinkService.CreateInputAndSetLink":
                 case "CreateIOLinkService.CreateOutputAndSetLink":
