@@ -56,6 +56,26 @@ namespace SelbeLia.Scheme.Tests
         }
 
         [TestMethod]
+        public void AStructuresOwnInitialValueFollowsEndStructNotItsMembers()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var point = project.RootItem.ManagementService.InsertChild(SchemeTypes.Struct, "Point", "Point");
+            point.ManagementService.InsertChild(SchemeTypes.StructField, "X", "X").GetService<ValueTypeService>().ValueTypeString = "INT";
+
+            var service = point.GetService<BaseCachedFormService>();
+            service.TranslateSync();
+            var lines = service.STHeaderText.Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
+
+            CollectionAssert.AreEqual(new[] { "TYPE Point:", "STRUCT", "X: INT := 0;" }, lines.Take(3).ToArray(), service.STHeaderText);
+            StringAssert.StartsWith(lines[3], "END_STRUCT");
+            StringAssert.EndsWith(lines[3], ";");
+            Assert.AreEqual("END_TYPE", lines[4]);
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
         public void AConstantParameterBeforeAnInputIsDeclaredWithTheInputs()
         {
             string folder;

@@ -132,11 +132,11 @@ namespace SelbeLia.Scheme.Services
                     formBuilder.AppendLine(";");
                 }
 
-                // A structure-level initial value is written after the last member and before
-                // END_STRUCT.
+                // A structure-level initial value is written after END_STRUCT, before the closing
+                // semicolon.
+                formBuilder.Append("END_STRUCT");
                 initValueService.WriteInitialValue(ItemInstance, formBuilder, Errors, ignoreInOutCheck: false);
-
-                formBuilder.AppendLine("END_STRUCT;");
+                formBuilder.AppendLine(";");
             }
             else if (type == SchemeTypes.Array)
             {
