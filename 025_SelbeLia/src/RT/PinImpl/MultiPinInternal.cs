@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using AlvaVio.Library;
 using AlvaVio.Library.Types;
 using SelbeLia.Hlp;
 using SelbeLia.Hlp.Pins;
@@ -60,6 +61,19 @@ namespace SelbeLia.RT.PinImpl
 
         public override void RemoveConnections()
         {
+            // Each output is told to disconnect, as PinInternal does; it calls back Disconnect,
+            // which takes it out of the list.
+            foreach (var pout in ConnectedPouts)
+            {
+                try
+                {
+                    ((IPoutConnect)pout).Disconnect(this);
+                }
+                catch (Exception ex)
+                {
+                    TimedTrace.WriteException(false, ex);
+                }
+            }
             lock (_connections) _connections.Clear();
             base.RemoveConnections();
         }
