@@ -19,20 +19,23 @@ namespace SelbeLia.Controllers.RT.Commands
 			// Items are grouped by task: a task byte, a 16-bit count, then an id and definition
 			// for each item.
 			var itemsByTask = entries.GroupBy(def => def.ItemDef.TaskIndex).ToArray();
+			// Three bytes of each task header are kept until that header is written.
+			maxLen -= 3 * itemsByTask.Length;
 			AddBytesToCommand((byte)itemsByTask.Length);
 			foreach (var items in itemsByTask)
 			{
 				AddBytesToCommand((byte)items.Key);
 				int pos = bh.Count;
 				AddBytesToCommand((short)0);
+				maxLen += 3;
 				short i = 0;
 				foreach (var entry in items)
 				{
 					var def = entry.ItemDef;
 					var defBytes = _session.SubscribeControlDriver.ComplexDataExchangeProtocol.GetItemDefCommandBytes(def, entry.Hash);
-					// Items that would go past the context size (4 bytes left for the CRC) are
-					// left out; Entries shows the ones actually sent.
-					if (bh.Count + defBytes.Length + 4 > maxLen)
+					// Items whose id and definition would go past the context size (4 bytes left
+					// for the CRC) are left out; Entries shows the ones actually sent.
+					if (bh.Count + 4 + defBytes.Length + 4 > maxLen)
 					{
 						break;
 					}
