@@ -38,6 +38,7 @@ namespace SelbeLia.Services.WindowService
 
         private readonly List<IAbstractWindow> _windows;
         private readonly List<Window> _internalWindows;
+        private readonly Dictionary<IAbstractWindow, Action> _unbindFromProject;
 
         #endregion
 
@@ -60,6 +61,7 @@ namespace SelbeLia.Services.WindowService
         {
             _windows = new List<IAbstractWindow>();
             _internalWindows = new List<Window>();
+            _unbindFromProject = new Dictionary<IAbstractWindow, Action>();
 
             scadaHlp.PrepareRuntime += ToRuntime;
             scadaHlp.RollbackRuntime += ToDesign;
@@ -495,7 +497,13 @@ namespace SelbeLia.Services.WindowService
                 CloseSafe(newWindow.SourceID);
 
             if ((newWindow.Options & WindowOptions.BindToCurrentProject) != 0)
-                SelbeLiaHlp.Instance.CurrentProject.BeforeCloseProject += ((sender, args) => { CloseWindowSafe(newWindow); });
+            {
+                // Unbound in OnClosed, so a closed window is neither kept nor closed again.
+                var project = SelbeLiaHlp.Instance.CurrentProject;
+                EventHandler closeWindow = (sender, args) => { CloseWindowSafe(newWindow); };
+                project.BeforeCloseProject += closeWindow;
+                _unbindFromProject[newWindow] = () => project.BeforeCloseProject -= closeWindow;
+            }
 
             if (_windows.Contains(newWindow))
                 throw new Exception("_windows.Contains(newWindow)");
@@ -519,6 +527,11 @@ namespace SelbeLia.Services.WindowService
         public void OnClosed(IAbstractWindow window)
         {
             _windows.Remove(window);
+            if (_unbindFromProject.TryGetValue(window, out var unbind))
+            {
+                _unbindFromProject.Remove(window);
+                unbind();
+            }
         }
 
         public void FireWindowOpened(IAttributeHlp attribute, IMnemoInfoHlp info)
