@@ -210,6 +210,21 @@ END_PROGRAM");
         }
 
         [TestMethod]
+        public void InitialValuesMixingBareValuesAndRepeatedGroups_AreAccepted()
+        {
+            // A bare value before a repeated group, and after one.
+            var errors = ParseAndCheck(@"PROGRAM P
+VAR
+  A : ARRAY[1..3] OF INT := 1, 2(0);
+  B : ARRAY[1..3] OF INT := 2(0), 1;
+END_VAR
+A[1] := B[3];
+END_PROGRAM");
+
+            Assert.AreEqual(0, errors.Count, string.Join("\n", errors.Select(e => e.ErrorMessage)));
+        }
+
+        [TestMethod]
         public void EmptyActionBody_IsAccepted()
         {
             var errors = ParseAndCheck(@"PROGRAM P

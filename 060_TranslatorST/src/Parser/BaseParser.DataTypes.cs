@@ -409,14 +409,14 @@ namespace TranslatorST.Parser
 			if (init_values == null)
 				return null;
 			List<Value> values = new List<Value>();
-			// Only the first item is checked to choose the branch, so a list that mixes bare
-			// values with repeated groups fails in the cast of whichever branch is taken.
-			if (init_values[0] is Value)
-				values.AddRange(init_values.Cast<Value>());
-			else
+			// Each item is checked on its own, so a list may mix bare values with repeated groups,
+			// which are flattened: ":= 1, 2(0)" gives the three values 1, 0, 0.
+			foreach (object val in init_values)
 			{
-				foreach (List<Value> val in init_values)
-					values.AddRange(val);
+				if (val is Value)
+					values.Add((Value)val);
+				else
+					values.AddRange((List<Value>)val);
 			}
 			// A single value is returned unwrapped, so ":= 5" gives that Value itself, while ":=
 			// 1, 2" or ":= 2(0)" gives a Value whose payload is a list with a null type.
