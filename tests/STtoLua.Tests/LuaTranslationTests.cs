@@ -123,6 +123,32 @@ END_PROGRAM");
         }
 
         [TestMethod]
+        public void OnlyVariablesDeclaredRetain_AreRetained()
+        {
+            var lua = TranslateToLua(@"
+VAR_GLOBAL
+  G : INT;
+END_VAR
+VAR_GLOBAL RETAIN
+  GR : INT;
+END_VAR
+PROGRAM Main
+VAR
+  L : INT;
+END_VAR
+VAR RETAIN
+  LR : INT;
+END_VAR
+L := LR;
+END_PROGRAM");
+
+            StringAssert.Contains(lua, "RETAIN.Vars._GR = { Name = '_GR'");
+            Assert.IsFalse(lua.Contains("RETAIN.Vars._G = "), lua);
+            StringAssert.Contains(lua, "_L = {Hash = " + "L".GetHashCode() + ", Type = TYPES.Elementary.INT, Retain = false, }");
+            StringAssert.Contains(lua, "_LR = {Hash = " + "LR".GetHashCode() + ", Type = TYPES.Elementary.INT, Retain = true, }");
+        }
+
+        [TestMethod]
         public void GenericFunctionCalledWithoutAnInput_Translates()
         {
             var lua = TranslateToLua(@"

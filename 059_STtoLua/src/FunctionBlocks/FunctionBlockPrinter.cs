@@ -244,9 +244,9 @@ namespace STtoLua.FunctionBlocks
             {
                 mb.AppendFormat("Type = {0}, ", var.Type.TypePrinter.TranslatedType());
             }
-            // Retain is printed as true when the variable has no retain setting (RetainEnum.NONE)
+            // Retain is printed as true when the variable is declared RETAIN (RetainEnum.RETAIN)
             // and as false otherwise.
-            mb.AppendFormat("Retain = {0}, ", (var.Retain == RetainEnum.NONE).ToString().ToLower());
+            mb.AppendFormat("Retain = {0}, ", (var.Retain == RetainEnum.RETAIN).ToString().ToLower());
             
             string metadata = var.Metadata;
             if(!string.IsNullOrEmpty(metadata))

@@ -43,10 +43,10 @@ namespace STtoLua.VarTranslators
         public virtual string Assign(string expression)
         {
             var retainCode = string.Empty;
-            // Only variables with no access class and no retain flag get a RETAIN.Vars entry
-            // before the assignment. The hash comes from the .NET string hash, so it is not
-            // guaranteed to be the same on another runtime.
-            if (Var.Access == AccessEnum.Global && Var.Retain == RetainEnum.NONE)
+            // Only global variables declared RETAIN get a RETAIN.Vars entry before the
+            // assignment. The hash comes from the .NET string hash, so it is not guaranteed to be
+            // the same on another runtime.
+            if (Var.Access == AccessEnum.Global && Var.Retain == RetainEnum.RETAIN)
                 retainCode += string.Format("RETAIN.Vars.{0} = {{ Name = '{0}', Type = {1}, Hash = {2}, Retain = true }} ",
                     Transliter.Translite(Var.Name),
                     Var.Type.TypePrinter.TranslatedType(),
