@@ -108,6 +108,27 @@ END_PROGRAM");
         }
 
         [TestMethod]
+        public void ExitInCaseBranch_LeavesTheLoop()
+        {
+            var task = (JSTask)Translate(@"
+PROGRAM Main
+VAR
+  I : INT;
+END_VAR
+WHILE I < 10 DO
+  I := I + 1;
+  CASE I OF
+    3: EXIT;
+  END_CASE;
+END_WHILE;
+END_PROGRAM");
+
+            // The CASE is a plain block in the program's function, and EXIT breaks to the loop's label.
+            StringAssert.Contains(task.JSCode, "__LoopVar1: while(true) {");
+            StringAssert.Contains(task.JSCode, "  { \r\nvar CASE = this.I; \r\n switch(true) { case (CASE==3):\r\nbreak __LoopVar1;");
+        }
+
+        [TestMethod]
         public void Power_CallsMathPow()
         {
             var task = (JSTask)Translate(@"

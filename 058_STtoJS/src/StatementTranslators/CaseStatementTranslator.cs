@@ -33,10 +33,10 @@ namespace STtoJS.StatementTranslators
         /// </summary>
         public string Translate()
         {
-            // The CASE selector is evaluated once into a local of an immediately invoked function,
-            // so the generated var stays scoped to this statement and nested CASE blocks do not
-            // clash.
-            FileStructure.Append("  (function () { \r\n");
+            // The CASE selector is evaluated once into a var of a plain block, so the body runs
+            // with the function's this, and EXIT and RETURN reach the enclosing loop and function.
+            // A nested CASE reuses the var only after this switch has chosen its element.
+            FileStructure.Append("  { \r\n");
             FileStructure.Append($"{"var CASE = "}{CaseStatement.Expression.ExpressionTranslator.Translate()}; \r\n");
             // switch(true) lets each case label be a full boolean test, so ranges and lists of
             // values can share one label.
@@ -56,8 +56,8 @@ namespace STtoJS.StatementTranslators
                 CaseStatement.Else.StatementTranslator.Translate();
                 FileStructure.Append(" break; ");
             }
-            // Closes the switch, the function body and the call, in that order.
-            FileStructure.Append("} }() );");
+            // Closes the switch and the block, in that order.
+            FileStructure.Append("} }");
             // Output goes to FileStructure as a side effect; the return value is always empty.
             return string.Empty;
         }

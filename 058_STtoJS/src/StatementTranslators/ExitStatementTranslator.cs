@@ -13,9 +13,9 @@ namespace STtoJS.StatementTranslators
         /// </summary>
         public string Translate()
         {
-            // EXIT becomes a plain break, which leaves the innermost enclosing JavaScript loop or
-            // switch that was generated.
-            GetTranslationSettings.CurrentCodeGenerator.FileStructure.Append("break;");
+            // EXIT becomes a break to the label of the innermost enclosing loop, so it leaves the
+            // loop even from inside a CASE's switch.
+            GetTranslationSettings.CurrentCodeGenerator.FileStructure.Append("break " + StatementManager.CurrentManager.GetLoopVar() + ";");
             return string.Empty;
         }
     }

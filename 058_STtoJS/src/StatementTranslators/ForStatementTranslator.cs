@@ -49,7 +49,7 @@ namespace STtoJS.StatementTranslators
             // The step's sign chooses the test. For example, FROM 1 TO 3 BY 1 runs 1, 2, 3; with a
             // negative step the loop counts down while the value is at least the limit. A step of
             // 0 takes the >= branch.
-            FileStructure.Append("while (("+loopStep+" > 0 && " + controlVariable.VariableTranslator.Translate() + " <= " + loopLimit + ")" + Environment.NewLine  + " || ("+loopStep+"<= 0 && " + controlVariable.VariableTranslator.Translate() + ">= " + loopLimit + "))  {");
+            FileStructure.Append(loopVar + ": while (("+loopStep+" > 0 && " + controlVariable.VariableTranslator.Translate() + " <= " + loopLimit + ")" + Environment.NewLine  + " || ("+loopStep+"<= 0 && " + controlVariable.VariableTranslator.Translate() + ">= " + loopLimit + "))  {");
             _forStatement.Statement.StatementTranslator.Translate();
             FileStructure.Append($"{controlVariable.VariableTranslator.Translate()}+={loopStep};");
             FileStructure.Append(Environment.NewLine);

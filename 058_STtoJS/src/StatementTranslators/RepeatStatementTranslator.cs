@@ -36,7 +36,7 @@ namespace STtoJS.StatementTranslators
             var loopVar = StatementManager.CurrentManager.GetLoopVar();
             FileStructure.AppendFormat("var {0} = null; \r\n", loopVar);
             // do-while runs the body at least once, as REPEAT requires.
-            FileStructure.Append("do { \r\n");
+            FileStructure.Append(loopVar + ": do { \r\n");
             RepeatStatement.Statement.StatementTranslator.Translate();
             FileStructure.Append(loopVar + " = ");
             // The condition translator's return value is ignored, so it must append its text to

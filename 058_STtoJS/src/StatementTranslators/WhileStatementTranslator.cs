@@ -34,7 +34,7 @@ namespace STtoJS.StatementTranslators
             var loopVar = StatementManager.CurrentManager.GetLoopVar();
             // The condition is re-evaluated at the top of each pass; when it is falsy, break
             // leaves the loop.
-            FileStructure.Append("while(true) { \r\n" );
+            FileStructure.Append(loopVar + ": while(true) { \r\n" );
             FileStructure.Append($"var {loopVar} = {WhileStatement.Expression.ExpressionTranslator.Translate()}; \r\n");
             FileStructure.Append($"if (!{loopVar}) {{ \r\n break; \r\n }}");
             WhileStatement.Statement.StatementTranslator.Translate();
