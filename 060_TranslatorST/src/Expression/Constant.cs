@@ -83,8 +83,9 @@ namespace TranslatorST.Expression
                 else
                 {
                     // Any other expression must be a Value or a decorator, since the explicit cast
-                    // throws for other types.
-                    _value = (Value) Expression;
+                    // throws for other types. A decorator is cast through its own type, so its
+                    // conversion operator unwraps the Value it holds.
+                    _value = Expression is ExpressionDecorator decorator ? (Value) decorator : (Value) Expression;
                 }
                 return _value;
             }
