@@ -57,6 +57,7 @@ namespace AlvaVio.Framework.Designer.UI.Thumbs
             BaseDelayUpdateEditor.DenySelect = false;
 
             TransformStarted = false;
+            OriginThumbPoint = e.GetPosition(this);
         }
 
         protected override void OnMouseUp(MouseButtonEventArgs e)
@@ -100,9 +101,8 @@ namespace AlvaVio.Framework.Designer.UI.Thumbs
 
                 if (!TransformStarted)
                 {
-                    // The first move with the button down fixes the origin, so this move's delta
-                    // is taken against the origin from before the reset.
-                    OriginThumbPoint = NewPoint;
+                    // The origin is the press point, taken in OnMouseDown, so this move's delta
+                    // is the whole offset since the press.
                     // Начали DnD
                     if (Inst != null)
                     {
