@@ -53,6 +53,41 @@ namespace AlvaVio.Framework.UI.Tests
         }
 
         [TestMethod]
+        public void FindAllListsOnlyTheItemsNamedByAQuotedPhrase()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var root = project.RootItem;
+            var pump = root.ManagementService.InsertChild(CommonItems.Item, "Pump 1", "Pump 1");
+            root.ManagementService.InsertChild(CommonItems.Item, "Pump 10", "Pump 10");
+            root.ManagementService.InsertChild(CommonItems.Item, "Valve", "Valve");
+            var visual = VisualInstance.CreateVisualInstanceByType(null, "AlvaVio.Tree.CommonTreeItem", null, root, false, false, null);
+            var find = new FindService { Instance = visual };
+
+            var results = find.InternalFind(true, "\"Pump 1\"", false);
+
+            CollectionAssert.AreEqual(new[] { pump }, results.Select(r => r.Instance).ToArray());
+            project.Dispose();
+        }
+
+        [TestMethod]
+        public void FindAllSkipsTheEmptyWordsOfDoubleSpaces()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var root = project.RootItem;
+            var pump = root.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
+            root.ManagementService.InsertChild(CommonItems.Item, "Valve", "Valve");
+            var visual = VisualInstance.CreateVisualInstanceByType(null, "AlvaVio.Tree.CommonTreeItem", null, root, false, false, null);
+            var find = new FindService { Instance = visual };
+
+            var results = find.InternalFind(true, "Pump  ", false);
+
+            CollectionAssert.AreEqual(new[] { pump }, results.Select(r => r.Instance).ToArray());
+            project.Dispose();
+        }
+
+        [TestMethod]
         public void TextSearchAndReplaceGoToTheTextEditor()
         {
             string folder;

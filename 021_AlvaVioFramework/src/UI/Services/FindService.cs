@@ -168,7 +168,7 @@ namespace AlvaVio.Framework.UI.Services
                     if (t == '\"')
                     {
                         isText = !isText;
-                        // Any quote anywhere switches every condition to NotEqual, not only those
+                        // Any quote anywhere switches every condition to Equal, not only those
                         // for the quoted words.
                         checkLogic = true;
                     }
@@ -178,9 +178,8 @@ namespace AlvaVio.Framework.UI.Services
                     }
                     else
                     {
-                        // Consecutive spaces add empty words, and each empty word still produces
-                        // conditions.
-                        words.Add(word);
+                        // Consecutive spaces add no empty words.
+                        if (word != "") words.Add(word);
                         word = "";
                     }
                 }
@@ -190,7 +189,7 @@ namespace AlvaVio.Framework.UI.Services
                     foreach (ConditionType condition in ConditionList.SearchConditions)
                     {
                         var res = condition.CreateObject();
-                        if (checkLogic) res.CompareLogic = CompareLogic.NotEqual;
+                        if (checkLogic) res.CompareLogic = CompareLogic.Equal;
                         res.Value = t;
                         conditions.Conditions.Add(res);
                     }
