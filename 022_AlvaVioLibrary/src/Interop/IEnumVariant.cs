@@ -22,6 +22,6 @@ namespace AlvaVio.Library.Interop
         void Skip(uint celt);
         void Reset();
 
-        void Clone([MarshalAs(UnmanagedType.LPArray)] out IEnumVariant[] ppenum);
+        void Clone(out IEnumVariant ppenum);
     }
 }
