@@ -551,10 +551,12 @@ namespace SelbeLia.Report.UI.Controls
 			}
 			else
 			{
-				// A plain column in a SCADA source is replaced by a connected column. It keeps its
-				// NameInSource, Name and Alias.
-				var newColumn = new ScadaVariableConnectColumn(column.NameInSource, column.Name, column.Alias,
-					ReportHlp.CreateConnectionInfo(item, column.DataSource, false));
+				// A plain column in a SCADA source is replaced by a connected column of the source's
+				// kind (archive or variable). It keeps its NameInSource, Name and Alias.
+				var connectionInfo = ReportHlp.CreateConnectionInfo(item, column.DataSource, false);
+				StiDataColumn newColumn = column.DataSource is ScadaArchiveSource
+					? new ScadaArchiveConnectColumn(connectionInfo) { NameInSource = column.NameInSource, Name = column.Name, Alias = column.Alias }
+					: new ScadaVariableConnectColumn(column.NameInSource, column.Name, column.Alias, connectionInfo);
 
 				// Rebuilding the list with Select keeps the column order. For example, columns
 				// A,B,C with B replaced become A,B',C.
