@@ -87,8 +87,11 @@ namespace SelbeLia.View.Tests
             var parameters = converter.ManagementService.InsertChild(ViewTypes.ConverterParameters, "Parameters", "ConverterParameters");
             var points = new[] { converter.ManagementService.InsertChild(ViewTypes.InterpolationPoint), converter.ManagementService.InsertChild(ViewTypes.InterpolationPoint) };
 
-            // a variable added to the converter's parameters gets a copy in every point, referring to it
+            // a variable added to the converter's parameters gets a copy in every point, referring to it, once it is used for the table
             var factor = parameters.ManagementService.InsertChild(SchemeTypes.Var, "Factor");
+            foreach (var point in points)
+                Assert.AreEqual(0, point.Childs.Count(c => c.ItemType == ViewTypes.ConverterParameter));
+            factor.SetProperty(ViewProperties.UseForTableConvertation, true);
             foreach (var point in points)
                 Assert.AreEqual(factor, point.Childs.Single(c => c.ItemType == ViewTypes.ConverterParameter).FollowLink(CommonLinks.Reference).Single());
 

@@ -24,8 +24,8 @@ namespace SelbeLia.View.Services
 {
     /// <summary>
     /// Design-time service on a converter item. It keeps a copy of each Var parameter of the
-    /// ConverterParameters node under every other child of the item, so each interpolation point
-    /// carries its own parameter copies.
+    /// ConverterParameters node used for table conversion under every other child of the item, so
+    /// each interpolation point carries its own parameter copies.
     /// </summary>
     [ServiceDefinition(typeof(ConvertationServiceConfig))]
     [DisplayName("Сервис конвертации")]
@@ -119,12 +119,12 @@ namespace SelbeLia.View.Services
         {
             if (!e.IsRecordedActionInScope(e.Item) && e.LinkType == CommonLinks.Own)
             {
-                // A Var added to or removed from ConverterParameters is copied to or removed from
-                // all points. UseForTableConvertation is not consulted on this path.
+                // A Var added to ConverterParameters is copied to all points when it is used for
+                // table conversion; a removed Var's copies are removed from all points.
                 if ((e.OtherItem.ItemType.Is(ViewTypes.ConverterParameters)) &&
                     ((e.Item.ItemType.Is(SchemeTypes.Var))))
                 {
-                    if (e.Action == NotifyItemLinkChangedAction.AddLink)
+                    if (e.Action == NotifyItemLinkChangedAction.AddLink && e.Item.GetPropertyValue<bool>(ViewProperties.UseForTableConvertation))
                     {
                         AddInAllPoints(e.Item);
                     }
