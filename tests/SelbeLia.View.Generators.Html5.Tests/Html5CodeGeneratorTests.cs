@@ -188,6 +188,20 @@ namespace SelbeLia.View.Generators.Html5.Tests
         }
 
         [TestMethod]
+        public void Generate_KeepsAnUnsignedValueAboveTheInt32Range()
+        {
+            var root = BuildRoot();
+            var table = new HashConvertationType { ID = Uid(800), SourceSTType = "UDINT", TargetSTType = "STRING", SourceInterpolationType = "number", TargetInterpolationType = "string" };
+            table.Points = new[] { new HashPoint(table.ID) { ID = Uid(801), Name = "P1", SourceValue = Param(table, 802, "Source", ElementaryType.UDINT, "3000000000"), TargetValue = Param(table, 803, "Target", ElementaryType.STRING, "Full") } };
+            table.DefaultValue = Param(table, 804, "Default", ElementaryType.STRING, "");
+            root.ConverterTypes = new ConvertationType[] { table };
+
+            Generate(root);
+
+            StringAssert.Contains(Read("scripts", "controls", "Scheme", "SchemeType.js"), "\"value\": 3000000000");
+        }
+
+        [TestMethod]
         public void Generate_WithoutStartWindowReportsEachWindowAndMarksNoDefault()
         {
             var root = BuildRoot();

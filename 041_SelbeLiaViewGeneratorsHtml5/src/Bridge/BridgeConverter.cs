@@ -303,7 +303,8 @@ namespace SelbeLia.View.Generators.Html5.Bridge
 
 
         /// <summary>
-        /// All integer ST types become Int32, and every date or time type becomes Int64.
+        /// Integer ST types that fit in Int32 become Int32; the 64-bit and unsigned 32-bit ones,
+        /// like every date or time type, become Int64.
         /// </summary>
         internal static object ConverParameterValueBySTType(string type, string value, ProcessingContext ctx, Action<string> OnMessage = null)
         {
@@ -312,14 +313,9 @@ namespace SelbeLia.View.Generators.Html5.Bridge
                 case ST_TYPE_BYTE:
                 case ST_TYPE_INT:
                 case ST_TYPE_DINT:
-                case ST_TYPE_LINT:
                 case ST_TYPE_SINT:
-                case ST_TYPE_DWORD:
-                case ST_TYPE_LWORD:
                 case ST_TYPE_WORD:
                 case ST_TYPE_UINT:
-                case ST_TYPE_UDINT:
-                case ST_TYPE_ULINT:
                 case ST_TYPE_USINT:
                     return ConvertInt32(value);
                 case ST_TYPE_REAL:
@@ -327,6 +323,11 @@ namespace SelbeLia.View.Generators.Html5.Bridge
                     return ConvertDouble(value);
                 case ST_TYPE_BOOL:
                     return ConvertBoolean(value);
+                case ST_TYPE_LINT:
+                case ST_TYPE_DWORD:
+                case ST_TYPE_LWORD:
+                case ST_TYPE_UDINT:
+                case ST_TYPE_ULINT:
                 case ST_TYPE_DATE:
                 case ST_TYPE_DT:
                 case ST_TYPE_TOD:
@@ -381,8 +382,7 @@ namespace SelbeLia.View.Generators.Html5.Bridge
             if (!string.IsNullOrEmpty(value))
             {
                 var val = 0;
-                // Text that cannot be parsed, or values outside the Int32 range (for example large
-                // DWORD or ULINT values), give 0.
+                // Text that cannot be parsed, or values outside the Int32 range, give 0.
                 Int32.TryParse(value, out val);
                 return val;
             }
