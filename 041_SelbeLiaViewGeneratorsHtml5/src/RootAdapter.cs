@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using SelbeLia.View.Model.DataModel;
 using Newtonsoft.Json;
@@ -558,7 +559,7 @@ namespace SelbeLia.View.Generators.Html5
 
             /// <summary>
             /// jsType picks the parsing. "boolean" turns failed parses into false. "number" keeps
-            /// the original string when parsing fails, and it parses with the current culture. Any
+            /// the original string when parsing fails, and it parses with the invariant culture. Any
             /// other type keeps the string unchanged.
             /// </summary>
             public ValueStruct(string val, bool staticType, string jsType)
@@ -580,7 +581,7 @@ namespace SelbeLia.View.Generators.Html5
                     case "number":
                         try
                         {
-                            value = Convert.ToDecimal(val);
+                            value = Convert.ToDecimal(val, CultureInfo.InvariantCulture);
                         }
                         catch (Exception)
                         {

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using SelbeLia.View.Generators.Html5.Adapter;
 using SelbeLia.View.Model.DataModel;
 using SelbeLia.View.Model.Interfaces;
 using STtoJS;
@@ -199,6 +202,24 @@ namespace SelbeLia.View.Generators.Html5.Tests
             Generate(root);
 
             StringAssert.Contains(Read("scripts", "controls", "Scheme", "SchemeType.js"), "\"value\": 3000000000");
+        }
+
+        [TestMethod]
+        public void AdaptedTablePoint_ReadsItsNumberWhateverTheCulture()
+        {
+            var table = new HashConvertationType { ID = Uid(810), SourceSTType = "REAL", TargetSTType = "STRING", SourceInterpolationType = "number", TargetInterpolationType = "string" };
+            table.Points = new[] { new HashPoint(table.ID) { ID = Uid(811), Name = "P1", SourceValue = Param(table, 812, "Source", ElementaryType.REAL, "1.5"), TargetValue = Param(table, 813, "Target", ElementaryType.STRING, "Half") } };
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var adapted = (AdaptedHashConvertation)AdaptedConvertationFactory.CreateAdaptedConvertation(new ConvertationUsage { Type = table });
+                Assert.AreEqual(1.5m, adapted.Points[0].Source.value);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [TestMethod]
