@@ -20,14 +20,14 @@ namespace BelvaLia.Interpreters.Core.Elements
             IList<IElement> descendants = new List<IElement>();
             foreach (var child in root.Children)
             {
-                // Recursion only continues below children that match, so matches under
-                // non-matching children are not found.
+                // Recursion continues below every child, so matches under non-matching children
+                // are found too.
                 if (child.GetType() == elementType)
                 {
                     descendants.Add(child);
-                    foreach (var descendant in FindElementsWithType(elementType, child))
-                        descendants.Add(descendant);
                 }
+                foreach (var descendant in FindElementsWithType(elementType, child))
+                    descendants.Add(descendant);
 
             }
             return descendants;

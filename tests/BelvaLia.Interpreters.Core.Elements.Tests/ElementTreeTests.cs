@@ -42,6 +42,18 @@ namespace BelvaLia.Interpreters.Core.Elements.Tests
         }
 
         [TestMethod]
+        public void FindElementsWithType_FindsButtonsInsideAPanel()
+        {
+            var document = new Document();
+            var panel = new PanelElement { Id = "1" };
+            var button = new ButtonElement { Id = "2" };
+            document.Children.Add(panel);
+            panel.Children.Add(button);
+
+            CollectionAssert.AreEqual(new IElement[] { button }, (System.Collections.ICollection)document.FindElementsWithType(typeof(ButtonElement), document));
+        }
+
+        [TestMethod]
         public void CustomGeometryWithDecimalsNormalizesUnderRussianCulture()
         {
             var culture = Thread.CurrentThread.CurrentCulture;
