@@ -3,7 +3,10 @@ using System.IO;
 using System.Linq;
 using BelvaLia.Interpreters.Core;
 using BelvaLia.Interpreters.Core.Elements;
+using BelvaLia.Interpreters.Core.Elements.Actions;
+using BelvaLia.Interpreters.Core.Elements.Base;
 using BelvaLia.Interpreters.Core.Elements.Connection;
+using BelvaLia.Interpreters.Core.Elements.Events;
 using BelvaLia.Interpreters.Serializers.Json;
 using BelvaLia.Interpreters.Serializers.Json.Base;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -49,6 +52,21 @@ namespace BelvaLia.Interpreters.Serializers.Json.Tests
             var variables = settings["serverVariables"];
             CollectionAssert.AreEqual(new[] { "read", "both" }, variables["client"].Select(x => (string)x["path"]).ToArray());
             CollectionAssert.AreEqual(new[] { "write", "both" }, variables["server"].Select(x => (string)x["path"]).ToArray());
+        }
+
+        [TestMethod]
+        public void OpenUrlAction_SendsItsParameterValues()
+        {
+            var window = new WindowElement { Id = "10", Resources = new RootNode().Resources };
+            var open = new OpenUrlAction { Id = "a1", Address = new ComplexValue { STType = "STRING", Value = "http://host/report" }, OpenNew = new ComplexValue { STType = "BOOL", Value = true } };
+            open.Parameters.Add(new ComplexParameter { Name = "Shift", Role = "Shift", Type = ParameterType.Input, ComplexValue = new ComplexValue { STType = "INT", Value = 2 } });
+            var click = new ClickEvent { Id = "e1", Parent = window };
+            click.Actions.Add(open);
+            window.Events.Add(click);
+
+            var settings = Settings(Write(w => ElementSerializerFactory.GetByType(typeof(WindowElement)).Serialize(window, w)));
+
+            Assert.AreEqual(2, (int)settings["actions"][0]["parameters"]["Shift"]["value"]);
         }
 
         [TestMethod]

@@ -34,12 +34,15 @@ namespace BelvaLia.Interpreters.Serializers.Json.Serializers.Actions
             var open = (OpenUrlAction)action;
 
             // The address and whether to open a new window travel as parameters, so they can
-            // change at run time.
-            return new Dictionary<string, object>
+            // change at run time; the action's own parameters follow under their roles.
+            var parameters = new Dictionary<string, object>
             {
                 {"Address", open.Address},
                 {"OpenNew", open.OpenNew}
             };
+            foreach (var p in open.Parameters)
+                parameters.Add(p.Role, p.ComplexValue);
+            return parameters;
         }
     }
 }
