@@ -1,8 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using TranslatorST.DataTypes;
 using TranslatorST.Errors;
+using TranslatorST.Expression;
 using TranslatorST.Parser;
+using TranslatorST.Scanner.Lexeme;
 
 namespace TranslatorST.Tests
 {
@@ -170,6 +173,13 @@ END_PROGRAM");
             CollectionAssert.AreEqual(
                 new[] { "Неверный тип операнда: BOOL AND REAL", "Неверный тип операнда: WORD OR TIME" },
                 errors.Select(e => e.ErrorMessage).ToArray());
+        }
+
+        [TestMethod]
+        public void ModOfNarrowerIntegerByWiderOne_HasTheWiderType()
+        {
+            Assert.AreEqual(ElementaryType.DINT, ExpressionPolizList.CheckOp(ElementaryType.INT, ElementaryType.DINT, FixedLexeme.Mod));
+            Assert.AreEqual(ElementaryType.DINT, ExpressionPolizList.CheckOp(ElementaryType.DINT, ElementaryType.INT, FixedLexeme.Mod));
         }
 
         [TestMethod]

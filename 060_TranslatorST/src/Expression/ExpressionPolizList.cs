@@ -311,10 +311,12 @@ namespace TranslatorST.Expression
             if (type2.IsDerivedFrom(ElementaryType.LREAL)) throw error;
             if (type1.IsDerivedFrom(ElementaryType.ANY_REAL))
             {
+                // A narrower integer dividend takes the wider divisor's type (not a generic literal's),
+                // so the divisor is never narrowed; IsAssignableFrom holds between any two integers.
+                if (type1.IsDerivedFrom(ElementaryType.ANY_INT) && type2.IsDerivedFrom(ElementaryType.ANY_INT) &&
+                    type2 != ElementaryType.ANY_INT && type1.IsDerivedFrom(type2)) return (DataType)type2;
                 if (type1.IsDerivedFrom(ElementaryType.ANY_INT) && type2.IsDerivedFrom(ElementaryType.ANY_INT) &&
                     type1.IsAssignableFrom(type2)) return (DataType)type1;
-                if (type1.IsDerivedFrom(ElementaryType.ANY_INT) && type2.IsDerivedFrom(ElementaryType.ANY_INT) &&
-                    type2.IsAssignableFrom(type1)) return (DataType)type2;
                 return ElementaryType.ANY_INT;
             }
             return (DataType)type1;
