@@ -141,6 +141,19 @@ END_PROGRAM");
         }
 
         [TestMethod]
+        public void LocatedVariableDeclaredTwice_IsReportedAsAlreadyDefined()
+        {
+            var errors = ParseAndCheck(@"VAR_GLOBAL
+  AT %IX0.0 : BOOL;
+  AT %IX0.0 : BOOL;
+END_VAR
+PROGRAM P ; END_PROGRAM");
+
+            Assert.IsTrue(errors.Any(e => e.ErrorMessage == "Var IX0.0 already defined"),
+                string.Join("\n", errors.Select(e => e.ErrorMessage)));
+        }
+
+        [TestMethod]
         public void ExternalStringOfTheGlobalsLength_IsAccepted()
         {
             var errors = ParseAndCheck(@"VAR_GLOBAL

@@ -416,8 +416,8 @@ namespace TranslatorST.Parser
                 CreateRule(FixedLexeme.Colon),
                 CreateRule(() => specInit = Common_spec_init())
             );
-            return res == null ? null : new List<IVar>
-                {Var.Var.CreateLocatedVar(name, specInit, location, ParserState)};
+            return res == null ? null : WrapVarDeclaration(new List<IVar>
+                {Var.Var.CreateLocatedVar(name, specInit, location, ParserState)});
         }
 
         protected internal DirectVariable Location()
@@ -456,7 +456,7 @@ namespace TranslatorST.Parser
             );
             return res == null
                 ? null
-                : new List<IVar> {Var.Var.CreateLocatedVar(null, specInit, incomplLocation, ParserState)};
+                : WrapVarDeclaration(new List<IVar> {Var.Var.CreateLocatedVar(null, specInit, incomplLocation, ParserState)});
         }
 
         protected internal DirectVariable Incompl_location()
