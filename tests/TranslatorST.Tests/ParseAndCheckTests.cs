@@ -141,6 +141,24 @@ END_PROGRAM");
         }
 
         [TestMethod]
+        public void EdgeInputBesidePlainBoolInputs_IsAccepted()
+        {
+            var errors = ParseAndCheck(@"PROGRAM P
+VAR_INPUT
+  A : BOOL;
+  B : BOOL R_EDGE;
+  C : BOOL := TRUE;
+END_VAR
+VAR_OUTPUT
+  Q : BOOL;
+END_VAR
+Q := A AND B AND C;
+END_PROGRAM");
+
+            Assert.AreEqual(0, errors.Count, string.Join("\n", errors.Select(e => e.ErrorMessage)));
+        }
+
+        [TestMethod]
         public void LocatedVariableDeclaredTwice_IsReportedAsAlreadyDefined()
         {
             var errors = ParseAndCheck(@"VAR_GLOBAL

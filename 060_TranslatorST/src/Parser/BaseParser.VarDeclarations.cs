@@ -550,10 +550,10 @@ namespace TranslatorST.Parser
             List<string> names = null;
             ILexeme edgeLex = null;
             var res = Sequence(
-                CreateRule(() => (names = Var1_list()) == null ? SaveNull.Null : names as object),
+                CreateRule(() => (names = Var1_list()) == null ? null : names as object),
                 CreateRule(FixedLexeme.Colon),
                 CreateRule(FixedLexeme.Bool),
-                CreateRule(() => (edgeLex = GetLex().Lexeme) == null ? SaveNull.Null : null as object)
+                CreateRule(() => edgeLex = Or(FixedLexeme.REdge, FixedLexeme.FEdge))
             );
             if (res == null) return null;
             return WrapVarDeclaration
