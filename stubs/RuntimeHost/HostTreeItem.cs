@@ -240,7 +240,7 @@ namespace RuntimeHost.StandIn
         uint ITreeItem.StateFlags { get => throw StandIn.NotCalled(); set => throw StandIn.NotCalled(); }
         string ITreeItem.get_RelativeName(uint dwParentTypeMask) => throw StandIn.NotCalled();
         void ITreeItem.ChangeVersion(int iDelta) => throw StandIn.NotCalled();
-        void ITreeItem.Rename(string bstrNewName, int bCreateScript) => throw StandIn.NotCalled();
+        void ITreeItem.Rename(string bstrNewName, int bCreateScript) => Name = bstrNewName;
         void ITreeItem.ShowPassportWnd(int hWndMnemo) => throw StandIn.NotCalled();
         string ITreeItem.get_KKSOrName(EKKSUsing kksUsing, EItemNameFormat format) => throw StandIn.NotCalled();
         void ITreeItem.Reserved5() => throw StandIn.NotCalled();
@@ -286,7 +286,7 @@ namespace RuntimeHost.StandIn
         IRTPermissions ITreeObject.Permissions { get => throw StandIn.NotCalled(); }
         string ITreeObject.get_RelativeName(uint dwParentTypeMask) => throw StandIn.NotCalled();
         void ITreeObject.ChangeVersion(int iDelta) => throw StandIn.NotCalled();
-        void ITreeObject.Rename(string bstrNewName, int bCreateScript) => throw StandIn.NotCalled();
+        void ITreeObject.Rename(string bstrNewName, int bCreateScript) => Name = bstrNewName;
         void ITreeObject.ShowPassportWnd(int hWndMnemo) => throw StandIn.NotCalled();
         string ITreeObject.get_KKSOrName(EKKSUsing kksUsing, EItemNameFormat format) => throw StandIn.NotCalled();
         void ITreeObject.Reserved5() => throw StandIn.NotCalled();

@@ -215,10 +215,10 @@ namespace SelbeLia.Hlp
             }
             set
             {
-                // The name is sanitised before renaming, but the cache keeps the unsanitised value
-                // until the next NameChanged notice.
+                // The name is sanitised before renaming; the cache is dropped, so the next read
+                // takes the name the object was renamed to.
                 _treeObject.Rename(ConvertToValidScadaObjectName(value, ItemType == ETreeItemType.titOBJECT), 1);
-                _name = value;
+                _name = null;
             }
         }
 
