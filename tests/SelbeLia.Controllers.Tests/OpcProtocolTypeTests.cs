@@ -49,6 +49,7 @@ namespace SelbeLia.Controllers.Tests
 
             protocol.SetEndPoint("opc.tcp://localhost:4840/SelbeLia.StandIn");
             protocol.SetUsername("operator");
+            protocol.SetPassword("secret");
             AdapterUtils.SetSettingValue(item, "MessageSecurityMode", OpcUaMessageSecurityMode.SignAndEncrypt, true);
             var next = new OpcUaProtocol { HostItem = item };
             var client = next.ClientInstance;
@@ -56,6 +57,7 @@ namespace SelbeLia.Controllers.Tests
 
             Assert.AreEqual("opc.tcp://localhost:4840/SelbeLia.StandIn", client.AutenticationCredentials.EndPoint);
             Assert.AreEqual("operator", client.AutenticationCredentials.UserName);
+            Assert.AreEqual("secret", client.AutenticationCredentials.Password);
             Assert.AreEqual(OpcUaAutenticationMode.UserName, client.AutenticationCredentials.AutenticationMode);
             Assert.AreEqual(OpcUaMessageSecurityMode.SignAndEncrypt, client.AutenticationCredentials.MessageSecurityMode);
             Assert.IsInstanceOfType(project.GetService<IOPCUAProtocolUIService>(), typeof(OPCUAProtocolUIService));

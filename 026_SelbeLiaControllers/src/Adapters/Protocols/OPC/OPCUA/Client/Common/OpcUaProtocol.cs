@@ -351,12 +351,9 @@ namespace SelbeLia.Controllers.Adapters.Protocols.OPC.OPCUA.Client.Common
             return AdapterUtils.GetSettingValue(HostItem, "Password", string.Empty);
         }
 
-        /// <summary>
-        /// The password argument is never stored; the setting is always written as an empty string.
-        /// </summary>
         public void SetPassword( string password)
         {
-            AdapterUtils.SetSettingValue(HostItem, "Password", string.Empty);
+            AdapterUtils.SetSettingValue(HostItem, "Password", password);
         }
 
         public OpcUaSecutityPolicy GetSecutityPolicy()
