@@ -69,7 +69,7 @@ namespace SelbeLia.Protocols.IEC61850.Tests
             Assert.AreEqual(typeof(long), map(scsm_MMS_TypeEnum.Integer64));
             Assert.AreEqual(typeof(long), map(scsm_MMS_TypeEnum.Integer32));
             Assert.AreEqual(typeof(long), map(scsm_MMS_TypeEnum.Integer16));
-            Assert.IsNull(map(scsm_MMS_TypeEnum.Float));
+            Assert.AreEqual(typeof(double), map(scsm_MMS_TypeEnum.Float));
         }
     }
 }

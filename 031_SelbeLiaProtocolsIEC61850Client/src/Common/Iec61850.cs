@@ -110,8 +110,6 @@ namespace SelbeLia.Protocols.IEC61850.Client.Common
                     // settings.
                     AdapterUtils.SetSettingValue(node, "NodeId", rootNode.IecAddress, false);
                     AdapterUtils.SetSettingValue(node, "FC", fcName, false);
-                    // Null for data types the switch does not map; that null is then assigned as
-                    // the value type of Input and Output.
                     Type net = GetSystemType(rootNode);
                     node.SetProperty(SchemeProperties.AccessType, AccessTypes.MasterDALD_ReadWrite);
                     var input = node.FindChildByRefName("Input");
@@ -299,7 +297,8 @@ namespace SelbeLia.Protocols.IEC61850.Client.Common
 
         /// <summary>
         /// Maps the MMS type to the channel value type; the argument must be a NodeData or the cast
-        /// throws. Unsigned and bit strings become strings, and 16, 32 and 64 bit integers become long.
+        /// throws. Unsigned, bit strings and the types not listed become strings, 16, 32 and 64 bit
+        /// integers long, and floats double.
         /// </summary>
         public Type GetSystemType(NodeBase nodeId)
         {
@@ -320,8 +319,10 @@ namespace SelbeLia.Protocols.IEC61850.Client.Common
                     return typeof(long);
                 case scsm_MMS_TypeEnum.Integer16:
                     return typeof(long);
+                case scsm_MMS_TypeEnum.Float:
+                    return typeof(double);
                 default:
-                    return null;
+                    return typeof(string);
             }
         }
 
