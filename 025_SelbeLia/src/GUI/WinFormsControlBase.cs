@@ -75,9 +75,20 @@ namespace SelbeLia.GUI
 
         private void VisualControlBase_HandleDestroyed(object sender, EventArgs e)
         {
-            if (RecreatingHandle)
+            if (RecreatingHandle || Disposing)
                 return;
             Dispose(true);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            // A disposed control leaves the shared timer, which is never stopped.
+            if (isSubscribeOnTimer)
+            {
+                isSubscribeOnTimer = false;
+                staticTimer.Tick -= Timer_Tick;
+            }
+            base.Dispose(disposing);
         }
 
         private void VisualControlBase_VisibleChanged(object sender, EventArgs e)
