@@ -18,14 +18,14 @@ namespace SelbeLia.Controllers.RT.Commands
             short count = 0;
 			foreach (var entry in entries)
             {
-                // The task byte is added before the size check, so a rejected item still leaves
-                // its task byte in the request.
-                AddBytesToCommand((byte)entry.ItemDef.TaskIndex);
                 var defBytes = _session.SubscribeControlDriver.ComplexDataExchangeProtocol.GetItemDefCommandBytes(entry.ItemDef, entry.Hash);
-                if (bh.Count + defBytes.Length + 4 > maxLen)
+                // The task byte is added after the size check (which counts it), so a rejected
+                // item leaves nothing in the request.
+                if (bh.Count + 1 + defBytes.Length + 4 > maxLen)
                 {
                     break;
                 }
+                AddBytesToCommand((byte)entry.ItemDef.TaskIndex);
 				AddBytesToCommand(defBytes);
 				_entries.Add(entry);
 				count++;
