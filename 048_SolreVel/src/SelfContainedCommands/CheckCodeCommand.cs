@@ -53,8 +53,6 @@ namespace SolreVel.SelfContainedCommands
       process.StartInfo.CreateNoWindow = true;
       process.StartInfo.Arguments = "/checkcode";
       process.Start();
-      // Waiting before reading can block if the tool fills the output pipe buffer before exiting.
-      process.WaitForExit();
       UInt32 i = 0;
       var lines = new List<string>();
       while (!process.StandardOutput.EndOfStream)
@@ -86,6 +84,8 @@ namespace SolreVel.SelfContainedCommands
 
         i++;
       }
+      // The output is read to its end before waiting, so a tool that fills the pipe buffer cannot block.
+      process.WaitForExit();
 
       // Fewer than three output lines leaves lines too short and throws here.
       var jv = new JsonView(
