@@ -1,6 +1,8 @@
 using System.IO;
 using AlvaVio.Framework.Core.Common;
 using AlvaVio.Framework.Core.DataModel.Instances;
+using AlvaVio.Framework.Core.Services.Base;
+using AlvaVio.Framework.Core.Services.Item.LinksManagement;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo;
 using AlvaVio.Framework.Core.Services.Project.UndoRedo.Action;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -133,6 +135,24 @@ namespace AlvaVio.Framework.Core.Tests
             project.DeleteLink(CommonLinks.Reference, pump, valve);
             StringAssert.StartsWith(project.ActionManager.History.NextUndoAction.Description, "Разрыв - ");
             StringAssert.Contains(project.ActionManager.History.NextUndoAction.Description, "Pump {1}");
+
+            project.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
+        public void RemoveLinkMenuListsALinkNoDefinitionDescribes()
+        {
+            string folder;
+            var project = CreateProject(out folder);
+            var pump = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
+            var valve = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Valve", "Valve");
+            project.AddLink(CommonLinks.Reference, pump, valve);
+
+            // a plain item's link service declares no links, so the link type's own ManualDisconnect decides
+            var commands = pump.GetService<LinksManagementService>().GetSubcommands(new Command { CommandName = "LinksManagement.RemoveLink" });
+            Assert.AreEqual(1, commands.Length);
+            Assert.AreSame(valve, ((LinkInstance)commands[0].CommandParameter).Target);
 
             project.Dispose();
             Directory.Delete(folder, true);

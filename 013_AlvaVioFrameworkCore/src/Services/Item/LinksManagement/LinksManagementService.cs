@@ -256,7 +256,7 @@ namespace AlvaVio.Framework.Core.Services.Item.LinksManagement {
                         {
                             var otherItem = linkInstance.GetOtherItem(ItemInstance);
                             var linkDef = FindLinkDefs(otherItem.ItemType, linkInstance.GetDirection(ItemInstance)).FirstOrDefault() ??
-                                otherItem.GetService<LinksManagementService>().FindLinkDefs(ItemInstance.ItemType, linkInstance.GetDirection(otherItem)).FirstOrDefault();
+                                otherItem.GetService<LinksManagementService>()?.FindLinkDefs(ItemInstance.ItemType, linkInstance.GetDirection(otherItem)).FirstOrDefault();
 
                             if (linkDef != null)
                             {
@@ -527,6 +527,9 @@ namespace AlvaVio.Framework.Core.Services.Item.LinksManagement {
 
         public IEnumerable<LinkDef> FindLinkDefs(ItemType itemType, LinkDirection? direction = null)
         {
+            if (Config.Links == null)
+                return new List<LinkDef>();
+
             return Config.Links.Where(def1 => itemType.Is(def1.OtherItem) &&
                 (direction != null ? def1.Direction == direction : true));
         }
