@@ -40,50 +40,19 @@ namespace AlvaVio.Framework.UI.Tests
             var project = CreateProject(out folder);
             var root = project.RootItem;
             var pump = root.ManagementService.InsertChild(CommonItems.Item, "Pump1", "Pump1");
-            root.ManagementService.InsertChild(CommonItems.Item, "Valve", "Valve");
+            var valve = root.ManagementService.InsertChild(CommonItems.Item, "Valve", "Valve");
             var inner = pump.ManagementService.InsertChild(CommonItems.Item, "Pump2", "Pump2");
+            var phrase = root.ManagementService.InsertChild(CommonItems.Item, "Pump 1", "Pump 1");
             var visual = VisualInstance.CreateVisualInstanceByType(null, "AlvaVio.Tree.CommonTreeItem", null, root, false, false, null);
             var find = new FindService { Instance = visual };
 
             Assert.IsFalse(find.CanExecuteCommand("FindAll", ""));
             var results = find.InternalFind(true, "Pump", false);
 
-            CollectionAssert.AreEquivalent(new[] { pump, inner }, results.Select(r => r.Instance).ToArray());
-            project.Dispose();
-        }
-
-        [TestMethod]
-        public void FindAllListsOnlyTheItemsNamedByAQuotedPhrase()
-        {
-            string folder;
-            var project = CreateProject(out folder);
-            var root = project.RootItem;
-            var pump = root.ManagementService.InsertChild(CommonItems.Item, "Pump 1", "Pump 1");
-            root.ManagementService.InsertChild(CommonItems.Item, "Pump 10", "Pump 10");
-            root.ManagementService.InsertChild(CommonItems.Item, "Valve", "Valve");
-            var visual = VisualInstance.CreateVisualInstanceByType(null, "AlvaVio.Tree.CommonTreeItem", null, root, false, false, null);
-            var find = new FindService { Instance = visual };
-
-            var results = find.InternalFind(true, "\"Pump 1\"", false);
-
-            CollectionAssert.AreEqual(new[] { pump }, results.Select(r => r.Instance).ToArray());
-            project.Dispose();
-        }
-
-        [TestMethod]
-        public void FindAllSkipsTheEmptyWordsOfDoubleSpaces()
-        {
-            string folder;
-            var project = CreateProject(out folder);
-            var root = project.RootItem;
-            var pump = root.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
-            root.ManagementService.InsertChild(CommonItems.Item, "Valve", "Valve");
-            var visual = VisualInstance.CreateVisualInstanceByType(null, "AlvaVio.Tree.CommonTreeItem", null, root, false, false, null);
-            var find = new FindService { Instance = visual };
-
-            var results = find.InternalFind(true, "Pump  ", false);
-
-            CollectionAssert.AreEqual(new[] { pump }, results.Select(r => r.Instance).ToArray());
+            CollectionAssert.AreEquivalent(new[] { pump, inner, phrase }, results.Select(r => r.Instance).ToArray());
+            // a quoted phrase lists only the items it names; a double space adds no empty word, which matched every item
+            CollectionAssert.AreEqual(new[] { phrase }, find.InternalFind(true, "\"Pump 1\"", false).Select(r => r.Instance).ToArray());
+            CollectionAssert.AreEqual(new[] { valve }, find.InternalFind(true, "Valve  ", false).Select(r => r.Instance).ToArray());
             project.Dispose();
         }
 

@@ -111,50 +111,23 @@ namespace SelbeLia.Controllers.RT.Tests
                 Assert.IsNull(session.SubscribeControlDriver.SubscribeId);
                 Assert.IsFalse(manager.CanExecuteCommand("DownloadControllerConfig", null));
 
+                // an archive items request keeps to the controller's context size: header (4), count (2), the first
+                // item's task byte and definition, CRC (4 kept); the second item lacks one byte and is left out whole
+                var entries = new[] { 1, 2 }.Select(id => new ItemSubscribtionEntry { ItemDef = new SubscribeItemDef(id, 1, "Value"), Hash = id }).ToArray();
+                var defLength = session.SubscribeControlDriver.ComplexDataExchangeProtocol.GetItemDefCommandBytes(entries[0].ItemDef, 1).Length;
+                var maxContextSize = driver.Manager.Ability.MaxContextSize;
+                driver.Manager.Ability.MaxContextSize = 6 + 1 + defLength + 4 + defLength;
+                var command = new GetArchiveItemsCommand(session, driver, entries);
+                driver.Manager.Ability.MaxContextSize = maxContextSize;
+                Assert.AreEqual(1, command.Entries.Count);
+                Assert.AreEqual(6 + 1 + defLength + 2, command.RequestMessage.Length);
+
                 SystemServices.Instance.AddService(typeof(IUIService), new SilentUI().GetTransparentProxy());
                 manager.ExecuteCommand("StopController", null);
                 Assert.IsNull(manager.Session);
                 Assert.IsFalse(projectManager.ProjectSession.HasActiveSessions());
             }
             LoggingService.EnableRTLog = false;
-            projectManager.ProjectMode = ProjectModes.Stop;
-            project.Dispose();
-            Directory.Delete(folder, true);
-            Directory.Delete(configFolder, true);
-        }
-
-        [TestMethod, Timeout(180000)]
-        public void ArchiveItemsRequest_LeavesOutTheItemThatDoesNotFit()
-        {
-            var folder = Path.Combine(Path.GetTempPath(), "online-session-tests-" + Path.GetRandomFileName());
-            var project = TypesEnvironment.NewFirebirdStore(folder, "Plant").CreateProject(SelbeLiaTypes.GeneralProjectTemplate);
-            var controller = AddMenu.Add(project.RootItem.FindChildByRefName("SystemRoot"), "Узел Стандартный");
-            controller.SetProperty(CommonProperties.SubTypeName, "WIN32");
-            var protocol = AddMenu.Add(controller, "Протоколы").ManagementService.InsertChild(SelbeLiaTypes.Protocol, "EthernetUpperLevel", "EthernetUpperLevel");
-            protocol.SetProperty(CommonProperties.InstanceTypeName, "SelbeLia.Controllers.Adapters.Protocols.ProtocolUpLevelEthernet, SelbeLia.Controllers");
-            protocol.SetProperty(SelbeLiaProperties.ParentCategory, "System");
-            protocol.SetProperty(TypesManager.Instance.GetPropertyType("SelbeLia.Task.Period"), 100);
-            var manager = controller.GetService<ControllerManagerService>();
-            var projectManager = project.GetService<ProjectManagerService>();
-            projectManager.ProjectMode = ProjectModes.Start;
-            manager.StartDriver(projectManager.ProjectSession, false, false);
-            var configFolder = Path.GetDirectoryName(manager.ConfigurationService.FolderPath);
-            var session = manager.Session;
-            Assert.IsNotNull(session, string.Join("; ", manager.ConfigurationService.Errors.Select(e => e.Message)));
-            var driver = session.RedundancyManager.MainDriver;
-            var entries = new[] { 1, 2 }.Select(id => new ItemSubscribtionEntry { ItemDef = new SubscribeItemDef(id, 1, "Value"), Hash = id }).ToArray();
-            var defLength = session.SubscribeControlDriver.ComplexDataExchangeProtocol.GetItemDefCommandBytes(entries[0].ItemDef, 1).Length;
-
-            // header (4), count (2), the first item's task byte and definition, CRC (4 kept): the second item lacks one byte
-            driver.Manager.Ability.MaxContextSize = 6 + 1 + defLength + 4 + defLength;
-            var command = new GetArchiveItemsCommand(session, driver, entries);
-            Assert.AreEqual(1, command.Entries.Count);
-            Assert.AreEqual(6 + 1 + defLength + 2, command.RequestMessage.Length);
-
-            SystemServices.Instance.RemoveService(typeof(IUIService)); // the other test leaves its own
-            SystemServices.Instance.AddService(typeof(IUIService), new SilentUI().GetTransparentProxy());
-            manager.StopDriver();
-            SystemServices.Instance.RemoveService(typeof(IUIService));
             projectManager.ProjectMode = ProjectModes.Stop;
             project.Dispose();
             Directory.Delete(folder, true);

@@ -943,7 +943,7 @@ namespace Controllers.RT
 
         /// <summary>
         /// Must mirror the order in CreateNewCommand, since external commands are compared against
-        /// this value. NotUsed means created but not yet started. While a new config is awaited,
+        /// this value. ReadyForStart means created but not yet started. While a new config is awaited,
         /// only a connection check counts.
         /// </summary>
         private int InternalMaxCommandPriorityToSend
@@ -1167,8 +1167,8 @@ namespace Controllers.RT
         }
 
         /// <summary>
-        /// Resets per-connection state and recreates the queues. The load placeholders are NotUsed
-        /// instances, so ExecPendingCommandIfNeed would run them as if they had been queued.
+        /// Resets per-connection state and recreates the queues. The load placeholders are made by
+        /// CreateNotUsedInstance in the Completed state, so ExecPendingCommandIfNeed does not run them.
         /// </summary>
         public virtual void Initialize()
         {
