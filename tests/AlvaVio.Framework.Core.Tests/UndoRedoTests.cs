@@ -130,29 +130,15 @@ namespace AlvaVio.Framework.Core.Tests
             // the names are read, as the project tree does, so the items describe themselves by name
             Assert.AreEqual("Pump {1}", pump.DisplayName);
             Assert.AreEqual("Valve", valve.DisplayName);
+            // the remove-link menu lists the link: a plain item's link service declares no links, so the link type's own ManualDisconnect decides
+            var commands = pump.GetService<LinksManagementService>().GetSubcommands(new Command { CommandName = "LinksManagement.RemoveLink" });
+            Assert.AreEqual(1, commands.Length);
+            Assert.AreSame(valve, ((LinkInstance)commands[0].CommandParameter).Target);
 
             // outside a transaction the removal action describes itself with both items' names
             project.DeleteLink(CommonLinks.Reference, pump, valve);
             StringAssert.StartsWith(project.ActionManager.History.NextUndoAction.Description, "Разрыв - ");
             StringAssert.Contains(project.ActionManager.History.NextUndoAction.Description, "Pump {1}");
-
-            project.Dispose();
-            Directory.Delete(folder, true);
-        }
-
-        [TestMethod]
-        public void RemoveLinkMenuListsALinkNoDefinitionDescribes()
-        {
-            string folder;
-            var project = CreateProject(out folder);
-            var pump = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Pump", "Pump");
-            var valve = project.RootItem.ManagementService.InsertChild(CommonItems.Item, "Valve", "Valve");
-            project.AddLink(CommonLinks.Reference, pump, valve);
-
-            // a plain item's link service declares no links, so the link type's own ManualDisconnect decides
-            var commands = pump.GetService<LinksManagementService>().GetSubcommands(new Command { CommandName = "LinksManagement.RemoveLink" });
-            Assert.AreEqual(1, commands.Length);
-            Assert.AreSame(valve, ((LinkInstance)commands[0].CommandParameter).Target);
 
             project.Dispose();
             Directory.Delete(folder, true);
