@@ -64,7 +64,8 @@ namespace AlvaVio.Framework.Designer.UI.Thumbs
         {
             base.OnMouseUp(e);
             // A button release ends the drag through the same handler as losing capture. That
-            // handler unsubscribes itself first, so the drop is not run twice.
+            // handler unsubscribes itself first and ends only a running drag, so the drop is not
+            // run twice and a plain click drops nothing.
             MouseEventHandler(this, e);
             e.Handled = true;
         }
@@ -159,7 +160,7 @@ namespace AlvaVio.Framework.Designer.UI.Thumbs
 
             // Завершение DnD
 
-            if (DragService == null)
+            if (!TransformStarted)
             {
                 return;
             }
