@@ -183,11 +183,11 @@ namespace AlvaVio.Framework.Designer.UI.Thumbs
             Point platformPosition = Mouse.GetPosition(parentElement);
             // Hit-testing stops at the first visual whose DataContext is a VisualInstance, and
             // that instance becomes the drop target.
+            HitContext = null;
             if (parentElement != null)
                 VisualTreeHelper.HitTest(parentElement, null, MyCallback, new PointHitTestParameters(platformPosition));
 
-            // HitContext is never cleared between drags, so an earlier target can remain when
-            // nothing is hit.
+            // When nothing is hit, the drop goes to the dragged item's parent.
             if (HitContext == null)
             {
                 HitContext = Inst.Parent;
