@@ -219,7 +219,8 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
         }
 
         /// <summary>
-        /// Maps the channel access type to the Access column of the CSV; any other value throws.
+        /// Maps the channel access type to the Access column of the CSV; any other value is written by
+        /// its enum name.
         /// </summary>
         private static string GetDirectionName(AccessTypes accessType)
         {
@@ -232,7 +233,7 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
                 case AccessTypes.InputOutput:
                     return "ReadWrite";
                 default:
-                    throw new ArgumentOutOfRangeException();
+                    return accessType.ToString();
             }
         }
 

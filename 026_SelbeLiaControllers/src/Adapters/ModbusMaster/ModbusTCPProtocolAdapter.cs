@@ -94,7 +94,7 @@ namespace SelbeLia.Controllers.Adapters.ModbusMaster
                 case AccessTypes.ReadWrite:
                     return "Чтение/Запись";
                 default:
-                    throw new ArgumentOutOfRangeException();
+                    return accessType.ToString();
             }
         }
 
